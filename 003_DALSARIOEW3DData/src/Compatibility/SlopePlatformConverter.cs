@@ -1,0 +1,9 @@
+namespace DALSARIO.EW3D.Data.Compatibility
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class SlopePlatformConverter
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace DALSARIO.Utilities.Logs
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class LogTimeEntry
+    {
+    }
+}

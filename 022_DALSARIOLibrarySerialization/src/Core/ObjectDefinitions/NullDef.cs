@@ -1,0 +1,18 @@
+namespace DALSARIO.Library.Serialization.Core.ObjectDefinitions
+{
+    /// <summary>
+    /// Header for a null reference; no body follows.
+    /// </summary>
+    public class NullDef : ObjectDefinition
+    {
+        public void Accept(ObjectDefinitionVisitor visitor)
+        {
+            visitor.Visit(this);
+        }
+
+        public T Accept<T>(ObjectDefinitionVisitor<T> visitor)
+        {
+            return visitor.Visit(this);
+        }
+    }
+}

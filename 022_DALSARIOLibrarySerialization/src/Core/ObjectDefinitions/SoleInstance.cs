@@ -1,0 +1,18 @@
+namespace DALSARIO.Library.Serialization.Core.ObjectDefinitions
+{
+    /// <summary>
+    /// An object occurring only once, so it needs no ID.
+    /// </summary>
+    public class SoleInstance : InstanceDefinition
+    {
+        public void Accept(InstanceDefinitionVisitor visitor)
+        {
+            visitor.Visit(this);
+        }
+
+        public T Accept<T>(InstanceDefinitionVisitor<T> visitor)
+        {
+            return visitor.Visit(this);
+        }
+    }
+}

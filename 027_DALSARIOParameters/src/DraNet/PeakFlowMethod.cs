@@ -1,0 +1,11 @@
+namespace DALSARIO.Parameters.DraNet
+{
+    /// <summary>
+    /// Source of the peak flow values.
+    /// </summary>
+    public enum PeakFlowMethod
+    {
+        CatchmentAreas,
+        PeakFlows
+    }
+}

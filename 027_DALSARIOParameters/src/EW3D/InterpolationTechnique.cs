@@ -1,0 +1,13 @@
+namespace DALSARIO.Parameters.EW3D
+{
+    /// <summary>
+    /// Interpolation methods available for terrain levels.
+    /// </summary>
+    public enum InterpolationTechnique
+    {
+        Nearest,
+        Linear,
+        Cubic,
+        V4
+    }
+}

@@ -1,0 +1,12 @@
+namespace DALSARIO.Parameters
+{
+    public enum EdgeStyleType
+    {
+        /// <summary>
+        /// Edge style options.
+        /// </summary>
+        Free,
+        None,
+        Sharp
+    }
+}

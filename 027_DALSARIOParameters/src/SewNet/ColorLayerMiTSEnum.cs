@@ -1,0 +1,7 @@
+namespace DALSARIO.Parameters.SewNet
+{
+    /// <summary>
+    /// Drainage is 0 and WaterRet is 1.
+    /// </summary>
+    public enum ColorLayerMiTSEnum { Drainage, WaterRet} ;
+}

@@ -1,0 +1,8 @@
+namespace DALSARIO.PondCAD.Engine
+{
+    public enum BasinType
+    {
+        Dry,
+        Wet
+    }
+}

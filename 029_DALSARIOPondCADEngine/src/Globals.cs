@@ -1,0 +1,16 @@
+using DALSARIO.MathHelper;
+
+namespace DALSARIO.PondCAD.Engine
+{
+    using DALSARIO.Utilities.Text;
+    using DALSARIO.Utilities.Classes;
+    using DALSARIO.Utilities.Utils;
+
+    public static class Globals
+    {
+        /// <summary>
+        /// Standard gravitational acceleration in metres per second squared.
+        /// </summary>
+        public static readonly double g = 9.81;
+    }
+}

@@ -1,0 +1,8 @@
+namespace DALSARIO.PondCAD.Engine
+{
+    public enum OrificeType
+    {
+        Circular,
+        Rectangular
+    }
+}

@@ -1,0 +1,12 @@
+namespace DALSARIO.PondCAD.Engine
+{
+    public enum PondDetailingType
+    {
+        Rectangular,
+        Circular,
+        Irregular,
+        DetDrain,
+        CircularPipe,
+        RectanglePipe
+    }
+}

@@ -1,0 +1,9 @@
+namespace DALSARIO.PondCAD.Engine
+{
+    public enum StormDesignType
+    {
+        Minor,
+        Major,
+        Secondary
+    }
+}

@@ -1,0 +1,9 @@
+namespace DALSARIO.PondCAD.Engine
+{
+    public enum Terrain
+    {
+        Lowlying,
+        Mild,
+        Steep
+    }
+}

@@ -1,0 +1,11 @@
+namespace DALSARIO.RenviTra.Engine
+{
+    /// <summary>
+    /// Format in which a gradient is expressed.
+    /// </summary>
+    public enum GradientTypes
+    {
+        Ratio,
+        Percentage
+    }
+}

@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+
+namespace DALSARIO.FenriLia.Common.UI.SF.Dialogs.Import;
+
+/// <summary>
+///     Interaction logic for PlaneDrawingScaleControl.xaml
+/// </summary>
+public partial class PlaneDrawingScaleControl : UserControl
+{
+    /// <summary>
+    /// Only builds the controls declared in PlaneDrawingScaleControl.xaml; holds no logic.
+    /// </summary>
+    public PlaneDrawingScaleControl()
+    {
+        InitializeComponent();
+    }
+}

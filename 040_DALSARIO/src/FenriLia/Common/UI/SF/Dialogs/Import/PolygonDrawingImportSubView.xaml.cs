@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+
+namespace DALSARIO.FenriLia.Common.UI.SF.Dialogs.Import;
+
+/// <summary>
+///     Interaction logic for PolygonDrawingImportSubView.xaml
+/// </summary>
+public partial class PolygonDrawingImportSubView : UserControl
+{
+    /// <summary>
+    /// Only builds the controls declared in PolygonDrawingImportSubView.xaml; holds no logic.
+    /// </summary>
+    public PolygonDrawingImportSubView()
+    {
+        InitializeComponent();
+    }
+}

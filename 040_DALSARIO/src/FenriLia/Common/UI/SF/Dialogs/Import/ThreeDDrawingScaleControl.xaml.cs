@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+
+namespace DALSARIO.FenriLia.Common.UI.SF.Dialogs.Import;
+
+/// <summary>
+///     Interaction logic for ThreeDDrawingScaleControl.xaml
+/// </summary>
+public partial class ThreeDDrawingScaleControl : UserControl
+{
+    /// <summary>
+    /// Only builds the controls declared in ThreeDDrawingScaleControl.xaml; holds no logic.
+    /// </summary>
+    public ThreeDDrawingScaleControl()
+    {
+        InitializeComponent();
+    }
+}

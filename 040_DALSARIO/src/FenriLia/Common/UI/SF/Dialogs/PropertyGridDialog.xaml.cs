@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+
+namespace DALSARIO.FenriLia.Common.UI.SF.Dialogs;
+
+/// <summary>
+///     Interaction logic for PropertyGridDialog.xaml
+/// </summary>
+public partial class PropertyGridDialog : UserControl
+{
+    /// <summary>
+    /// Only builds the controls declared in PropertyGridDialog.xaml; holds no logic.
+    /// </summary>
+    public PropertyGridDialog()
+    {
+        InitializeComponent();
+    }
+}

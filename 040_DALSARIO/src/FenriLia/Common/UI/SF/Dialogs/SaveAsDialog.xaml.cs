@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+
+namespace DALSARIO.FenriLia.Common.UI.SF.Dialogs;
+
+/// <summary>
+///     Interaction logic for SaveAsDialog.xaml
+/// </summary>
+public partial class SaveAsDialog : UserControl
+{
+    /// <summary>
+    /// Only builds the controls declared in SaveAsDialog.xaml; holds no logic.
+    /// </summary>
+    public SaveAsDialog()
+    {
+        InitializeComponent();
+    }
+}

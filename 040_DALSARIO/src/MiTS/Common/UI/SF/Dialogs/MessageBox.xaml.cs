@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DALSARIO.MiTS.Common.UI.SF.Dialogs
+{
+    /// <summary>
+    /// Interaction logic for MessageBox.xaml
+    /// </summary>
+    public partial class MessageBox : UserControl
+    {
+        /// <summary>
+        /// Only loads the XAML; this class holds no logic of its own.
+        /// </summary>
+        public MessageBox()
+        {
+            InitializeComponent();
+        }
+    }
+}

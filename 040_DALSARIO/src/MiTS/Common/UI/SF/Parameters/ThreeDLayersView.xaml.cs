@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace DALSARIO.MiTS.Common.UI.SF.Parameters;
+
+public partial class ThreeDLayersView : UserControl
+{
+	public ThreeDLayersView()
+	{
+		InitializeComponent();
+	}
+}

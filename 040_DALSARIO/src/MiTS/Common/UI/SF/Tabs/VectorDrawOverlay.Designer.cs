@@ -1,0 +1,22 @@
+namespace DALSARIO.MiTS.Common.UI.SF.Tabs
+{
+    partial class VectorDrawOverlay
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            components = new System.ComponentModel.Container();
+            AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using DALSARIO.MiTS.Common.Data.Layers;
+
+namespace DALSARIO.MiTS.Data.Parameters
+{
+    /// <summary>
+    /// Drawing layers read as input.
+    /// </summary>
+    public interface IInputLayers
+    {
+        ILayer Platform { get; }
+    }
+}

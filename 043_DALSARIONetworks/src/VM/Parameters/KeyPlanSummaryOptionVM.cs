@@ -1,0 +1,51 @@
+using System;
+using DALSARIO.MiTS.Common.VM.Parameters;
+
+namespace DALSARIO.Networks.VM.Parameters
+{
+    /// <summary>
+    /// Non-generic base, so callers can hold any summary option without knowing U and T.
+    /// </summary>
+    public abstract class KeyPlanSummaryOptionVM
+    {
+        public object SummaryTableVM { get; }
+        public object SortedTableOption { get; }
+
+        protected KeyPlanSummaryOptionVM()
+        { }
+    }
+
+    public abstract class KeyPlanSummaryOptionVM<U, T> : KeyPlanSummaryOptionVM, IParameterContent
+        where U : Enum
+        where T : TableEntriesVM, new()
+    {
+        /// <summary>
+        /// Hides the base property with `new`, so the value read depends on the static type of the
+        /// reference used.
+        /// </summary>
+        public new T SummaryTableVM { get; }
+        public new SortedTableOptionVM<U> SortedTableOption { get; }
+
+        protected KeyPlanSummaryOptionVM()
+        {
+            SortedTableOption = new SortedTableOptionVM<U>();
+            SummaryTableVM = new T();
+        }
+
+        public void SetToDefaults()
+        {
+            SortedTableOption.SetToDefaults();
+            SummaryTableVM.SetToDefaults();
+        }
+
+        /// <summary>
+        /// Always returns true.
+        /// </summary>
+        public bool PrepareCommit()
+        {
+            SortedTableOption.PrepareCommit();
+            SummaryTableVM.PrepareCommit();
+            return true;
+        }
+    }
+}

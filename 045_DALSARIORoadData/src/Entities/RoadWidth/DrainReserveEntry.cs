@@ -1,0 +1,5 @@
+namespace DALSARIO.Road.Data.Entities.RoadWidth
+{
+    public class DrainReserveEntry : MovableEntry<DrainReserve>
+    { }
+}
