@@ -19,7 +19,7 @@ namespace DALSARIO.Library.Mvvm.Bindings
 		public CollectionPropertyBinding(INotifyCollectionChanged source, DelegatorTree propertyTree, IEventHandler rootHander)
 			: base(source, propertyTree, rootHander, CollectionPropertyBinding._bindingCreator)
 		{
-			EventManager.Instance.Register((IEventHandler) this);
+			EventManager.Instance.Register(this);
 			if (Binding.WeakEventsAllowed)
 				CollectionChangedEventManager.AddListener(source, (IWeakEventListener) this);
 			else
@@ -74,7 +74,7 @@ namespace DALSARIO.Library.Mvvm.Bindings
 
 		private void RemoveListener()
 		{
-			EventManager.Instance.Unregister((IEventHandler) this);
+			EventManager.Instance.Unregister(this);
 			if (Binding.WeakEventsAllowed)
 				CollectionChangedEventManager.RemoveListener(this.Source, (IWeakEventListener) this);
 			else

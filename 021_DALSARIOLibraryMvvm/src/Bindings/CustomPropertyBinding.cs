@@ -56,7 +56,7 @@ namespace DALSARIO.Library.Mvvm.Bindings
 		{
 			if (this.IsDisposed)
 				return;
-			EventManager.Instance.Unregister((IEventHandler)this);
+			EventManager.Instance.Unregister(this);
 			if (Binding.WeakEventsAllowed)
 				PropertyChangedEventManager.RemoveListener(this.Source, this, this.Property);
 			else
