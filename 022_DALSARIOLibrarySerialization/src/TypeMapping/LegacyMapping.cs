@@ -29,8 +29,9 @@ namespace DALSARIO.Library.Serialization.TypeMapping
 
         private static IEnumerable<IMappingDefinition> RunTimeMapping()
         {
-            // On .NET Framework the core types still live in mscorlib, so no remapping is needed.
-            if (RuntimeInformation.FrameworkDescription.StartsWith(".NET Framework"))
+            // Where the core types still live in mscorlib (.NET Framework, and Mono, whose
+            // FrameworkDescription does not say ".NET Framework"), no remapping is needed.
+            if (typeof(string).Assembly.GetName().Name == "mscorlib")
             {
                 yield break;
             }

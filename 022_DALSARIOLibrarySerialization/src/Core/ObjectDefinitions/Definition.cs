@@ -3,7 +3,7 @@ namespace DALSARIO.Library.Serialization.Core.ObjectDefinitions
     /// <summary>
     /// First occurrence of a shared object, carrying the ID later references use.
     /// </summary>
-    public class Definition : InstanceDefinition
+    public class Definition : TargetObject
     {
         public int ID { get; }
 
@@ -12,12 +12,12 @@ namespace DALSARIO.Library.Serialization.Core.ObjectDefinitions
             ID = id;
         }
 
-        public void Accept(InstanceDefinitionVisitor visitor)
+        public override void Accept(InstanceDefinitionVisitor visitor)
         {
             visitor.Visit(this);
         }
 
-        public T Accept<T>(InstanceDefinitionVisitor<T> visitor)
+        public override T Accept<T>(InstanceDefinitionVisitor<T> visitor)
         {
             return visitor.Visit(this);
         }

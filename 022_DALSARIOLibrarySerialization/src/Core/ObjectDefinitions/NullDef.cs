@@ -5,6 +5,10 @@ namespace DALSARIO.Library.Serialization.Core.ObjectDefinitions
     /// </summary>
     public class NullDef : ObjectDefinition
     {
+        public NullDef()
+        {
+        }
+
         public void Accept(ObjectDefinitionVisitor visitor)
         {
             visitor.Visit(this);

@@ -3,14 +3,14 @@ namespace DALSARIO.Library.Serialization.Core.ObjectDefinitions
     /// <summary>
     /// An object occurring only once, so it needs no ID.
     /// </summary>
-    public class SoleInstance : InstanceDefinition
+    public class SoleInstance : TargetObject
     {
-        public void Accept(InstanceDefinitionVisitor visitor)
+        public override void Accept(InstanceDefinitionVisitor visitor)
         {
             visitor.Visit(this);
         }
 
-        public T Accept<T>(InstanceDefinitionVisitor<T> visitor)
+        public override T Accept<T>(InstanceDefinitionVisitor<T> visitor)
         {
             return visitor.Visit(this);
         }

@@ -3,7 +3,7 @@ namespace DALSARIO.Library.Serialization.Core.ObjectDefinitions
     /// <summary>
     /// Header for a non-null object, with how its instance is identified.
     /// </summary>
-    public abstract class TrueObjectDefinition : ObjectDefinition
+    public abstract class TrueObjectDefinition : ObjectDefinition, TrueObject
     {
         public abstract void Accept(ObjectDefinitionVisitor visitor);
 

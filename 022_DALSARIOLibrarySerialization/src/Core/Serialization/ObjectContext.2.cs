@@ -5,14 +5,9 @@ namespace DALSARIO.Library.Serialization.Core.Serialization
     /// <summary>
     /// Holds serialized data that can be taken only once.
     /// </summary>
-    public class ObjectContext<TD, TW>
+    public partial class ObjectContext<TD, TW>
     {
         private RawData<TD, TW> _def;
-
-        public ObjectContext(RawData<TD, TW> def)
-        {
-            _def = def;
-        }
 
         /// <summary>
         /// Later calls return null, so the same data is never written twice.

@@ -5,7 +5,7 @@ namespace DALSARIO.Library.Serialization.Core.Serialization
     /// <summary>
     /// The header for one object and an optional separate writer for its body.
     /// </summary>
-    public class ObjectContext<TD, TW>
+    public partial class ObjectContext<TD, TW>
     {
         public RawData<TD, TW> Header { get; }
         public TW ChildWriter { get; }
@@ -19,6 +19,7 @@ namespace DALSARIO.Library.Serialization.Core.Serialization
         {
             Header = header;
             ChildWriter = childWriter;
+            _def = header;
         }
 
         public ObjectContext(RawData<TD, TW> header) : this(header, default(TW)) { }
