@@ -202,6 +202,7 @@ namespace DALSARIO.Protection.Hardlock {
         FLAG_ACTIVATE_DATE = 0xa1,
         FLAG_ACTIVATE_SPAN = 0xa2,
         FLAG_IN_TRIAL_MODE = 2,
-        FLAG_FULL_VERSION = 3
+        FLAG_FULL_VERSION = 3,
+        Running = 4
     }
 }

@@ -4,6 +4,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Runtime.Remoting.Messaging;
 using System.Security.Cryptography;
+using TimerLockStatusEnum = DALSARIO.Protection.Utils.TimerLockStatusEnum;
 
 namespace DALSARIO.Protection.Structs
 {

@@ -1,3 +1,4 @@
+using DALSARIO.Communication;
 using DALSARIO.Protection.Hardlock;
 
 namespace DALSARIO.Protection.LiveDongle.API {
