@@ -218,7 +218,7 @@ namespace DALSARIO.Utilities
             }
         }
 
-        public static void SerializeWithTypes<T>(List<T> lists, BinaryWriter writer) where T : Interface.IMESSerialize
+        public static void SerializeWithTypes<T>(this List<T> lists, BinaryWriter writer) where T : Interface.IMESSerialize
         {
             writer.Write(lists.Count);
             foreach (var item in lists)
@@ -235,7 +235,7 @@ namespace DALSARIO.Utilities
             item.Serialize(writer);
         }
 
-        public static List<T> DeserializeListWithTypes<T>(BinaryReader reader) where T : Interface.IMESSerialize
+        public static List<T> DeserializeListWithTypes<T>(this BinaryReader reader) where T : Interface.IMESSerialize
         {
             var tempList = new List<T>();
 

@@ -141,7 +141,7 @@ namespace DALSARIO.Geometry
 		{
 			var tmpRad = RadStart;
 			var radEnd = RadEnd;
-			Helper.Generics.GenericsOperation.Swap(ref tmpRad, ref radEnd);
+			Utilities.Generics.GenericsOperation.Swap(ref tmpRad, ref radEnd);
 			RadStart = tmpRad;
 			RadEnd = radEnd;
 		}

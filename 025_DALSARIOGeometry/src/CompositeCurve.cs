@@ -2,14 +2,7 @@ using System.Collections.Generic;
 
 namespace DALSARIO.Geometry
 {
-    public interface ICompositeCurves
-    {
-
-        /// <summary>
-        /// The curves are kept as given, with no check on how their ends connect.
-        /// </summary>
-        IEnumerable<I1DGeometry> CurveGeometries { get; } 
-    }
+    // ICompositeCurves stood here a second time; the one built is in ICompositeCurves.cs.
 
     public class CompositeCurve : ICompositeCurves, I1DGeometry
     {

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using DALSARIO.Utilities.Interface;
 
-using DALSARIO.Geometry.Interface;
 
 namespace DALSARIO.Geometry
 {
@@ -323,8 +322,8 @@ namespace DALSARIO.Geometry
         public void Rotate(double angle, MatrixOrder order)
         {
             // The angle is in degrees and is converted to radians before the trig calls.
-            double cosAngle = Math.Cos(DALSARIO.Helper.XMath.Deg2Rad(angle));
-            double sinAngle = Math.Sin(DALSARIO.Helper.XMath.Deg2Rad(angle));
+            double cosAngle = Math.Cos(XMath.Deg2Rad(angle));
+            double sinAngle = Math.Sin(XMath.Deg2Rad(angle));
             double num = 0.0;
             double num1 = 0.0;
             double num2 = 0.0;
@@ -386,8 +385,8 @@ namespace DALSARIO.Geometry
         /// <param name="order">The order.</param>
         public void RotateAt(double angle, PointD point, MatrixOrder order)
         {
-            double cos = Math.Cos(DALSARIO.Helper.XMath.Deg2Rad(angle));
-            double sin = Math.Sin(DALSARIO.Helper.XMath.Deg2Rad(angle));
+            double cos = Math.Cos(XMath.Deg2Rad(angle));
+            double sin = Math.Sin(XMath.Deg2Rad(angle));
             // The translation row makes the rotation leave point fixed. Both offsets are rounded
             // to 2 decimal places. Example: with angle 90 and point (1, 0), dx = 1*(0-1) - 1*0 =
             // -1 and dy = 0 - 1*1 = -1.

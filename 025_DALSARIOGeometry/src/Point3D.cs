@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Threading;
-using DALSARIO.Helper.Helper;
 using DALSARIO.Utilities.Interface;
 
 namespace DALSARIO.Geometry

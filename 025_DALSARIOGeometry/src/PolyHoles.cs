@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using LumenWorks.Framework.IO.Csv;
-using DALSARIO.Geometry.Utility;
 using System.Collections;
 
 using DALSARIO.Utilities;

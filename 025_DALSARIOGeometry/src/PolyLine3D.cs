@@ -54,7 +54,7 @@ namespace DALSARIO.Geometry
         {
             foreach (var line3D in Lines)
             {
-                if (Helper.Epsilon.IsValueZero(line3D.Length, tolerance))
+                if (Epsilon.IsValueZero(line3D.Length, tolerance))
                     return true;
             }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using DALSARIO.Helper;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Extension;
 using DALSARIO.Utilities.Interface;

@@ -136,7 +136,7 @@ namespace DALSARIO.Geometry
             leq.Solve(0.01);
             // A failed solve returns all zeros, which the caller must tell apart from a real
             // plane.
-            if (leq.Status != LinearDegenerateEquation.SolutionStatus.Success) return new double[4];
+            if (leq.Status != LinearEquationSolverStatus.HasUniqueSolution) return new double[4];
            return leq.X;
         }
 

@@ -257,7 +257,7 @@ namespace DALSARIO.Geometry
                     // Lowest Y wins. A Y within Epsilon of the current lowest counts as a tie, and
                     // the tie goes to the larger X (by more than Epsilon). Throws on an empty
                     // polygon.
-                    if (this[i].Y < point.Y - Utilities.Epsilon.Value || (Epsilon.IsValueZero(this[i].Y - point.Y) && this[i].X > point.X + Utilities.Epsilon.Value))
+                    if (this[i].Y < point.Y - Epsilon.Value || (Epsilon.IsValueZero(this[i].Y - point.Y) && this[i].X > point.X + Epsilon.Value))
                     {
                         index = i; point = this[index];
                     }
@@ -288,7 +288,7 @@ namespace DALSARIO.Geometry
                 ln = new LineD(ptRef, this[i]);
                 // A vertex that sits on the pivot cannot be rotated as a line of zero length, so
                 // it is copied as it is.
-                if (Utilities.Epsilon.IsValueZero(ln.Length))
+                if (Epsilon.IsValueZero(ln.Length))
                 {
                     rotatedPoly.Add(this[i]);
                 }
@@ -898,7 +898,7 @@ namespace DALSARIO.Geometry
         }
         public PolygonD Intersect(PolygonD poly)
         {
-            return Intersect(poly, Utilities.Epsilon.Value);
+            return Intersect(poly, Epsilon.Value);
         }
         public PolygonD Intersect(PolygonD poly, double tol)
         {
@@ -981,8 +981,8 @@ namespace DALSARIO.Geometry
                 foreach (var pt in PointList)
                 {
                     LineD temp = new LineD(prev, pt);
-                    if (temp.IsPointOnLine(ipt1, Utilities.Epsilon.Value) &&
-                        temp.IsPointOnLine(ipt2, Utilities.Epsilon.Value))
+                    if (temp.IsPointOnLine(ipt1, Epsilon.Value) &&
+                        temp.IsPointOnLine(ipt2, Epsilon.Value))
                         return false;
                     prev = pt;
                 }
@@ -1019,7 +1019,7 @@ namespace DALSARIO.Geometry
 
         public List<PointD> Intersect2(LineD ld)
         {
-            return Intersect(ld, Utilities.Epsilon.DefaultValue);
+            return Intersect(ld, Epsilon.DefaultValue);
         }
 
         /// <summary>
@@ -1196,7 +1196,7 @@ namespace DALSARIO.Geometry
             // when no edge matches.
             var cwPoly = ReturnClockWise();
             var lines = GetEdgeLines(cwPoly);
-            var comparer = new DALSARIO.Utilities.LineUnDirectionEqualityComparerRounded(3);
+            var comparer = new LineUnDirectionEqualityComparerRounded(3);
             var res = lines.Where(e => comparer.Equals(e, line));
             if (!res.Any()) return default;
             return res.FirstOrDefault().NormalVector;
@@ -1204,7 +1204,7 @@ namespace DALSARIO.Geometry
 
         public bool Overlap(LineD l1)
         {
-            return Overlap(l1, DALSARIO.Utilities.Epsilon.Value);
+            return Overlap(l1, Epsilon.Value);
         }
         public bool Overlap(LineD l1, double tol)
         {
@@ -1245,7 +1245,7 @@ namespace DALSARIO.Geometry
         {
             // Despite the name, this is an overlap test: true for any shared area, not only full
             // containment.
-            return Overlap(DALSARIO.Utilities.Epsilon.Value, Poly);
+            return Overlap(Epsilon.Value, Poly);
         }
         /// <summary>
         /// Polygon 겹침을 판단합니다.
@@ -1600,7 +1600,7 @@ namespace DALSARIO.Geometry
         /// <returns></returns>
         public List<PolygonD> IntersectEx(PolygonD polygon)
         {
-            return IntersectEx(polygon, Utilities.Epsilon.Value);
+            return IntersectEx(polygon, Epsilon.Value);
         }
         /// <summary>
         /// Polygon polygon 겹치는 영역 반환

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using DALSARIO.Helper;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Interface;
 

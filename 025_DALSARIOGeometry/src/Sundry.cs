@@ -1,4 +1,3 @@
-using DALSARIO.Geometry.LinearAlgebra.VectorAlgebra;
 using DALSARIO.Geometry.LinearAlgebra;
 
 namespace DALSARIO.Geometry

@@ -1,4 +1,3 @@
-using DALSARIO.Geometry.LinearAlgebra.VectorAlgebra;
 
 namespace DALSARIO.Geometry.LinearAlgebra
 {

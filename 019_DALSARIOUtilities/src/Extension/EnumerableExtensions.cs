@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+
+namespace DALSARIO.Utilities.Extension
+{
+    public static class EnumerableExtensions
+    {
+        /// <summary>
+        /// The item as a sequence of one.
+        /// </summary>
+        public static IEnumerable<T> Yield<T>(this T item)
+        {
+            yield return item;
+        }
+
+        /// <summary>
+        /// Each element with the one after it: n elements give n - 1 pairs, fewer than two give none.
+        /// </summary>
+        public static IEnumerable<Tuple<T, T>> Pairwise<T>(this IEnumerable<T> source)
+        {
+            return source.Pairwise(Tuple.Create);
+        }
+
+        public static IEnumerable<TResult> Pairwise<T, TResult>(this IEnumerable<T> source, Func<T, T, TResult> resultSelector)
+        {
+            using (IEnumerator<T> e = source.GetEnumerator())
+            {
+                if (!e.MoveNext())
+                    yield break;
+                T previous = e.Current;
+                while (e.MoveNext())
+                {
+                    yield return resultSelector(previous, e.Current);
+                    previous = e.Current;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Whether the sequence holds exactly count elements; it stops reading one element past count.
+        /// </summary>
+        public static bool CountEquals<T>(this IEnumerable<T> source, int count)
+        {
+            int n = 0;
+            using (IEnumerator<T> e = source.GetEnumerator())
+            {
+                while (n <= count && e.MoveNext())
+                    n++;
+            }
+            return n == count;
+        }
+    }
+}
