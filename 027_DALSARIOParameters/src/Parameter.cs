@@ -61,6 +61,7 @@ namespace DALSARIO.Parameters
             PondCADSedBasin = new PondCAD.ParaSedBasin();
             PondCADSedBasinDetailing = new PondCAD.ParaSedBasinDetailing();
             PondCADMSMA = new PondCAD.ParaDesignManual();
+            PondCADData = new PondCAD.ParaData();
 
             PondCADMSMA2Report = new PondCAD.ParaReport_MSMA2();
             // This receives the same General instance that is held by the General property, not a
@@ -146,8 +147,6 @@ namespace DALSARIO.Parameters
             PondCADSedBasin.LoadDefaults();
             PondCADSedBasinDetailing.LoadDefaults();
             PondCADMSMA.LoadDefaults();
-            // PondCADData is not assigned in the constructor shown above, so this call depends on
-            // that property being set elsewhere.
             PondCADData.LoadDefaults();
 
             PondCADMSMA2Report.LoadDefaults();

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 
 using DALSARIO.Utilities;
-using DALSARIO.Utilities.Errors;
 using DALSARIO.Utilities.Interface;
 using DALSARIO.Utilities.Utils;
 using EnumUtils = DALSARIO.Utilities.Utils.EnumUtils;

@@ -1,12 +1,8 @@
 using System;
 using System.IO;
-using DALSARIO.Parameters.Interface;
-using DALSARIO.Utilities.ColorProvider;
-using DALSARIO.Utilities.ColorProvider.Interface;
 using DALSARIO.Utilities.Converter;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Interface;
-using DALSARIO.Utilities.Verify;
 using TextEnum = DALSARIO.Parameters.TextEnum;
 
 namespace DALSARIO.Parameters

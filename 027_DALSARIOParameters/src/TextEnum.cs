@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using DALSARIO.Utilities.ColorProvider;
 using DALSARIO.Utilities.Converter;
 
 namespace DALSARIO.Parameters

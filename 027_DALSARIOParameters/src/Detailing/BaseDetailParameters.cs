@@ -23,7 +23,7 @@ namespace DALSARIO.Parameters.Detailing
         public Dictionary<U, DetailLineLayer> LineLayers { get; protected set; }
 
         [Browsable(false)]
-        public Dictionary<SolidLayerEnum,DetailSolidLayer> SolidLayers { get; protected set; }
+        public Dictionary<DraNet.SolidLayerEnum,DetailSolidLayer> SolidLayers { get; protected set; }
         
         [Browsable(false)]
         public virtual int ValueDisplay { get; set; }

@@ -12,43 +12,6 @@ using System.Reflection;
 namespace DALSARIO.Parameters.DraNet
 {
 
-    #region Layer Enums
-
-    public enum TextLayerEnum
-    {
-        Label,
-        Title,
-        Distance,
-        GroundLevel,
-        WaterLevel,
-        InvertLevel,
-        Sump,
-        NodeDepth,
-        Table,
-        OtherElement,
-        Drain,
-        Gradient,
-    }
-
-
-    public enum LineLayerEnum
-    {
-        Sump,
-        Drain,
-        InvertLevel,
-        GroundLevel,
-        Table,
-        LeadLine,
-        OtherElement,
-        SumpClearanceLine
-    }
-
-    public enum SolidLayerEnum
-    {
-        WaterLevel
-    }
-
-    #endregion
 
     /// <summary>
     /// Settings for drawn cut-section details: default text, line and solid layers, scales, datum
@@ -215,7 +178,7 @@ namespace DALSARIO.Parameters.DraNet
         /// matches on display text, so renaming "Datum Level" would stop the read-only switch from
         /// applying.
         /// </summary>
-        public void Update(PropertyAttributes prop)
+        public void Update(Utilities.PropertyAttributes prop)
         {
             if (prop.DisplayName == "Datum Level")
             {
@@ -271,7 +234,7 @@ namespace DALSARIO.Parameters.DraNet
                     {
                         Name = "Sump",
                         IsVisible = true,
-                        PenStyleType = DALSARIO.Utilities.LineEnum.PenStyleConstant.Solid,
+                        PenStyleType = DALSARIO.Parameters.LineEnum.PenStyleConstant.Solid,
                         PenSystemColor = Color.Green,
                     }
                 },
@@ -279,7 +242,7 @@ namespace DALSARIO.Parameters.DraNet
                     {
                         Name = "Drain",
                         IsVisible = true,
-                        PenStyleType = DALSARIO.Utilities.LineEnum.PenStyleConstant.Solid,
+                        PenStyleType = DALSARIO.Parameters.LineEnum.PenStyleConstant.Solid,
                         PenSystemColor = Color.Green,
                     }
                 },
@@ -287,7 +250,7 @@ namespace DALSARIO.Parameters.DraNet
                     {
                         Name = "InvertLevel",
                         IsVisible = true,
-                        PenStyleType = DALSARIO.Utilities.LineEnum.PenStyleConstant.Solid,
+                        PenStyleType = DALSARIO.Parameters.LineEnum.PenStyleConstant.Solid,
                         PenSystemColor = Color.Blue,
                     }
                 },
@@ -295,7 +258,7 @@ namespace DALSARIO.Parameters.DraNet
                     {
                         Name = "GroundLevel",
                         IsVisible = true,
-                        PenStyleType = DALSARIO.Utilities.LineEnum.PenStyleConstant.DASHEDX2,
+                        PenStyleType = DALSARIO.Parameters.LineEnum.PenStyleConstant.DASHEDX2,
                         PenSystemColor = Color.Gray,
                     }
                 },
@@ -303,7 +266,7 @@ namespace DALSARIO.Parameters.DraNet
                     {
                         Name = "Table",
                         IsVisible = true,
-                        PenStyleType = DALSARIO.Utilities.LineEnum.PenStyleConstant.Solid,
+                        PenStyleType = DALSARIO.Parameters.LineEnum.PenStyleConstant.Solid,
                         PenSystemColor = Color.Green,
                     }
                 },
@@ -311,7 +274,7 @@ namespace DALSARIO.Parameters.DraNet
                     {
                         Name = "LeadLine",
                         IsVisible = true,
-                        PenStyleType = DALSARIO.Utilities.LineEnum.PenStyleConstant.Solid,
+                        PenStyleType = DALSARIO.Parameters.LineEnum.PenStyleConstant.Solid,
                         PenSystemColor = Color.Gray,
                     }
                 },
@@ -319,7 +282,7 @@ namespace DALSARIO.Parameters.DraNet
                     {
                         Name = "OtherElement",
                         IsVisible = true,
-                        PenStyleType = DALSARIO.Utilities.LineEnum.PenStyleConstant.Solid,
+                        PenStyleType = DALSARIO.Parameters.LineEnum.PenStyleConstant.Solid,
                         PenSystemColor = Color.Gray,
                     }
                 },
@@ -336,8 +299,8 @@ namespace DALSARIO.Parameters.DraNet
                         IsVisible = true,
                         Name = "Label",
                         TextHeight = 600,
-                        VerticalJustified = DALSARIO.Utilities.TextEnum.ConstVerJust.VdTextVerCen,
-                        HorizontalJustified = DALSARIO.Utilities.TextEnum.ConstHorJust.VdTextHorLeft
+                        VerticalJustified = DALSARIO.Parameters.TextEnum.ConstVerJust.VdTextVerCen,
+                        HorizontalJustified = DALSARIO.Parameters.TextEnum.ConstHorJust.VdTextHorLeft
                     }
                 },
                 { TextLayerEnum.Title, new DetailTextLayer
@@ -346,9 +309,9 @@ namespace DALSARIO.Parameters.DraNet
                         IsVisible = true,
                         Name = "Title",
                         TextHeight = 2000,
-                        VerticalJustified = DALSARIO.Utilities.TextEnum.ConstVerJust.VdTextVerCen,
-                        HorizontalJustified = DALSARIO.Utilities.TextEnum.ConstHorJust.VdTextHorCenter,
-                        TextLineFlags = DALSARIO.Utilities.TextEnum.TextLineFlags.UnderLine
+                        VerticalJustified = DALSARIO.Parameters.TextEnum.ConstVerJust.VdTextVerCen,
+                        HorizontalJustified = DALSARIO.Parameters.TextEnum.ConstHorJust.VdTextHorCenter,
+                        TextLineFlags = DALSARIO.Parameters.TextEnum.TextLineFlags.UnderLine
                     }
                 },
                 { TextLayerEnum.Distance, new DetailTextLayer
@@ -357,9 +320,9 @@ namespace DALSARIO.Parameters.DraNet
                         IsVisible = true,
                         Name = "Distance",
                         TextHeight = 600,
-                        VerticalJustified = DALSARIO.Utilities.TextEnum.ConstVerJust.VdTextVerTop,
-                        HorizontalJustified = DALSARIO.Utilities.TextEnum.ConstHorJust.VdTextHorLeft,
-                        TextLineFlags = DALSARIO.Utilities.TextEnum.TextLineFlags.None
+                        VerticalJustified = DALSARIO.Parameters.TextEnum.ConstVerJust.VdTextVerTop,
+                        HorizontalJustified = DALSARIO.Parameters.TextEnum.ConstHorJust.VdTextHorLeft,
+                        TextLineFlags = DALSARIO.Parameters.TextEnum.TextLineFlags.None
                     }
                 },
                 { TextLayerEnum.GroundLevel, new DetailTextLayer
@@ -368,9 +331,9 @@ namespace DALSARIO.Parameters.DraNet
                         IsVisible = true,
                         Name = "GroundLevel",
                         TextHeight = 600,
-                        VerticalJustified = DALSARIO.Utilities.TextEnum.ConstVerJust.VdTextVerTop,
-                        HorizontalJustified = DALSARIO.Utilities.TextEnum.ConstHorJust.VdTextHorLeft,
-                        TextLineFlags = DALSARIO.Utilities.TextEnum.TextLineFlags.None
+                        VerticalJustified = DALSARIO.Parameters.TextEnum.ConstVerJust.VdTextVerTop,
+                        HorizontalJustified = DALSARIO.Parameters.TextEnum.ConstHorJust.VdTextHorLeft,
+                        TextLineFlags = DALSARIO.Parameters.TextEnum.TextLineFlags.None
                     }
                 },
                 { TextLayerEnum.WaterLevel, new DetailTextLayer
@@ -379,9 +342,9 @@ namespace DALSARIO.Parameters.DraNet
                         IsVisible = true,
                         Name = "WaterLevel",
                         TextHeight = 600,
-                        VerticalJustified = DALSARIO.Utilities.TextEnum.ConstVerJust.VdTextVerTop,
-                        HorizontalJustified = DALSARIO.Utilities.TextEnum.ConstHorJust.VdTextHorLeft,
-                        TextLineFlags = DALSARIO.Utilities.TextEnum.TextLineFlags.None
+                        VerticalJustified = DALSARIO.Parameters.TextEnum.ConstVerJust.VdTextVerTop,
+                        HorizontalJustified = DALSARIO.Parameters.TextEnum.ConstHorJust.VdTextHorLeft,
+                        TextLineFlags = DALSARIO.Parameters.TextEnum.TextLineFlags.None
                     }
                 },
                 { TextLayerEnum.InvertLevel, new DetailTextLayer
@@ -390,9 +353,9 @@ namespace DALSARIO.Parameters.DraNet
                         IsVisible = true,
                         Name = "InvertLevel",
                         TextHeight = 600,
-                        VerticalJustified = DALSARIO.Utilities.TextEnum.ConstVerJust.VdTextVerTop,
-                        HorizontalJustified = DALSARIO.Utilities.TextEnum.ConstHorJust.VdTextHorLeft,
-                        TextLineFlags = DALSARIO.Utilities.TextEnum.TextLineFlags.None
+                        VerticalJustified = DALSARIO.Parameters.TextEnum.ConstVerJust.VdTextVerTop,
+                        HorizontalJustified = DALSARIO.Parameters.TextEnum.ConstHorJust.VdTextHorLeft,
+                        TextLineFlags = DALSARIO.Parameters.TextEnum.TextLineFlags.None
                     }
                 },
                 { TextLayerEnum.Sump, new DetailTextLayer
@@ -401,9 +364,9 @@ namespace DALSARIO.Parameters.DraNet
                         Name = "Sump",
                         TextHeight = 700,
                         PenSystemColor = Color.Green,
-                        VerticalJustified = DALSARIO.Utilities.TextEnum.ConstVerJust.VdTextVerBottom,
-                        HorizontalJustified = DALSARIO.Utilities.TextEnum.ConstHorJust.VdTextHorLeft,
-                        TextLineFlags = DALSARIO.Utilities.TextEnum.TextLineFlags.None
+                        VerticalJustified = DALSARIO.Parameters.TextEnum.ConstVerJust.VdTextVerBottom,
+                        HorizontalJustified = DALSARIO.Parameters.TextEnum.ConstHorJust.VdTextHorLeft,
+                        TextLineFlags = DALSARIO.Parameters.TextEnum.TextLineFlags.None
                     }
                 },
                 { TextLayerEnum.Table, new DetailTextLayer
@@ -412,9 +375,9 @@ namespace DALSARIO.Parameters.DraNet
                         Name = "Table",
                         TextHeight = 1000,
                         PenSystemColor = Color.Green,
-                        VerticalJustified = DALSARIO.Utilities.TextEnum.ConstVerJust.VdTextVerBaseLine,
-                        HorizontalJustified = DALSARIO.Utilities.TextEnum.ConstHorJust.VdTextHorLeft,
-                        TextLineFlags = DALSARIO.Utilities.TextEnum.TextLineFlags.None
+                        VerticalJustified = DALSARIO.Parameters.TextEnum.ConstVerJust.VdTextVerBaseLine,
+                        HorizontalJustified = DALSARIO.Parameters.TextEnum.ConstHorJust.VdTextHorLeft,
+                        TextLineFlags = DALSARIO.Parameters.TextEnum.TextLineFlags.None
                     }
                 },
                 { TextLayerEnum.NodeDepth, new DetailTextLayer
@@ -423,9 +386,9 @@ namespace DALSARIO.Parameters.DraNet
                         Name = "SumpDepth",
                         TextHeight = 700,
                         PenSystemColor = Color.Aqua,
-                        VerticalJustified = DALSARIO.Utilities.TextEnum.ConstVerJust.VdTextVerTop,
-                        HorizontalJustified = DALSARIO.Utilities.TextEnum.ConstHorJust.VdTextHorLeft,
-                        TextLineFlags = DALSARIO.Utilities.TextEnum.TextLineFlags.None
+                        VerticalJustified = DALSARIO.Parameters.TextEnum.ConstVerJust.VdTextVerTop,
+                        HorizontalJustified = DALSARIO.Parameters.TextEnum.ConstHorJust.VdTextHorLeft,
+                        TextLineFlags = DALSARIO.Parameters.TextEnum.TextLineFlags.None
                     }
                 },
                 { TextLayerEnum.OtherElement, new DetailTextLayer
@@ -434,9 +397,9 @@ namespace DALSARIO.Parameters.DraNet
                         Name = "OtherElement",
                         TextHeight = 600,
                         PenSystemColor = Color.Green,
-                        VerticalJustified = DALSARIO.Utilities.TextEnum.ConstVerJust.VdTextVerBaseLine,
-                        HorizontalJustified = DALSARIO.Utilities.TextEnum.ConstHorJust.VdTextHorLeft,
-                        TextLineFlags = DALSARIO.Utilities.TextEnum.TextLineFlags.None
+                        VerticalJustified = DALSARIO.Parameters.TextEnum.ConstVerJust.VdTextVerBaseLine,
+                        HorizontalJustified = DALSARIO.Parameters.TextEnum.ConstHorJust.VdTextHorLeft,
+                        TextLineFlags = DALSARIO.Parameters.TextEnum.TextLineFlags.None
                     }
                 },
                 { TextLayerEnum.Drain, new DetailTextLayer
@@ -445,9 +408,9 @@ namespace DALSARIO.Parameters.DraNet
                         Name = "Drain",
                         TextHeight = 600,
                         PenSystemColor = Color.Green,
-                        VerticalJustified = DALSARIO.Utilities.TextEnum.ConstVerJust.VdTextVerBaseLine,
-                        HorizontalJustified = DALSARIO.Utilities.TextEnum.ConstHorJust.VdTextHorLeft,
-                        TextLineFlags = DALSARIO.Utilities.TextEnum.TextLineFlags.None
+                        VerticalJustified = DALSARIO.Parameters.TextEnum.ConstVerJust.VdTextVerBaseLine,
+                        HorizontalJustified = DALSARIO.Parameters.TextEnum.ConstHorJust.VdTextHorLeft,
+                        TextLineFlags = DALSARIO.Parameters.TextEnum.TextLineFlags.None
                     }
                 },
                 { TextLayerEnum.Gradient, new DetailTextLayer
@@ -456,9 +419,9 @@ namespace DALSARIO.Parameters.DraNet
                         Name = "Gradient",
                         TextHeight = 600,
                         PenSystemColor = Color.Silver,
-                        VerticalJustified = DALSARIO.Utilities.TextEnum.ConstVerJust.VdTextVerBaseLine,
-                        HorizontalJustified = DALSARIO.Utilities.TextEnum.ConstHorJust.VdTextHorLeft,
-                        TextLineFlags = DALSARIO.Utilities.TextEnum.TextLineFlags.None
+                        VerticalJustified = DALSARIO.Parameters.TextEnum.ConstVerJust.VdTextVerBaseLine,
+                        HorizontalJustified = DALSARIO.Parameters.TextEnum.ConstHorJust.VdTextHorLeft,
+                        TextLineFlags = DALSARIO.Parameters.TextEnum.TextLineFlags.None
                     }
                 }
             };
@@ -472,7 +435,7 @@ namespace DALSARIO.Parameters.DraNet
                     {
                         PenSystemColor = Color.Pink,
                         Name = "WaterLevel",
-                        HatchPattern = DALSARIO.Utilities.SolidEnum.HatchPattern.U10_45
+                        HatchPattern = DALSARIO.Parameters.SolidEnum.HatchPattern.U10_45
                     }
                 }
             };

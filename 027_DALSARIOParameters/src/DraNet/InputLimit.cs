@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using DALSARIO.Parameters.Sewer;
 using DALSARIO.Utilities;
 using System;
 using System.Drawing;

@@ -5,7 +5,6 @@ using System.IO;
 using System.Windows.Forms;
 
 using DALSARIO;
-using DALSARIO.Drawing;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Interface;
 using System.Windows.Forms.Design;

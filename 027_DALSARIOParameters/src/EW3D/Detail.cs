@@ -8,9 +8,6 @@ using System.Drawing.Design;
 using System.IO;
 
 using System.Windows.Forms;
-using DALSARIO.Drawing.Solid;
-using DALSARIO.Drawing.Solid.Layers;
-using DALSARIO.Drawing.Solid.FillPattern;
 
 namespace DALSARIO.Parameters.EW3D
 {

@@ -6,8 +6,8 @@ using DALSARIO.Parameters.Converter;
 using DALSARIO.Parameters.Detailing;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Interface;
-using static DALSARIO.Parameters.LoopWin.TextEnum;
-using static DALSARIO.Parameters.LoopWin.LineEnum;
+using static DALSARIO.Parameters.TextEnum;
+using static DALSARIO.Parameters.LineEnum;
 
 namespace DALSARIO.Parameters.LoopWin
 {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.IO;
-using DALSARIO.MathHelper;
 using DALSARIO.Parameters.Converter;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Interface;

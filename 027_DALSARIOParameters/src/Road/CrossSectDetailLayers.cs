@@ -113,7 +113,7 @@ namespace DALSARIO.Parameters.Road
             DecimalPoint = 3;
             KerbOn = true;
             KerbType = KerbType.TypeA;
-            DrainType = DrainType.HalfRound;
+            DrainType = Drain.DrainType.HalfRound;
             TypeOfCrossSection = CrossSectionType.Input;
         }
 
@@ -214,7 +214,7 @@ namespace DALSARIO.Parameters.Road
         [Category("Drainage & Kerb")]
         [Description("The selected drain type in cross section.")]
         [PropertyOrderAttribute(1)]
-        public DrainType DrainType { get; set; }
+        public Drain.DrainType DrainType { get; set; }
 
         [DisplayName("Kerb Types")]
         [Category("Drainage & Kerb")]
@@ -454,7 +454,7 @@ namespace DALSARIO.Parameters.Road
             Deserialize6(reader);
             // The int is cast without a range check, so an unknown stored value is kept as an
             // undefined enum value.
-            DrainType = (DrainType)reader.ReadInt32();
+            DrainType = (Drain.DrainType)reader.ReadInt32();
             KerbOn = reader.ReadBoolean();
             KerbType = (KerbType)reader.ReadInt32();
         }

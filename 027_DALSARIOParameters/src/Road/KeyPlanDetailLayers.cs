@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
-using DALSARIO.MathLib.Facades;
 using DALSARIO.Parameters.Converter;
 using DALSARIO.Parameters.Detailing;
 using DALSARIO.Utilities;

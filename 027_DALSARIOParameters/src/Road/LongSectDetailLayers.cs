@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
-using DALSARIO.MathLib.Facades;
 using DALSARIO.Parameters.Converter;
 using DALSARIO.Parameters.Detailing;
-using DALSARIO.ProjectItem;
 using DALSARIO.Utilities;
 
 namespace DALSARIO.Parameters.Road

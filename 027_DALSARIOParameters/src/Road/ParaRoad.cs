@@ -1,6 +1,5 @@
 namespace DALSARIO.Parameters.Road
 {
-    using DALSARIO.MathHelper.Curves.HorizontalAlignment;
     using DALSARIO.Parameters.EW3D;
     using DALSARIO.Utilities;
     using DALSARIO.Utilities.Interface;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.IO;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Interface;
-using DALSARIO.Utilities.Verify;
 
 namespace DALSARIO.Parameters.SewNet
 {

@@ -24,7 +24,7 @@ namespace Parameter.PondCAD
         ParaRWHDetailList PondCADRWHDetailList { get; }
         ParaOSDDetailing PondCADOSDDetailing { get; }
         ParaPond PondCADPond { get; }
-        ParaReport Report { get; }
+        DALSARIO.Parameters.ParaReport Report { get; }
         ColorLayers PondCADColorLayers { get; }
 
         ParaData PondCADData { get; }
