@@ -1,4 +1,3 @@
-using DALSARIO.MathHelper;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -8,14 +7,12 @@ using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Geometry;
-using VectorDraw.Professional.vdTables.vdTableControl;
 using VectorDraw.Actions;
 using System.Xml.Serialization;
 using System.IO;
 using System.Reflection;
 using VectorDraw.Serialize;
 using System.ComponentModel;
-using VectorDraw.Professional.vdTables;
 using vdControls;
 using VectorDraw.Professional.Constants;
 
@@ -123,7 +120,7 @@ namespace DALSARIO.VectorDrawUtilities
                 oedt[i].Layer = layer;
                 // Setting the pen colour to by-layer makes every figure take the layer's colour.
                 // This gives the uniform "frozen" colour after the explode.
-                oedt[i].PenColor = new vdColor(vdColor.ColorType.vdByLayer);
+                oedt[i].PenColor = new vdColor(vdColor.ColorType.ByLayer);
             }
         }
 
@@ -773,7 +770,7 @@ namespace DALSARIO.VectorDrawUtilities
                 return;
             }
             //find the closest color
-            if ((int)col.ColorFlag == (int)vdColor.ColorType.vdByColor + (int)vdColor.ColorType.vdByLayerOff)
+            if ((int)col.ColorFlag == (int)vdColor.ColorType.ByColor + (int)vdColor.ColorType.ByLayerOff)
             {
                 var sysColor = col.AsSystemColor();
                 // The loop walks the palette in index order and stops at the first exact RGB

@@ -2,12 +2,10 @@ using System.Collections.Generic;
 
 using VectorDraw.Professional;
 using VectorDraw.Professional.vdFigures;
-using VectorDraw.Professional.ActionUtilities;
 using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
 using VectorDraw.Professional.Constants;
-using VectorDraw.Professional.vdEvents;
 
 using VectorDraw.Geometry;
 
@@ -290,7 +288,7 @@ namespace DALSARIO.VectorDrawUtilities
 		/// The caller owns the returned figure. Vertices are placed at z = 0, and no pen colour is
 		/// set.
 		/// </summary>
-		public static vdPolyline CreatePolyline(vdDocument activeDoc, IEnumerable<PointD> lsPts, vdLayer lyr, VdConstSplineFlag spline = VdConstSplineFlag.dvSplineNone)
+		public static vdPolyline CreatePolyline(vdDocument activeDoc, IEnumerable<PointD> lsPts, vdLayer lyr, VdConstSplineFlag spline = VdConstSplineFlag.SFlagNONE)
 		{
 			vdPolyline vdPolyline = new vdPolyline();
 			vdPolyline.SetUnRegisterDocument(activeDoc);
@@ -307,7 +305,7 @@ namespace DALSARIO.VectorDrawUtilities
 			return vdPolyline;
 		}
 
-		public static vdPolyline AddPolyline(vdDocument activeDoc, vdBlock blk, IEnumerable<PointD> lsPts, vdLayer lyr, VdConstSplineFlag spline = VdConstSplineFlag.dvSplineNone)
+		public static vdPolyline AddPolyline(vdDocument activeDoc, vdBlock blk, IEnumerable<PointD> lsPts, vdLayer lyr, VdConstSplineFlag spline = VdConstSplineFlag.SFlagNONE)
 		{
 			vdPolyline vdPolyline = new vdPolyline();
 			vdPolyline.SetUnRegisterDocument(activeDoc);
@@ -335,7 +333,7 @@ namespace DALSARIO.VectorDrawUtilities
 		/// <summary>
 		/// Keeps the Z value of each point, where the PointD overloads use z = 0.
 		/// </summary>
-		public static vdPolyline AddPolyline(vdDocument activeDoc, vdBlock blk, IEnumerable<Point3D> lsPts, vdLayer lyr, VdConstSplineFlag spline = VdConstSplineFlag.dvSplineNone)
+		public static vdPolyline AddPolyline(vdDocument activeDoc, vdBlock blk, IEnumerable<Point3D> lsPts, vdLayer lyr, VdConstSplineFlag spline = VdConstSplineFlag.SFlagNONE)
 		{
 			vdPolyline vdPolyline = new vdPolyline();
 			vdPolyline.SetUnRegisterDocument(activeDoc);
@@ -360,7 +358,7 @@ namespace DALSARIO.VectorDrawUtilities
 			return vdPolyline;
 		}
 
-		public static vdPolyline AddPolyline(vdDocument activeDoc, vdBlock blk, Vertexes lsPts, vdLayer lyr, VdConstSplineFlag spline = VdConstSplineFlag.dvSplineNone)
+		public static vdPolyline AddPolyline(vdDocument activeDoc, vdBlock blk, Vertexes lsPts, vdLayer lyr, VdConstSplineFlag spline = VdConstSplineFlag.SFlagNONE)
 		{
 			vdPolyline vdPolyline = new vdPolyline();
 			vdPolyline.SetUnRegisterDocument(activeDoc);
@@ -494,7 +492,7 @@ namespace DALSARIO.VectorDrawUtilities
 				vdDimension.Layer = lyr;
 			}
 			vdDimension.PenColor = new vdColor(vdColor.ColorType.vdDXFRed);
-			vdDimension.dimType = VdConstDimType.Linear;
+			vdDimension.dimType = VdConstDimType.dimRotated;
 			if (blk != null)
 			{
 				blk.Entities.AddItem(vdDimension);
@@ -526,7 +524,7 @@ namespace DALSARIO.VectorDrawUtilities
 				vdDimension.Layer = lyr;
 			}
 			vdDimension.PenColor = new vdColor(vdColor.ColorType.vdDXFRed);
-			vdDimension.dimType = VdConstDimType.Linear;
+			vdDimension.dimType = VdConstDimType.dimRotated;
 			if (blk != null)
 			{
 				blk.Entities.AddItem(vdDimension);
@@ -550,13 +548,13 @@ namespace DALSARIO.VectorDrawUtilities
 			vdLeader.VertexList.Add(new gPoint(x1, y1));
 			vdLeader.VertexList.Add(new gPoint(x2, y2));
 			vdLeader.ArrowSize = arrowScale;
-			vdLeader.TextIsAbove = VdConstDimTextVerJust.vdDimTextJustifyAbove;
+			vdLeader.TextIsAbove = VdConstDimTextVerJust.tVJust_Above;
 			vdLeader.LeaderMText = new vdMText();
 			vdLeader.LeaderMText.SetUnRegisterDocument(activeDoc);
 			vdLeader.LeaderMText.setDocumentDefaults();
 			vdLeader.LeaderMText.InsertionPoint = new gPoint(xTextoffset, yTextoffset);
 			vdLeader.LeaderMText.TextString = txt;
-			vdLeader.LeaderMText.VerJustify = VdConstVerJust.VdTextVerAlignMiddle;
+			vdLeader.LeaderMText.VerJustify = VdConstVerJust.VdTextVerCen;
 			if (lyr != null)
 			{
 				vdLeader.Layer = lyr;
@@ -609,7 +607,7 @@ namespace DALSARIO.VectorDrawUtilities
 			vdMText.setDocumentDefaults();
 			vdMText.InsertionPoint = new gPoint(xTextoffset, yTextoffset);
 			vdMText.TextString = txt;
-			vdMText.VerJustify = VdConstVerJust.VdTextVerAlignMiddle;
+			vdMText.VerJustify = VdConstVerJust.VdTextVerCen;
 			if (lyr != null)
 			{
 				vdLine.Layer = lyr;

@@ -17,7 +17,6 @@ using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
 using VectorDraw.Serialize;
 
-using static DALSARIO.VectorDrawUtilities.VDConstant;
 
 namespace DALSARIO.VectorDrawUtilities;
 public static class VDrawExtension

@@ -1,5 +1,4 @@
 using DALSARIO.Geometry;
-using DALSARIO.VectorDrawUtilities.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 using VectorDraw.Professional.vdObjects;

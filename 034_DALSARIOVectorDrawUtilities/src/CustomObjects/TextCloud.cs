@@ -730,7 +730,7 @@ namespace DALSARIO.VectorDrawUtilities.CustomObjects
             {
                 // Points are included only when they are shown, so hidden points do not turn into
                 // separate entities.
-                foreach (object aentity in base.Explode())
+                foreach (vdFigure aentity in base.Explode())
                     ret.AddItem(aentity);
             }
             if (this.ShowText)

@@ -116,7 +116,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
 
                 var header = headers[x];
                 header.InsertionPoint = new gPoint(x0 + x1 + paddingLeft, y0 + paddingTop - headerHeight);
-                header.VerJustify = VdConstVerJust.vdAlignBaseLine;
+                header.VerJustify = VdConstVerJust.VdTextVerBaseLine;
                 figures.Add(header);
 
                 // Skips the header band: the first data row sits one row height below the top.
@@ -131,12 +131,12 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                     if (figure is vdText t)
                     {
                         t.InsertionPoint = new gPoint(x0 + x1 + paddingLeft, y0 + y1 + paddingTop);
-                        t.VerJustify = VdConstVerJust.vdAlignBaseLine;
+                        t.VerJustify = VdConstVerJust.VdTextVerBaseLine;
                     }
                     else if (figure is vdMText mt)
                     {
                         mt.InsertionPoint = new gPoint(x0 + x1 + paddingLeft, y0 + y1 + paddingTop);
-                        mt.VerJustify = VdConstVerJust.vdAlignBaseLine;
+                        mt.VerJustify = VdConstVerJust.VdTextVerBaseLine;
                     }
                     else
                     {

@@ -506,7 +506,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                 // This overload also appends the first point again at the end, so three input
                 // points become four vertices.
                 l.VertexList.Add(GeometryConvert.ToGPoint(ptlist.First()));
-                l.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlineClose;
+                l.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlFlagCLOSE;
                 Me.Entities.AddItem(l);
                 return new VPolyline(l);
             }
@@ -528,7 +528,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                 {
                     l.VertexList.Add(GeometryConvert.ToGPoint(p));
                 }
-                l.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlineClose;
+                l.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlFlagCLOSE;
                 Me.Entities.AddItem(l);
                 return new VPolyline(l);
             }
@@ -549,7 +549,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                 {
                     l.VertexList.Add(GeometryConvert.ToGPoint(p));
                 }
-                l.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlineClose;
+                l.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlFlagCLOSE;
                 Me.Entities.AddItem(l);
                 return new VPolyline(l);
             }
@@ -570,7 +570,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                 {
                     l.VertexList.Add(GeometryConvert.ToGPoint(p));
                 }
-                l.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlineClose;
+                l.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlFlagCLOSE;
                 Me.Entities.AddItem(l);
                 return new VPolyline(l);
             }
@@ -592,7 +592,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                 {
                     l.VertexList.Add(GeometryConvert.ToGPoint(p));
                 }
-                l.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlineClose;
+                l.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlFlagCLOSE;
                 Me.Entities.AddItem(l);
                 return new VPolyline(l);
             }
@@ -614,7 +614,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                 {
                     l.VertexList.Add(GeometryConvert.ToGPoint(p));
                 }
-                l.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlineClose;
+                l.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlFlagCLOSE;
                 Me.Entities.AddItem(l);
                 return new VPolyline(l);
             }
@@ -1089,7 +1089,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
             cv.Operation = VectorDraw.Geometry.GpcWrapper.ClippingOperation.Union;
             var a = new VPolyline(new vdPolyline());
             a.AppendVertices(poly.Exterior.PointList);
-            cv.AddItem(a);
+            cv.AddItem(a.Me);
             var p = AddPolyhatch();
             p.PolyCurves.AddItem(cv);
             foreach (var ip in poly.Interiors)
@@ -1098,7 +1098,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                 cv.Operation = VectorDraw.Geometry.GpcWrapper.ClippingOperation.Intersection;
                 var a2 = new VPolyline(new vdPolyline());
                 a2.AppendVertices(ip.PointList);
-                cv.AddItem(a2);
+                cv.AddItem(a2.Me);
                 p.PolyCurves.AddItem(cv);
             }
             return p;

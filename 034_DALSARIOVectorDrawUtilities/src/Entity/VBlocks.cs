@@ -209,7 +209,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         }
         public void InsertAt(int index, VBlock item)
         {
-            bs.InsertAt(index, item);
+            bs.InsertAt(index, item.Me);
         }
         public bool IsDefault(VBlock item)
         {
@@ -226,7 +226,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         IEnumerator IEnumerable.GetEnumerator()
         {
             // Enumeration yields the raw engine objects, not VBlock wrappers.
-            foreach (vdFigure f in bs)
+            foreach (vdBlock f in bs)
             {
                 yield return f;
             }

@@ -44,7 +44,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
             set
             {
                 // Throws NullReferenceException when HatchProperties is null.
-                Me.HatchProperties.FillMode =(vdHatch.FillModeConstant) value;
+                Me.HatchProperties.FillMode =(VectorDraw.Professional.Constants.VdConstFill) value;
             }
         }
         public int FillColorIndex

@@ -5,12 +5,12 @@ using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
 using VectorDraw.Serialize;
-using Convertor = DALSARIO.VectorDrawUtilities.Convertor.GeometryConvert;
 
 
 
 namespace DALSARIO.VectorDrawUtilities.Entity
 {
+    using Convertor = DALSARIO.VectorDrawUtilities.Convertor.GeometryConvert;
     /// <summary>
     /// Base wrapper for curves. Points cross the boundary through GeometryConvert; the engine
     /// results are returned unconverted.

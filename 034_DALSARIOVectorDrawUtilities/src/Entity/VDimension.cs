@@ -402,8 +402,8 @@ namespace DALSARIO.VectorDrawUtilities.Entity
 
         public LineWeightConstant LineWeight
         {
-            get { return this.Me.LineWeight; }
-            set { this.Me.LineWeight = value; }
+            get { return (LineWeightConstant)this.Me.LineWeight; }
+            set { this.Me.LineWeight = (VdConstLineWeight)value; }
         }
         public string Tooltip
         {
@@ -474,7 +474,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                     ((VectorDraw.Professional.vdPrimaries.vdFigure)this.Me).HighLight = true;
                     ((VectorDraw.Professional.vdPrimaries.vdFigure)this.Me).visibility = VectorDraw.Professional.vdPrimaries.vdFigure.VisibilityEnum.Visible;
                 }
-                else if (value == HighlightConstant.None)
+                else if (value == HighlightConstant.ShowNormal)
                 {
                     this.Me.HighLight = false;
                     this.Me.visibility = VectorDraw.Professional.vdPrimaries.vdFigure.VisibilityEnum.Visible;

@@ -1,6 +1,5 @@
 using DALSARIO.Geometry;
 using DALSARIO.VectorDrawUtilities.Convertor;
-using DALSARIO.VectorDrawUtilities.Factory;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using DALSARIO.VectorDrawUtilities.Interface;
 using System;
 using System.Drawing;
 using VectorDraw.Geometry;
-using VectorDraw.Professional.ActionUtilities;
 using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
@@ -193,11 +192,11 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         {
             get
             {
-                return Me.LineWeight;
+                return (LineWeightConstant)Me.LineWeight;
             }
             set
             {
-                Me.LineWeight = value;
+                Me.LineWeight = (VectorDraw.Professional.Constants.VdConstLineWeight)value;
             }
         }
 
@@ -274,7 +273,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                     Me.HighLight = true;
                     Me.visibility = vdFigure.VisibilityEnum.Visible;
                 }
-                else if (value == HighlightConstant.Normal)
+                else if (value == HighlightConstant.ShowNormal)
                 {
                     Me.HighLight = false;
                     Me.visibility = vdFigure.VisibilityEnum.Visible;

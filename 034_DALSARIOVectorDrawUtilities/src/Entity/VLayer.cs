@@ -17,7 +17,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         public bool Frozen { get => Me.Frozen; set => Me.Frozen = value; }
         public bool On { get => Me.On; set => Me.On = value; }
         public bool Lock { get => Me.Lock; set => Me.Lock = value; }
-        public Constants.LineWeightConstant LineWeight { get => Me.LineWeight; set => Me.LineWeight = value; }
+        public Constants.LineWeightConstant LineWeight { get => (Constants.LineWeightConstant)Me.LineWeight; set => Me.LineWeight = (VectorDraw.Professional.Constants.VdConstLineWeight)value; }
         /// <summary>
         /// Reads and writes the layer's existing vdColor in place.
         /// </summary>

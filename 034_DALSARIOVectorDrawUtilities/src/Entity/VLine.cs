@@ -1,5 +1,4 @@
 using DALSARIO.Geometry;
-using VectorDraw.Professional.ActionUtilities;
 using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;

@@ -61,15 +61,15 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         // vertical alignment
         public DALSARIO.VectorDrawUtilities.Constants.TextVerticalJustificationFlag VerticalJustify
         {
-            get { return Me.VerJustify; }
-            set { Me.VerJustify = value; }
+            get { return (DALSARIO.VectorDrawUtilities.Constants.TextVerticalJustificationFlag)Me.VerJustify; }
+            set { Me.VerJustify = (VectorDraw.Professional.Constants.VdConstVerJust)value; }
         }
 
         // horizontal alignment
         public DALSARIO.VectorDrawUtilities.Constants.TextHorizontalJustificationFlag HorizontalJustify
         {
-            get { return Me.HorJustify; }
-            set { Me.HorJustify = value; }
+            get { return (DALSARIO.VectorDrawUtilities.Constants.TextHorizontalJustificationFlag)Me.HorJustify; }
+            set { Me.HorJustify = (VectorDraw.Professional.Constants.VdConstHorJust)value; }
         }
 
         // the box bond of text

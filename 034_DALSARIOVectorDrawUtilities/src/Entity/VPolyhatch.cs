@@ -168,8 +168,8 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         {
             // The getter returns None when there are no hatch properties, but the setter and the
             // other hatch properties here read HatchProperties without a null check.
-            get { return Me.HatchProperties is null ? VectorDrawUtilities.Constants.FillModeConstant.None : Me.HatchProperties.FillMode; }
-            set { Me.HatchProperties.FillMode = value; }
+            get { return Me.HatchProperties is null ? VectorDrawUtilities.Constants.FillModeConstant.None : (VectorDrawUtilities.Constants.FillModeConstant)Me.HatchProperties.FillMode; }
+            set { Me.HatchProperties.FillMode = (VectorDraw.Professional.Constants.VdConstFill)value; }
         }
 
         /// <summary>

@@ -83,7 +83,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         /// <summary>
         /// Gets or sets the filling mode of the polyline or curve
         /// </summary>
-        public FillModeConstant FillMode { get { return (Me.HatchProperties == null) ? FillModeConstant.None : Me.HatchProperties.FillMode; } set { if (Me.HatchProperties != null) Me.HatchProperties.FillMode = value; } }
+        public FillModeConstant FillMode { get { return (Me.HatchProperties == null) ? FillModeConstant.None : (FillModeConstant)Me.HatchProperties.FillMode; } set { if (Me.HatchProperties != null) Me.HatchProperties.FillMode = (VectorDraw.Professional.Constants.VdConstFill)value; } }
 
         /// <summary>
         /// Storage of hatch color
@@ -135,9 +135,9 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         /// The flag is converted through int and short before the enum cast; flag values above the
         /// short range would be cut off.
         /// </summary>
-        public PolylineFlagType Flag { get { return (PolylineFlagType)(short)(int)Me.Flag; } set { Me.Flag = value; } }
+        public PolylineFlagType Flag { get { return (PolylineFlagType)(short)(int)Me.Flag; } set { Me.Flag = (VectorDraw.Professional.Constants.VdConstPlineFlag)value; } }
 
-        public PolylineSplineType Spline { get { return Me.SPlineFlag; } set { Me.SPlineFlag = value; } }
+        public PolylineSplineType Spline { get { return (PolylineSplineType)Me.SPlineFlag; } set { Me.SPlineFlag = (VectorDraw.Professional.Constants.VdConstSplineFlag)value; } }
 
         /// <summary>
         /// Reading gives a converted copy, so editing the list does nothing until it is assigned

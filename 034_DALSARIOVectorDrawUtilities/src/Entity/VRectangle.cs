@@ -43,7 +43,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         internal vdColor BackColor { get { return (Me.HatchProperties == null) ? new vdColor(System.Drawing.Color.White) : Me.HatchProperties.FillBkColor; } }
         public System.Drawing.Color BackSystemColor { get { return BackColor.SystemColor; } set { BackColor.FromSystemColor(value); } }
         public System.Drawing.Color FillSystemColor { get { return FillColor.SystemColor; } set { FillColor.FromSystemColor(value); } }
-        public FillModeConstant FillMode { get { return Me.HatchProperties.FillMode; } set { Me.HatchProperties.FillMode = value; } }
+        public FillModeConstant FillMode { get { return (FillModeConstant)Me.HatchProperties.FillMode; } set { Me.HatchProperties.FillMode = (VectorDraw.Professional.Constants.VdConstFill)value; } }
 
         public virtual double Rotation { get { return Me.Rotation; } set { Me.Rotation = value; } }
         public virtual double Height { get { return Me.Height; } set { Me.Height = value; } }

@@ -275,7 +275,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
 			set
 			{
 				// Goes through sbyte, so the enum values must fit in the range -128 to 127.
-				Me.VerJustify = (vdText.TextVerticalJustificationFlag)(sbyte)value;
+				Me.VerJustify = (VectorDraw.Professional.Constants.VdConstVerJust)(sbyte)value;
 			}
 		}
 
@@ -287,7 +287,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
 			}
 			set
 			{
-				Me.HorJustify = (vdText.TextHorizontalJustificationFlag)(sbyte)value;
+				Me.HorJustify = (VectorDraw.Professional.Constants.VdConstHorJust)(sbyte)value;
 			}
 		}
 

@@ -2,7 +2,6 @@ using DALSARIO.VectorDrawUtilities.Constants;
 using System;
 using System.Drawing;
 using VectorDraw.Geometry;
-using VectorDraw.Professional.ActionUtilities;
 using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;

@@ -1,6 +1,5 @@
 using DALSARIO.Geometry;
 using VectorDraw.Geometry;
-using VectorDraw.Professional.ActionCollection;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
@@ -50,7 +49,7 @@ namespace DALSARIO.VectorDrawUtilities.Extension
             // Without the area-fill flag the closed outline would draw unfilled.
             tmp.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlAREAFILL;
             // Red
-            tmp.PenColor = new vdColor(vdColor.ColorType.vdColorRED);
+            tmp.PenColor = new vdColor(vdColor.ColorType.vdDXFRed);
             if (tmpLayer != null)
             {
                 tmp.Layer = tmpLayer;
@@ -82,7 +81,7 @@ namespace DALSARIO.VectorDrawUtilities.Extension
             // line 1.
             tmp.StartPoint = new gPoint(x, y);
             tmp.EndPoint = new gPoint(x, y+53);
-            tmp.PenColor = new vdColor(vdColor.ColorType.vdColorRED);
+            tmp.PenColor = new vdColor(vdColor.ColorType.vdDXFRed);
             if (grassLayer != null)
             {
                 tmp.Layer = grassLayer;
@@ -103,7 +102,7 @@ namespace DALSARIO.VectorDrawUtilities.Extension
             tmp.setDocumentDefaults();
             tmp.StartPoint = new gPoint(x, y); ;
             tmp.EndPoint = new gPoint(x - 51.5, y+75.5);
-            tmp.PenColor = new vdColor(vdColor.ColorType.vdColorRED);
+            tmp.PenColor = new vdColor(vdColor.ColorType.vdDXFRed);
             if (grassLayer != null)
             {
                 tmp.Layer = grassLayer;
@@ -125,7 +124,7 @@ namespace DALSARIO.VectorDrawUtilities.Extension
             tmp.StartPoint = new gPoint(x, y); ;
             tmp.EndPoint = new gPoint(x + 51.5, y + 75.5);
             // Red
-            tmp.PenColor = new vdColor(vdColor.ColorType.vdColorRED);
+            tmp.PenColor = new vdColor(vdColor.ColorType.vdDXFRed);
             if (grassLayer != null)
             {
                 tmp.Layer = grassLayer;
@@ -221,14 +220,14 @@ namespace DALSARIO.VectorDrawUtilities.Extension
             {
                 var txt = DrawHelper.AddText(activeDoc, null, perp.X * scale, perp.Y * scale, mark, lyr, tstyle, 
                     tstyle.Height * scale,
-                    VectorDraw.Professional.Constants.VdConstHorJust.vdTextHorLeft, VectorDraw.Professional.Constants.VdConstVerJust.vdTextVerTop);
+                    VectorDraw.Professional.Constants.VdConstHorJust.VdTextHorLeft, VectorDraw.Professional.Constants.VdConstVerJust.VdTextVerTop);
                 txt.AlignToView = false;
                 txt.Rotation = horizonLine.AngleR(tickline);
             }
             else
             {
                 var txt = DrawHelper.AddText(activeDoc, null, perp.X * scale, perp.Y * scale, mark, lyr, tstyle,
-                    VectorDraw.Professional.Constants.VdConstHorJust.vdTextHorLeft, VectorDraw.Professional.Constants.VdConstVerJust.vdTextVerTop);
+                    VectorDraw.Professional.Constants.VdConstHorJust.VdTextHorLeft, VectorDraw.Professional.Constants.VdConstVerJust.VdTextVerTop);
                 
                 txt.AlignToView = false;
                 txt.Rotation = horizonLine.AngleR(tickline);

@@ -17,7 +17,7 @@ namespace DALSARIO.VectorDrawUtilities.Extension
             vdDocument doc, string blockName, bool visible)
         {
             var blk = doc.Blocks.FindName(blockName);
-            var visibilityOpt = visible ? vdFigure.VisibilityEnum.VISIBLE : vdFigure.VisibilityEnum.INVISIBLE;
+            var visibilityOpt = visible ? vdFigure.VisibilityEnum.Visible : vdFigure.VisibilityEnum.Invisible;
             for (int i = 0; i < doc.ActiveLayOut.Entities.Count; ++i)
             {
                 var obj = doc.ActiveLayOut.Entities[i];

@@ -4,9 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Render;
-using Dx.Model.Core;
-using DALSARIO.VectorDrawExtension;
-using static DALSARIO.VectorDrawUtilities.InputTools.CursorHelper;
 
 namespace DALSARIO.VectorDrawUtilities.InputTools
 {

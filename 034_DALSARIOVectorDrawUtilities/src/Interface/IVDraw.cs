@@ -5,7 +5,6 @@ using DALSARIO.Geometry;
 using VectorDraw.Geometry;
 using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdObjects;
-using vdFramedControl;
 
 namespace DALSARIO.VectorDrawUtilities.Interface
 {

@@ -472,7 +472,7 @@ namespace DALSARIO.VectorDrawUtilities.Render
                 poly.VertexList.Add(new gPoint(ptlist[i].X, ptlist[i].Y, 0));
             }
             // A closed flag lets the fill include the edge from the last vertex back to the first.
-            poly.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlineClosed;
+            poly.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlFlagCLOSE;
 
             // A new solid hatch replaces whatever hatch the document defaults set.
             poly.HatchProperties = new vdHatchProperties(VectorDraw.Professional.Constants.VdConstFill.VdFillModeSolid);
@@ -556,8 +556,8 @@ namespace DALSARIO.VectorDrawUtilities.Render
             t.setDocumentDefaults();
             // The style is set before the height and justification.
             t.Style = style.Me;
-            t.VerJustify = verjust;
-            t.HorJustify = horjust;
+            t.VerJustify = (VectorDraw.Professional.Constants.VdConstVerJust)verjust;
+            t.HorJustify = (VectorDraw.Professional.Constants.VdConstHorJust)horjust;
             t.PenColor.FromRGB(color.R, color.G, color.B);
             t.TextString = txt;
             t.InsertionPoint = Convertor.GeometryConvert.ToGPoint(new Geometry.Point3D(x, y, z));
@@ -621,7 +621,7 @@ namespace DALSARIO.VectorDrawUtilities.Render
                 polyline.VertexList.Add(new gPoint(ptlist[i].X, ptlist[i].Y, 0));
             }
             // Closed, so the last vertex joins back to the first without the caller repeating it.
-            polyline.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlineClosed;
+            polyline.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlFlagCLOSE;
             polyline.PenColor.FromRGB(c.R, c.G, c.B);
             polyline.PenWidth = penwidth;
             polyline.LineTypeScale = lineTypeVariable * vd.PixelSize;
@@ -711,7 +711,7 @@ namespace DALSARIO.VectorDrawUtilities.Render
                 polyline.VertexList.Add(new gPoint(ptlist[i].X, ptlist[i].Y, 0));
             }
             // The open flag leaves the last vertex unconnected to the first.
-            polyline.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlineOpen;
+            polyline.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlFlagOPEN;
             polyline.PenColor.FromRGB(activeColor.R, activeColor.G, activeColor.B);
             polyline.PenWidth = activePenWidth;
             polyline.LineTypeScale = lineTypeVariable * vd.PixelSize;
