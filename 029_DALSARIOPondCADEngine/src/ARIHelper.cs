@@ -1,12 +1,8 @@
-using DALSARIO.Utilities.Classes;
 using System.Linq;
 
 namespace DALSARIO.PondCAD.Engine
 {
     using Utilities.Utils;
-    using Utilities.Text;
-    using Utilities.Classes;
-    using Engine.MasterProgram.Model;
     using Engine.IDF;
 
     public static class ARIHelper

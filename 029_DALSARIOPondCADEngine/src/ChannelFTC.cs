@@ -1,6 +1,5 @@
 using System;
-using DALSARIO.MathHelper;
-using DALSARIO.Utilities.Utils.DataUtils;
+using DALSARIO.PondCAD.Engine.IDF;
 
 namespace DALSARIO.PondCAD.Engine
 {

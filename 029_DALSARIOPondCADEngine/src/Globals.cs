@@ -1,9 +1,6 @@
-using DALSARIO.MathHelper;
 
 namespace DALSARIO.PondCAD.Engine
 {
-    using DALSARIO.Utilities.Text;
-    using DALSARIO.Utilities.Classes;
     using DALSARIO.Utilities.Utils;
 
     public static class Globals

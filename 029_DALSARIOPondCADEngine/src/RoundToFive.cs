@@ -1,5 +1,4 @@
 using System;
-using DALSARIO.Utilities.Text;
 
 namespace DALSARIO.PondCAD.Engine
 {

@@ -1,4 +1,4 @@
-namespace DALSARIO.PondCAD.Engine
+namespace DALSARIO.PondCAD.Engine.OSD_Simplified
 {
     public enum Terrain
     {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using DALSARIO.PondCAD.Engine.Const;
 using DALSARIO.PondCAD.Engine.Converter;
 using DALSARIO.Geometry;
 using DALSARIO.Utilities.Interface;

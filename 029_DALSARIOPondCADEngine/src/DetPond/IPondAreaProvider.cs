@@ -1,7 +1,6 @@
 namespace DALSARIO.PondCAD.Engine.DetPond
 {
 	using DALSARIO.Utilities.Interface;
-	using DALSARIO.Utilities.Report;
 	#region Schemas
 	/// <summary>
 	/// Area and its length and width are queried by level, so one pond shape is read at any stage

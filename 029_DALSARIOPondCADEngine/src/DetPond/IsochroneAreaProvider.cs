@@ -1,4 +1,3 @@
-using DALSARIO.PondCAD.Engine.Const;
 using DALSARIO.Utilities.Interface;
 using System;
 using System.Collections.Generic;

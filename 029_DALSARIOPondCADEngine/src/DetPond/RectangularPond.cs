@@ -1,5 +1,4 @@
 using System.IO;
-using DALSARIO.PondCAD.Engine.Const;
 using DALSARIO.PondCAD.Engine.Misc;
 using DALSARIO.Utilities.Interface;
 namespace DALSARIO.PondCAD.Engine.DetPond

@@ -1,4 +1,3 @@
-using DALSARIO.PondCAD.Engine.Const;
 
 namespace DALSARIO.PondCAD.Engine.DetPond
 {

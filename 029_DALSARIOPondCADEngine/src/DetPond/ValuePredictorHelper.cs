@@ -1,4 +1,3 @@
-using DALSARIO.PondCAD.Engine.Const;
 using DALSARIO.PondCAD.Engine.Converter;
 using DALSARIO.Geometry;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
-using DALSARIO.Options.Interface;
 using DALSARIO.PondCAD.Engine.DetPond_MSMA2.DischargeComputation;
-using DALSARIO.PondCAD.Engine.DetPond_MSMA2.Services;
 using DALSARIO.Utilities.Extension;
 using DALSARIO.Utilities.Interface;
 using System;

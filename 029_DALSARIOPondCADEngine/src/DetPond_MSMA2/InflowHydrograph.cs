@@ -1,9 +1,10 @@
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.PondCAD;
 using DALSARIO.PondCAD.Engine.Converter;
-using DALSARIO.PondCAD.Engine.DetPond_MSMA2.Delegate;
 using DALSARIO.PondCAD.Engine.IDF;
 using DALSARIO.PondCAD.Engine.IDF_MSMA2;
+using IDFOutput = DALSARIO.PondCAD.Engine.IDF_MSMA2.IDFOutput;
+using IDFCalculator = DALSARIO.PondCAD.Engine.IDF_MSMA2.IDFCalculator;
 using DALSARIO.Utilities.Interface;
 using System;
 using System.Collections.Generic;
@@ -675,7 +676,7 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
             bool includeCCF)
         {
             // CCF applies only when both the parameter set and this hydrograph ask for it.
-            CCFEnum includeCCFEnum = paraIDF.IncludeCCF == CCFEnum.INCLUDE && includeCCF ? CCFEnum.INCLUDE : CCFEnum.EXCLUDE;
+            CCFEnum includeCCFEnum = paraIDF.IncludeCCF == CCFEnum.Include && includeCCF ? CCFEnum.Include : CCFEnum.NotInclude;
             var calc = new IDFCalculator(paraIDF.IncludeArealReductor, includeCCFEnum)
             {
                 StormDurationMinutes = duration,
@@ -704,7 +705,7 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
             erRes = new Dictionary<double, List<EffectiveRainfallResult>>();
             idfOut = new Dictionary<double, IIDFOutput>();
 
-            CCFEnum includeCCFEnum = paraIDF.IncludeCCF == CCFEnum.INCLUDE && includeCCF ? CCFEnum.INCLUDE : CCFEnum.EXCLUDE;
+            CCFEnum includeCCFEnum = paraIDF.IncludeCCF == CCFEnum.Include && includeCCF ? CCFEnum.Include : CCFEnum.NotInclude;
             var rainfallCalc = new IDFCalculator(_paraIDF.IncludeArealReductor, includeCCFEnum);
             rainfallCalc.CatchmentArea = CatchmentAreaKm2;
             rainfallCalc.ARI = ARI;

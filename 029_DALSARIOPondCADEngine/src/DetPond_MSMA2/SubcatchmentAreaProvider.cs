@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using DALSARIO.Utilities.Interface;
-using DALSARIO.Utilities.Interfaces;
 
 namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
 {

@@ -32,7 +32,7 @@ namespace DALSARIO.PondCAD.Engine.IDF
            set
            {
                // The setter rounds the value, so reading it back may not give what was set.
-               _stormDuration = DALSARIO.MathHelper.Additional.RoundToFive.Round(value, 5d, 1000d);
+               _stormDuration = RoundToFive.Round(value, 5d, 1000d);
            }
            
        }

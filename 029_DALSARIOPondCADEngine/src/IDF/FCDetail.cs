@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.ComponentModel;
-using DALSARIO.Utilities.Parser;
-using DALSARIO.Utilities.Utils.DataUtils;
 
 namespace DALSARIO.PondCAD.Engine.IDF
 {

@@ -1,6 +1,5 @@
 namespace DALSARIO.PondCAD.Engine.IDF
 {
-	using DALSARIO.Utilities.Report;
 	#region Schemas
 	/// <summary>
 	/// Undetermined is the zero value, so an unset side defaults to it rather than to a coast.

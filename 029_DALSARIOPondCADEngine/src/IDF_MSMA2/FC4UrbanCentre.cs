@@ -110,7 +110,7 @@ namespace DALSARIO.PondCAD.Engine.IDF_MSMA2
 			}
 			catch (Exception e)
 			{
-				new Utilities.Logs.ErrorLogger("Fail to load XML resource. Reason: " + e.ToString(), lightMode: true);
+				new Utilities.Logs.ErrorLogger("Fail to load XML resource. Reason: " + e.ToString(), shouldPrint: true);
 				return false;
 			}
 			return true;
@@ -135,8 +135,8 @@ namespace DALSARIO.PondCAD.Engine.IDF_MSMA2
 					State = item.Attribute("State").Value,
 					Location = item.Attribute("Location").Value,
 					Side = toLocationSide(item.Attribute("Side").Value),
-					latValue2 = new FCDetail.LatitudeItem(Convert.ToDouble(item.Element("latitude").Element("deg").Value, numformat), Convert.ToDouble(item.Element("latitude").Element("min").Value, numformat), Convert.ToDouble(item.Element("latitude").Element("min").Value, numformat), Convert.ToDouble(item.Element("latitude").Element("rad").Value, numformat)),
-					longValue2 = new FCDetail.LongitubeItem(Convert.ToDouble(item.Element("longitude").Element("deg").Value, numformat), Convert.ToDouble(item.Element("longitude").Element("min").Value, numformat), Convert.ToDouble(item.Element("longitude").Element("min").Value, numformat), Convert.ToDouble(item.Element("longitude").Element("rad").Value, numformat)),
+					latValue2 = new FCDetail.LatitudeItem(Convert.ToDouble(item.Element("latitude").Element("deg").Value, numformat), Convert.ToDouble(item.Element("latitude").Element("min").Value, numformat), Convert.ToDouble(item.Element("latitude").Element("sec").Value, numformat), Convert.ToDouble(item.Element("latitude").Element("rad").Value, numformat)),
+					longValue2 = new FCDetail.LongitubeItem(Convert.ToDouble(item.Element("longitude").Element("deg").Value, numformat), Convert.ToDouble(item.Element("longitude").Element("min").Value, numformat), Convert.ToDouble(item.Element("longitude").Element("sec").Value, numformat), Convert.ToDouble(item.Element("longitude").Element("rad").Value, numformat)),
 				};
 				var coefItem = item.Element("Coefficient");
 				foreach (var ari in coefItem.Elements())

@@ -314,7 +314,7 @@ namespace DALSARIO.PondCAD.Engine.IDF_MSMA2
 
 		private void calculate()
 		{
-			var ccfFactor = this._ccfEnum == CCFEnum.UseCCFColumn ? _output.CCF : 1.00;
+			var ccfFactor = this._ccfEnum == CCFEnum.Include ? _output.CCF : 1.00;
 			// i = CCF × λ × T^K / (d + θ)^ƞ, with T the ARI as an integer and d the duration in
 			// hours. CCF is 1 unless the CCF column is selected.
 			var _avgRainfallIntensity = ccfFactor * _output.λ * Math.Pow((int)ARI, _output.K) / (Math.Pow(StormDurationHour + _output.θ, _output.ƞ));

@@ -1,7 +1,5 @@
 namespace DALSARIO.PondCAD.Engine.OSD
 {
-	using DALSARIO.MathHelper;
-	using DALSARIO.MathHelper.Schema;
 	#region Schemas
 	public interface IDischargeCalculator
 	{

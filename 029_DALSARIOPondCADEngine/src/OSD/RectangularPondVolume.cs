@@ -1,19 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DALSARIO.PondCAD.Engine.sedBasin;
 
 namespace DALSARIO.PondCAD.Engine.OSD
 {
-    /// <summary>
-    /// Inputs returns the construction values in each implementation's own order.
-    /// </summary>
-    public interface IPondVolumeCalculator
-    {
-        double GetVolume();
-        double GetDepthOfWater(double requiredSsr);
-        double[] Inputs { get; }
-    }
-
     public abstract class RectangularPondVolume : IPondVolumeCalculator
     {
         public abstract double GetVolume();
@@ -82,23 +73,22 @@ namespace DALSARIO.PondCAD.Engine.OSD
                 var c = (len * wid);
                 var d = -requiredSsr;
 
-                Polynomial pp = new Polynomial(new double[] { d, c, b, a });
-                var roots = pp.Roots();
-                // Keeps the smallest positive real root and returns 0 when there is none. Roots
-                // must return at least three entries.
+                // The cubic solver gives the real roots and NaN in place of complex ones. Keeps
+                // the smallest positive real root and returns 0 when there is none.
+                var roots = new Polynomial().solve(new double[] { a, b, c, d });
                 for (int i = 0; i < 3; i++)
                 {
-                    if (roots[i].Im == 0 && roots[i].Re > 0)
+                    if (!double.IsNaN(roots[i]) && roots[i] > 0)
                     {
                         if (returnValue == 0.0)
                         {
-                            returnValue = roots[i].Re;
+                            returnValue = roots[i];
                         }
                         else
                         {
-                            if (returnValue > roots[i].Re)
+                            if (returnValue > roots[i])
                             {
-                                returnValue = roots[i].Re;
+                                returnValue = roots[i];
                             }
                         }
                     }

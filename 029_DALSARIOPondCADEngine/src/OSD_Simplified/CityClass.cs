@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using DALSARIO.MathHelper;
 
 namespace DALSARIO.PondCAD.Engine.OSD_Simplified
 {

@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DALSARIO.Parameters.PondCAD;
+using DALSARIO.PondCAD.Engine.DetPond_MSMA2;
+using DALSARIO.PondCAD.Engine.DetPond_MSMA2.DischargeComputation;
+using DALSARIO.PondCAD.Engine.IDF_MSMA2;
+using Xunit;
+
+namespace DALSARIO.PondCAD.Engine.Tests
+{
+    public class RoutingTests
+    {
+        [Fact]
+        public void RationalHydrographRoutedThroughAnOrificePondIsStoredAndReleased()
+        {
+            Tables.LoadMsma2();
+            // A 10 min storm on a 10 min catchment peaking at 1 m3/s, in 5 min steps.
+            var hydro = new InflowHydrograph(10, ARIValues.TenYears, "Selangor", "Station", new[] { 0.0 }, new[] { 1.0 },
+                Region.JohorNegeriSembilanMalaccaSelangorPahang, new ParaIDF(), false)
+            {
+                Coefficients = new IDFCoefficient(new FCDetail.CoefficientItem(60, 0.2, 0.5, 0.8, 1))
+            };
+            hydro.Calculate_RationalMethod(5, (10d, 1d));
+
+            // A 1000 m2 vertical-sided pond, stages every 0.5 m, one 0.3 m orifice at its invert.
+            var storage = Enumerable.Range(0, 5).Select(i => new StorageRelation { Stage = i * 0.5, Depth = i * 0.5, TotalStorage = 500 * i }).ToList();
+            var discharge = DischargeRelation_Orifice.Generate(0, 0, 0.3, 1, new OutletEquationSettings(), 0.5, 5);
+            var outflows = storage.Select(s => new StorageOutflow { WaterLevel = s.Stage }).ToList();
+            var routing = new DetPond_RountingTableList(ARIValues.TenYears, hydro, storage, discharge, outflows, 0, 0, 300, 1, DischargeRelationType.Orifice, 10);
+            routing.calculate(true, 5);
+            var table = routing.Det_RoutingTable;
+
+            Assert.Equal(new[] { 0, 0.5, 1, 0.5, 0, 0 }, table.Inflow);
+            // K = Q/2 + S/300 s: at 0.5 m, Q = 0.6 x 0.070686 x sqrt(2 g 0.35) = 0.111139 m3/s.
+            Assert.Equal(0.111139 / 2 + 500 / 300.0, table.K[1], 5);
+            // Storage indication, step by step: (S/dt + Q/2) grows by the mean inflow less the
+            // outflow; the 1 m3/s peak leaves as 0.114 m3/s at 0.527 m, and the pond drains.
+            Assert.Equal(new[] { 0, 0, 0.016, 0.063, 0.108, 0.114, 0.11 }, table.Outflow.Take(7));
+            Assert.Equal(0.5267, table.WaterLevel.Max(), 4);
+            Assert.Equal(0, table.Outflow.Last());
+        }
+    }
+}
