@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 
 using DALSARIO.Geometry;
-using DALSARIO.Structure;
 
 namespace DALSARIO.CGAPINet
 {
@@ -1025,6 +1024,6 @@ namespace DALSARIO.CGAPINet
     {
         public int input_count;
         public IntPtr input_partition_count;
-        public PolylineCgList partitions;
+        public FaceCgList partitions;
     };
 }

@@ -2,7 +2,6 @@ namespace DALSARIO.CGAPINet
 {
     using DALSARIO.CGAPINet.AdvancedGeometry;
     using DALSARIO.Geometry;
-    using DALSARIO.Helper;
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;
@@ -801,8 +800,8 @@ namespace DALSARIO.CGAPINet
                                                                       ref ineqCg, ref ineqvCg, ref lCg, ref uCg);
 
             // Only native state 3 is treated as Optimal; every other code, including failures, is
-            // reported as Suboptimal.
-            var state = linearProgramResult.state == 3 ? LinearProgrammingOutput.State.Optimal : LinearProgrammingOutput.State.Suboptimal;
+            // reported as Infeasible.
+            var state = linearProgramResult.state == 3 ? LinearProgrammingOutput.State.Optimal : LinearProgrammingOutput.State.Infeasible;
             var output = new LinearProgrammingOutput(state, linearProgramResult.value, DoubleCgConvertor(linearProgramResult.values).ToArray());
 
             // The solution vector came from native code, so it goes through the native free; the

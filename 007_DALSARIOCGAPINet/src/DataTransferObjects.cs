@@ -24,12 +24,12 @@ namespace DALSARIO.CGAPINet
         public bool IsOutputInteger;
         public int KdTrees;
 
-        public SnapRoundingOption(double pixelSize, bool isISR, bool isOutputInt, int kdTrees)
+        public SnapRoundingOption(double pixelSize, bool isISR, bool isOutputInt, int division = 1)
         {
             PixelSize = pixelSize;
             IsISR = isISR;
             IsOutputInteger = isOutputInt;
-            KdTrees = kdTrees;
+            KdTrees = division;
         }
 
         /// <summary>

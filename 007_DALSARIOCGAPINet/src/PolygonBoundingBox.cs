@@ -12,7 +12,7 @@ namespace DALSARIO.CGAPINet
         public static PolygonD MinimumAreaBoundingBox(this PolygonD polygon)
         {
             var poly = polygon;
-            if (polygon.Direction == PolyDirection.CLOCKWISE)
+            if (polygon.Direction == PolyDirection.Clockwise)
             {
                 poly = polygon.ReturnCounterClockWise();
             }

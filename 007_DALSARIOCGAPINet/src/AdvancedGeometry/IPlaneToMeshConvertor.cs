@@ -1,5 +1,4 @@
 using DALSARIO.Geometry;
-using DALSARIO.Structure;
 using System;
 using System.Collections.Generic;
 
