@@ -1,5 +1,4 @@
 using System.ComponentModel.Composition;
-using DALSARIO.Interface.Road;
 
 namespace DALSARIO.RenviTra.Engine
 {

@@ -32,26 +32,26 @@ namespace DALSARIO.RenviTra.Engine
 
         public double BeginTaperStartChainage
         {
-            get { return GetProperty<double>(BeginTaperStartChainageProp); }
-            set { SetProperty<double>(BeginTaperStartChainageProp, value); }
+            get { return GetProperty(BeginTaperStartChainageProp); }
+            set { SetProperty(BeginTaperStartChainageProp, value); }
         }
 
         public double BeginTaperEndChainage
         {
-            get { return GetProperty<double>(BeginTaperEndChainageProp); }
-            set { SetProperty<double>(BeginTaperEndChainageProp, value); }
+            get { return GetProperty(BeginTaperEndChainageProp); }
+            set { SetProperty(BeginTaperEndChainageProp, value); }
         }
 
         public double EndTaperStartChainage
         {
-            get { return GetProperty<double>(EndTaperStartChainageProp); }
-            set { SetProperty<double>(EndTaperStartChainageProp, value); }
+            get { return GetProperty(EndTaperStartChainageProp); }
+            set { SetProperty(EndTaperStartChainageProp, value); }
         }
 
         public double EndTaperEndChainage
         {
-            get { return GetProperty<double>(EndTaperEndChainageProp); }
-            set { SetProperty<double>(EndTaperEndChainageProp, value); }
+            get { return GetProperty(EndTaperEndChainageProp); }
+            set { SetProperty(EndTaperEndChainageProp, value); }
         }
 
         public bool IsTapered

@@ -14,7 +14,7 @@ namespace DALSARIO.RenviTra.Engine
     /// Straight plan segment between two IP points, carrying the design speed, crossfall and
     /// standard category used to look up limits.
     /// </summary>
-    public class ConstructionLine : ObservableObject, IRoadSpec, IStraightLineSegment, IMESCopy<ConstructionLine>
+    public class ConstructionLine : ObservableObject, IRoadSpec, IStraightLineSegment, IMESCopy<ConstructionLine>, IMESSerialize, ICrossFallRateSpec
     {
         public const string CrossfallRateLeftProperty = "CrossfallRateLeft";
         public const string CrossfallRateRightProperty = "CrossfallRateRight";

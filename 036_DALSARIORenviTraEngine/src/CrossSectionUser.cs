@@ -1,7 +1,6 @@
 namespace DALSARIO.RenviTra.Engine;
 
 using DALSARIO.Library.Mvvm;
-using DALSARIO.Library.Mvvm.ExtensionMethods;
 using DALSARIO.Utilities.Interface;
 using System.IO;
 

@@ -10,7 +10,7 @@ namespace DALSARIO.RenviTra.Engine
     /// <summary>
     /// Represents a straight line segment along the profile of vertical alignment
     /// </summary>
-    public class ElevationLine : IStraightLineSegment, IMESCopy<ElevationLine>
+    public class ElevationLine : IStraightLineSegment, IMESCopy<ElevationLine>, IMESSerialize
     {
         private double length = 0;
 

@@ -112,7 +112,7 @@ namespace DALSARIO.RenviTra.Engine
         public string DesignStandardID
         {
             get { return Get<string>("DesignStandardID"); }
-            set { Set(value, "DesignStandardID"); }
+            set { Set(value, property: "DesignStandardID"); }
         }
 
         public RoadCategory Category
@@ -329,7 +329,7 @@ namespace DALSARIO.RenviTra.Engine
                     try
                     {
                         double superev;
-                        if (StandardsProvider.MinLengthRSCCalc.Table(StandardsProvider.SuperETableStandards).GetSuperelevation(UserDesignSpeed, DesignRadius, out superev) == Superelevation.SuperelevationValueType.Normal)
+                        if (StandardsProvider.MinLengthRSCCalc.Table(StandardsProvider.SuperETableStandards).GetSuperelevation(UserDesignSpeed, DesignRadius, out superev) == Superelevation.SuperelevationValueType.Value)
                         {
                             val = superev;
                         }
@@ -338,7 +338,7 @@ namespace DALSARIO.RenviTra.Engine
 
                     // A Normal superelevation that is less than the negated crossfall on the outer
                     // side of the turn is reclassified as RC.
-                    if (s == Superelevation.SuperelevationValueType.Normal)
+                    if (s == Superelevation.SuperelevationValueType.Value)
                     {
                         if (this.IsLeftTurning && val < -LineIn.CrossfallRateLeft ||
                             !this.IsLeftTurning && val < -LineIn.CrossfallRateRight)

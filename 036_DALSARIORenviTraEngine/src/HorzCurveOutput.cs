@@ -88,5 +88,9 @@ namespace DALSARIO.RenviTra.Engine
         public double ExternalDistance { get; private set; }
         public double ChordDistance { get; private set; }
         public double MiddleOrdinate { get; private set; }
+        // Not computed, as in HorzCurve.
+        public double ChordBearing => throw new System.NotSupportedException();
+        public double TransKIn => throw new System.NotSupportedException();
+        public double TransKOut => throw new System.NotSupportedException();
     }
 }

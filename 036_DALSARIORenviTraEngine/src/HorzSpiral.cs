@@ -1,7 +1,6 @@
 namespace DALSARIO.RenviTra.Engine;
 
 using DALSARIO.Library.Mvvm;
-using DALSARIO.Library.Mvvm.ExtensionMethods;
 using DALSARIO.Parameters.Road;
 using DALSARIO.Utilities.Interface;
 using System;
@@ -239,7 +238,7 @@ public class HorzSpiral : CachingObservableObject, IMESSerialize
                 {
                     switch (SpiralCalculationType)
                     {
-                        case SpiralCalculation.Designer:
+                        case SpiralCalculation.Fixed:
                             // Lane counts with no entry in the table use the factor for 2 lanes.
                             decimal factor = RoadString.AdjustmentFactors[2];
                             if(RoadString.AdjustmentFactors.ContainsKey(ParentCurve.ParentRoad.NrOfLanes))
@@ -248,7 +247,7 @@ public class HorzSpiral : CachingObservableObject, IMESSerialize
                             }
                             // Example: DefinedLength 40 with a factor of 1.5 gives a spiral of 60.
                             return DefinedLength * (double)factor;
-                        case SpiralCalculation.Runoff:
+                        case SpiralCalculation.MaxRelativeGradient:
                             // A DefinedLength of 0 turns the spiral off, even in runoff mode.
                             if(DefinedLength == 0)
                             {

@@ -1,6 +1,5 @@
 namespace DALSARIO.RenviTra.Engine
 {
-    using DALSARIO.ApplicationHelper;
     using System;
     using System.Linq;
 

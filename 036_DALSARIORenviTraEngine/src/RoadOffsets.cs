@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using DALSARIO.Geometry;
-using DALSARIO.RenviTra.Interface;
 using DALSARIO.Utilities.Interface;
 
 namespace DALSARIO.RenviTra.Engine {

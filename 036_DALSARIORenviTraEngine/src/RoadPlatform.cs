@@ -25,7 +25,7 @@ namespace DALSARIO.RenviTra.Engine
 
         public double Thickness { get; set; }
 
-        public RoadPlatform(Polygon3D polygon, Type type, double thickness)
+        public RoadPlatform(Polygon3D polygon, Type type, double thickness = 0)
         {
             Polygon = polygon;
             PlatformType = type;

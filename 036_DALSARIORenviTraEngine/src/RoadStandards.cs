@@ -46,7 +46,7 @@ namespace DALSARIO.RenviTra.Engine
             // DefaultMaxGrade are not set here and stay at 0.
             DefaultRuralMaxSuperelevationRate = 0.1;
             DefaultUrbanMaxSuperelevationRate = 0.06;
-            SuperETableStandards = SuperETableStandards.AASHTO;
+            SuperETableStandards = SuperETableStandards.SixPercent;
         }
 
         public DALSARIO.RenviTra.Engine.Standards.IDesignStandards StandardsProvider

@@ -2,7 +2,6 @@ using DALSARIO.Geometry;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.RenviTra.Engine.Junctions;
 using DALSARIO.RenviTra.Engine.Superelevation;
-using DALSARIO.Options;
 using DALSARIO.Parameters.Road;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Extension;
@@ -874,8 +873,8 @@ namespace DALSARIO.RenviTra.Engine
                 // RoadOffsets2 is left as it is, and only GeneralizedWidth is updated.
                 double q = this.GetLength();
                 RoadOffsets2 = new RoadOffsetsEx();
-                RoadOffsets2.AddCarriageway(RoadOffsetDirection.Left, "carriageway1", q, defaultRoadWidth);
-                RoadOffsets2.AddCarriageway(RoadOffsetDirection.Right, "carriageway2", q, defaultRoadWidth);
+                RoadOffsets2.AddCarriageway(RoadOffsetDirection.Left, "carriageway1", q, defaultRoadWidth, 0);
+                RoadOffsets2.AddCarriageway(RoadOffsetDirection.Right, "carriageway2", q, defaultRoadWidth, 0);
             }
             this.GeneralizedWidth = defaultRoadWidth;
         }
@@ -2185,9 +2184,9 @@ namespace DALSARIO.RenviTra.Engine
                             if (cachedPoint.HasValue)
                                 start = cachedPoint.Value;
                             else
-                                start = l1.PerpendicularPoint(w1 * dirMultiplier + wideningOffsets[index]);
+                                start = l1.PerpendicularPoint(w1 * dirMultiplier + wideningOffsets[index], 0);
 
-                            var taperEnd = l1.PerpendicularPoint(w2 * dirMultiplier + wideningOffsets[index + 1]);
+                            var taperEnd = l1.PerpendicularPoint(w2 * dirMultiplier + wideningOffsets[index + 1], 0);
                             linesToMake.Add(new LineD(start, taperEnd));
                             geometryChainages.Add(distance[index]);
                             chainageMargins.Add(w1 + innerMargin(index));
@@ -2197,7 +2196,7 @@ namespace DALSARIO.RenviTra.Engine
                         if (cachedPoint.HasValue)
                             ptList[index] = cachedPoint.Value;
                         else
-                            ptList[index] = l1.PerpendicularPoint(w2 * dirMultiplier + wideningOffsets[index]);
+                            ptList[index] = l1.PerpendicularPoint(w2 * dirMultiplier + wideningOffsets[index], 0);
 
                         /// Replace the last point
                         var last = l1.PerpendicularPoint(nw2 * dirMultiplier + wideningOffsets[index + next], 1);
@@ -2325,7 +2324,7 @@ namespace DALSARIO.RenviTra.Engine
                 LineD l1 = new LineD(points[i], points[i + 1]);
                 var targetOffset = XMath.LinearInterpolate(
                     startOffset, endOffset,
-                    target1: width1, target2: width2, d: chainages[i]);
+                    value1: width1, value2: width2, dis: chainages[i]);
                 // Each segment starts at the width where the previous segment ended, so that
                 // segments meet without a step.
                 if (w != -1)
@@ -2334,9 +2333,9 @@ namespace DALSARIO.RenviTra.Engine
                 }
                 var targetOffset2 = XMath.LinearInterpolate(
                     startOffset, endOffset,
-                    target1: width1, target2: width2, d: chainages[i + 1]);
+                    value1: width1, value2: width2, dis: chainages[i + 1]);
                 w = targetOffset2;
-                var result = l1.PerpendicularPoint(targetOffset * dirMultiplier);
+                var result = l1.PerpendicularPoint(targetOffset * dirMultiplier, 0);
                 if (cachedPoint.HasValue)
                     result = cachedPoint.Value;
                 var last = l1.PerpendicularPoint(targetOffset2 * dirMultiplier, 1);
@@ -2365,7 +2364,7 @@ namespace DALSARIO.RenviTra.Engine
                 var l = lineList.Last();
                 var l2 = lineList.First();
                 PointD pt = default(PointD);
-                if (l.IntersectAny(l2, ref pt))
+                if (l.IntersectAny(l2, out pt))
                 {
                     result.Add(pt);
                 }
@@ -2388,7 +2387,7 @@ namespace DALSARIO.RenviTra.Engine
                 {
                     result.Add(l.EndPoint);
                 }
-                else if (l.Intersection(IntersectionType.JustTwoLines, l2, ref pt))
+                else if (l.Intersection(IntersectionType.Anywhere, l2, out pt))
                 {
                     result.Add(pt);
                 }
@@ -2402,7 +2401,7 @@ namespace DALSARIO.RenviTra.Engine
                 var l = lineList.Last();
                 var l2 = lineList.First();
                 PointD pt = default(PointD);
-                if (l.IntersectAny(l2, ref pt))
+                if (l.IntersectAny(l2, out pt))
                 {
                     result.Add(pt);
                 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DALSARIO.Geometry;
 using DALSARIO.RenviTra.Engine;
-using DALSARIO.DalsarioMath.Expansion;
 
 namespace DALSARIO.RenviTra.Engine.Junctions
 {

@@ -674,7 +674,7 @@ namespace DALSARIO.RenviTra.Engine.Junctions
 				DALSARIO.Geometry.LineD seg1 = new DALSARIO.Geometry.LineD(geom1.First(), geom1.Last());
 				DALSARIO.Geometry.LineD seg2 = new DALSARIO.Geometry.LineD(geom2.First(), geom2.Last());
 				DALSARIO.Geometry.PointD point = new DALSARIO.Geometry.PointD();
-				if (seg1.Intersect(seg2, ref point, 0.000001))
+				if (seg1.Intersect(seg2, out point, 0.000001))
 					ipt.Add(point);
 			}
 		}

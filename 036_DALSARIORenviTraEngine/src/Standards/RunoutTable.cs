@@ -27,9 +27,9 @@ public class RunoutTable
                     new Tuple<double, double>(110, 61),
                     new Tuple<double, double>(120, 67),
                 };
-        // Clamped means keys outside 30..120 take the end values, e.g. 20 gives 17 and 130 gives
+        // Keys outside 30..120 take the end values, e.g. 20 gives 17 and 130 gives
         // 67; 45 gives 25 by interpolation.
-        _linearInterpolation = new LinearInterpolation(tupleList, LinearInterpolation.InterpolationScheme.Clamped);
+        _linearInterpolation = new LinearInterpolation(tupleList, LinearInterpolation.InterpolationScheme.Interpolate);
     }
 
     public double GetValue(double givenKey)

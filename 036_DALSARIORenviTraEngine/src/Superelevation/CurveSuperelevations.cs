@@ -99,15 +99,15 @@ namespace DALSARIO.RenviTra.Engine.Superelevation
 
             //determine if we need specialized shoulder superelevation handling
             if (isHighSide
-                && highSide == ShoulderSuperelevationType.CrossfallToFullSuperelevation
+                && highSide == ShoulderSuperelevationType.Fixed
                 && maxRollover > 0
                 && superE >= maxRollover - xFall)
             {
                 useProper = true;
                 shoulderSuperE = maxRollover;
             }
-            else if ((isHighSide && highSide != ShoulderSuperelevationType.CrossfallToFullSuperelevation)
-                || (!isHighSide && lowSide != ShoulderSuperelevationType.CrossfallToFullSuperelevation && superE < -xFall))
+            else if ((isHighSide && highSide != ShoulderSuperelevationType.Fixed)
+                || (!isHighSide && lowSide != ShoulderSuperelevationType.Fixed && superE < -xFall))
             {
                 useProper = true;
                 shoulderSuperE = 0;

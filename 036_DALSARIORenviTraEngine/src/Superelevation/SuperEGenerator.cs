@@ -183,7 +183,7 @@ namespace DALSARIO.RenviTra.Engine.Superelevation
                         var line2 = new LineD(rawItems[i + 1].ToPointD(), rawItems[i + 2].ToPointD());
 
                         PointD intPt = new PointD();
-                        if (line1.Intersect(line2, ref intPt))
+                        if (line1.Intersect(line2, out intPt))
                         {
                             if (intPt.X.IsWithinRange(line1.StartPoint.X, line1.EndPoint.X))
                             {

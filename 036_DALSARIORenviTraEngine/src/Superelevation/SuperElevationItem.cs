@@ -12,7 +12,7 @@ public class SuperElevationItem : IMESSerialize
     {
     }
 
-    public SuperElevationItem(double chainage, double supere, SuperEType type, string curveMark)
+    public SuperElevationItem(double chainage, double supere, SuperEType type, string curveMark = null)
     {
         Type = type;
         Chainage = chainage;

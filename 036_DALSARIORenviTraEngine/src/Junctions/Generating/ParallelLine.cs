@@ -38,7 +38,7 @@ namespace DALSARIO.RenviTra.Engine.Junctions.Generating
             if (other is ParallelLine parallelLine)
             {
                 // Returns at most one point, and none when the segments do not cross.
-                if (parallelLine.parallel.Intersect(parallel, ref intersect))
+                if (parallelLine.parallel.Intersect(parallel, out intersect))
                 {
                     return new List<PointD> { intersect };
                 }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using DALSARIO.Helper;
 
 
 namespace DALSARIO.RenviTra.Engine.Standards.V1

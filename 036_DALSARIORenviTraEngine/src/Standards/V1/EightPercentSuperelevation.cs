@@ -17,7 +17,7 @@ public class EightPercentSuperelevation : ISuperelevationStandards
    /// This identifies which published table the rows below reproduce. Code that picks a standard by
    /// this value expects the data to match it.
    /// </summary>
-   public SuperETableStandards SuperETableStandards { get; } = SuperETableStandards._03_2009_89;
+   public SuperETableStandards SuperETableStandards { get; } = SuperETableStandards.EightPercent;
    
    /// <summary>
    /// This is the upper bound for every e in the table. The sharpest radius listed for a speed

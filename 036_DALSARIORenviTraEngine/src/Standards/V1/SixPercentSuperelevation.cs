@@ -1,11 +1,6 @@
-using DALSARIO.RenviTra.Engine.Entity;
-using DALSARIO.RenviTra.Engine.StakeOut;
 using DALSARIO.RenviTra.Engine.Superelevation;
 using DALSARIO.Parameters.Road;
 using System.Collections.Generic;
-using Utility;
-using Utility.Helpers;
-using Utility.MathHelper;
 
 namespace DALSARIO.RenviTra.Engine.Standards.V1
 {
@@ -27,7 +22,7 @@ namespace DALSARIO.RenviTra.Engine.Standards.V1
         /// Identifies which table set this class supplies, so it can be chosen among other
         /// ISuperelevationStandards implementations.
         /// </summary>
-        public Parameters.Road.SuperETableStandards SuperETableStandards => SuperETableStandards.GB;
+        public Parameters.Road.SuperETableStandards SuperETableStandards => SuperETableStandards.SixPercent;
 
         /// <summary>
         /// Upper bound for every Value row in the table. Slopes are fractions, so 0.06 means 6%.

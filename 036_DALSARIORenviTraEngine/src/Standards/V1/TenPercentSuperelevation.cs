@@ -21,13 +21,13 @@ namespace DALSARIO.RenviTra.Engine.Standards.V1
         private  static Dictionary<int, SortedList<double, SuperevelationTableItem>> _data; /*半径	NC/RC	超高	2	4*/
         /// <summary>
         /// Identifies this table among the standards; it always returns the
-        /// TenPercentSuperelevation member.
+        /// TenPercent member.
         /// </summary>
         public SuperETableStandards SuperETableStandards
         {
             get
             {
-                return SuperETableStandards.TenPercentSuperelevation;
+                return SuperETableStandards.TenPercent;
             }
         }
 

@@ -26,9 +26,9 @@ namespace DALSARIO.RenviTra.Engine.Standards.V2
         /// </summary>
         public SuperETableStandards SuperETableStandards
         {
-            // Fixed value: every instance reports eV2, matching the V2 namespace this table lives
+            // Fixed value: every instance reports EightPercent, matching the V2 namespace this table lives
             // in.
-            get { return SuperETableStandards.eV2; }
+            get { return SuperETableStandards.EightPercent; }
         }
 
 

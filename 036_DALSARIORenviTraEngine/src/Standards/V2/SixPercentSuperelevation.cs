@@ -11,13 +11,13 @@ namespace DALSARIO.RenviTra.Engine.Standards.V2
     {
         /// <summary>
         /// This identifies which table standard this class supplies. The value is fixed, so every
-        /// instance reports DF_OTHER.
+        /// instance reports SixPercent.
         /// </summary>
         public SuperETableStandards SuperETableStandards
         {
             get
             {
-                return SuperETableStandards.DF_OTHER;
+                return SuperETableStandards.SixPercent;
             }
         }
 
