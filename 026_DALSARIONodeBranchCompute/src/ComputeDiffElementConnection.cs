@@ -58,7 +58,7 @@ namespace DALSARIO.NodeBranchCompute
                 for (int j = 0; j < thatBranches.SkeletonLine().Count; j++)
                 {
                     if (
-                        thisBranches.SkeletonLine()[i].Intersection(IntersectionType.IndefinitePoints, thatBranches.SkeletonLine()[j], out double lineInters1Pos, out double lineInters2Pos))
+                        thisBranches.SkeletonLine()[i].Intersection(IntersectionType.OnBoth, thatBranches.SkeletonLine()[j], out double lineInters1Pos, out double lineInters2Pos))
                     {
                         // Converts a segment-local parameter into a fraction of the whole
                         // polyline: with segments 3 and 5 long, a crossing halfway along the
@@ -136,7 +136,7 @@ namespace DALSARIO.NodeBranchCompute
                     intersectInfo = new IntersectOverlay(pt1,pt2);
                     result.Add(new KeyValuePair<U, IIntersectionInfo>(thisBranchLine, intersectInfo));
                 }
-                else if (Intersection(branchLines, thisBranchLine, IntersectionType.IndefinitePoints, out double bpPt1,
+                else if (Intersection(branchLines, thisBranchLine, IntersectionType.OnBoth, out double bpPt1,
                     out double bpPt2))
                 {
                     intersectInfo = new IntersectPoint(bpPt1,bpPt2);

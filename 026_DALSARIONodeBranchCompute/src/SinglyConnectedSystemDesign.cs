@@ -229,7 +229,7 @@ namespace DALSARIO.NodeBranchCompute
                 ComputeFlow();
                 UpdateInternalCalculation();
                 this.DetailedStatus = this.IsOK();
-                var eachBranchStatus = this.DetailedStatus.BranchCheck;
+                var eachBranchStatus = this.DetailedStatus.BranchStatus;
                 // Revert Fix branch size because OK will help in the LP process.
                 switch (this.DetailedStatus.OveralStatus)
                 {

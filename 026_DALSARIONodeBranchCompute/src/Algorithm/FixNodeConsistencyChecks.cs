@@ -4,7 +4,6 @@ using System.Linq;
 using DALSARIO.NodeBranchCompute.Constraints;
 using DALSARIO.NodeBranchCompute.Data;
 using DALSARIO.NodeBranchCompute.DesignParameters;
-using DALSARIO.NodeBranchCompute.Extension;
 
 namespace DALSARIO.NodeBranchCompute.Algorithm
 {

@@ -1,7 +1,6 @@
 using DALSARIO.NodeBranchCompute.Constraints;
 using DALSARIO.NodeBranchCompute.Data;
 using DALSARIO.NodeBranchCompute.DesignParameters;
-using DALSARIO.NodeBranchCompute.Extension;
 using System;
 using System.Collections.Generic;
 using System.Linq;

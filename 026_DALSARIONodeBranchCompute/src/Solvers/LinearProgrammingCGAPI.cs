@@ -44,7 +44,7 @@ namespace DALSARIO.NodeBranchCompute.Solvers
             var linearProgrammingOutput = CGAPIInteropWrapper.SolveLinearProgram(this.FMin, this.EqualityMatrix, this.EqualityVector, this.InEqualityMatrix, this.InEqualityVector, this.LowerBound, this.UpperBound);
             switch (linearProgrammingOutput.Status)
             {
-                case LinearProgrammingOutput.State.NotFeasible:
+                case LinearProgrammingOutput.State.Infeasible:
                     this.Condition = SolveCondition.NotFeasible;
                     break;
                 case LinearProgrammingOutput.State.Optimal:
