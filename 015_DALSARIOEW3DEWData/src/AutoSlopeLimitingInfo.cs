@@ -1,4 +1,3 @@
-using DALSARIO.Helper;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Interface;
 using System.IO;
@@ -57,9 +56,9 @@ namespace DALSARIO.EW3D.EWData
 			writer.Write(BermLength);
 			writer.Write(SlopeInMaxHeight);
 			writer.Write(LegacyVDrainHandling);
-			SlopeOutCutDrain.SerializeWithType(writer);
-			SlopeOutFillDrain.SerializeWithType(writer);
-			SlopeInDrain.SerializeWithType(writer);
+			SerializeHelper.SerializeWithType(SlopeOutCutDrain, writer);
+			SerializeHelper.SerializeWithType(SlopeOutFillDrain, writer);
+			SerializeHelper.SerializeWithType(SlopeInDrain, writer);
 		}
 
 		public void Deserialize(BinaryReader reader)

@@ -56,7 +56,7 @@ namespace DALSARIO.EW3D.EWData
         {
             var version = SerializeVersion.Version1;
             writer.Write(version);
-            NodeIndex.SerializeWithTypesInt(writer);
+            SerializeHelper.SerializeWithTypesInt(NodeIndex, writer);
 
         }
 

@@ -106,7 +106,7 @@ namespace DALSARIO.EW3D.EWData
                 int j = (i + 1) % poly.PCount;
                 LineD polyBoundarySeg = new LineD(poly[i], poly[j]);
                 PointD temp = new PointD(); //dummy
-                if (polyBoundarySeg.Intersection(IntersectionType.SegmentVSegment, l1, ref temp))
+                if (polyBoundarySeg.Intersection(IntersectionType.OnBoth, l1, out temp))
                 {
                     intersectionPts.Add(i, temp);
                 }
@@ -215,7 +215,7 @@ namespace DALSARIO.EW3D.EWData
             foreach (var plane in poly.BreakIntoTriangles())
             {
                 Point3D temp = new Point3D();
-                if (plane.Intersect(l1, Plane3DSegmentIntersectionType.SegVsPlane, ref temp))
+                if (plane.Intersect(l1, Plane3DSegmentIntersectionType.OnBoth, out temp))
                 {
                     return temp;
                 }
@@ -231,7 +231,7 @@ namespace DALSARIO.EW3D.EWData
             foreach (Plane3D plane in projectPlanes)
             {
                 Point3D pt = new Point3D();
-                if (plane.Intersect(l1, Plane3DSegmentIntersectionType.LineVsPlane, ref pt))
+                if (plane.Intersect(l1, Plane3DSegmentIntersectionType.OnAnyway, out pt))
                 {
                     ptOnLines.Add(pt);
                 }
@@ -339,7 +339,7 @@ namespace DALSARIO.EW3D.EWData
             Line3D line3D = GetLine(l1);
 
             StartEndWallHeight startEndWallHeight = WallHeightDict[l1];
-            if (startEndWallHeight.SlopeStartHeight == SlopeStartHeightConfig.None)
+            if (startEndWallHeight.SlopeStartHeight == SlopeStartHeightConfig.UseNeigbor)
             {
                 return line3D;
             }

@@ -12,7 +12,7 @@ namespace DALSARIO.EW3D.EWData
 	/// Kept so that older files can still be loaded. It always writes version 8.
 	/// </summary>
 	[Obsolete("no more in used; transit to SubPlatform2 please")]
-	public class SubPlatform : ISubPlatform, IMESCopy<SubPlatform>
+	public class SubPlatform : ISubPlatform, IMESSerialize, IMESCopy<SubPlatform>
 	{
 		public string XProp => string.Empty;
 

@@ -11,7 +11,7 @@ namespace DALSARIO.EW3D.EWData
 	/// <summary>
 	/// A slope or berm band at one layer around a platform. Saved as version 10.
 	/// </summary>
-	public class SubPlatform2 : ISubPlatform, IMESCopy<SubPlatform2>
+	public class SubPlatform2 : ISubPlatform, IMESSerialize, IMESCopy<SubPlatform2>
 	{
 		public SubPlatform2()
 		{
@@ -67,8 +67,8 @@ namespace DALSARIO.EW3D.EWData
 					// itself, and as fill otherwise.
 					var platformCondition_ = SlopeStartEdge.Equals(PlatformEdge) ? PlatFormCondition.CutType : PlatFormCondition.FillType;
 					// With small slopes, layers repeat in cycles of 4: remainder 0 is a slope, and
-					// 1 and 2 are cut or fill depending on whether the condition matches. Without
-					// them the cycle is 2: slope, then cut.
+					// 1 and 2 are the berm and its drain, in an order that depends on whether the
+					// condition matches. Without them the cycle is 2: slope, then berm.
 					if (SmallSlope != 0)
 					{
 						var remain = WhichLayer % 4;
@@ -80,11 +80,11 @@ namespace DALSARIO.EW3D.EWData
 						{
 							if (PlatformCondition == platformCondition_)
 							{
-								type = remain == 1 ? SubPlatformType.Cut : SubPlatformType.Fill;
+								type = remain == 1 ? SubPlatformType.Berm : SubPlatformType.BermDrain;
 							}
 							else
 							{
-								type = remain == 1 ? SubPlatformType.Fill : SubPlatformType.Cut;
+								type = remain == 1 ? SubPlatformType.BermDrain : SubPlatformType.Berm;
 							}
 
 						}
@@ -93,7 +93,7 @@ namespace DALSARIO.EW3D.EWData
 					else
 					{
 						var remain = WhichLayer % 2;
-						type = remain == 0 ? SubPlatformType.Slope : SubPlatformType.Cut;
+						type = remain == 0 ? SubPlatformType.Slope : SubPlatformType.Berm;
 					}
 					return type.Value;
 				}

@@ -2,7 +2,6 @@ using devDept.Eyeshot.Entities;
 using devDept.Eyeshot.Triangulation;
 using devDept.Geometry;
 using DALSARIO.Geometry;
-using DALSARIO.Helper.Geometry;
 using DALSARIO.Utilities.Extension;
 using System;
 using System.Collections.Generic;
@@ -74,7 +73,7 @@ namespace DALSARIO.EW3D.EWData.AdvancedGeometry {
 		private static List<Plane3D> Triangulate1(Polygon3D polygon3D) {
 			// Points equal to 8 decimals are merged; fewer than 3 distinct points yield no
 			// triangles.
-			var listPoint3DNonDistinct = polygon3D.Distinct(new Point3DEqualityComparer(decToCompare: 8));
+			var listPoint3DNonDistinct = polygon3D.Distinct(new Point3DEqualityComparer(roundNumber: 8));
 			if (listPoint3DNonDistinct.Count() < 3) {
 				return new List<Plane3D>();
 			}

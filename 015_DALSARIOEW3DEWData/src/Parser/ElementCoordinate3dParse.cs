@@ -16,7 +16,7 @@ namespace DALSARIO.EW3D.EWData.Parser {
 		/// </summary>
 		public ElementCoordinate3DParse() {
 			this._elementParser = new ElementParse();
-			this._coordinate3DParse = new Point3DListParseHeader(',', "X (mm)", "Y (mm)", "Z (mm)");
+			this._coordinate3DParse = new Point3DListParseHeader(',', new[] { "X (mm)", "Y (mm)", "Z (mm)" });
 		}
 		/// <summary>
 		/// Parse from file
