@@ -13,6 +13,7 @@ namespace DALSARIO.Parameters
         public enum HatchPattern
         {
             SOLID,
+            VERTICAL,
             U1,
             U2,
             U10,

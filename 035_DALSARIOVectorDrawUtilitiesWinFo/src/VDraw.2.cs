@@ -13,7 +13,6 @@ using System.Globalization;
 using System.Windows.Forms;
 using VDrawBaseControl;
 using VectorDraw.Geometry;
-using VectorDraw.Professional.ActionUtilities;
 using VectorDraw.Professional.Control;
 using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;
@@ -21,7 +20,6 @@ using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.Utilities;
 using VectorDraw.Render;
 using VectorDraw.Serialize;
-using vdFramedControl;
 using vdxFcnv;
 
 namespace DALSARIO.VectorDrawUtilities.WinForm
@@ -540,7 +538,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
 
                         // Turning the flag off removes the block made when it was turned on and
                         // clears the reference to it.
-                        Doc.Blocks.RemoveItem(currentBlock);
+                        Doc.Blocks.RemoveItem(currentBlock.Me);
                         currentBlock = null;
                     }
                 }

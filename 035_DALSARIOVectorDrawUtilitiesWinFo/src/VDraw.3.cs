@@ -6,7 +6,6 @@ using DALSARIO.VectorDrawUtilities.Convertor;
 using DALSARIO.VectorDrawUtilities.Entity;
 using DALSARIO.VectorDrawUtilities.Interface;
 using DALSARIO.VectorDrawUtilities.Render;
-using DALSARIO.VectorDrawUtilities.Utility;
 using Microsoft.Win32;
 using System;
 using System.ComponentModel;
@@ -30,12 +29,12 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         /// </summary>
         public static PenStyleConstant GetPenStyle(vdLineType vd)
         {
-            if (vd == null) return PenStyleConstant.BYLAYER;
+            if (vd == null) return PenStyleConstant.ByLayer;
             if (vd.Name == "CENTER") return PenStyleConstant.CENTER;
             if (vd.Name == "DASHDOT") return PenStyleConstant.DASHDOT;
             // "DASHED" maps to DASHED0, not DASHED. With GetPenStyleName this makes the round trip
             // DASHED -> "DASHED" -> DASHED0, so DASHED is never read back.
-            if (vd.Name == "DASHED") return PenStyleConstant.DASHED0;
+            if (vd.Name == "DASHED") return PenStyleConstant.Dash;
             if (vd.Name == "HIDDEN") return PenStyleConstant.HIDDEN;
             if (vd.Name == "HIDDEN2") return PenStyleConstant.HIDDEN2;
             if (vd.Name == "BORDER") return PenStyleConstant.BORDER;
@@ -60,18 +59,18 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             // "Continuous" and "SOLID" both map to CONTINUOUS. GetPenStyleName writes CONTINUOUS
             // back as "SOLID", so a document holding only "Continuous" gives a null FindName
             // result when the style is set.
-            if (vd.Name == "Continuous") return PenStyleConstant.CONTINUOUS;
-            if (vd.Name == "BYLAYER") return PenStyleConstant.BYLAYER;
-            if (vd.Name == "BYBLOCK") return PenStyleConstant.BYBLOCK;
-            if (vd.Name == "DASHED0") return PenStyleConstant.DASHED0;
-            if (vd.Name == "DOT0") return PenStyleConstant.DOT0;
+            if (vd.Name == "Continuous") return PenStyleConstant.Solid;
+            if (vd.Name == "BYLAYER") return PenStyleConstant.ByLayer;
+            if (vd.Name == "BYBLOCK") return PenStyleConstant.ByBlock;
+            if (vd.Name == "DASHED0") return PenStyleConstant.Dash;
+            if (vd.Name == "DOT0") return PenStyleConstant.Dot;
             // The name "DASHDOT0" maps to DASHDOT3, not to a DASHDOT0 member. GetPenStyleName
             // reverses this, so keep the two methods in step.
-            if (vd.Name == "DASHDOT0") return PenStyleConstant.DASHDOT3;
-            if (vd.Name == "DASHDOTDOT0") return PenStyleConstant.DASHDOTDOT0;
-            if (vd.Name == "INVISIBLE") return PenStyleConstant.INVISIBLE;
-            if (vd.Name == "SOLID") return PenStyleConstant.CONTINUOUS;
-            return PenStyleConstant.BYLAYER;
+            if (vd.Name == "DASHDOT0") return PenStyleConstant.DashDot;
+            if (vd.Name == "DASHDOTDOT0") return PenStyleConstant.DashDotDot;
+            if (vd.Name == "INVISIBLE") return PenStyleConstant.Invisible;
+            if (vd.Name == "SOLID") return PenStyleConstant.Solid;
+            return PenStyleConstant.ByLayer;
         }
 
         /// <summary>
@@ -85,7 +84,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             // DASHED and DASHED0 both yield "DASHED". The later DASHED0 -> "DASHED0" test is never
             // reached, because this line returns first.
             if (p == PenStyleConstant.DASHED) return "DASHED";
-            if (p == PenStyleConstant.DASHED0) return "DASHED";
+            if (p == PenStyleConstant.Dash) return "DASHED";
             // HIDDEN yields "HIDDEN2", not "HIDDEN". Setting HIDDEN therefore selects the HIDDEN2
             // line type, and reading it back gives HIDDEN2.
             if (p == PenStyleConstant.HIDDEN) return "HIDDEN2";
@@ -109,14 +108,14 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             if (p == PenStyleConstant.PHANTOM) return "PHANTOM";
             if (p == PenStyleConstant.PHANTOM2) return "PHANTOM2";
             if (p == PenStyleConstant.PHANTOMX2) return "PHANTOMX2";
-            if (p == PenStyleConstant.CONTINUOUS) return "SOLID";			
-			if (p == PenStyleConstant.BYLAYER) return "BYLAYER";
-            if (p == PenStyleConstant.BYBLOCK) return "BYBLOCK";
-            if (p == PenStyleConstant.DASHED0) return "DASHED0";
-            if (p == PenStyleConstant.DOT0) return "DOT0";
-            if (p == PenStyleConstant.DASHDOT3) return "DASHDOT0";
-            if (p == PenStyleConstant.DASHDOTDOT0) return "DASHDOTDOT0";
-            if (p == PenStyleConstant.INVISIBLE) return "INVISIBLE";			
+            if (p == PenStyleConstant.Solid) return "SOLID";			
+			if (p == PenStyleConstant.ByLayer) return "BYLAYER";
+            if (p == PenStyleConstant.ByBlock) return "BYBLOCK";
+            if (p == PenStyleConstant.Dash) return "DASHED0";
+            if (p == PenStyleConstant.Dot) return "DOT0";
+            if (p == PenStyleConstant.DashDot) return "DASHDOT0";
+            if (p == PenStyleConstant.DashDotDot) return "DASHDOTDOT0";
+            if (p == PenStyleConstant.Invisible) return "INVISIBLE";			
 			// Any value not matched above falls back to "SOLID", so unmapped styles are drawn as
 			// continuous lines.
 			return "SOLID";
@@ -145,7 +144,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 {
                     return GetPenStyle(Doc.ActiveLineType);
                 }
-                return PenStyleConstant.CONTINUOUS;
+                return PenStyleConstant.Solid;
             }
             set
             {
@@ -161,7 +160,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public void ResetActivePenStyle()
         {
-            ActivePenStyle = PenStyleConstant.BYLAYER;
+            ActivePenStyle = PenStyleConstant.ByLayer;
         }
 
         public double utilGetArcEndAngle(PointD centre, double radius, double startAngle)

@@ -7,12 +7,10 @@ using System.Collections.Generic;
 using VectorDraw.Generics;
 using VectorDraw.Geometry;
 using VectorDraw.Professional.Constants;
-using VectorDraw.Professional.ObjectSnaps;
 using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
-using VectorDraw.Professional.vdSelections;
 using VectorDraw.Serialize;
 
 
@@ -164,14 +162,14 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             r.Me.HatchProperties = new vdHatchProperties();
             // The combine mode goes only on the first polycurve, which is the one built from the
             // given vertices.
-            r.PolyCurves[0].Operation = CombineMode;
+            r.PolyCurves[0].Operation = (VectorDraw.Geometry.GpcWrapper.ClippingOperation)CombineMode;
             return r;
         }
         public VPolyhatch CreatePolyhatch(ClippingMode CombineMode, Point3D[] VertexArray)
         {
             VPolyhatch r = new VPolyhatch(vdPolyhatch.CreateHatchedPolyline(VertexArray.ToVertex())); r.Me.SetUnRegisterDocument(Doc); r.Me.setDocumentDefaults();
             r.Me.HatchProperties = new vdHatchProperties();
-            r.PolyCurves[0].Operation = CombineMode;
+            r.PolyCurves[0].Operation = (VectorDraw.Geometry.GpcWrapper.ClippingOperation)CombineMode;
             return r;
         }
         public VPolyhatch CreatePolyhatch(int CombineMode, List<PointD> VertexArray)
@@ -211,7 +209,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         public VPolyline CreatePolyline(bool polygon, PolylineSplineType spline)
         {
             // true maps to a closed polygon and false to an open polyline.
-            return CreatePolyline(polygon ? PolylineFlagType.Polygon : PolylineFlagType.Polyline, spline);
+            return CreatePolyline(polygon ? PolylineFlagType.Closed : PolylineFlagType.Open, spline);
         }
         public VRectangle CreateRect() { VRectangle r = new VRectangle(new vdRect()); r.Me.SetUnRegisterDocument(Doc); r.Me.setDocumentDefaults(); r.Me.HatchProperties = new vdHatchProperties(); return r; }
         public VRectangle CreateRect(Point3D location, double w, double h, double rot) { VRectangle r = this.CreateRect(); ((VGeometry)r).Center = location; r.Width = w; r.Height = h; r.Rotation = rot; return r; }

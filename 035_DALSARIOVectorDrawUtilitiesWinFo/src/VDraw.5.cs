@@ -8,13 +8,11 @@ using DALSARIO.VectorDrawUtilities.Convertor;
 using DALSARIO.VectorDrawUtilities.Entity;
 using VectorDraw.Professional.Constants;
 using DALSARIO.VectorDrawUtilities.Interface;
-using DALSARIO.VectorDrawUtilities.Misc;
 using System.Windows.Forms;
 using VectorDraw.Serialize;
 using VectorDraw.Professional.vdObjects;
 using DALSARIO.Geometry;
 using VectorDraw.Geometry;
-using DALSARIO.VectorDrawUtilities.GeneralInput;
 using VectorDraw.Actions;
 using VectorDraw.Render;
 
@@ -947,7 +945,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             }
             // The closing vertex repeats the first point in addition to the closed flag.
             vPoly.VertexList.Add(GeometryConvert.ToGPoint(pt_list.First()));
-            vPoly.Flag = VdConstPlineFlag.vdPLINE_FLAG_CLOSED;
+            vPoly.Flag = VdConstPlineFlag.PlFlagCLOSE;
             return new VPolyline(vPoly);
         }
 
@@ -966,7 +964,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             {
                 vPoly.VertexList.Add(GeometryConvert.ToGPoint(item));
             }         
-            vPoly.Flag = VdConstPlineFlag.vdPLINE_FLAG_CLOSED;
+            vPoly.Flag = VdConstPlineFlag.PlFlagCLOSE;
             return new VPolyline(vPoly);
         }
 
@@ -993,7 +991,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 {
                     obj.VertexList.Add(GeometryConvert.ToGPoint(item));
                 }
-                obj.Flag = VdConstPlineFlag.vdPLINE_FLAG_CLOSED;
+                obj.Flag = VdConstPlineFlag.PlFlagCLOSE;
                 vb = new VPolyline(obj);
             }
             return vb;

@@ -14,15 +14,9 @@ using System.Windows.Forms;
 using VectorDraw.Geometry;
 using VectorDraw.Geometry.GpcWrapper;
 using VectorDraw.Generics;
-using VectorDraw.Professional.ActionTools;
-using VectorDraw.Professional.Charts;
 using VectorDraw.Professional.Constants;
-using VectorDraw.Professional.Dwg;
-using VectorDraw.Professional.Dwf;
-using VectorDraw.Professional.Rendering;
 using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;
-using VectorDraw.Professional.vdLayout;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
 
@@ -583,7 +577,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             curves.Operation = ClippingOperation.Union;
             VPolyline vPolyline = new VPolyline(new vdPolyline());
             vPolyline.AppendVertices(poly.Exterior.PointList);
-            curves.AddItem(vPolyline);
+            curves.AddItem(vPolyline.Me);
             vPolyhatch.PolyCurves.AddItem(curves);
 
             foreach (var interior in poly.Interiors)
@@ -592,7 +586,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 curves.Operation = ClippingOperation.Intersection;
                 vPolyline = new VPolyline(new vdPolyline());
                 vPolyline.AppendVertices(interior.PointList);
-                curves.AddItem(vPolyline);
+                curves.AddItem(vPolyline.Me);
                 vPolyhatch.PolyCurves.AddItem(curves);
             }
 

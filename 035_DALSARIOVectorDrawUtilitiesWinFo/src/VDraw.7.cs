@@ -1,5 +1,4 @@
 using DALSARIO.Geometry;
-using DALSARIO.Helper;
 using DALSARIO.VectorDrawUtilities;
 using DALSARIO.VectorDrawUtilities.Entity;
 using DALSARIO.VectorDrawUtilities.Convertor;
@@ -33,7 +32,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 // The insert is added to the layout before its properties are set. The block is
                 // assigned last, so the single Update below sees every property already in place.
                 this.Doc.ActiveLayOut.Entities.AddItem((vdFigure)vdInsert1);
-                ((vdBaseObject)vdInsert1).SetUnRegisterDocument(this.Doc);
+                ((vdPrimary)vdInsert1).SetUnRegisterDocument(this.Doc);
                 ((vdPrimary)vdInsert1).setDocumentDefaults();
                 vdInsert1.InsertionPoint = GeometryConvert.ToGPoint(pt);
                 vdInsert1.Xscale = ScaleX;
@@ -71,7 +70,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 {
                     vdInsert vdInsert = new vdInsert();
                     this.Doc.ActiveLayOut.Entities.AddItem((vdFigure)vdInsert);
-                    ((vdBaseObject)vdInsert).SetUnRegisterDocument(this.Doc);
+                    ((vdPrimary)vdInsert).SetUnRegisterDocument(this.Doc);
                     ((vdPrimary)vdInsert).setDocumentDefaults();
                     vdInsert.InsertionPoint = GeometryConvert.ToGPoint(pt);
                     vdInsert.Xscale = ScaleX;
@@ -152,7 +151,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             try
             {
                 vdInsert vdInsert = new vdInsert();
-                ((vdBaseObject)vdInsert).SetUnRegisterDocument(this.Doc);
+                ((vdPrimary)vdInsert).SetUnRegisterDocument(this.Doc);
                 ((vdPrimary)vdInsert).setDocumentDefaults();
                 // Unlike AddInsert, this assigns the block first and adds the entity to the layout
                 // last, and it never calls Update. The insert lands in the active layout even
@@ -181,7 +180,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             try
             {
                 vdInsert vdInsert = new vdInsert();
-                ((vdBaseObject)vdInsert).SetUnRegisterDocument(this.Doc);
+                ((vdPrimary)vdInsert).SetUnRegisterDocument(this.Doc);
                 ((vdPrimary)vdInsert).setDocumentDefaults();
                 vdInsert.Block = this.Doc.Blocks.FindName(Name);
                 vdInsert.InsertionPoint = GeometryConvert.ToGPoint(pt);
@@ -207,7 +206,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             try
             {
                 vdInsert vdInsert = new vdInsert();
-                ((vdBaseObject)vdInsert).SetUnRegisterDocument(this.Doc);
+                ((vdPrimary)vdInsert).SetUnRegisterDocument(this.Doc);
                 ((vdPrimary)vdInsert).setDocumentDefaults();
                 vdInsert.Block = this.Doc.Blocks.FindName(Name);
                 vdInsert.InsertionPoint = GeometryConvert.ToGPoint(pt);
@@ -234,7 +233,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 // Outside a block, the figure is added to the active layout first and then bound
                 // to the document.
                 this.Doc.ActiveLayOut.Entities.AddItem((vdFigure)g.Me);
-                ((vdBaseObject)g.Me).SetUnRegisterDocument(this.Doc);
+                ((vdPrimary)g.Me).SetUnRegisterDocument(this.Doc);
             }
         }
 
@@ -360,7 +359,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             // searched.
             if (handle == null || handle.Handle == (vdHandle)null)
                 return (VGeometry)null;
-            vdObject value = this.Doc.FindFromHandle(handle.Handle, typeof(vdObject));
+            vdPrimary value = this.Doc.FindFromHandle(handle.Handle, typeof(vdPrimary));
             // A found object that is not a figure is converted from null by the as cast.
             return value != null ? VDrawConvert.FromVdFigure(value as vdFigure) : (VGeometry)null;
         }
@@ -534,7 +533,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 entity = blockName.Entities[index++];
                 // An entity must match the type name exactly and contain the point. The string
                 // comparison is case-sensitive.
-                if (((vdBaseObject)entity)._TypeName == type && new VBoundBox(entity.BoundingBox).Contains2D(point))
+                if (((vdPrimary)entity)._TypeName == type && new VBoundBox(entity.BoundingBox).Contains2D(point))
                     return VDrawConvert.FromVdFigure(entity);
             }
             return (VGeometry)null;
@@ -550,7 +549,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             while (index < blockName.Entities.Count)
             {
                 entity = blockName.Entities[index++];
-                if (((vdBaseObject)entity)._TypeName == type && new VBoundBox(entity.BoundingBox).Contains2D(point))
+                if (((vdPrimary)entity)._TypeName == type && new VBoundBox(entity.BoundingBox).Contains2D(point))
                     return VDrawConvert.FromVdFigure(entity);
             }
             return (VGeometry)null;
@@ -570,7 +569,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             while (index < blockName.Entities.Count)
             {
                 entity = blockName.Entities[index++];
-                if (stringCollection.Contains(((vdBaseObject)entity)._TypeName) && new VBoundBox(entity.BoundingBox).Contains2D(point))
+                if (stringCollection.Contains(((vdPrimary)entity)._TypeName) && new VBoundBox(entity.BoundingBox).Contains2D(point))
                     return VDrawConvert.FromVdFigure(entity);
             }
             return (VGeometry)null;

@@ -1,12 +1,9 @@
 using DALSARIO.Geometry;
-using DALSARIO.Helper;
 using DALSARIO.VectorDrawUtilities.Constants;
 using DALSARIO.VectorDrawUtilities.Convertor;
 using DALSARIO.VectorDrawUtilities.Entity;
-using DALSARIO.VectorDrawUtilities.Geometry;
 using DALSARIO.VectorDrawUtilities.Interface;
 using DALSARIO.VectorDrawUtilities.Render;
-using DALSARIO.VectorDrawUtilities.Primary;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -83,12 +80,12 @@ public partial class VDraw : UserControl, IVDraw
 
 	public UtilStatusCode utilGetInt(out int value)
 	{
-		return Doc.ActionUtility.getUserInt(out value);
+		return (UtilStatusCode)Doc.ActionUtility.getUserInt(out value);
 	}
 
 	public UtilStatusCode utilGetReal(out double value)
 	{
-		return Doc.ActionUtility.getUserDouble(out value);
+		return (UtilStatusCode)Doc.ActionUtility.getUserDouble(out value);
 	}
 
 	public string utilGetString()
@@ -145,7 +142,7 @@ public partial class VDraw : UserControl, IVDraw
 
 	public UtilStatusCode utilDynamicRot()
 	{
-		return Doc.ActionUtility.getUserDynamicRot();
+		return (UtilStatusCode)Doc.ActionUtility.getUserDynamicRot();
 	}
 
 	public UtilStatusCode utilGetEntity(out VGeometry g, out Point3D value)
@@ -164,7 +161,7 @@ public partial class VDraw : UserControl, IVDraw
 		{
 			g = VDrawConvert.FromVdFigure(figure);
 		}
-		return retVal;
+		return (UtilStatusCode)retVal;
 	}
 
 	public UtilStatusCode utilGetEntityIgnoreLockLayers(out VGeometry g, out Point3D value)
@@ -182,7 +179,7 @@ public partial class VDraw : UserControl, IVDraw
 		{
 			g = VDrawConvert.FromVdFigure(figure);
 		}
-		return result;
+		return (UtilStatusCode)result;
 	}
 
 	/// <summary>
@@ -208,7 +205,7 @@ public partial class VDraw : UserControl, IVDraw
 		{
 			pt = GeometryConvert.FromValue(userPto);
 		}
-		return retVal;
+		return (UtilStatusCode)retVal;
 	}
 
 	public UtilStatusCode utilGetPointDCS(out Point3D pt)
@@ -219,7 +216,7 @@ public partial class VDraw : UserControl, IVDraw
 		{
 			pt = GeometryConvert.FromValue(userPto);
 		}
-		return retVal;
+		return (UtilStatusCode)retVal;
 	}
 
 	public void utilPan()
@@ -259,7 +256,7 @@ public partial class VDraw : UserControl, IVDraw
 		{
 			rect = new RectangleD(box.Left, box.Top, box.Width, box.Height);
 		}
-		return retVal;
+		return (UtilStatusCode)retVal;
 	}
 
 	public Point3D utilGetRefPoint(Point3D pt)
@@ -280,7 +277,7 @@ public partial class VDraw : UserControl, IVDraw
 		{
 			retpt = GeometryConvert.FromValue(retPt);
 		}
-		return retVal;
+		return (UtilStatusCode)retVal;
 	}
 
 	public Point3D utilGetRefPointLine(Point3D pt)
@@ -324,7 +321,7 @@ public partial class VDraw : UserControl, IVDraw
 		{
 			sel = new VSelection(selSet);
 		}
-		return retVal;
+		return (UtilStatusCode)retVal;
 	}
 
 	public UtilStatusCode utilWindowSelection(Point pt, VSelection sel)
@@ -334,7 +331,7 @@ public partial class VDraw : UserControl, IVDraw
 		{
 			sel = new VSelection(selSet);
 		}
-		return retVal;
+		return (UtilStatusCode)retVal;
 	}
 
 	/// <summary>
@@ -384,7 +381,7 @@ public partial class VDraw : UserControl, IVDraw
 				// take its colour from the insert that places it.
 				vPolyline.LayerName = "0";
 				vPolyline.PenColor.ByBlock = true;
-				vPolyline.FillMode = FillModeConstant.SOLID;
+				vPolyline.FillMode = FillModeConstant.Solid;
 				vPolyline.FillColor.ByBlock = true;
 				vPolyline.BackColor.ByBlock = true;
 				return vBlock;

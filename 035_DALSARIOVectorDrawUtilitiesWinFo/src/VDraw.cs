@@ -1,7 +1,6 @@
 using DALSARIO.Geometry;
 using DALSARIO.VectorDrawUtilities.Constants;
 using DALSARIO.VectorDrawUtilities.Convertor;
-using DALSARIO.VectorDrawUtilities.Editor;
 using DALSARIO.VectorDrawUtilities.Entity;
 using DALSARIO.VectorDrawUtilities.Interface;
 using System;
@@ -190,134 +189,134 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 if (VdrawControl.Cursor == System.Windows.Forms.Cursors.Default &&
                     VdrawControl.BaseControl.GetCustomMousePointer() == null)
                 {
-                    return MouseCursorEnum.MouseCursorDefault;
+                    return MouseCursorEnum.DEFAULT;
                 }
                 if (VdrawControl.Cursor == System.Windows.Forms.Cursors.Arrow)
                 {
-                    return MouseCursorEnum.Arrow;
+                    return MouseCursorEnum.ARROW;
                 }
                 if (VdrawControl.Cursor == System.Windows.Forms.Cursors.Cross)
                 {
-                    return MouseCursorEnum.Cross;
+                    return MouseCursorEnum.CROSS;
                 }
                 if (VdrawControl.Cursor == System.Windows.Forms.Cursors.IBeam)
                 {
-                    return MouseCursorEnum.IBeam;
+                    return MouseCursorEnum.IBEAM;
                 }
                 if (VdrawControl.Cursor == System.Windows.Forms.Cursors.SizeAll)
                 {
-                    return MouseCursorEnum.SizeAll;
+                    return MouseCursorEnum.SIZEALL;
                 }
                 if (VdrawControl.Cursor == System.Windows.Forms.Cursors.SizeNESW)
                 {
-                    return MouseCursorEnum.SizeNESW;
+                    return MouseCursorEnum.SIZENESW;
                 }
 
                 if (VdrawControl.Cursor == System.Windows.Forms.Cursors.SizeNS)
                 {
-                    return MouseCursorEnum.SizeNS;
+                    return MouseCursorEnum.SIZENS;
                 }
 
                 if (VdrawControl.Cursor == System.Windows.Forms.Cursors.SizeNWSE)
                 {
-                    return MouseCursorEnum.SizeNWSE;
+                    return MouseCursorEnum.SIZENWSE;
                 }
 
                 if (VdrawControl.Cursor == System.Windows.Forms.Cursors.SizeWE)
                 {
-                    return MouseCursorEnum.SizeWE;
+                    return MouseCursorEnum.SIZEWE;
                 }
 
                 if (VdrawControl.Cursor == System.Windows.Forms.Cursors.UpArrow)
                 {
-                    return MouseCursorEnum.UpArrow;
+                    return MouseCursorEnum.UPARROW;
                 }
 
                 if (VdrawControl.Cursor == System.Windows.Forms.Cursors.WaitCursor)
                 {
-                    return MouseCursorEnum.Hourglass;
+                    return MouseCursorEnum.WAIT;
                 }
 
                 if (VdrawControl.Cursor == System.Windows.Forms.Cursors.No)
                 {
-                    return MouseCursorEnum.No;
+                    return MouseCursorEnum.NO;
                 }
 
                 if (VdrawControl.Cursor == System.Windows.Forms.Cursors.AppStarting)
                 {
-                    return MouseCursorEnum.AppStarting;
+                    return MouseCursorEnum.APPSTARTING;
                 }
 
                 if (VdrawControl.Cursor == System.Windows.Forms.Cursors.SizeAll)
                 {
-                    return MouseCursorEnum.Windmill;
+                    return MouseCursorEnum.SIZE;
                 }
 
-                return MouseCursorEnum.MouseCursorDefault;
+                return MouseCursorEnum.DEFAULT;
             }
             set
             {
                 System.Windows.Forms.Cursor cur = null;
                 // Default maps to null, which clears the custom pointer. Any value not listed
                 // below falls to Cross.
-                if (value == MouseCursorEnum.MouseCursorDefault)
+                if (value == MouseCursorEnum.DEFAULT)
                 {
                     cur = null;
                 }
-                else if (value == MouseCursorEnum.Arrow)
+                else if (value == MouseCursorEnum.ARROW)
                 {
                     cur = System.Windows.Forms.Cursors.Arrow;
                 }
-                else if (value == MouseCursorEnum.Cross)
+                else if (value == MouseCursorEnum.CROSS)
                 {
                     cur = System.Windows.Forms.Cursors.Cross;
                 }
-                else if (value == MouseCursorEnum.IBeam)
+                else if (value == MouseCursorEnum.IBEAM)
                 {
                     cur = System.Windows.Forms.Cursors.IBeam;
                 }
-                else if (value == MouseCursorEnum.SizeAll)
+                else if (value == MouseCursorEnum.SIZEALL)
                 {
                     cur = System.Windows.Forms.Cursors.SizeAll;
                 }
-                else if (value == MouseCursorEnum.SizeNESW)
+                else if (value == MouseCursorEnum.SIZENESW)
                 {
                     cur = System.Windows.Forms.Cursors.SizeNESW;
                 }
-                else if (value == MouseCursorEnum.SizeNS)
+                else if (value == MouseCursorEnum.SIZENS)
                 {
                     cur = System.Windows.Forms.Cursors.SizeNS;
                 }
-                else if (value == MouseCursorEnum.SizeNWSE)
+                else if (value == MouseCursorEnum.SIZENWSE)
                 {
                     cur = System.Windows.Forms.Cursors.SizeNWSE;
                 }
-                else if (value == MouseCursorEnum.SizeWE)
+                else if (value == MouseCursorEnum.SIZEWE)
                 {
                     cur = System.Windows.Forms.Cursors.SizeWE;
                 }
-                else if (value == MouseCursorEnum.UpArrow)
+                else if (value == MouseCursorEnum.UPARROW)
                 {
                     cur = System.Windows.Forms.Cursors.UpArrow;
                 }
-                else if (value == MouseCursorEnum.Hourglass)
+                else if (value == MouseCursorEnum.WAIT)
                 {
                     cur = System.Windows.Forms.Cursors.WaitCursor;
                 }
-                else if (value == MouseCursorEnum.No)
+                else if (value == MouseCursorEnum.NO)
                 {
                     cur = System.Windows.Forms.Cursors.No;
                 }
-                else if (value == MouseCursorEnum.AppStarting)
+                else if (value == MouseCursorEnum.APPSTARTING)
                 {
                     cur = System.Windows.Forms.Cursors.AppStarting;
                 }
-                else if (value == MouseCursorEnum.Windmill)
+                else if (value == MouseCursorEnum.SIZE)
                 {
                     // Windmill is drawn with the same cursor as SizeAll.
                     cur = System.Windows.Forms.Cursors.SizeAll;
                 }
-                else if (value == MouseCursorEnum.Hand)
+                else if (value == MouseCursorEnum.HAND)
                 {
                     cur = System.Windows.Forms.Cursors.Hand;
                 }
@@ -410,15 +409,15 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             get
             {
                 if (Doc != null)
-                    return Doc.ActiveLineWeight;
+                    return (LineWeightConstant)Doc.ActiveLineWeight;
                 else
-                    return LineWeightConstant.LineWeightDefault;
+                    return LineWeightConstant.ByDocumentDefault;
             }
             set
             {
                 if (Doc != null)
                 {
-                    Doc.ActiveLineWeight = value;
+                    Doc.ActiveLineWeight = (VectorDraw.Professional.Constants.VdConstLineWeight)value;
                 }
             }
         }
@@ -428,7 +427,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         {
             // Both DefaultLineWeight and ActiveLineWeight write to the same document setting, so
             // resetting one resets the other.
-            DefaultLineWeight = LineWeightConstant.LineWeightDefault;
+            DefaultLineWeight = LineWeightConstant.ByDocumentDefault;
         }
 
         #endregion LineWeight/ResetLineweight
@@ -437,7 +436,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
 
         [Browsable(false)]
         [Category("Default Runtime Attribute")]
-        [DefaultValue(FillModeConstant.vdFillModeNone)]
+        [DefaultValue(FillModeConstant.None)]
         [Description(@"The default style of region filling.")]
         public FillModeConstant ActiveFillMode
         {
@@ -446,19 +445,19 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 // With no document, this reports solid fill even though the declared default and
                 // the reset value are None.
                 if (Doc != null)
-                    return Doc.ActiveHatchProperties.FillMode;
+                    return (FillModeConstant)Doc.ActiveHatchProperties.FillMode;
                 else
-                    return FillModeConstant.vdFillModeSolid;
+                    return FillModeConstant.Solid;
             }
             set
             {
                 if (Doc != null)
-                    Doc.ActiveHatchProperties.FillMode = value;
+                    Doc.ActiveHatchProperties.FillMode = (VectorDraw.Professional.Constants.VdConstFill)value;
             }
         }
 
         [EditorBrowsable(EditorBrowsableState.Advanced)]
-        public void ResetActiveFillMode() => ActiveFillMode = FillModeConstant.vdFillModeNone;
+        public void ResetActiveFillMode() => ActiveFillMode = FillModeConstant.None;
 
         #endregion ActiveFillMode
 
@@ -562,7 +561,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         {
             get
             {
-                return ScrollbarConstant.scrollboth;
+                return ScrollbarConstant.Both;
             }
 
             set
@@ -617,15 +616,15 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             get
             {
                 if (Doc != null)
-                    return Doc.ActiveLineWeight;
+                    return (LineWeightConstant)Doc.ActiveLineWeight;
                 else
-                    return LineWeightConstant.LineWeightDefault;
+                    return LineWeightConstant.ByDocumentDefault;
             }
             set
             {
                 if (Doc != null)
                 {
-                    Doc.ActiveLineWeight = value;
+                    Doc.ActiveLineWeight = (VectorDraw.Professional.Constants.VdConstLineWeight)value;
                 }
             }
         }
@@ -642,14 +641,14 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 // it reads back as PenCapsDefault.
                 if (PenCapEx)
                 {
-                    return PenCapsConstant.PenCapsExtended;
+                    return PenCapsConstant.On;
                 }
 
-                return PenCapsConstant.PenCapsDefault;
+                return PenCapsConstant.Off;
             }
             set
             {
-                if (value == PenCapsConstant.PenCapsExtended)
+                if (value == PenCapsConstant.On)
                 {
                     PenCapEx = true;
                 }
@@ -807,21 +806,21 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
 
         [Browsable(false)]
         [Category("Default Runtime Attribute")]
-        [DefaultValue(VectorDraw.Professional.Constants.VdConstVerJust.vdvb)]
+        [DefaultValue(VectorDraw.Professional.Constants.VdConstVerJust.VdTextVerBottom)]
         [Description(@"The default vertical justification for text.")]
         public TextVerticalJustificationFlag ActiveTextVerticalJustify
         {
             get
             {
                 if (Doc != null)
-                    return Doc.ActiveTextVerJustify;
+                    return (TextVerticalJustificationFlag)Doc.ActiveTextVerJustify;
                 else
                     return TextVerticalJustificationFlag.Bottom;
             }
             set
             {
                 if (Doc != null)
-                    Doc.ActiveTextVerJustify = value;
+                    Doc.ActiveTextVerJustify = (VectorDraw.Professional.Constants.VdConstVerJust)value;
             }
         }
 
@@ -835,14 +834,14 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             get
             {
                 if (Doc != null)
-                    return Doc.ActiveTextHorJustify;
+                    return (TextHorizontalJustificationFlag)Doc.ActiveTextHorJustify;
                 else
                     return TextHorizontalJustificationFlag.Left;
             }
             set
             {
                 if (Doc != null)
-                    Doc.ActiveTextHorJustify = value;
+                    Doc.ActiveTextHorJustify = (VectorDraw.Professional.Constants.VdConstHorJust)value;
             }
         }
 

@@ -1,5 +1,5 @@
 using DALSARIO.Library.Serialization;
-using DALSARIO.MiTS.Common.Data.Verifications;
+using DALSARIO.MiTS.Common.Data.Verification;
 
 namespace DALSARIO.MiTS.Common.Data;
 

@@ -5,12 +5,8 @@ using System.IO;
 using System.Windows.Media;
 using DALSARIO.Geometry;
 using DALSARIO.Library.Mvvm;
-using DALSARIO.Library.Mvvm.WPF.Dispatcher;
-using DALSARIO.Library.ObjectModel;
 using DALSARIO.Library.Serialization;
-using DALSARIO.Library.Serialization.Forward;
 using DALSARIO.Library.Serialization.SerializationMethods;
-using DALSARIO.Library.Utilities.IO;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Measurements;
 
@@ -22,12 +18,10 @@ using VectorDraw.Generics;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdPrimaries;
 using System.Windows.Threading;
-using VectorDraw.Professional.ExchangeModel;
 using DALSARIO.MiTS.Common.Data.Parameters;
 using Tasks = System.Threading.Tasks.Task;
 using DALSARIO.MiTS.Common.Data.Layers;
 using DALSARIO.MiTS.Common.Data.Serialization;
-using DALSARIO.Library.Mvvm.WPF;
 using System.Windows;
 using System.ComponentModel;
 using System.Threading.Tasks;
@@ -55,7 +49,7 @@ public class TracingData : ObservableObject, IMESSerializable, ITracingData, IBa
         ShowTracing = true;
         MonochromeColor = Colors.LightGray;
         Origin = new PointD();
-        ScaleUnit = Unit.Intl_feet;
+        ScaleUnit = Unit.Feet;
         Layers = new LayerCollection();
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace DALSARIO.Utilities.Extension
 {
@@ -49,5 +50,11 @@ namespace DALSARIO.Utilities.Extension
             }
             return n == count;
         }
+
+        /// <summary>
+        /// Whether the sequence holds more than count elements; it stops reading one element past count.
+        /// </summary>
+        public static bool CountGreaterThan<T>(this IEnumerable<T> source, int count)
+            => source.Skip(count).Any();
     }
 }

@@ -65,7 +65,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm.Debug
                 // The flag closes the outline, so the first point is not repeated.
                 plineObj.Flag = VdConstPlineFlag.PlFlagCLOSE;
                 plineObj.PenColor.SystemColor = System.Drawing.Color.Pink;
-                plineObj.HatchProperties = new vdHatchProperties(VdConstFill.VdFillModeHatch);
+                plineObj.HatchProperties = new vdHatchProperties(VdConstFill.VdFillModePattern);
                 plineObj.HatchProperties.FillBkColor.SystemColor = System.Drawing.Color.Green;
                 plineObj.HatchProperties.FillColor.SystemColor = System.Drawing.Color.Purple;
                 vdDocument.Model.Entities.Add(plineObj);

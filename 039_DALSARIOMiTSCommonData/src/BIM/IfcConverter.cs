@@ -103,7 +103,7 @@ namespace DALSARIO.MiTS.Common.Data.BIM
                         var result = t.Create();
                         // A failing creator does not stop the export. The status shows the last
                         // failure, while the reasons from all failures are collected.
-                        if (result.Item1.EnumStatus != BIMExportResultStatus.Fine)
+                        if (result.Item1.EnumStatus != BIMExportedStatus.Success)
                         {
                             resultMessage.EnumStatus = result.Item1.EnumStatus;
                             resultMessage.FailureReasons.AddRange(result.Item1.FailureReasons);

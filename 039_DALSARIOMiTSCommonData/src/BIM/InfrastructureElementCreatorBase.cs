@@ -31,13 +31,13 @@ namespace DALSARIO.MiTS.Common.Data.BIM
 		/// </summary>
 		protected static Point3D GetExactNormalVector(Point3D direction)
 		{
-			var directionLine = new LineD(direction, PointD.Empty);
+			var directionLine = new LineD((PointD)direction, PointD.Empty);
 			// The foot of the perpendicular from (-10, 0) onto the line through direction and the
 			// origin; the line from that foot to direction is then perpendicular to direction in
 			// the XY plane.
 			var plumbPoint = directionLine.GetPerpPoint(-10, 0);
 
-			var startLine = new LineD(plumbPoint, direction);
+			var startLine = new LineD(plumbPoint, (PointD)direction);
 
 			// z=0の時の外積を取得
 			var zeroNormalVec = startLine.UnitVector();

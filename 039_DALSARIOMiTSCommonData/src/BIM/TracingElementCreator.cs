@@ -281,7 +281,7 @@ namespace DALSARIO.MiTS.Common.Data.BIM
                 {
                     // The factor turns one drawing unit into metres; for example millimetres give
                     // 0.001, so a 5000-unit line becomes 5 m long.
-                    double unit = Measurement.Convert(1, _scaleUnit, Unit.Meters);
+                    double unit = Measurement.Convert(1, _scaleUnit, Unit.Meter);
                     Matrix scaleMatrix = new Matrix();
                     scaleMatrix.ScaleMatrix(unit, unit, unit);
                     // Scaling must finish before conversion, because the converter reads

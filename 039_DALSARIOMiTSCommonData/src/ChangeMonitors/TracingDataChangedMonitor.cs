@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Windows;
 using DALSARIO.Library.Mvvm.Delegating;
 using DALSARIO.Library.Mvvm.DataStructures;

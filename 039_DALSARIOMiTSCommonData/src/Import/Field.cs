@@ -13,7 +13,7 @@ namespace DALSARIO.MiTS.Common.Data.Import
         public string Name
         {
             get => Get<string>(nameof(Name));
-            set => Set(value, nameof(Name));
+            set => Set(value, property: nameof(Name));
         }
 
         public Unit Unit

@@ -1,3 +1,4 @@
+using DALSARIO.Parameters;
 using DALSARIO.Utilities;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Serialization;

@@ -31,7 +31,7 @@ namespace DALSARIO.MiTS.Common.Data.Legacy
         public string Name
         {
             get { return Get<string>("Name"); }
-            private set { Set(value, "Name"); }
+            private set { Set(value, property: "Name"); }
         }
 
         public Color Color

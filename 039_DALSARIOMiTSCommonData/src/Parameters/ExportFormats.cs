@@ -21,7 +21,7 @@ namespace DALSARIO.MiTS.Common.Data.Parameters
 			EyeshotFormats = EyeshotImageFormats.Png;
 			DocumentFormat = DocumentFormats.Word2013;
 			ExcelFormat = ExcelFormats.Xlsx;
-			DrawingExportUnit = Unit.mm;
+			DrawingExportUnit = Unit.Millimeter;
 			Convert3DExportto2D = false;
 		}
 

@@ -19,7 +19,7 @@ namespace DALSARIO.MiTS.Common.Data.Parameters
         {
             SnappingDistance = 10;
             CircleRadTol = 10000;
-            PolylineImportOption = PolylineImportEnum.ImportAsPolyline;
+            PolylineImportOption = PolylineImportEnum.AsPolyline;
             ImportCADZValues = true;
         }
 

@@ -9,7 +9,7 @@ namespace DALSARIO.MiTS.Common.Data.Parameters
 	/// Table parameters seeded with one visible entry per enum value, using the value's description
 	/// as its symbol.
 	/// </summary>
-	public abstract class TableParams<T> : TableParamsBase<T, TableEntry<T>>
+	public abstract class TableParams<T> : TableParamsBase<T, TableEntry<T>>, IMESSerializable
 		where T : Enum
 	{
 		private static IEnumerable<TableEntry<T>> DefaultEntries

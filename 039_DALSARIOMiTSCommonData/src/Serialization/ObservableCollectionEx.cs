@@ -3,7 +3,6 @@ using System.Windows.Media;
 using System.Xml.Serialization;
 using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.Library.Serialization;
-using DALSARIO.MiTS.Common.Data.Project;
 
 namespace DALSARIO.MiTS.Common.Data.Serialization
 {

@@ -1,5 +1,6 @@
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Serialization;
+using DALSARIO.Parameters;
 
 namespace DALSARIO.MiTS.Common.Data.UserSettings
 {

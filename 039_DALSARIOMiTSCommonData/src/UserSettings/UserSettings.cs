@@ -40,13 +40,13 @@ namespace DALSARIO.MiTS.Common.Data.UserSettings
         public string SkinName
         {
             get { return Get<string>("SkinName"); }
-            set { Set(value, "SkinName"); }
+            set { Set(value, property: "SkinName"); }
         }
 
         public string LastVisitedFolder
         {
             get { return Get<string>("LastVisitedFolder"); }
-            set { Set(value, "LastVisitedFolder"); }
+            set { Set(value, property: "LastVisitedFolder"); }
         }
 
         public abstract IMasterParameter DefaultParameters { get; }

@@ -25,6 +25,7 @@ namespace DALSARIO.MiTS.Common.Data.Verification
             _severity = severity;
             _displayFac = displayFac;
             Source = source;
+            RaisePropertyChanged(nameof(Source));
         }
 
         /// <summary>

@@ -29,6 +29,7 @@ namespace DALSARIO.MiTS.Common.Data.Verification
             // Relevance is asked at calculation time through the callback, so an overriding
             // IsRelevant is honoured.
             Calc = new OverlapCalculation(collection, snapRounded, name, display, () => IsRelevant, level, tskManager);
+            RaisePropertyChanged(nameof(Calc));
             if (doInitialize) Update();
         }
 

@@ -14,6 +14,7 @@ namespace DALSARIO.MiTS.Common.Data.Verification
         {
             Data = data;
             ShapeName = shapeName;
+            RaisePropertyChanged(nameof(Data));
         }
 
         /// <summary>

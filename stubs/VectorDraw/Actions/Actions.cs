@@ -14,7 +14,7 @@ using VectorDraw.Render;
 namespace VectorDraw.Actions
 {
     /// <summary>How a request for user input ended.</summary>
-    public enum StatusCode { Succeeded, Failed }
+    public enum StatusCode { Failed = 0, Succeeded = 1 }
 
     /// <summary>An interactive command running on a layout.</summary>
     public class BaseAction

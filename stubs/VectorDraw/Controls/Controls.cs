@@ -11,10 +11,10 @@ using VectorDraw.Professional.vdObjects;
 namespace vdControls
 {
     /// <summary>The drawing control with its command line, layout tabs, property grid and status bar.</summary>
-    public class vdFramedControl : UserControl
+    public partial class vdFramedControl : UserControl
     {
         [Flags]
-        public enum LayoutStyle { None = 0, CommandLine = 1, LayoutTab = 2, PropertyGrid = 4, StatusBar = 8, HorizontalScroll = 16, VerticalScroll = 32 }
+        public enum LayoutStyle { None = 0, CommandLine = 1, LayoutTab = 2, PropertyGrid = 4, StatusBar = 8, HorizontalScroll = 16, VerticalScroll = 32, FixedLowerLeft = 64, FixedSingle = 128, Backmenu = 256, statusops = 512, Advcursor = 1024, statusbar = 2048 }
 
         private readonly HashSet<LayoutStyle> shown = new HashSet<LayoutStyle>();
 
@@ -30,7 +30,7 @@ namespace vdControls
 namespace VectorDraw.Professional.Control
 {
     /// <summary>The control that shows a document.</summary>
-    public class VectorDrawBaseControl : UserControl
+    public partial class VectorDrawBaseControl : UserControl
     {
         public vdDocument ActiveDocument { get; set; } = new vdDocument();
     }
@@ -39,9 +39,17 @@ namespace VectorDraw.Professional.Control
 namespace VectorDraw.Professional.Components
 {
     /// <summary>A document without a control.</summary>
-    public class vdDocumentComponent : System.ComponentModel.Component
+    public partial class vdDocumentComponent : System.ComponentModel.Component
     {
-        public vdDocument Document { get; } = new vdDocument();
+        public vdDocument Document { get; private set; } = new vdDocument();
+
+        /// <summary>Hands the document over to the caller; the component goes on with a new one.</summary>
+        public vdDocument detach()
+        {
+            var document = Document;
+            Document = new vdDocument();
+            return document;
+        }
     }
 }
 
@@ -54,7 +62,7 @@ namespace VectorDraw.Professional.Utilities
 namespace VectorDraw.Professional.CommandLines
 {
     /// <summary>Runs commands as the command line would; there is no command line here.</summary>
-    public class vdCommandAction
+    public partial class vdCommandAction
     {
         /// <summary>A zoom that waits for the user's picks: nothing happens.</summary>
         public bool Zoom(object mode, object corner1, object corner2) => false;
@@ -72,7 +80,7 @@ namespace VectorDraw.Professional.PropertyList
 namespace vdxFcnv
 {
     /// <summary>Writes drawing files: no converter is here, so nothing is written.</summary>
-    public static class ConversionUtilities
+    public static partial class ConversionUtilities
     {
         public static bool SaveDwg(vdDocument document, string fileName) => false;
     }

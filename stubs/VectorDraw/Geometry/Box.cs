@@ -4,7 +4,7 @@ using System;
 
 namespace VectorDraw.Geometry
 {
-    public class Box : ICloneable
+    public partial class Box : ICloneable
     {
         private gPoint min;
         private gPoint max;

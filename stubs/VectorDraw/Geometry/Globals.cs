@@ -4,7 +4,7 @@ using System;
 
 namespace VectorDraw.Geometry
 {
-    public static class Globals
+    public static partial class Globals
     {
         public const double DefaultPointEquality = 1e-10;
         public const double DefaultLengthEquality = 1e-10;

@@ -23,7 +23,7 @@ namespace VectorDraw.Geometry
         public POINT(int x, int y) { this.x = x; this.y = y; }
     }
 
-    public class Matrix : ICloneable
+    public partial class Matrix : ICloneable
     {
         private double[,] a = new double[4, 4];
 

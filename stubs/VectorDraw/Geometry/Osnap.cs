@@ -78,5 +78,5 @@ namespace VectorDraw.Geometry
 namespace VectorDraw.Geometry.GpcWrapper
 {
     /// <summary>How polygon boundaries combine.</summary>
-    public enum ClippingOperation { Intersection, Union }
+    public enum ClippingOperation { Difference = 0, Intersection = 1, XOr = 2, Union = 3 }
 }

@@ -5,7 +5,7 @@ using System;
 namespace VectorDraw.Geometry
 {
     /// <summary>A point (or position vector) in 3D space; equal when all three coordinates are equal.</summary>
-    public class gPoint : ICloneable
+    public partial class gPoint : ICloneable
     {
         public double x;
         public double y;

@@ -7,7 +7,7 @@ using VectorDraw.Generics;
 
 namespace VectorDraw.Geometry
 {
-    public class gPoints : vdArray<gPoint>, ICloneable
+    public partial class gPoints : vdArray<gPoint>, ICloneable
     {
         public gPoints() { }
         public gPoints(IEnumerable<gPoint> points) : base(points) { }

@@ -54,7 +54,7 @@ namespace VectorDraw.Professional.vdPrimaries
         public bool IsVisible() => visibility == VisibilityEnum.Visible && !Deleted && (Layer == null || !Layer.Frozen);
 
         /// <summary>Takes the document's active layer, pen, line type and weight.</summary>
-        public void setDocumentDefaults()
+        public override void setDocumentDefaults()
         {
             if (Document == null) return;
             Layer = Document.ActiveLayer;

@@ -49,6 +49,8 @@ namespace VectorDraw.Professional.vdObjects
         protected virtual void OnDocumentSelected(vdDocument document) { }
 
         public virtual void InitializeProperties() { }
+        /// <summary>Takes the document's active settings; plain objects have none to take.</summary>
+        public virtual void setDocumentDefaults() { }
         public virtual void Update() { }
 
         /// <summary>Records a change in the undo history.</summary>

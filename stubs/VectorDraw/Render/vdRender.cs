@@ -17,7 +17,7 @@ namespace VectorDraw.Render
         public enum DrawStatus { Successed, Halted, Interupted }
         public enum Mode { Wire2d }
         public enum DisplayMode { }
-        public enum RenderingQualityMode { }
+        public enum RenderingQualityMode { HighQuality }
         public enum HighLightFilter { }
         public enum VdConstSnapStyle { Standard }
         public enum VdConstSnapIso { SnapIsoPlaneLeft }
@@ -149,7 +149,7 @@ namespace VectorDraw.Render
     }
 
     /// <summary>Render-wide settings: sizes of the cursor, pick box and snap box, and selection colours.</summary>
-    public class vdRenderGlobalProperties : dbGlobalProperties
+    public partial class vdRenderGlobalProperties : dbGlobalProperties
     {
         public int AxisSize { get; set; } = 10;
         public int CrossSize { get; set; } = 10;

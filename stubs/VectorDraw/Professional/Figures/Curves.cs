@@ -16,6 +16,7 @@ namespace VectorDraw.Professional.vdFigures
         public vdLine() { }
         public vdLine(vdDocument document) { SetUnRegisterDocument(document); setDocumentDefaults(); }
         public vdLine(gPoint startPoint, gPoint endPoint) { StartPoint = startPoint; EndPoint = endPoint; }
+        public vdLine(vdDocument document, gPoint startPoint, gPoint endPoint) : this(document) { StartPoint = startPoint; EndPoint = endPoint; }
 
         public gPoint StartPoint { get; set; } = new gPoint();
         public gPoint EndPoint { get; set; } = new gPoint();
@@ -35,6 +36,7 @@ namespace VectorDraw.Professional.vdFigures
         public vdPolyline() { }
         public vdPolyline(vdDocument document) { SetUnRegisterDocument(document); setDocumentDefaults(); }
         public vdPolyline(vdDocument document, Vertexes vertexList) : this(document) { VertexList = vertexList; }
+        public vdPolyline(vdDocument document, gPoints points) : this(document, new Vertexes(points)) { }
 
         public Vertexes VertexList { get; set; } = new Vertexes();
         public VdConstPlineFlag Flag { get; set; }
@@ -207,15 +209,28 @@ namespace VectorDraw.Professional.vdFigures
         }
     }
 
-    public class vdArc : vdCircle
+    /// <summary>An arc of a circle; not a vdCircle, so callers tell the two apart by type.</summary>
+    public class vdArc : vdCurve
     {
         public vdArc() { }
+
+        public gPoint Center { get; set; } = new gPoint();
+        public double Radius { get; set; }
+        public vdHatchProperties HatchProperties { get; set; }
 
         /// <summary>Angles in radians, counter-clockwise from the x axis.</summary>
         public double StartAngle { get; set; }
         public double EndAngle { get; set; }
 
         internal override gPoints GetCurvePoints(int segmentsPerCircle) => ArcPoints(Center, Radius, Radius, 0, StartAngle, EndAngle, segmentsPerCircle);
+
+        public override void Transformby(Matrix mat)
+        {
+            var onArc = mat.Transform(Center + new gPoint(Radius, 0, 0));
+            Center = mat.Transform(Center);
+            Radius = Center.Distance3D(onArc);
+            base.Transformby(mat);
+        }
     }
 
     public class vdEllipse : vdCurve

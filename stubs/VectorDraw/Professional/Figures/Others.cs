@@ -106,6 +106,7 @@ namespace VectorDraw.Professional.vdFigures
     public class vdPoint : vdFigure
     {
         public vdPoint() { }
+        public vdPoint(vdDocument document, gPoint insertionPoint) { SetUnRegisterDocument(document); setDocumentDefaults(); InsertionPoint = insertionPoint; }
 
         public gPoint InsertionPoint { get; set; } = new gPoint();
         public Vector ExtrusionVector { get; set; } = new Vector(0, 0, 1);
@@ -198,7 +199,7 @@ namespace VectorDraw.Professional.vdFigures
     }
 
     /// <summary>A mesh of faces; FaceList holds five numbers a face: four 1-based vertex indexes and a colour.</summary>
-    public class vdPolyface : vdFigure
+    public partial class vdPolyface : vdFigure
     {
         public vdPolyface() { }
 
@@ -242,7 +243,7 @@ namespace VectorDraw.Professional.vdFigures
     }
 
     /// <summary>A hatch bounded by lists of curves.</summary>
-    public class vdPolyhatch : vdFigure
+    public partial class vdPolyhatch : vdFigure
     {
         public vdPolyhatch() { }
         public vdPolyhatch(vdDocument document) { SetUnRegisterDocument(document); setDocumentDefaults(); }

@@ -24,13 +24,15 @@ namespace VectorDraw.Professional.vdObjects
     /// <summary>Reports an error met inside the document.</summary>
     public delegate void GenericErrorEventHandler(object sender, string membername, string errormessage);
 
-    public class vdDocument : vdPrimary
+    public partial class vdDocument : vdPrimary
     {
         /// <summary>Raised for errors met inside the document (none are met here).</summary>
         public event GenericErrorEventHandler GenericError;
 
         public enum VdConstGripBlock { }
-        public enum OpenFlagsEnum { }
+        /// <summary>Options for opening a file; kept, as no file is opened here.</summary>
+        [Flags]
+        public enum OpenFlagsEnum { fitAPP = 1, plotStyleTable = 2, refBasePoint = 4, sysDialogs = 8, traceAPP = 16 }
         /// <summary>Which extended properties are matched when figures are copied.</summary>
         public enum MatchXpropertiesFlag { ONMOVE }
 
@@ -264,6 +266,7 @@ namespace VectorDraw.Professional.vdObjects
         public bool Open(string fileName) => false;
         public bool TryOpen(string fileName) => false;
         public bool SaveAs(string fileName, object options, string version) => false;
+        public bool SaveAs(string fileName) => false;
         public bool ExportToFile(string fileName) => false;
         public bool ImportFromFile(string fileName) => false;
         public bool LoadFromMemory(Stream stream) => false;

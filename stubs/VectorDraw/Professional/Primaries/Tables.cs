@@ -27,6 +27,7 @@ namespace VectorDraw.Professional.vdPrimaries
         public vdLayer(vdDocument document, string name) { SetUnRegisterDocument(document); Name = name; }
 
         public string Name { get; set; }
+        public string Description { get; set; }
         public bool On { get; set; } = true;
         public bool Frozen { get; set; }
         public bool Lock { get; set; }

@@ -16,7 +16,7 @@ using VectorDraw.Render;
 
 namespace VectorDraw.Professional.vdPrimaries
 {
-    public class vdLayout : vdPrimary, INamedItem
+    public partial class vdLayout : vdPrimary, INamedItem
     {
         public vdLayout()
         {

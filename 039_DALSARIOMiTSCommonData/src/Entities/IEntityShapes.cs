@@ -1,0 +1,27 @@
+using DALSARIO.Geometry;
+
+namespace DALSARIO.MiTS.Common.Data.Entities;
+
+/// <summary>
+/// An entity placed at one point.
+/// </summary>
+public interface IPointEntity
+{
+    PointD Position { get; }
+}
+
+/// <summary>
+/// An entity with a polygonal outline.
+/// </summary>
+public interface IPolygonShape
+{
+    PolygonD Shape { get; }
+}
+
+/// <summary>
+/// An entity that is found and selected by its polygonal outline.
+/// </summary>
+public interface IPolygonEntity
+{
+    PolygonD Shape { get; }
+}

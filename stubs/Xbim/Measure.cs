@@ -1,0 +1,7 @@
+
+namespace Xbim.Ifc4.SharedBldgElements
+{
+    internal static class Placeholder
+    {
+    }
+}
