@@ -41,6 +41,8 @@ namespace DALSARIO.NodeBranchCompute
         SmallerNode,
         [System.ComponentModel.Description("Depth below IL is negative")]
         NegativeDepthBelowIL,
+        [System.ComponentModel.Description("Exceed maximum iteration")]
+        ExceedMaxIteration,
     }
 
     public enum DesignStatusEnum

@@ -41,5 +41,23 @@ namespace DALSARIO.Utilities.Extension
                 return hash;
             }
         }
+
+        /// <summary>
+        /// A hash of the items in any order, matching AllItemSameWith: the same items in another
+        /// order hash alike.
+        /// </summary>
+        public static int GetHashCodeOrderNotImportant<T>(this IEnumerable<T> source)
+        {
+            unchecked
+            {
+                var hash = 17;
+                foreach (var item in source)
+                {
+                    hash += EqualityComparer<T>.Default.GetHashCode(item);
+                }
+
+                return hash;
+            }
+        }
     }
 }

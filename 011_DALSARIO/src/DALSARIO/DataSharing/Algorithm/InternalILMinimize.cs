@@ -77,7 +77,7 @@ namespace DALSARIO.DataSharing.Algorithm
         {
             // Only locked nodes add an equality row, with a 1 at the node's unknown index set
             // equal to its invert level. Other fix options add no row here.
-            if (config.FixCondition == NodeFixOption.Lock) // Fix Level
+            if (config.FixCondition == NodeFixOption.HardFix) // Fix Level
             {
                 var eqArr = new double[DOF];
                 eqArr[index] = 1;
@@ -87,12 +87,12 @@ namespace DALSARIO.DataSharing.Algorithm
         }
 
         /// <summary>
-        /// Success means only that the solver reports Solved; the tolerance argument does not enter
+        /// Success means only that the solver reports Converged; the tolerance argument does not enter
         /// the test.
         /// </summary>
         public static bool UpdateToSolution(ILinearProgramming solver, double tol)
         {
-            if (solver.Condition == SolveCondition.Solved)
+            if (solver.Condition == SolveCondition.Converged)
                 return true;
             else
                 return false;

@@ -85,13 +85,13 @@ namespace DALSARIO.DataSharing.Algorithm
         }
         /// <summary>
         /// Tries the general minimizer first and falls back to the constant-gradient solver
-        /// whenever the result is anything other than Under_Constraint.
+        /// whenever the result is anything other than Converged.
         /// </summary>
         protected virtual void InvertLevelOptimize(SuperBranch<U, T> superBranch)
         {
             var minimizer = new ILMinimizeBase<U, T, W>(superBranch, Constraint, NodeMaxInvertLevel, CheckSecondaryConstraint);
             var result = minimizer.Compute();
-            if (result != SolveCondition.Under_Constraint)
+            if (result != SolveCondition.Converged)
             {
                 ILMinimizeConstGradient<U, T, W> ILMinimizeConstGradient =
                     new ILMinimizeConstGradient<U, T, W>(superBranch, Constraint, NodeMaxInvertLevel, CheckSecondaryConstraint);
@@ -128,20 +128,20 @@ namespace DALSARIO.DataSharing.Algorithm
             if (!((IGravityBranch<U>)branch).FixGradient && ConstraintHelper.OutOfRange((1 / ((IBranch3D<U>)branch).GradientReal), 1 / constraint.MaxGradient(branch), 1 / constraint.MinGradient(branch), 0.5))
             {
                 ((IGravityBranch<U>)branch).FixBranchSizeBecauseOK = false;
-                //Since ConstraintFail overide the other, so will need to process it first
-                return ConstraintCheckEnum.ConstraintFail;
+                //Since GradientOutOfRange overide the other, so will need to process it first
+                return ConstraintCheckEnum.GradientOutOfRange;
             }
             if (ConstraintHelper.OutOfRange((1 / ((IGravityBranch<U>)branch).Gradient), (1 / constraint.MaxGradient(branch)), (1 / constraint.MinGradient(branch)), 0.5))
             {
                 ((IGravityBranch<U>)branch).FixBranchSizeBecauseOK = false;
-                return ConstraintCheckEnum.ConstraintFail;
+                return ConstraintCheckEnum.GradientOutOfRange;
             }
             // A fixed gradient must match the real one within the same reciprocal tolerance,
-            // otherwise it is reported as Non_Positive_Gradient.
+            // otherwise it is reported as GradientNotFollowPresetResult.
             if (((IGravityBranch<U>)branch).FixGradient && ConstraintHelper.NotEquals((1 / ((IGravityBranch<U>)branch).Gradient), (1 / ((IBranch3D<U>)branch).GradientReal), 0.5))
             {
                 ((IGravityBranch<U>)branch).FixBranchSizeBecauseOK = false;
-                return ConstraintCheckEnum.Non_Positive_Gradient;
+                return ConstraintCheckEnum.GradientNotFollowPresetResult;
             }
             return ConstraintCheckEnum.OK;
         }
@@ -163,9 +163,9 @@ namespace DALSARIO.DataSharing.Algorithm
         {
             IsOK(out var hardConnectedNodes, out var branches);
 
-            // Both ConstraintFail and Non_Positive_Gradient count as hard failures here, matching
+            // Both GradientOutOfRange and GradientNotFollowPresetResult count as hard failures here, matching
             // how Design treats them.
-            var hardConstraintFailBrs = branches.Where(br => br.Value == ConstraintCheckEnum.ConstraintFail || br.Value == ConstraintCheckEnum.Non_Positive_Gradient).Select(br => br.Key);
+            var hardConstraintFailBrs = branches.Where(br => br.Value == ConstraintCheckEnum.GradientOutOfRange || br.Value == ConstraintCheckEnum.GradientNotFollowPresetResult).Select(br => br.Key);
             foreach (var sb in SuperBranchConnection.SelectMany(sb => sb.Value))
             {
                 // One failing internal branch clears the OK mark on every branch of its super
@@ -194,7 +194,7 @@ namespace DALSARIO.DataSharing.Algorithm
         {
             //Compute Topology
             ComputeTopology();
-            Status = DesignStatusEnum.Normal;
+            Status = DesignStatusEnum.OK;
             DesignParameters.Initialization(CheckSecondaryConstraint);
 
             ILCorrection();
@@ -212,8 +212,8 @@ namespace DALSARIO.DataSharing.Algorithm
                     {
                         return;
                     }
-                    case ConstraintCheckEnum.ConstraintFail:
-                    case ConstraintCheckEnum.Non_Positive_Gradient:
+                    case ConstraintCheckEnum.GradientOutOfRange:
+                    case ConstraintCheckEnum.GradientNotFollowPresetResult:
                     {
                         // Any hard failure releases every branch, not just the failing ones, so
                         // the next adjustment may resize them all.
@@ -228,11 +228,11 @@ namespace DALSARIO.DataSharing.Algorithm
                 }
                 else
                 {
-                    // Running out of iterations returns without setting Fail, so Status stays
-                    // Normal.
+                    // Running out of iterations returns without setting Failed, so Status stays
+                    // OK.
                     if (overallStatus == ConstraintCheckEnum.ExceedMaxIteration)
                         return;
-                    Status = DesignStatusEnum.Fail;
+                    Status = DesignStatusEnum.Failed;
                     StatusDescription = overallStatus.Description();
                     return;
                 }
