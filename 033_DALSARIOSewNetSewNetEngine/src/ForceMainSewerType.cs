@@ -2,13 +2,9 @@ using System.Collections.Generic;
 using System.IO;
 using DALSARIO.Geometry.EquationSolver;
 using DALSARIO.NodeBranchCompute.GradientCompute;
-using DALSARIO.NodeBranchCompute.Hydraulics;
-using DALSARIO.NodeBranchCompute.Hydraulics.HYDFlow.EquationSolver;
 using DALSARIO.NodeBranchCompute.VelocityCompute;
 using DALSARIO.Parameters.SewNet;
 using DALSARIO.SewNet.SewNetEngine.ForceMain;
-using DALSARIO.SewNet.SewNetEngine.PumpUnits;
-using DALSARIO.SewNet.SewNetEngine.StorageWell;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Interface;
 
@@ -63,12 +59,12 @@ namespace DALSARIO.SewNet.SewNetEngine
         public KeyValuePair<SolutionCondition, double> ComputeMinGradient(double minGradientConstraint, double minVelocityConstraint)
         {
             // Always reports Correct and returns MinGradient, whatever constraints are passed.
-            return new KeyValuePair<SolutionCondition, double>(SolutionCondition.Correct, MinGradient);
+            return new KeyValuePair<SolutionCondition, double>(SolutionCondition.Converge, MinGradient);
         }
 
         public KeyValuePair<SolutionCondition, double> ComputeMaxGradient(double minGradientConstraint, double minVelocityConstraint)
         {
-            return new KeyValuePair<SolutionCondition, double>(SolutionCondition.Correct, MaxGradient);
+            return new KeyValuePair<SolutionCondition, double>(SolutionCondition.Converge, MaxGradient);
         }
 
         public double OldPipeVelocity(double gradient)

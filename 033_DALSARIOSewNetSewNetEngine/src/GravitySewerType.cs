@@ -1,7 +1,5 @@
 using DALSARIO.Geometry.EquationSolver;
 using DALSARIO.NodeBranchCompute.GradientCompute;
-using DALSARIO.NodeBranchCompute.Hydraulics;
-using DALSARIO.NodeBranchCompute.Hydraulics.HYDFlow.EquationSolver;
 using DALSARIO.NodeBranchCompute.VelocityCompute;
 using DALSARIO.Parameters.SewNet;
 using DALSARIO.SewNet.SewNetEngine.GradientCompute;
@@ -142,14 +140,14 @@ namespace DALSARIO.SewNet.SewNetEngine
         /// </summary>
         internal IGradientCompute CreateGradientEquation(double roughnessCoefficient, double hazenWilliam, double manningCoefficient)
         {
-            if (_sewer.VelocityEq == VelocityEquation.Colebrook_White)
+            if (_sewer.VelocityEq == VelocityEquation.ColebrookWhite)
             {
                 return new ColeBrookWhiteGradient(_sewer.SewerProperties.GravityConstant,
                                                   _sewer.DiameterM, 
                                                   roughnessCoefficient * 0.001,
                                                   _sewer.SewerProperties.Viscosity) { Tolerance = 0.000001 };
             }
-            if (_sewer.VelocityEq == VelocityEquation.Hazean_Williams)
+            if (_sewer.VelocityEq == VelocityEquation.HazenWilliams)
             {
                 if (_sewer.pipeDesign.PartFullCircularPipeFlow)
                     return new HazenWilliamGradient(hazenWilliam, _sewer.DiameterM,
@@ -172,13 +170,13 @@ namespace DALSARIO.SewNet.SewNetEngine
         /// </summary>
         internal IVelocityEq CreateVelocityEquation(double roughnessCoefficient, double hazenWilliam, double manningCoefficient)
         {
-            if (_sewer.VelocityEq == VelocityEquation.Colebrook_White)
+            if (_sewer.VelocityEq == VelocityEquation.ColebrookWhite)
             {
                 return new ColebrookWhiteVelocity(roughnessCoefficient *0.001 , _sewer.SewerProperties.Viscosity,
                                                   _sewer.DiameterM, _sewer.SewerProperties.GravityConstant);
             }
 
-            if (_sewer.VelocityEq == VelocityEquation.Hazean_Williams)
+            if (_sewer.VelocityEq == VelocityEquation.HazenWilliams)
             {
                 if (_sewer.pipeDesign.PartFullCircularPipeFlow)
                     return new HazenWilliamVelocity(hazenWilliam, _sewer.DiameterM,

@@ -11,7 +11,7 @@ namespace DALSARIO.SewNet.SewNetEngine
     /// <summary>
     /// A node of the network. The analysis state is replaced as a whole, never changed in place.
     /// </summary>
-    public class ManHole : IGravityNode, IManHole
+    public class ManHole : IGravityNode, IManHole, IMESSerialize
     {
         /// <summary>
         /// Gets the state of the analysis progress.

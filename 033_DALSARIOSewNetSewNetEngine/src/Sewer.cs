@@ -1,11 +1,8 @@
 using DALSARIO.Geometry;
 using DALSARIO.NodeBranchCompute.Constraints;
 using DALSARIO.NodeBranchCompute.Data;
-using DALSARIO.NodeBranchCompute.GravityNetworkDesigner;
-using DALSARIO.Options.FlowOption;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.SewNet;
-using DALSARIO.SewNet.AssetItems;
 using DALSARIO.SewNet.SewNetEngine.AnalysisStates;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Interface;
@@ -22,7 +19,7 @@ namespace DALSARIO.SewNet.SewNetEngine
     /// physical property set and a pipe design, and switches its hydraulic behaviour through
     /// SewerType.
     /// </summary>
-    public class Sewer : IGravityBranch<ManHole>, ISewer, INotifyPropertyChanged
+    public class Sewer : IGravityBranch<ManHole>, ISewer, INotifyPropertyChanged, IMESSerialize
     {
         public enum SewerTypes { Gravity = 1, ForceMain = 2 }
         /// <summary>
@@ -106,7 +103,7 @@ namespace DALSARIO.SewNet.SewNetEngine
         /// objects to fill.
         /// </summary>
         public Sewer() : this(new ManHole(), new ManHole(), new InvertLevelIterateConfig(), new InvertLevelIterateConfig(),
-                              new SewerPhysicalProperties(), VelocityEquation.old_pipe, new Design(new PipeTypes()))
+                              new SewerPhysicalProperties(), VelocityEquation.Manning, new Design(new PipeTypes()))
         { }
 
         public Sewer(ManHole startHole, ManHole endHole, InvertLevelIterateConfig startNodeIL, InvertLevelIterateConfig endNodeIL,
@@ -235,7 +232,7 @@ namespace DALSARIO.SewNet.SewNetEngine
             // Capacity in reverse. That velocity is then used as the minimum-velocity target.
             var q = PeakFlow * 1000 / AreaMM2;
             var res = ComputeMinGradient(q);
-            if (res.Key == DALSARIO.Geometry.EquationSolver.SolutionCondition.NORMAL)
+            if (res.Key == DALSARIO.Geometry.EquationSolver.SolutionCondition.Converge)
             {
                 return res.Value;
             }

@@ -119,7 +119,7 @@ namespace DALSARIO.SewNet.SewNetEngine
 			}
 			// The 1e-08 tolerance stops rounding noise from flagging a start invert level equal to
 			// the minimum. A level above the computed maximum is a ModelingError.
-			return !(ilMax[startSump] >= startSumpIL.InvertLevel - 1e-08) ? ConstraintCheckEnum.ModelingError : ConstraintCheckEnum.OK;
+			return !(ilMax[startSump] >= startSumpIL.InvertLevel - 1e-08) ? ConstraintCheckEnum.IncomingILsLower : ConstraintCheckEnum.OK;
 		}
 
 		internal static ConstraintCheckingResult<ManHole, Sewer> IsOK(Dictionary<string, SewerDesignConstraint> constraint,
@@ -176,20 +176,20 @@ namespace DALSARIO.SewNet.SewNetEngine
 
 				// constraint must hold an entry for every sewer Mark, or the indexer throws
 				// KeyNotFoundException.
-				if (sw1.MinVelocity().SmallerThan(constraint[sw1.Mark].MinVelocity) ||
-				    sw1.MaxVelocity().BiggerThan(constraint[sw1.Mark].MaxVelocity))
+				if (ConstraintHelper.SmallerThan(sw1.MinVelocity(), constraint[sw1.Mark].MinVelocity) ||
+				    ConstraintHelper.BiggerThan(sw1.MaxVelocity(), constraint[sw1.Mark].MaxVelocity))
 				{
 					// Failing velocity or capacity clears FixBranchSizeBecauseOK, so the sewer can
 					// be resized in a later pass.
 					sw1.FixBranchSizeBecauseOK = false;
-					return ConstraintCheckEnum.Ineffective;
+					return ConstraintCheckEnum.VelocityOutOfRange;
 				}
 
 				// Peak flow has to fit both the old and the new pipe capacity.
 				if (sw1.PeakFlow > sw1.OldPipeCapacity() || sw1.PeakFlow > sw1.NewPipeCapacity())
 				{
 					sw1.FixBranchSizeBecauseOK = false;
-					return ConstraintCheckEnum.BranchFlowExceedCapacity;
+					return ConstraintCheckEnum.PeakFlowHigherThanCapacity;
 				}
 
 				var ILCheckResult = ILCheck(nodeILLevel, sw1.StartNode, sw1.StartNodeIL);

@@ -1,8 +1,5 @@
 using DALSARIO.Parameters.SewNet;
 using DALSARIO.SewNet.SewNetEngine.ForceMain;
-using DALSARIO.Extensions.CollectionExtension;
-using DALSARIO.NodeBranchCompute.FlowDimension;
-using DALSARIO.SewNet.SewNetEngine.StorageWell;
 
 namespace DALSARIO.SewNet.SewNetEngine
 {

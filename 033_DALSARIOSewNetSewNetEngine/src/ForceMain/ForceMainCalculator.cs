@@ -1,7 +1,3 @@
-using DALSARIO.BasicTypes.Geometry;
-using DALSARIO.BasicTypes.Geometry.Interface;
-using DALSARIO.BasicTypes.Network.WasteWater.Common.Interface;
-using DALSARIO.BasicTypes.Network.WasteWater.SewerBranch;
 using DALSARIO.Parameters;
 using DALSARIO.SewNet.SewNetEngine.AnalysisStates;
 using System;
@@ -10,6 +6,7 @@ using DALSARIO.Parameters.SewNet;
 
 namespace DALSARIO.SewNet.SewNetEngine.ForceMain
 {
+    using Parameter = DALSARIO.Parameters.Parameter;
     /// <summary>
     /// Checks a pumped rising main for velocity, retention time, pressures and remaining head.
     /// Lengths and flows are converted from stored mm and l/s to m and m³/s.
@@ -119,11 +116,10 @@ namespace DALSARIO.SewNet.SewNetEngine.ForceMain
         public double VelocityHead() => PipeVelocity() * PipeVelocity() / (2 * Gravity);
 
         /// <summary>
-        /// Hazen-Williams friction loss in metres: 6.82·(v/C)^1.85·L/D^1.167-style term, with the
-        /// exponent as written, 1.67.
+        /// Hazen-Williams friction loss in metres: 6.82·(v/C)^1.85·L/D^1.167.
         /// </summary>
         public double FrictionLoss() => 6.82 * Math.Pow(PipeVelocity() / HazenWilliamsCoefficient, 1.85) *
-                                        LengthOfPipe / Math.Pow(InnerDiameterFM, 1.67);
+                                        LengthOfPipe / Math.Pow(InnerDiameterFM, 1.167);
 
         public double HeadLoss()
         {

@@ -1,7 +1,3 @@
-using DALSARIO.BasicTypes.Geometry;
-using DALSARIO.BasicTypes.Geometry.Interface;
-using DALSARIO.BasicTypes.Network.WasteWater.Common.Interface;
-using DALSARIO.Utilities.DataParser;
 using DALSARIO.Utilities.Interface;
 using DALSARIO.Utilities;
 using System.IO;

@@ -1,5 +1,4 @@
 using DALSARIO.NodeBranchCompute;
-using DALSARIO.Options;
 using DALSARIO.Parameters.SewNet;
 using DALSARIO.SewNet.SewNetEngine;
 using DALSARIO.SewNet.SewNetEngine.AnalysisStates;

@@ -1,15 +1,8 @@
-using DALSARIO.BasicTypes.Geometry;
-using DALSARIO.BasicTypes.Geometry.Interface;
-using DALSARIO.BasicTypes.Network.WasteWater.Common.Interface;
-using DALSARIO.BasicTypes.Network.WasteWater.StormWater.Interface;
-using DALSARIO.BasicTypes.Network.WasteWater.SewerBranch;
-using DALSARIO.BasicTypes.Network.WasteWater.SewerNode;
 using DALSARIO.Geometry.EquationSolver;
 using System;
 
 using DALSARIO.NodeBranchCompute.GradientCompute;
 using DALSARIO.SewNet.SewNetEngine.VelocityCompute;
-using DALSARIO.Geometry.EquationSolver.Exceptions;
 
 namespace DALSARIO.SewNet.SewNetEngine.GradientCompute
 {
@@ -47,7 +40,7 @@ namespace DALSARIO.SewNet.SewNetEngine.GradientCompute
                         .Solve(velocity, initGradient);
             // SolutionState records only the Newton outcome, not the bisection result.
             SolutionState = o.Value;
-            if (o.Value != SolutionCondition.Successful)
+            if (o.Value != SolutionCondition.Converge)
             {
                 o = new BisectionSolver
                 {

@@ -1,9 +1,3 @@
-using DALSARIO.BasicTypes.Geometry;
-using DALSARIO.BasicTypes.Geometry.Interface;
-using DALSARIO.BasicTypes.Network.WasteWater.Common.Interface;
-using DALSARIO.BasicTypes.Network.WasteWater.StormWater.Interface;
-using DALSARIO.BasicTypes.Network.WasteWater.SewerBranch;
-using DALSARIO.BasicTypes.Network.WasteWater.SewerNode;
 using System;
 
 using DALSARIO.NodeBranchCompute.GradientCompute;
@@ -22,7 +16,7 @@ namespace DALSARIO.SewNet.SewNetEngine.GradientCompute
 
         public double Height { get; set; }
 
-        public SolutionCondition SolutionState { get => SolutionCondition.Successful; }
+        public SolutionCondition SolutionState { get => SolutionCondition.Converge; }
 
         public HazenWilliamGradient(double coefficient, double diameter)
         {

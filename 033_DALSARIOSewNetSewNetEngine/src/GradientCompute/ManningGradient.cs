@@ -14,7 +14,7 @@ namespace DALSARIO.SewNet.SewNetEngine.GradientCompute
         public double Height { get; set; }
         public double ManningCoefficient { get; set; }
 
-        public SolutionCondition SolutionState { get => SolutionCondition.Successful; }
+        public SolutionCondition SolutionState { get => SolutionCondition.Converge; }
 
         public ManningGradient(double diameter, double manCofficient)
         {

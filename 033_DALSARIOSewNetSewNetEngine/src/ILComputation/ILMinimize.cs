@@ -1,8 +1,6 @@
-using DALSARIO.BasicTypes.Geometry;
 using DALSARIO.NodeBranchCompute.Data;
 using DALSARIO.SewNet.SewNetEngine;
 using DALSARIO.SewNet.SewNetEngine.AnalysisStates;
-using DALSARIO.SewNet.SewNetEngine.SewerSystem;
 using System;
 using System.Collections.Generic;
 using DALSARIO.NodeBranchCompute.Algorithm;

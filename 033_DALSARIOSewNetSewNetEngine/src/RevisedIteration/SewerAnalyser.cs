@@ -37,7 +37,7 @@ namespace DALSARIO.SewNet.SewNetEngine.RevisedIteration
         /// </summary>
         private void Sew_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(Sewer.InvertLevel))
+            if (e.PropertyName == nameof(InvertLevelIterateConfig.InvertLevel))
             {
                 // The casts assume the sender and event args have these concrete types whenever
                 // the property name matches; any other type throws InvalidCastException.
