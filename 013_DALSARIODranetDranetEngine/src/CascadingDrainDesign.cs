@@ -58,7 +58,7 @@ namespace DALSARIO.Dranet.DranetEngine
 			// Targeting 0.1% above the minimum velocity keeps rounding from leaving the result
 			// just under the limit.
 			var solStatus = drain.ComputeGradient(drainDesignConstraints[drain.Mark].MinVelocity * (1 + VelocityTol));
-			if (solStatus.Key == SolutionCondition.OK)
+			if (solStatus.Key == SolutionCondition.Converge)
 			{
 				g1 = Math.Max(g1, solStatus.Value);
 			}
@@ -84,7 +84,7 @@ namespace DALSARIO.Dranet.DranetEngine
 			
 			double g2 = drainDesignConstraints[drain.Mark].MaxGradient(drain);
 			var solStatus = drain.ComputeGradient(drainDesignConstraints[drain.Mark].MaxVelocity);
-			if (solStatus.Key == SolutionCondition.OK)
+			if (solStatus.Key == SolutionCondition.Converge)
 			{
 				g2 = Math.Min(g2, solStatus.Value);
 			}
@@ -282,7 +282,7 @@ namespace DALSARIO.Dranet.DranetEngine
 						new ILMinimizeBase<Sump, Drain, DrainDesignConstraint>(subBranch, Constraint, NodeMaxLevel, CheckSecondaryConstraint);
 					SolveCondition condition = designAlgorithm.Compute();
 					//Just for fail solve, try the other solver
-					if (condition != SolveCondition.OK)
+					if (condition != SolveCondition.Converged)
 					{
 						designAlgorithm = new ILMinimizeConstGradient<Sump, Drain, DrainDesignConstraint>(subBranch, Constraint, NodeMaxLevel, CheckSecondaryConstraint);
 						designAlgorithm.Compute();

@@ -1,7 +1,6 @@
 using System;
 using DALSARIO.Dranet.DranetEngine.DrainInfo;
 using DALSARIO.NodeBranchCompute.Constraints;
-using DALSARIO.Options.Dranet;
 using DALSARIO.Parameters.DraNet;
 using DALSARIO.Parameters.DraNet.Drain;
 

@@ -40,7 +40,7 @@ namespace DALSARIO.Dranet.DranetEngine
 			writer.Write(ManningCoeffs != null);
 			if (ManningCoeffs != null)
 			{
-				ManningCoeffs.SerializeWithType(writer);
+				SerializeHelper.SerializeWithType(ManningCoeffs, writer);
 			}
 		}
 

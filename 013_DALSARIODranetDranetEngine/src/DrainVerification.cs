@@ -4,11 +4,11 @@ using System.Linq;
 using DALSARIO.Parameters.DraNet.Drain;
 using DALSARIO.Dranet.DranetEngine.DesignParameters;
 using DALSARIO.Dranet.DranetEngine.DrainInfo;
-using DALSARIO.Helper.Logging;
 using DALSARIO.NodeBranchCompute;
 using DALSARIO.NodeBranchCompute.Algorithm;
 using DALSARIO.NodeBranchCompute.Boost;
 using HalfRound = DALSARIO.Dranet.DranetEngine.DrainInfo.HalfRound;
+using BlockDrain = DALSARIO.Dranet.DranetEngine.DrainInfo.BlockDrain;
 
 namespace DALSARIO.Dranet.DranetEngine
 {

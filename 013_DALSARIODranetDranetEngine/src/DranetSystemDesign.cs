@@ -15,7 +15,7 @@ namespace DALSARIO.Dranet.DranetEngine
     /// Designs a network of drains joined at sumps: passes flow downstream, checks each drain
     /// against its constraint and puts failed drains back to their starting invert levels.
     /// </summary>
-    public class DranetSystemDesign : SinglyConnectedSystemDesign<Sump, Drain, IDranetDesignParameter, DrainDesignConstraint>
+    public class DranetSystemDesign : DataSharing.Algorithm.SinglyConnectedSystemDesign<Sump, Drain, IDranetDesignParameter, DrainDesignConstraint>
     {
         /// <summary>
         /// Record the original drain design parameter because the drain design parameter maybe modified
@@ -77,7 +77,7 @@ namespace DALSARIO.Dranet.DranetEngine
         {
             foreach (Drain dr in BranchList)
             {
-                if (!(DetailedStatus.BranchStatus[dr] == ConstraintCheckEnum.Pass ||
+                if (!(DetailedStatus.BranchStatus[dr] == ConstraintCheckEnum.OK ||
                       DetailedStatus.BranchStatus[dr] == ConstraintCheckEnum.DIMENSION_FIXED_BECAUSE_OK) && dr.CascadeDrainInfo == null)
                 {
                     if (!dr.StartNodeIL.Iterate) dr.StartNodeIL.InvertLevel = _originalSetting[dr.Mark].StartIL; //did not change parameter still failed, shouldn't change
@@ -109,10 +109,10 @@ namespace DALSARIO.Dranet.DranetEngine
         /// </summary>
         private void ILCorrection(Drain hr)
         {
-            if (hr.StartNodeIL.FixCondition == NodeFixOption.MaxDepthMinDepth)
+            if (hr.StartNodeIL.FixCondition == NodeFixOption.Free)
             {
                 hr.StartNodeIL.InvertLevel = hr.StartNode.GroundLevel - hr.MinH;
-                if (hr.EndNodeIL.FixCondition == NodeFixOption.MaxDepthMinDepth)
+                if (hr.EndNodeIL.FixCondition == NodeFixOption.Free)
                 {
                     //construct a fake drain
                     if (CascadingDrainDesign.FindDrainType(Constraint, hr) ==
@@ -141,7 +141,7 @@ namespace DALSARIO.Dranet.DranetEngine
             base.Design();
             // Reset runs after base.Design so the levels are final before Result is built from
             // BranchList.
-            if (Status == DesignStatusEnum.Fail)
+            if (Status == DesignStatusEnum.Failed)
             {
                 UpdateToOriginalSetting();
             }
@@ -208,19 +208,19 @@ namespace DALSARIO.Dranet.DranetEngine
         public static ConstraintCheckingResult<Sump, Drain> IsOK(Dictionary<string, DrainDesignConstraint> constraint, List<Drain> drainList, bool checkSecondaryConstraint)
         {
             IsOK(constraint, drainList, out var sumpStatus, out var dainStatus, out var drainInvertLevelComputer, checkSecondaryConstraint);
-            var sumpResult = sumpStatus.Values.FirstOrDefault(check => check != ConstraintCheckEnum.Pass);
+            var sumpResult = sumpStatus.Values.FirstOrDefault(check => check != ConstraintCheckEnum.OK);
             //sump check first, regard sumpStatus to be the higher priority, as once fixed, the branch will be affected.
 
-            if (sumpResult != ConstraintCheckEnum.Pass)
+            if (sumpResult != ConstraintCheckEnum.OK)
             {
                 return new ConstraintCheckingResult<Sump, Drain>(sumpStatus, dainStatus, sumpResult);
             }
 
-            var drainResult = dainStatus.Values.Where(check => check != ConstraintCheckEnum.Pass).ToList();
+            var drainResult = dainStatus.Values.Where(check => check != ConstraintCheckEnum.OK).ToList();
             var drainCheckResult = drainResult.FirstOrDefault(check => check != ConstraintCheckEnum.DIMENSION_FIXED_BECAUSE_OK);//dimension fixed not failure
             // FirstOrDefault on an empty list gives the enum default, which this test takes to be
             // Pass.
-            if (drainCheckResult == ConstraintCheckEnum.Pass)
+            if (drainCheckResult == ConstraintCheckEnum.OK)
             {
                 return new ConstraintCheckingResult<Sump, Drain>(sumpStatus, dainStatus, drainResult.FirstOrDefault());
             }
@@ -235,31 +235,31 @@ namespace DALSARIO.Dranet.DranetEngine
         /// </summary>
         private static ConstraintCheckEnum DimensionChecking(DrainDesignConstraint constraint, Drain drain, bool checkSecondaryConstraint)
         {
-            ConstraintCheckEnum result = ConstraintCheckEnum.Pass;
+            ConstraintCheckEnum result = ConstraintCheckEnum.OK;
 
             //height / width ratio check
 
             if (checkSecondaryConstraint && !isH1OK(drain))
             {
                 drain.FixBranchSizeBecauseOK = false;
-                result = ConstraintCheckEnum.UnsatisfyBlockDrainParameter;
+                result = ConstraintCheckEnum.MaximumH1RatioNotOK;
             }
 
             if (ConstraintHelper.BiggerThan(drain.PeakFlowM3s, drain.DrainCapacity + Tolerance))
             {
                 drain.FixBranchSizeBecauseOK = false;
-                result = ConstraintCheckEnum.PeakFlowTooBig;
+                result = ConstraintCheckEnum.PeakFlowHigherThanCapacity;
             }
             if (!drain.IsDimensionOK())
             {
                 drain.FixBranchSizeBecauseOK = false;
-                result = ConstraintCheckEnum.DimensionTooSmall;
+                result = ConstraintCheckEnum.DimensionNotOK;
             }
 
             if (drain is ICloseCoverDrain cov && cov.CoverDepth + Tolerance < constraint.MinimumCoverCulvert)
             {
                 cov.FixBranchSizeBecauseOK = false;
-                result = ConstraintCheckEnum.MinimumCoverCulvert;
+                result = ConstraintCheckEnum.LessThanMinDepth;
             }
 
             return result;
@@ -272,10 +272,10 @@ namespace DALSARIO.Dranet.DranetEngine
         private static ConstraintCheckEnum ILCheck(Dictionary<Sump, double> ilMax, Sump startSump, InvertLevelIterateConfig startSumpIL)
         {
             //starting sump invert level is greater than all possible invert level value
-            if (!ilMax.ContainsKey(startSump)) return ConstraintCheckEnum.Pass;
+            if (!ilMax.ContainsKey(startSump)) return ConstraintCheckEnum.OK;
             if (!(ilMax[startSump] >= startSumpIL.InvertLevel - Tolerance))
-                return ConstraintCheckEnum.InvertLevelTooHigh;
-            return ConstraintCheckEnum.Pass;
+                return ConstraintCheckEnum.IncomingILsLower;
+            return ConstraintCheckEnum.OK;
         }
 
         /// <summary>
@@ -295,14 +295,14 @@ namespace DALSARIO.Dranet.DranetEngine
             {
                 var result = IsBranchOK(constraint[drain.Mark], drain);
 
-                if (result != ConstraintCheckEnum.Pass) return result;
+                if (result != ConstraintCheckEnum.OK) return result;
 
                 //min velocity, max velocity parameter only for drain
                 if (ConstraintHelper.SmallerThan(drain.VelocityReal() + Tolerance, constraint[drain.Mark].MinVelocity)
                     || ConstraintHelper.BiggerThan(drain.VelocityReal() - Tolerance, constraint[drain.Mark].MaxVelocity))
                 {
                     drain.FixBranchSizeBecauseOK = false;
-                    return ConstraintCheckEnum.InvalidVelocity;
+                    return ConstraintCheckEnum.VelocityOutOfRange;
                 }
 
                 if (checkSecondaryConstraint)
@@ -312,7 +312,7 @@ namespace DALSARIO.Dranet.DranetEngine
                     if (ConstraintHelper.SmallerThan(drain.StartNodeDepth + Tolerance, Math.Max(constraint[drain.Mark].MinDepth, drain.MinH)) ||
                         ConstraintHelper.SmallerThan(drain.EndNodeDepth + Tolerance, Math.Max(constraint[drain.Mark].MinDepth, drain.MinH)))
                     {
-                        return ConstraintCheckEnum.DEPTH_MIN_CONSTRAINT_BREACH;
+                        return ConstraintCheckEnum.LessThanMinDepth;
                     }
                 }
 
@@ -321,22 +321,22 @@ namespace DALSARIO.Dranet.DranetEngine
                     if (ConstraintHelper.BiggerThan(drain.StartNodeDepth - Tolerance, constraint[drain.Mark].MaxDepth) ||
                         ConstraintHelper.BiggerThan(drain.EndNodeDepth - Tolerance, constraint[drain.Mark].MaxDepth))
                     {
-                        return ConstraintCheckEnum.DepthTooHigh;
+                        return ConstraintCheckEnum.MoreThanMaxDepth;
                     }
                 }
 
                 var dimensionResult = DimensionChecking(constraint[drain.Mark], drain, checkSecondaryConstraint);
 
-                if (dimensionResult != ConstraintCheckEnum.Pass) return dimensionResult;
+                if (dimensionResult != ConstraintCheckEnum.OK) return dimensionResult;
 
                 var ilResult = ILCheck(nodeILLevel, drain.StartNode, drain.StartNodeIL);
-                if (ilResult == ConstraintCheckEnum.Pass) return ConstraintCheckEnum.Pass;
+                if (ilResult == ConstraintCheckEnum.OK) return ConstraintCheckEnum.OK;
                 return ilResult;
             });
             // Sumps shared by several drains appear once. Every sump is set to Pass here, so the
             // sump branch in the summary IsOK can only see Pass.
             var sumps = drainList.SelectMany(dr => new List<Sump>() { dr.StartNode, dr.EndNode }).Distinct();
-            sumpStatus = sumps.ToDictionary(sump => sump, sump => ConstraintCheckEnum.Pass);
+            sumpStatus = sumps.ToDictionary(sump => sump, sump => ConstraintCheckEnum.OK);
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace DALSARIO.Dranet.DranetEngine
 	/// A sump node. Equals and GetHashCode use only Mark, so two sumps with the same mark are equal
 	/// whatever their position or levels.
 	/// </summary>
-	public class Sump : IGravityNode
+	public class Sump : IGravityNode, Utilities.Interface.IMESSerialize
 	{
 		public int Version => 4;
 

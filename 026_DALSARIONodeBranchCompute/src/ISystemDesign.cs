@@ -43,6 +43,8 @@ namespace DALSARIO.NodeBranchCompute
         NegativeDepthBelowIL,
         [System.ComponentModel.Description("Exceed maximum iteration")]
         ExceedMaxIteration,
+        [System.ComponentModel.Description("Dimension fixed because OK")]
+        DIMENSION_FIXED_BECAUSE_OK,
     }
 
     public enum DesignStatusEnum

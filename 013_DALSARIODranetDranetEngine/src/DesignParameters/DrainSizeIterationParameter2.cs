@@ -4,7 +4,7 @@ using System.Linq;
 
 using DALSARIO.Dranet.DranetEngine.DrainInfo;
 using DALSARIO.Dranet.DranetEngine.DrainVarDim;
-using DALSARIO.Parameters.DraNet.Drain;
+using DrainTypes = DALSARIO.Parameters.DraNet.Drain.DrainTypes;
 using DALSARIO.NodeBranchCompute.DesignParameters;
 using DALSARIO.Dranet.DranetEngine.GenDimensionTable;
 using DALSARIO.Dranet.DranetEngine.IterationRules2;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using DALSARIO.Dranet.DranetEngine.DrainInfo;
-using DALSARIO.NodeBranchCompute.Interface;
 
 namespace DALSARIO.Dranet.DranetEngine.DesignParameters
 {

@@ -4,9 +4,8 @@ using System.Linq;
 using DALSARIO.Dranet.DranetEngine.DrainInfo;
 using DALSARIO.Dranet.DranetEngine.DrainVarDim;
 using DALSARIO.Parameters.DraNet.Drain;
-using DALSARIO.Dranet.DranetEngine.IterationRules.Interface;
 using DALSARIO.Dranet.DranetEngine.GenDimensionTable;
-using DALSARIO.Dranet.DranetEngine.IterationRules;
+using DALSARIO.Dranet.DranetEngine.IterationRules2;
 using DrainParam = DALSARIO.Parameters.DraNet.Drain.DrainTypes;
 using DALSARIO.NodeBranchCompute.DesignParameters;
 

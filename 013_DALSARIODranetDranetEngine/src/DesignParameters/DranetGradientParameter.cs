@@ -8,6 +8,8 @@ using DALSARIO.Parameters.DraNet;
 
 namespace DALSARIO.Dranet.DranetEngine.DesignParameters
 {
+    using Parameter = DALSARIO.Parameters.Parameter;
+
     /// <summary>
     /// Steps the gradient of every drain that is not fixed, holding it as 1 over an inverse value.
     /// </summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
-using DALSARIO.Helper;
 using DALSARIO.Parameters.DraNet.Drain;
 
 

@@ -5,12 +5,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using DALSARIO.NodeBranchCompute.Data;
-using DALSARIO.NodeBranchCompute.Path;
 using DALSARIO.Utilities.Interface;
 
 namespace DALSARIO.Dranet.DranetEngine.DrainInfo
 {
-    public abstract class Drain : IGravityBranch<Sump>
+    public abstract class Drain : IGravityBranch<Sump>, IMESSerialize
     {
 
         public class RainfallInfo : IMESSerialize
@@ -479,14 +478,14 @@ namespace DALSARIO.Dranet.DranetEngine.DrainInfo
         internal double WaterDepth(double flowM3)
         {
             var topHMax = this.HeightDimension / 1000;
-            var solutionSetting = new DALSARIO.Geometry.EquationSolver.BisectionSolver(FlowFunction, precision: 0.00001)
+            var solutionSetting = new DALSARIO.Geometry.EquationSolver.BisectionSolver(FlowFunction, tolerance: 0.00001)
             {
                 topX = topHMax,
                 bottomX = 0.0
             };
 
             var solution = solutionSetting.Solve(flowM3, topHMax / 2);
-            if (solution.Value == DALSARIO.Geometry.EquationSolver.SolutionCondition.OK) return solution.Key;
+            if (solution.Value == DALSARIO.Geometry.EquationSolver.SolutionCondition.Converge) return solution.Key;
             return double.NaN;
         }
 
@@ -603,9 +602,9 @@ namespace DALSARIO.Dranet.DranetEngine.DrainInfo
         {
             get
             {
-                // With ByManning the stored average velocity is used. Any other method uses the
-                // Manning velocity at the design Gradient.
-                double usedDrainVelocity = _rainfallInfo.DrainFlowMethod == DALSARIO.Parameters.DraNet.DrainFlowMethod.ByManning
+                // With the constant average velocity method the stored average velocity is used.
+                // Any other method uses the Manning velocity at the design Gradient.
+                double usedDrainVelocity = _rainfallInfo.DrainFlowMethod == DALSARIO.Parameters.DraNet.DrainFlowMethod.ConstantAverageVelocity
                     ? _rainfallInfo.AverageDrainVelocity
                     : Velocity();
                 // A zero or NaN velocity would otherwise give an infinite or NaN time and spread
@@ -687,7 +686,7 @@ namespace DALSARIO.Dranet.DranetEngine.DrainInfo
             writer.Write(PartFamilyName != null);
             if (PartFamilyName != null) writer.Write(PartFamilyName);
             writer.Write(DrainConfig != null);
-            if (DrainConfig != null) DrainConfig.SerializeWithType(writer);
+            if (DrainConfig != null) SerializeHelper.SerializeWithType(DrainConfig, writer);
             writer.Write(this.PreviousConcentrationTime);
             this._rainfallInfo.Serialize(writer);
         }
@@ -707,7 +706,7 @@ namespace DALSARIO.Dranet.DranetEngine.DrainInfo
         {
             Deserialize6(reader);
             if (reader.ReadBoolean()) PartFamilyName = reader.ReadString();
-            if (reader.ReadBoolean()) this.DrainConfig = reader.DeserializeWithType<DALSARIO.Parameters.DraNet.Drain.DrainConfigBase>();
+            if (reader.ReadBoolean()) this.DrainConfig = SerializeHelper.DeserializeWithType<DALSARIO.Parameters.DraNet.Drain.DrainConfigBase>(reader);
         }
         private void Deserialize6(System.IO.BinaryReader reader)
         {
@@ -797,7 +796,7 @@ namespace DALSARIO.Dranet.DranetEngine.DrainInfo
             PeakFlowCummulativeMethod = reader.ReadBoolean();
 
             if (reader.ReadBoolean()) this.PartFamilyName = reader.ReadString();
-            if (reader.ReadBoolean()) this.DrainConfig = reader.DeserializeWithType<DALSARIO.Parameters.DraNet.Drain.DrainConfigBase>();
+            if (reader.ReadBoolean()) this.DrainConfig = SerializeHelper.DeserializeWithType<DALSARIO.Parameters.DraNet.Drain.DrainConfigBase>(reader);
             this.PreviousConcentrationTime = reader.ReadDouble();
             this._rainfallInfo.Deserialize(reader);
 
@@ -829,7 +828,7 @@ namespace DALSARIO.Dranet.DranetEngine.DrainInfo
             PeakFlowCummulativeMethod = reader.ReadBoolean();
 
             if (reader.ReadBoolean()) this.PartFamilyName = reader.ReadString();
-            if (reader.ReadBoolean()) this.DrainConfig = reader.DeserializeWithType<DALSARIO.Parameters.DraNet.Drain.DrainConfigBase>();
+            if (reader.ReadBoolean()) this.DrainConfig = SerializeHelper.DeserializeWithType<DALSARIO.Parameters.DraNet.Drain.DrainConfigBase>(reader);
             // Versions 8 and 9 store the invert level configs after the config, separately from
             // the sumps. Version 10 stores them inside each SumpInfo instead.
             this.StartNodeIL.Deserialize(reader);
@@ -868,7 +867,7 @@ namespace DALSARIO.Dranet.DranetEngine.DrainInfo
             int gradientConstraint = reader.ReadInt32();
 
             if (reader.ReadBoolean()) this.PartFamilyName = reader.ReadString();
-            if (reader.ReadBoolean()) this.DrainConfig = reader.DeserializeWithType<DALSARIO.Parameters.DraNet.Drain.DrainConfigBase>();
+            if (reader.ReadBoolean()) this.DrainConfig = SerializeHelper.DeserializeWithType<DALSARIO.Parameters.DraNet.Drain.DrainConfigBase>(reader);
             this.StartNodeIL.Deserialize(reader);
             this.EndNodeIL.Deserialize(reader);
         }
@@ -975,7 +974,7 @@ namespace DALSARIO.Dranet.DranetEngine.DrainInfo
             EndNodeIL.InvertLevel = orginalEndNodeInvertLevel;
             return
                 new KeyValuePair<DALSARIO.Geometry.EquationSolver.SolutionCondition, double>(
-                    DALSARIO.Geometry.EquationSolver.SolutionCondition.OK, gInterMin);
+                    DALSARIO.Geometry.EquationSolver.SolutionCondition.Converge, gInterMin);
 
 
         }
@@ -988,7 +987,7 @@ namespace DALSARIO.Dranet.DranetEngine.DrainInfo
         {
             if (this.PeakFlowM3s == 0)
                 return new KeyValuePair<DALSARIO.Geometry.EquationSolver.SolutionCondition, double>(
-                    DALSARIO.Geometry.EquationSolver.SolutionCondition.OK, 0.0);
+                    DALSARIO.Geometry.EquationSolver.SolutionCondition.Converge, 0.0);
 
             return this.ComputeGradient(minVelocity);
         }
@@ -997,7 +996,7 @@ namespace DALSARIO.Dranet.DranetEngine.DrainInfo
         {
             if (this.PeakFlowM3s == 0)
                 return new KeyValuePair<DALSARIO.Geometry.EquationSolver.SolutionCondition, double>(
-                    DALSARIO.Geometry.EquationSolver.SolutionCondition.OK, double.MaxValue);
+                    DALSARIO.Geometry.EquationSolver.SolutionCondition.Converge, double.MaxValue);
 
             return this.ComputeGradient(maxVelocity);
         }

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using DALSARIO.NodeBranchCompute.Data;
 using DALSARIO.Parameters.DraNet.Drain;
-using DALSARIO.Utilities.Extensions;
 
 namespace DALSARIO.Dranet.DranetEngine.DrainInfo
 {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.IO;
-using DALSARIO.Helper;
 using DALSARIO.Parameters.DraNet.Drain;
 
 namespace DALSARIO.Dranet.DranetEngine.DrainInfo

@@ -7,8 +7,6 @@ using System.IO;
 using DALSARIO.Dranet.DranetEngine.GenDimensionTable;
 using DALSARIO.Dranet.DranetEngine;
 using DALSARIO.Parameters.DraNet;
-using DALSARIO.Parameters.DraNet.Drain.DrainDimensions;
-using DALSARIO.Parameters.DraNet.Sump;
 
 namespace DALSARIO.Dranet.DranetEngine.DrainInfo
 {

@@ -10,7 +10,7 @@ namespace DALSARIO.Dranet.DranetEngine.GradientCompute
     /// </summary>
     public class ManningGradient : IGradientCompute
     {
-        public SolutionCondition SolutionState => SolutionCondition.Success;
+        public SolutionCondition SolutionState => SolutionCondition.Converge;
         public double ManningCoefficient { get; set; }
 
         public ManningGradient(double wettedPerimeter, double flowArea, double manCofficient)

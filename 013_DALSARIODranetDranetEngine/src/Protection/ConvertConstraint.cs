@@ -70,7 +70,7 @@ namespace DALSARIO.Dranet.DranetEngine.Protection
 				MinVelocity = data.MinVelocity,
 				MinimumCoverCulvert = ParaDesign.MinCoverCulvert * 1000, //Convert to mm
 				MaxDepth = ParaDesign.MaxDepthCulvert * 1000, //Convert to mm,
-				CascadingDrainApply = ParaDesign.CascadingDrainApply ? CascadingOptionEnum.ApplyToAllDrainsRegardlessOfType : CascadingOptionEnum.DoNotApply,
+				CascadingDrainApply = ParaDesign.CascadingDrainApply ? CascadingOptionEnum.AlwaysApply : CascadingOptionEnum.AlwaysDont,
 				CascadingDrop = ParaDesign.CascadingDrop
 			};
 		}
