@@ -1,8 +1,6 @@
 using global::DALSARIO.Presenter;
 
 using Syncfusion.Pdf;
-using Syncfusion.Pdf.Graphics;
-using Syncfusion.Pdf.Parsing;
 
 using System;
 

@@ -61,7 +61,7 @@ namespace DALSARIO.OutputBase
                 polyline.VertexList.Add(new gPoint(poly[i].X, poly[i].Y));
             }
 
-            polyline.Flag = VdConstPlineFlag.FlPLINE_CLOSED;
+            polyline.Flag = VdConstPlineFlag.PlFlagCLOSE;
             polyline.PenColor = new vdColor((vdColor.ColorType)197);
             // Three pixels wide at the current zoom.
             polyline.PenWidth = _form.Document.ActionLayout.PixelSize * 3;

@@ -1,7 +1,5 @@
 using System.Drawing;
 using Syncfusion.Windows.Forms.Tools;
-using Syncfusion.Windows.Forms.Tools.XPTable.Events;
-using Syncfusion.Windows.Forms.Tools.XPTable.Models;
 using DALSARIO.Geometry;
 using DALSARIO.OutputBase;
 

@@ -260,8 +260,8 @@ namespace DALSARIO.OutputBase.Detailing
             txt.InsertionPoint = new gPoint(pt.X, pt.Y);
             // Left and baseline justification make the insertion point the start of the text
             // baseline, which the layout offsets above rely on.
-            txt.HorJustify = VdConstHorJust.vdTextHorLeft;
-            txt.VerJustify = VdConstVerJust.vdTextVerBaseLine;
+            txt.HorJustify = VdConstHorJust.VdTextHorLeft;
+            txt.VerJustify = VdConstVerJust.VdTextVerBaseLine;
             txt.Height = style.TextHeight;
 
             if(blk != null) {
@@ -282,8 +282,8 @@ namespace DALSARIO.OutputBase.Detailing
                 txt.Layer = doc.Layers.FindName(layer.Name);
             }
             txt.InsertionPoint = new gPoint(pt.X, pt.Y, pt.Z);
-            txt.HorJustify = VdConstHorJust.vdTextHorLeft;
-            txt.VerJustify = VdConstVerJust.vdTextVerBaseLine;
+            txt.HorJustify = VdConstHorJust.VdTextHorLeft;
+            txt.VerJustify = VdConstVerJust.VdTextVerBaseLine;
             txt.Height = style.TextHeight;
 
             if(blk != null) {

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using DALSARIO.Geometry;
 using DALSARIO.VectorDrawUtilities;
 using VectorDraw.Actions;
+using VectorDraw.Geometry;
 using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.Control;
 using VectorDraw.Professional.vdCollections;
@@ -16,6 +17,7 @@ using Cursor = System.Windows.Forms.Cursor;
 using Point = System.Drawing.Point;
 using PointD = DALSARIO.Geometry.PointD;
 using vdLine = VectorDraw.Professional.vdFigures.vdLine;
+using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 
 namespace DALSARIO.OutputBase.Detailing {
     /// <summary>

@@ -11,6 +11,7 @@ using VectorDraw.Geometry;
 using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;
+using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
 using VectorDraw.Serialize;
 
@@ -58,8 +59,8 @@ namespace DALSARIO.OutputBase.Detailing
                 vdxTextStyle.Bold = kv.Value.Bold;
                 vdxTextStyle.FontFile = kv.Value.FontName;
                 vdxTextStyle.IsItalic = kv.Value.Italic;
-                vdxTextStyle.Extra.TextLine = kv.Value.TextLineFlags;
-                vdxTextStyle.Flag = kv.Value.TextStyle;
+                vdxTextStyle.Extra.TextLine = (VectorDraw.Render.grTextStyleExtra.TextLineFlags)kv.Value.TextLineFlags;
+                vdxTextStyle.Flag = (vdTextstyle.TextOrientationFlag)kv.Value.TextStyle;
                 vdxTextStyle.WidthFactor = kv.Value.WidthFactor;
             }
         }
@@ -262,8 +263,8 @@ namespace DALSARIO.OutputBase.Detailing
                 {
                     if (figure is IvdTextCommon vText)
                     {
-                        vText.HorJustify = layer.Value.HorizontalJustified;
-                        vText.VerJustify = layer.Value.VerticalJustified;
+                        vText.HorJustify = (VdConstHorJust)layer.Value.HorizontalJustified;
+                        vText.VerJustify = (VdConstVerJust)layer.Value.VerticalJustified;
                     }
                 }
             }
@@ -278,8 +279,8 @@ namespace DALSARIO.OutputBase.Detailing
                 VLayer vLayer = VDraw.Layers.FindName("Line_" + layer.Key);
                 vLayer.On = layer.Value.IsVisible;
                 vLayer.PenSystemColor = layer.Value.PenSystemColor; //不管layer.Value.vLayer有一样的值，因为image deserialization不能update图层颜色
-                vLayer.LineWeight = layer.Value.LineWeight;
-                vLayer.PenStyle = layer.Value.PenStyleType;
+                vLayer.LineWeight = (LineWeightConstant)layer.Value.LineWeight;
+                vLayer.PenStyle = (PenStyleConstant)layer.Value.PenStyleType;
             }
 
             foreach (var layer in SolidLayers)
@@ -327,8 +328,8 @@ namespace DALSARIO.OutputBase.Detailing
                 VLayer vLayer = vDraw.Layers.Add("Line_" + layer.Key);
                 vLayer.On = layer.Value.IsVisible;
                 vLayer.PenSystemColor = layer.Value.PenSystemColor;
-                vLayer.LineWeight = layer.Value.LineWeight;
-                vLayer.PenStyle = layer.Value.PenStyleType;
+                vLayer.LineWeight = (LineWeightConstant)layer.Value.LineWeight;
+                vLayer.PenStyle = (PenStyleConstant)layer.Value.PenStyleType;
             }
 
             foreach (var layer in solidLayers)
@@ -404,9 +405,9 @@ namespace DALSARIO.OutputBase.Detailing
         public VPolyhatch CreatePolygon2(List<PointD> ptList, U lineEnum)
         {
             var vPolyHatch = VDraw.CreatePolyHatch(new PolygonD(ptList));
-            vPolyHatch.FillMode = FillModeConstant.Simple;
+            vPolyHatch.FillMode = FillModeConstant.SingleHatch;
             vPolyHatch.HatchProperties.DrawBoundary = false;
-            vPolyHatch.HatchProperties.FillMode = VdConstFill.VdFillModeHatch;
+            vPolyHatch.HatchProperties.FillMode = VdConstFill.VdFillModePattern;
             vPolyHatch.LayerName = "Line_" + lineEnum;
             return vPolyHatch;
         }
@@ -417,9 +418,9 @@ namespace DALSARIO.OutputBase.Detailing
         public VPolyline CreatePolygon(List<PointD> ptList, V solidEnum)
         {
             var polyline = VDraw.CreatePolygon(ptList);
-            polyline.FillMode = FillModeConstant.Simple;
+            polyline.FillMode = FillModeConstant.SingleHatch;
             polyline.HatchProperties.DrawBoundary = false;
-            polyline.HatchProperties.FillMode = VdConstFill.VdFillModeHatch;
+            polyline.HatchProperties.FillMode = VdConstFill.VdFillModePattern;
             polyline.HatchProperties.HatchPattern = VDraw.GetHatchPattern(SolidLayers[solidEnum].HatchPattern);
             polyline.HatchProperties.HatchScale = SolidLayers[solidEnum].HatchScale;
             polyline.HatchProperties.FillColor = SolidLayers[solidEnum].PenSystemColor;       
@@ -429,10 +430,10 @@ namespace DALSARIO.OutputBase.Detailing
         public VPolyhatch CreatePolygon2(List<PointD> ptList, V solidEnum)
         {
             var vPolyHatch = VDraw.CreatePolyHatch(new PolygonD(ptList));
-            vPolyHatch.FillMode = FillModeConstant.Simple;
+            vPolyHatch.FillMode = FillModeConstant.SingleHatch;
 
             vPolyHatch.HatchProperties.DrawBoundary = false;
-            vPolyHatch.HatchProperties.FillMode = VdConstFill.VdFillModeHatch;
+            vPolyHatch.HatchProperties.FillMode = VdConstFill.VdFillModePattern;
             vPolyHatch.HatchProperties.HatchPattern = VDraw.GetHatchPattern(SolidLayers[solidEnum].HatchPattern);
             vPolyHatch.HatchProperties.HatchScale = SolidLayers[solidEnum].HatchScale;
             vPolyHatch.HatchProperties.FillColor = SolidLayers[solidEnum].PenSystemColor;
@@ -448,7 +449,7 @@ namespace DALSARIO.OutputBase.Detailing
             var rect = VDraw.CreateRect( pt, width,height,rot);
             rect.PenSystemColor = SolidLayers[solidEnum].PenSystemColor;
 
-            rect.HatchProperties.FillMode = VdConstFill.VdFillModeHatch;
+            rect.HatchProperties.FillMode = VdConstFill.VdFillModePattern;
             rect.HatchProperties.HatchPattern = VDraw.GetHatchPattern(SolidLayers[solidEnum].HatchPattern);
             rect.HatchProperties.HatchScale = SolidLayers[solidEnum].HatchScale;
             rect.LayerName = "Solid_" + solidEnum;
@@ -470,21 +471,21 @@ namespace DALSARIO.OutputBase.Detailing
         {
             var textLayer = TextLayers[textEnum];
             vText.Me.Style = VDraw.Doc.TextStyles.FindName(TextLayers[textEnum].Name);
-            vText.Me.VerJustify = textLayer.VerticalJustified;
-            vText.Me.HorJustify = textLayer.HorizontalJustified;
+            vText.Me.VerJustify = (VdConstVerJust)textLayer.VerticalJustified;
+            vText.Me.HorJustify = (VdConstHorJust)textLayer.HorizontalJustified;
             vText.Me.Height = textLayer.TextHeight;
-            vText.Me.TextLine = textLayer.TextLineFlags;
+            vText.Me.TextLine = (VectorDraw.Render.grTextStyleExtra.TextLineFlags)textLayer.TextLineFlags;
             vText.WidthFactor = textLayer.WidthFactor;
             vText.Me.Bold = textLayer.Bold;
-            vText.Me.Flag = textLayer.TextStyle;
+            vText.Me.Flag = (vdText.TextOrientationFlag)textLayer.TextStyle;
         }
         /// <summary>
         /// Multiline text only takes justification, height and style from the layer.
         /// </summary>
         void SetTextLayerInfo(VMText vText, T textEnum)
         {
-            vText.VerticalJustify = TextLayers[textEnum].VerticalJustified;
-            vText.HorizontalJustify = TextLayers[textEnum].HorizontalJustified;
+            vText.VerticalJustify = (TextVerticalJustificationFlag)TextLayers[textEnum].VerticalJustified;
+            vText.HorizontalJustify = (TextHorizontalJustificationFlag)TextLayers[textEnum].HorizontalJustified;
             vText.Height = TextLayers[textEnum].TextHeight;
             vText.Me.Style = VDraw.Doc.TextStyles.FindName(TextLayers[textEnum].Name);
         }

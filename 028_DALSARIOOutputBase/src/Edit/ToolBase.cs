@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using VectorDraw.Geometry;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Render;
-using VectorDraw.Professional.ActionUtilities;
 using DALSARIO.Geometry;
 using VectorDraw.Professional.vdPrimaries;
 using VectorDraw.Professional.Constants;

@@ -245,8 +245,9 @@ namespace DALSARIO.OutputBase.Export
 
         public void Dispose()
         {
+            // The list constructor has no parent to release, so it releases the grids themselves.
             if(ownedSpread)
-                _disposable.Dispose();
+                if (_disposable != null) _disposable.Dispose(); else MultipleSfSpreadSheet.ForEach(s => s.Dispose());
         }
     }
 }

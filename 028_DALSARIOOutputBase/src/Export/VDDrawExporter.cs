@@ -17,7 +17,7 @@ namespace DALSARIO.OutputBase.Export
         public VDOutputFileFormatEnum Format { get; set; }
 
         public VDDrawExporter(vdDocument vdDocument)
-            : this(vdDocument, VDOutputFileFormatEnum.eAutodesk2007)
+            : this(vdDocument, VDOutputFileFormatEnum.DWG2007)
         {
         }
 

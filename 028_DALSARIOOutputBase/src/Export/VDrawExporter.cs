@@ -13,7 +13,7 @@ namespace DALSARIO.OutputBase.Export
         public VDraw VDraw { get; private set; }
 
         public VDrawExporter(VDraw vDraw, bool disposeDrawing) :
-            this(vDraw, disposeDrawing, VDHelper.VDOutputFileFormatEnum.eAutodesk2007)
+            this(vDraw, disposeDrawing, VDHelper.VDOutputFileFormatEnum.DWG2007)
         {
         }
 

@@ -9,6 +9,9 @@ using DALSARIO.Parameters;
 
 namespace DALSARIO.OutputBase.ParameterUI
 {
+    // 027's global namespace Parameter (Parameter.PondCAD) would hide the class otherwise.
+    using Parameter = DALSARIO.Parameters.Parameter;
+
     public abstract partial class dlgParameterBase : Syncfusion.Windows.Forms.Office2007Form
     {
         ParameterTree tree;

@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using DALSARIO.Geometry;
-using DALSARIO.MathHelper;
 using DALSARIO.NodeBranchCompute;
 using DALSARIO.NodeBranchCompute.Data;
 using DALSARIO.VectorDrawUtilities.Entity;
 using Syncfusion.Windows.Forms.Tools;
-using Syncfusion.Windows.Forms.Tools.XPTable.Models;
 using VectorDraw.Geometry;
-using VectorDraw.TrueType.Tables;
 
 namespace DALSARIO.OutputBase.View
 {

@@ -301,7 +301,7 @@ namespace DALSARIO.OutputBase.View
             var vPolyLine = this.VDraw.CreatePolyline();
             // Every polyline is created closed; callers that need an open line, such as the ground
             // profile, reset the flag afterwards.
-            vPolyLine.Flag = PolylineFlagType.CLOSED;
+            vPolyLine.Flag = PolylineFlagType.Closed;
             vPolyLine.LayerName = "Line_" + lineENum;
             vPolyLine.LineTypeScale = this.LineLayers[lineENum].LineTypeScale;
 
@@ -355,7 +355,7 @@ namespace DALSARIO.OutputBase.View
                     if (buffer.Count > 0)
                     {
                         var poly = (VPolyline)this.CreatePolyLine(this.LGroundEnum, buffer.ToList()).Single();
-                        poly.Flag = PolylineFlagType.OPEN;
+                        poly.Flag = PolylineFlagType.Open;
                         polylines.Add(poly);
 
                         buffer.Clear();
@@ -370,7 +370,7 @@ namespace DALSARIO.OutputBase.View
             if (buffer.Count > 0)
             {
                 var poly = (VPolyline)this.CreatePolyLine(this.LGroundEnum, buffer.ToList()).Single();
-                poly.Flag = PolylineFlagType.OPEN;
+                poly.Flag = PolylineFlagType.Open;
                 polylines.Add(poly);
             }
 
@@ -561,7 +561,7 @@ namespace DALSARIO.OutputBase.View
             {
                 VText text = CreateText(new PointD(currX + sewer.Length / 2, 0), ShowGradientRatio(sewer.GradientReal), this.TGradientEnum);
 
-                text.VerticalJustify = TextVerticalJustificationFlag.MIDDLE_BOTTOM;
+                text.VerticalJustify = TextVerticalJustificationFlag.Bottom;
                 geometries.Add(TableItem[TableEnum.Gradient], text);
 
                 currX += sewer.Length;
@@ -633,7 +633,7 @@ namespace DALSARIO.OutputBase.View
             var dimLabel = this.GetDimLabel(currBranch);
 
             VText text = CreateText(new PointD(currX + currBranch.Length / 4, 0), dimLabel, this.TPipeSizeEnum);
-            text.VerticalJustify = TextVerticalJustificationFlag.MIDDLE_BOTTOM;
+            text.VerticalJustify = TextVerticalJustificationFlag.Bottom;
             geometries.Add(TableItem[TableEnum.Size], text);
         }
 
@@ -725,8 +725,8 @@ namespace DALSARIO.OutputBase.View
 
                 // Tick labels are elevations in whole metres.
                 var text = this.CreateText(vector, (currentInterval / 1000).ToString("0"), this.TTableEnum);
-                text.VerticalJustify = TextVerticalJustificationFlag.MIDDLE;
-                text.HorizontalJustify = TextHorizontalJustificationFlag.RIGHT;
+                text.VerticalJustify = TextVerticalJustificationFlag.Centre;
+                text.HorizontalJustify = TextHorizontalJustificationFlag.Right;
                 yield return text;
             }
         }
@@ -821,7 +821,7 @@ namespace DALSARIO.OutputBase.View
 
                             if (polyline != null)
                             {
-                                polyline.Flag = PolylineFlagType.CLOSED;
+                                polyline.Flag = PolylineFlagType.Closed;
                                 pipes[mark].Add(polyline.ID);
 
                                 // Only the last mark is remembered, and its outlines are removed
@@ -908,9 +908,9 @@ namespace DALSARIO.OutputBase.View
             }
             // The cursor is reset and redrawn only when it actually changes, so plain mouse moves
             // do not cause redraws.
-            if (VDraw.MouseCursor != MouseCursorEnum.STD)
+            if (VDraw.MouseCursor != MouseCursorEnum.DEFAULT)
             {
-                VDraw.MouseCursor = MouseCursorEnum.STD;
+                VDraw.MouseCursor = MouseCursorEnum.DEFAULT;
                 VDraw.Refresh();
             }
         }

@@ -26,6 +26,20 @@ namespace VectorDraw.Actions
 
         /// <summary>Which crossing points the intersection snap adds, for every document.</summary>
         public static OsnapPoints.OsnapCrossPointsAddenum OsnapCrossPointsAddvalue { get; set; }
+
+        public delegate void DrawAfterEventHandler(BaseAction action, bool isHideMode);
+
+        /// <summary>Raised after the control has drawn, so the action can draw over it.</summary>
+        public event DrawAfterEventHandler OnDrawAfter;
+
+        /// <summary>The render of the last drawing pass.</summary>
+        public vdRender Render { get; private set; } = new vdRender();
+
+        internal void RaiseDrawAfter(vdRender render)
+        {
+            Render = render;
+            OnDrawAfter?.Invoke(this, false);
+        }
     }
 
     /// <summary>The render that an action draws its rubber band with.</summary>

@@ -116,6 +116,8 @@ namespace VectorDraw.Professional.Control
             cancel = false;
             DrawOverAll?.Invoke(this, render, ref cancel);
             DrawAfter?.Invoke(this, render);
+            ActiveDocument.ActiveLayOut.ActiveAction?.RaiseDrawAfter(render);
+            ActiveDocument.RaiseDrawAfter(render);
             Invalidate();
         }
 

@@ -10,7 +10,7 @@ using VectorDraw.Serialize;
 
 namespace VectorDraw.Professional.vdObjects
 {
-    public abstract class vdPrimary
+    public abstract class vdPrimary : vdBaseObject
     {
         private static int lastId;
         private vdXProperties xProperties;

@@ -63,5 +63,6 @@ namespace VectorDraw.Render
 
         public double ObliquingAngle { get; set; }
         public bool Bold { get; set; }
+        public TextLineFlags TextLine { get; set; }
     }
 }

@@ -14,7 +14,7 @@ namespace DALSARIO.OutputBase.ParameterUI.ControlFactories
             control = new TableControl<T>();
             this.contents = contents;
         }
-        protected override Control Load()
+        protected override System.Windows.Forms.Control Load()
         {
             control.LoadLayer(contents);
             // The handler is added on every Load call, so loading the same factory twice raises

@@ -19,7 +19,7 @@ namespace DALSARIO.OutputBase.ParameterUI.ControlFactories
             control = new TextStyleCollectionControl();
         }
 
-        protected override Control Load()
+        protected override System.Windows.Forms.Control Load()
         {
             control.LoadTextStyles(contents);
             // The subscription is added on each Load, so a second Load doubles the change

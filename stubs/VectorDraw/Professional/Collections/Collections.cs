@@ -20,6 +20,9 @@ namespace VectorDraw.Professional.vdCollections
 
         public void Add(vdFigure figure) => AddItem(figure);
 
+        /// <summary>The figure with that Id, or null.</summary>
+        public vdFigure FindFromId(int id) => items.FirstOrDefault(f => f.Id == id);
+
         /// <summary>Marks every figure erased (deleted) and empties the list.</summary>
         public void EraseAll()
         {
@@ -118,7 +121,16 @@ namespace VectorDraw.Professional.vdCollections
 
     public class vdSelections : vdNamedCollection<vdSelection> { }
 
-    public class vdXProperties : vdNamedCollection<vdXProperty> { }
+    public class vdXProperties : vdNamedCollection<vdXProperty>
+    {
+        /// <summary>The property of that name (added if missing) set to the value.</summary>
+        public vdXProperty Add(string name, object value)
+        {
+            var property = Add(name);
+            property.PropValue = value;
+            return property;
+        }
+    }
 
     public class vdAttribs : vdCollection<vdAttrib> { }
 

@@ -31,7 +31,7 @@ namespace VectorDraw.Professional.vdFigures
         }
     }
 
-    public class vdPolyline : vdCurve
+    public class vdPolyline : vdCurve, IvdHatchFigure
     {
         public vdPolyline() { }
         public vdPolyline(vdDocument document) { SetUnRegisterDocument(document); setDocumentDefaults(); }
@@ -176,7 +176,7 @@ namespace VectorDraw.Professional.vdFigures
         public bool Union(vdFigure figure) => false;
     }
 
-    public class vdCircle : vdCurve
+    public class vdCircle : vdCurve, IvdHatchFigure
     {
         public vdCircle() { }
 
@@ -210,7 +210,7 @@ namespace VectorDraw.Professional.vdFigures
     }
 
     /// <summary>An arc of a circle; not a vdCircle, so callers tell the two apart by type.</summary>
-    public class vdArc : vdCurve
+    public class vdArc : vdCurve, IvdHatchFigure
     {
         public vdArc() { }
 
@@ -233,7 +233,7 @@ namespace VectorDraw.Professional.vdFigures
         }
     }
 
-    public class vdEllipse : vdCurve
+    public class vdEllipse : vdCurve, IvdHatchFigure
     {
         public vdEllipse() { }
 
@@ -255,9 +255,18 @@ namespace VectorDraw.Professional.vdFigures
     }
 
     /// <summary>A rectangle from its insertion (lower-left) point, turned by Rotation.</summary>
-    public class vdRect : vdCurve
+    public class vdRect : vdCurve, IvdHatchFigure
     {
         public vdRect() { }
+        public vdRect(vdDocument document, gPoint insertionPoint, double width, double height, double rotation)
+        {
+            SetUnRegisterDocument(document);
+            setDocumentDefaults();
+            InsertionPoint = insertionPoint;
+            Width = width;
+            Height = height;
+            Rotation = rotation;
+        }
 
         public gPoint InsertionPoint { get; set; } = new gPoint();
         public double Width { get; set; }

@@ -243,7 +243,7 @@ namespace VectorDraw.Professional.vdFigures
     }
 
     /// <summary>A hatch bounded by lists of curves.</summary>
-    public partial class vdPolyhatch : vdFigure
+    public partial class vdPolyhatch : vdFigure, IvdHatchFigure
     {
         public vdPolyhatch() { }
         public vdPolyhatch(vdDocument document) { SetUnRegisterDocument(document); setDocumentDefaults(); }
@@ -262,7 +262,7 @@ namespace VectorDraw.Professional.vdFigures
         }
     }
 
-    public class vdDimension : vdFigure
+    public class vdDimension : vdFigure, IvdDimension
     {
         public vdDimension() { }
 
@@ -285,6 +285,9 @@ namespace VectorDraw.Professional.vdFigures
         public short DecimalPrecision { get; set; }
         public string PostString { get; set; }
         public double LinearScaleFactor { get; set; } = 1.0;
+        public double ScaleFactor { get; set; } = 1.0;
+        /// <summary>The measured value that the dimension shows.</summary>
+        public double Measurement { get; set; }
         public vdColor ExtLineColor { get; set; } = new vdColor();
         public vdColor DimLineColor { get; set; } = new vdColor();
         public vdColor TextColor { get; set; } = new vdColor();

@@ -10,7 +10,7 @@ using VectorDraw.Render;
 
 namespace VectorDraw.Professional.vdFigures
 {
-    public class vdText : vdFigure
+    public class vdText : vdFigure, IvdTextCommon
     {
         public enum TextOrientationFlag { }
         public enum ExtraOverideFlags { }
@@ -85,7 +85,7 @@ namespace VectorDraw.Professional.vdFigures
     }
 
     /// <summary>A paragraph text.</summary>
-    public class vdMText : vdFigure
+    public class vdMText : vdFigure, IvdTextCommon
     {
         public vdMText() { }
 

@@ -59,6 +59,9 @@ namespace VectorDraw.Professional.vdPrimaries
         /// <summary>Reloads an external reference; there are none here.</summary>
         public void XrefReLoad() { }
 
+        /// <summary>The box of the block's figures, in block coordinates.</summary>
+        public Box BoundingBox() => Entities.GetBoundingBox(false, false);
+
         public override void Update()
         {
             base.Update();

@@ -31,7 +31,7 @@ namespace VectorDraw.Professional.vdPrimaries
 
         public Utility ActionUtility { get; }
         public Stack Actions { get; } = new Stack();
-        public BaseAction ActiveAction { get; set; }
+        public BaseAction ActiveAction { get; set; } = new BaseAction();
         public ActionWrapperRender ActiveActionRender { get; set; }
         public BaseAction OverAllActiveAction => ActiveAction;
         public Stack OverAllActiveActions => Actions;
