@@ -143,8 +143,8 @@ namespace DALSARIO.EW3D.EWEngine
             // pad. Self-intersecting outlines are dropped before the boolean difference. Distinct
             // removes repeated points such as a closing duplicate.
             var autoSlopeSubs =
-                subPlatforms.Where(plt => plt.CutFillOption.SlopeDirection == Direction.Back
-                                  && plt.CutFillOption.AutoSlope == EWData.AutoSlope.Concave)
+                subPlatforms.Where(plt => plt.CutFillOption.SlopeDirection == Direction.In
+                                  && plt.CutFillOption.AutoSlope == EWData.AutoSlope.Yes)
                 .Select(
                     plt => new PolygonD(plt.PolyBound().Distinct().ToList()).ReturnCounterClockWise()
                 )

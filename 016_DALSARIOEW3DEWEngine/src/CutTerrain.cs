@@ -24,7 +24,7 @@ namespace DALSARIO.EW3D.EWEngine
         {
             this.terrainMesh = terrainMesh;
             elevationFinder = new ElementCoordZValueFinder(terrainMesh);
-            meshRayIntersection = new DigitalRuneMeshRayIntersection2(terrainMesh);
+            meshRayIntersection = new DigitalRuneMeshRayIntersection2((DALSARIO.CGAPINet.ElementCoordinate2D)terrainMesh);
         }
 
         public List<Tuple<double, Point3D>> Cut(LineD line)

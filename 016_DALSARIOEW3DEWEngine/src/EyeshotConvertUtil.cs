@@ -1,6 +1,5 @@
 using devDept.Geometry;
 using DALSARIO.Geometry;
-using DALSARIO.Options;
 using Point3D = devDept.Geometry.Point3D;
 
 namespace DALSARIO.EW3D.EWEngine

@@ -7,6 +7,7 @@ using DALSARIO.Utilities;
 using System.Collections.Generic;
 using System.Linq;
 using DALSARIO.EW3D.EWEngine.PolyHedronCompute;
+using DALSARIO.EW3D.EWEngine.Calc;
 using Point3D = DALSARIO.Geometry.Point3D;
 
 namespace DALSARIO.EW3D.EWEngine

@@ -1,5 +1,4 @@
 using DALSARIO.EW3D.EWData;
-using DALSARIO.EW3D.EWEngine.PlatformDetection;
 using DALSARIO.Geometry;
 
 namespace DALSARIO.EW3D.EWEngine

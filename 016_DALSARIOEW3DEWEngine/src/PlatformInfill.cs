@@ -334,7 +334,7 @@ namespace DALSARIO.EW3D.EWEngine
                             return true;
                         }
 
-                        return selectedEdge.IsIntersectOnLine(p.Item2, ref intersectStartPoint);
+                        return selectedEdge.IsIntersectOnLine(p.Item2, out intersectStartPoint);
                     });
 
                     // With no neighbour meeting this edge, its own start point is used only if it
@@ -382,7 +382,7 @@ namespace DALSARIO.EW3D.EWEngine
                             return true;
                         }
 
-                        return selectedEdge.IsIntersectOnLine(p.Item2, ref intersectEndPoint);
+                        return selectedEdge.IsIntersectOnLine(p.Item2, out intersectEndPoint);
                     });
 
                     if (nextLine != null)
@@ -490,7 +490,7 @@ namespace DALSARIO.EW3D.EWEngine
         {
             var poly = SnapToInputShape(boundedArea);
 
-            PolygonD currentPoly = poly;
+            PolygonD currentPoly = (PolygonD)poly;
 
             var resultPolygons = new List<Polygon3D>();
 

@@ -57,13 +57,13 @@ namespace DALSARIO.EW3D.EWEngine
                 mesher.Compute();
 
                 var holes = mesher.MeshNetwork.PolygonList();
-                var pointDict = new Dictionary<PointD, double>(new PointDEqualityComparer());
+                var pointDict = new Dictionary<PointD, double>(new PointDEqualityComparer(DecimalPlaceLookup.RoundNumber));
 
                 // When several outline points share one 2D position, TakeHighestZ picks the larger
                 // height, otherwise the smaller.
                 region.Aggregate(pointDict, (doubles, d) =>
                 {
-                    PointD ptD = d;
+                    PointD ptD = (PointD)d;
                     if (!doubles.ContainsKey(ptD))
                         doubles[ptD] = d.Z;
                     else
@@ -131,7 +131,7 @@ namespace DALSARIO.EW3D.EWEngine
 
         private void CreateData(Dictionary<Line3D, List<LineD>> validSegments)
         {
-            _pointMap = new Dictionary<PointD, PointData>(new PointDEqualityComparer());
+            _pointMap = new Dictionary<PointD, PointData>(new PointDEqualityComparer(DecimalPlaceLookup.RoundNumber));
             _lines = new HashSet<LineData>();
 
             foreach (var arg in validSegments)
@@ -297,9 +297,9 @@ namespace DALSARIO.EW3D.EWEngine
 
                 // Each corner is where this edge's ray meets the previous edge's ray; the first
                 // edge is paired with the last so the loop closes.
-                if (cur.ConvertTo2D().Intersection(IntersectionType.Ray, last.ConvertTo2D(), ref intersectPt, ref t1, ref t2))
+                if (cur.ConvertTo2D().Intersection(IntersectionType.Anywhere, last.ConvertTo2D(), out intersectPt, out t1, out t2))
                 {
-                    var interpPt = intersectPt.Round();
+                    var interpPt = intersectPt.Round(DecimalPlaceLookup.RoundNumber);
                     // Skips corners that round to the same point as the previous one.
                     if (newPoly.Any() && interpPt == newPoly.PtList.Last().ToPointD())
                     {

@@ -4,7 +4,7 @@ using DALSARIO.EW3D.EWEngine.MeshManipulator;
 using DALSARIO.Geometry;
 using System.Collections.Generic;
 using System.Linq;
-using PlatformWithEffectivePolyFace = TerrainProposed2.PlatformWithEffectivePolyFace;
+using PlatformWithEffectivePolyFace = DALSARIO.EW3D.EWEngine.TerrainProposed2.PlatformWithEffectivePolyFace;
 
 namespace DALSARIO.EW3D.EWEngine
 {

@@ -1,8 +1,6 @@
 using DALSARIO.CGAPINet;
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine.AdvancedGeometry;
-using DALSARIO.EW3D.EWEngine.ComputingExtensions;
-using DALSARIO.EW3D.EWEngine.Controller.TerrainModification;
 using DALSARIO.EW3D.EWEngine.CutSection2;
 using DALSARIO.EW3D.EWEngine.MeshManipulator;
 using DALSARIO.EW3D.EWEngine.WallFront;
@@ -124,8 +122,8 @@ namespace DALSARIO.EW3D.EWEngine
                 var dictionary = new Dictionary<int, double>();
                 for (int i = 0; i < list.Count; i++)
                 {
-                    var line = new LineD(list[i], list[(i + 1) % list.Count]);
-                    var distPlatform = Math.Abs(line.PendDistToLine(aPoint));
+                    var line = new LineD((PointD)list[i], (PointD)list[(i + 1) % list.Count]);
+                    var distPlatform = Math.Abs(line.PendDistToLine((PointD)aPoint));
                     dictionary.Add(i, distPlatform);
                 }
                 return dictionary.Values.Min();
@@ -264,8 +262,8 @@ namespace DALSARIO.EW3D.EWEngine
         private static Polygon3D GetWall3D(Point3D pt1, Point3D pt2, IPlatform platform)
         {
             var platform1 = platform;
-            var z1 = platform1.GetZ(pt1);
-            var z2 = platform1.GetZ(pt2);
+            var z1 = platform1.GetZ((PointD)pt1);
+            var z2 = platform1.GetZ((PointD)pt2);
             var pt1New = new Point3D(pt1.X, pt1.Y, z1);
             var pt2New = new Point3D(pt2.X, pt2.Y, z2);
             var rectPoly = new Polygon3D(new[] { pt1, pt2, pt2New, pt1New });
@@ -280,14 +278,14 @@ namespace DALSARIO.EW3D.EWEngine
             for (int i = 0; i < ptList.Count; ++i)
             {
                 var j = (i + 1) % ptList.Count;
-                var a = new LineD(ptList[i], ptList[j]);
+                var a = new LineD((PointD)ptList[i], (PointD)ptList[j]);
                 // A zero-length edge would give a zero tolerance and cannot hold the point, so it
                 // is skipped.
                 if (a.Length == 0)
                     continue;
                 // The tolerance grows with the edge length. For example, an edge of length 50
                 // allows 500 * Epsilon.Value, so long edges are not rejected for rounding error.
-                if (a.IsPointOnLine(pt, 10 * Epsilon.Value * a.Length))
+                if (a.IsPointOnLine((PointD)pt, 10 * Epsilon.Value * a.Length))
                     return true;
             }
             return false;
@@ -311,8 +309,8 @@ namespace DALSARIO.EW3D.EWEngine
                 List<int> indices1;
                 var p2 = terrainEdges[i].EndPoint;
                 List<int> indices2;
-                var z1 = platformZValueFinder.FindZMultiple(p1, out indices1);
-                var z2 = platformZValueFinder.FindZMultiple(p2, out indices2);
+                var z1 = platformZValueFinder.FindZMultiple((PointD)p1, out indices1);
+                var z2 = platformZValueFinder.FindZMultiple((PointD)p2, out indices2);
                 // If either end lies on no platform, there is no surface to drop a wall to, and
                 // the edge gets no wall.
                 if (z1.Count == 0 || z2.Count == 0)
@@ -528,7 +526,7 @@ namespace DALSARIO.EW3D.EWEngine
             var dictionary = new Dictionary<PointD, Point3D>();
             foreach (var pt in poly3D)
             {
-                dictionary[pt] = pt;
+                dictionary[(PointD)pt] = pt;
             }
             return dictionary;
         }

@@ -28,7 +28,7 @@ namespace DALSARIO.EW3D.EWEngine
         {
             // The outer ring of the first polygon in the union of the mesh elements is used as the
             // surveyed area. This assumes the mesh unions into one piece.
-            var boundaryPoly = CGAPIInteropWrapper.PolygonUnion(terrainMesh.PolygonList());
+            var boundaryPoly = CGAPIInteropWrapper.PolygonUnion(((ElementCoordinate2D)terrainMesh).PolygonList());
             terrainBoundary = boundaryPoly[0].Exterior;
             Terrain = terrainMesh;
         }
@@ -231,7 +231,7 @@ namespace DALSARIO.EW3D.EWEngine
 
             // The pond check runs last and doesn't return. When the zone has no water-reservoir
             // platform it is skipped, and VerifyResult stays at whatever the earlier checks left.
-            if (Zone.Platforms.Any(p => p.PlatformType == PlatformType.WaterReservoir))
+            if (Zone.Platforms.Any(p => p.PlatformType == PlatformType.Pond))
             {
                 // Terrain is set only by the constructor that takes a terrain mesh, so it is null
                 // here when the other zone constructor was used.
@@ -283,7 +283,7 @@ namespace DALSARIO.EW3D.EWEngine
                 terrainBoundary = fillAlgo.Get2DBoundary(Zone.ScatteredPoints);
                 // For example, a factor of 1.1 grows the survey outline, so platforms slightly
                 // beyond the outermost points still pass.
-                double scale = CalMethod == ZoneCutFill.CalculationMethod.DTM ? 1.0d : InterpolationConstant.BoundaryScale(InterpolateTech);
+                double scale = CalMethod == ZoneCutFill.CalculationMethod.TIN ? 1.0d : InterpolationConstant.BoundaryScale(InterpolateTech);
                 terrainBoundary = terrainBoundary.Scale(scale);
             }
             var boundary = new ImmutablePolygonD(terrainBoundary);

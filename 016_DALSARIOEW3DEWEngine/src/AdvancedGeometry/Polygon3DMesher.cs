@@ -1,4 +1,4 @@
-using DigitalRune.Geometry.PointLocation;
+
 using DALSARIO.CGAPINet;
 using DALSARIO.CGAPINet.AdvancedGeometry;
 using DALSARIO.EW3D.EWData.AdvancedGeometry;

@@ -46,7 +46,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3D
             // Only sub-platforms that fall and slope globally are cut away. Their outlines are
             // split at self-intersections with a tiny epsilon, sanitized and made
             // counter-clockwise, so the difference gets simple, consistently oriented polygons.
-            var remainPolys = subPlatforms.Where(p=>p.CutFillOption.SlopeDirection == Direction.Fall && p.CutFillOption.AutoSlope == AutoSlope.Global)
+            var remainPolys = subPlatforms.Where(p=>p.CutFillOption.SlopeDirection == Direction.In && p.CutFillOption.AutoSlope == AutoSlope.Yes)
                 .Select(p=>p.PolyBound())
                 .SelectMany(p=>Epsilon.WithValue(1e-20, () => PolygonSanitizer.SplitOnSelfIntersections(p).ToList()))
                 .SelectMany(p=>PolygonSanitizer.Sanitize(p))

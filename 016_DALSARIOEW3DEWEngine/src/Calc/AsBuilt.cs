@@ -173,7 +173,7 @@ namespace DALSARIO.EW3D.EWEngine.Calc
 			if (version == 1)
 			{
 				var fillCut = new AsBuiltResultNative(reader.DeserializeListWithTypes<PolyHedron>());
-				var bounded = reader.DeserializeWithTypes2<PolygonD, PolyHedron>().ToDictionary(bVol => bVol.Key,
+				var bounded = SerializeHelper.DeserializeWithTypes2<PolygonD, PolyHedron>(reader).ToDictionary(bVol => bVol.Key,
 					bVol => { return new AsBuiltResultNative(bVol.Value); });
 				Volume = new AsBuiltConstructionComputation.Result(fillCut, bounded);
 				Grid = reader.DeserializeListWithTypes<AreaOglpl>();
@@ -184,7 +184,7 @@ namespace DALSARIO.EW3D.EWEngine.Calc
 			{
 				var fillCut = new AsBuiltResultNative();
 				fillCut.Deserialize(reader);
-				var bounded = reader.DeserializeWithTypes<PolygonD, AsBuiltResultNative>();
+				var bounded = SerializeHelper.DeserializeWithTypes<PolygonD, AsBuiltResultNative>(reader);
 				Volume = new AsBuiltConstructionComputation.Result(fillCut, bounded);
 				Grid = reader.DeserializeListWithTypes<AreaOglpl>();
 				// Version 2 also falls through to the current-layout read below, so a second

@@ -58,10 +58,10 @@ namespace DALSARIO.EW3D.EWEngine.Calc
 			// Volumes are summed as decimal to keep rounding stable across many platforms.
 			var totalFill = cutFillResult.PlatformResult
 				.Where(plR => platformsInBoundary.Contains(plR.Key))
-				.Sum(mshPlatform => (decimal)mshPlatform.Value.CutFillVolume[PlatFormCondition.Fill]);
+				.Sum(mshPlatform => (decimal)mshPlatform.Value.CutFillVolume[PlatFormCondition.FillType]);
 			var totalCut = cutFillResult.PlatformResult
 			.Where(plR => platformsInBoundary.Contains(plR.Key))
-				.Sum(mshPlatform => (decimal)mshPlatform.Value.CutFillVolume[PlatFormCondition.Cut]);
+				.Sum(mshPlatform => (decimal)mshPlatform.Value.CutFillVolume[PlatFormCondition.CutType]);
 			var restQuantity = totalFill - totalCut - (decimal)preDeterminedQuantity;
 
 			//Record the height of the platforms.

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using DALSARIO.CGAPINet;
 using DALSARIO.EW3D.EWData;
-using DALSARIO.Extensions;
 using DALSARIO.Geometry;
 
 namespace DALSARIO.EW3D.EWEngine.Calc;
@@ -22,7 +21,7 @@ public class CutFill
             Platform = platform;
             PlatformPolygon3D = platformPoly;
             TopSoilDepth = topSoilDepth;
-            PlatformPolygon = platformPoly.ReturnCounterClockWise();
+            PlatformPolygon = (PolygonD)platformPoly.ReturnCounterClockWise();
             PlatformPolygonParts = new List<PolygonD>();
         }
 
@@ -139,7 +138,7 @@ public class CutFill
 
         var temp = new MeshManipulator.MergePolyIntoMesh(polygonUnderInspection);
         temp.Compute();
-        var overlaps = CGAPIInteropWrapper.MeshOverlay(temp.MeshNetwork, TerrainMesh)
+        var overlaps = CGAPIInteropWrapper.MeshOverlay(temp.MeshNetwork, (ElementCoordinate2D)TerrainMesh)
                             .Where(p => p.index1 != -1 && p.index2 != -1)
                             .ToList();
         Dictionary<T, List<MeshWithPlatForm>> tempResult = new();
@@ -200,8 +199,8 @@ public class CutFill
     {
         Dictionary<T, List<MeshWithPlatForm>> tempResult = new();
         var planeMap = new Dictionary<int, Plane3D>();
-        var allPlatforms = platformsWithTopSoilHeight.Select(p => p.Item2.ReturnCounterClockWise()).ToList();
-        var overlaps = CGAPIInteropWrapper.MeshOverlay(TerrainMesh, allPlatforms);
+        var allPlatforms = platformsWithTopSoilHeight.Select(p => ((PolygonD)p.Item2.First()).ReturnCounterClockWise()).ToList();
+        var overlaps = CGAPIInteropWrapper.MeshOverlay((ElementCoordinate2D)TerrainMesh, allPlatforms);
         for (int i = 0; i < overlaps.Count; i++)
         {
 
@@ -290,7 +289,7 @@ public class CutFill
             var volume = p.Volume();
             var item = new CutPolyhedra()
             {
-                CutOrFill = volume > 0 ? PlatFormCondition.Fill : PlatFormCondition.Cut,
+                CutOrFill = volume > 0 ? PlatFormCondition.FillType : PlatFormCondition.CutType,
                 PolyFace = p.FaceList,
                 PointList = p.PtList,
             };
@@ -359,7 +358,7 @@ public class CutFill
             var lineIip = new List<Point3D>(2);
             foreach (var li in poly1.GetPolyLines())
             {
-                if (li.Length >= 1 && plane1.Intersect(li, Plane3DSegmentIntersectionType.Segment, out var inter2))
+                if (li.Length >= 1 && plane1.Intersect(li, Plane3DSegmentIntersectionType.OnSegment, out var inter2))
                 {
                     lineIip.Add(inter2);
                 }

@@ -50,9 +50,9 @@ namespace DALSARIO.EW3D.EWEngine.Calc
             // A tie between the two centroid heights is reported as AboveMesh.
             if (mesh.Centroid.Z > projectedPlatform.Centroid.Z)
             {
-                return PlatFormCondition.BelowMesh;
+                return PlatFormCondition.CutType;
             }
-            return PlatFormCondition.AboveMesh;
+            return PlatFormCondition.FillType;
         }
 
         internal List<Point3D> GenBoundingList(Plane3D mesh, Plane3D basePad)
@@ -176,7 +176,7 @@ namespace DALSARIO.EW3D.EWEngine.Calc
             // outpost1 is shared by every test, so each Interpolate call relies on Where and
             // ToDictionary running together for one line before the next. Points are merged when
             // their XY positions match within a tolerance of 0.
-            List<Point3D> intersectedPts = mesh.Lines.Where(line => Line3D.Intersection(line, intersectionLine, ref outpost1, ref outpost2))
+            List<Point3D> intersectedPts = mesh.Lines.Where(line => Line3D.Intersection(line, intersectionLine, out outpost1, out outpost2))
                 .ToDictionary(line => line, line => line.Interpolate(outpost1)).Values.Distinct(new Point3D2DComparer(0)).ToList();
             return intersectedPts;
         }

@@ -4,7 +4,6 @@ using System.Linq;
 using DALSARIO.CGAPINet;
 using DALSARIO.EW3D;
 using DALSARIO.EW3D.EWData;
-using DALSARIO.EW3D.EWData.EWCalculation;
 using DALSARIO.EW3D.EWEngine.Calc;
 using DALSARIO.EW3D.EWEngine.Contours;
 using DALSARIO.EW3D.EWEngine.Interpolation;

@@ -80,15 +80,15 @@ namespace DALSARIO.EW3D.EWEngine.Calc
         /// </summary>
         private void SerializeVer1(System.IO.BinaryWriter writer)
         {
-            PlatformResult.SerializeWithTypes(writer);
-            GridMethodResult.SerializeWithTypes(writer);
-            SubPlatformResult.SerializeWithTypes(writer);
+            SerializeHelper.SerializeWithTypes(PlatformResult, writer);
+            SerializeHelper.SerializeWithTypes(GridMethodResult, writer);
+            SerializeHelper.SerializeWithTypes(SubPlatformResult, writer);
         }
 
         private void SerializeVer2(System.IO.BinaryWriter writer)
         {
             SerializeVer1(writer);
-            SubPlatformResult2.SerializeWithTypes(writer);
+            SerializeHelper.SerializeWithTypes(SubPlatformResult2, writer);
         }
 
         private void SerializeVer3(System.IO.BinaryWriter writer)
@@ -99,7 +99,7 @@ namespace DALSARIO.EW3D.EWEngine.Calc
             bool hasValue = PlatformWithSubPlatforms != null;
             writer.Write(hasValue);
             if(hasValue)
-                PlatformWithSubPlatforms.SerializeWithTypes(writer);
+                SerializeHelper.SerializeWithTypes(PlatformWithSubPlatforms, writer);
         }
 
         private void SerialzieVer4(System.IO.BinaryWriter writer)

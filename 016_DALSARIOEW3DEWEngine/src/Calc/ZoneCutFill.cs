@@ -67,7 +67,7 @@ namespace DALSARIO.EW3D.EWEngine.Calc
             PlatformInterpolationLookup = new Dictionary<Plane3D, PlaneInterpolation>();
             // Must follow the MeshMethod assignment, because the InterpolateTech setter writes
             // MeshMethod.Engine and would throw on a null MeshMethod.
-            InterpolateTech = new InterpolationParams(EngineEnum.DalsarioMath, InterpolationTechnique.Linear);
+            InterpolateTech = new InterpolationParams(EngineEnum.Native, Interpolation.InterpolationTechnique.Linear);
             EnableAutoSlope = true;
             Status = AnalysisStatus.NotRun;
             CutFillMethod = CalculationMethod.NormalMeshMethod;
@@ -113,7 +113,7 @@ namespace DALSARIO.EW3D.EWEngine.Calc
 
         public DrainType BermDrainType { get; set; }
 
-        public double SmallSlope => BermDrainType == DrainType.MiddleDrain ? 300.0 : 0;
+        public double SmallSlope => BermDrainType == DrainType.VShape ? 300.0 : 0;
 
         /// <summary>
         /// Enable Cut and Fill calculation have generation of slope involved.
@@ -243,7 +243,7 @@ namespace DALSARIO.EW3D.EWEngine.Calc
                 // It stays true only if some platform has a Crest cut/fill ratio.
                 EnableAutoSlope = EnableAutoSlope &&
                                   Zone.Platforms.Any(
-                                              p => p.CutFillRatios.Any(cf => cf.AutoSlope == EWData.AutoSlope.Crest));
+                                              p => p.CutFillRatios.Any(cf => cf.AutoSlope == EWData.AutoSlope.Yes));
                 try
                 {
                     if (EnableAutoSlope)
@@ -257,7 +257,7 @@ namespace DALSARIO.EW3D.EWEngine.Calc
                             InterpolateTech, null, RayInterval, MaxRayNumber, true);
                         else
                             slopeCalc = new AutoslopeComputation(
-                                new PolyHoles(GetSurveyorBoundary(TerrainMesh)), Zone.Platforms, Zone.Boundaries, Zone.ScatteredPoints,
+                                new PolyHoles(GetSurveyorBoundary((ElementCoordinate2D)TerrainMesh)), Zone.Platforms, Zone.Boundaries, Zone.ScatteredPoints,
                                 TerrainMesh, null, RayInterval, MaxRayNumber, true);
 
                         slopeCalc.MaxSlopeLength = MaxSlopeLength;
@@ -461,7 +461,7 @@ namespace DALSARIO.EW3D.EWEngine.Calc
             {
                 if (platform.PtList[i].Z == double.MaxValue || platform.PtList[i].Z == double.MinValue ||
                     double.IsInfinity(platform.PtList[i].Z))
-                    unInterpolatedPointsList.Add(platform.PtList[i]);
+                    unInterpolatedPointsList.Add((PointD)platform.PtList[i]);
             }
 
             // With nothing to fill, the interpolator is not called.
@@ -476,7 +476,7 @@ namespace DALSARIO.EW3D.EWEngine.Calc
                 {
                     // rx follows the order of unInterpolatedPointsList. IndexOf returns the first
                     // match, so a repeated vertex gets the level of its first occurrence.
-                    var res = rx[unInterpolatedPointsList.IndexOf(platform.PtList[i])];
+                    var res = rx[unInterpolatedPointsList.IndexOf((PointD)platform.PtList[i])];
                     platform.PtList[i] = new Point3D(platform.PtList[i].X, platform.PtList[i].Y, res);
                 }
             }
@@ -658,7 +658,7 @@ namespace DALSARIO.EW3D.EWEngine.Calc
                 return false;
 
             // A zero angle in polygon might generates non planar triangle hense making it unusable.
-            return polygon3D.PolyAngleR().All(angleR => angleR != 0);
+            return ((PolygonD)polygon3D).PolyAngleR().All(angleR => angleR != 0);
         }
 
         public void CopyTo(ZoneCutFill target)
@@ -762,7 +762,7 @@ namespace DALSARIO.EW3D.EWEngine.Calc
             reader.ReadInt32();
             // The engine value read above only keeps the stream position; the engine is always
             // reset to DalsarioMath, and the technique read by version 4 is kept.
-            InterpolateTech = new InterpolationParams(EngineEnum.DalsarioMath, InterpolateTech.Technique);
+            InterpolateTech = new InterpolationParams(EngineEnum.Native, InterpolateTech.Technique);
         }
 
         private void DeserializeVer4(BinaryReader reader)
@@ -770,7 +770,7 @@ namespace DALSARIO.EW3D.EWEngine.Calc
             deserialize3(reader);
             // deserialize3 has just replaced MeshMethod, and the InterpolateTech setter copies the
             // engine onto MeshMethod, so this assignment must come after it.
-            InterpolateTech = new InterpolationParams(EngineEnum.DalsarioMath, reader.ReadString());
+            InterpolateTech = new InterpolationParams(EngineEnum.Native, reader.ReadString());
             CutFillMethod = (CalculationMethod)reader.ReadInt32();
             MaxSurveyorPoint = reader.ReadInt32();
         }

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DALSARIO.CGAPINet;
-using DALSARIO.CGAPINet.ParameterData;
 using DALSARIO.EW3D.EWData;
-using DALSARIO.EW3D.EWEngine.Calc.ZoneCutFill;
+using static DALSARIO.EW3D.EWEngine.Calc.ZoneCutFill;
 using DALSARIO.EW3D.EWEngine.Interpolation;
 using DALSARIO.Geometry;
 

@@ -113,7 +113,7 @@ namespace DALSARIO.EW3D.EWEngine.Controller
 
             // For MATLAB, nodes left as NaN by the chosen technique are retried one at a time with
             // linear interpolation; any that stay NaN are dropped later.
-            if (InterpolationTechnique.Engine == EngineEnum.MATLAB)
+            if (InterpolationTechnique.Engine == EngineEnum.Native)
             {
                 iterpolateParams.InterpolateTech = new InterpolationParams(InterpolationTechnique.Engine, "linear");
                 for (int i = 0; i < zList.Count; i++)

@@ -1,5 +1,4 @@
 using DALSARIO.CGAPINet;
-using DALSARIO.EW3D.EWCom.CAD;
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine.Interpolation;
 using DALSARIO.Geometry;

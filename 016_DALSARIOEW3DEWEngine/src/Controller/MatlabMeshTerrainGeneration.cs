@@ -27,7 +27,7 @@ namespace DALSARIO.EW3D.EWEngine.Controller
 
             var cfAlgo = new CutFillAlgo();
             Boundary = cfAlgo.Get2DBoundary(SurveyorPoints).Scale(InterpolationConstant.BoundaryScale(interpolationTechnique));
-            InterpolationTechnique = new InterpolationParams(Parameters.EngineEnum.MATLAB, interpolationTechnique);
+            InterpolationTechnique = new InterpolationParams(Parameters.EngineEnum.Native, interpolationTechnique);
             // One segment per edge keeps only the original vertices plus the edge endpoints.
             PlatformEdgePts = 1;
 

@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using DALSARIO.CGAPINet;
 using DALSARIO.EW3D.EWData;
-using DALSARIO.EW3D.EWEngine.Data;
-using DALSARIO.EW3D.EWEngine.Extension;
 using DALSARIO.EW3D.EWEngine.PolyHedronCompute;
 using DALSARIO.Geometry;
 using System.Diagnostics;
-using DALSARIO.EW3D.EWEngine.NodeBranchCompute.DataStructure;
 
 namespace DALSARIO.EW3D.EWEngine.Controller
 {

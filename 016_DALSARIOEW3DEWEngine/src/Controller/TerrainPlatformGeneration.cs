@@ -9,7 +9,6 @@ namespace DALSARIO.EW3D.EWEngine.Controller
 
 {
     using DALSARIO.CGAPINet;
-    using DALSARIO.Geometry.Triangulate;
 
     #region Helper Class
 

@@ -121,7 +121,7 @@ namespace DALSARIO.EW3D.EWEngine.Controller
 
             var testFace = polygons.MeshNetwork;
             var listOfPolyGons = new List<Polygon3D>();
-            foreach (var overlayFace in CGAPIInteropWrapper.MeshOverlay(testFace, _elementCoordinate3D))
+            foreach (var overlayFace in CGAPIInteropWrapper.MeshOverlay(testFace, (ElementCoordinate2D)_elementCoordinate3D))
             {
                 // Keep only faces that come from the ground triangulation alone (index1 is -1) and
                 // have a source triangle (index2 is not -1), so faces inside a hole footprint are
@@ -148,7 +148,7 @@ namespace DALSARIO.EW3D.EWEngine.Controller
             }
 
             var newElementCoordinate3D =
-                ConstructMesh2(listOfPolyGons.Where(a => a.Area > 0.0).ToList(), epsilon);
+                ConstructMesh2(listOfPolyGons.Where(a => a.Area() > 0.0).ToList(), epsilon);
 
             return new List<ElementCoordinate3D>() { newElementCoordinate3D};
         }
@@ -191,7 +191,7 @@ namespace DALSARIO.EW3D.EWEngine.Controller
         {
             foreach (var allTerrainPoly in poly)
             {
-                allTerrainPoly.Contains(new PointD(-873984d, -1470869));
+                ((PolygonD)allTerrainPoly).Contains(new PointD(-873984d, -1470869));
             }
         }
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.PointerLayers;
 using DALSARIO.EW3D.EWEngine.Contours;
-using DALSARIO.EW3D.EWEngine.Data.Map;
 using DALSARIO.Geometry;
 
 namespace DALSARIO.EW3D.EWEngine.Convertor
@@ -25,17 +24,18 @@ namespace DALSARIO.EW3D.EWEngine.Convertor
 				new List<PointD>() { (PointD)contLine.Point1, (PointD)contLine.Point2 });
 		}
 		/// <summary>
-		/// ret is still empty when ret[i] is read inside the loop.
+		/// One segment per polyline segment, at the polyline's level.
 		/// </summary>
 		public static List<ContLine> Convert(ContourLines contourLines)
 		{
 			var ret = new List<ContLine>();
-			for (var i = 0; i < contourLines.Lines.Count; i++)
+			var lines = contourLines.Lines;
+			for (var i = 0; i < lines.Count; i++)
 			{
 				var newContourLine = new ContLine
 				{
-					Point1 = ret[i].Point1,
-					Point2 = ret[i].Point2
+					Point1 = new Point3D(lines[i].StartPoint, contourLines.ZLevel),
+					Point2 = new Point3D(lines[i].EndPoint, contourLines.ZLevel)
 				};
 				ret.Add(newContourLine);
 			}

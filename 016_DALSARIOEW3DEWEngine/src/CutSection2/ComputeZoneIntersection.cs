@@ -210,7 +210,7 @@ namespace DALSARIO.EW3D.EWEngine.CutSection2
                     // Empty polygons are dropped and the rest are made counter-clockwise before
                     // merging.
                     var polys = keyValuePair.Value.Where(IsValidPlatform)
-                        .Select(p => p.ReturnCounterClockWise()).ToArray();
+                        .Select(p => (PolygonD)p.ReturnCounterClockWise()).ToArray();
                     // A platform with no valid polygon gets no start index, so polygon indices
                     // stay contiguous.
                     if (polys.Any())
@@ -224,7 +224,7 @@ namespace DALSARIO.EW3D.EWEngine.CutSection2
                 // _startingIndices.
                 ValidPolygons = _input.SelectMany(plat =>
                     plat.Value.Where(IsValidPlatform)
-                        .Select(p => p.ReturnCounterClockWise())).ToList();
+                        .Select(p => (PolygonD)p.ReturnCounterClockWise())).ToList();
             }
 
             private static bool IsValidPlatform(Polygon3D poly)

@@ -102,6 +102,7 @@ namespace DALSARIO.EW3D.EWEngine.CutSection2
                     }
                 }
             }
+            IntersectedPoints = allIntersectionPoints;
         }
 
         public List<KeyValuePair<double, int>> IntersectedPoints { get; private set; }

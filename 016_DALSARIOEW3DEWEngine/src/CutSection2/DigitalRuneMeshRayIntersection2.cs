@@ -4,13 +4,10 @@ using System.Linq;
 using DigitalRune.Geometry.Meshes;
 using DigitalRune.Geometry.Partitioning;
 using DigitalRune.Geometry.Shapes;
-using DigitalRune.Licensing;
+
 using DALSARIO.CGAPINet;
-using DALSARIO.CGAPINetOptions;
-using DALSARIO.CGAPINetOptions.ParameterData;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.PointerLayers;
 using DALSARIO.EW3D.EWEngine.Convertor;
-using DALSARIO.EW3D.EWEngine.GraphAlgorithm;
 using DALSARIO.Geometry;
 using ElementCoordinate2D = DALSARIO.CGAPINet.ElementCoordinate2D;
 
@@ -24,7 +21,7 @@ namespace DALSARIO.EW3D.EWEngine.CutSection2
     {
         static DigitalRuneMeshRayIntersection2()
         {
-            LicenseManager.AddSerialNumber(
+            DigitalRune.Licensing.AddSerialNumber(
                 "DIGITALRUNE-SERIAL-NUMBER-PLACEHOLDER");
         }
 

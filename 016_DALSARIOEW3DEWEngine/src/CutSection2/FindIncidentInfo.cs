@@ -24,11 +24,12 @@ namespace DALSARIO.EW3D.EWEngine.CutSection2
         {
             PointD pt1;
             double value, valueLine1;
-            // Bounded means a crossing counts only when it lies within both segments.
-            var result = cutLine.Intersection(IntersectionType.Bounded, triangleLine, out pt1, out value, out valueLine1);
+            // Bounded means a crossing counts only when it lies within both segments. The key is the
+            // crossing's position along the cut line (value), not along the triangle edge.
+            var result = cutLine.Intersection(IntersectionType.OnBoth, triangleLine, out pt1, out value, out valueLine1);
 
             if (!result) { return new List<PointDictionary>(); }
-            return new List<PointDictionary>() { new PointDictionary(valueLine1, pt1) };
+            return new List<PointDictionary>() { new PointDictionary(value, pt1) };
         }
 
         private static bool GotOverlap(LineD cutLine, LineD triangleLine)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DALSARIO.Base;
 using DALSARIO.CGAPINet;
 using DALSARIO.Geometry;
 using DALSARIO.Geometry.Parser;
@@ -63,7 +62,7 @@ namespace DALSARIO.EW3D.EWEngine.Interpolation
     {
         public InterpolationEngine()
         {
-            InterpolateTech = new InterpolationParams(EngineEnum.SUTIFEMCGAPI,InterpolationTechnique.Nearest);
+            InterpolateTech = new InterpolationParams(EngineEnum.Native,InterpolationTechnique.Nearest);
             // Default grid spacing for generated surfaces, in model units.
             GridStep = 50;
         }
@@ -113,13 +112,13 @@ namespace DALSARIO.EW3D.EWEngine.Interpolation
             switch (InterpolateTech.Technique.ToLower())
             {
                 case "nearest":
-                    cgApiTech = CGAPIInterpolationTechnique.Nearest;
+                    cgApiTech = CGAPIInterpolationTechnique.NEAREST;
                     break;
                 case "linear":
-                    cgApiTech = CGAPIInterpolationTechnique.Linear;
+                    cgApiTech = CGAPIInterpolationTechnique.LINEAR;
                     break;
                 case "quadratic":
-                    cgApiTech = CGAPIInterpolationTechnique.Quadratic;
+                    cgApiTech = CGAPIInterpolationTechnique.CUBIC;
                     break;
                 default:
                     throw new ArgumentException("Unknown interpolation technique");

@@ -3,7 +3,6 @@ using DALSARIO.EW3D.EWEngine.AdvancedGeometry;
 using DALSARIO.EW3D.EWEngine.Contours;
 using DALSARIO.Geometry;
 using DALSARIO.GraphAlgorithm;
-using DALSARIO.Utilities.Comparer;
 using DALSARIO.Utilities.DataStructures;
 using System;
 using System.Collections.Generic;

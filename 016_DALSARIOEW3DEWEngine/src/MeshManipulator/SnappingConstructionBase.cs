@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using DALSARIO.Base;
 using DALSARIO.Geometry;
-using DALSARIO.TopologyGenerator.GroundStructure;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.DataStructures;
-using DALSARIO.Exception;
 using System.Linq;
 using DALSARIO.CGAPINet;
 using DALSARIO.NodeBranchCompute.Data;

@@ -72,7 +72,7 @@ namespace DALSARIO.EW3D.EWEngine.PolyHedronCompute
                 {
                     // A piece lying inside several overlapping boundaries is added to each of
                     // them.
-                    if(!polygon.Contains(d)) continue;
+                    if(!polygon.Contains((PolygonD)d)) continue;
 
                     // Duplicates are judged on X and Y only, with a tolerance of 8, so vertices
                     // stacked vertically collapse into one. Pieces left with fewer than 3 points
@@ -100,7 +100,7 @@ namespace DALSARIO.EW3D.EWEngine.PolyHedronCompute
                 for (var i = 0; i < boundaries.Count; i++)
                 {
                     PolygonD polygon = boundaries[i];
-                    if(!polygon.Contains(d)) continue;
+                    if(!polygon.Contains((PolygonD)d)) continue;
 
                     // The index i must line up between boundaries and topSoilDepths; both are
                     // built from Boundary in the same order. A depth of 2.0 lowers a point at Z
@@ -144,7 +144,7 @@ namespace DALSARIO.EW3D.EWEngine.PolyHedronCompute
         {
             // Only faces that lie under both meshes are kept. Areas covered by just one surface
             // add no volume.
-            var faceInfos = CGAPIInteropWrapper.MeshOverlay(comparisonSurface, baseSurface)
+            var faceInfos = CGAPIInteropWrapper.MeshOverlay((ElementCoordinate2D)comparisonSurface, (ElementCoordinate2D)baseSurface)
                 .Where(faceIndex => !(faceIndex.index1 == -1) && !(faceIndex.index2 == -1)).ToList();
 
             List<PolyHedron> polyHedrons = new List<PolyHedron>();
@@ -155,7 +155,7 @@ namespace DALSARIO.EW3D.EWEngine.PolyHedronCompute
                 var plan2 = baseSurface.GetTriangle(faceInfo.index2);
                 // Vertices within a tolerance of 3 are merged, so near-degenerate overlay faces do
                 // not produce repeated points.
-                PolygonD intermidiatePolygon = new PolygonD(faceInfo.face.Distinct(new PointDEqualityComparer(3)).ToList());
+                PolygonD intermidiatePolygon = new PolygonD(faceInfo.face.Distinct(new DALSARIO.Geometry.PointDEqualityComparer(3)).ToList());
 
                 // This sum of projected areas is never used in the result.
                 volume += intermidiatePolygon.Area;

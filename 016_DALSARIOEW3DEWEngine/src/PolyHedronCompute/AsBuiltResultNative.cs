@@ -113,8 +113,8 @@ namespace DALSARIO.EW3D.EWEngine.PolyHedronCompute
         public IDictionary<PlatFormCondition, double> ComputeVolumes()
         {
             Dictionary<PlatFormCondition, double> dictionary = new Dictionary<PlatFormCondition, double>();
-            dictionary.Add(PlatFormCondition.Fill, 0.0);
-            dictionary.Add(PlatFormCondition.Cut, 0.0);
+            dictionary.Add(PlatFormCondition.FillType, 0.0);
+            dictionary.Add(PlatFormCondition.CutType, 0.0);
 
 
 
@@ -123,7 +123,7 @@ namespace DALSARIO.EW3D.EWEngine.PolyHedronCompute
                 double volume = polyHedron.Volume();
                 // Zero volume falls to Fill. Both keys are pre-seeded, so the ContainsKey branch
                 // never adds anything.
-                PlatFormCondition key = (volume > 0.0) ? PlatFormCondition.Cut : PlatFormCondition.Fill;
+                PlatFormCondition key = (volume > 0.0) ? PlatFormCondition.CutType : PlatFormCondition.FillType;
                 if (!dictionary.ContainsKey(key))
                 {
                     dictionary.Add(key, 0.0);

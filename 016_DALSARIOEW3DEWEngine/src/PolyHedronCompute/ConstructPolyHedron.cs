@@ -7,7 +7,6 @@ using DALSARIO.EW3D.EWEngine.AdvancedGeometry;
 using DALSARIO.EW3D.EWEngine.Controller;
 using DALSARIO.EW3D.EWEngine.MeshManipulator;
 using DALSARIO.Geometry;
-using DALSARIO.Mathematics.Geometries;
 using DALSARIO.Utilities.DataStructures;
 
 namespace DALSARIO.EW3D.EWEngine.PolyHedronCompute
@@ -103,7 +102,7 @@ namespace DALSARIO.EW3D.EWEngine.PolyHedronCompute
         {
             // Stage 1 overlays the base surface with the first platform network. The faces are
             // then re-meshed so the second overlay can refer to them by index.
-            var faceInfo1 = CGAPIInteropWrapper.MeshOverlay(BaseSurface, PlatformNetworks[0].MergePolies.MeshNetwork);
+            var faceInfo1 = CGAPIInteropWrapper.MeshOverlay((ElementCoordinate2D)BaseSurface, PlatformNetworks[0].MergePolies.MeshNetwork);
 
             var elementCoordinateFaceInfoTuple = GenerateElementCoord(faceInfo1, 0);
 

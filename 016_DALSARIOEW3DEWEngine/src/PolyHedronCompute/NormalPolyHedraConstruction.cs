@@ -37,7 +37,7 @@ namespace DALSARIO.EW3D.EWEngine.PolyHedronCompute
                 ++i;
                 if (i == MeshPoints.Count)
                 {
-                    return PlatFormCondition.Cutting;
+                    return PlatFormCondition.CutType;
                 }
                 plane = new Plane3D(MeshPoints[i], MeshPoints[(i + 1) % j],
                     MeshPoints[(i + 2) % j]);
@@ -52,9 +52,9 @@ namespace DALSARIO.EW3D.EWEngine.PolyHedronCompute
             if (!(plane.Centroid.Z >
                 polyPlane.Centroid.Z))
             {
-                return PlatFormCondition.Filling;
+                return PlatFormCondition.FillType;
             }
-            return PlatFormCondition.Cutting;
+            return PlatFormCondition.CutType;
         }
 
         public KeyValuePair<CutPolyhedra, double> Construct()
@@ -103,9 +103,9 @@ namespace DALSARIO.EW3D.EWEngine.PolyHedronCompute
         {
             if (!(MeshPoints.Max(pt => pt.Z) > BasePlane.GetZ((PointD)MeshPoints[0])))
             {
-                return PlatFormCondition.Filling;
+                return PlatFormCondition.FillType;
             }
-            return PlatFormCondition.Cutting;
+            return PlatFormCondition.CutType;
         }
     }
 }

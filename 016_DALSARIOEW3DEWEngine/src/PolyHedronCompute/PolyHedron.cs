@@ -165,7 +165,7 @@ namespace DALSARIO.EW3D.EWEngine.PolyHedronCompute
             // When the planes cross inside the footprint, the footprint is split along their
             // intersection line so that each piece lies wholly on one side and has a single cut or
             // fill sign.
-            if (plane1.Intersect(plane2, ref point, ref normal))
+            if (plane1.Intersect(plane2, out point, out normal))
             {
                 Line3D line = new Line3D(point, point + normal);
                 List<PointD> intersectPts = poly.Intersect(new LineD(line.StartPoint.X, line.StartPoint.Y, line.EndPoint.X, line.EndPoint.Y), double.Epsilon);
@@ -209,7 +209,7 @@ namespace DALSARIO.EW3D.EWEngine.PolyHedronCompute
                 // The volume sign depends on which plane is above. A positive volume counts as
                 // Filling, and zero or negative counts as Cutting. The signed volume is returned
                 // unchanged.
-                cutPolyHedron.CutOrFill = vol > 0 ? PlatFormCondition.Filling : PlatFormCondition.Cutting;
+                cutPolyHedron.CutOrFill = vol > 0 ? PlatFormCondition.FillType : PlatFormCondition.CutType;
                 cutPolyHedron.PolyFace = polyhedra.FaceList;
                 cutPolyHedron.PointList = polyhedra.PtList;
                 yield return new KeyValuePair<CutPolyhedra, double>(cutPolyHedron, vol);

@@ -1,7 +1,6 @@
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine.Calc;
 using DALSARIO.EW3D.EWEngine.MeshManipulator;
-using DALSARIO.EW3D.EWEngine.STaskLayout.RichLayout.Methods;
 using DALSARIO.Geometry;
 using DALSARIO.GraphAlgorithm;
 using System.Collections.Generic;

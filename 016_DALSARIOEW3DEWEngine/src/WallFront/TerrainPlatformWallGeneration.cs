@@ -3,7 +3,7 @@ using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine.AdvancedGeometry;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.BaseData;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.PointerLayers;
-using DALSARIO.EW3D.EWEngine.NodeBranchCompute.GeoField.Algorithms.InterpolatorAlgorithms;
+using DALSARIO.EW3D.EWEngine.MeshManipulator;
 using DALSARIO.Geometry;
 using System;
 using System.Collections.Generic;
@@ -14,9 +14,7 @@ using DigitalRune.Mathematics.Algebra;
 using DigitalRune.Geometry;
 using DigitalRune.Geometry.Collisions;
 using DigitalRune.Geometry.Meshes;
-using DALSARIO.Helper.Serializer;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms;
-using DALSARIO.EW3D.EWEngine.STaskLayout.RichLayout.Methods;
 
 namespace DALSARIO.EW3D.EWEngine.WallFront
 {
@@ -104,8 +102,8 @@ namespace DALSARIO.EW3D.EWEngine.WallFront
         static Polygon3D GetWall3D(Point3D pt1, Point3D pt2, IPlatform platform)
         {
             var column = platform;
-            var dTop = column.GetZ(pt1);
-            var dDown = column.GetZ(pt2);
+            var dTop = column.GetZ((PointD)pt1);
+            var dDown = column.GetZ((PointD)pt2);
             Point3D ptTop = new Point3D(pt1.X, pt1.Y, dTop);
             Point3D ptBot = new Point3D(pt2.X, pt2.Y, dDown);
             return new Polygon3D(pt1, pt2, ptBot, ptTop);
@@ -121,8 +119,8 @@ namespace DALSARIO.EW3D.EWEngine.WallFront
             {
                 // The containment test is made on the polygon as a PolygonD.
                 PolygonD effectivePolygon = (PolygonD)platforms[i].EffectivePolygon3D;
-                bool result1 = effectivePolygon.Contains(edgeLine.StartPoint, 1);
-                bool result2 = effectivePolygon.Contains(edgeLine.EndPoint, 1);
+                bool result1 = effectivePolygon.Contains((PointD)edgeLine.StartPoint, 1);
+                bool result2 = effectivePolygon.Contains((PointD)edgeLine.EndPoint, 1);
                 if (result1 == true && result2 == true)
                 {
                     return platforms[i];
@@ -190,8 +188,8 @@ namespace DALSARIO.EW3D.EWEngine.WallFront
                 Dictionary<int, double> PointToPend = new Dictionary<int, double>();
                 for (int i = 0; i < pt.Count; i++)
                 {
-                    LineD edge = new LineD(pt[i], pt[(i + 1) % pt.Count]);
-                    var d = Math.Abs(edge.PendDistToLine(aPoint));
+                    LineD edge = new LineD((PointD)pt[i], (PointD)pt[(i + 1) % pt.Count]);
+                    var d = Math.Abs(edge.PendDistToLine((PointD)aPoint));
                     PointToPend.Add(i, d);
                 }
                 return PointToPend.Values.Min();

@@ -63,7 +63,7 @@ namespace DALSARIO.EW3D.EWEngine.WallFront
             foreach (var line in line3Ds)
             {
                 var method = new LineToBox(boxShapeStruct);
-                var box = method.GenerateBoxGeometryShape(line, LineToBox.EnumCondition.Middle);
+                var box = method.GenerateBoxGeometryShape((LineD)line, LineToBox.EnumCondition.Middle);
                 geometricObjects.Add(box);
             }
             return geometricObjects;
@@ -127,7 +127,7 @@ namespace DALSARIO.EW3D.EWEngine.WallFront
                 }
 
                 var triangleMesh = TriangleMeshIndex.Select(tri => { return this.PlatformMeshShape.Mesh.GetTriangle(tri); }).ToList();
-                var intersectPlaneTriangle = triangleMesh.Select(tri1 => new TriangleAuxilaryMethod(tri1, edgeLine)).Where(tr => tr.IsLineOnTriangle()).ToList();
+                var intersectPlaneTriangle = triangleMesh.Select(tri1 => new TriangleAuxilaryMethod(tri1, (LineD)edgeLine)).Where(tr => tr.IsLineOnTriangle()).ToList();
                 // Contact sets where the edge lies on none of the touched triangles produce no
                 // wall.
                 if (intersectPlaneTriangle.Count() < 1) continue;

@@ -8,8 +8,18 @@ using devDept.Geometry;
 
 namespace devDept.Eyeshot.Entities
 {
-    public class Mesh
+    public partial class Mesh
     {
+        public Mesh()
+        {
+        }
+
+        public Mesh(IList<Point3D> vertices, IList<IndexTriangle> triangles)
+        {
+            Vertices = vertices.ToArray();
+            Triangles = triangles.ToArray();
+        }
+
         public Point3D[] Vertices { get; set; } = new Point3D[0];
 
         public IndexTriangle[] Triangles { get; set; } = new IndexTriangle[0];

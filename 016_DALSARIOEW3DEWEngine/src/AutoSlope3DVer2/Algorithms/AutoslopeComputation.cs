@@ -1,20 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DigitalRune.Licensing;
 
 using DALSARIO.Communication;
 using DALSARIO.CGAPINet;
 using DALSARIO.Geometry;
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine.AdvancedGeometry;
-using DALSARIO.EW3D.EWEngine.AutoSlope;
-using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeIn;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.BaseData;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.PointerLayers;
 using DALSARIO.EW3D.EWEngine.Calc;
-using DALSARIO.EW3D.EWEngine.Calc.ZoneCutFill;
+using static DALSARIO.EW3D.EWEngine.Calc.ZoneCutFill;
 using DALSARIO.EW3D.EWEngine.Controller;
 using DALSARIO.EW3D.EWEngine.Interpolation;
 using DALSARIO.EW3D.EWEngine.MeshManipulator;
@@ -119,7 +116,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms
             // The Eyeshot and DigitalRune licenses are registered in the static constructor, so
             // they are in place before any instance touches those libraries.
             devDept.Geometry.UtilityEx.Unlock("YOUR-EYESHOT-LICENSE-KEY");
-            LicenseManager.AddSerialNumber("YOUR-DIGITALRUNE-SERIAL-NUMBER");
+            DigitalRune.Licensing.AddSerialNumber("YOUR-DIGITALRUNE-SERIAL-NUMBER");
         }
 
         public AutoslopeComputation(PolyHoles surveyorBoundary,
@@ -159,7 +156,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms
                 this.RayInterval, this.MaxRayNumber, this.MaxSlopeLength, _shouldOffset);
             // Slope-out runs first. Its sub-platforms come before the slope-in ones in each
             // platform's list, because the second pass appends to the same dictionary.
-            ConvertToPlatformDicts(slopeOutComputation, allSubPlatform, Direction.SlopeOut);
+            ConvertToPlatformDicts(slopeOutComputation, allSubPlatform, Direction.Out);
 
             var slopeInComputation = new SlopeInV2.SlopeInComputation(this.BoxShapeInfo, this.TerrainZValFinder, Platforms,
                 _effectivePlatform, mergePolyIntoMesh, this.RayInterval, this.MaxRayNumber, this.MaxSlopeLength, _shouldOffset)
@@ -167,7 +164,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms
                 SnapToPlatformAngleR = this.SnapToPlatformAngleR,
                 CentralizeJointSlopes = this.CentralizeJointInSlopes,
             };
-            ConvertToPlatformDicts(slopeInComputation, allSubPlatform, Direction.SlopeIn);
+            ConvertToPlatformDicts(slopeInComputation, allSubPlatform, Direction.In);
 
             // VallyPoint is only set after GenerateSubPlatform has run. Before that it is null.
             VallyPoint = slopeOutComputation.VallyLines;
@@ -281,7 +278,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms
         private bool IsCutSlope(Polygon3D slopePolygon, Line3D platformEdge, Direction direction)
         {
             var centroid = slopePolygon.Centroid();
-            if (direction == Direction.SlopeIn)
+            if (direction == Direction.In)
             {
                 var zAtCentriod = this.TerrainZValFinder.FindZ(centroid.ToPointD());
                 return zAtCentriod >= centroid.Z;
@@ -297,7 +294,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms
 
             // SlopeInPlusSlopeOut uses the slope-out drains. Any other direction uses the slope-in
             // drain.
-            if (direction == Direction.SlopeOut || direction == Direction.SlopeInPlusSlopeOut)
+            if (direction == Direction.Out || direction == Direction.Boundary)
             {
                 if (!isCutSlope)
                     return slopeDesign.SlopeOutFillDrain;
@@ -318,7 +315,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms
             var isCutSlope = IsCutSlope(polygon3D, slopeStartEdge, direction);
             var slopeDrain = GetGoverningSlopeDrain(direction, isCutSlope, slopeDesign);
 
-            return new SubPlatform2(isCutSlope ? PlatFormCondition.Cut : PlatFormCondition.Fill)
+            return new SubPlatform2(isCutSlope ? PlatFormCondition.CutType : PlatFormCondition.FillType)
             {
                 BermLength = slopeDesign.BermLength,
                 CutMaxH = slopeDesign.CutMaxHeight,
@@ -326,7 +323,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms
                 SlopeInMaxH = slopeDesign.SlopeInMaxHeight,
                 SmallSlope = slopeDrain.TotalXLength,
                 CutFillOption = new CutFillRatio(cutFillInfo.CutRatio, cutFillInfo.FillRatio, cutFillInfo.SlopeInRatio,
-                    EWData.AutoSlope.RaycastEngine, direction),
+                    EWData.AutoSlope.Yes, direction),
                 PlatformEdge = platformEdge,
                 SlopeStartEdge = slopeStartEdge,
                 Name = "",

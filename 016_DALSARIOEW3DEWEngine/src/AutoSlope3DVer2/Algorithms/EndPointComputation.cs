@@ -152,7 +152,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms {
         /// </summary>
         public bool IsIndependentCase {
             get {
-                if (CurrCutFillInfo.AutoSlope == AutoSlope.Lock || OtherCutFillInfo.AutoSlope == AutoSlope.Lock)
+                if (CurrCutFillInfo.AutoSlope == AutoSlope.No || OtherCutFillInfo.AutoSlope == AutoSlope.No)
                     return true;
                 if (CurrCutFillInfo.SlopeDirection != OtherCutFillInfo.SlopeDirection)
                     return true; // must be independent

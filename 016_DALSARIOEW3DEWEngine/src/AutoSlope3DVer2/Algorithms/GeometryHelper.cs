@@ -105,7 +105,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms {
             var perp1 = l1.GetPerpLine(l1.Length / 2, l1.Length);
             var perp2 = l2.GetPerpLine(l2.Length / 2, l2.Length);
             double r1, r2;
-            if (perp1.Intersection(IntersectionType.Segment, perp2, out r1, out r2)) {
+            if (perp1.Intersection(IntersectionType.OnBoth, perp2, out r1, out r2)) {
                 if (r1 > 0 && r2 > 0) {
                     return true;
                 }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DALSARIO.Geometry;
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.PointerLayers;
-using DALSARIO.Helper;
 using DALSARIO.Utilities.DataStructures;
 using EW2DPoint = DALSARIO.Geometry.PointD;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.BaseData;

@@ -4,7 +4,6 @@ using System.Linq;
 using DALSARIO.Geometry;
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.PointerLayers;
-using DALSARIO.Helper;
 using DALSARIO.Utilities.Extension;
 using DALSARIO.Utilities.DataStructures;
 using EW2DPoint = DALSARIO.Geometry.PointD;

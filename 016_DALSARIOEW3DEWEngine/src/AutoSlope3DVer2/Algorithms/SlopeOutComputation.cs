@@ -12,7 +12,6 @@ using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.BaseData;
 using DALSARIO.EW3D.EWEngine.MeshManipulator;
 using DALSARIO.Geometry;
 using DALSARIO.GraphAlgorithm;
-using DALSARIO.Options;
 using DALSARIO.Utilities.DataStructures;
 using PolyBoxShape = DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.BaseData.PolyBoxShape;
 
@@ -547,8 +546,8 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms
             var givenCutandFill = 
                 _platformAnalysisResult
                 .PlatformEdgeCutFills.Where(
-                    edgeInfo => edgeInfo.Value.AutoSlope == DALSARIO.EW3D.EWData.AutoSlope.CuttingBoundaryOnly && 
-                    edgeInfo.Value.SlopeDirection == DALSARIO.EW3D.EWData.Direction.Outward)
+                    edgeInfo => edgeInfo.Value.AutoSlope == DALSARIO.EW3D.EWData.AutoSlope.Yes && 
+                    edgeInfo.Value.SlopeDirection == DALSARIO.EW3D.EWData.Direction.Out)
                 .Select(keyValue => keyValue.Key).ToList();
 
             var filteredDict = FilterExistingDict(_platformAnalysisResult.DirectedOuterLines, givenCutandFill);
@@ -565,7 +564,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms
                 _platformAnalysisResult.PlatformEdgeCutFills, 
                 _platformAnalysisResult.PlatformPointLineMap, 
                 PlatformTopologyInformation.GetOuterLines, 
-                DALSARIO.EW3D.EWData.Direction.Outward, 
+                DALSARIO.EW3D.EWData.Direction.Out, 
                 collisionDomain);
             // The offset is half the box size.
             generator.OffsetDistance =  BoxShapeInfo.BoxSize / 2;

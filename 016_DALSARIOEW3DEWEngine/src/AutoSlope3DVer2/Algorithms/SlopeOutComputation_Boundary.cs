@@ -9,7 +9,6 @@ using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.BaseData;
 using DALSARIO.EW3D.EWEngine.MeshManipulator;
 using DALSARIO.Geometry;
 using DALSARIO.GraphAlgorithm;
-using DALSARIO.Options;
 using DALSARIO.Utilities.DataStructures;
 
 namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms
@@ -41,11 +40,11 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms
                 public double GetZRetainingWall(double t)
                 {
                     var wallHeight = DALSARIO.EW3D.EWData.PlatformHelper.WallHeightDict(Platform.PolyBound(), Platform.WallHeight)[_edgeLine];
-                    if (wallHeight.SlopeStartHeight == SlopeStartHeightConfig.PlatformHeight)
+                    if (wallHeight.SlopeStartHeight == SlopeStartHeightConfig.UseNeigbor)
                     {
                         return Platform.GetZ(_edgeLine.Interpolate(t));
                     }
-                    else if (wallHeight.SlopeStartHeight == SlopeStartHeightConfig.RelativeHeight)
+                    else if (wallHeight.SlopeStartHeight == SlopeStartHeightConfig.UseRelativeHeight)
                     {
                         return Platform.GetZ(_edgeLine.Interpolate(t)) + wallHeight.RelativeHeight.ZLevel(t);
 

@@ -76,15 +76,6 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.BaseData
 		}
 	}
 
-	/// <summary>
-	/// Box size and Z range bundled for passing into PolyBoxShape.
-	/// </summary>
-	internal sealed class BoxShapeStruct
-	{
-		public double BoxSize { get; set; }
-		public double MaxZ { get; set; }
-		public double MinZ { get; set; }
-	}
 
 	/// <summary>
 	/// Geometric object carrying an arbitrary tag of type T for lookup after a collision query.

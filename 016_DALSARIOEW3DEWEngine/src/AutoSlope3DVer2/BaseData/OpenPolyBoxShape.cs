@@ -62,7 +62,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.BaseData
 			}
 
 			// The face is always the last child, after all edge boxes.
-			var t = GeometryHelper.ConvertPoly3DFace(polygon3D);
+			var t = Algorithms.GeometryHelper.ConvertPoly3DFace(polygon3D);
 			this.Children.Add(t);
 		}
 

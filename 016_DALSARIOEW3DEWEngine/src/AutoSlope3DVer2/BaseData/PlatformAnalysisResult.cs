@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms;
 using DALSARIO.Geometry;
-using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutComputation.NewConfig;
+using static DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutComputation.NewConfig;
 using DALSARIO.Utilities.DataStructures;
 
 namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.BaseData

@@ -89,7 +89,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.PointerLayers
 
             // Outward slopes take cut or fill limits from the sign of tanPhi; other directions use
             // the inward settings.
-            if (direction == DALSARIO.EW3D.EWData.Direction.Slope || direction == DALSARIO.EW3D.EWData.Direction.OutSlope)
+            if (direction == DALSARIO.EW3D.EWData.Direction.Out || direction == DALSARIO.EW3D.EWData.Direction.Boundary)
             {
                 var tanPhi = TanPhi(cutFillInfo, terrainZ, platformZ) * modifyingFactor;
                 if (tanPhi > 0)
@@ -171,9 +171,9 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.PointerLayers
                 var normal2 = new Point3D(unitVector.X, unitVector.Y, zNormal2);
                 var unit3DNormal2 = normal2.Normalize();
                 var height1 = System.Math.Sqrt(System.Math.Pow(slopeDrain.XLength1 / modifyingFactor, 2d) + System.Math.Pow(slopeDrain.YLength1, 2d));
-                var thirdDirection = new PointerDirection(unit3DNormal1, height1) { Tag = DALSARIO.EW3D.EWData.SubPlatformType.Berm1 };
+                var thirdDirection = new PointerDirection(unit3DNormal1, height1) { Tag = DALSARIO.EW3D.EWData.SubPlatformType.Berm };
                 var height2 = System.Math.Sqrt(System.Math.Pow(slopeDrain.XLength2 / modifyingFactor, 2d) + System.Math.Pow(slopeDrain.YLength2, 2d));
-                var fourthDirection = new PointerDirection(unit3DNormal2, height2) { Tag = DALSARIO.EW3D.EWData.SubPlatformType.Berm1 };
+                var fourthDirection = new PointerDirection(unit3DNormal2, height2) { Tag = DALSARIO.EW3D.EWData.SubPlatformType.Berm };
                 return new BermSlopeDirection(firstDirection, secondDirection, thirdDirection, fourthDirection);
             }
             else
@@ -185,9 +185,9 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.PointerLayers
                 var normal2 = new Point3D(unitVector.X, unitVector.Y, -zNormal2);
                 var unit3DNormal2 = normal2.Normalize();
                 var height1 = System.Math.Sqrt(System.Math.Pow(slopeDrain.XLength1 / modifyingFactor, 2d) + System.Math.Pow(slopeDrain.YLength1, 2d));
-                var thirdDirection = new PointerDirection(unit3DNormal1, height1) { Tag = DALSARIO.EW3D.EWData.SubPlatformType.Berm1 };
+                var thirdDirection = new PointerDirection(unit3DNormal1, height1) { Tag = DALSARIO.EW3D.EWData.SubPlatformType.Berm };
                 var height2 = System.Math.Sqrt(System.Math.Pow(slopeDrain.XLength2 / modifyingFactor, 2d) + System.Math.Pow(slopeDrain.YLength2, 2d));
-                var fourthDirection = new PointerDirection(unit3DNormal2, height2) { Tag = DALSARIO.EW3D.EWData.SubPlatformType.Berm1 };
+                var fourthDirection = new PointerDirection(unit3DNormal2, height2) { Tag = DALSARIO.EW3D.EWData.SubPlatformType.Berm };
                 // For fill the drain legs swap sign and the berm and fourth step change places, so
                 // the sequence reads the same way from below.
                 return new BermSlopeDirection(firstDirection, fourthDirection, thirdDirection, secondDirection);
@@ -202,8 +202,8 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.PointerLayers
             var unitVertical = new Point3D(unitVector.X, unitVector.Y, -(Math.Sign(unit3DNormal.Z) * unitVectorNorm));
             // The first drain leg runs at 45 degrees against the slope's vertical sense, with
             // length 300 times the square root of 2, dropping 300.
-            var thirdDirection = new PointerDirection(unitVertical.Normalize(), Math.Sqrt(2 * bermTop * bermTop)) { Tag = DALSARIO.EW3D.EWData.SubPlatformType.Berm1 };
-            var fourthDirection = new PointerDirection(unit3DNormal, Math.Abs(bermTop / Math.Sin(Math.Atan(tanPhi)))) { Tag = DALSARIO.EW3D.EWData.SubPlatformType.Berm1 };
+            var thirdDirection = new PointerDirection(unitVertical.Normalize(), Math.Sqrt(2 * bermTop * bermTop)) { Tag = DALSARIO.EW3D.EWData.SubPlatformType.Berm };
+            var fourthDirection = new PointerDirection(unit3DNormal, Math.Abs(bermTop / Math.Sin(Math.Atan(tanPhi)))) { Tag = DALSARIO.EW3D.EWData.SubPlatformType.Berm };
             if (tanPhi > 0)
             {
                 return new BermSlopeDirection(firstDirection, secondDirection, thirdDirection, fourthDirection);

@@ -48,7 +48,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.PointerLayers
             return new Point3D(vector3F.X, vector3F.Y, vector3F.Z);
         }
 
-        public static Vector3F Convert(Point3D point3D)
+        public static Vector3F Convert(this Point3D point3D)
         {
             return Convert(point3D, PointD.Empty);
         }
@@ -57,12 +57,12 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.PointerLayers
         /// Subtracts the XY offset so large coordinates are moved near the origin before the float
         /// cast, which keeps more precision; Z is not shifted.
         /// </summary>
-        public static Vector3F Convert(Point3D point3D, DALSARIO.Geometry.PointD offset)
+        public static Vector3F Convert(this Point3D point3D, DALSARIO.Geometry.PointD offset)
         {
             return new Vector3F((float)(point3D.X - offset.X), (float)(point3D.Y - offset.Y), (float)(point3D.Z));
         }
 
-        public static Vector3F Convert(PointD pointD)
+        public static Vector3F Convert(this PointD pointD)
         {
             return new Vector3F((float)pointD.X, (float)pointD.Y, 0);
         }

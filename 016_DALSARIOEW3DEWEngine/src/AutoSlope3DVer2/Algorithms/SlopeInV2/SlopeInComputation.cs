@@ -11,7 +11,7 @@ using DALSARIO.EW3D.EWEngine.AdvancedGeometry;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.BaseData;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.PointerLayers;
-using DALSARIO.EW3D.EWEngine.CutSection2.CutSectionResult;
+using static DALSARIO.EW3D.EWEngine.CutSection2.CutSectionResult;
 using DALSARIO.EW3D.EWEngine.MeshManipulator;
 using DALSARIO.Geometry;
 using DALSARIO.Utilities.DataStructures;
@@ -118,7 +118,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
 
             // The terrain calculator is created lazily, so a platform whose edges are all shared
             // never builds it.
-            var terrainRanges = new Lazy<TerrainRangeCalculator>(() => new TerrainRangeCalculator(TerrainZValueFinder));
+            var terrainRanges = new Lazy<TerrainRangeCalculator>(() => new TerrainRangeCalculator(TerrainZValueFinder, ShouldOffset ? (PointD)StupidConvertor.Convert(TerrainZValueFinder.TriangleMeshGeoObject.Shape.InnerPoint) : new PointD()));
             var res = new Dictionary<LineD, ICompositePlaneRangeCalculator>();
             foreach (var line in lines)
             {
@@ -126,7 +126,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
                 // lookups through calcs[line] are only reached for edges that passed the same
                 // filter in CreatePlanesForLine.
                 var ratio = Platforms[selfIndex].CutFillRatioDic[line];
-                if (ratio.SlopeDirection != Direction.Outside || ratio.AutoSlope == AutoSlope.Level)
+                if (ratio.SlopeDirection != Direction.In || ratio.AutoSlope == AutoSlope.No)
                 {
                     continue;
                 }
@@ -168,10 +168,10 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
                 var h = platform.GetZ(groundLine.StartPoint.ToPointD());
                 var h1 = platform.GetZ(groundLine.EndPoint.ToPointD());
                 var startWllH =
-                    gInfo.SlopeStartHeight == SlopeStartHeightConfig.GroundHeight ? groundLine.StartPoint.Z :
+                    gInfo.SlopeStartHeight == SlopeStartHeightConfig.UseNeigbor ? groundLine.StartPoint.Z :
                     new PlatformZFinder(platform, line).GetZRetainingWall(groundLine.StartPoint.ToPointD());
                 var endWllH =
-                    gInfo.SlopeStartHeight == SlopeStartHeightConfig.GroundHeight ? groundLine.EndPoint.Z :
+                    gInfo.SlopeStartHeight == SlopeStartHeightConfig.UseNeigbor ? groundLine.EndPoint.Z :
                     new PlatformZFinder(platform, line).GetZRetainingWall(groundLine.EndPoint.ToPointD());
                 // Here t and t1 are the fractions of the platform edge at which the ground segment
                 // starts and ends. They are measured as plain distance from the edge start, so the
@@ -210,8 +210,8 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
             var h1 = mainPlatform.GetZ(line.EndPoint);
             // profiles of second slope
             var gInfo = mainPlatform.WallHeightDict[line];
-            var g = gInfo.SlopeStartHeight == SlopeStartHeightConfig.GroundHeight ? secondPlatform.GetZ(line.StartPoint) : new PlatformZFinder(mainPlatform, line).GetZRetainingWall(line.StartPoint);
-            var g1 = gInfo.SlopeStartHeight == SlopeStartHeightConfig.GroundHeight ? secondPlatform.GetZ(line.EndPoint) : new PlatformZFinder(mainPlatform, line).GetZRetainingWall(line.EndPoint);
+            var g = gInfo.SlopeStartHeight == SlopeStartHeightConfig.UseNeigbor ? secondPlatform.GetZ(line.StartPoint) : new PlatformZFinder(mainPlatform, line).GetZRetainingWall(line.StartPoint);
+            var g1 = gInfo.SlopeStartHeight == SlopeStartHeightConfig.UseNeigbor ? secondPlatform.GetZ(line.EndPoint) : new PlatformZFinder(mainPlatform, line).GetZRetainingWall(line.EndPoint);
             var wallProfile = new LineD(new PointD(0, g), new PointD(1, g1));
             var platformProfile = new LineD(new PointD(0, h), new PointD(1, h1));
 
@@ -239,7 +239,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
             // The wall profile and platform profile are both parametrised on x from 0 to 1, so the
             // crossing's X is a fraction of the sub-interval. It is mapped back onto [t0, t1].
             // Example: t0 = 0.2, t1 = 0.6, X = 0.5 gives t = 0.4.
-            if (Epsilon.WithValue(2, () => l1.Intersect(l2, ref intersection)))
+            if (Epsilon.WithValue(2, () => l1.Intersect(l2, out intersection)))
             {
                 var t = t0 + intersection.X * (t1 - t0);
                 // Each side of the crossing is marked cut when the wall lies below the platform at
@@ -277,7 +277,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
         }
         private static bool IsSlopeIn(CutFillRatio ratio)
         {
-            return ratio.AutoSlope == AutoSlope.Auto && ratio.SlopeDirection == Direction.Outside;
+            return ratio.AutoSlope == AutoSlope.Yes && ratio.SlopeDirection == Direction.In;
         }
         /// <summary>
         /// The order matters. The conventional and reorder passes fill Result,
@@ -316,9 +316,9 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
                 var g = PlatformHelper.WallHeightDict(Platform.PolyBound(), Platform.WallHeight)[_line];
                 switch (g.SlopeStartHeight)
                 {
-                    case SlopeStartHeightConfig.GroundHeight:
+                    case SlopeStartHeightConfig.UseNeigbor:
                         return Platform.GetZ(_line.Interpolate(t));
-                    case SlopeStartHeightConfig.RelativeHeight:
+                    case SlopeStartHeightConfig.UseRelativeHeight:
                         return Platform.GetZ(_line.Interpolate(t)) + g.RelativeHeight.ZLevel(t);
                     default:
                         return g.AbsoluteHeight.ZLevel(t);
@@ -469,7 +469,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
         private static void GetOverlappedPolies(Platform platform, List<Polygon3D> polies, Polygon3D poly)
         {
             var plane = poly;
-            var faces = CGAPIInteropWrapper.GetFaces(new List<PolygonD> { platform.PolyBound(), poly });
+            var faces = CGAPIInteropWrapper.GetFaces(new List<PolygonD> { platform.PolyBound(), (PolygonD)poly });
             // Faces whose index info has two entries are treated as the overlap of the platform
             // outline and the slope polygon. Their Z values are re-read from the slope plane so
             // the clipped piece stays on that plane.
@@ -534,7 +534,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
         {
             var cutfillInfo = platform.CutFillRatioDic[line];
 
-            if (cutfillInfo.SlopeDirection != Direction.Outside || cutfillInfo.AutoSlope == AutoSlope.Level)
+            if (cutfillInfo.SlopeDirection != Direction.In || cutfillInfo.AutoSlope == AutoSlope.No)
             {
                 return Enumerable.Empty<CompositePlane>();
             }
@@ -573,7 +573,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
             var ratios = PreprocessRatios(platform.CutFillRatioDic, i);
             var generator = new CutFillCompositePlaneGenerator(platform.EdgeSlopeDesign, groundZValueFinder,
                 platformZValueFinder, ratios, pointLineMap,
-                lineIndexReference, Direction.Outside, calcs[line])
+                lineIndexReference, Direction.In, calcs[line])
             {
                 SnapToPlatformAngleR = SnapToPlatformAngleR
             };
@@ -652,7 +652,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
                 new LineWithPositionZ(new(0, 0), new(0, otherProfile.FindZ(line.StartPoint)), null),
             };
             var endPointCalculation = new EndPointCalculation(replacedRatios, otherPointLineMap, otherLineIndexReference,
-                DefaultSnapAngleR, Direction.Outside, false);
+                DefaultSnapAngleR, Direction.In, false);
             var otherPlatformZFind = new PlatformZFinder(other, line.Reverse());
             var line3D = new Line3D(new Point3D(line.EndPoint, otherPlatformZFind.GetZ(0)),
                 new Point3D(line.StartPoint, otherPlatformZFind.GetZ(1)));
@@ -679,7 +679,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
             
             var ranges = calcs[line].GetRanges(new List<Line3D>(){ line3D }).Values.Single();
             var endPtCalcs = new EndPointCalculation(PreprocessRatios(platform.CutFillRatioDic, i), pointLineMap,
-                lineIndexReference, DefaultSnapAngleR, Direction.Outside, false);
+                lineIndexReference, DefaultSnapAngleR, Direction.In, false);
             endPtCalcs.Calculate(line, line.NormalVector, PreprocessRatios(platform.CutFillRatioDic, i)[line],
                 new PlatformZFinder(platform, line), j,
                 ranges, platform.EdgeSlopeDesign[line], new PlatformZValueFinder(other));
@@ -760,9 +760,9 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
             var directionToMerge = 0d;
             // The sign is +1 when an outward slope is not cut, or an inward slope is cut, and -1
             // otherwise.
-            var directionOfSlope = directionToMerge + ((ratio.SlopeDirection == Direction.Outside) ^ isCut ? 1 : -1);
+            var directionOfSlope = directionToMerge + ((ratio.SlopeDirection == Direction.In) ^ isCut ? 1 : -1);
             return RayPointerDirection.GetPointersDirection(
-                new CutFillInfo(ratio.CutRatio, ratio.FillRatio, ratio.SlopeInRatio), slopeDesign, normal, directionToMerge, directionOfSlope, Direction.Outside, modifyingFactor);
+                new CutFillInfo(ratio.CutRatio, ratio.FillRatio, ratio.SlopeInRatio), slopeDesign, normal, directionToMerge, directionOfSlope, Direction.In, modifyingFactor);
         }
 
         private Dictionary<LineD, CutFillRatio> PreprocessRatios(Dictionary<LineD, CutFillRatio> input,
@@ -791,7 +791,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
                     definitely = (Math.Abs(platform.GetPt3D(l.EndPoint).Z - other.GetPt3D(l.EndPoint).Z) < 1);
                     if (definitely)
                     {
-                        res.Add(l, new CutFillRatio(2, 2, 2, AutoSlope.Level, Direction.Outside));
+                        res.Add(l, new CutFillRatio(2, 2, 2, AutoSlope.No, Direction.In));
                         continue;
                     }
                 }
@@ -810,7 +810,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
         {
             var generator = new CutFillCompositePlaneGenerator(edgeSlopeDesign,
                 groundZValueFinder, platformZValueFinder, ratios, pointLineMap,
-                lineIndexReference, Direction.Outside, calc)
+                lineIndexReference, Direction.In, calc)
             {
                 SnapToPlatformAngleR = DefaultSnapAngleR
             };
@@ -825,7 +825,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
             }
 
             var endPoints = new EndPointCalculation(ratios, pointLineMap, lineIndexReference, DefaultSnapAngleR,
-                Direction.Outside, false);
+                Direction.In, false);
             endPoints.Calculate(line, line.NormalVector, ratios[line], platformZValueFinder[line], idx, ranges,
                 edgeSlopeDesign[line], groundZValueFinder[line]);
             return GeneratPlanes(line, edgeSlopeDesign, ratios, calc, platformZValueFinder,
@@ -840,7 +840,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
         {
             var generator = new CutFillCompositePlaneGenerator(edgeSlopeDesign,
                 groundZValueFinder, platformZValueFinder, ratios, pointLineMap,
-                lineIndexReference, Direction.Outside, calc)
+                lineIndexReference, Direction.In, calc)
             {
                 SnapToPlatformAngleR = DefaultSnapAngleR
             };

@@ -135,9 +135,9 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
       var res = triangle.Split(Slope.Plane);
 
       if (Slope.IsCutSlope)
-        return res.Item2;
+        return (PolygonD)res.Item2;
 
-      return res.Item1;
+      return (PolygonD)res.Item1;
     }
 
     private PolygonD HandleWall(Polygon3D triangle, List<PointD> distinctPts)
@@ -150,8 +150,8 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
       // The wall normal is compared against both slope edge directions. The wall is skipped only
       // if neither points along it.
       var normal = (PointD) triangle.Normal().Normalize();
-      var dot1   = PointD.Dot(normal, Slope.StartDirection);
-      var dot2   = PointD.Dot(normal, Slope.EndDirection);
+      var dot1   = PointD.Dot(normal, (PointD)Slope.StartDirection);
+      var dot2   = PointD.Dot(normal, (PointD)Slope.EndDirection);
 
       if (dot1 <= 0 && dot2 <= 0) // We are going away from the center
         return null;
@@ -284,7 +284,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
         {
           // An overlap counts only if the boolean result is larger than 0.00001. Polygons that
           // just touch are ignored.
-          if (CGAPIInteropWrapper.PolygonBoolean(new PolyHoles(poly1), new PolyHoles(poly2))
+          if (CGAPIInteropWrapper.PolygonBoolean(new PolyHoles((PolygonD)poly1), new PolyHoles((PolygonD)poly2), PolyOp.Intersection)
                                  .Sum(p => p.Area) > 0.00001)
           {
             overlappingPolies.Add(new Tuple<Polygon3D, Polygon3D>(poly1, poly2));
@@ -315,8 +315,8 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
 
       if (ArePlanesParallel) // If both planes are parallel, we don't get an intersection line, and can just delete them both
       {
-        secondClip = pair.Item2;
-        firstClip  = pair.Item1;
+        secondClip = (PolygonD)pair.Item2;
+        firstClip  = (PolygonD)pair.Item1;
         // The tuple is returned swapped, so Item1 is the Part2 clip and Item2 is the Part1 clip.
         // Process relies on this and removes Item2 from Part2 and Item1 from Part1, which reads
         // inverted against the clip names.
@@ -327,23 +327,23 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
       {
         // For a mixed flat/counter pair, only the cut side is clipped, and the other slot stays
         // null.
-        secondClip = Part1.IsCutSlope ? pair.Item2 : null; // In that case, the cut slope gets clipped
-        firstClip  = Part1.IsCutSlope ? null        : pair.Item1;
+        secondClip = Part1.IsCutSlope ? (PolygonD)pair.Item2 : null; // In that case, the cut slope gets clipped
+        firstClip  = Part1.IsCutSlope ? null        : (PolygonD)pair.Item1;
       }
       else if (ClipOneSideOnly(Part2, Part1))
       {
-        secondClip = Part2.IsCutSlope ? null        : pair.Item2;
-        firstClip  = Part2.IsCutSlope ? pair.Item1 : null;
+        secondClip = Part2.IsCutSlope ? null        : (PolygonD)pair.Item2;
+        firstClip  = Part2.IsCutSlope ? (PolygonD)pair.Item1 : null;
       }
       else // We want to cut the cutslope's backside and the predecessors frontside
       {
         var segmentsA = pair.Item1.Split(Part2.Plane);
         // Each part is split by the other part's plane. The half kept for removal depends on the
         // clipping part's backside rule.
-        firstClip = ClipBackside(Part2) ? segmentsA.Item2 : segmentsA.Item1;
+        firstClip = ClipBackside(Part2) ? (PolygonD)segmentsA.Item2 : (PolygonD)segmentsA.Item1;
 
         var segmentsB = pair.Item2.Split(Part1.Plane);
-        secondClip = ClipBackside(Part1) ? segmentsB.Item2 : segmentsB.Item1;
+        secondClip = ClipBackside(Part1) ? (PolygonD)segmentsB.Item2 : (PolygonD)segmentsB.Item1;
       }
 
       return new Tuple<PolygonD, PolygonD>(secondClip, firstClip); // keep the order we originally put in
@@ -368,7 +368,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
     {
       // A wall hit removes every result polygon of the owning slope from the colliding slope.
       foreach (var poly in Definition.GetResultPolies())
-        slope.RemovePoly(poly, false);
+        slope.RemovePoly((PolygonD)poly, false);
     }
   }
 }

@@ -69,7 +69,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
         /// </summary>
         private LineD CreateBounds(KeyValuePair<PointersDirection, bool> direction, PointD startpoint,PointD _default)
         {
-            PointD normal = direction.Key == null ? _default : direction.Key.First().Direction;
+            PointD normal = direction.Key == null ? _default : (PointD)direction.Key.First().Direction;
             return new LineD(startpoint, startpoint + normal);
         }
         public IList<CompositePlane> GenerateCompositePlane(LineD platformEdge, PointD normal, CutFillRatio platformEdgeCutFill, ILineZValueProvider platformEdgeZValues, int lineIndex, List<CompositePlaneRange> cutFillRanges, AutoSlopeLimitingInfo slopeDesign, EndPointCalculation endPoints, EndPointCalculation bounds)
@@ -117,8 +117,8 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
         private bool IsSmallerAngle(PointersDirection first, PointersDirection second,PointD referenceAngle)
         {
             // A missing direction counts as angle 0, which is the reference direction itself.
-            var firstAngle = first != null ? new LineD(new PointD(), referenceAngle).AngleR(new LineD(new PointD(), first.Current.Direction)) : 0d;
-            var secondAngle = second != null ? new LineD(new PointD(), referenceAngle).AngleR(new LineD(new PointD(), second.Current.Direction)) : 0d;
+            var firstAngle = first != null ? new LineD(new PointD(), referenceAngle).AngleR(new LineD(new PointD(), (PointD)first.Current.Direction)) : 0d;
+            var secondAngle = second != null ? new LineD(new PointD(), referenceAngle).AngleR(new LineD(new PointD(), (PointD)second.Current.Direction)) : 0d;
             // Angles above pi are shifted into (-pi, pi], so a small clockwise turn compares as
             // negative instead of close to 2 pi; for example 3pi/2 becomes -pi/2.
             if (firstAngle > System.Math.PI)
@@ -170,7 +170,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
             double paddingDistance = 0d;
             // Yields +1 when the slope is outward fill or inward cut, and -1 for outward cut or
             // inward fill; the padding is always 0 here.
-            double topLineNumber = paddingDistance + ((ratio.SlopeDirection == Direction.Outer) ^ isCut ? 1 : -1);
+            double topLineNumber = paddingDistance + ((ratio.SlopeDirection == Direction.In) ^ isCut ? 1 : -1);
             return RayPointerDirection.GetPointersDirection(new CutFillInfo(ratio.CutRatio, ratio.FillRatio, ratio.SlopeInRatio), slopeDesign, normal, paddingDistance, topLineNumber, Direction, modifyingFactor);
         }
         public List<CompositePlane> Generate(BiDictionary<int, LineD> polyLines, double rayInterval, int maxRayNumber, bool sameSlopePlaneAtEnd)

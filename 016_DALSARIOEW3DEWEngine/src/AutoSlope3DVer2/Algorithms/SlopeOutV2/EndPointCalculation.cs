@@ -1,9 +1,7 @@
 using DALSARIO.Utilities.DataStructures;
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine.AdvancedGeometry;
-using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.CapPlaneGeneration;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.PointerLayers;
-using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.ShapeEvaluation;
 using DALSARIO.Geometry;
 using System;
 using System.Collections.Generic;
@@ -68,13 +66,13 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
             var lastPt = platformEdge.Interpolate(t);
             // A downward (slope-in) edge takes its heights from zValueFinder, so a null finder is
             // refused before any geometry is built.
-            if (zValueFinder == null && platformEdgeCutFill.SlopeDirection == Direction.Down)
+            if (zValueFinder == null && platformEdgeCutFill.SlopeDirection == Direction.In)
             {
                 throw new NotSupportedException("zValueFinder cannot be null while platform is slope in");
             }
             // An upward edge takes heights along the edge from the retaining-wall profile at
             // parameters 0 and tEnd of the first range.
-            if (platformEdgeCutFill.SlopeDirection == Direction.Up)
+            if (platformEdgeCutFill.SlopeDirection == Direction.Out)
             {
                 line3D = new Line3D(new Point3D(platformEdge.StartPoint, platformEdgeZValues.GetZRetainingWall(0)),
                     new Point3D(lastPt, platformEdgeZValues.GetZRetainingWall(cutFillRanges.First().tEnd)));
@@ -92,7 +90,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
             // to parameter 1.
             t = cutFillRanges.Last().tStart;
 			var firstPt = platformEdge.Interpolate(t);
-            if (platformEdgeCutFill.SlopeDirection == Direction.Up)
+            if (platformEdgeCutFill.SlopeDirection == Direction.Out)
             {
                 line3D = new Line3D(new Point3D(firstPt,
                     platformEdgeZValues.GetZRetainingWall(cutFillRanges.Last().tStart)),
@@ -222,7 +220,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
             var upLength = 0d;
             // downlength is +1 when the slope direction being Down differs from isCut, and -1
             // otherwise.
-            var downlength = upLength + ((ratio.SlopeDirection == Direction.Down) ^ isCut ? 1 : -1);
+            var downlength = upLength + ((ratio.SlopeDirection == Direction.In) ^ isCut ? 1 : -1);
             return RayPointerDirection.GetPointersDirection(new CutFillInfo(ratio.CutRatio, ratio.FillRatio, ratio.SlopeInRatio)
                 , slopeDesign
                 , normal

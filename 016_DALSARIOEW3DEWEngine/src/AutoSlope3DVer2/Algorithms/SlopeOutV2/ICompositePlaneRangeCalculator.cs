@@ -1,5 +1,4 @@
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.PointerLayers;
-using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.SubPlatformSlopeCalculationAlgorithm;
 using DALSARIO.Geometry;
 using System;
 using System.Collections.Generic;

@@ -46,7 +46,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
         private bool AddLine(LineD line, List<LineD> lines)
         {
             PointD intersectPt = default;
-            if (line.IntersectAny(lines.Last(), ref intersectPt))
+            if (line.IntersectAny(lines.Last(), out intersectPt))
             {
                 var dir = PointD.Dot(line.Direction, lines.First().Direction) > 0 ? line.Direction : -line.Direction;
                 lines.Add(new LineD(intersectPt, intersectPt + dir));

@@ -1,7 +1,6 @@
 using DALSARIO.CGAPINet;
 using DALSARIO.Geometry;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.BaseData;
-using DALSARIO.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -62,7 +61,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
                 this._slopeLine = new Line3D(top.StartPoint, pt);
 
                 var poly = new Polygon3D(new List<Point3D> { top.StartPoint, pt, top.EndPoint });
-                if (poly.Direction == PolyDirection.CW)
+                if (poly.Direction == PolyDirection.Clockwise)
                 {
                     poly = new Polygon3D(new List<Point3D> { top.StartPoint, top.EndPoint, pt });
                 }
@@ -200,7 +199,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
 
                     // Clip only when the bound crosses the bottom line on its forward side, more
                     // than 1 unit from the bottom end, and toward the bottom start.
-                    if (bl.Intersection(IntersectionType.Infinite, startBound, out var startClipPoint) 
+                    if (bl.Intersection(IntersectionType.Anywhere, startBound, out var startClipPoint) 
                         && startBound.MapPointToLinePos(startClipPoint) >= 0
                         && startClipPoint.Distance(bl.EndPoint) > 1
                         && PointD.Dot(startClipPoint - bl.EndPoint, bl.StartPoint - bl.EndPoint) > 0)
@@ -222,7 +221,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
                         }
                     }
                     
-                    if (bl.Intersection(IntersectionType.Infinite, endBound, out var endClipPoint) 
+                    if (bl.Intersection(IntersectionType.Anywhere, endBound, out var endClipPoint) 
                         && endBound.MapPointToLinePos(endClipPoint) >= 0
                         && endClipPoint.Distance(bl.StartPoint) > 1
                         && PointD.Dot(endClipPoint - bl.StartPoint, bl.EndPoint - bl.StartPoint) > 0)
@@ -316,7 +315,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
 
             var poly = new PolygonD(new List<PointD>{ line.StartPoint, bottomLineEx.StartPoint, bottomLineEx.EndPoint, line.EndPoint }.Distinct(new PointDEqualityComparer(0)).ToList());
             poly = PolygonSanitizer.RemoveZeroAngles(poly);
-            if (poly.Direction != PolyDirection.Invalid)
+            if (poly.Direction != PolyDirection.Undefined)
             {
                 Epsilon.WithValue(1e-20, () =>
                 {
@@ -414,7 +413,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
             {
                 // Each edge of the overlap is removed as a strip down to the bottom, so the cut
                 // reaches the bottom edge.
-                foreach (var remain in CGAPIInteropWrapper.PolygonBoolean(new PolyHoles(poly), new PolyHoles(projected), PolyOp.Op_AND).Select(p => p.Exterior))
+                foreach (var remain in CGAPIInteropWrapper.PolygonBoolean(new PolyHoles(poly), new PolyHoles(projected), PolyOp.Intersection).Select(p => p.Exterior))
                 {
                     if (remain != null && remain.Area > 1e-5)
                     {
@@ -432,22 +431,22 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
         {
             var sanArea = area.ReturnCounterClockWise();
             // Outlines that cannot be made counter-clockwise (degenerate) remove nothing.
-            if (sanArea.Direction != PolyDirection.CCW) return;
+            if (sanArea.Direction != PolyDirection.CounterClockwise) return;
             foreach (var part in new List<IPolygonD>(_polies))
             {
                 if (sanArea.PCount >= 3 && sanArea.Area != 0)
                 {
-                    var isect = CGAPIInteropWrapper.PolygonBoolean(new PolyHoles(part), new PolyHoles(sanArea), PolyOp.Op_AND);
+                    var isect = CGAPIInteropWrapper.PolygonBoolean(new PolyHoles(part), new PolyHoles(sanArea), PolyOp.Intersection);
                     if (isect.Any())
                     {
                         // A touched part is replaced by its difference; pieces under PolyAreaTol
                         // are dropped.
                         _polies.Remove(part);
-                        foreach (var poly in CGAPIInteropWrapper.PolygonBoolean(new PolyHoles(part), new PolyHoles(sanArea), PolyOp.Op_NOT).Select(r => r.Exterior.ReturnCounterClockWise()))
+                        foreach (var poly in CGAPIInteropWrapper.PolygonBoolean(new PolyHoles(part), new PolyHoles(sanArea), PolyOp.Difference).Select(r => r.Exterior.ReturnCounterClockWise()))
                         {
                             foreach (var san in Sanitized(poly))
                             {
-                                if (san.Direction == PolyDirection.CCW && san.Area > PolyAreaTol)
+                                if (san.Direction == PolyDirection.CounterClockwise && san.Area > PolyAreaTol)
                                 {
                                     _polies.Add(new ImmutablePolygonD(san));
                                 }

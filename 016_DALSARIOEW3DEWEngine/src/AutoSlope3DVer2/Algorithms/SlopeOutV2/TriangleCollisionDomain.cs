@@ -6,9 +6,7 @@ using DigitalRune.Geometry.Collisions;
 using DigitalRune.Geometry.Meshes;
 using DigitalRune.Geometry.Partitioning;
 using DigitalRune.Geometry.Shapes;
-using DigitalRune.Mathematics;
 using DigitalRune.Mathematics.Algebra;
-using DigitalRune.Mathematics.Statistics;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.BaseData;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.PointerLayers;
 using DALSARIO.Geometry;
@@ -180,7 +178,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
                     {
                         Triangle triangle = meshShape.Mesh.GetTriangle(i);
                         float contactPosition = 0;
-                        if (GeometryHelper.GetContact(ray, triangle, true, ref contactPosition))
+                        if (DigitalRune.Geometry.GeometryHelper.GetContact(ray, triangle, true, ref contactPosition))
                         {
                             hits.Add(contactPosition / length);
                         }
@@ -263,7 +261,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
                         {
                             Triangle triangle1 = item.Mesh.GetTriangle(pair.First);
                             Triangle triangle2 = meshShape.Mesh.GetTriangle(pair.Second);
-                            if (!GeometryHelper.HaveContact(triangle1, triangle2))
+                            if (!DigitalRune.Geometry.GeometryHelper.HaveContact(triangle1, triangle2))
                             {
                                 continue;
                             }
@@ -315,7 +313,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
         /// </summary>
         private static bool IsTriangleContact(Triangle tr1, Triangle tr2)
         {
-            if (GeometryHelper.HaveContact(tr1, tr2))
+            if (DigitalRune.Geometry.GeometryHelper.HaveContact(tr1, tr2))
             {
                 return true;
             }

@@ -41,7 +41,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
             ).ReturnCounterClockWise();
             // Flips the vertex order when the wall normal opposes the hit triangle's normal, so
             // the wall always faces the same side as the colliding slope triangle.
-            if (PointD.Dot(wallPolygon.Normal(), StupidConvertor.Convert(triangle.Normal)) < 0)
+            if (PointD.Dot((PointD)wallPolygon.Normal(), (PointD)StupidConvertor.Convert(triangle.Normal)) < 0)
             {
                 wallPolygon = new Polygon3D(new[]
                     {

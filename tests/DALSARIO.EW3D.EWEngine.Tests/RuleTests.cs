@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using DALSARIO.EW3D.EWData;
+using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms;
+using DALSARIO.EW3D.EWEngine.Calc;
+using DALSARIO.EW3D.EWEngine.Contours;
+using DALSARIO.EW3D.EWEngine.Convertor;
+using DALSARIO.Geometry;
+using Xunit;
+
+namespace DALSARIO.EW3D.EWEngine.Tests
+{
+    /// <summary>
+    /// The rules, branches and error paths that the jobs rest on.
+    /// </summary>
+    public class RuleTests
+    {
+        private static List<Tuple<Platform, IEnumerable<Polygon3D>, double>> Input(Platform pad, params Polygon3D[] polygons) =>
+            new List<Tuple<Platform, IEnumerable<Polygon3D>, double>> { Tuple.Create(pad, (IEnumerable<Polygon3D>)polygons, 0.0) };
+
+        [Fact]
+        public void EarthworksComputationIsRefusedWithoutADongle()
+        {
+            var terrain = Site.SlopingTerrain();
+            var zoneCutFill = new ZoneCutFill(new Zone(terrain.Coordinates, new List<Platform> { Site.Pad(20, 20, 80, 80, 5) }, new List<PolygonD>(), new List<string>()));
+            zoneCutFill.Generate();
+            Assert.Equal(AnalysisStatus.NotRun, zoneCutFill.Status);
+            Assert.Empty(zoneCutFill.CutFillRes.PlatformResult);
+        }
+
+        [Fact]
+        public void CutFillNeedsExactlyOneStrategyAndKeepsEmptyPlatforms()
+        {
+            var pad = Site.Pad(20, 20, 80, 80, 5);
+            var cutFill = new CutFill(Site.SlopingTerrain());
+            // A degenerate outline leaves the platform out of the computation, with no volume.
+            var empty = cutFill.Difference(Input(pad, new Polygon3D(new List<Point3D> { new Point3D(0, 0, 0), new Point3D(1, 1, 0), new Point3D(2, 2, 0) })));
+            Assert.Equal(0, empty[pad].CutFillVolume.Values.Sum());
+
+            cutFill.CutFillOptions = CutFill.Options.MeshPlatformPolygon | CutFill.Options.UseRawPlatformPolygon;
+            Assert.Throws<InvalidEnumArgumentException>(() => cutFill.Difference(Input(pad, new Polygon3D(pad.PtList))));
+            cutFill.CutFillOptions = CutFill.Options.None;
+            Assert.Throws<InvalidEnumArgumentException>(() => cutFill.Difference(Input(pad, new Polygon3D(pad.PtList))));
+        }
+
+        [Fact]
+        public void RawPolygonStrategyGivesTheSameVolumes()
+        {
+            var pad = Site.Pad(20, 20, 80, 80, 5);
+            var cutFill = new CutFill(Site.SlopingTerrain()) { CutFillOptions = CutFill.Options.UseRawPlatformPolygon };
+            var volumes = cutFill.Difference(Input(pad, new Polygon3D(pad.PtList)))[pad].CutFillVolume;
+            Assert.Equal(2700, Math.Abs(volumes[PlatFormCondition.CutType]), 3);
+            Assert.Equal(2700, Math.Abs(volumes[PlatFormCondition.FillType]), 3);
+        }
+
+        [Fact]
+        public void CutSectionStopsAtTheEdgeOfTheTerrain()
+        {
+            var section = new CutTerrain(Site.SlopingTerrain()).Cut(new LineD(new PointD(-20, 30), new PointD(50, 30)));
+            Assert.Equal(0, section.First().Item2.X, 6);
+            Assert.Equal(50, section.Last().Item2.X, 6);
+            Assert.All(section, p => Assert.Equal(0.1 * p.Item2.X, p.Item2.Z, 6));
+        }
+
+        [Fact]
+        public void SplitAtALevelSeparatesTheAreasAboveAndBelow()
+        {
+            var terrain = Site.SlopingTerrain();
+            var contour = new Contour(terrain.Coordinates, terrain.Elements, terrain.Coordinates.Select(p => p.Z).ToList(), false);
+            var regions = contour.GetContourSplitLevel(5).ToList();
+            var above = Assert.Single(regions, r => r.Item2 > 5);
+            var below = Assert.Single(regions, r => r.Item2 < 5);
+            Assert.Equal(5000, above.Item1.Exterior.Area, 6);
+            Assert.Equal(5000, below.Item1.Exterior.Area, 6);
+            Assert.All(above.Item1.Exterior.PointList, p => Assert.True(p.X >= 50 - 1e-9));
+        }
+
+        [Fact]
+        public void ContourPolylineTurnsBackIntoSegmentsAtItsLevel()
+        {
+            var segments = ContourLineConvertor.Convert(new ContourLines(7, new List<PointD> { new PointD(0, 0), new PointD(1, 0), new PointD(1, 1) }));
+            Assert.Equal(2, segments.Count);
+            Assert.Equal(new Point3D(1, 0, 7), segments[1].Point1);
+            Assert.Equal(new Point3D(1, 1, 7), segments[1].Point2);
+        }
+
+        [Fact]
+        public void CutPadGetsRisingSlopesWithABerm()
+        {
+            // Pad sunk 5 m into flat ground, cut slopes 1:1: up 3 m over 3 m, a 1 m berm, up 2 m over 2 m.
+            var ground = Site.SlopingTerrain(0, 1000);
+            var pad = Site.Pad(40000, 40000, 60000, 60000, -5000, AutoSlope.Yes);
+            var site = new PolygonD(new PointD(0, 0), new PointD(100000, 0), new PointD(100000, 100000), new PointD(0, 100000));
+            var parts = new AutoslopeComputation(new PolyHoles(site), new List<Platform> { pad }, new List<PolygonD>(), ground.Coordinates, ground,
+                null, 5000, 10, true) { MaxSlopeLength = 100 }.GenerateSubPlatform()[pad];
+            Assert.All(parts, s => Assert.Equal(PlatFormCondition.CutType, s.PlatformCondition));
+            Assert.Equal(16000, parts.SelectMany(s => s.PtList).Max(p => Math.Max(Math.Abs(p.X - 50000), Math.Abs(p.Y - 50000))), 0);
+            Assert.Equal(0, parts.SelectMany(s => s.PtList).Max(p => p.Z), 6);
+        }
+
+        [Fact]
+        public void PlatformDetectionNeedsAClosedRingAndHandsEachYardOutOnce()
+        {
+            var open = new PlatformInfillV2();
+            open.Append(new[] { new Polygon3D(Site.Pad(10, 10, 40, 20, 3).PtList), new Polygon3D(Site.Pad(30, 20, 40, 40, 3).PtList) });
+            Assert.Empty(open.Infills);
+            Assert.False(open.CanFormPlatform(new PolygonD(new PointD(0, 0), new PointD(1, 0), new PointD(1, 1))));
+
+            var ring = new PlatformInfillV2();
+            ring.Append(new[]
+            {
+                new Polygon3D(Site.Pad(10, 10, 40, 20, 3).PtList), new Polygon3D(Site.Pad(30, 20, 40, 40, 3).PtList),
+                new Polygon3D(Site.Pad(10, 30, 30, 40, 3).PtList), new Polygon3D(Site.Pad(10, 20, 20, 30, 3).PtList),
+            });
+            var yard = ring.Infills.Single();
+            Assert.NotEmpty(ring.PopulatePlatforms(yard));
+            Assert.Empty(ring.PopulatePlatforms(yard));
+        }
+
+        [Fact]
+        public void PondMustLieBelowItsSurroundings()
+        {
+            var terrain = Site.SlopingTerrain();
+            var low = Site.Pad(20, 20, 40, 40, 1);
+            var high = Site.Pad(60, 60, 80, 80, 7);
+            low.PlatformType = high.PlatformType = PlatformType.Pond;
+            var flagged = new PondPlatforms(terrain, new List<Platform> { low, high }).Check().ToList();
+            Assert.Equal(new[] { high }, flagged);
+        }
+
+        [Fact]
+        public void OnlyAPadAcrossTheBoundaryCrossesIt()
+        {
+            var boundary = new PolygonD(new PointD(0, 0), new PointD(50, 0), new PointD(50, 50), new PointD(0, 50));
+            Assert.True(Site.Pad(40, 40, 60, 45, 0).IsCrossIntersectBoundary(boundary));
+            Assert.False(Site.Pad(10, 10, 20, 20, 0).IsCrossIntersectBoundary(boundary));
+            Assert.False(Site.Pad(60, 60, 70, 70, 0).IsCrossIntersectBoundary(boundary));
+        }
+    }
+}
