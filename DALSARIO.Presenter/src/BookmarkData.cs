@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace DALSARIO.Presenter
 {
     /// <summary>
@@ -6,5 +8,14 @@ namespace DALSARIO.Presenter
     /// </summary>
     public class BookmarkData
     {
+        private readonly Dictionary<string, int> pages = new Dictionary<string, int>();
+
+        public int TotalPages { get; set; }
+
+        /// <summary>Records the 1-based page of a bookmark; a title seen again takes the new page.</summary>
+        public void SetPage(string title, int page)
+        {
+            pages[title] = page;
+        }
     }
 }

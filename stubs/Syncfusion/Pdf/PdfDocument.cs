@@ -12,7 +12,7 @@ using Syncfusion.DocIO.DLS;
 
 namespace Syncfusion.Pdf
 {
-    public class PdfDocument
+    public partial class PdfDocument
     {
         internal PdfSharp.Pdf.PdfDocument Document { get; } = new PdfSharp.Pdf.PdfDocument();
 
@@ -25,7 +25,7 @@ namespace Syncfusion.Pdf
 
 namespace Syncfusion.DocToPDFConverter
 {
-    public class DocToPDFConverter : IDisposable
+    public partial class DocToPDFConverter : IDisposable
     {
         const double Margin = 56.7; // 2 cm in points
         const double FontSize = 11;

@@ -1,4 +1,4 @@
-using DALSARIO.VectorDrawUtilities.VDHelper;
+using static DALSARIO.VectorDrawUtilities.VDHelper;
 
 namespace DALSARIO.BaseFramework.Project
 {

@@ -85,10 +85,27 @@ namespace DALSARIO.BaseFramework.Project
             return null;
         }
 
+        public string ExportSpreadsheetDialog()
+        {
+            using (SaveFileDialog saveFileDialog = new SaveFileDialog())
+            {
+                saveFileDialog.InitialDirectory = defaultFolder;
+                saveFileDialog.Filter = "Excel 2007|*.xlsx|Excel 2003|*.xls";
+                saveFileDialog.FilterIndex = 1;
+
+                if (saveFileDialog.ShowDialog() == DialogResult.OK)
+                {
+                    return saveFileDialog.FileName;
+                }
+            }
+
+            return null;
+        }
+
         public string ExportDrawingDialog(out VectorDrawUtilities.VDHelper.VDOutputFileFormatEnum format)
         {
             // Used as the value of format when the dialog is cancelled.
-            format = VectorDrawUtilities.VDHelper.VDOutputFileFormatEnum.VDAT2009;
+            format = VectorDrawUtilities.VDHelper.VDOutputFileFormatEnum.DWG2007;
             using (SaveFileDialog saveFileDialog = new SaveFileDialog())
             {
                 saveFileDialog.InitialDirectory = defaultFolder;

@@ -1,5 +1,4 @@
 using DALSARIO.Framework.Interface;
-using DALSARIO.Options;
 using DALSARIO.Utilities.FileOp;
 using System;
 using System.Collections.Generic;
@@ -14,7 +13,7 @@ using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
 using VectorDraw.Render;
-using static DALSARIO.Framework.Project;
+using DALSARIO.Framework.Project;
 
 namespace DALSARIO.Framework.Controls
 {

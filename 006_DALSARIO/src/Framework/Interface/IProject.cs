@@ -18,7 +18,7 @@ namespace DALSARIO.Framework.Interface
         string ProjectPath { get; }
         string ProjectName { get; }
         bool IsLoaded { get; set; }
-        Parameter Parameter { get; }
+        DALSARIO.Parameters.Parameter Parameter { get; }
         string ParamFilePath { get; }
         TracingInfo TraceInfo { get; set; }
         bool IsDirty { get; set; }

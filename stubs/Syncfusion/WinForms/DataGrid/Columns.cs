@@ -74,7 +74,7 @@ namespace Syncfusion.WinForms.DataGrid.Styles
     }
 
     /// <summary>The grid-wide styles.</summary>
-    public class DataGridStyle
+    public partial class DataGridStyle
     {
         public CellStyleInfo HeaderStyle { get; } = new CellStyleInfo();
     }

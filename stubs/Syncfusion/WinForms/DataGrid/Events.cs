@@ -29,7 +29,7 @@ namespace Syncfusion.WinForms.DataGrid.Events
         public DataColumnBase DataColumn { get; }
     }
 
-    public class CellCheckBoxClickEventArgs : EventArgs { }
+    public partial class CellCheckBoxClickEventArgs : EventArgs { }
 
     public class CellButtonClickEventArgs : EventArgs
     {

@@ -16,7 +16,7 @@ using Syncfusion.WinForms.DataGrid.Styles;
 
 namespace Syncfusion.WinForms.DataGrid
 {
-    public class SfDataGrid : Control, ISupportInitialize
+    public partial class SfDataGrid : Control, ISupportInitialize
     {
         object _dataSource;
 
@@ -136,7 +136,7 @@ namespace Syncfusion.WinForms.DataGrid
     /// The grid's drawing surface in the library; here it only converts between record indexes and
     /// row indexes, the header row being row 0.
     /// </summary>
-    public class TableControl : Control
+    public partial class TableControl : Control
     {
         internal TableControl(SfDataGrid grid)
         {
@@ -145,7 +145,7 @@ namespace Syncfusion.WinForms.DataGrid
 
         internal SfDataGrid Grid { get; }
 
-        internal int HeaderRowCount => 1;
+        internal int HeaderRowCount => 1 + Grid.StackedHeaderRows.Count;
 
         public int ResolveToRowIndex(int recordIndex) => recordIndex < 0 ? -1 : recordIndex + HeaderRowCount;
     }

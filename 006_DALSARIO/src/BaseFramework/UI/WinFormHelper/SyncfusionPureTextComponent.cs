@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using DALSARIO.OutputBase;
+using DALSARIO.Presenter;
 using Syncfusion.Windows.Forms.PdfViewer;
 using Syncfusion.Windows.Forms.Tools;
 using Syncfusion.DocIO;
