@@ -11,7 +11,9 @@ namespace DALSARIO.EW3D.EWData {
 		/// <summary>
 		/// Fill type
 		/// </summary>
-		FillType = 1
+		FillType = 1,
+		None,
+		原始地型,
 	}
 
 	public enum PlatformType {
@@ -36,6 +38,13 @@ namespace DALSARIO.EW3D.EWData {
 		/// Boundary slope
 		/// </summary>
 		Boundary,
+		Crest,
+		Flat,
+		InsideDown,
+		InsideUp,
+		NoSlope,
+		None,
+		Normal,
 	}
 
 	public enum AutoSlope {

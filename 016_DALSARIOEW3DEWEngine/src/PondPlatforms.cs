@@ -12,7 +12,7 @@ namespace DALSARIO.EW3D.EWEngine
     /// than what surrounds it there, a neighbouring platform whose outline takes in that point, else
     /// the terrain.
     /// </summary>
-    public class PondPlatforms
+    public partial class PondPlatforms
     {
         private const double LevelTolerance = 1e-6;
 

@@ -163,7 +163,7 @@ namespace DALSARIO.Library.Mvvm
         {
         }
 
-        protected void RaisePropertyChanged(string propertyName)
+        protected void RaisePropertyChanged([CallerMemberName] string propertyName = null)
         {
             RaisePropertyChanged(new PropertyChangedEventArgs(propertyName));
         }

@@ -77,10 +77,11 @@ namespace DALSARIO.Library.Serialization
             /// The version goes ahead of the body, and the reader reads it first as a UInt32, so
             /// both sides must keep this order and type.
             /// </summary>
-            public void Write(IMESSerializable obj)
+            public IMESSerializer Write(IMESSerializable obj)
             {
                 Write(obj.Version);
                 obj.Serialize(this);
+                return this;
             }
             /// <summary>
             /// Every byte array gets an Int32 length prefix. For example, 3 bytes take 4 + 3 = 7

@@ -37,6 +37,7 @@ namespace DALSARIO.Library.Serialization
 
         void Write(ushort value);
 
-        void Write(IMESSerializable obj);
+        /// <summary>Returns this writer, so that the writes of an object's parts can be chained.</summary>
+        IMESSerializer Write(IMESSerializable obj);
     }
 }

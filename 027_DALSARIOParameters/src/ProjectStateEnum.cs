@@ -11,6 +11,8 @@ namespace DALSARIO.Parameters
         /// <summary>
         /// Initial is -999, kept apart from the other states, which count up from 0.
         /// </summary>
-        Initial = -999
+        Initial = -999,
+        Analyzed,
+        ParameterSet,
     }
 }

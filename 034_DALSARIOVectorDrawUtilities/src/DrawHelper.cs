@@ -19,7 +19,7 @@ namespace DALSARIO.VectorDrawUtilities
     /// that block, otherwise into the active layout of the document. A null layer or text style
     /// leaves the document default in place.
     /// </summary>
-    public static class DrawHelper
+    public static partial class DrawHelper
     {
 		/// <summary>
 		/// Measures text by building a temporary vdText that is never added to any layout or block.

@@ -18,6 +18,16 @@ namespace DALSARIO.RenviTra.Engine
     Collector,
 
     //Local street
-    LocalStreet
+    LocalStreet,
+
+    // Categories of the V2 design-standard dialog. The V2 standards match on the design standard
+    // alone, so these only label the choice.
+    LocalRoad,
+    MinArterial,
+    PrimArterial,
+    RadialRoad,
+    ServiceRoad,
+    CollectorStreet,
+    ArterialStreet
   }
 }

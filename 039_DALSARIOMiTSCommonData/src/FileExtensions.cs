@@ -18,7 +18,7 @@ public class FileExtension
 /// <summary>
 /// The extensions of a program's files.
 /// </summary>
-public abstract class FileExtensions
+public abstract class FileExtensions : IFileExtensions
 {
     public abstract FileExtension ProjectFileExtension { get; }
 
@@ -34,4 +34,42 @@ public abstract class FileExtensions
     /// Extensions of the files exchanged with the CAD integrator; by default none.
     /// </summary>
     public virtual IEnumerable<FileExtension> IntegratorExtension => Enumerable.Empty<FileExtension>();
+
+    public bool IsKnownFile(string file) =>
+        AllKnownExtensions.Any(e => string.Equals(System.IO.Path.GetExtension(file)?.TrimStart('.'), e.Extension, StringComparison.OrdinalIgnoreCase));
+}
+
+/// <summary>
+/// The file types that a program opens and saves.
+/// </summary>
+public interface IFileExtensions
+{
+    FileExtension ProjectFileExtension { get; }
+
+    IEnumerable<FileExtension> AllKnownExtensions { get; }
+
+    IEnumerable<FileExtension> IntegratorExtension { get; }
+
+    /// <summary>
+    /// Whether the file's extension is one of AllKnownExtensions, whatever its case.
+    /// </summary>
+    bool IsKnownFile(string file);
+}
+
+/// <summary>
+/// A program's project file type, which still opens the files of its former type.
+/// </summary>
+public class FileExtensionsWithLegacy : FileExtensions
+{
+    public FileExtensionsWithLegacy(string projectExtension, string legacyExtension)
+    {
+        ProjectFileExtension = new FileExtension(projectExtension);
+        LegacyFileExtension = new FileExtension(legacyExtension);
+    }
+
+    public override FileExtension ProjectFileExtension { get; }
+
+    public FileExtension LegacyFileExtension { get; }
+
+    public override IEnumerable<FileExtension> AllKnownExtensions => base.AllKnownExtensions.Concat(new[] { LegacyFileExtension });
 }

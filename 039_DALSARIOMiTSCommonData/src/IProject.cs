@@ -22,6 +22,8 @@ public interface IProject : IFile, IMESSerializable
 
     TracingData TracingData { get; }
 
+    string ProjectVersion { get; }
+
     /// <summary>
     /// Mends paths that point outside the folder the project was opened from.
     /// </summary>

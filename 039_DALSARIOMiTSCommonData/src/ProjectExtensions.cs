@@ -21,4 +21,10 @@ public static class ProjectExtensions
     /// The extension with its dot; for C:\a\p.mits2, .mits2.
     /// </summary>
     public static string FileExtension(this IFile file) => Path.GetExtension(file.File);
+
+    /// <summary>
+    /// The folder that holds the project's own folder; for C:\a\p\p.mits2, C:\a; null for an
+    /// unsaved project.
+    /// </summary>
+    public static string RootFolder(this IFile file) => file.File == null ? null : Path.GetDirectoryName(file.ProjectFolder());
 }

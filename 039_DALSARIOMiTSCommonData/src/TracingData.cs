@@ -36,6 +36,10 @@ namespace DALSARIO.MiTS.Common.Data;
 public class TracingData : ObservableObject, IMESSerializable, ITracingData, IBackgroundData
 {
     public double Scale { get; set; } = 1;
+    public TracingData() : this(null)
+    {
+    }
+
     public TracingData(IFile project)
     {
         Project = project;

@@ -180,8 +180,8 @@ namespace DALSARIO.MiTS.Common.VM
             // The constructor parameter asks for a factory returning ITabPropertiesVM. It is fed
             // the VDDrawingVM factory instead, so the tabs created are always VDDrawingVM.
             builder.RegisterType<InputVM>()
-                .WithParameter((i, c) => i.ParameterType == typeof(Func<ICADTab, LayersVM, LayoutSettings, string, ITabPropertiesVM>),
-                               (i, c) => c.Resolve<Func<ICADTab, LayersVM, LayoutSettings, string, VDDrawingVM>>());                               
+                .WithParameter((i, c) => i.ParameterType == typeof(Func<ICADTab, Tabs.LayersVM, LayoutSettings, string, ITabPropertiesVM>),
+                               (i, c) => c.Resolve<Func<ICADTab, Tabs.LayersVM, LayoutSettings, string, VDDrawingVM>>());                               
 
             #region EntityDisplayFactory
 

@@ -7,6 +7,6 @@ namespace DALSARIO.MiTS.Common.VM
     /// </summary>
     public interface IAppInitialization
     {
-        (InitializationResult, IContainer) Process();
+        (InitializationResult result, IContainer container) Process();
     }
 }

@@ -49,7 +49,7 @@ namespace DALSARIO.MiTS.Common.VM
 
             public IAdvancedFeatures AdvancedFeatures { get; set; }
 
-            public Verification Verification { get; set; }
+            public Data.Verification.Verification Verification { get; set; }
 
             public Func<StartPageVM> StartPageFactory { get; set; }
 
@@ -121,7 +121,7 @@ namespace DALSARIO.MiTS.Common.VM
         /// <summary>
         /// False when no project is open.
         /// </summary>
-        [Delegator(nameof(State), nameof(ProjectState.CurrentProject), nameof(IProjectInstance.ChangeMonitor), nameof(IProjectChangedMonitor.IsDirty))]
+        [Delegator(nameof(State), nameof(ProjectState.CurrentProject), nameof(IProjectInstance.ChangeMonitor), nameof(IProjectMonitorData.IsDirty))]
         public Boolean IsDirty => this.State.CurrentProject?.ChangeMonitor.IsDirty ?? false;
 
         public Version Version => Assembly.GetEntryAssembly().GetName().Version;

@@ -8,5 +8,5 @@ public static class ParamHelper
     /// <summary>
     /// Wraps a value as an Autofac TypedParameter keyed on its static type T, not its runtime type.
     /// </summary>
-    public static Parameter Param<T>(T value) => new TypedParameter(typeof(T), value);
+    public static Autofac.Core.Parameter Param<T>(T value) => new TypedParameter(typeof(T), value);
 }

@@ -11,7 +11,7 @@ namespace DALSARIO.MiTS.Common.VM
     {
         private readonly Func<P, IProjectMonitorData, IProjectChangedMonitor> _monitorFactory;
         private readonly Func<ProjectInstanceParams> _instanceParamsFactory;
-        private readonly UserSettings _userSettings;
+        private readonly Data.UserSettings.UserSettings _userSettings;
 
         protected abstract I InstanceFactory(P project, ProjectInstanceParams instanceParams);       
 

@@ -48,7 +48,7 @@ namespace DALSARIO.MiTS.Common.VM
                 _lock.WaitOne();
             }
         }
-        [Delegator(nameof(DockingContainer), nameof(IDockingVM.ViewModel), nameof(IDockingVMVM.Documents))]
+        [Delegator(nameof(DockingContainer), nameof(DockingVMContainer.ViewModel), nameof(DockingVM.Documents))]
         private ObservableCollection<IDockElement> Documents => DockingContainer is not { ViewModel: not null } ? null : DockingContainer.ViewModel.Documents;
 
         private DongleRetryAction _retryAction;
@@ -57,7 +57,7 @@ namespace DALSARIO.MiTS.Common.VM
         private ProgramStatus ProgramStatus { get; }
         private  DockingVMContainer DockingContainer { get; }
 
-        [Delegator(nameof(DockingContainer), nameof(IDockingVM.ViewModel), nameof(IDockingVMVM.ActiveDocument), nameof(ICADTab.DocumentProperties))]
+        [Delegator(nameof(DockingContainer), nameof(DockingVMContainer.ViewModel), nameof(DockingVM.ActiveDocument), nameof(ICADTab.DocumentProperties))]
         public InputDocumentProperties DocumentProperties
             => (DockingContainer?.ViewModel?.ActiveDocument as ICADTab)?.DocumentProperties;
 

@@ -2,7 +2,7 @@
 // (the callers keep it in dictionaries and key/value pairs and compare it by value).
 namespace GMap.NET
 {
-    public struct PointLatLng
+    public partial struct PointLatLng
     {
         public PointLatLng(double lat, double lng)
         {

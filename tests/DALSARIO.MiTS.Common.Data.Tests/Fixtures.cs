@@ -80,6 +80,12 @@ namespace DALSARIO.MiTS.Common.Data.Tests
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
+
+        public void InsertPoint(int index, PointD position) => _shape.PointList.Insert(index, position);
+
+        public void RemovePoint(int index) => _shape.PointList.RemoveAt(index);
+
+        public void MovePoint(int index, PointD destination) => _shape.PointList[index] = destination;
     }
 
     /// <summary>Records what the verifications ask it to display.</summary>

@@ -13,9 +13,13 @@ namespace DALSARIO.MiTS.Common.Data.Tests
 {
     public class ModuleParameters : IMasterParameter
     {
-        public bool IsUpdating => false;
+        public bool IsUpdating { get; set; }
         public TracingSettings TracingSetting { get; } = new TracingSettings();
         public ExportFormats ExportFormats { get; } = new ExportFormats();
+        public ProjectInfo ProjectInfo => null;
+        public BackupSettings Backup => null;
+        public CompatibilityOptions Compatibility => null;
+        public TitleBlockInfo TitleBlock => null;
         public event PropertyChangedEventHandler PropertyChanged;
 
         public uint Version => 1;
@@ -47,6 +51,7 @@ namespace DALSARIO.MiTS.Common.Data.Tests
         public string File { get; set; }
         public IMasterParameter Parameters => null;
         public TracingData TracingData => null;
+        public string ProjectVersion => null;
         public void AfterOpenCorrection() { }
         public void BackupAction(string backupDir) => System.IO.File.WriteAllText(Path.Combine(backupDir, "title.pdf"), "title");
         public void EnsureExternalFilesPresent(string prevDir) { }

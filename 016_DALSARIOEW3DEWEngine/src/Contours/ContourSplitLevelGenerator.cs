@@ -11,7 +11,7 @@ namespace DALSARIO.EW3D.EWEngine.Contours
     /// mesh where the value lies above the level and where it lies below, each merged into
     /// polygons with holes.
     /// </summary>
-    public class ContourSplitLevelGenerator
+    public partial class ContourSplitLevelGenerator
     {
         /// <summary>
         /// Each region is paired with the mean value at the corners of its pieces, so a region

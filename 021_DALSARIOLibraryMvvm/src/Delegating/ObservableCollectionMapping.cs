@@ -7,7 +7,7 @@ using DALSARIO.Library.Mvvm.DataStructures;
 
 namespace DALSARIO.Library.Mvvm.Delegating
 {
-    public static class ObservableCollectionMapping
+    public static partial class ObservableCollectionMapping
     {
         /// <summary>
         /// A read-only collection holding constructor(item) for each item of source, in the same

@@ -21,6 +21,7 @@ namespace DALSARIO.Parameters.EW3D
         FixHeightPlatform,
         FixHeightPlatformFill,
         Origin,
-        PlatformTypePond
+        PlatformTypePond,
+        CutLine,
     }
 }

@@ -24,6 +24,24 @@ namespace DALSARIO.Parameters.EW3D
 		FillAreaBoundaryLine,
 
 		[LayerProperties(LayerProperties.HasText)]
-		Mesh
+		Mesh,
+		Area,
+		Common,
+		ConstructionLine,
+		Cut,
+		CutBoundary,
+		CutOutline,
+		CutSquareContour,
+		Fill,
+		FillBoundary,
+		FillOutline,
+		FillSquareContour,
+		Grid,
+		GridLayer,
+		NegativeLayer,
+		Platform,
+		PlatformName,
+		PositiveLayer,
+		RetainingStructure,
 	}
 }

@@ -15,7 +15,23 @@ namespace DALSARIO.Parameters.EW3D
         [OverrideName("Height of Cut")] CutDepth,
         [OverrideName("Depth of Fill")] FillDepth,
         [OverrideName("OGL (After Top Soil Removal)")] Ogl,
-        [OverrideName("Earthworks Level")] Earthworks
+        [OverrideName("Earthworks Level")] Earthworks,
+        BaseSurface,
+        BottomDebris,
+        Boundary,
+        ComparisonSurface,
+        Design,
+        Formation,
+        HaulPath,
+        IlPath,
+        Logitudinal,
+        Master,
+        None,
+        Offset,
+        Original,
+        PavementCutArea,
+        TopDebris,
+        TopSoilArea,
     }
 
 }

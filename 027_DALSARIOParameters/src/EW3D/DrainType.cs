@@ -8,6 +8,7 @@ namespace DALSARIO.Parameters.EW3D
 	public enum DrainType
 	{
 		[OverrideName(NameConstants.VShapedBermDrain)] VShape,
-		[OverrideName(NameConstants.NoBermDrain)] Flat
+		[OverrideName(NameConstants.NoBermDrain)] Flat,
+		None,
 	}
 }

@@ -8,6 +8,8 @@ namespace DALSARIO.Parameters.EW3D
         Nearest,
         Linear,
         Cubic,
-        V4
+        V4,
+        Quadratic,
+        Qgis,
     }
 }

@@ -19,7 +19,15 @@ namespace DALSARIO.Parameters.EW3D
         Dimension = 11,
         Drains = 12,
         Sewers = 13,
-        Pipes = 14
+        Pipes = 14,
+        CutSectionFillAreaBound,
+        EarthworksOutline,
+        HaulPath,
+        HeightIndicatorGrid,
+        LegendBox,
+        LiPath,
+        TextBorderLine,
+        计算地面线,
 
     }
 }

@@ -7,6 +7,7 @@ namespace DALSARIO.Parameters.EW3D
     {
         ConstantStepPerPlatform,
         ControlledBySize,
-        TIN
+        TIN,
+        Quadrilateral,
     }
 }

@@ -10,6 +10,10 @@ namespace DALSARIO.Parameters.EW3D
         /// </summary>
         Boundary,
 
-        Platforms
+        Platforms,
+        Full,
+        Main,
+        Original,
+        PlatformArea,
     }
 }

@@ -12,5 +12,8 @@ namespace DALSARIO.Parameters.EW3D
         ContourText = 3,
         Elevation = 4,
         PointNumber = 5,
+        CompletedArea,
+        Difference20mmLayer,
+        Difference5mmLayer,
     }
 }

@@ -29,5 +29,15 @@ namespace DALSARIO.Parameters.EW3D
         LegendLayout,
         Platform,
         TopSoil,
+        CutFillArea,
+        DimensionPlatform,
+        FillAreaLabel,
+        LegendText,
+        PairLabel,
+        PlatformSlope,
+        SectionTitle,
+        Text,
+        TextLevel,
+        TopSoilArea,
     }
 }

@@ -42,7 +42,9 @@ namespace DALSARIO.Protection.Hardlock {
         NetMaster = 4, //Network MASTER License
         NetSlave = 5, // Network SLAVE license
         Cloud = 6, // CLOUD
-        SoftLock = 7
+        SoftLock = 7,
+        HDKey = 8, // licence file bound to this machine
+        FloatingHDKey = 9 // licence file served to this machine
     }
 
     public enum DeviceTypeInternal : int
@@ -176,7 +178,7 @@ namespace DALSARIO.Protection.Hardlock {
     }
 
     /// <summary>
-    /// Every value has the high bit set (0x80–0x92), so none overlaps ConnectedDongleStatus (0–16).
+    /// Every value has the high bit set (0x80–0x93), so none overlaps ConnectedDongleStatus (0–16).
     /// </summary>
     public enum TimerLockReturnCode : byte
     {
@@ -190,7 +192,10 @@ namespace DALSARIO.Protection.Hardlock {
         Timer_Cannot_Read_Tot_Seconds = 0x89,
         Timer_Cannot_Write_Expiry_time = 0x90,
         Timer_Cannot_Write_Trial_Flag = 0x91,
-        Timer_Battery_Dies = 0x92
+        Timer_Battery_Dies = 0x92,
+        T_OK = Timer_Can_Run,
+        T_TIMEEXPIRED = Timer_Expired,
+        T_DEVICE_NOT_FOUND = 0x93
     }
 
     /// <summary>
@@ -203,6 +208,9 @@ namespace DALSARIO.Protection.Hardlock {
         FLAG_ACTIVATE_SPAN = 0xa2,
         FLAG_IN_TRIAL_MODE = 2,
         FLAG_FULL_VERSION = 3,
-        Running = 4
+        Running = 4,
+        E_OK = 5,
+        E_EXPIRED = 6,
+        E_NOTFOUND = 7
     }
 }

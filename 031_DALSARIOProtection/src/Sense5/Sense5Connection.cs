@@ -92,7 +92,7 @@ namespace DALSARIO.Protection.Sense5
         {
             get{ return HardwareDongleType.Sense5;}
         }
-        public void Initialize(Protection.OpenCriteria.IOpenCriterium open)
+        public void Initialize(OpenCriteria.IOpenCriterium open)
         {
             LicenseInfoEnhanced.Initialize(open);
         }

@@ -68,6 +68,11 @@ namespace DALSARIO.Protection.Utils
         /// <summary>
         /// MiTS V3
         /// </summary>
-        MiTS3
+        MiTS3,
+
+        /// <summary>
+        /// MiTS 10 on Windows NT
+        /// </summary>
+        VersionMiTS10_WinNT
     }
 }

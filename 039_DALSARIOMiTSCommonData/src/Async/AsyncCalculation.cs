@@ -22,7 +22,7 @@ namespace DALSARIO.MiTS.Common.Data.Async
 
         public CancellationToken CancellationToken { get; }
 
-        public string Description { get; set; }
+        public virtual string Description { get; set; }
     }
 
     /// <summary>
@@ -99,7 +99,7 @@ namespace DALSARIO.MiTS.Common.Data.Async
         /// <summary>
         /// The value, computed here and now with the given context when none is available.
         /// </summary>
-        public T GetValue(CalculationContext context)
+        public T GetValue(CalculationContext context = null)
         {
             if (TryGetValue(out var value))
                 return value;

@@ -13,9 +13,11 @@ public interface IPointEntity
 /// <summary>
 /// An entity with a polygonal outline.
 /// </summary>
-public interface IPolygonShape
+public interface IPolygonShape : IPolylineShape
 {
     PolygonD Shape { get; }
+
+    void MovePoint(int index, PointD destination);
 }
 
 /// <summary>
@@ -24,4 +26,14 @@ public interface IPolygonShape
 public interface IPolygonEntity
 {
     PolygonD Shape { get; }
+}
+
+/// <summary>
+/// An entity drawn as a polyline whose vertices can be inserted and removed.
+/// </summary>
+public interface IPolylineShape
+{
+    void InsertPoint(int index, PointD position);
+
+    void RemovePoint(int index);
 }

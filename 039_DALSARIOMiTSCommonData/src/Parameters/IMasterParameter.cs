@@ -9,9 +9,17 @@ namespace DALSARIO.MiTS.Common.Data.Parameters;
 public interface IMasterParameter : IMESSerializable, INotifyPropertyChanged
 {
     /// <summary>True while a set of parameters is being replaced.</summary>
-    bool IsUpdating { get; }
+    bool IsUpdating { get; set; }
 
     TracingSettings TracingSetting { get; }
 
     ExportFormats ExportFormats { get; }
+
+    ProjectInfo ProjectInfo { get; }
+
+    BackupSettings Backup { get; }
+
+    CompatibilityOptions Compatibility { get; }
+
+    TitleBlockInfo TitleBlock { get; }
 }

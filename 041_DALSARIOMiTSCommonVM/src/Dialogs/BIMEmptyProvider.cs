@@ -1,6 +1,5 @@
 using DALSARIO.MiTS.Common.Data.Entities;
 using DALSARIO.MiTS.Common.Data.Parameters;
-using DALSARIO.MiTS.Common.Data.Parameters.ModuleMethods;
 using DALSARIO.MiTS.Common.VM.ThreeDView;
 using DALSARIO.MiTS.Common.VM.Tabs;
 using DALSARIO.MiTS.Common.VM.WpfUtilities.Docking;

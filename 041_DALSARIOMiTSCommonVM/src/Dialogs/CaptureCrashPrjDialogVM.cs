@@ -3,7 +3,6 @@ using DALSARIO.Library.Mvvm.Commands;
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.VM.Menu.Commands.FileCommands;
 using DALSARIO.MiTS.Common.VM.Various;
-using DALSARIO.Options;
 using DALSARIO.Utilities.FileOp;
 using DALSARIO.Utilities.Logs;
 using System;

@@ -140,7 +140,7 @@ namespace DALSARIO.MiTS.Common.VM.Dialogs
 				// general case.
 				if(ex is System.UnauthorizedAccessException)
 				{
-					errorNumber += $"{FileCommands.FileSaveErrorEnum.UnauthorizedAccessException}";
+					errorNumber += $"{Menu.Commands.FileCommands.FileSaveErrorEnum.UnauthorizedAccessException}";
 					except = $"Unable to save file because the project is locked by other process, please try to release the lock and save again \n\n";
 
 					string link0 = WebsiteResources.DALSARIO100 + "/blog/error-messages-due-to-antivirus/";
@@ -149,13 +149,13 @@ namespace DALSARIO.MiTS.Common.VM.Dialogs
 				}
 				else if (ex is System.IO.PathTooLongException)
 				{
-					errorNumber += $"{FileCommands.FileSaveErrorEnum.PathTooLongException}";
+					errorNumber += $"{Menu.Commands.FileCommands.FileSaveErrorEnum.PathTooLongException}";
 					except = $"Move the project files to a shallower directories or use shorter file nameto avoid this exception";
 				}
 				else
 				{
 
-					errorNumber += $"{FileCommands.FileSaveErrorEnum.GeneralIOException}";
+					errorNumber += $"{Menu.Commands.FileCommands.FileSaveErrorEnum.GeneralIOException}";
 					string link0 = WebsiteResources.DALSARIO100 + "/blog/guide-on-what-to-do-when-software-crash-during-modelling-and-when-backup-a-project-file/";
 
 					except = "";

@@ -20,7 +20,7 @@ namespace DALSARIO.MiTS.Common.VM.Dialogs
 		public TracingLoadMonitor(IProgress progress)
 		{
 			_progress = progress;
-			Manager.Tasks.CollectionChanged += OnCollectionChanged;
+			((INotifyCollectionChanged)Manager.Tasks).CollectionChanged += OnCollectionChanged;
 		}
 
 		private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)

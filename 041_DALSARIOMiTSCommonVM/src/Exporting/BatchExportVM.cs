@@ -1,7 +1,6 @@
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Mvvm.Commands;
 using DALSARIO.MiTS.Common.Data.Async;
-using DALSARIO.MiTS.Common.Data.Extensions;
 using DALSARIO.MiTS.Common.Data.Parameters;
 using DALSARIO.MiTS.Common.VM.Dialogs;
 using DALSARIO.MiTS.Common.VM.Tabs;
@@ -10,7 +9,6 @@ using DALSARIO.MiTS.Common.VM.WpfUtilities;
 using DALSARIO.MiTS.Common.VM.WpfUtilities.Docking;
 using DALSARIO.Utilities.Extension;
 using DALSARIO.Utilities.Logs;
-using DALSARIO.Utilities.Logs.Publishers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -244,9 +242,8 @@ namespace DALSARIO.MiTS.Common.VM.Exporting
 		public ResizeMode ResizeMode => ResizeMode.CanResize;
 	}
 
-	public interface IThreeDExportable : IBatchExportable
+	public partial interface IThreeDExportable : IBatchExportable
 	{
-		object VM { get; }
 	}
 
 	public interface SpreadSheetExportable : IBatchExportable

@@ -8,7 +8,7 @@ namespace DALSARIO.MiTS.Common.VM.Exporting
     /// <summary>
     /// Interface definton for exporting a 3d files
     /// </summary>
-    public interface IThreeDExportable
+    public partial interface IThreeDExportable
     {
         IEnumerable<FeatureVM> Features { get; }
         /// <summary>

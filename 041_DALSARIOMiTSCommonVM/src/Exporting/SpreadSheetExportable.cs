@@ -1,6 +1,5 @@
 using DALSARIO.MiTS.Common.Data.Parameters;
 using DALSARIO.MiTS.Common.VM.Tabs;
-using DALSARIO.Utilities.Logs.Publishers;
 
 namespace DALSARIO.MiTS.Common.VM.Exporting
 {

@@ -5,7 +5,6 @@ using System;
 using System.Windows.Input;
 using DALSARIO.Library.Mvvm.Commands;
 using System.Linq;
-using DALSARIO.Library.ActionsManager.Commands;
 using DALSARIO.MiTS.Common.VM.Various;
 
 namespace DALSARIO.MiTS.Common.VM.InputModes

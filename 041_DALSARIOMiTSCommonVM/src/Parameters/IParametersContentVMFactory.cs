@@ -10,6 +10,6 @@ namespace DALSARIO.MiTS.Common.VM.Parameters
         /// </summary>
         ParametersContentVM Create(IProject project);
 
-        ParametersContentVM Create(UserSettings settings);
+        ParametersContentVM Create(Data.UserSettings.UserSettings settings);
     }
 }

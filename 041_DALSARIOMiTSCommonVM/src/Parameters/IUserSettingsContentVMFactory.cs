@@ -8,6 +8,6 @@ namespace DALSARIO.MiTS.Common.VM.Parameters
         /// <summary>
         /// Offers only the user-settings overload that the parameters factory also has.
         /// </summary>
-        ParametersContentVM Create(UserSettings settings);
+        ParametersContentVM Create(Data.UserSettings.UserSettings settings);
     }
 }

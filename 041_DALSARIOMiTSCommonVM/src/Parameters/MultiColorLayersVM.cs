@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Serialization;
 using DALSARIO.MiTS.Common.Data.Layers;
+using DALSARIO.Parameters;
 using DALSARIO.MiTS.Common.VM.ThreeDView;
 using DALSARIO.Utilities.Extension;
 

@@ -3,7 +3,6 @@ using DALSARIO.MiTS.Common.VM.InputModes;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using DALSARIO.MiTS.Common.VM.Layers;
 
 namespace DALSARIO.MiTS.Common.VM.PropertyGrid
 {

@@ -6,9 +6,7 @@ using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.Data.Entities;
 using DALSARIO.MiTS.Common.Data.Layers;
 using DALSARIO.MiTS.Common.Data.Parameters;
-using DALSARIO.MiTS.Common.VM.EwSdk.Extensions;
 using DALSARIO.MiTS.Common.VM.InputModes;
-using DALSARIO.MiTS.Common.VM.Sdk.Messaging.Impl;
 using DALSARIO.MiTS.Common.VM.Various;
 using DALSARIO.Geometry;
 using DALSARIO.Utilities.Extension;
@@ -63,7 +61,7 @@ namespace DALSARIO.MiTS.Common.VM.Renderers
             }
         }
 
-        [Delegator(nameof(State), nameof(State.InputVM), nameof(InputStatesManagerVM.InputMode), nameof(InputModeVM.CurrentMode))]
+        [Delegator(nameof(State), nameof(State.InputVM), nameof(Tabs.InputVM.InputMode), nameof(IParentInputMode.CurrentMode))]
         private RemoveCornerVM InputMode => (State?.InputVM?.InputMode as IParentInputMode)?.CurrentMode as RemoveCornerVM;
 
         [Delegator(nameof(InputMode), nameof(InputMode.SelectedCornerIndex))]

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using DALSARIO.MiTS.Common.Data.Layers;
-using DALSARIO.MiTS.Common.VM.Types;
 using DALSARIO.Geometry;
 
 namespace DALSARIO.MiTS.Common.VM.Renderers

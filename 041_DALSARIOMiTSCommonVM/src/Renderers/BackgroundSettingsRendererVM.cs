@@ -3,7 +3,6 @@ using System.Windows.Media;
 using DALSARIO.EW3D.EWEngine;
 using DALSARIO.MiTS.Common.Data.Entities;
 using DALSARIO.MiTS.Common.Data.Layers;
-using DALSARIO.MiTS.Common.VM.Sdk.Messaging.Impl;
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.Data.Parameters;
 
@@ -31,8 +30,8 @@ namespace DALSARIO.MiTS.Common.VM.Renderers
         [Delegator(nameof(Data), nameof(Data.SnapMode))]
         public VectorDraw.Geometry.OsnapMode SnapMode
         {
-            get => Data.SnapMode;
-            set => Data.SnapMode = value;
+            get => (VectorDraw.Geometry.OsnapMode)Data.SnapMode;
+            set => Data.SnapMode = (global::DALSARIO.MiTS.Common.Data.DataStructures.OnSnapMode)value;
         }
         
         /// <summary>

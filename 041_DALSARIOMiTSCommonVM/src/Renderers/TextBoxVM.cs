@@ -1,5 +1,4 @@
 using DALSARIO.Library.Mvvm;
-using DALSARIO.MiTS.Common.VM.Types;
 using DALSARIO.Geometry;
 
 namespace DALSARIO.MiTS.Common.VM.Renderers

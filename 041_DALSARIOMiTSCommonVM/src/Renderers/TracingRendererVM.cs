@@ -9,7 +9,6 @@ using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.Data.Async;
 using DALSARIO.MiTS.Common.Data.Layers;
 using DALSARIO.MiTS.Common.VM.Dialogs;
-using DALSARIO.MiTS.Common.VM.Helpers;
 using DALSARIO.MiTS.Common.VM.Various;
 using DALSARIO.Utilities.Measurements;
 using LayerCollection =  DALSARIO.MiTS.Common.Data.Layers.LayerCollection;
@@ -46,7 +45,7 @@ namespace DALSARIO.MiTS.Common.VM.Renderers
             // ObservableCollection<Layer> at run time.
             _layersMapping = ObservableCollectionMapping.Create(
                 ObservableCollectionWrapper.Wrap<Layer>((ObservableCollection<Layer>)Data.Layers),
-                l => new LayerVM(l), v => v.Layer);
+                l => new LayerVM(l), v => (Layer)v.Layer);
             RaisePropertyChanged("TracingLayers");
             // The weak event manager listens for CheckAll on Data.Layers without the layer
             // collection holding this view model alive, and forwards the change as CheckAll on

@@ -1,6 +1,5 @@
 using DALSARIO.Library.ActionsManager.Interfaces;
 using DALSARIO.MiTS.Common.VM.Dialogs;
-using DALSARIO.MiTS.Common.VM.Tabs.SpreadInput;
 
 namespace DALSARIO.MiTS.Common.VM.SpreadInput
 {

@@ -41,7 +41,7 @@ namespace DALSARIO.MiTS.Common.VM.Tabs
             LayersData = layers;
             // The mapping follows the layers list, so Layers keeps one LayerVM per layer as layers
             // are added or removed.
-            _mapping = ObservableCollectionMapping.Create(layers, (ILayer l) => new LayerVM(l));
+            _mapping = ObservableCollectionMapping.Create<ILayer, LayerBaseVM>(layers, l => new LayerVM(l));
         }
 
         private readonly IReadOnlyObservableCollectionMapping<LayerBaseVM> _mapping;

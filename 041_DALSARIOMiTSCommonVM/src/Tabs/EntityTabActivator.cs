@@ -47,7 +47,7 @@ namespace DALSARIO.MiTS.Common.VM.Tabs
 				// Only an entity tab counts as active. Otherwise any parent group may be
 				// activated.
 				if (!entityTabs.Contains(activeDocument)) activeDocument = null;
-				var focusElement = _windowElement.GetFocusElement();
+				_windowElement.GetFocusElement();
 				var activated = new HashSet<string>();
 				foreach (var tabID in entityTabs)
 				{

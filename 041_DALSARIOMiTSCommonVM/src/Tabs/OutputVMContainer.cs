@@ -1,6 +1,5 @@
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.Library.Mvvm;
-using DALSARIO.MiTS.Common.VM.Various.Projects;
 using System;
 using DALSARIO.MiTS.Common.VM.Various;
 using System.ComponentModel;

@@ -1,7 +1,6 @@
 using System;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.MiTS.Common.Data;
-using DALSARIO.MiTS.Common.VM.Menu.Commands.Edit;
 using DALSARIO.MiTS.Common.VM.PropertyGrid;
 using DALSARIO.MiTS.Common.VM.Various;
 using DALSARIO.MiTS.Common.VM.WpfUtilities;

@@ -23,7 +23,7 @@ namespace DALSARIO.MiTS.Common.VM.Tabs
         /// <summary>
         /// Re-evaluated when the input mode changes or when its SpreadVM changes.
         /// </summary>
-        [ObservableObject.Delegator(nameof(InputVM), nameof(Common.VM.Tabs.InputVM.InputMode), nameof(Various.IInputMode.SpreadVM))]
+        [ObservableObject.Delegator(nameof(InputVM), nameof(Common.VM.Tabs.InputVM.InputMode), nameof(IInputMode.SpreadVM))]
         public object Items => InputVM.InputMode?.SpreadVM;
     }
 }

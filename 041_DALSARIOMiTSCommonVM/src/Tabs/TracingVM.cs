@@ -8,7 +8,6 @@ using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.Data.Layers;
 using DALSARIO.MiTS.Common.VM.Menu.Commands;
-using DALSARIO.MiTS.Common.VM.Menu.Commands.Tracing;
 using DALSARIO.MiTS.Common.VM.Various;
 using DALSARIO.Utilities.Measurements;
 using VectorDraw.Geometry;
@@ -34,7 +33,7 @@ namespace DALSARIO.MiTS.Common.VM.Tabs
 
             _layersMapping =
                 ObservableCollectionMapping.Create(
-                    ObservableCollectionWrapper.Wrap( data.Layers ), (Layer l) => new LayerVM(l));
+                    ObservableCollectionWrapper.Wrap( data.Layers ), (Layer l) => (LayerBaseVM)new LayerVM(l));
             Layers = new LayersVM(ObservableCollectionWrapper.Wrap(_layersMapping.Collection));
             RaisePropertyChanged(nameof(Layers));
             Load = loadCommand(data);

@@ -5,16 +5,9 @@ using System.Linq;
 using DALSARIO.Geometry;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.MiTS.Common.Data;
-using DALSARIO.MiTS.Common.Data.Model;
 using DALSARIO.MiTS.Common.Data.UserSettings;
 using DALSARIO.MiTS.Common.Data.Verification;
-using DALSARIO.MiTS.Common.Data.Verification.Filters;
-using DALSARIO.MiTS.Common.Data.Verification.Outputs;
-using DALSARIO.MiTS.Common.Data.Verification.Outputs.Dual;
-using DALSARIO.MiTS.Common.Data.Verification.Outputs.Single;
-using DALSARIO.MiTS.Common.VM.Menu.Commands.Verification;
 using DALSARIO.MiTS.Common.VM.Verification;
-using DALSARIO.MiTS.Common.VM.Verification.Outputs;
 using DALSARIO.MiTS.Common.VM.WpfUtilities;
 using DALSARIO.MiTS.Common.VM.WpfUtilities.Docking;
 
@@ -158,7 +151,7 @@ namespace DALSARIO.MiTS.Common.VM.Tabs
         /// </summary>
         protected bool IsWarning(IVerificationOutput output)
         {
-            return output.Type == VerificationOutput.Level.MinorWarning || output.Type == VerificationOutput.Level.MediumWarning;
+            return output.Type == VerificationOutput.Level.Warning || output.Type == VerificationOutput.Level.Warning2;
         }
 
         /// <summary>

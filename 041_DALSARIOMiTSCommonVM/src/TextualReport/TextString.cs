@@ -1,5 +1,4 @@
 using DALSARIO.MiTS.Common.Data;
-using DALSARIO.MiTS.Common.Data.Scheme;
 using DALSARIO.MiTS.Common.Data.Parameters;
 
 namespace DALSARIO.MiTS.Common.VM.TextualReport

@@ -3,7 +3,6 @@ using System.Linq;
 using DALSARIO.CGAPINet;
 using DALSARIO.EW3D.EWEngine.MeshManipulator;
 using DALSARIO.Geometry;
-using DALSARIO.MiTS.Common.Data.Utils;
 
 namespace DALSARIO.MiTS.Common.VM.ThreeDView
 {

@@ -119,7 +119,7 @@ namespace DALSARIO.MiTS.Common.VM.ThreeDView
     public bool ForceHardwareAcceleration => Settings?.ForceHardwareAcceleration ?? false;
 
     [Delegator(nameof(Settings), nameof(Settings.RenderType))]
-    public ThreeD.RendererType RenderType => Settings?.RenderType ?? ThreeD.RendererType.MinimalOpenGl;
+    public ThreeD.RendererType RenderType => Settings?.RenderType ?? ThreeD.RendererType.OpenGL;
 
     protected override void OnMyPropertyChanged(object sender, PropertyChangedEventArgs e)
     {

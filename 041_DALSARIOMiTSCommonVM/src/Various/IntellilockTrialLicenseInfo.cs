@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using TimerLockStatusEnum = DALSARIO.Protection.Hardlock.TimerLockStatusEnum;
 
 namespace DALSARIO.MiTS.Common.VM.Various
 {

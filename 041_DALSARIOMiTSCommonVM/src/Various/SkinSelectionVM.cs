@@ -6,7 +6,7 @@ namespace DALSARIO.MiTS.Common.VM.Various
 {
   public class SkinSelectionVM : ObservableObject
   {
-    UserSettings Settings
+    Data.UserSettings.UserSettings Settings
     {
         get;
     }
@@ -35,7 +35,7 @@ namespace DALSARIO.MiTS.Common.VM.Various
       }
     }
 
-    [Delegator(nameof(Settings), nameof(UserSettings.SkinName))]
+    [Delegator(nameof(Settings), nameof(Data.UserSettings.UserSettings.SkinName))]
     public string Skin
     {
       get { return Settings.SkinName; }

@@ -23,7 +23,7 @@ namespace Syncfusion.XlsIO
         IWorkbooks Workbooks { get; }
     }
 
-    public interface IWorkbooks
+    public partial interface IWorkbooks
     {
         IWorkbook this[int index] { get; }
         IWorkbook Create();
@@ -41,7 +41,7 @@ namespace Syncfusion.XlsIO
         IWorksheet this[int index] { get; }
     }
 
-    public interface IWorksheet
+    public partial interface IWorksheet
     {
         string Name { get; set; }
         IRange UsedRange { get; }
@@ -55,7 +55,7 @@ namespace Syncfusion.XlsIO
         void AddPicture(int topRow, int leftColumn, Stream stream);
     }
 
-    public interface IRange
+    public partial interface IRange
     {
         IWorksheet Worksheet { get; }
         int Row { get; }
@@ -87,7 +87,7 @@ namespace Syncfusion.XlsIO
         }
     }
 
-    internal sealed class WorkbookCollection : IApplication, IWorkbooks, IDisposable
+    internal sealed partial class WorkbookCollection : IApplication, IWorkbooks, IDisposable
     {
         readonly List<Workbook> _books = new List<Workbook>();
 
@@ -144,7 +144,7 @@ namespace Syncfusion.XlsIO
         }
     }
 
-    internal sealed class Worksheet : IWorksheet, IPictures
+    internal sealed partial class Worksheet : IWorksheet, IPictures
     {
         internal IXLWorksheet Sheet { get; }
 
@@ -198,7 +198,7 @@ namespace Syncfusion.XlsIO
         }
     }
 
-    internal sealed class Range : IRange, IStyle
+    internal sealed partial class Range : IRange, IStyle
     {
         readonly Worksheet _sheet;
         readonly IXLRange _range;

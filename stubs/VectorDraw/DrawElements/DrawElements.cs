@@ -9,16 +9,16 @@ using VectorDraw.Render;
 namespace VectorDraw.DrawElements
 {
     /// <summary>A polyline to draw.</summary>
-    public class grPLine
+    public partial class grPLine
     {
         public grPLine(gPoints points) { Points = points; }
         public gPoints Points { get; }
     }
 
     /// <summary>A filled area bounded by polylines.</summary>
-    public class grHatch
+    public partial class grHatch
     {
-        public vdArray<grPLine> Elements { get; } = new vdArray<grPLine>();
+        public vdArray<grElement> Elements { get; } = new vdArray<grElement>();
         public void Draw(vdRender render) { }
     }
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace VectorDraw.Generics
 {
-    public class vdArray<T> : IEnumerable<T>
+    public partial class vdArray<T> : IEnumerable<T>
     {
         protected List<T> items = new List<T>();
 

@@ -42,7 +42,7 @@ namespace VectorDraw.Geometry
         }
     }
 
-    public class Vertexes : vdArray<Vertex>, ICloneable
+    public partial class Vertexes : vdArray<Vertex>, ICloneable
     {
         public Vertexes() { }
         /// <summary>One vertex, without bulge unless the point is a Vertex, for each point.</summary>
@@ -70,7 +70,7 @@ namespace VectorDraw.Geometry
         public gPoint P3 { get; }
     }
 
-    public class gTriangles : vdArray<gTriangle> { }
+    public partial class gTriangles : vdArray<gTriangle> { }
 
     public class DoubleArray : vdArray<double> { }
 

@@ -17,10 +17,11 @@ namespace VectorDraw.Professional.vdFigures
     }
 
     /// <summary>A single-line or multi-line text.</summary>
-    public interface IvdTextCommon
+    public partial interface IvdTextCommon
     {
         VdConstHorJust HorJustify { get; set; }
         VdConstVerJust VerJustify { get; set; }
+        Geometry.gPoint InsertionPoint { get; set; }
     }
 }
 

@@ -12,10 +12,10 @@ namespace VectorDraw.Render
     /// <summary>A render that reports view properties.</summary>
     public interface IvdRenderViewProperties { }
 
-    public class vdRender : IvdRenderViewProperties
+    public partial class vdRender : IvdRenderViewProperties
     {
         public enum DrawStatus { Successed, Halted, Interupted }
-        public enum Mode { Wire2d }
+        public enum Mode { Wire2d, Shade }
         public enum DisplayMode { }
         public enum RenderingQualityMode { HighQuality }
         public enum HighLightFilter { }
@@ -143,9 +143,6 @@ namespace VectorDraw.Render
     public class RenderSelect : vdRender
     {
         public enum SelectingMode { OnePoint, CrossingWindow, Polygon, AllInvisible, LastEntity }
-
-        public void PushDrawFigureList(object figure) => DrawFigureList.Push(figure);
-        public void PopDrawFigureList() { if (DrawFigureList.Count > 0) DrawFigureList.Pop(); }
     }
 
     /// <summary>Render-wide settings: sizes of the cursor, pick box and snap box, and selection colours.</summary>
@@ -177,7 +174,7 @@ namespace VectorDraw.Render
     }
 
     public class ClipRegion { }
-    public class ClipLineObj { }
+    public partial class ClipLineObj { }
 
     /// <summary>An image handed to the render.</summary>
     public class ImageBind : IDisposable

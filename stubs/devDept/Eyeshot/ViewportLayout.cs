@@ -8,7 +8,7 @@ using System.Windows.Forms;
 
 namespace devDept.Eyeshot
 {
-    public class ViewportLayout : UserControl
+    public partial class ViewportLayout : UserControl
     {
         public void WriteToFileRaster(int scaleFactor, string fileName, ImageFormat imageFormat, bool transparentBackground, bool useWhiteBackground)
         {

@@ -208,11 +208,12 @@ namespace DALSARIO.Library.Serialization.Core.Serialization
             _data.AddData(_params.Serializer.Write(value));
         }
 
-        public void Write(IMESSerializable obj)
+        public IMESSerializer Write(IMESSerializable obj)
         {
             // Child objects go through AddData, which deduplicates them against the shared cache
             // and preprocesses them at once.
             _data.AddData(new ObjectData<TD, TW>(obj, _params));
+            return this;
         }
 
         #endregion IMESSerializer

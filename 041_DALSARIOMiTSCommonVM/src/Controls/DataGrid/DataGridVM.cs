@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Mvvm.Commands;
 using DALSARIO.Library.Mvvm.Delegating;
-using DALSARIO.Library.ActionsManager.KeyValuePair;
 using System.Windows.Input;
 
 

@@ -97,7 +97,7 @@ namespace DALSARIO.MiTS.Common.VM.Dialogs.Import
 
         protected double ConvertValue(double value, Unit currentUnit)
         {
-            return Measurement.Convert(value, currentUnit, Unit.m);
+            return Measurement.Convert(value, currentUnit, Unit.Meter);
         }
 
         protected double ConvertValue(double value)

@@ -43,7 +43,7 @@ namespace DALSARIO.MiTS.Common.VM.Menu.Buttons
         }
     }
 
-    public class AddRemoveVertexButton<T, TP, TPI> : SubInputButton<AddRemoveCornerVM<T, TP>, TP> where T : Data.Entities.IPolygonShape where TP : IPolygonInputSelectionVM<T>, Tabs.IInputMode, IParentInputMode where TPI : class, IProjectInstance
+    public class AddRemoveVertexButton<T, TP, TPI> : SubInputButton<AddRemoveCornerVM<T, TP>, TP> where T : Data.Entities.IPolygonShape where TP : IPolygonInputSelectionVM<T>, VM.Tabs.IInputMode, IParentInputMode where TPI : class, IProjectInstance
     {
         public AddRemoveVertexButton(ProjectState state, Func<TP, AddRemoveCornerVM<T, TP>>
             vmFactory) : base(state, new SubInputCommand<TP, AddRemoveCornerVM<T, TP>, TPI>(state, (p, i) => vmFactory.Invoke(i)))
@@ -318,7 +318,7 @@ namespace DALSARIO.MiTS.Common.VM.Menu.Buttons
         public override bool IsSelected => base.IsSelected && _state.InputVM.InputMode == _currCommand.CurrentVM;
     }
 
-    public class MoveCornerButton<T, TP, TPI> : SubInputButton<MoveCornerVM<T, TP>, TP> where T : Data.Entities.IPolygonShape where TP : IPolygonInputSelectionVM<T>, Tabs.IInputMode, IParentInputMode where TPI : class, IProjectInstance
+    public class MoveCornerButton<T, TP, TPI> : SubInputButton<MoveCornerVM<T, TP>, TP> where T : Data.Entities.IPolygonShape where TP : IPolygonInputSelectionVM<T>, VM.Tabs.IInputMode, IParentInputMode where TPI : class, IProjectInstance
     {
         public MoveCornerButton(ProjectState state, Func<TP, MoveCornerVM<T, TP>>
             vmFactory) : base(state, new SubInputCommand<TP, MoveCornerVM<T, TP>, TPI>(state, (p, i) => vmFactory.Invoke(i)))
@@ -357,7 +357,7 @@ namespace DALSARIO.MiTS.Common.VM.Menu.Buttons
         }
     }
 
-    public class PolygonShapeInputButtonsFactory<TP, TE, TPI> where TP : IPolygonInputSelectionVM<TE>, Tabs.IInputMode, IParentInputMode where TE : Data.Entities.IPolygonShape where TPI : class, IProjectInstance
+    public class PolygonShapeInputButtonsFactory<TP, TE, TPI> where TP : IPolygonInputSelectionVM<TE>, VM.Tabs.IInputMode, IParentInputMode where TE : Data.Entities.IPolygonShape where TPI : class, IProjectInstance
     {
         protected readonly Func<MoveCornerButton<TE, TP, TPI>> _moveCornerButtonFactory;
 

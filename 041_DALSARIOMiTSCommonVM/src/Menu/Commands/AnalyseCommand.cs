@@ -1,8 +1,5 @@
-using DALSARIO.Library.Mvvm.ObservableObject;
-using DALSARIO.MiTS.Common.VM.Analysis;
+using static DALSARIO.Library.Mvvm.ObservableObject;
 using DALSARIO.MiTS.Common.VM.Menu.Commands;
-using DALSARIO.MiTS.Common.VM.Menu.Groups.Analysis;
-using DALSARIO.MiTS.Common.VM.QuayWall;
 using DALSARIO.MiTS.Common.VM.Tabs;
 using DALSARIO.MiTS.Common.VM.Verification;
 

@@ -1,9 +1,8 @@
 using DALSARIO.Library.Mvvm.Commands;
-using DALSARIO.Library.Mvvm.ObservableObject;
+using static DALSARIO.Library.Mvvm.ObservableObject;
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.VM.Commands.Input;
 using DALSARIO.MiTS.Common.VM.InputModes;
-using DALSARIO.MiTS.Common.VM.MonikerCreator;
 using DALSARIO.MiTS.Common.VM.Tabs;
 using DALSARIO.MiTS.Common.VM.Various;
 using System;

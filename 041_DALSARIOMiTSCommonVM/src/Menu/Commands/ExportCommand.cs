@@ -57,7 +57,7 @@ namespace DALSARIO.MiTS.Common.VM.Menu.Commands
             [Delegator(nameof(Container), nameof(DockingVMContainer.ViewModel), "ActiveDocument")]
             private IExportable Exportable => Container?.ViewModel?.ActiveDocument;
 
-            [Delegator(nameof(Exportable), nameof(Tabs.IExportable.Exporter))]
+            [Delegator(nameof(Exportable), nameof(VM.Tabs.IExportable.Exporter))]
             public bool CanExport => Exportable != null && Exportable.Exporter != null;
 
             public Internal(DockingVMContainer container)

@@ -16,7 +16,7 @@ namespace DALSARIO.MiTS.Common.VM.Menu.Commands
     public class GetDiagnosticCommand : CommandBase
     {
         private readonly ILogManager _logManager;
-        private readonly UserSettings _settings;
+        private readonly Data.UserSettings.UserSettings _settings;
         private readonly IIndex<LogPackagingMethod, IPackagingMethod> _packagingMethods;
         private readonly ILogger _logger;
         private readonly IFileDialog _dialog;
@@ -26,7 +26,7 @@ namespace DALSARIO.MiTS.Common.VM.Menu.Commands
 
         public GetDiagnosticCommand(
             ILogManager logManager, 
-            UserSettings settings,
+            Data.UserSettings.UserSettings settings,
             IIndex<LogPackagingMethod, IPackagingMethod> packageMethods, 
             LogFileProvider fileProvider,
             MessageBoxService msgSrv,

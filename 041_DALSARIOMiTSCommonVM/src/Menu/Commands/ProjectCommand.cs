@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using DALSARIO.Library.Mvvm.Commands;
-using DALSARIO.Library.Mvvm.ObservableObject;
+using static DALSARIO.Library.Mvvm.ObservableObject;
 using DALSARIO.MiTS.Common.VM.Dialogs;
 using DALSARIO.MiTS.Common.VM.Verification;
 using System.Linq;

@@ -1,5 +1,5 @@
 using System;
-using DALSARIO.Library.Mvvm.ObservableObject;
+using static DALSARIO.Library.Mvvm.ObservableObject;
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.VM.InputModes;
 using DALSARIO.MiTS.Common.VM.Tabs;

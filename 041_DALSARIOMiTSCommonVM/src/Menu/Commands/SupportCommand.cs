@@ -1,10 +1,9 @@
 using Autofac.Features.Indexed;
 using System;
-using DALSARIO.Library.Mvvm.ObservableObject;
+using static DALSARIO.Library.Mvvm.ObservableObject;
 using DALSARIO.MiTS.Common.Data.Async;
 using DALSARIO.MiTS.Common.Data.Backup;
 using DALSARIO.MiTS.Common.VM.Dialogs;
-using DALSARIO.MiTS.Common.VM.Menu.Groups.Support;
 using DALSARIO.MiTS.Common.VM.WpfUtilities;
 using DALSARIO.Utilities.FileOp;
 using DALSARIO.Utilities.Logs;
@@ -12,7 +11,6 @@ using System.IO;
 using System.Reflection;
 using DALSARIO.Library.Mvvm.Commands;
 using DALSARIO.MiTS.Common.Data;
-using MiTS.Common.VM.Menu.Commands;
 using Microsoft.Office.Interop.Outlook;
 using Application = Microsoft.Office.Interop.Outlook.Application;
 
@@ -104,7 +102,7 @@ namespace DALSARIO.MiTS.Common.VM.Menu.Commands
                             string result = string.Empty;
                             // CreateBackup reports success by its return value and puts any error
                             // text into result, which is shown on failure.
-                            var bRes = _backupFactory.Create(_state.CurrentProject.Data, _logger).CreateBackup(newProjPath, ref result);
+                            var bRes = _backupFactory.Create(_state.CurrentProject.Data, _logger).CreateBackup(newProjPath, out result);
                             if (bRes)
                             {
                                 mail.Attachments.Add(newProjPath, OlAttachmentType.olByValue);

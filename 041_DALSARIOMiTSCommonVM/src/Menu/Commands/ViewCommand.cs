@@ -1,9 +1,8 @@
 using System;
 using System.ComponentModel;
 using DALSARIO.Library.Mvvm.Commands;
-using DALSARIO.Library.Mvvm.ObservableObject;
+using static DALSARIO.Library.Mvvm.ObservableObject;
 using DALSARIO.MiTS.Common.VM.WpfUtilities.Docking;
-using DALSARIO.System;
 using System.Linq;
 
 namespace DALSARIO.MiTS.Common.VM.Menu.Commands

@@ -1,5 +1,5 @@
 using DALSARIO.Library.Mvvm.Commands;
-using DALSARIO.Library.Mvvm.ObservableObject;
+using static DALSARIO.Library.Mvvm.ObservableObject;
 using DALSARIO.MiTS.Common.Data;
 
 using DALSARIO.MiTS.Common.VM.Menu.Buttons;

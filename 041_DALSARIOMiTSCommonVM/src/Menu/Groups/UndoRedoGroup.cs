@@ -14,8 +14,8 @@ namespace DALSARIO.MiTS.Common.VM.Menu.Groups
             Buttons = new ObservableCollection<IRibbonItem>(
                     new IRibbonItem[]
                     {
-                    new Buttons.Button(undo) { Label = "Undo" ,IconKey="undo" },
-                    new Buttons.Button(redo) { Label = "Redo" ,IconKey="redo" }
+                    new Button(undo) { Label = "Undo" ,IconKey="undo" },
+                    new Button(redo) { Label = "Redo" ,IconKey="redo" }
                     }
                 );
         }

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.MiTS.Common.VM.Controls;
 using DALSARIO.MiTS.Common.VM.Dialogs;
-using DALSARIO.MiTS.Common.VM.TaskManager;
 using DALSARIO.MiTS.Common.VM.Tabs.Print;
 using DALSARIO.Library.Mvvm.Commands;
 using System.Windows.Controls;

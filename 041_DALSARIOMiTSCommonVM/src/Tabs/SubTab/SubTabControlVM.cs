@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DALSARIO.Library.Mvvm.Sanitizers;
 
 namespace DALSARIO.MiTS.Common.VM.Tabs.SubTab
 {

@@ -58,7 +58,7 @@ namespace Syncfusion.WinForms.DataGrid
 
 namespace Syncfusion.WinForms.DataGrid.Styles
 {
-    public class CellStyleInfo
+    public partial class CellStyleInfo
     {
         public Color BackColor { get; set; }
         public GridFontInfo Font { get; } = new GridFontInfo();
@@ -66,7 +66,7 @@ namespace Syncfusion.WinForms.DataGrid.Styles
 
     public class ButtonCellStyleInfo : CellStyleInfo { }
 
-    public class GridFontInfo
+    public partial class GridFontInfo
     {
         public bool Bold { get; set; }
         public bool Italic { get; set; }

@@ -68,11 +68,15 @@ namespace Syncfusion.WinForms.DataGrid
         /// <summary>The header row and one row per record.</summary>
         public int RowCount => TableControl.HeaderRowCount + (View?.Records.Count ?? 0);
 
-        /// <summary>Selects the row of the given record (a record entry or its data).</summary>
+        /// <summary>
+        /// Selects the row of the given record (a record entry or its data) and makes the column
+        /// the current cell's column.
+        /// </summary>
         public void SelectCell(object rowData, GridColumn column)
         {
             var data = rowData is RecordEntry entry ? entry.Data : rowData;
             SelectedIndex = View == null ? -1 : View.Records.ToList().FindIndex(r => Equals(r.Data, data));
+            CurrentCell.Column = column;
         }
 
         public event CellClickEventHandler CellClick;
@@ -198,7 +202,7 @@ namespace Syncfusion.WinForms.DataGrid.Interactivity
 
 namespace Syncfusion.WinForms.DataGrid.Enums
 {
-    public enum AutoSizeColumnsMode { None, AllCells, Fill }
+    public enum AutoSizeColumnsMode { None, AllCells, Fill, AllCellsWithLastColumnFill }
 
     public enum SelectionUnit { Row, Cell }
 

@@ -13,7 +13,7 @@ using VectorDraw.Professional.vdPrimaries;
 namespace VectorDraw.Professional.vdCollections
 {
     /// <summary>A list of figures (a layout's, a block's, or a loose one).</summary>
-    public class vdEntities : vdCollection<vdFigure>
+    public partial class vdEntities : vdCollection<vdFigure>
     {
         public vdEntities() { }
         public vdEntities(vdFigure[] figures) { foreach (var f in figures) AddItem(f); }
@@ -44,7 +44,7 @@ namespace VectorDraw.Professional.vdCollections
         }
     }
 
-    public class vdLayers : vdNamedCollection<vdLayer>
+    public partial class vdLayers : vdNamedCollection<vdLayer>
     {
         internal override string DefaultName => "0";
 
@@ -81,7 +81,7 @@ namespace VectorDraw.Professional.vdCollections
 
     public class vdDimstyles : vdNamedCollection<vdDimstyle> { }
 
-    public class vdLineTypes : vdNamedCollection<vdLineType>
+    public partial class vdLineTypes : vdNamedCollection<vdLineType>
     {
         internal override string DefaultName => "CONTINUOUS";
 
@@ -135,7 +135,7 @@ namespace VectorDraw.Professional.vdCollections
     public class vdAttribs : vdCollection<vdAttrib> { }
 
     /// <summary>The curves that bound one area of a hatch.</summary>
-    public class vdCurves : vdCollection<vdCurve>
+    public partial class vdCurves : vdCollection<vdCurve>
     {
         /// <summary>How this boundary combines with the ones before it.</summary>
         public VectorDraw.Geometry.GpcWrapper.ClippingOperation Operation { get; set; }

@@ -15,11 +15,11 @@ namespace VectorDraw.Professional.Constants
     [Flags]
     public enum VdConstPlineFlag { PlFlagOPEN = 0, PlFlagCLOSE = 1, PlAREAFILL = 2 }
 
-    public enum VdConstSplineFlag { SFlagNONE = 0 }
+    public enum VdConstSplineFlag { SFlagNONE = 0, SFlagSTANDARD = 1, SFlagFITTING = 2, IsSplinePoint = 3 }
 
     public enum VdConstFill { VdFillModeNone = 0, VdFillModeSolid = 1, VdFillModePattern = 2 }
 
-    public enum VdConstInters { }
+    public enum VdConstInters { VdIntExtendThis }
 
     public enum VdConstImg { }
 

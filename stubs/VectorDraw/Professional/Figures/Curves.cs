@@ -255,7 +255,7 @@ namespace VectorDraw.Professional.vdFigures
     }
 
     /// <summary>A rectangle from its insertion (lower-left) point, turned by Rotation.</summary>
-    public class vdRect : vdCurve, IvdHatchFigure
+    public partial class vdRect : vdCurve, IvdHatchFigure
     {
         public vdRect() { }
         public vdRect(vdDocument document, gPoint insertionPoint, double width, double height, double rotation)

@@ -18,7 +18,7 @@ using VectorDraw.Serialize;
 namespace VectorDraw.Professional.vdFigures
 {
     /// <summary>A placed copy of a block: scaled, turned by Rotation and moved to InsertionPoint.</summary>
-    public class vdInsert : vdFigure
+    public partial class vdInsert : vdFigure
     {
         public vdInsert() { }
         public vdInsert(vdDocument document, vdBlock block, gPoint insertionPoint, double rotation, double xScale, double yScale, double zScale)

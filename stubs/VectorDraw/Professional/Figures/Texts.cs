@@ -10,7 +10,7 @@ using VectorDraw.Render;
 
 namespace VectorDraw.Professional.vdFigures
 {
-    public class vdText : vdFigure, IvdTextCommon
+    public partial class vdText : vdFigure, IvdTextCommon
     {
         public enum TextOrientationFlag { }
         public enum ExtraOverideFlags { }

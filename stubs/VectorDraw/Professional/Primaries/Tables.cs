@@ -46,7 +46,7 @@ namespace VectorDraw.Professional.vdPrimaries
         }
     }
 
-    public class vdBlock : vdPrimary, INamedItem
+    public partial class vdBlock : vdPrimary, INamedItem
     {
         public vdBlock() { Entities = new vdEntities { Owner = this }; }
 

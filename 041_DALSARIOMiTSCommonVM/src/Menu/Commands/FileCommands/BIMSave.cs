@@ -4,23 +4,14 @@ using DALSARIO.Library.Mvvm.Commands;
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.Data.BIM;
 using DALSARIO.MiTS.Common.Data.Entities;
-using DALSARIO.MiTS.Common.VM.Analysis;
 using DALSARIO.MiTS.Common.VM.Dialogs;
-using DALSARIO.MiTS.Common.VM.ExportersVM;
-using DALSARIO.MiTS.Common.VM.Reports;
 using DALSARIO.MiTS.Common.VM.Tabs;
-using DALSARIO.MiTS.Common.VM.UI;
-using DALSARIO.MiTS.Common.VM.UI.OperationAlert;
 using DALSARIO.MiTS.Common.VM.Verification;
 using DALSARIO.MiTS.Common.VM.Various;
 using DALSARIO.MiTS.Common.VM.WpfUtilities;
 using DALSARIO.MiTS.Common.VM.WpfUtilities.Docking;
-using DALSARIO.System;
-using DALSARIO.Utilities.Exports.Xbim;
 using System.Collections.Generic;
 using System.Linq;
-using DALSARIO100.MiTS.Common.Utility.HelperClasses;
-using MiTS.Common.VM.Menu.Commands;
 
 namespace DALSARIO.MiTS.Common.VM.Menu.Commands.FileCommands
 {

@@ -25,12 +25,12 @@ namespace DALSARIO.MiTS.Common.VM.Menu.Commands.FileCommands
         private readonly ILogManager _logManager;
         private readonly LogFileProvider _logFileProvider;
         private readonly IIndex<LogPackagingMethod, IPackagingMethod> _packageMethods;
-        private readonly UserSettings _settings;
+        private readonly Data.UserSettings.UserSettings _settings;
         private readonly MessageBoxService _msgSrv;
         private readonly ILogger _logger;
 
         public Backup(ProjectState state,
-            UserSettings settings,
+            Data.UserSettings.UserSettings settings,
             BackupFactory factory,
             IFileDialogProvider dialog, ILogManager logManager, 
             IIndex<LogPackagingMethod, IPackagingMethod> packageMethods, 

@@ -134,7 +134,7 @@ namespace DALSARIO.MiTS.Common.VM.Menu.Commands.FileCommands
             if (proj == null) return null;
             // A cancelled or failed save returns null, so the unpacked project is never opened
             // from the temporary folder.
-            if (_params.SaveAs.DoSave(proj.Data)) return proj;
+            if (_params.SaveAs.DoSave(proj.Data, null)) return proj;
             return null;
         }
 

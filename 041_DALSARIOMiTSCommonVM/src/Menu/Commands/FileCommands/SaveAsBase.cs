@@ -7,7 +7,6 @@ using DALSARIO.Utilities.Logs;
 using System;
 using System.IO;
 using DALSARIO.MiTS.Common.Data.Resources;
-using DALSARIO.MiTS.Common.VM.About.WhatsNew;
 
 namespace DALSARIO.MiTS.Common.VM.Menu.Commands.FileCommands
 {
@@ -59,7 +58,7 @@ namespace DALSARIO.MiTS.Common.VM.Menu.Commands.FileCommands
                 
 
                 //Save the tracing file information
-                if (project.TracingSettings.SaveTracingFile)
+                if (project.Parameters.TracingSetting.SaveTracingFile)
                 {
                     project.SaveTracingFileInformation();
                 }

@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Autofac;
+using DALSARIO.Library.ActionsManager.Interfaces;
+using DALSARIO.MiTS.Common.Data;
+using DALSARIO.MiTS.Common.Data.UserSettings;
+using DALSARIO.MiTS.Common.VM.Various;
+using DALSARIO.Utilities.Logs;
+using Xunit;
+
+namespace DALSARIO.MiTS.Common.VM.Tests
+{
+    public class SettingsAndActionsTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "vm-settings-" + Guid.NewGuid().ToString("N"));
+        private readonly string _previousFolder = ErrorLogger.OutputDirectory;
+
+        public SettingsAndActionsTests()
+        {
+            Directory.CreateDirectory(_folder);
+            ErrorLogger.OutputDirectory = _folder;
+        }
+
+        public void Dispose()
+        {
+            ErrorLogger.OutputDirectory = _previousFolder;
+            Directory.Delete(_folder, true);
+        }
+
+        [Fact]
+        public void SkinChosenInTheViewIsKeptForTheNextStart()
+        {
+            using (var container = TestApp.Build(new Host()))
+                container.Resolve<SkinSelectionVM>().Skin = "Office2019Black";
+
+            using (var next = TestApp.Build(new Host()))
+            {
+                Assert.Equal("Office2019Black", next.Resolve<UserSettingsManager>().Settings.SkinName);
+                Assert.Equal("Office2019Black", next.Resolve<SkinSelectionVM>().Skin);
+            }
+        }
+
+        private class Step : IAction
+        {
+            private readonly Action _do;
+            public Step(Action run) => _do = run;
+            public void Execute() => _do();
+            public void Undo() { }
+            public void Redo() => _do();
+        }
+
+        [Fact]
+        public void WorkAskedForDuringAnActionWaitsUntilTheActionIsOver()
+        {
+            using (var container = TestApp.Build(new Host()))
+            {
+                var actions = container.Resolve<IActionManager>();
+                var monitor = container.Resolve<IActionMonitor>();
+                var log = new List<string>();
+
+                actions.ExecuteAction(new Step(() =>
+                {
+                    log.Add("in action: " + monitor.IsInAction);
+                    monitor.ExecuteAfterAction(() => log.Add("refresh"));
+                    log.Add("action done");
+                }));
+                monitor.ExecuteAfterAction(() => log.Add("at once"));
+
+                Assert.Equal(new[] { "in action: True", "action done", "refresh", "at once" }, log);
+                Assert.False(monitor.IsInAction);
+            }
+        }
+    }
+}
