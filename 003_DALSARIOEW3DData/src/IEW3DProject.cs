@@ -12,7 +12,7 @@ namespace DALSARIO.EW3D.Data
     /// Project contract used by the change monitors. Results is the object whose outputs they
     /// clear.
     /// </summary>
-    public interface IEW3DProject : ISurveyPointsProject, IProject
+    public interface IEW3DProject : ISurveyPointsProject, IProject, System.ComponentModel.INotifyPropertyChanged
     {
         ProjectResult Results { get; }
         PlatformCollection Platforms { get; }
@@ -23,7 +23,7 @@ namespace DALSARIO.EW3D.Data
         CutLinesHolder CutLinesHolder { get; }
         EW3DParameters Parameters { get; }
         AnalysisSurfaceProvider Surfaces { get; }
-        GridSystem Grid { get; } 
+        Volume.GridSystem Grid { get; } 
         EndAreaData EndAreaData { get; }
         DisplaySettings DisplaySettings { get; }
 

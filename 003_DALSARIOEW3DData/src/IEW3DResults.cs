@@ -18,7 +18,7 @@ namespace DALSARIO.EW3D.Data
         /// <summary>
         /// Contains non-rounded data to adjust existing design data. Associate with <see cref="GridCutFill"/>.
         /// </summary>
-        Result<CutSections> CutSection { get; set; }
+        Result<Result.CutSections> CutSection { get; set; }
 
         /// <summary>
         /// Contains auto rounding data to adjust existing design data. Associate with <see cref="CutSection"/>

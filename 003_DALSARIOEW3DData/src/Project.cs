@@ -26,7 +26,7 @@ namespace DALSARIO.EW3D.Data
     /// Root of a saved project. Its Serialize order and each Deserialize branch must match the
     /// stream layout of every supported file version.
     /// </summary>
-    public class Project : ObservableObject, IEW3DProject, ISurveyPointsProject
+    public partial class Project : ObservableObject, IEW3DProject, ISurveyPointsProject
     {
         public IntermediatePlatformCollection IntermediatePlatforms { get; } = new IntermediatePlatformCollection();
 
@@ -216,9 +216,9 @@ namespace DALSARIO.EW3D.Data
 
         public CutSectPlotterSettings PlotterSettings { get; }
 
-        public GridSystem Grid
+        public Volume.GridSystem Grid
         {
-            get => Get<GridSystem>();
+            get => Get<Volume.GridSystem>();
             set => Set(value);
         }
 
@@ -291,7 +291,7 @@ namespace DALSARIO.EW3D.Data
         {
             if (version <= 12)
             {
-                foreach (Boundary boundary in Boundaries)
+                foreach (Entities.Boundary boundary in Boundaries)
                 {
                     boundary.SoilSwellFactor = Parameters.Material.SoilSwellFactor;
                     boundary.SoilShrinkFactor = Parameters.Material.SoilShrinkFactor;
@@ -314,7 +314,7 @@ namespace DALSARIO.EW3D.Data
         {
             if (Parameters.Slope._IncludeSlopeInBermLengthLegacy)
             {
-                foreach (Platform platform in Platforms)
+                foreach (Entities.Platform platform in Platforms)
                 {
                     foreach (PlatformEdge edge in platform.Edges)
                     {
@@ -363,7 +363,7 @@ namespace DALSARIO.EW3D.Data
                 return cutLines2;
             }
 
-            Grid = reader.ReadObject<GridSystem>();
+            Grid = reader.ReadObject<Volume.GridSystem>();
             if (Grid != null)
             {
                 // A grid cut/fill result without area elements cannot be used, so it is dropped.
@@ -395,7 +395,7 @@ namespace DALSARIO.EW3D.Data
             // aligned with the stream.
             if (version < 9)
             {
-                reader.ReadObject<GridSystem>();
+                reader.ReadObject<Volume.GridSystem>();
             }
 
             if (version == 7)
@@ -436,7 +436,7 @@ namespace DALSARIO.EW3D.Data
             reader.ReadObject(Boundaries);
             reader.ReadObject(Results);
 
-            Grid = reader.ReadObject<GridSystem>();
+            Grid = reader.ReadObject<Volume.GridSystem>();
             if (Grid != null)
             {
                 if (!Grid.AreaElements.Any() && Results.GridCutFill.IsAvailable)
@@ -491,7 +491,7 @@ namespace DALSARIO.EW3D.Data
             reader.ReadObject(Boundaries);
             reader.ReadObject(Results);
 
-            Grid = reader.ReadObject<GridSystem>();
+            Grid = reader.ReadObject<Volume.GridSystem>();
             if (Grid != null)
             {
                 if (!Grid.AreaElements.Any() && Results.GridCutFill.IsAvailable)

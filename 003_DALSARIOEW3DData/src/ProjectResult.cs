@@ -12,7 +12,7 @@ namespace DALSARIO.EW3D.Data
     /// Holds computed analysis results. Each one is empty by default until it is computed or
     /// loaded.
     /// </summary>
-    public class ProjectResult : ObservableObject, IEW3DResults
+    public partial class ProjectResult : ObservableObject, IEW3DResults, IMESSerializable
     {
         public Result<IDtmResult> DtmCutFill
         {
@@ -20,9 +20,9 @@ namespace DALSARIO.EW3D.Data
             set => Set(value);
         }
 
-        public Result<CutSections> CutSection
+        public Result<Result.CutSections> CutSection
         {
-            get => Get<Result<CutSections>>();
+            get => Get<Result<Result.CutSections>>();
             set => Set(value);
         }
 
@@ -97,8 +97,8 @@ namespace DALSARIO.EW3D.Data
             }
 
             var dtm = reader.ReadObject<IDtmResult>();
-            CutSection = default(Result<CutSections>);
-            reader.ReadObject<CutSections>();
+            CutSection = default(Result<Result.CutSections>);
+            reader.ReadObject<Result.CutSections>();
             Slopes = (Result<Slopes>)reader.ReadObject<Slopes>();
 
             // Slopes that hold any platform with InputIndexReference of -1 are dropped instead of
@@ -134,8 +134,8 @@ namespace DALSARIO.EW3D.Data
             var dtm = reader.ReadObject<IDtmResult>();
 
 
-            CutSection = default(Result<CutSections>);
-            reader.ReadObject<CutSections>();
+            CutSection = default(Result<Result.CutSections>);
+            reader.ReadObject<Result.CutSections>();
             Slopes = (Result<Slopes>)reader.ReadObject<Slopes>();
 
             if (Slopes.IsAvailable && Slopes.Data.PlatformsWithSlopes.Keys.Any(p => p.InputIndexReference == -1))

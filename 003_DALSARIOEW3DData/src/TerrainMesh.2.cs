@@ -15,6 +15,7 @@ using DALSARIO.EW3D.EWEngine.MeshManipulator;
 
 namespace DALSARIO.EW3D.Data
 {
+    using InterpolationTechnique = DALSARIO.CGAPINet.InterpolationTechnique;
     /// <summary>
     /// Keeps one mesh per survey point group. The base mesh is cached and is rebuilt in full when
     /// points or settings change; an alpha change only recomputes the alpha level from the cached

@@ -252,7 +252,7 @@ namespace DALSARIO.EW3D.Data
                 boundaries[i].ProjectRef = this.proj;
                 // Every boundary passes through Add, which can refuse a self-intersecting one and
                 // sets an undo point for each accepted boundary as well as the one below.
-                this.proj.Boundaries.Add(boundaries[i]);
+                this.proj.DesignBoundaries.Add(boundaries[i]);
                 isUpdate = true;
             }
 

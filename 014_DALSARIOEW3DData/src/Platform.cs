@@ -12,19 +12,20 @@ using DALSARIO.Parameters.EW3D;
 
 namespace DALSARIO.EW3D.Data
 {
+    using Parameter = DALSARIO.Parameters.Parameter;
     public class Platform : IMESSerialize,IMESCopy<Platform>
     {
         public static readonly double undefineZValue = double.MinValue;
 
         string mark;
         bool showMark;
-        public int Index { get { return ProjectRef == null ? -1 : ProjectRef.Platforms.List.IndexOf(this); } }
+        public int Index { get { return ProjectRef == null ? -1 : ProjectRef.DesignPlatforms.List.IndexOf(this); } }
 
         public string Mark
         {
             get
             {
-                if (ProjectRef != null && ProjectRef.Parameter.EW3DAnalysis.PlatformMark == Parameters.EW3D.PlatformMarkEnum.Sequence)
+                if (ProjectRef != null && ProjectRef.Parameter.EW3DAnalysis.PlatformMark == DALSARIO.Parameters.EW3D.PlatformMarkEnum.FollowIndex)
                 {
                     return (Index + 1).ToString();
                 }
@@ -429,7 +430,7 @@ namespace DALSARIO.EW3D.Data
             {
                 var result = new List<PointD>();
                 for (int i = 0; i < Points3D.Count; i++)
-                    result.Add(Points3D[i]);
+                    result.Add((PointD)Points3D[i]);
                 return result;
             }
         }
@@ -505,7 +506,7 @@ namespace DALSARIO.EW3D.Data
                 {
                     var p1 = Points3D[i];
                     var p2 = Points3D[(i + 1) % Points3D.Count];
-                    var ln = new LineD(p1, p2);
+                    var ln = new LineD((PointD)p1, (PointD)p2);
                     lns[i] = ln;
                     if (Abs(p1.Z - p2.Z) < Epsilon.Value)
                     {
@@ -644,7 +645,7 @@ namespace DALSARIO.EW3D.Data
             pavementThickness = 0;
             showHeight = true;
             fixHeight = false;
-            platformType = PlatformType.PublicRoad;
+            platformType = PlatformType.Road;
             AutoSlopes = new List<AutoSlope>();
             Directions = new List<Direction>();
             CutSlopeRatios = new List<double>();
@@ -680,8 +681,8 @@ namespace DALSARIO.EW3D.Data
             Parameter ts = proj == null ? null : proj.Parameter;
             for (int i = 0; i < Points3D.Count; i++)
             {
-                AutoSlopes.Add(AutoSlope.Auto);
-                Directions.Add(Direction.Both);
+                AutoSlopes.Add(AutoSlope.Yes);
+                Directions.Add(Direction.Boundary);
                 if (ts == null)
                 {
                     CutSlopeRatios.Add(1.5);
@@ -727,8 +728,8 @@ namespace DALSARIO.EW3D.Data
             Parameter ts = proj == null ? null : proj.Parameter;
             for (int i = 0; i < Points3D.Count; i++)
             {
-                AutoSlopes.Add(slopes[i] ? AutoSlope.No : AutoSlope.Auto);
-                Directions.Add(Direction.Both);
+                AutoSlopes.Add(slopes[i] ? AutoSlope.No : AutoSlope.Yes);
+                Directions.Add(Direction.Boundary);
                 if (ts == null)
                 {
                     CutSlopeRatios.Add(1.5);
@@ -821,8 +822,8 @@ namespace DALSARIO.EW3D.Data
             }
             poly1.Add(pts1[et]);
             pts13d.Add(new Point3D(pts1[et].X, pts1[et].Y, Points3D[et].Z));
-            autos1.Add(AutoSlope.Auto);
-            dir1.Add(Direction.Both);
+            autos1.Add(AutoSlope.Yes);
+            dir1.Add(Direction.Boundary);
             cuts1.Add(ts.CutSlopeRatio);
             fills1.Add(ts.FillSlopeRatio);
             wallHeights1.Add(new StartEndWallHeight());
@@ -862,8 +863,8 @@ namespace DALSARIO.EW3D.Data
             }
             poly2.Add(pts1[st]);
             pts23d.Add(new Point3D(pts1[st].X, pts1[st].Y, Points3D[st].Z));
-            autos2.Add(AutoSlope.Auto);
-            dir2.Add(Direction.Both);
+            autos2.Add(AutoSlope.Yes);
+            dir2.Add(Direction.Boundary);
             cuts2.Add(ts.CutSlopeRatio);
             fills2.Add(ts.FillSlopeRatio);
             inSlopes2.Add(ts.SlopeInRatio);
@@ -911,11 +912,11 @@ namespace DALSARIO.EW3D.Data
             // platform is changed, so the elevations stay continuous across the cut.
             for (i = 0; i < pts13d.Count; i++)
             {
-                pts13d[i] = new Point3D(pts13d[i].X, pts13d[i].Y, ply.GetZ(pts13d[i]));
+                pts13d[i] = new Point3D(pts13d[i].X, pts13d[i].Y, ply.GetZ((PointD)pts13d[i]));
             }
             for (i = 0; i < pts23d.Count; i++)
             {
-                pts23d[i] = new Point3D(pts23d[i].X, pts23d[i].Y, ply.GetZ(pts23d[i]));
+                pts23d[i] = new Point3D(pts23d[i].X, pts23d[i].Y, ply.GetZ((PointD)pts23d[i]));
             }
             this.Points3D = pts13d;
             this.AutoSlopes = autos1;
@@ -936,7 +937,7 @@ namespace DALSARIO.EW3D.Data
             pl.hasRetainingStructures = hasRetainingStructures2;
             pl.slopeDesigns = slopeDesign2;
 
-            ProjectRef.Platforms.List.Add(pl);
+            ProjectRef.DesignPlatforms.List.Add(pl);
             if (ProjectRef != null)
                 ProjectRef.SetUndoPoint("Break platform");
             return true;
@@ -1072,8 +1073,8 @@ namespace DALSARIO.EW3D.Data
                         // Or there happenes some unexpected reason. Sidestep here.
                         if (!beLine)
                         {
-                            autoSlopes1.Add(AutoSlope.Auto);
-                            directions1.Add(Direction.Both);
+                            autoSlopes1.Add(AutoSlope.Yes);
+                            directions1.Add(Direction.Boundary);
                             cutRatios1.Add(typicalSlope.CutSlopeRatio);
                             fillRatios1.Add(typicalSlope.FillSlopeRatio);
                             slopeInRatios1.Add(typicalSlope.SlopeInRatio);
@@ -1108,8 +1109,8 @@ namespace DALSARIO.EW3D.Data
                         // Or there happenes some unexpected reason. Sidestep here.
                         if (!beLine)
                         {
-                            autoSlopes2.Add(AutoSlope.Auto);
-                            directions2.Add(Direction.Both);
+                            autoSlopes2.Add(AutoSlope.Yes);
+                            directions2.Add(Direction.Boundary);
                             cutRatios2.Add(ProjectRef.Parameter.EW3DTypicalSlope.CutSlopeRatio);
                             fillRatios2.Add(ProjectRef.Parameter.EW3DTypicalSlope.FillSlopeRatio);
                             slopeInRatios2.Add(ProjectRef.Parameter.EW3DTypicalSlope.SlopeInRatio);
@@ -1128,14 +1129,14 @@ namespace DALSARIO.EW3D.Data
                     }
                     for (int i = 0; i < line3dPts.Count; ++i)
                     {
-                        var z1 = poly3d.GetZ(line3dPts[i]);
+                        var z1 = poly3d.GetZ((PointD)line3dPts[i]);
                         // Corners where the polygon gives NaN are set to elevation 0.
                         var z = double.IsNaN(z1) ? 0 : z1;
                         line3dPts[i] = new Point3D(line3dPts[i].X, line3dPts[i].Y, z);
                     }
                     for (int i = 0; i < poly3dPts.Count; ++i)
                     {
-                        var z1 = poly3d.GetZ(poly3dPts[i]);
+                        var z1 = poly3d.GetZ((PointD)poly3dPts[i]);
                         var z = double.IsNaN(z1) ? 0 : z1;
                         poly3dPts[i] = new Point3D(poly3dPts[i].X, poly3dPts[i].Y, z);
                     }
@@ -1159,7 +1160,7 @@ namespace DALSARIO.EW3D.Data
                     newPlatform.hasRetainingStructures = hasRetainingStructures2;
                     newPlatform.slopeDesigns = slopeDesigns2;
 
-                    ProjectRef.Platforms.List.Add(newPlatform);
+                    ProjectRef.DesignPlatforms.List.Add(newPlatform);
                     if (ProjectRef != null)
                         ProjectRef.SetUndoPoint("Break platform");
 
@@ -1212,7 +1213,7 @@ namespace DALSARIO.EW3D.Data
         {
             for (int i = 0; i < Points3D.Count; i++)
             {
-                var edge = new LineD(Points3D[i], Points3D[(i + 1) % Points3D.Count]);
+                var edge = new LineD((PointD)Points3D[i], (PointD)Points3D[(i + 1) % Points3D.Count]);
                 if (edge.IsPointOnLine(pt, 0.01))
                 {
                     // Prevent add two vertexes which are so close in this line
@@ -1395,8 +1396,8 @@ namespace DALSARIO.EW3D.Data
             WallHeights.Clear();
             for (int i = 0; i < Points3D.Count; i++)
             {
-                AutoSlopes.Add(AutoSlope.Auto);
-                Directions.Add(Direction.Both);
+                AutoSlopes.Add(AutoSlope.Yes);
+                Directions.Add(Direction.Boundary);
                 CutSlopeRatios.Add(1.5);
                 FillSlopeRatios.Add(2);
                 SlopeInRatios.Add(2);
@@ -1489,8 +1490,8 @@ namespace DALSARIO.EW3D.Data
             WallHeights.Clear();
             for (int i = 0; i < Points3D.Count; i++)
             {
-                AutoSlopes.Add(AutoSlope.Auto);
-                Directions.Add(Direction.Both);
+                AutoSlopes.Add(AutoSlope.Yes);
+                Directions.Add(Direction.Boundary);
                 CutSlopeRatios.Add(1.5);
                 FillSlopeRatios.Add(2);
                 SlopeInRatios.Add(2);
@@ -1553,8 +1554,8 @@ namespace DALSARIO.EW3D.Data
             WallHeights.Clear();
             for (int i = 0; i < Points3D.Count; i++)
             {
-                AutoSlopes.Add(AutoSlope.Auto);
-                Directions.Add(Direction.Both);
+                AutoSlopes.Add(AutoSlope.Yes);
+                Directions.Add(Direction.Boundary);
                 CutSlopeRatios.Add(1.5);
                 FillSlopeRatios.Add(2);
                 SlopeInRatios.Add(2);
@@ -1575,12 +1576,12 @@ namespace DALSARIO.EW3D.Data
             for (int i = 0; i < aCount; ++i)
             {
                 var tmp = (Direction)reader.ReadInt32();
-                if (tmp == Direction.Outer)
+                if (tmp == Direction.Out)
                 {
-                    tmp = Direction.Both;
+                    tmp = Direction.Boundary;
                     // This relies on AutoSlopes having at least as many entries as Directions,
                     // since both counts come from the file.
-                    AutoSlopes[i] = AutoSlope.Auto;
+                    AutoSlopes[i] = AutoSlope.Yes;
                 }
                 Directions.Add(tmp);
             }

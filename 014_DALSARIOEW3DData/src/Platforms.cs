@@ -161,10 +161,10 @@ namespace DALSARIO.EW3D.Data
             LineD l2 = new LineD(p2.Points2D[j], p2.Points2D[index]);
             // An edge overlapping any edge of an existing pad marks both edges Auto. This runs
             // during import as well, unlike the level match below.
-            if (l.IsLineOverlap(l2, 1, ref k2))
+            if (l.IsLineOverlap(l2, 1, out k2))
             {
-              p.AutoSlopes[i] = AutoSlope.Auto;
-              p2.AutoSlopes[j] = AutoSlope.Auto;
+              p.AutoSlopes[i] = AutoSlope.Yes;
+              p2.AutoSlopes[j] = AutoSlope.Yes;
             }
 
             // Only the first matching neighbour sets the level; autoHeight blocks later matches,
@@ -246,8 +246,8 @@ namespace DALSARIO.EW3D.Data
               LineD l2 = new LineD(p2.Points2D[j], j == p2.Points3D.Count - 1 ? p2.Points2D[0] : p2.Points2D[j + 1]);
               if (l1.IsLineOverlap(5, l2))
               {
-                p1.AutoSlopes[x] = AutoSlope.Auto;
-                p2.AutoSlopes[j] = AutoSlope.Auto;
+                p1.AutoSlopes[x] = AutoSlope.Yes;
+                p2.AutoSlopes[j] = AutoSlope.Yes;
               }
             }
           }

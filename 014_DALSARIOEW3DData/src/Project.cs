@@ -18,12 +18,13 @@ using DALSARIO.EW3D.EWData;
 
 namespace DALSARIO.EW3D.Data
 {
+    using Parameter = DALSARIO.Parameters.Parameter;
     /// <summary>
     /// Root of an earthworks design: owns the design inputs, the analysis result (ZoneCutFill or
     /// AsBuilt, never both after an Analyze), undo/redo snapshots and the versioned binary form
     /// written by Serialize.
     /// </summary>
-    public class Project : IMESSerialize, IMESCopy, IMESCopy<IMESSerialize>
+    public partial class Project : IMESSerialize, IMESCopy, IMESCopy<IMESSerialize>
     {
         public PointGroup BaseSurface, ComparisonSurface;
 
@@ -32,8 +33,8 @@ namespace DALSARIO.EW3D.Data
         public TracingInfo TraceInfo { get; set; }
         [Obsolete("Survey points is no longer stored here, please use SurveyorPointsDatabase")]
         public SurveyorPoints SurveyorPoints { get; private set; }
-        public Boundaries Boundaries { get; private set; }
-        public Platforms Platforms { get; private set; }
+        public Boundaries DesignBoundaries { get; private set; }
+        public Platforms DesignPlatforms { get; private set; }
         public CutSections CutSections { get; private set; }
         public GridSystem GridSystem { get; private set; }
         public ZoneCutFill ZoneCutFill { get; set; }
@@ -61,7 +62,7 @@ namespace DALSARIO.EW3D.Data
                 ZoneCutFill = null;
                 var resultFilePath = this.ResultFilePath;
                 if (!string.IsNullOrEmpty(resultFilePath))
-                    File.Delete(resultFilePath);
+                    System.IO.File.Delete(resultFilePath);
                 State = ProjectStateEnum.ParameterSet;
                 this.ProjectChanged?.Invoke(this, new EventArgs());
             }
@@ -146,7 +147,7 @@ namespace DALSARIO.EW3D.Data
 
                 // Being in the Analyzed state is not enough; some result must also be reachable in
                 // memory or on disk.
-                return File.Exists(ResultFilePath) || ZoneCutFill != null || AsBuilt != null;
+                return System.IO.File.Exists(ResultFilePath) || ZoneCutFill != null || AsBuilt != null;
             }
         }
 
@@ -342,8 +343,8 @@ namespace DALSARIO.EW3D.Data
             this.Parameter = para;
             this.TraceInfo = new TracingInfo(this);
             this.SurveyorPoints = new SurveyorPoints(this);
-            this.Boundaries = new Boundaries(this);
-            this.Platforms = new Platforms(this);
+            this.DesignBoundaries = new Boundaries(this);
+            this.DesignPlatforms = new Platforms(this);
             this.CutSections = new CutSections(this);
             this.GridSystem = new GridSystem(this);
             this.ZoneCutFill = null;
@@ -351,7 +352,7 @@ namespace DALSARIO.EW3D.Data
             this.SurveyorPointsDatabase = new SurveyorPointsDatabase(this);
             this.BaseSurface = new PointGroup();
             this.ComparisonSurface = new PointGroup();
-            CutFillOptions = EWEngine.Calc.CutFill.Options.Grid;
+            CutFillOptions = EWEngine.Calc.CutFill.Options.MeshPlatformPolygon | EWEngine.Calc.CutFill.Options.HandleOverlappingPolygon;
             this.CutFillGridSystem = new CutFillGridSystem(this);
         }
         public Project(Parameter parameters, string projectExtension, string projectResultExtension)
@@ -369,13 +370,13 @@ namespace DALSARIO.EW3D.Data
         {
             // A platform with one or two points has no area or plane, so it is dropped before
             // verification and zoning.
-            Platforms.List.RemoveAll(plt => plt.Points3D.Count <= 2); // remove if plt point count is only 1 or 2
+            DesignPlatforms.List.RemoveAll(plt => plt.Points3D.Count <= 2); // remove if plt point count is only 1 or 2
         }
         private void ResetPlatform()
         {
-            for (int i = 0; i < Platforms.Count; i++)
+            for (int i = 0; i < DesignPlatforms.Count; i++)
             {
-                Platforms[i].Reset();
+                DesignPlatforms[i].Reset();
             }
         }
 
@@ -387,18 +388,18 @@ namespace DALSARIO.EW3D.Data
 
             AnalysisOperation = AnalysisOperation.AsBuilt;
             AsBuilt = new AsBuilt(comparisonSurface, baseSurface,
-                Boundaries.List.Select(bb => new EWEngine.PolyHedronCompute.AsBuiltConstructionComputation.BoundaryTopSoil(bb.Poly, bb.TopsoilDepth)).ToList());
+                DesignBoundaries.List.Select(bb => new EWEngine.PolyHedronCompute.AsBuiltConstructionComputation.BoundaryTopSoil(bb.Poly, bb.TopsoilDepth)).ToList());
             if (option.HasFlag(AnalysisOptions.DTM))
             {
-                if (Boundaries.Count != 0)
+                if (DesignBoundaries.Count != 0)
                 {
                     var ctAlgo = new CutFillAlgo();
                     var verifier = new Verification(
-                        Boundaries.List
+                        DesignBoundaries.List
                             .Select((b, i) => new { bound = b.Poly.ReturnCounterClockWise(), i }).ToList()
                             .Select(p => p.bound).ToList(), baseSurface, comparisonSurface);
                     verifier.Verify();
-                    if (verifier.VerifyResult != VerificationEnum.Success)
+                    if (verifier.VerifyResult != VerificationEnum.OK)
                     {
                         // On failure AsBuilt has already been replaced but no volume is computed.
                         System.Windows.Forms.MessageBox.Show(verifier.VerifyStatus, "Verification Failed", MessageBoxButtons.OK);
@@ -421,7 +422,7 @@ namespace DALSARIO.EW3D.Data
                 
             }
             ZoneCutFill = null;
-            return VerificationEnum.Success;
+            return VerificationEnum.OK;
         }
 
         public VerificationEnum Analyze(AnalysisOptions option, bool autoBalancing)
@@ -435,9 +436,9 @@ namespace DALSARIO.EW3D.Data
             this.RemoveHangingPlatform();
 
             // First verify the input
-            VerificationData verifer = new VerificationData(this.Platforms, this.Boundaries);
+            VerificationData verifer = new VerificationData(this.DesignPlatforms, this.DesignBoundaries);
             verifer.Verify();
-            if (verifer.VerifyResult != VerificationEnum.Success)
+            if (verifer.VerifyResult != VerificationEnum.OK)
             {
                 System.Windows.Forms.MessageBox.Show(verifer.VerifyStatus);
                 return verifer.VerifyResult;
@@ -445,10 +446,10 @@ namespace DALSARIO.EW3D.Data
             // GetZone snaps platforms and boundaries to the pixel grid, so verification and
             // cut/fill run on the snapped geometry, not the raw input.
             var zoned = this.GetZone();
-            var calculationMethod = this.Parameter.EW3DAnalysis.MeshMethod == Parameters.EW3D.MeshingMethod.TwoD ? EWEngine.Calc.ZoneCutFill.CalculationMethod.TwoDCutFill : EWEngine.Calc.ZoneCutFill.CalculationMethod.ThreeDCutFill;
+            var calculationMethod = this.Parameter.EW3DAnalysis.MeshMethod == DALSARIO.Parameters.EW3D.MeshingMethod.ControlledBySize ? EWEngine.Calc.ZoneCutFill.CalculationMethod.NormalMeshMethod : EWEngine.Calc.ZoneCutFill.CalculationMethod.TIN;
             var verifier = new Verification(zoned, BaseSurface.Mesh, Parameter.EW3DAnalysis.MaxGradientAllowed, Parameter.EW3DAnalysis.GetInterpolationTechnique(), calculationMethod, autoBalancing, Parameter.EW3DAnalysis.EnableAutoSlope);
             verifier.Verify();
-            if (verifier.VerifyResult != VerificationEnum.Success)
+            if (verifier.VerifyResult != VerificationEnum.OK)
             {
                 System.Windows.Forms.MessageBox.Show(verifier.VerifyStatus);
                 return verifier.VerifyResult;
@@ -463,9 +464,9 @@ namespace DALSARIO.EW3D.Data
                 AnalysisWithoutAutoBalance(zoned, calculationMethod);
             }
 
-            // An unset (zero) option falls back to Grid.
-            ZoneCutFill.CutFillOptions = this.CutFillOptions == 0 ? EWEngine.Calc.CutFill.Options.Grid : CutFillOptions;
-            ZoneCutFill.UseArrangementBasedCutFill = Parameter.EW3DAnalysis.CutFillMethod == Parameters.EW3D.CutFillMethod.Arrangement;
+            // An unset (zero) option falls back to meshing the platforms on a grid.
+            ZoneCutFill.CutFillOptions = this.CutFillOptions == 0 ? EWEngine.Calc.CutFill.Options.MeshPlatformPolygon | EWEngine.Calc.CutFill.Options.HandleOverlappingPolygon : CutFillOptions;
+            ZoneCutFill.UseArrangementBasedCutFill = Parameter.EW3DAnalysis.CutFillMethod == DALSARIO.Parameters.EW3D.CutFillMethod.New;
             ZoneCutFill.RayInterval = Parameter.EW3DTypicalSlope.ProjectionLineInterval;
             ZoneCutFill.MaxRayNumber = Parameter.EW3DTypicalSlope.ProjectionLineMaxIntervalPerEdge;
             ZoneCutFill.MaxSlopeLength = Parameter.EW3DTypicalSlope.MaxSlopeLength;
@@ -488,7 +489,7 @@ namespace DALSARIO.EW3D.Data
                 System.Windows.Forms.MessageBox.Show(EnumUtils.Description(ZoneCutFill.Status));
                 // Any engine failure is reported as PlatformOutsideArea whatever the actual status
                 // was; the message box shows the real one.
-                return VerificationEnum.PlatformOutsideArea;
+                return VerificationEnum.PlatformOutsideSurveyorPoint;
             }
             if (autoBalancing)
             {
@@ -497,26 +498,26 @@ namespace DALSARIO.EW3D.Data
                 UpdateToProject(ZoneCutFill, autoBalancing);
             }
             AnalysisOperation = AnalysisOperation.Default;
-            return VerificationEnum.Success;
+            return VerificationEnum.OK;
         }
 
         public event EventHandler SlopesGenerated;
 
         private void UpdateToProject(ZoneCutFill zoneCutFill, bool gotAutoBalancing)
         {
-            for (int i = 0; i < Platforms.Count; i++)
+            for (int i = 0; i < DesignPlatforms.Count; i++)
             {
                 // Platform i is matched to AllPlatforms[i] by position; RemoveHangingPlatform and
                 // GetZone2 keep the two lists in the same order.
                 if (zoneCutFill.Zone.AllPlatforms[i].IsValid)
                 {
                     var plan = zoneCutFill.Zone.AllPlatforms[i].GetPlan();
-                    for (int j = 0; j < Platforms[i].Points3D.Count; j++)
+                    for (int j = 0; j < DesignPlatforms[i].Points3D.Count; j++)
                     {
-                        var originalPt = Platforms[i].Points3D[j];
+                        var originalPt = DesignPlatforms[i].Points3D[j];
                         // The engine works in millimetres and the project in metres: a plane Z of
                         // 12500 becomes 12.5.
-                        Platforms[i].Points3D[j] = new Point3D(originalPt.X, originalPt.Y, plan.GetZ(originalPt) / 1000d);
+                        DesignPlatforms[i].Points3D[j] = new Point3D(originalPt.X, originalPt.Y, plan.GetZ((PointD)originalPt) / 1000d);
                     }
                 }
             }
@@ -528,9 +529,9 @@ namespace DALSARIO.EW3D.Data
             var x = new AutoBalancing(zone, calculationMethod, Parameter.EW3DAnalysis.EnableAutoSlope, new InterpolationParams(Parameter.EW3DAnalysis.EngineType, Parameter.EW3DAnalysis.GetInterpolationTechnique()))
             {
                 MaxSurveyPoints = Parameter.EW3DAnalysis.MaxSurveyorPoints,
-                BermDrainType = Parameter.EW3DTypicalSlope.DrainType, UseArrangementBasedCutFill = Parameter.EW3DAnalysis.CutFillMethod == Parameters.EW3D.CutFillMethod.Arrangement
+                BermDrainType = Parameter.EW3DTypicalSlope.DrainType, UseArrangementBasedCutFill = Parameter.EW3DAnalysis.CutFillMethod == DALSARIO.Parameters.EW3D.CutFillMethod.New
             };
-            if (Parameter.EW3DAnalysis.MeshMethod == Parameters.EW3D.MeshingMethod.Constant)
+            if (Parameter.EW3DAnalysis.MeshMethod == DALSARIO.Parameters.EW3D.MeshingMethod.ConstantStepPerPlatform)
                 x.MeshMethod = new EWEngine.Controller.ConstantMeshMethod(Parameter.EW3DAnalysis.PlatformGridSize);
             else
                 x.MeshMethod = new EWEngine.Controller.SizeMeshMethod(Parameter.EW3DAnalysis.MeshSize);
@@ -539,7 +540,7 @@ namespace DALSARIO.EW3D.Data
             x.TerrainMesh = BaseSurface.Mesh;
             // Desired cut/fill per boundary is scaled by 10^9, cubic metres to cubic millimetres:
             // 2.5 becomes 2.5e9.
-            ZoneCutFill = x.ConstructCutFillObject(Boundaries.List.Select(bound => bound.DesiredCutFill * Math.Pow(10, 9)).ToList());
+            ZoneCutFill = x.ConstructCutFillObject(DesignBoundaries.List.Select(bound => bound.DesiredCutFill * Math.Pow(10, 9)).ToList());
         }
 
         private void AnalysisWithoutAutoBalance(Zone zone, ZoneCutFill.CalculationMethod calcMethod)
@@ -554,7 +555,7 @@ namespace DALSARIO.EW3D.Data
                 SlopeConfigurableAtEdge = true,
             };
             ZoneCutFill.TerrainMesh = BaseSurface.Mesh;
-            if (Parameter.EW3DAnalysis.MeshMethod == Parameters.EW3D.MeshingMethod.Constant)
+            if (Parameter.EW3DAnalysis.MeshMethod == DALSARIO.Parameters.EW3D.MeshingMethod.ConstantStepPerPlatform)
                 ZoneCutFill.MeshMethod = new ConstantMeshMethod(Parameter.EW3DAnalysis.PlatformGridSize);
             else
                 ZoneCutFill.MeshMethod = new SizeMeshMethod(Parameter.EW3DAnalysis.MeshSize);
@@ -566,7 +567,7 @@ namespace DALSARIO.EW3D.Data
         {
             for    (int i = 0; i < platform.Points3D.Count; i++)
             {
-                var pt = platform.Points3D[i].Round();
+                var pt = platform.Points3D[i].Round(0);
                 platform.Points3D[i] = pt;
             }
         }
@@ -600,11 +601,11 @@ namespace DALSARIO.EW3D.Data
                 surveyorPts = SurveyorPointsDatabase.Database.Values.SelectMany(points => points.List.Select(point => point.Point3D)).ToList();
 
             List<EWData.Platform> allPlatforms = new List<EWData.Platform>();
-            for (int i = 0; i < Platforms.Count; i++)
+            for (int i = 0; i < DesignPlatforms.Count; i++)
             {
-                allPlatforms.Add(Platforms[i].Convert());
+                allPlatforms.Add(DesignPlatforms[i].Convert());
             }
-            return new Zone(surveyorPts, allPlatforms, Boundaries.List.Select(bound => bound.Poly).ToList(), Boundaries.List.Select(bound => bound.TopsoilDepth).ToList(), Boundaries.List.Select(bound => bound.Mark).ToList());
+            return new Zone(surveyorPts, allPlatforms, DesignBoundaries.List.Select(bound => bound.Poly).ToList(), DesignBoundaries.List.Select(bound => bound.TopsoilDepth).ToList(), DesignBoundaries.List.Select(bound => bound.Mark).ToList());
         }
 
         /// <summary>
@@ -617,23 +618,23 @@ namespace DALSARIO.EW3D.Data
             // Survey points come only from the database group named after the base surface.
             List<Point3D> surveyorPts = this.SurveyorPointsDatabase[BaseSurface.Name].List.Select(p => p.Point3D).ToList();
 
-            var snapping = new Preprocessor.ConstructSnapping(this.Platforms,this.Boundaries);
+            var snapping = new Preprocessor.ConstructSnapping(this.DesignPlatforms,this.DesignBoundaries);
             snapping.PerformSnapRounding(this.Parameter.EW3DAnalysis.PixelSize);
             var snappedPlatforms = snapping.SnappedPlatforms;
             var snappedBoundaries = snapping.SnappedBoundaries;
             var snapEdgeIndex = snapping.SnapEdgeIndex;
             List<EWData.Platform> list = new List<EWData.Platform>();
-            for (int j = 0; j < Platforms.Count; j++)
+            for (int j = 0; j < DesignPlatforms.Count; j++)
             {
                 // Index j links each input platform to its snapped outline and its edge map; the
                 // snapping output must keep input order and count.
-                var plat = GenPlatform(Platforms[j], snappedPlatforms[j], snapEdgeIndex[j]);
+                var plat = GenPlatform(DesignPlatforms[j], snappedPlatforms[j], snapEdgeIndex[j]);
                 // Records the input position so engine results can be traced back to the design
                 // platform.
                 plat.InputIndexReference = j;
                 list.Add(plat);
             }
-            return new Zone(surveyorPts, list, snappedBoundaries, Boundaries.List.Select(bound => bound.TopsoilDepth).ToList(), Boundaries.List.Select(bound => bound.Mark).ToList());
+            return new Zone(surveyorPts, list, snappedBoundaries, DesignBoundaries.List.Select(bound => bound.TopsoilDepth).ToList(), DesignBoundaries.List.Select(bound => bound.Mark).ToList());
         }
 
         private static Plane3D PlatformGetPlan(Platform platform)
@@ -706,7 +707,7 @@ namespace DALSARIO.EW3D.Data
                                         // The as-built result is reloaded without surfaces and
                                         // boundaries, so they are attached again from the current
                                         // project.
-                                        this.AsBuilt.SetSurface(this.ComparisonSurface.Mesh, this.BaseSurface.Mesh, this.Boundaries.List.Select(bb => new EWEngine.PolyHedronCompute.AsBuiltConstructionComputation.BoundaryTopSoil(bb.Poly, bb.TopsoilDepth)).ToList());
+                                        this.AsBuilt.SetSurface(this.ComparisonSurface.Mesh, this.BaseSurface.Mesh, this.DesignBoundaries.List.Select(bb => new EWEngine.PolyHedronCompute.AsBuiltConstructionComputation.BoundaryTopSoil(bb.Poly, bb.TopsoilDepth)).ToList());
                                         break;
                                     case ProjectResult.ResultType.Invalid:
                                         throw new NotSupportedException("Invalid result file type");
@@ -741,18 +742,18 @@ namespace DALSARIO.EW3D.Data
         /// Write order in Serialize must match the newest DeserializeN. Bumping this needs a new
         /// case that reads the old layouts unchanged.
         /// </summary>
-        const int ProjectVersion = 9;
+        const int BinaryFormatVersion = 9;
 
         public void Serialize(BinaryWriter writer)
         {
-            var version = ProjectVersion;
+            var version = BinaryFormatVersion;
             // Version goes first so Deserialize can choose the layout before reading anything
             // else.
             writer.Write(version);
 
             TraceInfo.Serialize(writer);
-            Boundaries.Serialize(writer);
-            Platforms.Serialize(writer);
+            DesignBoundaries.Serialize(writer);
+            DesignPlatforms.Serialize(writer);
             CutSections.Serialize(writer);
             GridSystem.Serialize(writer);
             writer.Write((int)State);
@@ -810,8 +811,8 @@ namespace DALSARIO.EW3D.Data
 
             this.SurveyorPoints.Deserialize(reader);
 
-            this.Boundaries.Deserialize(reader);
-            this.Platforms.Deserialize(reader);
+            this.DesignBoundaries.Deserialize(reader);
+            this.DesignPlatforms.Deserialize(reader);
             this.CutSections.Deserialize(reader);
             this.GridSystem.Deserialize(reader);
         }
@@ -847,8 +848,8 @@ namespace DALSARIO.EW3D.Data
             TraceInfo.Deserialize(reader);
             this.SurveyorPoints.Deserialize(reader);
 
-            this.Boundaries.Deserialize(reader);
-            this.Platforms.Deserialize(reader);
+            this.DesignBoundaries.Deserialize(reader);
+            this.DesignPlatforms.Deserialize(reader);
             this.CutSections.Deserialize(reader);
             this.GridSystem.Deserialize(reader);
             State = (ProjectStateEnum)reader.ReadInt32();
@@ -867,8 +868,8 @@ namespace DALSARIO.EW3D.Data
         {
             TraceInfo.Deserialize(reader);
 
-            this.Boundaries.Deserialize(reader);
-            this.Platforms.Deserialize(reader);
+            this.DesignBoundaries.Deserialize(reader);
+            this.DesignPlatforms.Deserialize(reader);
             this.CutSections.Deserialize(reader);
             this.GridSystem.Deserialize(reader);
             State = (ProjectStateEnum)reader.ReadInt32();

@@ -7,7 +7,7 @@ namespace DALSARIO.EW3D.Data
     /// Saves and loads a computed cut/fill or as-built result behind a leading int type tag, so a
     /// reader knows which object to rebuild.
     /// </summary>
-    public static class ProjectResult
+    public partial class ProjectResult
     {
         public enum ResultType
         {

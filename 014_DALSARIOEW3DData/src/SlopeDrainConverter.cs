@@ -22,7 +22,7 @@ namespace DALSARIO.EW3D.Data
             {
                 return new NoneDrain();
             }
-            else if (dt == DrainType.VSlope)
+            else if (dt == DrainType.VShape)
             {
                 return new VSlopeDrain(typicalSlope.SmallSlope, typicalSlope.SmallSlope, 1, 1);
             }

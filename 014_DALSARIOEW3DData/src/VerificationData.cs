@@ -51,12 +51,12 @@ namespace DALSARIO.EW3D.Data
         {
             // Reset on every call so that a re-run after the user edits the data cannot keep an
             // earlier failure.
-            this.VerifyResult = VerificationEnum.Ok;
+            this.VerifyResult = VerificationEnum.OK;
 
             var incompleteList = IncompletePlatformList();
             if (incompleteList.Count > 0)
             {
-                this.VerifyResult = VerificationEnum.Incomplete;
+                this.VerifyResult = VerificationEnum.IncompletePlatform;
                 // Indexes are shown 1-based, so the platform at list position 0 reads as "index
                 // 1". Each entry ends with a comma, so the message carries a trailing comma before
                 // the suffix.
@@ -69,7 +69,7 @@ namespace DALSARIO.EW3D.Data
 
             if (incomplete2List.Count > 0)
             {
-                this.VerifyResult = VerificationEnum.Incomplete;
+                this.VerifyResult = VerificationEnum.IncompletePlatform;
                 var lst = incomplete2List.Aggregate("The platform ", (stat, plat) => stat + "index " + (plat + 1).ToString() + " (mark" + this.Platforms[plat].Mark + "),");
                 this.VerifyStatus = lst + " is not properly defined. Only two point's Z are defined";
                 return;
@@ -89,7 +89,7 @@ namespace DALSARIO.EW3D.Data
             var selfIntListPlat = SelfIntersectingPlatforms();
             if (selfIntListPlat.Count > 0)
             {
-                this.VerifyResult = VerificationEnum.PlatformSelfIntersect;
+                this.VerifyResult = VerificationEnum.SelfIntersectedPlatform;
 
                 var lst = selfIntListPlat.Aggregate("The platform ", (stat, plat) => stat + "index " + (plat.Index + 1) + " (mark" + plat.Mark + "),");
                 this.VerifyStatus = lst + " contains intersecting edges. Please move or remove the platform points causing the intersecting edges";
@@ -100,7 +100,7 @@ namespace DALSARIO.EW3D.Data
             var dupePltList = PlatformDuplicatedCheck();
             if (dupePltList.Count > 0)
             {
-                this.VerifyResult = VerificationEnum.PlatformDuplicated;
+                this.VerifyResult = VerificationEnum.PlatformContainsDuplicatedPoint;
                 var lst = dupePltList.Aggregate("The platform ", (stat, plat) => stat + "index " + (plat + 1).ToString() + " (mark" + this.Platforms[plat].Mark + "),");
                 this.VerifyStatus = lst + " contains duplicated coordinates, please delete and reinput these platforms";
                 return;
@@ -111,7 +111,7 @@ namespace DALSARIO.EW3D.Data
             var incompleteBoundList = IncompleteBoundaryList();
             if (incompleteBoundList.Count > 0)
             {
-                this.VerifyResult = VerificationEnum.BoundaryIncomplete;
+                this.VerifyResult = VerificationEnum.IncompleteBoundary;
                 // Boundary messages name the boundary by Mark only, with no index.
                 var lst = incompleteBoundList.Aggregate("The boundary ", (stat, plat) => stat + plat.Mark + ",");
 
@@ -122,7 +122,7 @@ namespace DALSARIO.EW3D.Data
             var dupeBndList = BoundaryPtDuplicatedCheck();
             if (dupeBndList.Count > 0)
             {
-                this.VerifyResult = VerificationEnum.BoundaryDuplicated;
+                this.VerifyResult = VerificationEnum.BoundaryContainsDuplicatedPoint;
                 var lst = dupeBndList.Aggregate("The boundary ", (stat, plat) => stat + "(" + plat.Mark + "),");
                 this.VerifyStatus = lst + " contains duplicated coordinates, please delete and reinput these boundaries";
                 return;

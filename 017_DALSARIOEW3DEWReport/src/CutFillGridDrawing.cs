@@ -86,8 +86,8 @@ namespace DALSARIO.EW3D.EWReport
             // The label is rounded to two decimals only for display; the stored value keeps full
             // precision.
             text.TextString = System.Math.Round(value, 2).ToString();
-            text.VerJustify = VectorDraw.Professional.Constants.VdConstVerJust.vdMiddle;
-            text.HorJustify = VectorDraw.Professional.Constants.VdConstHorJust.vdHorLeft;
+            text.VerJustify = VectorDraw.Professional.Constants.VdConstVerJust.VdTextVerCen;
+            text.HorJustify = VectorDraw.Professional.Constants.VdConstHorJust.VdTextHorLeft;
             text.Layer = Document.Layers.FindName(setting.Name);
             text.Height = setting.TextHeight;
             Document.Model.Entities.AddItem(text);

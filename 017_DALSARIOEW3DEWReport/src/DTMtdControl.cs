@@ -18,6 +18,8 @@ using System.Windows.Forms;
 using DALSARIO.EW3D.EWReport.Interface;
 namespace DALSARIO.EW3D.EWReport
 {
+    using Platform = DALSARIO.EW3D.EWData.Platform;
+    using Parameter = DALSARIO.Parameters.Parameter;
 
     /// <summary>
     /// User control with two tabs: a key/value summary grid and a per-zone detail grid. Both grids

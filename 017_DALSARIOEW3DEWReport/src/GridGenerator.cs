@@ -283,10 +283,10 @@ namespace DALSARIO.EW3D.EWReport
             PointD interSectPoint2 = new PointD();
             PointD interSectPoint3 = new PointD();
             PointD interSectPoint4 = new PointD();
-            leftBoundLine.IntersectAny(topBoundLine, ref interSectPoint1);
-            rightBoundLine.IntersectAny(topBoundLine, ref interSectPoint2);
-            leftBoundLine.IntersectAny(bottomBoundLine, ref interSectPoint3);
-            rightBoundLine.IntersectAny(bottomBoundLine, ref interSectPoint4);
+            leftBoundLine.IntersectAny(topBoundLine, out interSectPoint1);
+            rightBoundLine.IntersectAny(topBoundLine, out interSectPoint2);
+            leftBoundLine.IntersectAny(bottomBoundLine, out interSectPoint3);
+            rightBoundLine.IntersectAny(bottomBoundLine, out interSectPoint4);
 
             //offset
             interSectPoint1 -= gridOption.Offset;

@@ -16,6 +16,7 @@ using System.Windows.Forms;
 
 namespace DALSARIO.EW3D.EWReport
 {
+    using Parameter = DALSARIO.Parameters.Parameter;
     public class GridMtdControl: UserControl, IEwReportControl<AreaOglpl>, ISpreadSheetReportView
     {
         readonly GridMtdPresenter presenter;

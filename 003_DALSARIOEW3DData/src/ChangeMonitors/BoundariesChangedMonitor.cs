@@ -10,6 +10,8 @@ using DALSARIO.MiTS.Common.Data.ChangeMonitors;
 
 namespace DALSARIO.EW3D.Data.ChangeMonitors
 {
+    using Boundary = DALSARIO.EW3D.Data.Entities.Boundary;
+    using CutSections = DALSARIO.EW3D.Data.Result.CutSections;
     /// <summary>
     /// Discards stale derived results when boundaries change. Changes made during an action are
     /// deferred until the action ends.

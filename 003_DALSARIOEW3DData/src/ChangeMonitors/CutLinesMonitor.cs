@@ -6,6 +6,7 @@ using DALSARIO.MiTS.Common.Data;
 
 namespace DALSARIO.EW3D.Data.ChangeMonitors
 {
+    using CutSections = DALSARIO.EW3D.Data.Result.CutSections;
     /// <summary>
     /// Clears cut-section results when cut lines or master strings change, and flags the project as
     /// changed for any watched change, including display-only ones.

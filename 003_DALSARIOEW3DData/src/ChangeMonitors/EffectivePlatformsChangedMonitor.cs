@@ -12,6 +12,7 @@ using PlatformChangedEventArgs = DALSARIO.EW3D.Data.Entities.PlatformChangedEven
 
 namespace DALSARIO.EW3D.Data.ChangeMonitors
 {
+    using CutSections = DALSARIO.EW3D.Data.Result.CutSections;
     /// <summary>
     /// Discards stale derived results when effective platforms change. Changes made during an
     /// action are deferred until the action ends.

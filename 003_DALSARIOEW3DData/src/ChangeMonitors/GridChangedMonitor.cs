@@ -9,6 +9,7 @@ using DALSARIO.MiTS.Common.Data;
 
 namespace DALSARIO.EW3D.Data.ChangeMonitors
 {
+    using GridSystem = DALSARIO.EW3D.Data.Volume.GridSystem;
     /// <summary>
     /// Watches the project's grid, and the grid's area elements and marks, for changes.
     /// </summary>

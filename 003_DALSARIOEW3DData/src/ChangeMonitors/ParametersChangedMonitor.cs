@@ -18,6 +18,8 @@ using System.Windows;
 
 namespace DALSARIO.EW3D.Data.ChangeMonitors
 {
+    using CutSections = DALSARIO.EW3D.Data.Result.CutSections;
+    using LayerChangedMonitor = DALSARIO.MiTS.Common.Data.ChangeMonitors.LayerChangedMonitor;
     /// <summary>
     /// Turns parameter edits into cleared results. The clearing cascades: analysis input and slope
     /// edits clear slopes and then everything cut/fill clears, while cut/fill edits leave slopes

@@ -12,6 +12,7 @@ using System.Windows;
 
 namespace DALSARIO.EW3D.Data.ChangeMonitors
 {
+    using CutSections = DALSARIO.EW3D.Data.Result.CutSections;
     /// <summary>
     /// Clears platform-dependent results. During an action the work is deferred to the action's
     /// end.
@@ -84,7 +85,7 @@ namespace DALSARIO.EW3D.Data.ChangeMonitors
          Action action;       
             //If we have an edit value or edge information change, we will always clear all (for the time being)
             if (e.Source is PlatformCollection || e.PropertyName == "Points" || e.RootSource is PlatformEdge||
-                e.PropertyName == nameof(PlatformData.Mark) || e.PropertyName == nameof(PlatformData.FixHeight))
+                e.PropertyName == nameof(Entities.Platform.Mark) || e.PropertyName == nameof(Entities.Platform.FixHeight))
             {
                 action = ClearAll;
             }
@@ -93,7 +94,7 @@ namespace DALSARIO.EW3D.Data.ChangeMonitors
                 action = ClearSlopes;
             }    
             else if (_surfaces.ComparisonSurface == "Platform"
-                && (e.PropertyName == nameof(PlatformData.PavementThickness)|| e.PropertyName == nameof(PlatformData.Mark)))
+                && (e.PropertyName == nameof(Entities.Platform.PavementThickness)|| e.PropertyName == nameof(Entities.Platform.Mark)))
             {action = ClearSlopes;}
             else
             {

@@ -7,6 +7,7 @@ using System.ComponentModel;
 
 namespace DALSARIO.EW3D.Data.ChangeMonitors
 {
+    using CutSections = DALSARIO.EW3D.Data.Result.CutSections;
     /// <summary>
     /// Subscribes with a strong handler, so this monitor lives as long as the surface provider.
     /// </summary>

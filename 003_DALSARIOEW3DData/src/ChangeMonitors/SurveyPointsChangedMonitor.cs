@@ -11,6 +11,7 @@ using System.Linq;
 
 namespace DALSARIO.EW3D.Data.ChangeMonitors
 {
+    using CutSections = DALSARIO.EW3D.Data.Result.CutSections;
     /// <summary>
     /// Keeps one collection monitor per survey-point name, added and removed as the database
     /// changes.

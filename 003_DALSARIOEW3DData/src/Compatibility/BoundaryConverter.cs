@@ -9,7 +9,7 @@ namespace DALSARIO.EW3D.Data.Compatibility
     /// </summary>
     class BoundaryConverter
     {
-        public EW3D.Data.Entities.Boundary Convert(DALSARIO.EW3D.EWData.MidPoints.Boundary boundary, double shrinkFactor, double swellFactor)
+        public EW3D.Data.Entities.Boundary Convert(DALSARIO.EW3D.Data.Boundary boundary, double shrinkFactor, double swellFactor)
         {
             return new Entities.Boundary(boundary.Points)
             {

@@ -20,7 +20,7 @@ namespace DALSARIO.EW3D.Data.Compatibility
             building.HasGaragePad = buildingLayout.HasGaragePad;
             building.HasAbsGradeElevation = buildingLayout.HasAbsGradeElevation;
             // Only the footprint points are carried over into a new Polygon2D.
-            building.FootPrint = new Polygon2D(buildingLayout.FootPrint.PointList);
+            building.FootPrint = new PolygonD(buildingLayout.FootPrint.PointList);
             building.HasElevation = buildingLayout.HasElevation;
             building.Elevation = buildingLayout.Elevation;
             building.LengthHalfWidthMargin = buildingLayout.LengthHalfWidthMargin;

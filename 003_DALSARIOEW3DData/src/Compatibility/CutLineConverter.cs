@@ -11,7 +11,7 @@ namespace DALSARIO.EW3D.Data.Compatibility
         /// Only the head of a linked chain of cut sections makes a cut line; later links return
         /// null so each chain converts once.
         /// </summary>
-        public Entities.CutLine Convert(EW3D.EWData.MidPoints.CutSection cutSection)
+        public Entities.CutLine Convert(EW3D.Data.CutSection cutSection)
         {
             if (cutSection.Prev != null)
             {
@@ -22,7 +22,7 @@ namespace DALSARIO.EW3D.Data.Compatibility
                 List<PointD> points = new List<PointD>();
                 points.Add(cutSection.Line.StartPoint);
                 points.Add(cutSection.Line.EndPoint);
-                EWData.MidPoints.CutSection current = cutSection;
+                EW3D.Data.CutSection current = cutSection;
                 // Each following link adds only its end point, since it starts where the previous
                 // link ended.
                 while (current.Next != null)

@@ -6,6 +6,8 @@ using System.Linq;
 
 namespace DALSARIO.EW3D.Data.Compatibility
 {
+    using GridSystem = DALSARIO.EW3D.Data.Volume.GridSystem;
+    using EWData = DALSARIO.EW3D.Data;
     //re-wrong the exisiting grid information into new grid design
     public class GridConverter
     {

@@ -1,6 +1,5 @@
 using DALSARIO.Geometry;
 using EW3DData = DALSARIO.EW3D.EWData;
-using MID = DALSARIO.EW3D.EWData.MidPoints;
 using EWData = DALSARIO.EW3D.Data;
 
 namespace DALSARIO.EW3D.Data.Compatibility

@@ -15,6 +15,7 @@ using System.Drawing;
 
 namespace DALSARIO.EW3D.Data.Compatibility
 {
+    using GradientCategories = DALSARIO.EW3D.Data.Parameters.Output.GradientCategories;
     public class ParametersConverter
     {
         /// <summary>
@@ -42,7 +43,7 @@ namespace DALSARIO.EW3D.Data.Compatibility
         /// </summary>
         public void Convert(DALSARIO.Parameters.Parameter old, EW3DParameters res)
         {
-            new DALSARIO.MiTS.Common.Data.Compatibility.ProjectInfoConverter().Convert(old.General, res.ProjectInfo, res.Backup);
+            new DALSARIO.MiTS.Common.Data.Compatibility.ProjectInfoConverter().Convert((DALSARIO.Parameters.ParaGeneral)old.General, res.ProjectInfo, res.Backup);
             var layerConverter = new DALSARIO.MiTS.Common.Data.Compatibility.LayerConverter();
             new TypicalSlopeConverter().Convert(old.EW3DAnalysis, old.EW3DTypicalSlope, res.Slope);
             // Only Original carries over as Original; every other old value becomes CustomTopSoil.
@@ -57,8 +58,8 @@ namespace DALSARIO.EW3D.Data.Compatibility
             layerConverter.Convert(old.EW3DColorLayers[DALSARIO.Parameters.EW3D.ColorLayerEnum.Grid], input.Grid);
             layerConverter.Convert(old.EW3DColorLayers[DALSARIO.Parameters.EW3D.ColorLayerEnum.Platform], input.Platform);
             layerConverter.Convert(old.EW3DColorLayers[DALSARIO.Parameters.EW3D.ColorLayerEnum.PlatformFill], input.PlatformFill);
-            layerConverter.Convert(old.EW3DColorLayers[DALSARIO.Parameters.EW3D.ColorLayerEnum.FixHeight], input.FixHeight);
-            layerConverter.Convert(old.EW3DColorLayers[DALSARIO.Parameters.EW3D.ColorLayerEnum.FixHeightFill], input.FixHeightFill);
+            layerConverter.Convert(old.EW3DColorLayers[DALSARIO.Parameters.EW3D.ColorLayerEnum.FixHeightPlatform], input.FixHeight);
+            layerConverter.Convert(old.EW3DColorLayers[DALSARIO.Parameters.EW3D.ColorLayerEnum.FixHeightPlatformFill], input.FixHeightFill);
             layerConverter.Convert(old.EW3DColorLayers[DALSARIO.Parameters.EW3D.ColorLayerEnum.Selection], input.Selection);
             layerConverter.Convert(old.EW3DColorLayers[DALSARIO.Parameters.EW3D.ColorLayerEnum.SurveyorPoint], input.SurveyorPoint);
 
@@ -136,11 +137,11 @@ namespace DALSARIO.EW3D.Data.Compatibility
         {
             switch (old)
             {
-                case DALSARIO.Parameters.EW3D.InterpolationTechnique.LinearInterpolation:
+                case DALSARIO.Parameters.EW3D.InterpolationTechnique.Linear:
                     return EW3D.Data.Parameters.Design.InterpolationTechnique.Linear;
-                case DALSARIO.Parameters.EW3D.InterpolationTechnique.NearestInterpolation:
+                case DALSARIO.Parameters.EW3D.InterpolationTechnique.Nearest:
                     return EW3D.Data.Parameters.Design.InterpolationTechnique.Nearest;
-                case DALSARIO.Parameters.EW3D.InterpolationTechnique.QuadraticInterpolation:
+                case DALSARIO.Parameters.EW3D.InterpolationTechnique.Quadratic:
                 // Qgis has no separate technique in the new model and falls back to Quadratic.
                 case DALSARIO.Parameters.EW3D.InterpolationTechnique.Qgis:
                     return EW3D.Data.Parameters.Design.InterpolationTechnique.Quadratic;

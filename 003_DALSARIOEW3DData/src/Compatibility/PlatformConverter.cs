@@ -13,9 +13,9 @@ namespace DALSARIO.EW3D.Data.Compatibility
         /// Maps back to the old format. Only as many retaining-wall flags are copied as the new
         /// HasRetainingStructures list already holds, matched by edge index.
         /// </summary>
-        public static EWData.Platform Convert(Entities.Platform platform)
+        public static EW3D.Data.Platform Convert(Entities.Platform platform)
         {
-            var result = new EWData.Platform
+            var result = new EW3D.Data.Platform
             {
                 Points3D = platform.Points.ToList()
             };
@@ -26,11 +26,11 @@ namespace DALSARIO.EW3D.Data.Compatibility
             return result;
         }
 
-        public static Entities.Platform Convert(EWData.Platform platform)
+        public static Entities.Platform Convert(EW3D.Data.Platform platform)
         {
             // The new model expects clockwise polygons, so anticlockwise platforms have their
             // per-edge lists reversed below.
-            var resetClockwise = platform.Poly.Direction == PolyDirection.AntiClockwise;
+            var resetClockwise = platform.Poly.Direction == PolyDirection.CounterClockwise;
             IList<Geometry.Point3D> platformPoints = platform.Points3D;
             var points = new List<Geometry.Point3D>();
             foreach (var point in platformPoints)
@@ -98,7 +98,7 @@ namespace DALSARIO.EW3D.Data.Compatibility
                         throw new ArgumentOutOfRangeException();
                 }
                 // Blacktop edges and NoSlope edges get no slope, whatever direction they had.
-                if (autoSlopes[oldEdgeIndex] == AutoSlope.Blacktop || directions[oldEdgeIndex] == Direction.NoSlope)
+                if (autoSlopes[oldEdgeIndex] == AutoSlope.No || directions[oldEdgeIndex] == Direction.NoSlope)
                 {
                     direction = SlopeDirection.None;
                 }
@@ -188,10 +188,10 @@ namespace DALSARIO.EW3D.Data.Compatibility
                 case Entities.PlatformType.Road:
                     return EWData.PlatformType.Road;
                 case Entities.PlatformType.Other:
-                    return EWData.PlatformType.Other;
+                    return EWData.PlatformType.Others;
                 // Unknown platform types fall back to Other instead of throwing.
                 default:
-                    return EWData.PlatformType.Other;
+                    return EWData.PlatformType.Others;
             }
         }
 
@@ -205,7 +205,7 @@ namespace DALSARIO.EW3D.Data.Compatibility
                     return EW3D.Data.Entities.PlatformType.Residential;
                 case EWData.PlatformType.Pond:
                     return EW3D.Data.Entities.PlatformType.Pond;
-                case EWData.PlatformType.Other:
+                case EWData.PlatformType.Others:
                     return EW3D.Data.Entities.PlatformType.Other;
                 default:
                     return EW3D.Data.Entities.PlatformType.Other;

@@ -1,11 +1,12 @@
 using System;
 using DALSARIO.EW3D.Data.Entities;
-using DALSARIO.EW3D.Data.Entities.SlopeDrain;
+using DALSARIO.EW3D.EWData.MidPoints;
 using DALSARIO.Geometry;
 using DALSARIO.MiTS.Common.Data.Entities;
 
 namespace DALSARIO.EW3D.Data.Compatibility
 {
+    using Platform = DALSARIO.EW3D.Data.Entities.Platform;
     /// <summary>
     /// Turns an older-format pond into a Pond-type platform, carrying over its general settings and
     /// edge slopes.

@@ -15,7 +15,7 @@ namespace DALSARIO.EW3D.Data.Entities
     /// </summary>
     public class BoreHoleInfo : ObservableObject, IMarkedEntity, IMESSerializable, INotifyPropertyChanged, IPointEntity
     {
-        public string Mark { get => Get<string>(nameof(Mark)); set => Set(value, nameof(Mark)); }
+        public string Mark { get => Get<string>(nameof(Mark)); set => Set(value, property: nameof(Mark)); }
         public PointD Position { get => Get<PointD>(nameof(Position)); set => Set(value, nameof(Position)); }
         public ObservableCollectionEx<SoilInfo> SoilComposition { get; }
 

@@ -1,4 +1,3 @@
-using DALSARIO.EW3D.Data.Entities.Shapes;
 using DALSARIO.Geometry;
 using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.Library.Serialization;

@@ -3,7 +3,6 @@ using DALSARIO.EW3D.EWReport.Presenter;
 using DALSARIO.EW3D.EWReport.View;
 using DALSARIO.EW3D.EWReport.View.CutSectionView2;
 using DALSARIO.Geometry;
-using DALSARIO.Library.Extensions;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Serialization;
 using DALSARIO.MiTS.Common.Data;

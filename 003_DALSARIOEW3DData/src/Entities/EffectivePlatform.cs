@@ -120,7 +120,7 @@ namespace DALSARIO.EW3D.Data.Entities
 		public string Mark
 		{
 			get { return Get<string>(); }
-			set { Set(value, "Mark"); }
+			set { Set(value, property: "Mark"); }
 		}
 
 		public ReadOnlyObservableCollection<PlatformEdge> Edges { get; }

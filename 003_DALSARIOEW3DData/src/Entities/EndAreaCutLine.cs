@@ -3,7 +3,6 @@ namespace DALSARIO.EW3D.Data.Entities
 	using System.ComponentModel;
 	using Geometry;
 	using Library.Mvvm;
-	using VectorDrawUtilities.Plotter;
 	using Volume;
 
 	public class EndAreaCutLine : CutLine

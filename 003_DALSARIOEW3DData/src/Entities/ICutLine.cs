@@ -1,6 +1,5 @@
 using DALSARIO.Geometry;
 using DALSARIO.MiTS.Common.Data;
-using DALSARIO.Presentation;
 using System.Collections.Generic;
 using System.ComponentModel;
 

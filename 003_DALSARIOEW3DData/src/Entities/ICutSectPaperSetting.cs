@@ -1,5 +1,4 @@
 using DALSARIO.EW3D.Data.Plotter;
-using DALSARIO.Presentation.PaperSetting;
 
 namespace DALSARIO.EW3D.Data.Entities
 {

@@ -128,7 +128,7 @@ namespace DALSARIO.EW3D.Data.Entities
             zs = new List<double>(shape.PtList.Count);
             foreach (var pt in shape)
             {
-                PointD ppt = pt;
+                PointD ppt = (PointD)pt;
                 points.Add(ppt);
                 zs.Add(pt.Z);
             }
@@ -136,7 +136,7 @@ namespace DALSARIO.EW3D.Data.Entities
             Shape = smallpolygon;
             // Shape stores the outline counter-clockwise, so heights read in clockwise order are
             // reversed to stay matched to their corners.
-            if (smallpolygon.Direction != PolyDirection.CounterClockWise)
+            if (smallpolygon.Direction != PolyDirection.CounterClockwise)
                 zs.Reverse();
             _edges.AddRange(GetEdges(() => shape.Select(p => Tuple.Create(p.X, p.Y, p.Z)), slopeProperties));
         }
@@ -280,7 +280,7 @@ namespace DALSARIO.EW3D.Data.Entities
             _shape = new PolygonD(newPts.Select((Point3D pp) => (PointD)pp).ToList());
             zs.Clear();
             zs.AddRange(newPts.Select(pp => pp.Z));
-            if (_shape.Direction != PolyDirection.CounterClockWise)
+            if (_shape.Direction != PolyDirection.CounterClockwise)
             {
                 _shape = _shape.ReturnCounterClockWise();
                 zs.Reverse();
@@ -352,7 +352,7 @@ namespace DALSARIO.EW3D.Data.Entities
             private set {
                 // Every outline assigned here is stored counter-clockwise; callers must keep
                 // heights in that same order.
-                this._shape = (value.Direction == PolyDirection.CounterClockWise ? value : value.ReturnCounterClockWise());
+                this._shape = (value.Direction == PolyDirection.CounterClockwise ? value : value.ReturnCounterClockWise());
                 this.RaisePropertyChanged("Shape");
             }
         }
@@ -400,7 +400,7 @@ namespace DALSARIO.EW3D.Data.Entities
             // {0,1,2} into {0,2,3}.
             LabeledPoints = allLabels?.Select(p =>p >= index ? p + 1 : p  ).ToArray();
             zs.Insert(index, z);
-            Shape.PointList.Insert(index, position);
+            Shape.PointList.Insert(index, (PointD)position);
             SlopeProperties slope;
             // The first edge gets fixed default slope values; later ones copy the slope of the
             // previous edge, or of edge 0 when inserting at 0.
@@ -587,8 +587,8 @@ namespace DALSARIO.EW3D.Data.Entities
                 List<double> angels = new List<double>();;
                 for (int i = 0; i < curPts.Count; i++)
                 {
-                    LineD line1 = new LineD(curPts[(i + 1) % curPts.Count], curPts[i % curPts.Count]);
-                    LineD line2 = new LineD(curPts[(i + 1) % curPts.Count], curPts[(i + 2) % curPts.Count]);
+                    LineD line1 = new LineD((PointD)curPts[(i + 1) % curPts.Count], (PointD)curPts[i % curPts.Count]);
+                    LineD line2 = new LineD((PointD)curPts[(i + 1) % curPts.Count], (PointD)curPts[(i + 2) % curPts.Count]);
                     angels.Add(Math.Abs(line1.AngleR(line2)));
                 }
                 return angels.Count(rr => rr < AngleTol) > 0;

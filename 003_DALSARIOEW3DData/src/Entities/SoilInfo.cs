@@ -12,7 +12,7 @@ namespace DALSARIO.EW3D.Data.Entities
         public string Mark
         {
             get { return Get<string>("Mark"); }
-            set { Set(value, "Mark"); }
+            set { Set(value, property: "Mark"); }
         }
 
         public double Depth

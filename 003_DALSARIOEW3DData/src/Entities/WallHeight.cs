@@ -11,7 +11,7 @@ namespace DALSARIO.EW3D.Data.Entities
     /// </summary>
     public class WallHeight : ObservableObject, IMESSerializable
     {
-        public WallHeight() : this(SlopeStartHeightConfig.UseNeighboringHeight, new WallHeightInfo(), new WallHeightInfo()) { }
+        public WallHeight() : this(SlopeStartHeightConfig.UseNeigbor, new WallHeightInfo(), new WallHeightInfo()) { }
 
         public WallHeight(SlopeStartHeightConfig slopeStartConfig, WallHeightInfo relHeight, WallHeightInfo absHeight)
         {
@@ -26,11 +26,11 @@ namespace DALSARIO.EW3D.Data.Entities
 
         public override string ToString()
         {
-            if (SlopeStartConfig == SlopeStartHeightConfig.UseNeighboringHeight)
+            if (SlopeStartConfig == SlopeStartHeightConfig.UseNeigbor)
             {
                 return "Use Neigboring Height";
             }
-            if (SlopeStartConfig == SlopeStartHeightConfig.RelHeight)
+            if (SlopeStartConfig == SlopeStartHeightConfig.UseRelativeHeight)
             {
                 // ZLevel(0.5) is the midpoint; for example, levels 2 and 4 give "Average 3 m".
                 return $"Relative: Average {RelativeHeight.ZLevel(0.5)} m";
@@ -48,7 +48,7 @@ namespace DALSARIO.EW3D.Data.Entities
         /// </summary>
         void DeserializeVer1(IMESDeserializer reader, uint version)
         {
-            SlopeStartConfig = SlopeStartHeightConfig.UseNeighboringHeight;
+            SlopeStartConfig = SlopeStartHeightConfig.UseNeigbor;
             RelativeHeight = reader.ReadObject<WallHeightInfo>();
             AbsHeight = reader.ReadObject<WallHeightInfo>();
             reader.ReadBoolean();

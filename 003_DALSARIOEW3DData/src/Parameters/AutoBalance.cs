@@ -5,6 +5,7 @@ using System.Linq;
 
 namespace DALSARIO.EW3D.Data.Parameters
 {
+    using Boundary = DALSARIO.EW3D.Data.Entities.Boundary;
     public class AutoBalance : IMESSerializable
     {
         public AutoBalance()

@@ -5,13 +5,10 @@ using DALSARIO.EW3D.Data.Parameters.RetainingWalls;
 using DALSARIO.Library.Serialization;
 using DALSARIO.MiTS.Common.Data.Parameters;
 using DALSARIO.Library.Mvvm;
-using DALSARIO.EW3D.EWData.Output;
-using DALSARIO.CGAPINet.InternalData.Mvvm.DataContracts;
-using DALSARIO.CGAPIProtos;
 
 namespace DALSARIO.EW3D.Data.Parameters
 {
-    public class EW3DParameters  :  DALSARIO.Library.Mvvm.ObservableObject, DALSARIO.MiTS.Common.Data.Parameters.IMasterParameter
+    public partial class EW3DParameters  :  DALSARIO.Library.Mvvm.ObservableObject, DALSARIO.MiTS.Common.Data.Parameters.IMasterParameter
 
     {
         /// <summary>
@@ -425,7 +422,7 @@ namespace DALSARIO.EW3D.Data.Parameters
         /// </summary>
         public EWImportUnitSettings()
         {
-            TextElevation = Utilities.Measurements.Unit.mmt;
+            TextElevation = Utilities.Measurements.Unit.Millimeter;
         }
 
         public Utilities.Measurements.Unit TextElevation
@@ -546,7 +543,7 @@ namespace DALSARIO.EW3D.Data.Parameters
     }
 
 
-    public class Input : ObservableObject, IMESSerializable
+    public partial class Input : ObservableObject, IMESSerializable
     {
 
         public Input()

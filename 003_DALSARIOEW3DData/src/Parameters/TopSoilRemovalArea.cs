@@ -11,6 +11,8 @@ namespace DALSARIO.EW3D.Data.Parameters
         Boundary,
 
         [Description("Within Platform Only")]
-        Platform
+        Platform,
+        CustomTopSoil,
+        Original,
     }
 }

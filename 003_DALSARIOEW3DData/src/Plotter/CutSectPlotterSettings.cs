@@ -5,6 +5,7 @@ using DALSARIO.MiTS.Common.Data.Plotter;
 
 namespace DALSARIO.EW3D.Data.Plotter
 {
+    using CutSectionView2 = DALSARIO.EW3D.EWReport.View.CutSectionView2;
     public class CutSectPlotterSettings : PlotterContentSettings, IMESSerializable
     {
         public CutSectPlotterSettings()

@@ -3,6 +3,7 @@ using System.Linq;
 using DALSARIO.EW3D.Data.Entities;
 using DALSARIO.EW3D.EWReport.CutSection;
 using DALSARIO.Library.Serialization;
+using DALSARIO.MiTS.Common.Data.Serialization;
 using static DALSARIO.MiTS.Common.Data.Serialization.LegacySerialization;
 
 namespace DALSARIO.EW3D.Data.Result
@@ -45,7 +46,7 @@ namespace DALSARIO.EW3D.Data.Result
 
                     foreach (var sect in cutsectionList)
                     {
-                        Write(writer, sect);
+                        LegacySerialization.Write(writer, sect);
                     }
                 }
             }
@@ -72,7 +73,7 @@ namespace DALSARIO.EW3D.Data.Result
                     var cutSectCount = reader.ReadInt32();
                     for (int j = 0; j < cutSectCount; j++)
                     {
-                        cutSectList.Add(Read<PlatformTerrainSection>(reader));    
+                        cutSectList.Add(LegacySerialization.Read<PlatformTerrainSection>(reader));    
                     }
                     
                     // Add throws if two read cut lines are equal keys.

@@ -1,4 +1,3 @@
-using DALSARIO.EW3D.EWReport.DEM;
 using DALSARIO.Library.Serialization;
 
 namespace DALSARIO.EW3D.Data.Result

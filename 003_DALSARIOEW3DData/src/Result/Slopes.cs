@@ -3,10 +3,12 @@ using DALSARIO.EW3D.EWData;
 using DALSARIO.Geometry;
 using DALSARIO.Library.Serialization;
 using DALSARIO.MiTS.Common.Data.Entities;
+using DALSARIO.MiTS.Common.Data.Serialization;
 using static DALSARIO.MiTS.Common.Data.Serialization.LegacySerialization;
 
 namespace DALSARIO.EW3D.Data.Result
 {
+    using Platform = DALSARIO.EW3D.EWData.Platform;
     /// <summary>
     /// Platforms with their sub-platforms, plus groups of valley lines.
     /// </summary>
@@ -33,11 +35,11 @@ namespace DALSARIO.EW3D.Data.Result
             writer.Write(this.PlatformsWithSlopes.Count);
             foreach (var entry in this.PlatformsWithSlopes)
             {
-                Write(writer, entry.Key);
+                LegacySerialization.Write(writer, entry.Key);
                 writer.Write(entry.Value.Count);
                 foreach (var sp in entry.Value)
                 {
-                    Write(writer, sp);
+                    LegacySerialization.Write(writer, sp);
                 }
             }
 
@@ -47,7 +49,7 @@ namespace DALSARIO.EW3D.Data.Result
                 writer.Write(linegroup.Count);
                 foreach (var l in linegroup)
                 {
-                    Write(writer, l);
+                    LegacySerialization.Write(writer, l);
                 }
             }
         }
@@ -59,12 +61,12 @@ namespace DALSARIO.EW3D.Data.Result
             var platCount = reader.ReadInt32();
             for (int i = 0; i < platCount; i++)
             {
-                var plat = Read<Platform>(reader);
+                var plat = LegacySerialization.Read<Platform>(reader);
                 var subplatlist = new List<SubPlatform2>();
                 var subPlatCount = reader.ReadInt32();
                 for (int j = 0; j < subPlatCount; j++)
                 {
-                    subplatlist.Add(Read<SubPlatform2>(reader));
+                    subplatlist.Add(LegacySerialization.Read<SubPlatform2>(reader));
                 }
                 
                 // Add throws if two read platforms are equal keys.
@@ -84,7 +86,7 @@ namespace DALSARIO.EW3D.Data.Result
                 var count = reader.ReadInt32();
                 for (int j = 0; j < count; j++)
                 {
-                    lst.Add(Read<LineD>(reader));
+                    lst.Add(LegacySerialization.Read<LineD>(reader));
                 }
                 valleyLines.Add(lst);
             }

@@ -3,10 +3,12 @@ using DALSARIO.EW3D.EWData;
 using DALSARIO.Geometry;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Serialization;
+using DALSARIO.MiTS.Common.Data.Serialization;
 using static DALSARIO.MiTS.Common.Data.Serialization.LegacySerialization;
 
 namespace DALSARIO.EW3D.Data.Result
 {
+    using Platform = DALSARIO.EW3D.EWData.Platform;
     /// <summary>
     /// Results of snapping and rounding.
     /// </summary>
@@ -38,14 +40,14 @@ namespace DALSARIO.EW3D.Data.Result
         /// </summary>
         void IMESSerializable.Serialize(IMESSerializer writer)
         {
-            WriteLst(writer, this.Platforms);
-            WriteLst(writer, this.Boundaries);
+            LegacySerialization.WriteLst(writer, this.Platforms);
+            LegacySerialization.WriteLst(writer, this.Boundaries);
         }
 
         void IMESSerializable.Deserialize(IMESDeserializer reader, uint version)
         {
-            this.Platforms = ReadLst<Platform>(reader);
-            this.Boundaries = ReadLst<PolygonD>(reader);
+            this.Platforms = LegacySerialization.ReadLst<Platform>(reader);
+            this.Boundaries = LegacySerialization.ReadLst<PolygonD>(reader);
         }
     }
 }

@@ -7,11 +7,12 @@ using DALSARIO.MiTS.Common.Data.UserSettings;
 
 namespace DALSARIO.EW3D.Data.UserSettings
 {
+    using UserSettings = DALSARIO.MiTS.Common.Data.UserSettings.UserSettings;
     /// <summary>
     /// User settings for the earthworks tool. Only the survey import and map settings are saved;
     /// DefaultParameters is not written.
     /// </summary>
-    public class EWUserSettings : UserSettings, IEWUserSettings
+    public class EWUserSettings : UserSettings, IEWUserSettings, IMESSerializable
     {
         public EWUserSettings()
         {

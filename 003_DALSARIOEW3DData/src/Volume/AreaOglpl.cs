@@ -73,7 +73,7 @@ namespace DALSARIO.EW3D.Data.Volume
                     {
                         var pt = currPt;
                         var depths = pt.DepthPerLayer.ToList();
-                        avgCut += depths.ElementAt(layerIndex).layerDepth;
+                        avgCut += depths.ElementAt(layerIndex).depth;
                     }
                     // Dividing by the point count gives the mean depth for this layer; an empty
                     // list yields NaN, which IsNaN reports.
@@ -81,7 +81,7 @@ namespace DALSARIO.EW3D.Data.Volume
 
                     // The layer name comes from the first point, so all points are expected to
                     // list their layers in the same order.
-                    var layerName = PointList.First().DepthPerLayer.ToList().ElementAt(layerIndex).layerName;
+                    var layerName = PointList.First().DepthPerLayer.ToList().ElementAt(layerIndex).mark;
                     totals.Add((layerName, Area * avgCut));
                 }
                 return totals;

@@ -1,5 +1,4 @@
 using DALSARIO.Library.Mvvm;
-using DALSARIO.Library.Mvvm.Serialization;
 using DALSARIO.Library.Serialization;
 
 namespace DALSARIO.EW3D.Data.Volume

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using DALSARIO.EW3D.Data.Entities;
 using DALSARIO.Geometry;
-using DALSARIO.Library.Mvvm.Data;
 using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.Library.Serialization;
 using DALSARIO.MiTS.Common.Data;

@@ -1,6 +1,5 @@
 using System;
 using DALSARIO.Library.Mvvm;
-using DALSARIO.Library.Mvvm.Serialization;
 using DALSARIO.Library.Serialization;
 
 namespace DALSARIO.EW3D.Data.Volume

@@ -6,7 +6,6 @@ using DALSARIO.EW3D.Data.Plotter;
 using DALSARIO.Geometry;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Mvvm.DataStructures;
-using DALSARIO.Library.Mvvm.Serialization;
 using DALSARIO.Library.Serialization;
 
 namespace DALSARIO.EW3D.Data.Volume

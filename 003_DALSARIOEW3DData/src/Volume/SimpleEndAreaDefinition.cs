@@ -6,7 +6,7 @@ using DALSARIO.Geometry;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Serialization;
 using DALSARIO.MiTS.Common.Data.Entities;
-using DALSARIO.Utilities.CGA;
+using DALSARIO.MiTS.Common.Data.Serialization;
 using static DALSARIO.MiTS.Common.Data.Serialization.LegacySerialization;
 
 namespace DALSARIO.EW3D.Data.Volume
@@ -15,7 +15,7 @@ namespace DALSARIO.EW3D.Data.Volume
     /// An end-area definition made of lines parallel to a reference line, spaced by Interval, out
     /// to Extent on the side given by Extent's sign.
     /// </summary>
-    public class SimpleEndAreaDefinition : ObservableObject, IEndAreaDefinition, IMESSerializable 
+    public class SimpleEndAreaDefinition : ObservableObject, IEndAreaDefinition, IMESSerializable, IPolygonEntity
     {
         public SimpleEndAreaDefinition()
         {
@@ -114,7 +114,7 @@ namespace DALSARIO.EW3D.Data.Volume
         void IMESSerializable.Serialize(IMESSerializer writer)
         {
             writer.Write(this.Mark);
-            Write(writer, this.ReferenceLine);
+            LegacySerialization.Write(writer, this.ReferenceLine);
             writer.Write(this.Interval);
             writer.Write(this.Extent);
             writer.Write(this.PlotterSettings);
@@ -123,7 +123,7 @@ namespace DALSARIO.EW3D.Data.Volume
         void IMESSerializable.Deserialize(IMESDeserializer reader, uint version)
         {
             this.Mark = reader.ReadString();
-            this.ReferenceLine = Read<LineD>(reader);
+            this.ReferenceLine = LegacySerialization.Read<LineD>(reader);
             this.Interval = reader.ReadDouble();
             this.Extent = reader.ReadDouble();
             

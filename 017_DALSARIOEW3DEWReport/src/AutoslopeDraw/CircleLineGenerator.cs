@@ -57,7 +57,7 @@ namespace DALSARIO.EW3D.EWReport.AutoslopeDraw
             for (int i = 0; i < res.Count; i++)
             {
                 var tempLine = new LineD(res[i].CenterPoint, res[i].MidPoint);
-                tempLine.Intersection(IntersectionType.ExtendThisToInf, topLineForCompute, out var len1, out var len2);
+                tempLine.Intersection(IntersectionType.OnSecondLine, topLineForCompute, out var len1, out var len2);
                 // A negative parameter means the line from the centre through the arc midpoint
                 // meets the top line only behind the centre. The arc is then bulging away from
                 // that line, so it is swapped.

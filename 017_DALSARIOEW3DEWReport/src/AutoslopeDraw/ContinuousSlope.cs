@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine;
 using DALSARIO.EW3D.EWEngine.Calc;
-using DALSARIO.EW3D.EWEngine.TerrainProposed2;
+using static DALSARIO.EW3D.EWEngine.TerrainProposed2;
 using DALSARIO.EW3D.EWEngine.WallFront;
 using DALSARIO.Geometry;
 
@@ -209,7 +209,7 @@ namespace DALSARIO.EW3D.EWReport.AutoslopeDraw
                         // The second-to-last outline point of the lower platform picks the side
                         // that the offset goes toward.
                         if (ls.IsPtOnRightSide(
-                                lowerPlatform.Platform.PtList[lowerPlatform.Platform.PtList.Count - 2]))
+                                (PointD)lowerPlatform.Platform.PtList[lowerPlatform.Platform.PtList.Count - 2]))
                         {
                             t = ls.ParallelLine(offset);
                         }
@@ -244,7 +244,7 @@ namespace DALSARIO.EW3D.EWReport.AutoslopeDraw
                         var pp = LineD.Empty;
 
                         if (edge.SubPlatformLine.IsPtOnRightSide(
-                                platform.Platform.PtList[platform.Platform.PtList.Count - 2]))
+                                (PointD)platform.Platform.PtList[platform.Platform.PtList.Count - 2]))
                         {
                             // The sign here is the reverse of the shared-edge case because the
                             // side test uses the platform owning the edge, not the lower

@@ -67,7 +67,7 @@ namespace DALSARIO.EW3D.EWReport.AutoslopeDraw
             }
 
             //設定第二條設定為bottom
-            if (!((LineD)this.BottomLine).IsPtOnLeftSide(this.TopLine.MidPoint))
+            if (!((LineD)this.BottomLine).IsPtOnLeftSide((PointD)this.TopLine.MidPoint))
             {
                 // Reversing the bottom line keeps the top midpoint on its left, so both lines face
                 // the same way for symbol drawing.

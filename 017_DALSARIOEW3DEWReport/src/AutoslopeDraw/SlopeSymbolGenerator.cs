@@ -42,7 +42,7 @@ namespace DALSARIO.EW3D.EWReport.AutoslopeDraw
 
             // Inner slopes use their own symbol only when SlopeInOwnLayer is set; otherwise they
             // fall through to the cut or fill checks.
-            if (newPlatform.SlopeOutOrIn == Direction.內坡 && this.SlopeInOwnLayer)
+            if (newPlatform.SlopeOutOrIn == Direction.In && this.SlopeInOwnLayer)
             {
                 Symbol.DrawPlatformSlopeIn(polygon.ReturnCounterClockWise(), area, layer);
             }

@@ -14,6 +14,7 @@ using Platform = DALSARIO.EW3D.EWData.Platform;
 
 namespace DALSARIO.EW3D.EWReport.CutSection
 {
+    using Direction = DALSARIO.EW3D.EWData.Direction;
     public class GenCutSection2 : IGenCutSection
     {
         private readonly List<PolygonD> _boundaries;
@@ -68,8 +69,8 @@ namespace DALSARIO.EW3D.EWReport.CutSection
             return platform switch
             {
                 SubPlatformWithParent { SubPlatformType: SubPlatformType.Slope } => SegmentType.Slope,
-                SubPlatformWithParent { SubPlatformType: SubPlatformType.SmallDrain } => SegmentType.SmallSlope,
-                SubPlatformWithParent { SubPlatformType: SubPlatformType.Tunnel } => SegmentType.Berm,
+                SubPlatformWithParent { SubPlatformType: SubPlatformType.BermDrain } => SegmentType.SmallSlope,
+                SubPlatformWithParent { SubPlatformType: SubPlatformType.Auxiliary } => SegmentType.Berm,
                 Platform => SegmentType.Platform,
                 _ => SegmentType.None,
             };

@@ -237,7 +237,7 @@ public static class PlatformTerrainHelpers
                 // Lines stay in one run only while each ends at the same R where the next starts;
                 // a gap means the boundary or platform was left and re-entered, so a new run
                 // begins under the same key.
-                if (!Epsilon.IsEqual(line1.ClipEndR, line2.ClipStartR))
+                if (!Epsilon.IsEqual(line1.ClipEndR, line2.ClipStartR, Epsilon.Value))
                 {
                     result.Add(new(topSoil.Key, linesWithDistance));
                     linesWithDistance = new List<ClippedTerrainLine>();
@@ -328,8 +328,8 @@ public static class PlatformTerrainHelpers
 
     private static List<PointD> CompleteTopSoilPolyProfiles(List<PointD> oglLinePoints)
     {
-        DebugEx.Assert(oglLinePoints[0].X, oglLinePoints[1].X);
-        DebugEx.Assert(oglLinePoints[oglLinePoints.Count - 1].X, oglLinePoints[oglLinePoints.Count - 2].X);
+        DebugEx.Assert(oglLinePoints[0].X, oglLinePoints[1].X, Epsilon.Value);
+        DebugEx.Assert(oglLinePoints[oglLinePoints.Count - 1].X, oglLinePoints[oglLinePoints.Count - 2].X, Epsilon.Value);
 
         var oglLinePointsCopy = new List<PointD>(oglLinePoints);
 

@@ -41,7 +41,7 @@ public class PlatformTerrainSection : IMESSerialize
 		double num = 0.0;
 		for (int i = 0; i < TerrainLines.Count; i++)
 		{
-			if (CutOrFill(i) == CutFillEnum.FILL)
+			if (CutOrFill(i) == CutFillEnum.Fill)
 			{
 				// Points run terrain start to end, then platform end back to start, so the outline
 				// does not cross itself.
@@ -63,7 +63,7 @@ public class PlatformTerrainSection : IMESSerialize
 		double num = 0.0;
 		for (int i = 0; i < TerrainLines.Count; i++)
 		{
-			if (CutOrFill(i) == CutFillEnum.CUT)
+			if (CutOrFill(i) == CutFillEnum.Cut)
 			{
 				Polygon3D polygon3D = new Polygon3D(new Point3D[4]
 				{
@@ -86,9 +86,9 @@ public class PlatformTerrainSection : IMESSerialize
 	{
 		if (TerrainLines[index].IsLineOverlap(PlatformLines[index]))
 		{
-			return CutFillEnum.NEUTRAL;
+			return CutFillEnum.NoCutNoFill;
 		}
-		return (!(TerrainLines[index].MidPoint.Z > PlatformLines[index].MidPoint.Z)) ? CutFillEnum.FILL : CutFillEnum.CUT;
+		return (!(TerrainLines[index].MidPoint.Z > PlatformLines[index].MidPoint.Z)) ? CutFillEnum.Fill : CutFillEnum.Cut;
 	}
 
 	/// <summary>

@@ -8,7 +8,6 @@ using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine.PolyHedronCompute;
 using DALSARIO.EW3D.EWReport.View;
 using DALSARIO.Geometry;
-using DALSARIO.MathHelper;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.EW3D;
 using VectorDraw.Professional.vdObjects;

@@ -16,12 +16,10 @@ using DALSARIO.EW3D.EWEngine;
 using DALSARIO.EW3D.EWEngine.Contours;
 using DALSARIO.EW3D.EWEngine.Convertor;
 using VectorDraw.Geometry;
-using VectorDraw.Professional.CmdObjects;
 using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
-using VectorDraw.Render.RenderSelect;
 using DALSARIO.VectorDrawUtilities.Entity;
 using vdControls;
 using Vertex = DALSARIO.GraphAlgorithm.Vertex;
@@ -29,6 +27,8 @@ using Edge = DALSARIO.GraphAlgorithm.Edge;
 
 namespace DALSARIO.EW3D.EWReport.Presenter
 {
+    using SelectingMode = VectorDraw.Render.RenderSelect.SelectingMode;
+    using InterpolationTechnique = DALSARIO.Parameters.EW3D.InterpolationTechnique;
   public class ContourLineDisplayPresenter
   {
     private double _minorContourInterval;
@@ -67,7 +67,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
     private static bool InContourLineLayer(vdFigure figure, Dictionary<SurveyColorLayerEnum, ColorTextLayer> parameter)
     {
       string layerName = figure.Layer.Name;
-      return layerName == parameter[SurveyColorLayerEnum.DMajorContour].Name || layerName == parameter[SurveyColorLayerEnum.DMinorContour].Name || layerName == parameter[SurveyColorLayerEnum.DText].Name;
+      return layerName == parameter[SurveyColorLayerEnum.ContourMajor].Name || layerName == parameter[SurveyColorLayerEnum.ContourMinor].Name || layerName == parameter[SurveyColorLayerEnum.ContourText].Name;
     }
 
     #region Public Method
@@ -88,7 +88,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
       gPoints.Add(gPoint);
 
       vdSelection vdSelection = new vdSelection();
-      vdSelection.Select(SelectingMode.Crossing, gPoints);
+      vdSelection.Select(SelectingMode.CrossingWindow, gPoints);
 
       vdFigure figure = document.ActiveLayOut.GetEntityFromPoint(new Point((int)gPoint.x, (int)gPoint.y), document.ActiveLayOut.Render.GlobalProperties.PickSize, false);
       if (figure != null)
@@ -104,7 +104,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
             vdXProperty elevation = ((vdPrimary)figure).XProperties.FindName("elevation");
             if (elevation != null)
             {
-              vdText text = DrawContourElevation((int)elevation.PropValue, new PointD(x, y), parameter[SurveyColorLayerEnum.DText], document);
+              vdText text = DrawContourElevation((int)elevation.PropValue, new PointD(x, y), parameter[SurveyColorLayerEnum.ContourText], document);
               document.Model.Entities.AddItem(text);
             }
           }
@@ -131,18 +131,18 @@ namespace DALSARIO.EW3D.EWReport.Presenter
       vdLayers vdLayers = document.Layers;
       Dictionary<SurveyColorLayerEnum, ColorTextLayer> parameter = Project.Parameter.EW3DColorLayers.SurveyLayersDictionary;
       this.visible = visible;
-      vdLayer layer = vdLayers.FindName(parameter[SurveyColorLayerEnum.DText].Name);
-      if (layer != null && parameter[SurveyColorLayerEnum.DText].IsVisible)
+      vdLayer layer = vdLayers.FindName(parameter[SurveyColorLayerEnum.ContourText].Name);
+      if (layer != null && parameter[SurveyColorLayerEnum.ContourText].IsVisible)
       {
         layer.On = visible;
       }
-      layer = vdLayers.FindName(parameter[SurveyColorLayerEnum.DMajorContour].Name);
-      if (layer != null && parameter[SurveyColorLayerEnum.DMajorContour].IsVisible)
+      layer = vdLayers.FindName(parameter[SurveyColorLayerEnum.ContourMajor].Name);
+      if (layer != null && parameter[SurveyColorLayerEnum.ContourMajor].IsVisible)
       {
         layer.On = visible;
       }
-      layer = vdLayers.FindName(parameter[SurveyColorLayerEnum.DMinorContour].Name);
-      if (layer != null && parameter[SurveyColorLayerEnum.DMinorContour].IsVisible)
+      layer = vdLayers.FindName(parameter[SurveyColorLayerEnum.ContourMinor].Name);
+      if (layer != null && parameter[SurveyColorLayerEnum.ContourMinor].IsVisible)
       {
         layer.On = visible;
       }
@@ -552,8 +552,8 @@ namespace DALSARIO.EW3D.EWReport.Presenter
     {
       string str = (elevation / 1000.0).ToString("0.###") + "m";
       var vdText = CreateVText(color, str, new Point3D(position.X, position.Y, elevation), document);
-      vdText.HorJustify = VectorDraw.Professional.Constants.VdConstHorJust.VdTextHorJustCenter;
-      vdText.VerJustify = VectorDraw.Professional.Constants.VdConstVerJust.VdTextVerJustMiddle;
+      vdText.HorJustify = VectorDraw.Professional.Constants.VdConstHorJust.VdTextHorCenter;
+      vdText.VerJustify = VectorDraw.Professional.Constants.VdConstVerJust.VdTextVerCen;
       return vdText;
     }
 

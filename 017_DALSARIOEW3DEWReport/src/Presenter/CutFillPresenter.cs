@@ -10,7 +10,6 @@ using DALSARIO.Parameters;
 using DALSARIO.EW3D.EWReport.CutSection;
 using DALSARIO.EW3D.EWReport.Interface;
 using DALSARIO.EW3D.EWReport.RetainingWall;
-using DALSARIO.EW3D.EWReport.ResultVolume;
 using DALSARIO.EW3D.EWEngine.Calc;
 using System.Data;
 using DALSARIO.OutputBase;
@@ -19,6 +18,7 @@ using DALSARIO.CGAPINet;
 
 namespace DALSARIO.EW3D.EWReport.Presenter
 {
+    using Parameter = DALSARIO.Parameters.Parameter;
     /// <summary>
     /// Base for cut and fill presenters; it owns the contour view, the cut-line drawing and an
     /// optional grid presenter.
@@ -32,7 +32,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
         public static CutFillPresenter GetPresenter(Project project, VDraw vDraw)
         {
             CutFillPresenter presenter = null;
-            if (project.AnalysisOperation == AnalysisOperation.AsBuit)
+            if (project.AnalysisOperation == AnalysisOperation.AsBuilt)
             {
                 // As-built analysis has no boundaries, so the list is passed empty and the total
                 // volume takes the unbounded constructor.
@@ -46,7 +46,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
                                                                            project.Parameter.EW3DDetail.DetailCutFillContourLayers)
                 };
             }
-            else if (project.AnalysisOperation == AnalysisOperation.Platform)
+            else if (project.AnalysisOperation == AnalysisOperation.Default)
             {
                 var zoneCutFill = project.ZoneCutFill;
                 // Scattered zone points are cast to 2D PointD for the grid presenter.
@@ -56,7 +56,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
                                                                            zoneCutFill.CutFillRes.SubPlatformResReal,
                                                                            project.Parameter.EW3DDetail.DetailCutFillContourLayers);
                 var retainingStructures = new RetainingStructuresPresenter(zoneCutFill.TerrainMesh,
-                                                                           project.Platforms,
+                                                                           project.DesignPlatforms,
                                                                            zoneCutFill.CutFillRes.PlatformWithSubPlatforms, 
                                                                            zoneCutFill.Zone.Boundaries, 
                                                                            project.Parameter.EW3DAnalysis,

@@ -11,13 +11,13 @@ using DALSARIO.Parameters.EW3D;
 using DALSARIO.EW3D.EWEngine.Calc;
 using DALSARIO.Parameters;
 using DALSARIO.EW3D.EWData;
-using DALSARIO.EW3D.Presenter;
 using DALSARIO.CGAPINet;
 using DALSARIO.EW3D.EWEngine;
 using DALSARIO.EW3D.EWEngine.PolyHedronCompute;
 
 namespace DALSARIO.EW3D.EWReport.Presenter
 {
+    using Platform = DALSARIO.EW3D.EWData.Platform;
     class DTMtdPresenter
     {
         const string N2 = "0.00";
@@ -141,7 +141,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
             SummarySheet_sf.SetCellValue("Value", "ExportImport_Tag",
                 (double)SummarySheet_sf.GetCellValue("Value", "ExpandedCut_Tag") - (double)SummarySheet_sf.GetCellValue("Value", "CompactFill_Tag"));
 
-            if (option.HasFlag(AsBuilt.Options.Topsoil))
+            if (option.HasFlag(AsBuilt.Options.Bounded))
             {
                 var topSoilVolClass = new TopSoilVolClass(surveyPoints,
                     boundaries.Keys.Select(bound => bound).ToList(),
@@ -328,7 +328,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
             WriteAutoSlopeBankCutFill(relativeRow, subPlatformList, Direction.Out,"AutoSlope\n Out Fill(m^3)","AutoSlope\n Out Cut(m^3)");
             // Slopes with direction Both are added into the Out columns, matching the per-zone
             // split in FillSubPlatformSlopeOut.
-            WriteAutoSlopeBankCutFill(relativeRow, subPlatformList, Direction.Both, "AutoSlope\n Out Fill(m^3)", "AutoSlope\n Out Cut(m^3)");
+            WriteAutoSlopeBankCutFill(relativeRow, subPlatformList, Direction.Boundary, "AutoSlope\n Out Fill(m^3)", "AutoSlope\n Out Cut(m^3)");
             WriteAutoSlopeBankCutFill(relativeRow, subPlatformList, Direction.In, "AutoSlope\n In Fill (m^3)","AutoSlope\n In Cut(m^3)");
 
             // ReSharper disable once PossibleInvalidOperationException
@@ -417,7 +417,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
         void FillSubPlatformSlopeOut(int relativeRow, IEnumerable<KeyValuePair<ISubPlatform, CondensedMeshWithPlatForm>> platform)
         {
             this.FillSubPlatformGeneral(relativeRow, "AutoSlope\n Out Cut(m^3)", "AutoSlope\n Out Fill(m^3)", platform, Direction.Out);
-            this.FillSubPlatformGeneral(relativeRow, "AutoSlope\n Out Cut(m^3)", "AutoSlope\n Out Fill(m^3)", platform, Direction.Both);
+            this.FillSubPlatformGeneral(relativeRow, "AutoSlope\n Out Cut(m^3)", "AutoSlope\n Out Fill(m^3)", platform, Direction.Boundary);
         }
 
         void FillSubPlatformSlopeIn(int relativeRow, IEnumerable<KeyValuePair<ISubPlatform, CondensedMeshWithPlatForm>> platform)

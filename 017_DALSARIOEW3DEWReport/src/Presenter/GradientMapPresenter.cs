@@ -2,7 +2,6 @@ using DALSARIO.CGAPINet;
 using DALSARIO.EW3D.Data;
 using DALSARIO.EW3D.EWData;
 using DALSARIO.Geometry;
-using DALSARIO.Options;
 using DALSARIO.Parameters.EW3D;
 using System;
 using System.Collections.Generic;
@@ -11,6 +10,7 @@ using System.Linq;
 
 namespace DALSARIO.EW3D.EWReport.Presenter
 {
+    using Platform = DALSARIO.EW3D.EWData.Platform;
     public class GradientMapPresenter
     {
         private readonly IGradientMapView view;
@@ -61,9 +61,9 @@ namespace DALSARIO.EW3D.EWReport.Presenter
         {
             // Only an analysed cut/fill project uses the cut/fill result's platforms with
             // sub-platforms. Any other state maps the project's own platforms.
-            var polygons = project.IsAnalyzed && project.AnalysisOperation == AnalysisOperation.CutFill ? 
+            var polygons = project.IsAnalyzed && project.AnalysisOperation == AnalysisOperation.Default ? 
                             gradientMap.Generate(project.ZoneCutFill.CutFillRes.PlatformWithSubPlatforms) : 
-                            gradientMap.Generate(project.Platforms);
+                            gradientMap.Generate(project.DesignPlatforms);
             DisplaySlopeClassification(boundaries, gradientCategory, polygons);
         }
 

@@ -8,7 +8,6 @@ using DALSARIO.OutputBase;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.EW3D;
 using System.Windows.Forms;
-using DALSARIO.Enums;
 using DALSARIO.EW3D.EWEngine.Contours;
 using Syncfusion.WinForms.DataGrid;
 using Syncfusion.WinForms.DataGrid.Events;

@@ -4,7 +4,6 @@ namespace DALSARIO.EW3D.EWReport.Presenter
 
     using DALSARIO.Geometry;
     using DALSARIO.Parameters.EW3D;
-    using DALSARIO.VectorDrawUtilities.View;
 
     using VectorDraw.Professional.vdObjects;
 

@@ -1,12 +1,9 @@
 namespace DALSARIO.EW3D.EWReport.Presenter
 {
     using DALSARIO.Geometry;
-    using DALSARIO.OutputBase.Databags;
     using DALSARIO.Parameters.EW3D;
-    using DALSARIO.VectorDrawUtilities.View;
     using DALSARIO.VectorDrawUtilities.WinForm;
 
-    using VectorDraw.Professional.ActionUtilities;
     using VectorDraw.Professional.vdCollections;
     using VectorDraw.Professional.vdFigures;
     using VectorDraw.Professional.vdObjects;

@@ -14,6 +14,9 @@ using DALSARIO.VectorDrawUtilities.WinForm;
 
 namespace DALSARIO.EW3D.EWReport.Presenter
 {
+    using Platform = DALSARIO.EW3D.EWData.Platform;
+    using CutSection = DALSARIO.EW3D.Data.CutSection;
+    using Parameter = DALSARIO.Parameters.Parameter;
     public static class VDrawPresenterUtil
     {
         public static double MM2toM2(this double value)
@@ -183,9 +186,9 @@ namespace DALSARIO.EW3D.EWReport.Presenter
         [Obsolete("Try not to use this-- only for mits 1 and backup")]
         private PointD RenderSlopes(IEnumerable<ISubPlatform> slopes)
         {
-            var platformMesh = slopes.Where(s => s.PlatformCondition == PlatFormCondition.Cut)
+            var platformMesh = slopes.Where(s => s.PlatformCondition == PlatFormCondition.CutType)
                 .Select(s => new Polygon3D(s.PtList));
-            var terrainMesh = slopes.Where(s => s.PlatformCondition == PlatFormCondition.Fill)
+            var terrainMesh = slopes.Where(s => s.PlatformCondition == PlatFormCondition.FillType)
                 .Select(s => new Polygon3D(s.PtList.Select(p => new Point3D(p.X, p.Y, -1 * p.Z)).ToList()));
             var con = new ContourSplitLevelGenerator().GetSplitLevelPolygons(0d, platformMesh, terrainMesh)
                 .Select(res => new Tuple<PolyHoles, bool>(res.Item1, res.Item2 > 0)).ToList();

@@ -14,6 +14,7 @@ using VectorDraw.Professional.vdObjects;
 
 namespace DALSARIO.EW3D.EWReport.Presenter
 {
+    using Platform = DALSARIO.EW3D.EWData.Platform;
     /// <summary>
     /// Computes wall definitions once, then turns them into wall polygons for a given
     /// RetainingStructures setting on each draw.

@@ -1,7 +1,5 @@
-using DALSARIO.Document;
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine.Calc;
-using DALSARIO.OutputBase.Interface;
 using DALSARIO.OutputBase.Presenter;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.EW3D;
@@ -226,9 +224,9 @@ namespace DALSARIO.EW3D.EWReport.Presenter
         {
             // An inward slope takes precedence over cut or fill. Every condition other than Cut
             // goes to the fill layer.
-            if (subplatform.SlopeOutOrIn == Direction.DirIn)//حتی ممکنه شیب داخل باشه
+            if (subplatform.SlopeOutOrIn == Direction.In)//حتی ممکنه شیب داخل باشه
                 return slopeInLayer;
-            else if (subplatform.PlatformCondition != PlatFormCondition.Cut)
+            else if (subplatform.PlatformCondition != PlatFormCondition.CutType)
                 return fillLayer;
             else
                 return cutLayer;
@@ -260,7 +258,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
             IEnumerable<ISubPlatform> cutFills = zoneCutFill.CutFillRes.SubPlatformResReal.Keys;
             // Only Normal sub-platforms count toward the symbol height, while the loop below draws
             // every SubPlatform2.
-            var subPlatforms = cutFills.Where(subPlatform => subPlatform is SubPlatform2 && (subPlatform as SubPlatform2).SubPlatformType == SubPlatformType.Normal);
+            var subPlatforms = cutFills.Where(subPlatform => subPlatform is SubPlatform2 && (subPlatform as SubPlatform2).SubPlatformType == SubPlatformType.Slope);
             var maxPlanValue = MaxSubPlatformHeight(subPlatforms.Cast<SubPlatform2>());
 
             // The symbol size is based on the largest plan value over all Normal sub-platforms, so
@@ -274,7 +272,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
                     var layer = DetermineCorrectLayer(cutSlopeColor, fillSlopeColor, slopeInColor, subplaftorm as SubPlatform2);
                     var vdLayer = slopeSymbols.Document.Layers.FindName(layer.Name);
 
-                    if ((subplaftorm as SubPlatform2).SubPlatformType == SubPlatformType.Normal)
+                    if ((subplaftorm as SubPlatform2).SubPlatformType == SubPlatformType.Slope)
                         slopeSymbolGen.Generate(subplaftorm, vdLayer);
                     else
                     {

@@ -5,7 +5,6 @@ using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWReport.VDrawCompositeObject;
 using DALSARIO.Geometry;
 using VectorDraw.Professional.Actions;
-using VectorDraw.Professional.ActionUtilities;
 using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
@@ -54,14 +53,14 @@ namespace DALSARIO.EW3D.EWReport.Presenter
             var result = PointD.Empty;
             foreach (var line in topLines)
             {
-                if (perpLine.Intersection(IntersectionType.Segment_Segment, line, out result))
+                if (perpLine.Intersection(IntersectionType.OnBoth, line, out result))
                 {
                     return result;
                 }
             }
             // When no top segment is crossed, the stick is extended to meet the infinite line
             // through the first top start and the last top end.
-            perpLine.Intersection(IntersectionType.Line_Line,new LineD(topLines.First().StartPoint, topLines.Last().EndPoint), out result);
+            perpLine.Intersection(IntersectionType.Anywhere,new LineD(topLines.First().StartPoint, topLines.Last().EndPoint), out result);
             return result;
         }
 
@@ -73,7 +72,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
             for (int i = startCount; i < baseLines.Count; i++)
             {
                 PointD ptIntersected = PointD.Empty;
-                if (perpLine.Intersection(IntersectionType.Segment_Segment, baseLines[i], out ptIntersected))
+                if (perpLine.Intersection(IntersectionType.OnBoth, baseLines[i], out ptIntersected))
                 {
                     startCount = i;
                     return ptIntersected;
@@ -134,7 +133,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
         void DrawBoundary(ISubPlatform subPlatform)
         {
             var pts = subPlatform.PtList.Select(pt => new VectorDraw.Geometry.gPoint(pt.X, pt.Y)).ToList();
-            this.VdFrameControl.BaseControl.ActiveDocument.ActiveLayOut.Entities.AddItem(CreatePolyLine(pts));
+            this.VdFrameControl.BaseControl.ActiveDocument.ActiveLayOut.Entities.AddItem((vdFigure)CreatePolyLine(pts));
         }
 
         private void DrawSubPlatform(SubPlatform subPlaform,RoadAutoslopeSymbol autoslopeSymbolAdder)

@@ -5,7 +5,6 @@ using DALSARIO.CGAPINet;
 using DALSARIO.EW3D.Data;
 using DALSARIO.EW3D.EWEngine.PolyHedronCompute;
 using DALSARIO.EW3D.EWReport.Interface;
-using DALSARIO.EW3D.EWReport.ResultVolume;
 using DALSARIO.EW3D.EWReport.View;
 using DALSARIO.Geometry;
 using DALSARIO.Parameters;
@@ -14,6 +13,7 @@ using DALSARIO.VectorDrawUtilities.WinForm;
 
 namespace DALSARIO.EW3D.EWReport.Presenter
 {
+    using Parameter = DALSARIO.Parameters.Parameter;
     /// <summary>
     /// Presenter for surface-to-surface comparisons; volumes arrive either as one unbounded result
     /// or as a per-boundary dictionary, and exactly one of the two fields is set by the public
@@ -152,7 +152,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
                 }
                 var polygon = new Polygon3D(fsPtList);
                 var isCut = volume < 0;
-                var area = polygon.Area;
+                var area = polygon.Area();
                 if (isCut)
                 {
                     cutArea += area;
@@ -221,7 +221,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
                 var isCut = volume < 0;
                 View.DrawFace(fsPtList, isCut);
                 var polygon = new Polygon3D(fsPtList.ToList());
-                var area = polygon.Area;
+                var area = polygon.Area();
                 if (isCut)
                 {
                     cutArea += area;

@@ -5,13 +5,13 @@ using DALSARIO.EW3D.Data;
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWReport.View;
 using DALSARIO.Geometry;
-using DALSARIO.MathHelper;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.EW3D;
 using VectorDraw.Professional.vdObjects;
 
 namespace DALSARIO.EW3D.EWReport.Presenter
 {
+    using Platform = DALSARIO.EW3D.EWData.Platform;
     /// <summary>
     ///     场地内挖方填方
     /// </summary>

@@ -11,6 +11,9 @@ using DALSARIO.Geometry.DataStructure.Trees.Quad;
 using Platform = DALSARIO.EW3D.Data.Platform;
 
 namespace DALSARIO.EW3D.EWReport.RetainingWall;
+    using MeshManipulator = DALSARIO.EW3D.EWEngine.MeshManipulator;
+    using CutSection2 = DALSARIO.EW3D.EWEngine.CutSection2;
+    using Direction = DALSARIO.EW3D.EWData.Direction;
 
 public class RetainingWallInsertion
 {
@@ -51,7 +54,7 @@ public class RetainingWallInsertion
             {
                 // The modulo closes the ring by joining the last vertex back to the first.
                 var poly = new Line3D(polyBound[i], polyBound[(i + 1) % polyBound.Count()]);
-                var lineQuad = new LineDQuadObject(poly)
+                var lineQuad = new LineDQuadObject((LineD)poly)
                 {
                     Data = new NodeData(NodeData.DataType.Platform, platform)
                     {
@@ -74,7 +77,7 @@ public class RetainingWallInsertion
                 foreach (var slope in slopes)
                 foreach (var polySlope in slope.GetPolyLines())
                 {
-                    var lineQuad = new LineDQuadObject(polySlope)
+                    var lineQuad = new LineDQuadObject((LineD)polySlope)
                     {
                         Data = new NodeData(NodeData.DataType.SubPlatform, new SlopeData(subPlatformsByEdge.Key))
                         {
@@ -156,7 +159,7 @@ public class RetainingWallInsertion
                 {
                     //if with the platform contains subplatforms then skip if cut is detected
                     if (hasSubPlatforms &&
-                        originalInputPlatform.AutoSlopes[index] == AutoSlope.Craft &&
+                        originalInputPlatform.AutoSlopes[index] == AutoSlope.No &&
                         (originalInputPlatform.Directions[index] == Direction.InsideUp ||
                          originalInputPlatform.Directions[index] == Direction.InsideDown &&
                          boundaries.Count == 0))
@@ -171,7 +174,7 @@ public class RetainingWallInsertion
                     edgeToCheck = GetNearestEdge(edgeToCheck, platform2RS.AnalyzedPlatformPolygon);
                     if (edgeToCheck.Length <= 0) continue;
                     var addEdgeList = new MarkWall(edgeToCheck) { InputPlatformReferenceIndex = platform2RS.Index };
-                    if (originalInputPlatform.AutoSlopes[index] == AutoSlope.Craft && hasSubPlatforms)
+                    if (originalInputPlatform.AutoSlopes[index] == AutoSlope.No && hasSubPlatforms)
                         addEdgeList.SlopeDirection = originalInputPlatform.Directions[index];
 
                     wallEdgeList.Add(addEdgeList);
@@ -209,7 +212,7 @@ public class RetainingWallInsertion
             // Only a Craft edge going InsideDown, with model boundaries present, searches along
             // the boundary outline rather than along the edge itself. Such an edge also only
             // accepts slope edges from its own input platform.
-            var checkOtherWay = edgeWall.SlopeDirection is { Value: Direction.InsideDown } && boundaries.Count != 0;
+            var checkOtherWay = edgeWall.SlopeDirection is Direction.InsideDown && boundaries.Count != 0;
             foreach (var referenceEdge in GetReferenceEdges(edgeWall))
             {
                 token.ThrowIfCancellationRequested();
@@ -230,7 +233,7 @@ public class RetainingWallInsertion
                         if (distToStart3 > distanceTolerance || distToEnd > distanceTolerance) continue;
                         var maybePolyEdge = (LineD)((SlopeData)queryNodeData.Data).PlatformEdge;
                         var overlapLength = 0.0;
-                        if (!maybePolyEdge.IsLineOverlap(edgeWall.Edge, distanceTolerance, ref overlapLength)) continue;
+                        if (!maybePolyEdge.IsLineOverlap(edgeWall.Edge, distanceTolerance, out overlapLength)) continue;
                     }
 
                     var distToStart = referenceEdge.DistToLineSegment(quadObject.Edge.StartPoint) < distanceTolerance;
@@ -304,7 +307,7 @@ public class RetainingWallInsertion
 
     IEnumerable<LineD> GetReferenceEdgesCut(MarkWall edge, PolygonD boundary)
     {
-        var cutPoly = new CutPolygon(boundary, edge.Edge).GetPolygons().FirstOrDefault();
+        var cutPoly = new CutPolygon(boundary, edge.Edge).GetPolygons(true).FirstOrDefault();
         if (cutPoly == null)
             yield break;
         var listPolyLine = cutPoly.Exterior.GetPolyLines();
@@ -337,7 +340,7 @@ public class RetainingWallInsertion
             var lineIntoCheck = pickOnlyBoundaryEdgesOtherThanWallEdge[i];
             PointD startBoundaryIntersection = default;
             if (start == null &&
-                lExtendStart.Intersection(IntersectionType.Segment, lineIntoCheck, ref startBoundaryIntersection) &&
+                lExtendStart.Intersection(IntersectionType.OnBoth, lineIntoCheck, out startBoundaryIntersection) &&
                 edge.Edge.IsPtOnRightSide(startBoundaryIntersection))
             {
                 start = startBoundaryIntersection;
@@ -346,7 +349,7 @@ public class RetainingWallInsertion
 
             PointD endBoundaryIntersection = default;
             if (end == null &&
-                lExtendEnd.Intersection(IntersectionType.Segment, lineIntoCheck, ref endBoundaryIntersection) &&
+                lExtendEnd.Intersection(IntersectionType.OnBoth, lineIntoCheck, out endBoundaryIntersection) &&
                 edge.Edge.IsPtOnRightSide(endBoundaryIntersection))
             {
                 end = endBoundaryIntersection;
@@ -421,13 +424,13 @@ public class RetainingWallInsertion
             var intersect = correctFirstSegment.MidPoint;
             // This makes a third point off the first segment so the three points set a plane. That
             // plane holds the first segment and the vertical direction.
-            var normalVector = ((LineD)correctFirstSegment).PerpendicularPoint(100);
+            var normalVector = ((LineD)correctFirstSegment).PerpendicularPoint(100, 0);
             var planeFirstSegment =
                 new Plane3D(correctFirstSegment.StartPoint, correctFirstSegment.EndPoint,
                     new Point3D(normalVector.X, normalVector.Y, intersect.Z));
             var planeIntersection = new Point3D();
             planeFirstSegment.Intersect(correctSecondSegment,
-                Plane3DSegmentIntersectionType.RayInPositiveSenseToSegment, ref planeIntersection);
+                Plane3DSegmentIntersectionType.OnAnyway, out planeIntersection);
             if (sign1 == -1)
                 yield return new Tuple<Line3D, Line3D>(
                     new Line3D(correctSecondSegment.StartPoint, planeIntersection),
@@ -461,7 +464,7 @@ public class RetainingWallInsertion
             if (data.Edge == null)
                 return returnSegments;
             var poly = data.Edge.Value;
-            var terrainCuts = terrainCutter.Cut(poly);
+            var terrainCuts = terrainCutter.Cut((LineD)poly);
 
             var listSegment = new WallDefinition();
             // Each pair of neighbouring cut parameters gives one span. The span on the edge is

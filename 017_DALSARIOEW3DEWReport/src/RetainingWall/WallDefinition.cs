@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DALSARIO.EW3D.EWEngine.Model;
 using DALSARIO.Geometry;
-using DALSARIO.MathHelper;
 using DALSARIO.Parameters.EW3D;
 using Line3D = DALSARIO.Geometry.Line3D;
 

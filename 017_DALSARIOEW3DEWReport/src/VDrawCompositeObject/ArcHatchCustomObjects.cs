@@ -288,7 +288,7 @@ namespace DALSARIO.EW3D.EWReport.VDrawCompositeObject
                 outerHatch.PolyCurves.AddItem(innerArcCurves);
                 
                 outerHatch.Layer = Layer;
-                outerHatch.HatchProperties = new vdHatchProperties(VdConstFill.VdFillModeSolid2d);
+                outerHatch.HatchProperties = new vdHatchProperties(VdConstFill.VdFillModeSolid);
                 // The circle curves already form the visible hole edges, so no boundary line is
                 // drawn.
                 outerHatch.HatchProperties.DrawBoundary = false; // since arcs are boundaries

@@ -13,6 +13,7 @@ using VectorDraw.Professional.vdPrimaries;
 
 namespace DALSARIO.EW3D.EWReport.View
 {
+    using CutSection = DALSARIO.EW3D.Data.CutSection;
     /// <summary>
     /// Cut section overlay. Its entities are tracked by id instead of by layer, which is why
     /// GetLayerNames returns an empty list.
@@ -170,13 +171,13 @@ namespace DALSARIO.EW3D.EWReport.View
             // inner side of the line when the text is turned.
             if (angle > 90 && angle <= 270)
             {
-                text.HorJustify = VectorDraw.Professional.Constants.VdConstHorJust.vdTextHorLeft;
-                text.VerJustify = VectorDraw.Professional.Constants.VdConstVerJust.vdTextVerTop;
+                text.HorJustify = VectorDraw.Professional.Constants.VdConstHorJust.VdTextHorLeft;
+                text.VerJustify = VectorDraw.Professional.Constants.VdConstVerJust.VdTextVerTop;
             }
             else
             {
-                text.HorJustify = VectorDraw.Professional.Constants.VdConstHorJust.vdTextHorRight;
-                text.VerJustify = VectorDraw.Professional.Constants.VdConstVerJust.vdTextVerBottom;
+                text.HorJustify = VectorDraw.Professional.Constants.VdConstHorJust.VdTextHorRight;
+                text.VerJustify = VectorDraw.Professional.Constants.VdConstVerJust.VdTextVerBottom;
             }
 
             text.Rotation = cutline.MarkAngle;
@@ -195,13 +196,13 @@ namespace DALSARIO.EW3D.EWReport.View
             // along the line.
             if (angle > 90 && angle <= 270)
             {
-                text.HorJustify = VectorDraw.Professional.Constants.VdConstHorJust.vdTextHorRight;
-                text.VerJustify = VectorDraw.Professional.Constants.VdConstVerJust.vdTextVerTop;
+                text.HorJustify = VectorDraw.Professional.Constants.VdConstHorJust.VdTextHorRight;
+                text.VerJustify = VectorDraw.Professional.Constants.VdConstVerJust.VdTextVerTop;
             }
             else
             {
-                text.HorJustify = VectorDraw.Professional.Constants.VdConstHorJust.vdTextHorLeft;
-                text.VerJustify = VectorDraw.Professional.Constants.VdConstVerJust.vdTextVerBottom;
+                text.HorJustify = VectorDraw.Professional.Constants.VdConstHorJust.VdTextHorLeft;
+                text.VerJustify = VectorDraw.Professional.Constants.VdConstVerJust.VdTextVerBottom;
             }
             
             text.Rotation = cutline.MarkAngle;

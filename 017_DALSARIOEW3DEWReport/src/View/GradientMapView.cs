@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DALSARIO.EW3D.EWReport.Presenter;
+using DALSARIO.VectorDrawUtilities.Entity;
 using VectorDraw.Geometry;
 using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdCollections;
@@ -15,7 +16,6 @@ namespace DALSARIO.EW3D.EWReport.View
     using CGAPINet;
     using EW3D.Data;
     using Parameters.EW3D;
-    using VectorDrawUtilities.Entity;
 
     /// <summary>
     /// Draws the gradient map polygons and their category area table into the VectorDraw document.

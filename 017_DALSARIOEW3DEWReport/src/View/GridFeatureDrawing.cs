@@ -138,8 +138,8 @@ namespace DALSARIO.EW3D.EWReport.View
             entity.InsertionPoint = point.ToGPoint();
             // The value is rounded to two decimals, so 1.236 is shown as "1.24m".
             entity.TextString = System.Math.Round(value, 2).ToString() + "m";
-            entity.VerJustify = VectorDraw.Professional.Constants.VdConstVerJust.vdTextVerCenter;
-            entity.HorJustify = VectorDraw.Professional.Constants.VdConstHorJust.vdTextHorCentered;
+            entity.VerJustify = VectorDraw.Professional.Constants.VdConstVerJust.VdTextVerCen;
+            entity.HorJustify = VectorDraw.Professional.Constants.VdConstHorJust.VdTextHorCenter;
             entity.Layer = Document.Layers.FindName(parameter.Name);
             entity.Height = parameter.TextHeight;
             this.Document.Model.Entities.AddItem(entity);

@@ -81,7 +81,7 @@ namespace DALSARIO.EW3D.EWReport.View
 
             lShape.Layer = drawingSettings.Layer;
             lShape.HatchProperties = drawingSettings.HatchProperties.Clone() as vdHatchProperties;
-            lShape.Flag = VdConstPlineFlag.PlineFlag_CLOSE;
+            lShape.Flag = VdConstPlineFlag.PlFlagCLOSE;
 
             //Draw I Shape
             var iShape = new vdPolyline();
@@ -92,7 +92,7 @@ namespace DALSARIO.EW3D.EWReport.View
 
             iShape.Layer = drawingSettings.Layer;
             iShape.HatchProperties = drawingSettings.HatchProperties.Clone() as vdHatchProperties;
-            iShape.Flag = VdConstPlineFlag.PlineFlag_CLOSE;
+            iShape.Flag = VdConstPlineFlag.PlFlagCLOSE;
 
             return new List<vdFigure> { lShape, iShape };
         }

@@ -9,8 +9,6 @@ using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine.Contours;
 using DALSARIO.EW3D.EWReport.Presenter;
 using DALSARIO.Geometry;
-using DALSARIO.Helper;
-using DALSARIO.MathHelper;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.EW3D;
 using DALSARIO.VectorDrawUtilities;
@@ -20,7 +18,6 @@ using DALSARIO.VectorDrawUtilities.CustomObjects;
 using DALSARIO.VectorDrawUtilities.Entity;
 using DALSARIO.VectorDrawUtilities.WinForm;
 using VectorDraw.Geometry;
-using VectorDraw.Professional.ActionUtilities;
 using VectorDraw.Professional.Components;
 using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdCollections;
@@ -32,6 +29,8 @@ using VectorDraw.Serialize;
 
 namespace DALSARIO.EW3D.EWReport.View
 {
+    using Platform = DALSARIO.EW3D.EWData.Platform;
+    using CutSection = DALSARIO.EW3D.Data.CutSection;
     public class PlatformCutFillContourView : IDisposable
     {
         private static readonly string MeshLayerName = "Mesh";
@@ -233,7 +232,7 @@ namespace DALSARIO.EW3D.EWReport.View
             {
                 var poly = VDraw.AddPolygon(item);
                 poly.Me.Layer = GetLayer(layerType);
-                poly.FillMode = FillModeConstant.fmHatchedNull;
+                poly.FillMode = FillModeConstant.None;
             }
         }
 
@@ -268,10 +267,10 @@ namespace DALSARIO.EW3D.EWReport.View
             var poly = VDraw.AddPolygon(points.ToList());
             poly.FillSystemColor = cut ? MaxColor : MinColor;
             poly.Me.Layer = GetLayer(cut ? CutFillContourLayers.Common : CutFillContourLayers.Fill);
-            poly.FillMode = FillModeConstant.fmHatchedPolyline;
+            poly.FillMode = FillModeConstant.Solid;
             poly.HatchProperties.DrawBoundary = false;
             // The outline takes the fill colour so it blends into the filled face.
-            poly.PenStyle = PenStyleConstant.Custom;
+            poly.PenStyle = PenStyleConstant.Solid;
             poly.PenSystemColor = poly.FillSystemColor;
         }
 

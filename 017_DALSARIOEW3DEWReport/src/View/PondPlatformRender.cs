@@ -7,7 +7,6 @@ using DALSARIO.Geometry;
 using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
-using DALSARIO.Helper;
 using DALSARIO.EW3D.EWEngine.Calc;
 using System;
 using System.Collections.Generic;
@@ -184,7 +183,7 @@ namespace DALSARIO.EW3D.EWReport.View
 
             // Flat ponds use the level from Identify and a minimum-area box of the platform
             // outline.
-            if (platform.CutFillRatios.All(p => p.SlopeDirection == 0 || p.AutoSlope == AutoSlope.Slopeless))
+            if (platform.CutFillRatios.All(p => p.SlopeDirection == 0 || p.AutoSlope == AutoSlope.No))
             {
                 slopeBound = PolygonBoundingBox.MinimumAreaBoundingBox(platform.PolyBound());
                 return _pondInfos[platform].LowestZ;
@@ -225,7 +224,7 @@ namespace DALSARIO.EW3D.EWReport.View
                     {
                         // Each sub-platform edge crossing the water plane gives one XY point;
                         // these points outline where the slope meets the water.
-                        if (plane.Intersect(line, Plane3DSegmentIntersectionType.OneClippedNoZ, ref intersectionPoint))
+                        if (plane.Intersect(line, Plane3DSegmentIntersectionType.OnSegment, out intersectionPoint))
                             intersectionPoints.Add(new PointD(intersectionPoint.X, intersectionPoint.Y));
                     }
 
@@ -270,7 +269,7 @@ namespace DALSARIO.EW3D.EWReport.View
         private Mesh RenderWater(Platform platform, PolygonD exteriorPolygon, double lowestReferencePoint)
         {
             devDept.Geometry.Point3D[] point3Ds;
-            if (platform.CutFillRatios.All(p => p.SlopeDirection == 0 || p.AutoSlope == AutoSlope.Slopeless))
+            if (platform.CutFillRatios.All(p => p.SlopeDirection == 0 || p.AutoSlope == AutoSlope.No))
             {
                 // Water sits 100 below the reference level, for example a level of 250 gives Z
                 // 150.

@@ -223,7 +223,7 @@ namespace DALSARIO.EW3D.EWReport.View
             // The colour and line weight are written on every call, even for an existing layer.
             // Entities that use ByLayer follow the current wall parameters.
             layer.PenColor = new vdColor(structure.Color);
-            layer.LineWeight = structure.LineWeight;
+            layer.LineWeight = (VdConstLineWeight)structure.LineWeight;
 
             return layer;
         }

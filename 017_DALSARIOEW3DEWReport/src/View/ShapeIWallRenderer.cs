@@ -62,7 +62,7 @@ namespace DALSARIO.EW3D.EWReport.View
 
             shape.Layer = drawingSettings.Layer;
             shape.HatchProperties = drawingSettings.HatchProperties.Clone() as vdHatchProperties;
-            shape.Flag = VdConstPlineFlag.PlineFlag_CLOSE;
+            shape.Flag = VdConstPlineFlag.PlFlagCLOSE;
             return new List<vdFigure> { shape };
         }
     }

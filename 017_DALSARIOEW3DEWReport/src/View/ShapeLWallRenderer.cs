@@ -80,7 +80,7 @@ namespace DALSARIO.EW3D.EWReport.View
             // Closing joins the last vertex to the first; the last vertex has topLeftPoint.X and
             // lies height + Height1 + Height2 - Height1 - Height2 = 0 above it, so the final edge
             // has zero length.
-            shape.Flag = VdConstPlineFlag.PlineFlag_CLOSE;
+            shape.Flag = VdConstPlineFlag.PlFlagCLOSE;
             return new List<vdFigure> { shape };
         }
     }

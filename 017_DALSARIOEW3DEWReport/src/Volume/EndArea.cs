@@ -9,11 +9,6 @@ using DALSARIO.EW3D.EWData;
 using DALSARIO.CGAPINet;
 using DALSARIO.EW3D.EWEngine.CutSection2;
 using System;
-using SwapTool = DALSARIO.Helper.SwapTool;
-using APIAPoint3DxArray = DALSARIO.CGAPINet.Point3DxArray;
-using APIAPolylineD = DALSARIO.CGAPINet.PolylineD;
-using DALSARIO.Geometry.Extensions;
-using DALSARIO.EW3D.EWAPI;
 
 namespace DALSARIO.EW3D.EWReport.Volume
 {
@@ -122,7 +117,7 @@ namespace DALSARIO.EW3D.EWReport.Volume
             PointD intersection = default(PointD);
             // When the platform and stripped OGL profiles cross, the segment splits at the
             // crossing. Each side gets its own triangle and sign.
-            if (platformLine.Intersect(oglLine, ref intersection, 0.0))
+            if (platformLine.Intersect(oglLine, out intersection, 0.0))
             {
                 // Position of the crossing as a fraction of the platform segment's X span, e.g.
                 // start X 0, end X 10, crossing X 4 gives 0.4.

@@ -50,8 +50,8 @@ namespace DALSARIO.EW3D.EWReport.Volume
                         var endPoint = sectionLine.Interpolate(seg.Cp2.T);
                         // The stripped ground lies below the base surface by the topsoil depth.
                         // The depth is zero outside every boundary.
-                        var line0 = new Line3D(startPoint.ToPoint3D(seg.Cp1.BaseZ - seg.Cp1.TopSoilDepth), endPoint.ToPoint3D(seg.Cp2.BaseZ - seg.Cp2.TopSoilDepth));
-                        var line1 = new Line3D(startPoint.ToPoint3D(seg.Cp1.ComparisonZ), endPoint.ToPoint3D(seg.Cp2.ComparisonZ));
+                        var line0 = new Line3D(new Point3D(startPoint, seg.Cp1.BaseZ - seg.Cp1.TopSoilDepth), new Point3D(endPoint, seg.Cp2.BaseZ - seg.Cp2.TopSoilDepth));
+                        var line1 = new Line3D(new Point3D(startPoint, seg.Cp1.ComparisonZ), new Point3D(endPoint, seg.Cp2.ComparisonZ));
                         yield return new EndAreaSegmentInfo
                         {
                             PlatformSegments = line1,

@@ -278,7 +278,7 @@ namespace DALSARIO.EW3D.EWReport.Volume
                     // Get topSoil and boundary mark of the platform
                     foreach (var bp in Boundaries)
                     {
-                        var overlap = bp.Boundary.ReturnCounterClockWise().Overlap(bound, 0.01, ref overlapResult);
+                        var overlap = bp.Boundary.ReturnCounterClockWise().Overlap(bound, 0.01, out overlapResult);
                         if (overlap)
                         {
                             boundaryMarks = bp.Mark;

@@ -1,7 +1,7 @@
+using static DALSARIO.EW3D.EWReport.Volume.EndArea;
 using DALSARIO.Geometry;
 using System.Collections.Generic;
 using System.Linq;
-using DALSARIO.EW3D.EWReport.Volume.EndArea;
 
 namespace DALSARIO.EW3D.EWReport.Volume
 {

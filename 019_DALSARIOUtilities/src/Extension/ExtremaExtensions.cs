@@ -14,7 +14,7 @@ namespace DALSARIO.Utilities.Extension
         /// </summary>
         public static TSource MaxBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
         {
-            return source.ExtremumBy(keySelector, 1);
+            return source.ExtremumBy(keySelector, 1, out _);
         }
 
         /// <summary>
@@ -22,7 +22,15 @@ namespace DALSARIO.Utilities.Extension
         /// </summary>
         public static TSource MinBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
         {
-            return source.ExtremumBy(keySelector, -1);
+            return source.ExtremumBy(keySelector, -1, out _);
+        }
+
+        /// <summary>
+        /// As MinBy, and gives the smallest key too.
+        /// </summary>
+        public static TSource MinBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector, out TKey minKey)
+        {
+            return source.ExtremumBy(keySelector, -1, out minKey);
         }
 
         /// <summary>
@@ -46,7 +54,7 @@ namespace DALSARIO.Utilities.Extension
             return best;
         }
 
-        private static TSource ExtremumBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector, int sign)
+        private static TSource ExtremumBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector, int sign, out TKey extremeKey)
         {
             var comparer = Comparer<TKey>.Default;
             using (var e = source.GetEnumerator())
@@ -64,6 +72,7 @@ namespace DALSARIO.Utilities.Extension
                         bestKey = key;
                     }
                 }
+                extremeKey = bestKey;
                 return best;
             }
         }

@@ -104,7 +104,15 @@ namespace DALSARIO.Parameters.EW3D
                 { SolidLayerEnum.Cut, new DetailSolidLayer(){ Name = "Cut", PenSystemColor = Color.Blue, HatchPattern = SolidEnum.HatchPattern.ZIGZAG, HatchScale = 100 } },
                 { SolidLayerEnum.Fill, new DetailSolidLayer(){ Name = "Fill", PenSystemColor = Color.Pink, HatchPattern = SolidEnum.HatchPattern.ZIGZAG, HatchScale = 100 }},
                 { SolidLayerEnum.Subgrade, new DetailSolidLayer(){ Name = "Subgrade" , PenSystemColor = Color.Yellow, HatchPattern = SolidEnum.HatchPattern.SOLID, HatchScale = 1 } },
-                { SolidLayerEnum.TopSoil, new DetailSolidLayer(){ Name = "Top Soil" , PenSystemColor = Color.Cyan,  HatchPattern =  SolidEnum.HatchPattern.SOLID, HatchScale = 1 } }
+                { SolidLayerEnum.TopSoil, new DetailSolidLayer(){ Name = "Top Soil" , PenSystemColor = Color.Cyan,  HatchPattern =  SolidEnum.HatchPattern.SOLID, HatchScale = 1 } },
+                // The cut-section drawers hatch cut and fill areas, earthworks and the ground
+                // behind and under walls on these layers; a wall's own hatch scale is multiplied
+                // by the backfill or foundation scale.
+                { SolidLayerEnum.LocalHatchFill1, new DetailSolidLayer(){ Name = "Cut Area", PenSystemColor = Color.Blue, HatchPattern = SolidEnum.HatchPattern.ZIGZAG, HatchScale = 100 } },
+                { SolidLayerEnum.LocalHatchFill2, new DetailSolidLayer(){ Name = "Fill Area", PenSystemColor = Color.Pink, HatchPattern = SolidEnum.HatchPattern.ZIGZAG, HatchScale = 100 } },
+                { SolidLayerEnum.Earthworks, new DetailSolidLayer(){ Name = "Earthworks", PenSystemColor = Color.Yellow, HatchPattern = SolidEnum.HatchPattern.SOLID, HatchScale = 1 } },
+                { SolidLayerEnum.Backfill, new DetailSolidLayer(){ Name = "Backfill", PenSystemColor = Color.Gray, HatchPattern = SolidEnum.HatchPattern.SOLID, HatchScale = 1 } },
+                { SolidLayerEnum.WallFoundation, new DetailSolidLayer(){ Name = "Wall Foundation", PenSystemColor = Color.Gray, HatchPattern = SolidEnum.HatchPattern.SOLID, HatchScale = 1 } }
             };
         }
 
@@ -122,7 +130,17 @@ namespace DALSARIO.Parameters.EW3D
                 { LineLayerEnum.Kerb, new DetailLineLayer(){ Name = "Kerb", IsVisible = true, PenStyleType = LineEnum.PenStyleConstant.Solid, PenSystemColor = Color.DarkGray} },
                 { LineLayerEnum.Earthworks, new DetailLineLayer(){ Name = "Earthworks", IsVisible = true, PenStyleType = LineEnum.PenStyleConstant.Solid, PenSystemColor = Color.Yellow} },
                 { LineLayerEnum.Ogl, new DetailLineLayer(){ Name = "OGL", IsVisible = true, PenStyleType = LineEnum.PenStyleConstant.Solid, PenSystemColor = Color.Cyan} },
-                { LineLayerEnum.Dimension, new DetailLineLayer(){ Name = "Dimension", IsVisible = true, PenStyleType = LineEnum.PenStyleConstant.Solid, PenSystemColor = Color.Cyan} }
+                { LineLayerEnum.Dimension, new DetailLineLayer(){ Name = "Dimension", IsVisible = true, PenStyleType = LineEnum.PenStyleConstant.Solid, PenSystemColor = Color.Cyan} },
+                // Lines of the cut-section drawers: area bounds, outlines, the table's legend and
+                // paths, label frames and the computed ground line.
+                { LineLayerEnum.CutSectionFillAreaBound, new DetailLineLayer(){ Name = nameof(LineLayerEnum.CutSectionFillAreaBound), IsVisible = true, PenStyleType = LineEnum.PenStyleConstant.DASHEDX2, PenSystemColor = Color.BlueViolet} },
+                { LineLayerEnum.EarthworksOutline, new DetailLineLayer(){ Name = nameof(LineLayerEnum.EarthworksOutline), IsVisible = true, PenStyleType = LineEnum.PenStyleConstant.Solid, PenSystemColor = Color.Yellow} },
+                { LineLayerEnum.HaulPath, new DetailLineLayer(){ Name = nameof(LineLayerEnum.HaulPath), IsVisible = true, PenStyleType = LineEnum.PenStyleConstant.Solid, PenSystemColor = Color.Green} },
+                { LineLayerEnum.HeightIndicatorGrid, new DetailLineLayer(){ Name = nameof(LineLayerEnum.HeightIndicatorGrid), IsVisible = true, PenStyleType = LineEnum.PenStyleConstant.Solid, PenSystemColor = Color.Green} },
+                { LineLayerEnum.LegendBox, new DetailLineLayer(){ Name = nameof(LineLayerEnum.LegendBox), IsVisible = true, PenStyleType = LineEnum.PenStyleConstant.Solid, PenSystemColor = Color.Green} },
+                { LineLayerEnum.LiPath, new DetailLineLayer(){ Name = nameof(LineLayerEnum.LiPath), IsVisible = true, PenStyleType = LineEnum.PenStyleConstant.Solid, PenSystemColor = Color.Green} },
+                { LineLayerEnum.TextBorderLine, new DetailLineLayer(){ Name = nameof(LineLayerEnum.TextBorderLine), IsVisible = true, PenStyleType = LineEnum.PenStyleConstant.Solid, PenSystemColor = Color.Green} },
+                { LineLayerEnum.计算地面线, new DetailLineLayer(){ Name = "ComputedGround", IsVisible = true, PenStyleType = LineEnum.PenStyleConstant.DASHEDX2, PenSystemColor = Color.LightGray} }
             };
         }
 
@@ -147,7 +165,18 @@ namespace DALSARIO.Parameters.EW3D
                 { TextLayerEnum.Gradient, new DetailTextLayer(){ Name = nameof(TextLayerEnum.Gradient), PenSystemColor = Color.Green, IsVisible = false, TextHeight = 300, HorizontalJustified = TextEnum.ConstHorJust.VdTextHorCenter, VerticalJustified = TextEnum.ConstVerJust.VdTextVerBottom } },
                 { TextLayerEnum.Dimension, new DetailTextLayer(){ Name = nameof(TextLayerEnum.Dimension), PenSystemColor = Color.Cyan, IsVisible = true, TextHeight = 280, HorizontalJustified = TextEnum.ConstHorJust.VdTextHorCenter,VerticalJustified = TextEnum.ConstVerJust.VdTextVerBottom } },
                 { TextLayerEnum.Platform, new DetailTextLayer(){ Name = nameof(TextLayerEnum.Platform), PenSystemColor = Color.Red, IsVisible = true, TextHeight = 300 } },
-                { TextLayerEnum.TopSoil, new DetailTextLayer(){ Name = nameof(TextLayerEnum.TopSoil), PenSystemColor = Color.Cyan, IsVisible = true, TextHeight = 800.0, VerticalJustified = TextEnum.ConstVerJust.VdTextVerBaseLine, HorizontalJustified = TextEnum.ConstHorJust.VdTextHorLeft } }
+                { TextLayerEnum.TopSoil, new DetailTextLayer(){ Name = nameof(TextLayerEnum.TopSoil), PenSystemColor = Color.Cyan, IsVisible = true, TextHeight = 800.0, VerticalJustified = TextEnum.ConstVerJust.VdTextVerBaseLine, HorizontalJustified = TextEnum.ConstHorJust.VdTextHorLeft } },
+                // Texts of the cut-section drawers: area labels, titles, legends and levels.
+                { TextLayerEnum.CutFillArea, new DetailTextLayer(){ Name = nameof(TextLayerEnum.CutFillArea), PenSystemColor = Color.DarkCyan, IsVisible = true, TextHeight = 300 } },
+                { TextLayerEnum.DimensionPlatform, new DetailTextLayer(){ Name = nameof(TextLayerEnum.DimensionPlatform), PenSystemColor = Color.Cyan, IsVisible = true, TextHeight = 280 } },
+                { TextLayerEnum.FillAreaLabel, new DetailTextLayer(){ Name = nameof(TextLayerEnum.FillAreaLabel), PenSystemColor = Color.DarkOrange, IsVisible = true, TextHeight = 300 } },
+                { TextLayerEnum.LegendText, new DetailTextLayer(){ Name = nameof(TextLayerEnum.LegendText), PenSystemColor = Color.Green, IsVisible = true, TextHeight = 380 } },
+                { TextLayerEnum.PairLabel, new DetailTextLayer(){ Name = nameof(TextLayerEnum.PairLabel), PenSystemColor = Color.Green, IsVisible = true, TextHeight = 300 } },
+                { TextLayerEnum.PlatformSlope, new DetailTextLayer(){ Name = nameof(TextLayerEnum.PlatformSlope), PenSystemColor = Color.Red, IsVisible = true, TextHeight = 300 } },
+                { TextLayerEnum.SectionTitle, new DetailTextLayer(){ Name = nameof(TextLayerEnum.SectionTitle), PenSystemColor = Color.Chocolate, IsVisible = true, TextHeight = 1000 } },
+                { TextLayerEnum.Text, new DetailTextLayer(){ Name = nameof(TextLayerEnum.Text), PenSystemColor = Color.Green, IsVisible = true, TextHeight = 300 } },
+                { TextLayerEnum.TextLevel, new DetailTextLayer(){ Name = nameof(TextLayerEnum.TextLevel), PenSystemColor = Color.Green, IsVisible = true, TextHeight = 300 } },
+                { TextLayerEnum.TopSoilArea, new DetailTextLayer(){ Name = nameof(TextLayerEnum.TopSoilArea), PenSystemColor = Color.Cyan, IsVisible = true, TextHeight = 300 } }
             };
         }
 

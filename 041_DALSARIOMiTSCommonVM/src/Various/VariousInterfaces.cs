@@ -58,7 +58,7 @@ namespace DALSARIO.MiTS.Common.VM.Various
         IEnumerable<T> Items { get; }
     }
 
-    public interface ISelection<T> : ISelection
+    public interface ISelection<T> : ISelection, ISelectionView<T>
     {
         new IEnumerable<T> Items { get; set; }
     }

@@ -10,12 +10,12 @@ using DocumentFormat.OpenXml.Wordprocessing;
 
 namespace Syncfusion.DocIO
 {
-    public enum FormatType { Doc, Docx, Word97, Word2013 }
+    public enum FormatType { Doc, Docx, Word97, Word2013, Dot, StrictDocx, Word2007, Word2010, Word2007Dotx, Word2010Dotx, Word2013Dotx, Dotx, Word2007Docm, Word2010Docm, Word2013Docm, Docm, Word2007Dotm, Word2010Dotm, Word2013Dotm, Dotm, Rtf, Txt, EPub, Html, Xml, Odt, Markdown }
 }
 
 namespace Syncfusion.DocIO.DLS
 {
-    public class WordDocument : IDisposable
+    public partial class WordDocument : IDisposable
     {
         byte[] _package;
 
@@ -50,12 +50,14 @@ namespace Syncfusion.DocIO.DLS
 
         public void Save(string fileName, FormatType formatType)
         {
+            WriteSections();
             File.WriteAllBytes(fileName, _package);
         }
 
         /// <summary>The text of each paragraph of the body, tables included, in document order.</summary>
         internal List<string> ParagraphTexts()
         {
+            WriteSections();
             using (var document = WordprocessingDocument.Open(new MemoryStream(_package), false))
             {
                 var body = document.MainDocumentPart?.Document?.Body;

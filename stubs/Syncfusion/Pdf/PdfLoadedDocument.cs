@@ -76,7 +76,7 @@ namespace Syncfusion.DocToPDFConverter
 {
     public enum ExportBookmarkType { None, Headings, Bookmarks }
 
-    public class DocToPDFConverterSettings
+    public partial class DocToPDFConverterSettings
     {
         public ExportBookmarkType ExportBookmarks { get; set; }
     }

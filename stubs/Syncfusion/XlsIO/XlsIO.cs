@@ -9,16 +9,16 @@ using ClosedXML.Excel;
 
 namespace Syncfusion.XlsIO
 {
-    public enum ExcelVersion { Excel97to2003, Excel2010 }
+    public enum ExcelVersion { Excel97to2003, Excel2010, Excel2007, Excel2013, Excel2016, Xlsx }
 
-    public enum ExcelHAlign { HAlignLeft, HAlignCenter }
+    public enum ExcelHAlign { HAlignLeft, HAlignCenter, HAlignRight, HAlignDistributed, HAlignGeneral }
 
     public enum ExcelLineStyle { Thin }
 
     /// <summary>Colours of Excel's default palette, by palette index.</summary>
     public enum ExcelKnownColors { Black = 8, Grey_25_percent = 22 }
 
-    public interface IApplication
+    public partial interface IApplication
     {
         IWorkbooks Workbooks { get; }
     }
@@ -29,14 +29,14 @@ namespace Syncfusion.XlsIO
         IWorkbook Create();
     }
 
-    public interface IWorkbook
+    public partial interface IWorkbook
     {
         IWorksheets Worksheets { get; }
         ExcelVersion Version { get; set; }
         void SaveAs(string fileName);
     }
 
-    public interface IWorksheets
+    public partial interface IWorksheets
     {
         IWorksheet this[int index] { get; }
     }
@@ -50,7 +50,7 @@ namespace Syncfusion.XlsIO
         void Remove();
     }
 
-    public interface IPictures
+    public partial interface IPictures
     {
         void AddPicture(int topRow, int leftColumn, Stream stream);
     }
@@ -62,13 +62,13 @@ namespace Syncfusion.XlsIO
         int Column { get; }
         IRange[] Cells { get; }
         string Value { get; set; }
-        IStyle CellStyle { get; }
+        IStyle CellStyle { get; set; }
         ExcelHAlign HorizontalAlignment { get; set; }
         void BorderAround(ExcelLineStyle lineStyle, ExcelKnownColors color);
         void AutofitRows();
     }
 
-    public interface IStyle
+    public partial interface IStyle
     {
         ExcelHAlign HorizontalAlignment { get; set; }
         ExcelKnownColors ColorIndex { get; set; }
@@ -117,7 +117,7 @@ namespace Syncfusion.XlsIO
         }
     }
 
-    internal sealed class Workbook : IWorkbook, IWorksheets
+    internal sealed partial class Workbook : IWorkbook, IWorksheets
     {
         internal XLWorkbook Book { get; }
 
@@ -261,12 +261,16 @@ namespace Syncfusion.XlsIO
             }
         }
 
-        public IStyle CellStyle => this;
+        public IStyle CellStyle
+        {
+            get => this;
+            set => ApplyStyle(value);
+        }
 
         public ExcelHAlign HorizontalAlignment
         {
-            get => _range.Style.Alignment.Horizontal == XLAlignmentHorizontalValues.Center ? ExcelHAlign.HAlignCenter : ExcelHAlign.HAlignLeft;
-            set => _range.Style.Alignment.Horizontal = value == ExcelHAlign.HAlignCenter ? XLAlignmentHorizontalValues.Center : XLAlignmentHorizontalValues.Left;
+            get => ToHAlign(_range.Style.Alignment.Horizontal);
+            set => _range.Style.Alignment.Horizontal = ToXL(value);
         }
 
         public ExcelKnownColors ColorIndex

@@ -24,7 +24,7 @@ namespace Syncfusion.XlsIO
         int LastColumn { get; }
 
         /// <summary>The first cell's value as a number, boolean, date or text; a blank cell is an empty text.</summary>
-        object Value2 { get; }
+        object Value2 { get; set; }
     }
 
     internal sealed partial class WorkbookCollection

@@ -17,7 +17,7 @@ namespace VectorDraw.Actions
     public enum StatusCode { Failed = 0, Succeeded = 1 }
 
     /// <summary>An interactive command running on a layout.</summary>
-    public class BaseAction
+    public partial class BaseAction
     {
         /// <summary>The snap point under the cursor, if any.</summary>
         public OsnapPoint CurrentOsnap { get; set; }
@@ -49,7 +49,7 @@ namespace VectorDraw.Actions
 namespace VectorDraw.Professional.Actions
 {
     /// <summary>How a tooltip shows.</summary>
-    public class ToolTipDisplayProps { }
+    public partial class ToolTipDisplayProps { }
 }
 
 namespace VectorDraw.Professional.ActionUtility

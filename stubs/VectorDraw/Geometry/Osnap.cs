@@ -23,6 +23,9 @@ namespace VectorDraw.Geometry
         QUA = 256,
         TANG = 512,
         INTERS = 1024,
+        DISABLE = 8192,
+        RelativeCartesianCoord = 16384,
+        AllowEchoSnap = 32768,
     }
 
     /// <summary>A snap point, held in view coordinates.</summary>

@@ -9,7 +9,7 @@ using VectorDraw.Render;
 
 namespace VectorDraw.Professional.vdFigures
 {
-    public interface IvdDimension
+    public partial interface IvdDimension
     {
         double ScaleFactor { get; set; }
         double LinearScaleFactor { get; set; }
@@ -51,7 +51,7 @@ namespace VectorDraw.Geometry
 namespace VectorDraw.Professional.Dialogs
 {
     /// <summary>The hatch pattern picker; there is no screen, so it is cancelled.</summary>
-    public class GetHatchPatternsDialog
+    public partial class GetHatchPatternsDialog
     {
         /// <summary>The pattern picked, null when the dialog was cancelled.</summary>
         public vdHatchPattern finalSelected { get; private set; }

@@ -35,7 +35,7 @@ namespace VectorDraw.Render
     public class vdGdiPenStyles : vdArray<vdGdiPenStyle> { }
 
     /// <summary>The font metrics of a text style, in units of the style's text height.</summary>
-    public class grTextStyle
+    public partial class grTextStyle
     {
         public enum VdConstCodePage { }
 

@@ -16,7 +16,7 @@ namespace VectorDraw.Render
     {
         public enum DrawStatus { Successed, Halted, Interupted }
         public enum Mode { Wire2d, Shade }
-        public enum DisplayMode { }
+        public enum DisplayMode { Normal, SelectionMode }
         public enum RenderingQualityMode { HighQuality }
         public enum HighLightFilter { }
         public enum VdConstSnapStyle { Standard }

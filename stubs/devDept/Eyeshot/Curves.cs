@@ -15,24 +15,24 @@ namespace devDept.Eyeshot.Entities
         Point3D[] Vertices { get; }
     }
 
-    public class LinearPath : ICurve
+    public partial class LinearPath : ICurve
     {
         public LinearPath(IList<Point3D> points)
         {
             Vertices = points.ToArray();
         }
 
-        public Point3D[] Vertices { get; }
+        public override Point3D[] Vertices { get; set; }
     }
 
-    public class Line : ICurve
+    public partial class Line : ICurve
     {
         public Line(Point3D start, Point3D end)
         {
             Vertices = new[] { start, end };
         }
 
-        public Point3D[] Vertices { get; }
+        public override Point3D[] Vertices { get; set; }
 
         public double Length()
         {

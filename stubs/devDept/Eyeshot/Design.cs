@@ -5,9 +5,8 @@ using System.Collections.Generic;
 
 namespace devDept.Eyeshot.Control
 {
-    public class Design
+    public partial class Design
     {
-        public List<Entities.Entity> Entities { get; } = new List<Entities.Entity>();
     }
 }
 
@@ -25,11 +24,11 @@ namespace devDept.Eyeshot.Entities
             Vertices = vertices;
         }
 
-        public devDept.Geometry.Point3D[] Vertices { get; }
+        public override devDept.Geometry.Point3D[] Vertices { get; set; }
     }
 
     /// <summary>Points kept as one flat array of X, Y, Z triples.</summary>
-    public class FastPointCloud : Entity
+    public partial class FastPointCloud : Entity
     {
         public FastPointCloud(float[] pointArray)
         {

@@ -14,7 +14,7 @@ namespace devDept.Eyeshot
         {
             using (var bitmap = new Bitmap(Math.Max(1, Width * scaleFactor), Math.Max(1, Height * scaleFactor)))
             {
-                using (var graphics = Graphics.FromImage(bitmap))
+                using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
                 {
                     graphics.Clear(useWhiteBackground ? Color.White : BackColor);
                 }

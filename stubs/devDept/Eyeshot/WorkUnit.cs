@@ -56,7 +56,7 @@ namespace devDept.Eyeshot
         }
     }
 
-    public class Layer
+    public partial class Layer
     {
         public Layer(string name)
         {
@@ -66,12 +66,12 @@ namespace devDept.Eyeshot
         public string Name { get; }
     }
 
-    public class LayerKeyedCollection : List<Layer>
+    public partial class LayerKeyedCollection : List<Layer>
     {
         public void Add(string name) => Add(new Layer(name));
     }
 
-    public class EntityList : List<Entities.Entity>
+    public partial class EntityList : List<Entities.Entity>
     {
         public void AddRange(IEnumerable<Entities.Entity> entities, string layerName)
         {
@@ -116,6 +116,8 @@ namespace devDept.Eyeshot.Entities
             ColorSmooth,
             RichPlain,
             RichSmooth,
+            MulticolorPlain,
+            MulticolorSmooth,
         }
 
         public enum edgeStyleType

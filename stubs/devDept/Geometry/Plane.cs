@@ -7,7 +7,7 @@ namespace devDept.Geometry
     /// <summary>
     /// The plane through three points, with its unit normal and the offset d of n.p = d.
     /// </summary>
-    public class Plane
+    public partial class Plane
     {
         public Plane(Point3D p1, Point3D p2, Point3D p3)
         {
@@ -19,9 +19,9 @@ namespace devDept.Geometry
             D = Normal.X * p1.X + Normal.Y * p1.Y + Normal.Z * p1.Z;
         }
 
-        internal Point3D Normal { get; }
+        internal Point3D Normal { get; private set; }
 
-        internal double D { get; }
+        internal double D { get; private set; }
 
         /// <summary>
         /// Signed distance: positive on the side that the normal faces.

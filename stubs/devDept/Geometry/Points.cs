@@ -2,7 +2,7 @@
 // (devDept.Geometry.IndexTriangle): the members that the callers use.
 namespace devDept.Geometry
 {
-    public class Point2D
+    public partial class Point2D
     {
         public Point2D(double x, double y)
         {
@@ -15,7 +15,7 @@ namespace devDept.Geometry
         public double Y { get; set; }
     }
 
-    public class Point3D
+    public partial class Point3D
     {
         public Point3D(double x, double y, double z)
         {

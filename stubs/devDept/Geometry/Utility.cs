@@ -18,7 +18,7 @@ namespace devDept.Geometry
         public int Triangle2 { get; set; }
     }
 
-    public static class Utility
+    public static partial class Utility
     {
         /// <summary>
         /// Lists each edge of the triangles (rows of three vertex indices) once, as rows of

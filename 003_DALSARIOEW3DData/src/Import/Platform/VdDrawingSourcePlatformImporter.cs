@@ -1,7 +1,6 @@
 using DALSARIO.Geometry;
 using DALSARIO.Geometry.DataStructure.Trees.Quad;
 using DALSARIO.MiTS.Common.Data.Import;
-using DALSARIO.Utilities.String;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,7 +8,6 @@ using VectorDraw.Professional.Components;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
-using static VectorDraw.Professional.Constants.Constant;
 using DALSARIO.EW3D.Data.Import.SurveyPoint;
 using DALSARIO.EW3D.Data.Import.SurveyPoint.EntityProcessors;
 using DALSARIO.Utilities.Extension;

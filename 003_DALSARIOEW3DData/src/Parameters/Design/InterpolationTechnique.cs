@@ -9,6 +9,7 @@ namespace DALSARIO.EW3D.Data.Parameters.Design
 
         Linear,
 
-        Nearest
+        Nearest,
+        Cubic,
     }
 }

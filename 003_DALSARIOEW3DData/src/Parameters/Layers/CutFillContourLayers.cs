@@ -148,12 +148,12 @@ namespace DALSARIO.EW3D.Data.Parameters.Layers
             // The area boundary layers start hidden and use a heavier line weight.
             CutAreaBoundaries = new Layer(ContourLayer.CutArea.ToString(), Colors.Red, true)
             {
-                LineProperties = new LineProperties {Weight = LineEnum.ConstLineWeight.MLineWeight},
+                LineProperties = new LineProperties {Weight = LineEnum.ConstLineWeight.LW_30},
                 IsVisible = false
             };
             FillAreaBoundaries = new Layer(ContourLayer.FillArea.ToString(), Colors.Azure, true)
             {
-                LineProperties = new LineProperties { Weight = LineEnum.ConstLineWeight.MLineWeight },
+                LineProperties = new LineProperties { Weight = LineEnum.ConstLineWeight.LW_30 },
                 IsVisible = false
             };
             Mesh = new Layer(ContourLayer.Mesh.ToString(), Colors.White, true) { TextProperties = new TextProperties { Height = 500 } };

@@ -173,69 +173,69 @@ namespace DALSARIO.EW3D.Data.Parameters.Layers
         /// </summary>
         public CutSectionLayers()
         {
-            Platform = new Layer(LineLayerEnum.PLATFORM.ToString(), WinColors.Red, true)
+            Platform = new Layer(LineLayerEnum.Platform.ToString(), WinColors.Red, true)
             {
                 TextProperties = new TextProperties { Height = 300 },
                 LineProperties = new LineProperties()
             };
 
-            Terrain = new Layer(LineLayerEnum.TERRAIN.ToString(), WinColors.LightGray, true)
+            Terrain = new Layer(LineLayerEnum.Terrain.ToString(), WinColors.LightGray, true)
             {
-                LineProperties = new LineProperties { PenStyle = LineEnum.PenStyleConstant.DASHED_LONG }
+                LineProperties = new LineProperties { PenStyle = LineEnum.PenStyleConstant.DASHEDX2 }
             };
 
-            Dot = new Layer(LineLayerEnum.DOT.ToString(), WinColors.BlueViolet, true)
+            Dot = new Layer(LineLayerEnum.Dot.ToString(), WinColors.BlueViolet, true)
             {
-                LineProperties = new LineProperties { PenStyle = LineEnum.PenStyleConstant.DASHED_LONG }
+                LineProperties = new LineProperties { PenStyle = LineEnum.PenStyleConstant.DASHEDX2 }
             };
 
-            Table = new Layer(LineLayerEnum.TABLE.ToString(), WinColors.Green, true)
-            {
-                LineProperties = new LineProperties()
-            };
-
-            Boundary = new Layer(LineLayerEnum.BOUNDARY.ToString(), WinColors.Yellow, true)
+            Table = new Layer(LineLayerEnum.Table.ToString(), WinColors.Green, true)
             {
                 LineProperties = new LineProperties()
             };
 
-            TickMark = new Layer(LineLayerEnum.TICK_MARK.ToString(), WinColors.Green, true)
+            Boundary = new Layer(LineLayerEnum.Boundary.ToString(), WinColors.Yellow, true)
             {
                 LineProperties = new LineProperties()
             };
 
-            EarthWorks = new Layer(LineLayerEnum.EARTHWORKS.ToString(), WinColors.Yellow, true)
+            TickMark = new Layer(LineLayerEnum.TickMark.ToString(), WinColors.Green, true)
             {
                 LineProperties = new LineProperties()
             };
 
-            OGL = new Layer(LineLayerEnum.OGL.ToString(), WinColors.Cyan, true)
+            EarthWorks = new Layer(LineLayerEnum.Earthworks.ToString(), WinColors.Yellow, true)
             {
                 LineProperties = new LineProperties()
             };
 
-            TableText = new Layer(TextLayerEnum.TABLE_TEXT.ToString(), WinColors.Green, true)
+            OGL = new Layer(LineLayerEnum.Ogl.ToString(), WinColors.Cyan, true)
+            {
+                LineProperties = new LineProperties()
+            };
+
+            TableText = new Layer(TextLayerEnum.TableText.ToString(), WinColors.Green, true)
             {
                 TextProperties = new TextProperties
                 {
                     Height = 650,
-                    HorizontalJustification = TextEnum.ConstHorJust.LEFT,
-                    VerticalJustification = TextEnum.ConstVerJust.BOTTOMMOST
+                    HorizontalJustification = TextEnum.ConstHorJust.VdTextHorLeft,
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerBottom
                 }
             };
 
-            Title = new Layer(TextLayerEnum.TITLE.ToString(), WinColors.Chocolate, true)
+            Title = new Layer(TextLayerEnum.Title.ToString(), WinColors.Chocolate, true)
             {
                 TextProperties = new TextProperties()
                 {
                     Height = 1500,
-                    HorizontalJustification = DALSARIO.Parameters.TextEnum.ConstHorJust.LEFT,
-                    VerticalJustification = TextEnum.ConstVerJust.BASE,
-                    LineFlags = TextEnum.TextLineFlags.CROSS
+                    HorizontalJustification = DALSARIO.Parameters.TextEnum.ConstHorJust.VdTextHorLeft,
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerBaseLine,
+                    LineFlags = TextEnum.TextLineFlags.CenterLine
                 }
             };
 
-            WarningMessage = new Layer(TextLayerEnum.WARNING_MESSAGE.ToString(), WinColors.Red, true)
+            WarningMessage = new Layer(TextLayerEnum.WarningMsg.ToString(), WinColors.Red, true)
             {
                 TextProperties = new TextProperties()
                 {
@@ -243,33 +243,33 @@ namespace DALSARIO.EW3D.Data.Parameters.Layers
                 }
             };
 
-            TableLabel = new Layer(TextLayerEnum.TABLE_LABEL.ToString(), WinColors.Green, true)
+            TableLabel = new Layer(TextLayerEnum.TableLabel.ToString(), WinColors.Green, true)
             {
                 TextProperties = new TextProperties
                 {
                     Height = 700,
-                    VerticalJustification = TextEnum.ConstVerJust.MIDDLE,
-                    HorizontalJustification = TextEnum.ConstHorJust.LEFT
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerCen,
+                    HorizontalJustification = TextEnum.ConstHorJust.VdTextHorLeft
                 }
             };
 
-            Scale = new Layer(TextLayerEnum.SCALE.ToString(), WinColors.Green, true)
+            Scale = new Layer(TextLayerEnum.ScaleTxt.ToString(), WinColors.Green, true)
             {
                 TextProperties = new TextProperties
                 {
                     Height = 10000,
-                    HorizontalJustification = TextEnum.ConstHorJust.ALIGN,
-                    VerticalJustification = TextEnum.ConstVerJust.MIDDLE
+                    HorizontalJustification = TextEnum.ConstHorJust.VdTextHorAligned,
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerCen
                 }
             };
 
-            Axis = new Layer(TextLayerEnum.AXIS.ToString(), WinColors.Green, true)
+            Axis = new Layer(TextLayerEnum.Axis.ToString(), WinColors.Green, true)
             {
                 TextProperties = new TextProperties()
                 {
                     Height = 700,
-                    HorizontalJustification = TextEnum.ConstHorJust.RIGHT,
-                    VerticalJustification = TextEnum.ConstVerJust.TOP,
+                    HorizontalJustification = TextEnum.ConstHorJust.VdTextHorRight,
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerTop,
                 }
             };
 
@@ -278,29 +278,29 @@ namespace DALSARIO.EW3D.Data.Parameters.Layers
                 TextProperties = new TextProperties
                 {
                     Height = 300,
-                    HorizontalJustification = TextEnum.ConstHorJust.ALIGN,
-                    VerticalJustification = TextEnum.ConstVerJust.MIDDLE
+                    HorizontalJustification = TextEnum.ConstHorJust.VdTextHorAligned,
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerCen
                 }
             };
 
-            Cut = new Layer(TextLayerEnum.CUT.ToString(), WinColors.Blue, true)
+            Cut = new Layer(TextLayerEnum.Cut.ToString(), WinColors.Blue, true)
             {
                 TextProperties = new TextProperties
                 {
                     Height = 1500,
-                    HorizontalJustification = TextEnum.ConstHorJust.LEFT,
-                    VerticalJustification = TextEnum.ConstVerJust.BOTTOMMOST
+                    HorizontalJustification = TextEnum.ConstHorJust.VdTextHorLeft,
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerBottom
                 },
                 HatchProperties = new HatchProperties()
             };
 
-            Fill = new Layer(TextLayerEnum.FILL.ToString(), WinColors.Pink, true)
+            Fill = new Layer(TextLayerEnum.Fill.ToString(), WinColors.Pink, true)
             {
                 TextProperties = new TextProperties
                 {
                     Height = 1500,
-                    HorizontalJustification = TextEnum.ConstHorJust.LEFT,
-                    VerticalJustification = TextEnum.ConstVerJust.BOTTOMMOST
+                    HorizontalJustification = TextEnum.ConstHorJust.VdTextHorLeft,
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerBottom
                 },
                 HatchProperties = new HatchProperties()
             };
@@ -308,18 +308,18 @@ namespace DALSARIO.EW3D.Data.Parameters.Layers
             // TopSoil is created after Subgrade's position in the write order. That does not
             // matter, because serialization follows the explicit sequence in Serialize, not the
             // order of construction.
-            TopSoil = new Layer(TextLayerEnum.TOPSOIL.ToString(), WinColors.Cyan, true)
+            TopSoil = new Layer(TextLayerEnum.TopSoil.ToString(), WinColors.Cyan, true)
             {
                 TextProperties = new TextProperties
                 {
                     Height = 1500,
-                    HorizontalJustification = TextEnum.ConstHorJust.LEFT,
-                    VerticalJustification = TextEnum.ConstVerJust.BOTTOMMOST
+                    HorizontalJustification = TextEnum.ConstHorJust.VdTextHorLeft,
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerBottom
                 },
                 HatchProperties = new HatchProperties()
             };
 
-            Subgrade = new Layer(SolidLayerEnum.SUBGRADE.ToString(), WinColors.Yellow, true)
+            Subgrade = new Layer(SolidLayerEnum.Subgrade.ToString(), WinColors.Yellow, true)
             {
                 HatchProperties = new HatchProperties()
             };
@@ -380,7 +380,7 @@ namespace DALSARIO.EW3D.Data.Parameters.Layers
             // so it is forced to LEFT, matching the current default.
             if (version <= 8)
             {
-                TableLabel.TextProperties.HorizontalJustification = TextEnum.ConstHorJust.LEFT;
+                TableLabel.TextProperties.HorizontalJustification = TextEnum.ConstHorJust.VdTextHorLeft;
             }
             // Files up to version 5 carry Scale text settings that are replaced outright with the
             // defaults: height 10000, ALIGN, MIDDLE.

@@ -13,7 +13,7 @@ namespace DALSARIO.EW3D.Data.Parameters.Layers
         /// Yields every input layer in a fixed order. A layer added to IInputLayers must be added
         /// here, or callers iterating this list will skip it.
         /// </summary>
-        public static IEnumerable<ILayer> GetAllLayers(IInputLayers layers)
+        public static IEnumerable<ILayer> GetAllLayers(this IInputLayers layers)
         {
             yield return layers.SurveyorPoint;
             yield return layers.IntermediatePlatform;

@@ -6,14 +6,13 @@ using DALSARIO.Parameters;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
-using static DALSARIO.Library.Serialization.SerializationSupporter;
 
 namespace DALSARIO.EW3D.Data.Parameters.Layers
 {
     /// <summary>
     /// 入力図用のレイヤクラス
     /// </summary>
-    public class InputLayers : ObservableObject, IInputLayers
+    public class InputLayers : ObservableObject, IInputLayers, IMESSerializable
     {
         /// <summary>
         /// 共通レイヤ

@@ -3,7 +3,6 @@ using DALSARIO.MiTS.Common.Data.Layers;
 using DALSARIO.MiTS.Common.Data.Parameters;
 using System.Collections.Generic;
 using System.Windows.Media;
-using static DALSARIO.Library.Serialization.SerializationSupporter;
 
 namespace DALSARIO.EW3D.Data.Parameters.Layers
 {

@@ -39,9 +39,9 @@ namespace DALSARIO.EW3D.Data.Parameters.Layers
             {
                 LineProperties = new LineProperties()
                 {
-                    PenStyle = LineEnum.PenStyleConstant.Dashed,
+                    PenStyle = LineEnum.PenStyleConstant.DASHED,
                     Scale = 50,
-                    Weight = LineEnum.ConstLineWeight.Point10
+                    Weight = LineEnum.ConstLineWeight.LW_9
                 }
             };
         }

@@ -16,7 +16,7 @@ namespace DALSARIO.EW3D.Data.Parameters.RetainingWalls
             Visible = true;
             // A zero-to-zero range gives an empty band until a real height range is set.
             Height = new Tuple<double, double>(0, 0);
-            LineWeight = LineEnum.ConstLineWeight.SmallestLineWeight;
+            LineWeight = LineEnum.ConstLineWeight.LW_0;
         }
 
         /// <summary>

@@ -23,10 +23,10 @@ namespace DALSARIO.EW3D.Data.Parameters.RetainingWalls
             //initialize the retaining wall data structures
             RetainingStructure[] RetainingStructures = new[]
             {
-                new RetainingStructure("Gabion Wall", 3.0, 9.001, Colors.Yellow, RetainingWallDesigns.Trapezoid, SolidEnum.HatchPattern.DottedSmN),
+                new RetainingStructure("Gabion Wall", 3.0, 9.001, Colors.Yellow, RetainingWallDesigns.Trapezoid, SolidEnum.HatchPattern.DOTS),
                 new RetainingStructure("Reinforced Concrete Wall", 9.001, 12.001, Colors.Green, RetainingWallDesigns.LShape, SolidEnum.HatchPattern.ANSI32),
-                new RetainingStructure("Crib Wall", 12.001, 20.001, Colors.Orange, RetainingWallDesigns.ShapeI, SolidEnum.HatchPattern.Steel),
-                new RetainingStructure("Reinforced Earth Wall", 20.001, 30.001, Colors.Red, RetainingWallDesigns.SoilNail, SolidEnum.HatchPattern.PlusSignsX)
+                new RetainingStructure("Crib Wall", 12.001, 20.001, Colors.Orange, RetainingWallDesigns.ShapeI, SolidEnum.HatchPattern.STEEL),
+                new RetainingStructure("Reinforced Earth Wall", 20.001, 30.001, Colors.Red, RetainingWallDesigns.SoilNail, SolidEnum.HatchPattern.CROSS)
             };
 
             // The bands meet at shared bounds, e.g. 9.001 ends the first band and starts the

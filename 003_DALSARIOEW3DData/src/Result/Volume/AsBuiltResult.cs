@@ -1,12 +1,7 @@
 using DALSARIO.EW3D.EWEngine.PolyHedronCompute;
 using DALSARIO.Geometry;
 using DALSARIO.Library.Serialization;
-using DALSARIO.Model.Site.XY.BoundaryHelper;
-using DALSARIO.MiTS.Common.Data.DesignData;
-using DALSARIO.MiTS.Common.Data.Project;
 using DALSARIO.MiTS.Common.Data.Serialization;
-using DALSARIO.MiTS.Common.Data.Site;
-using DALSARIO.MiTS.Common.Library;
 using DALSARIO.Utilities.Interface;
 using System;
 using System.Collections.Generic;

@@ -7,18 +7,11 @@ using System.IO;
 using System.Linq;
 using DALSARIO.EW3D.EWData;
 using DALSARIO.Library.Serialization;
-using DALSARIO.Model.Site.XY.SiteHelper;
-using DALSARIO.MiTS.Common.Data.Project;
 using DALSARIO.MiTS.Common.Data.Serialization;
-using DALSARIO.MiTS.Common.Data.Site;
-using DALSARIO.MiTS.Common.Data.Volume;
-using DALSARIO.Model.Platform.CompLayer;
-using DALSARIO.Model.Platform.Segment;
-using DALSARIO.MiTS.Common.Data.Geometry;
-using DALSARIO.Model.Platform.Core;
 
 namespace DALSARIO.EW3D.Data.Result.Volume
 {
+    using Platform = DALSARIO.EW3D.EWData.Platform;
     /// <summary>
     /// Holds the computed meshes for each platform and each slope against a base surface.
     /// </summary>

@@ -27,7 +27,7 @@ namespace DALSARIO.EW3D.EWReport.AutoslopeDraw.SlopeSymbols
             {
                 case SlopeSymbolType.Arc:
                     return new ArcSymbol(document, slopeHeight);
-                case SlopeSymbolType.Linear:
+                case SlopeSymbolType.StandardLine:
                     return new StandardLineSymbol(document);
                 case SlopeSymbolType.Tadpole:
                     return new TadpoleSymbol(document, tadpoleInterval);

@@ -8,7 +8,6 @@ using DALSARIO.Parameters.Detailing;
 using DALSARIO.Parameters.EW3D;
 using DALSARIO.VectorDrawUtilities.Convertor;
 using DALSARIO.VectorDrawUtilities.Entity;
-using DALSARIO.VectorDrawUtilities.Foundations;
 using DALSARIO.VectorDrawUtilities.WinForm;
 using System;
 using System.Collections.Generic;
@@ -97,7 +96,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2
 
             // Every call rebuilds the whole model, so views from an earlier call never remain
             // alongside new ones.
-            VDraw.ClearAll(clearrefbmp: false);
+            VDraw.ClearAll(false);
             VDraw.Doc.GlobalRenderProperties.StrechText = false;
 
             // Generate
@@ -183,11 +182,11 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2
             var labeler = new LabelPoints(CreateText, CreateLine)
                 {HorizontalScale = scale.X, VerticalScale = scale.Y, DecimalPlace = DecimalPlaces,};
 
-            labeler.RegisterValueGenerator(CutSectionLabel.TerrainLevel, GetTerrainHeight);
-            labeler.RegisterValueGenerator(CutSectionLabel.PlatformLevel, GetPlatformHeight);
+            labeler.RegisterValueGenerator(CutSectionLabel.Existing, GetTerrainHeight);
+            labeler.RegisterValueGenerator(CutSectionLabel.Proposed, GetPlatformHeight);
             labeler.RegisterValueGenerator(CutSectionLabel.Distance, GetDistance);
-            labeler.RegisterValueGenerator(CutSectionLabel.Fill, GetFillDepth);
-            labeler.RegisterValueGenerator(CutSectionLabel.Cut, GetCutDepth);
+            labeler.RegisterValueGenerator(CutSectionLabel.FillDepth, GetFillDepth);
+            labeler.RegisterValueGenerator(CutSectionLabel.CutDepth, GetCutDepth);
             labeler.RegisterValueGenerator(CutSectionLabel.Ogl, GetOglHeight);
             labeler.RegisterValueGenerator(CutSectionLabel.Earthworks, GetEarthworksHeight);
             return labeler;
@@ -360,7 +359,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2
                 // so far, so a drawer can place itself relative to the earlier drawers. The first
                 // drawer sees the bound of an empty list.
                 dContext.BoundingBox = geometries.GetRectBound();
-                List<VGeometry> drawing = drawer.Draw(dContext);
+                List<VGeometry> drawing = drawer.Draw(dContext).ToList();
                 geometries.AddRange(drawing);
             }
 

@@ -1,6 +1,5 @@
 namespace DALSARIO.EW3D.EWReport.View.CutSectionView2
 {
-    using DALSARIO.EW3D.EWEngine.View2D;
     using DALSARIO.Geometry;
 
     /// <summary>

@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace Syncfusion.Data
 {
-    public class CollectionViewAdv
+    public partial class CollectionViewAdv
     {
         readonly object _source;
         readonly PropertyAccessProvider _accessProvider = new PropertyAccessProvider();

@@ -52,7 +52,7 @@ namespace VectorDraw.Professional.vdCollections
         public void ResolveProperties() { }
     }
 
-    public class vdBlocks : vdNamedCollection<vdBlock>
+    public partial class vdBlocks : vdNamedCollection<vdBlock>
     {
         internal override string DefaultName => "*Model_Space";
 

@@ -176,7 +176,7 @@ namespace VectorDraw.Professional.vdFigures
         public bool Union(vdFigure figure) => false;
     }
 
-    public class vdCircle : vdCurve, IvdHatchFigure
+    public partial class vdCircle : vdCurve, IvdHatchFigure
     {
         public vdCircle() { }
 
@@ -301,7 +301,7 @@ namespace VectorDraw.Professional.vdFigures
         }
     }
 
-    public class vdImage : vdRect
+    public partial class vdImage : vdRect
     {
         public vdImage() { }
 

@@ -128,7 +128,7 @@ namespace VectorDraw.Professional.vdFigures
     }
 
     /// <summary>A set of points drawn as one figure.</summary>
-    public class vdPointCloud : vdFigure
+    public partial class vdPointCloud : vdFigure
     {
         public vdPointCloud() { }
         public vdPointCloud(vdDocument document) { SetUnRegisterDocument(document); setDocumentDefaults(); }
@@ -338,7 +338,7 @@ namespace VectorDraw.Professional.vdFigures
     }
 
     /// <summary>A window on paper space that shows the model.</summary>
-    public class vdViewport : vdFigure
+    public partial class vdViewport : vdFigure
     {
         public vdViewport() { }
 

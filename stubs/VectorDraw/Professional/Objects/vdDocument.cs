@@ -32,7 +32,7 @@ namespace VectorDraw.Professional.vdObjects
         public enum VdConstGripBlock { }
         /// <summary>Options for opening a file; kept, as no file is opened here.</summary>
         [Flags]
-        public enum OpenFlagsEnum { fitAPP = 1, plotStyleTable = 2, refBasePoint = 4, sysDialogs = 8, traceAPP = 16 }
+        public enum OpenFlagsEnum { fitAPP = 1, plotStyleTable = 2, refBasePoint = 4, sysDialogs = 8, traceAPP = 16, ShowProgress = 32, ShowMessage = 64, ShowChanges = 128 }
         /// <summary>Which extended properties are matched when figures are copied.</summary>
         public enum MatchXpropertiesFlag { ONMOVE }
 

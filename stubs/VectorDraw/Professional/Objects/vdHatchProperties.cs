@@ -13,7 +13,7 @@ namespace VectorDraw.Professional.vdObjects
         vdHatchProperties HatchProperties { get; set; }
     }
 
-    public class vdHatchProperties : vdBaseObject, ICloneable
+    public partial class vdHatchProperties : vdBaseObject, ICloneable
     {
         public vdHatchProperties() { }
         public vdHatchProperties(VdConstFill fillMode) { FillMode = fillMode; }

@@ -128,7 +128,7 @@ namespace VectorDraw.Professional.vdPrimaries
     }
 
     /// <summary>An image file that image entities show.</summary>
-    public class vdImageDef : vdPrimary, INamedItem
+    public partial class vdImageDef : vdPrimary, INamedItem
     {
         public string Name { get; set; }
         public string FileName { get; set; }

@@ -87,7 +87,7 @@ namespace DALSARIO.EW3D.Data.Import.SurveyPoint.CombinedText
                 pt = new Point3D(unit.Point.X, unit.Point.Y, prevVal);
                 return true;
             }
-            pt = null;
+            pt = default;
             return false;
         }
 
@@ -101,7 +101,7 @@ namespace DALSARIO.EW3D.Data.Import.SurveyPoint.CombinedText
                 pt = result.First();
                 return true;
             }
-            pt = null;
+            pt = default;
             return false;
         }
     }

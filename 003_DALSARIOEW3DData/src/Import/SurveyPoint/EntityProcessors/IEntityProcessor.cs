@@ -1,5 +1,4 @@
 using DALSARIO.Geometry;
-using DALSARIO.Mathematics.Algebra.LinearEquations;
 using System.Collections.Generic;
 using System.Windows;
 using VectorDraw.Professional.vdFigures;

@@ -60,7 +60,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
                 LineD terrainLineHatch;
                 if (isDrawTopSoilArea)
                 {
-                    PointD testPoint = platformLine.MidPoint;
+                    PointD testPoint = (PointD)platformLine.MidPoint;
                     // The first boundary whose line holds the platform midpoint sets the topsoil
                     // depth; with no match the terrain line is hatched at its own height.
                     BoundaryLineInfo matchingPointPairs = boundaryPoints.FirstOrDefault(p => p.Line.IsPointOnLine(testPoint, Epsilon.Value));
@@ -107,18 +107,18 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
                         // Cut when the triangle's centroid lies above the midpoint of its first
                         // edge, platform start to crossing point, so terrain is on top.
                         CutFillEnum polygon1Area = polygon1.Centroid.Y > polygon1.GetPolyLines()[0].MidPoint.Y
-                            ? CutFillEnum.C
-                            : CutFillEnum.F;
+                            ? CutFillEnum.Cut
+                            : CutFillEnum.Fill;
                         CutFillEnum polygon2Area = polygon2.Centroid.Y > polygon2.GetPolyLines()[0].MidPoint.Y
-                            ? CutFillEnum.C
-                            : CutFillEnum.F;
+                            ? CutFillEnum.Cut
+                            : CutFillEnum.Fill;
 
                         VPolyhatch hatch1 = SetPolyHatchForCutArea(polygon1Area, polygon1, canvas);
                         VPolyhatch hatch2 = SetPolyHatchForCutArea(polygon2Area, polygon2, canvas);
 
-                        if (polygon1Area == CutFillEnum.C) totCutArea += polygon1.Area;
+                        if (polygon1Area == CutFillEnum.Cut) totCutArea += polygon1.Area;
                         else totFillArea += polygon1.Area;
-                        if (polygon2Area == CutFillEnum.C) totCutArea += polygon2.Area;
+                        if (polygon2Area == CutFillEnum.Cut) totCutArea += polygon2.Area;
                         else totFillArea += polygon2.Area;
 
                         result.Add(hatch1);
@@ -134,10 +134,10 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
                         // When the crossing is at an endpoint the pair forms one polygon, classed
                         // by comparing the midpoints, as in the non-crossing case.
                         CutFillEnum cutFillLayer = terrainLineHatch.MidPoint.Y > platformLineHatch.MidPoint.Y
-                            ? CutFillEnum.C
-                            : CutFillEnum.F;
+                            ? CutFillEnum.Cut
+                            : CutFillEnum.Fill;
                         VPolyhatch hatch = SetPolyHatchForCutArea(cutFillLayer, polygon, canvas);
-                        if (cutFillLayer == CutFillEnum.C) totCutArea += polygon.Area;
+                        if (cutFillLayer == CutFillEnum.Cut) totCutArea += polygon.Area;
                         else totFillArea += polygon.Area;
 
 
@@ -153,11 +153,11 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
 
                     // if terrain line is above platform line
                     CutFillEnum cutFillLayer = terrainLineHatch.MidPoint.Y > platformLineHatch.MidPoint.Y
-                        ? CutFillEnum.C
-                        : CutFillEnum.F;
+                        ? CutFillEnum.Cut
+                        : CutFillEnum.Fill;
                     VPolyhatch hatch = SetPolyHatchForCutArea(cutFillLayer, polygon, canvas);
 
-                    if (cutFillLayer == CutFillEnum.C) totCutArea += polygon.Area;
+                    if (cutFillLayer == CutFillEnum.Cut) totCutArea += polygon.Area;
                     else totFillArea += polygon.Area;
 
                     result.Add(hatch);
@@ -175,7 +175,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
         /// </summary>
         protected VPolyhatch SetPolyHatchForCutArea(CutFillEnum cutFillEnum, PolygonD polyReal, CutSectionViewBare canvas)
         {
-            SolidLayerEnum layer = cutFillEnum == CutFillEnum.F
+            SolidLayerEnum layer = cutFillEnum == CutFillEnum.Fill
                 ? SolidLayerEnum.LocalHatchFill2
                 : SolidLayerEnum.LocalHatchFill1;
 

@@ -1,8 +1,5 @@
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWReport.CutSection;
-using DALSARIO.EW3D.EWReport.Legend;
-using DALSARIO.EW3D.EWReport.ReportParameter;
-using DALSARIO.EW3D.EWReport.SectionView.Helpers;
 using DALSARIO.Geometry;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.EW3D;
@@ -49,7 +46,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
                     PlatformSegmentInfo platformSegmentInfo = platformSegments[j];
                     // Drawn width is the 3D distance between terrain ends, so sections are laid
                     // out by true length, not plan x.
-                    double segmentWidth = ((PointD)platformSegmentInfo.TerrainStart).Distance(platformSegmentInfo.TerrainEnd);
+                    double segmentWidth = ((PointD)platformSegmentInfo.TerrainStart).Distance((PointD)platformSegmentInfo.TerrainEnd);
                     bool isStart = false;
                     bool isEnd = false;
 
@@ -94,7 +91,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
                         {
                             if(cutSubPlatform.SlopeOutOrIn == Direction.Out || cutSubPlatform.SlopeOutOrIn == Direction.In)
                             {
-                                ratio = cutSubPlatform.PlatformCondition == PlatFormCondition.Cut ? cutSubPlatform.CutFillOption.CutRatio : cutSubPlatform.CutFillOption.FillRatio;
+                                ratio = cutSubPlatform.PlatformCondition == PlatFormCondition.CutType ? cutSubPlatform.CutFillOption.CutRatio : cutSubPlatform.CutFillOption.FillRatio;
                             }
                             else
                             {
@@ -107,7 +104,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
                     {
                         if(platformSegmentInfo.PlatformData is Platform platform)
                         {
-                            if (platformLine.Type == LineType.Inclined)
+                            if (platformLine.Type == LineType.Slanted)
                             {
                                 // Ratio is run per unit rise, e.g. a gradient of 0.5 labels as
                                 // 1:2.00; only inclined lines get here, so the gradient is not
@@ -128,7 +125,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
                         VText vtext = canvas.CreateText(platformLine.MidPoint, text, TextLayerEnum.PlatformSlope, -platformLine.AngleR(platformHori));
                         result.Add(vtext);
 
-                        if (platformLine.Type == LineType.Inclined && zInterval > 0)
+                        if (platformLine.Type == LineType.Slanted && zInterval > 0)
                         {
                             double platformLineMinZ = Math.Min(platformSegmentInfo.PlatformStart.Z, platformSegmentInfo.PlatformEnd.Z);
                             double platformLineMaxZ = Math.Max(platformSegmentInfo.PlatformStart.Z, platformSegmentInfo.PlatformEnd.Z);
@@ -142,7 +139,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
                                 // The label line only gives a horizontal at verZ; the intersection
                                 // is taken on the extended lines, so its x range does not matter.
                                 LineD labelLine = new LineD(0, verZ, 100, verZ);
-                                platformLine.IntersectAny(labelLine, ref intersectPoint);
+                                platformLine.IntersectAny(labelLine, out intersectPoint);
                                 labeler.Mark(intersectPoint.X);
                             }
                         }
@@ -331,7 +328,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
             // sheet.
             double offset = leftOffsetFactor * (top - bottom);
             string message = "The cut line is not long enough to cover all terrains/platforms, or already exceed terrain boundary";
-            return canvas.CreateText(new PointD(left, bottom - 3 * offset), message, TextLayerEnum.WarningText);
+            return canvas.CreateText(new PointD(left, bottom - 3 * offset), message, TextLayerEnum.WarningMsg);
         }
     }
 }

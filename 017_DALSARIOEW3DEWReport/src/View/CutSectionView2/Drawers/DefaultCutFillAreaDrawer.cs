@@ -81,7 +81,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
             // added to the output when TopSoilArea is listed.
             var rectTopsoil = canvas.CreateRect(fillPosition - new PointD(0, 1.5 * cutTextHeight),
                 length, cutTextHeight, 0,
-                SolidLayerEnum.LocalHatchFillTopSoil);
+                SolidLayerEnum.TopSoil);
 
             var sumTopSoilArea = context.TopSoilArea;
 
@@ -109,8 +109,8 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
 
             rectCut.Me.XProperties.Add(cutAreaInfo, new LegendInfo(contextCutSectionName, areaOfCutLabel));
             // With legends off, both text and swatch are still returned, just hidden.
-            legend.Visible = _showLegend ? VectorDraw.Professional.vdPrimaries.vdFigure.VisibilityEnum.Visible : VectorDraw.Professional.vdPrimaries.vdFigure.VisibilityEnum.Hide;
-            rectCut.Visible = _showLegend ? VectorDraw.Professional.vdPrimaries.vdFigure.VisibilityEnum.Visible : VectorDraw.Professional.vdPrimaries.vdFigure.VisibilityEnum.Hide;
+            legend.Visible = _showLegend ? VectorDraw.Professional.vdPrimaries.vdFigure.VisibilityEnum.Visible : VectorDraw.Professional.vdPrimaries.vdFigure.VisibilityEnum.Invisible;
+            rectCut.Visible = _showLegend ? VectorDraw.Professional.vdPrimaries.vdFigure.VisibilityEnum.Visible : VectorDraw.Professional.vdPrimaries.vdFigure.VisibilityEnum.Invisible;
             geometries.Add(legend);
             geometries.Add(rectCut);
 

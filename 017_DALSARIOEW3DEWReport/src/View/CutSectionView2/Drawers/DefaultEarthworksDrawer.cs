@@ -1,5 +1,4 @@
 using DALSARIO.EW3D.EWReport.CutSection;
-using DALSARIO.EW3D.EWReport.View.CutSectionView;
 using DALSARIO.Geometry;
 using DALSARIO.OutputBase;
 using DALSARIO.Parameters.EW3D;

@@ -1,5 +1,5 @@
+using System;
 using DALSARIO.EW3D.EWReport.CutSection;
-using DALSARIO.EW3D.EWReport.View.CutSectionView;
 using DALSARIO.OutputBase;
 using DALSARIO.Parameters.EW3D;
 using System.Collections.Generic;

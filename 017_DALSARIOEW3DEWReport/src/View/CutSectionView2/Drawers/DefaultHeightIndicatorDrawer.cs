@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DALSARIO.EW3D.EWReport.View.CutSectionView;
 using DALSARIO.Geometry;
 using DALSARIO.Parameters.EW3D;
 using DALSARIO.VectorDrawUtilities.Constants;
@@ -41,7 +40,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
             // Values are divided by 1000 for display, so a datum of 12500 shows as 12.5 with the
             // configured decimals.
             var original = canvas.CreateText(textPosition, (altitudeZero / 1000.0).ToString("F" + layerContainer.ValueDisplay), TextLayerEnum.TextLevel);
-            original.VerticalJustify = TextVerticalJustificationFlag.BottomVertJust;
+            original.VerticalJustify = TextVerticalJustificationFlag.Bottom;
             cutSectionEntities.Add(original);
 
             // Draw the elevation labels upwards
@@ -53,7 +52,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
                 var textPosition2 = line3.Interpolate_Abs(line3.Length + 375.0);
 
                 var vText = canvas.CreateText(textPosition2, (num / 1000.0).ToString("F" + layerContainer.ValueDisplay), TextLayerEnum.TextLevel);
-                vText.VerticalJustify = TextVerticalJustificationFlag.BottomVertJust;
+                vText.VerticalJustify = TextVerticalJustificationFlag.Bottom;
                 cutSectionEntities.Add(vText);
 
                 num += elevationLevel;

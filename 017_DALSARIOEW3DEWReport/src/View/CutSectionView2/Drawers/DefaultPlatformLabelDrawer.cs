@@ -39,7 +39,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
 
                 var line1 = new LineD(platformStart, top, platformEnd, top);
 
-                var vVDimension = canvas.CreateDimAligned(line1, platformTerrainSections[i].PlatformName, TextLayerEnum.PlatformText);
+                var vVDimension = canvas.CreateDimAligned(line1, platformTerrainSections[i].PlatformName, TextLayerEnum.Platform);
 
                 cutSectionEntities.Add(vVDimension);
             }

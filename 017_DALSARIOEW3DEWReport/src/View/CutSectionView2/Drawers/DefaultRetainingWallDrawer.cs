@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using DALSARIO.EW3D.EWReport.CutSection;
-using DALSARIO.EW3D.EWReport.View.CutSectionView;
 using DALSARIO.Geometry;
 using DALSARIO.OutputBase;
 using DALSARIO.Parameters.EW3D;

@@ -14,7 +14,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
     {
         public IEnumerable<VectorDrawUtilities.Entity.VGeometry> Draw(DrawingContext context)
         {
-            if (context.DrawMode != PlfCutSectionType.Default) yield break;
+            if (context.DrawMode != DrawingMode.Normal) yield break;
 
             var platformTerrainSections = context.PlatformTerrainSections;
 

@@ -1,6 +1,5 @@
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWReport.CutSection;
-using DALSARIO.EW3D.EWReport.SectionView.Helpers;
 using DALSARIO.Geometry;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.EW3D;
@@ -74,7 +73,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers.Normal
                                 // vertical connector; equal heights continue directly.
                                 if (!Epsilon.IsValueZero(lastPoint.Y - tempCurrLine.StartPoint.Y))
                                 {
-                                    var connectingLine = viewBare.CreateLine(new LineD(lastPoint, tempCurrLine.StartPoint), LineLayerEnum.PlatformLine);
+                                    var connectingLine = viewBare.CreateLine(new LineD(lastPoint, tempCurrLine.StartPoint), LineLayerEnum.Platform);
 
                                     // Create temp line to represent connecting line
                                     if (platformPoints.Count != 0)
@@ -117,7 +116,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers.Normal
             {
                 if (points.Count != 0)
                 {
-                    var polyline = viewBare.CreatePolygonWithoutHatch(points, LineLayerEnum.PlatformLine);
+                    var polyline = viewBare.CreatePolygonWithoutHatch(points, LineLayerEnum.Platform);
                     // Marks the polyline so it can be drawn over the hatching.
                     polyline.Me.XProperties.AddItem(new VectorDraw.Professional.vdObjects.vdXProperty() { Name = "bringToFront" });
                     geos.Add(polyline);

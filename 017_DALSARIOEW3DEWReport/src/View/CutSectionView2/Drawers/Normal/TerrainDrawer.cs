@@ -1,7 +1,6 @@
 using DALSARIO.EW3D.EWReport.CutSection;
 using DALSARIO.Geometry;
 using DALSARIO.VectorDrawUtilities.Entity;
-using DALSARIO.VectorDrawUtilities.Toolkit.Misc;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;

@@ -1,6 +1,5 @@
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWReport.CutSection;
-using DALSARIO.EW3D.EWReport.SectionView.Helpers;
 using DALSARIO.Geometry;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.EW3D;
@@ -80,7 +79,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers.SurfaceComparison
             }
             if (platformPoints.Count != 0)
             {
-                var polyline = viewBare.CreatePolygonWithoutHatch(platformPoints, LineLayerEnum.PlatformLine);
+                var polyline = viewBare.CreatePolygonWithoutHatch(platformPoints, LineLayerEnum.Platform);
                 geos.Add(polyline);
             }
             context.CutArea = totalCut;

@@ -72,7 +72,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers.SurfaceComparison
             }
             if (terrainPoints.Count != 0)
             {
-                var polyline = viewBare.CreatePolygonWithoutHatch(terrainPoints, LineLayerEnum.TerrainLine);
+                var polyline = viewBare.CreatePolygonWithoutHatch(terrainPoints, LineLayerEnum.Terrain);
                 geos.Add(polyline);
             }
             return geos;

@@ -1,0 +1,20 @@
+namespace DALSARIO.MiTS.Common.Data.Entities;
+
+/// <summary>
+/// The other programs that an entity can be linked to.
+/// </summary>
+public enum OtherSoftwareType
+{
+    CAD,
+    AutoCAD,
+    Civil3D,
+    EMiTS
+}
+
+/// <summary>
+/// An entity that keeps, for each other program it was exchanged with, the handle of its copy there.
+/// </summary>
+public interface IExData
+{
+    IDictionary<OtherSoftwareType, long> XData { get; }
+}

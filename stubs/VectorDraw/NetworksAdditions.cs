@@ -1,0 +1,51 @@
+// Stand-in additions for VectorDraw that the pipe networks' drawing import reads: a B-spline curve
+// (VectorDraw.Professional.vdFigures), traced through its control points as a clamped B-spline of
+// degree 3 (less for fewer points). Own code written from the callers.
+using System;
+using VectorDraw.Geometry;
+
+namespace VectorDraw.Professional.vdFigures
+{
+    public class BSpline : vdCurve
+    {
+        public gPoints ControlPoints { get; set; } = new gPoints();
+
+        /// <summary>The curve from its first to its last control point, in segmentsPerCircle equal parameter steps.</summary>
+        internal override gPoints GetCurvePoints(int segmentsPerCircle)
+        {
+            var res = new gPoints();
+            int n = ControlPoints.Count;
+            if (n < 2)
+            {
+                for (int i = 0; i < n; i++) res.Add(new gPoint(ControlPoints[i]));
+                return res;
+            }
+            int degree = Math.Min(3, n - 1);
+            // Clamped uniform knots: degree + 1 zeros, evenly spaced inner knots, degree + 1 ones.
+            var knots = new double[n + degree + 1];
+            for (int i = 0; i < knots.Length; i++) knots[i] = Math.Min(1.0, Math.Max(0.0, (double)(i - degree) / (n - degree)));
+            for (int s = 0; s <= segmentsPerCircle; s++) res.Add(Evaluate(knots, degree, (double)s / segmentsPerCircle));
+            return res;
+        }
+
+        /// <summary>De Boor's algorithm at parameter t.</summary>
+        private gPoint Evaluate(double[] knots, int degree, double t)
+        {
+            int n = ControlPoints.Count;
+            int k = degree;
+            while (k < n - 1 && t >= knots[k + 1]) k++;
+            var d = new gPoint[degree + 1];
+            for (int j = 0; j <= degree; j++) d[j] = new gPoint(ControlPoints[j + k - degree]);
+            for (int r = 1; r <= degree; r++)
+            {
+                for (int j = degree; j >= r; j--)
+                {
+                    double lo = knots[j + k - degree], hi = knots[j + 1 + k - r];
+                    double a = hi == lo ? 0 : (t - lo) / (hi - lo);
+                    d[j] = d[j - 1] * (1 - a) + d[j] * a;
+                }
+            }
+            return d[degree];
+        }
+    }
+}

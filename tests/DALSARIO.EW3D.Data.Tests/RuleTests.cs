@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using DALSARIO.EW3D.Data.Import.SurveyPoint;
+using DALSARIO.Geometry;
+using DALSARIO.Parameters.EW3D;
+using DALSARIO.Utilities.Measurements;
+using Xunit;
+
+namespace DALSARIO.EW3D.Data.Tests
+{
+    public class RuleTests
+    {
+        private static readonly Field[] EastNorthLevel =
+        {
+            new Field("Field 1") { Type = FieldType.Easting, Unit = Unit.Meter },
+            new Field("Field 2") { Type = FieldType.Ignore },
+            new Field("Field 3") { Type = FieldType.Elevation, Unit = Unit.Meter },
+        };
+
+        private static List<Entities.SurveyPoint> Import(string text, out int skipped)
+        {
+            var file = Site.TempFile(text);
+            try
+            {
+                var importer = new TextSourceImporter(d => new Site.SplitParser(d), Unit.Meter);
+                var rows = importer.Read(',', file).ToList();
+                skipped = importer.SkipLine;
+                return importer.Import(rows.Skip(skipped), EastNorthLevel).ToList();
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void CsvImportSkipsLeadingTextRowsLeavesIgnoredColumnsAndRejectsTextInData()
+        {
+            var points = Import("E,N,Z\nm,m,m\n1,2,3\n", out var skipped);
+            Assert.Equal(2, skipped);
+            // The northing column is ignored, so Y keeps its default.
+            Assert.Equal((1.0, 0.0, 3.0), (points.Single().X, points.Single().Y, points.Single().Z));
+
+            Assert.Empty(Import("E,N,Z\nnone,yet,here\n", out _));
+            Assert.Throws<FormatException>(() => Import("1,2,3\n4,5,x\n", out _));
+        }
+
+        [Fact]
+        public void TopsoilIsStrippedUnderThePadOrOverTheWholeBoundary()
+        {
+            // A 150 mm topsoil over the boundary 10..90 m around the 60 m pad.
+            var boundaries = new Dictionary<PolygonD, Boundary>();
+            var boundary = Site.Boundary("B1", 10000, 90000, 150);
+            boundaries.Add(boundary.Poly, boundary);
+            var parameter = new DALSARIO.Parameters.Parameter();
+
+            Assert.Equal(60 * 60 * 0.15, Site.VolumeReport(parameter, boundaries).Summary["SoilVolume_Tag"], 3);
+            parameter.EW3DAnalysis.OglArea = OglArea.PlatformArea;
+            Assert.Equal(80 * 80 * 0.15, Site.VolumeReport(parameter, boundaries).Summary["SoilVolume_Tag"], 3);
+        }
+
+        [Fact]
+        public void APadOutsideEveryBoundaryIsReportedOutsideAndStripsNoTopsoil()
+        {
+            var boundaries = new Dictionary<PolygonD, Boundary>();
+            var boundary = Site.Boundary("B1", 85000, 95000, 150);
+            boundaries.Add(boundary.Poly, boundary);
+
+            var (summary, detail) = Site.VolumeReport(new DALSARIO.Parameters.Parameter(), boundaries);
+
+            Assert.Contains(detail.Rows.Cast<DataRow>(), r => r["Zone"].ToString() == "not in boundary");
+            var total = detail.Rows.Cast<DataRow>().Single(r => r["Tag"].ToString() == "Total_Tag");
+            Assert.Equal(0.0, total["Topsoil stripping\n vol (m^3)"]);
+            Assert.Equal(2700, summary["BankCut_Tag"], 3);
+        }
+
+        [Fact]
+        public void BankFactorsTurnCutAndFillIntoTheExportFigure()
+        {
+            var parameter = new DALSARIO.Parameters.Parameter();
+            parameter.EW3DBankFactor.SoilSwellFactor = 1.25;
+            parameter.EW3DBankFactor.SoilShrinkFactor = 0.9;
+
+            var summary = Site.VolumeReport(parameter, new Dictionary<PolygonD, Boundary>()).Summary;
+
+            // Cut 2700 swells to 3375; fill 2700 needs 3000 before compaction.
+            Assert.Equal(3375, summary["ExpandedCut_Tag"], 3);
+            Assert.Equal(3000, summary["CompactFill_Tag"], 3);
+            Assert.Equal(375, summary["ExportImport_Tag"], 3);
+        }
+
+        [Fact]
+        public void AClockwisePlatformIsStoredCounterClockwiseWithEachHeightAtItsCorner()
+        {
+            var clockwise = new List<Point3D> { new Point3D(0, 0, 1), new Point3D(0, 10, 3), new Point3D(10, 10, 4), new Point3D(10, 0, 2) };
+
+            var platform = new Entities.Platform(new Polygon3D(clockwise));
+
+            Assert.Equal(PolyDirection.CounterClockwise, platform.Shape.Direction);
+            Assert.Equal(clockwise.OrderBy(p => p.X).ThenBy(p => p.Y), platform.Points.OrderBy(p => p.X).ThenBy(p => p.Y));
+            // The corners lie on the plane z = 1 + 0.1 x + 0.2 y.
+            Assert.Equal(2.5, platform.GetZ(new PointD(5, 5)), 9);
+        }
+    }
+}
