@@ -22,6 +22,7 @@ namespace DALSARIO.EW3D.EWData {
 		Others,
 		Pond,
 		Slope,
+		OptimizationSetting,
 	}
 
 	public enum Direction {

@@ -13,7 +13,7 @@ namespace DALSARIO.Library.Mvvm
     /// Stores property values by name and raises PropertyChanged, with BeforePropertyChanged fired
     /// while the old value is still stored.
     /// </summary>
-    public abstract class ObservableObject : INotifyPropertyChanged, IBeforePropertyChanged, IDisposable
+    public abstract partial class ObservableObject : INotifyPropertyChanged, IBeforePropertyChanged, IDisposable
     {
         private bool _isDisposed;
 

@@ -656,7 +656,15 @@ namespace DALSARIO.VectorDrawUtilities
             [System.ComponentModel.Description("ICO (*.ico)|*.ico")]
             ICO,
             [System.ComponentModel.Description("DWF (*.dwf)|*.dwf")]
-            DWF
+            DWF,
+            [System.ComponentModel.Description("STL (*.stl)|*.stl")]
+            STL_ASCII,
+            [System.ComponentModel.Description("PDF (*.pdf)|*.pdf")]
+            PDF,
+            [System.ComponentModel.Description("SVG (*.svg)|*.svg")]
+            SVG,
+            [System.ComponentModel.Description("PostScript (*.eps)|*.eps")]
+            PostScript
         }
         /// <summary>
         /// The default format is DWG 2010. The enum value is turned into the version string the

@@ -5,8 +5,8 @@ namespace DALSARIO.BrivoVik;
 
 public class ChainageFormatter
 {
- readonly Parameter _parameter;
- public ChainageFormatter(Parameter para)
+ readonly DALSARIO.Parameters.Parameter _parameter;
+ public ChainageFormatter(DALSARIO.Parameters.Parameter para)
  {
   _parameter = para;
  }
@@ -24,7 +24,7 @@ public class ChainageFormatter
  public string Format(double chainage, int decimals, bool decimalsOptional = false)
  {
   // The km+m format always pads the decimals, so decimalsOptional is ignored for it.
-  if (_parameter.RoadDesign.AlignmentLabelFormat == Parameters.Road.AlignmentLabelFormat.MetersKm)
+  if (_parameter.RoadDesign.AlignmentLabelFormat == Parameters.Road.AlignmentLabelFormat.Station)
    decimalsOptional = false;
 
   // With decimals = 3 and optional digits the suffix is ".###", otherwise ".000". With zero
@@ -35,9 +35,9 @@ public class ChainageFormatter
 
   switch (_parameter.RoadDesign.AlignmentLabelFormat)
   {
-   case Parameters.Road.AlignmentLabelFormat.Meters:
+   case Parameters.Road.AlignmentLabelFormat.Chainage:
     return "CH " + chainage.ToString("0" + d);
-   case Parameters.Road.AlignmentLabelFormat.MetersKm:
+   case Parameters.Road.AlignmentLabelFormat.Station:
     // km and metres are split from the absolute value and the sign is put in front, e.g. -1234.5
     // with one decimal gives "-1+234.5". The metre part is padded to three digits, so 1005 gives
     // "1+005".

@@ -183,7 +183,7 @@ namespace DALSARIO.BrivoVik
                     DesignStandardID = DesignStandardID,
                     LocationType = LocationType,
                     TerrainType = TerrainType
-                }.ToString(ProjWeakRef.Parameter.RoadDesign.DesignStandards == ParaRoad.StandardType.Korea);
+                }.ToString(ProjWeakRef.Parameter.RoadDesign.DesignStandards == ParaRoad.StandardType.V1);
             }
             // The setter is empty. Changing the standard through this property alone has no
             // effect; ChangeStandards applies all four parts together.
@@ -736,17 +736,17 @@ namespace DALSARIO.BrivoVik
                 case "SpiralLengthIn":
                 case "SpiralLengthOut":
                     // Spiral length inputs are shown only in the empirical-formula mode.
-                    prop.IsBrowsable = ProjWeakRef.Parameter.RoadDesign.SpiralCalculation == SpiralCalculation.EmpericalFormula;
+                    prop.IsBrowsable = ProjWeakRef.Parameter.RoadDesign.SpiralCalculation == SpiralCalculation.Fixed;
                     break;
                 case "RunOffLengthIn":
                 case "RunOffLengthOut":
                     // Per-side runoff lengths appear in Specify mode while at least one spiral has
                     // a nonzero defined length. The single RunOffLength appears in Specify mode
                     // when both are 0, so exactly one of the two forms is visible in that mode.
-                    prop.IsBrowsable = ProjWeakRef.Parameter.RoadDesign.SpiralCalculation == SpiralCalculation.Specify && !isSpiralDeSelected;
+                    prop.IsBrowsable = ProjWeakRef.Parameter.RoadDesign.SpiralCalculation == SpiralCalculation.MaxRelativeGradient && !isSpiralDeSelected;
                     break;
                 case "RunOffLength":
-                    prop.IsBrowsable = ProjWeakRef.Parameter.RoadDesign.SpiralCalculation == SpiralCalculation.Specify && isSpiralDeSelected;
+                    prop.IsBrowsable = ProjWeakRef.Parameter.RoadDesign.SpiralCalculation == SpiralCalculation.MaxRelativeGradient && isSpiralDeSelected;
                     break;
                 case "SpiralCurvature":
                     prop.IsBrowsable = !isSpiralDeSelected;

@@ -43,9 +43,9 @@ namespace DALSARIO.BrivoVik
 
             // The order matters. MaxDesignSpeed reads all four standard fields, so they must be
             // set before UserDesignSpeed is seeded.
-            LocationType = TypeOfLocation.Default;
+            LocationType = TypeOfLocation.Urban;
             DesignStandardID = DALSARIO.RenviTra.Engine.Standards.V1.DesignStandards.U1;
-            Category = ProjWeakRef.RoadProject.StandardsProvider.GetItem(DALSARIO.RenviTra.Engine.Standards.V1.DesignStandards.U1, DALSARIO.RenviTra.Engine.RoadCategory.PrimaryDistributor).RoadCategory;
+            Category = ProjWeakRef.RoadProject.StandardsProvider.GetItem(DALSARIO.RenviTra.Engine.Standards.V1.DesignStandards.U1, DALSARIO.RenviTra.Engine.RoadCategory.LocalStreet).RoadCategory;
             // The second terrain in the list is used, so that list must hold at least two entries
             // for the default location type.
             TerrainType = ProjWeakRef.RoadProject.TerrainList.GetTerrains(LocationType)[1];
@@ -73,7 +73,7 @@ namespace DALSARIO.BrivoVik
                 // The flag passed to ToString is true only when the project uses international
                 // standards. The setter is empty because the value is changed through the editor,
                 // which presumably calls ChangeStandards.
-                return type.ToString(((Project)projRef.Target).Parameter.RoadDesign.DesignStandards == ParaRoad.StandardType.International);
+                return type.ToString(((Project)projRef.Target).Parameter.RoadDesign.DesignStandards == ParaRoad.StandardType.V1);
             }
             set
             {

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 using DALSARIO.Framework;
 using DALSARIO.Geometry;
-using DALSARIO.MathHelper;
 using DALSARIO.BrivoVik.Validation;
 using DALSARIO.RenviTra.Engine;
 using DALSARIO.RenviTra.Engine.Junctions;

@@ -7,7 +7,6 @@ using System.Xml.Linq;
 using DALSARIO.Framework.Interface;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.RenviTra.Engine;
-using DALSARIO.ObjectModels.Interface;
 using DALSARIO.Utilities.Interface;
 
 namespace DALSARIO.BrivoVik
@@ -237,7 +236,7 @@ namespace DALSARIO.BrivoVik
                 // get the index of the ipPt in the IPPoints list
                 int ipidx = rs.HorzIPPoints.IndexOf(cn.SecondPoint);
                 // The mark is unique among the existing IP marks.
-                string mark = this.getNextUniqueMark("IP", rs.HorzIPPoints.Cast<INamedEntity>().ToList());
+                string mark = getNextUniqueMark("IP", rs.HorzIPPoints.Cast<INamedEntity>().ToList());
                 IPPoint ipPt = new IPPoint()
                 {
                     E = midpt.X,
@@ -298,7 +297,7 @@ namespace DALSARIO.BrivoVik
                 horzCurveNew.TerrainType = cn.TerrainType;
                 // A design speed of 0 is replaced by 40 for the curve. The halves keep the
                 // original value.
-                horzCurveNew.UserDesignSpeed = cn.UserDesignSpeed == 0 ? 40.0 : cn.UserDesignSpeed;
+                horzCurveNew.UserDesignSpeed = cn.UserDesignSpeed == 0 ? 40 : cn.UserDesignSpeed;
 
                 // With no outgoing curve the new curve is appended. Otherwise it goes before that
                 // curve, keeping curves in order along the string.

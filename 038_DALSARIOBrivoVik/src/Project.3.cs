@@ -1,24 +1,16 @@
 using DALSARIO.EW3D.Data;
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine;
+using MeshManipulator = DALSARIO.EW3D.EWEngine.MeshManipulator;
 using DALSARIO.Framework.Interface;
 using DALSARIO.Geometry;
 using DALSARIO.Library.Mvvm;
-using DALSARIO.RenviTra.Data;
 using DALSARIO.RenviTra.Engine;
 using DALSARIO.RenviTra.Engine.Junctions;
-using DALSARIO.Options;
-using DALSARIO.SimOutput.Data.Entities;
-using DALSARIO.SimOutput.Data.Managers;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Extension;
 using DALSARIO.Utilities.Interface;
 using DALSARIO.Utilities.Logs;
-using DALSARIOCodeLib.BaseFramework.DataMgr;
-using DALSARIOCodeLib.Bin;
-using DALSARIOCodeLib.DataSharing;
-using DALSARIOCodeLib.Options;
-using Structures_Basic___MathHelper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,7 +40,7 @@ namespace DALSARIO.BrivoVik
             var tj = new List<IJunction>();
             // Hints of type AtMajorEnds produce no junction here, so an empty list is returned and
             // no undo point is set.
-            if (hint.Type != JunctionHintType.AtMajorEnds)
+            if (hint.Type != JunctionHintType.NoJunction)
             {
                 IList<PointD> mjrGeometry = rMajor.GetGeometry(false).Get2DPoints(1);
 
@@ -123,7 +115,7 @@ namespace DALSARIO.BrivoVik
             RoadOffsetDirection relPos = default(RoadOffsetDirection);
             // The minor line's end point must lie within tol of the major road; otherwise no
             // junction is made and the minor road is left unchanged.
-            if (!rMajor.IsPointOnRoad(minorLine.EndPoint, tol, ref chainage, ref relPos))
+            if (!rMajor.IsPointOnRoad(minorLine.EndPoint, tol, out chainage, out relPos))
             {
                 return;
             }

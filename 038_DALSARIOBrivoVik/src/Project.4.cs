@@ -3,20 +3,14 @@ using DALSARIO.EW3D.Data;
 using DALSARIO.EW3D.EWEngine;
 using DALSARIO.EW3D.EWEngine.Calc;
 using DALSARIO.Framework.Interface;
-using DALSARIO.Framework.Model;
 using DALSARIO.Framework.Project;
 using DALSARIO.Geometry;
 using DALSARIO.Geometry.DataStructure.Trees.Quad;
-using DALSARIO.Helper;
 using DALSARIO.Library.Mvvm;
-using DALSARIO.MathHelper;
 using DALSARIO.RenviTra.Engine;
 using DALSARIO.RenviTra.Engine.Junctions;
-using DALSARIO.BrivoVik.Dialog;
-using DALSARIO.Options;
 using DALSARIO.Parameters;
 using DALSARIO.Utilities.Interface;
-using DALSARIO.VerticalAlignment.Model;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -58,14 +52,14 @@ namespace DALSARIO.BrivoVik
 
                         // A road platform (main, major or minor) gives way only to a junction
                         // covert. Against any other option the lower list index wins.
-                        if (currentPlatform == RoadPlatform.Type.MAIN_PLATFORM
-								|| currentPlatform == RoadPlatform.Type.MAJOR_RD
-								|| currentPlatform == RoadPlatform.Type.MINOR_RD)
+                        if (currentPlatform == RoadPlatform.Type.CarriageWay
+								|| currentPlatform == RoadPlatform.Type.CarriageWay
+								|| currentPlatform == RoadPlatform.Type.CarriageWay)
                         {
                             // Once a covert is current, the else branch below keeps it unless
                             // another road or covert comes later, so the outcome depends on the
                             // order of the options.
-                            if(optionOType == RoadPlatform.Type.JUNC_COVERT)
+                            if(optionOType == RoadPlatform.Type.Junction)
                             {
                                 currentPlatform = optionOType;
                                 currentnum = option.Item1;
@@ -85,10 +79,10 @@ namespace DALSARIO.BrivoVik
                             // Any other current type gives way to a road platform or a covert. The
                             // first of these found takes over, and later options are compared
                             // against it.
-                            if(optionOType == RoadPlatform.Type.MAIN_PLATFORM
-                                || optionOType == RoadPlatform.Type.MAJOR_RD
-                                || optionOType == RoadPlatform.Type.MINOR_RD
-                                || optionOType == RoadPlatform.Type.JUNC_COVERT)
+                            if(optionOType == RoadPlatform.Type.CarriageWay
+                                || optionOType == RoadPlatform.Type.CarriageWay
+                                || optionOType == RoadPlatform.Type.CarriageWay
+                                || optionOType == RoadPlatform.Type.Junction)
                             {
                                 currentPlatform = optionOType;
                                 currentnum = option.Item1;

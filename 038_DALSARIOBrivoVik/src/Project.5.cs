@@ -1,35 +1,20 @@
-using DALSARIO.Data;
-using DALSARIO.Data.Interface;
-using DALSARIO.Data.Messages;
-using DALSARIO.Data.Project;
-using DALSARIO.Data.Undo;
-using DALSARIO.Data.Undo.Interface;
-using DALSARIO.Data.Undo.Operations;
-using DALSARIO.EW3D.ITM;
-using DALSARIO.EW3D.ITM.Interface;
 using DALSARIO.Framework;
 using DALSARIO.Framework.Interface;
 using DALSARIO.Library.Mvvm;
-using DALSARIO.Library.Mvvm.Messenger;
-using DALSARIO.Library.Mvvm.Messenger.Interface;
 using DALSARIO.RenviTra.Engine;
-using DALSARIO.RenviTra.Engine.Angles;
-using DALSARIO.RenviTra.Engine.Angles.SuperAngles;
-using DALSARIO.RenviTra.Engine.Vertical;
-using DALSARIO.DALSARIOView.Messages;
 using DALSARIO.OutputBase;
-using DALSARIO.OutputBase.Interface;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.Road;
-using DALSARIO.Parameters.Road.CurveWideningData;
-using DALSARIO.Regulator;
-using DALSARIO.Regulator.Interface;
+using static DALSARIO.Parameters.Road.CurveWideningData;
 using DALSARIO.Utilities.Interface;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
+
+using Engine = DALSARIO.RenviTra.Engine;
+using Superelevation = DALSARIO.RenviTra.Engine.Superelevation;
 
 namespace DALSARIO.BrivoVik
 {
@@ -105,7 +90,7 @@ namespace DALSARIO.BrivoVik
                             // With no LocationType saved, an ID starting with "R" is taken as Town
                             // and anything else as Rural; this needs DesignStandardID to be set,
                             // otherwise StartsWith is called on whatever default the line holds.
-                            if (l.DesignStandardID.StartsWith("R")) l.LocationType = TypeOfLocation.Town;
+                            if (l.DesignStandardID.StartsWith("R")) l.LocationType = TypeOfLocation.Urban;
                             else l.LocationType = TypeOfLocation.Rural;
                         }
                         x = line.Element("Category");
@@ -204,7 +189,7 @@ namespace DALSARIO.BrivoVik
                         }
                         else
                         {
-                            if (c.DesignStandardID.StartsWith("R")) c.LocationType = TypeOfLocation.Town;
+                            if (c.DesignStandardID.StartsWith("R")) c.LocationType = TypeOfLocation.Urban;
                             else c.LocationType = TypeOfLocation.Rural;
                         }
                         x = curve.Element("Category");
@@ -338,9 +323,9 @@ namespace DALSARIO.BrivoVik
                                     // Express, "R1", Town and the first terrain of that location.
                                     designT = new Engine.Standards.DesignType()
                                     {
-                                        Category = RoadCategory.Express,
+                                        Category = RoadCategory.Expressway,
                                         DesignStandardID = "R1",
-                                        LocationType = TypeOfLocation.Town,
+                                        LocationType = TypeOfLocation.Urban,
                                         TerrainType = RoadProject.TerrainList.GetTerrains(designT.LocationType)[0]
                                     };
                                 }
@@ -485,7 +470,7 @@ namespace DALSARIO.BrivoVik
                 if (rdoffset.Element("offsetType") != null)
                 {
                     string offsetType = rdoffset.Element("offsetType").Value;
-                    (roadOffset as RoadOffset).OffsetType = offsetType;
+                    (roadOffset as RoadOffset).OffsetType = (CurveOffsetType)Enum.Parse(typeof(CurveOffsetType), offsetType);
                 }
 
                 foreach (var prop in rdoffset.Descendants("prop"))
@@ -538,11 +523,11 @@ namespace DALSARIO.BrivoVik
                 // right.
                 if (item.Offset < 0)
                 {
-                    roDirent = RoadOffsetDirection.left;
+                    roDirent = RoadOffsetDirection.Left;
                 }
                 else
                 {
-                    roDirent = RoadOffsetDirection.right;
+                    roDirent = RoadOffsetDirection.Right;
                 }
                 // Further offsets with an ID already present become extra subrows on that entry
                 // rather than new entries.
@@ -605,13 +590,13 @@ namespace DALSARIO.BrivoVik
             }
             RoadOffsetsEx rdOffsets = new RoadOffsetsEx();
 
-            RoadOffsetDirection roDirent = RoadOffsetDirection.left;
+            RoadOffsetDirection roDirent = RoadOffsetDirection.Left;
             var rdWidthLeft = rdWidthEx.Elements("Left");
             // Elements never returns null, so these checks always pass; a missing side just yields
             // no items.
             if (rdWidthLeft != null)
             {
-                roDirent = RoadOffsetDirection.left;
+                roDirent = RoadOffsetDirection.Left;
                 foreach (var item in rdWidthLeft.Descendants("RoadWidth"))
                 {
                     var rdOffset = parseRoadWidthItems(item);
@@ -624,7 +609,7 @@ namespace DALSARIO.BrivoVik
             rdWidthLeft = rdWidthEx.Elements("Right");
             if (rdWidthLeft != null)
             {
-                roDirent = RoadOffsetDirection.right;
+                roDirent = RoadOffsetDirection.Right;
                 foreach (var item in rdWidthLeft.Descendants("RoadWidth"))
                 {
                     var rdOffset = parseRoadWidthItems(item);

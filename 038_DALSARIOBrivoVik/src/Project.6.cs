@@ -18,14 +18,12 @@ using DALSARIO.EW3D.EWEngine.Calc;
 
 using DALSARIO.RenviTra.Engine;
 using DALSARIO.RenviTra.Engine.Junctions;
-using DALSARIO.Drawing;
 
 using DALSARIO.Framework.Interface;
 using DALSARIO.Library.Mvvm;
 
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Interface;
-using DALSARIO.Utilities.Helpers;
 using DALSARIO.Utilities.Logs;
 using DALSARIO.Utilities.FileOp;
 
@@ -33,6 +31,8 @@ using DALSARIO.Utilities.FileOp;
 
 namespace DALSARIO.BrivoVik
 {
+  using Parameter = DALSARIO.Parameters.Parameter;
+  using Engine = DALSARIO.RenviTra.Engine;
   public partial class Project : ObservableObject, IProject,
     IMESCopy<Project>, IMESSerialize
   {
@@ -293,7 +293,7 @@ namespace DALSARIO.BrivoVik
         // returns 0.
         if (ZValueLocator.ZPlane is ZOnPlaneMesh zeroMesh)
         {
-          if (Parameter.EW3DAnalysis.MeshMethod == Parameters.EW3D.MeshingMethod.Survey && zeroMesh.ElementCoordinate != null)
+          if (Parameter.EW3DAnalysis.MeshMethod == Parameters.EW3D.MeshingMethod.TIN && zeroMesh.ElementCoordinate != null)
             return zeroMesh.ElementCoordinate.Coordinates.Count;
         }
         return 0;
@@ -770,7 +770,7 @@ namespace DALSARIO.BrivoVik
           var attr = pfs.Attribute("thickness");
           if (attr != null)
             thickness = XmlConvert.ToDouble(attr.Value);
-          var pftype = RoadPlatform.Type.Compaction;
+          var pftype = RoadPlatform.Type.CarriageWay;
           attr = pfs.Attribute("type");
           if (attr != null)
             Enum.TryParse<RoadPlatform.Type>(attr.Value, out pftype);

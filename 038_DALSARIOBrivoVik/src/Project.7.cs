@@ -24,6 +24,7 @@ using System.IO;
 using System.Linq;
 using CutFillRatio = DALSARIO.EW3D.EWData.CutFillRatio;
 using Direction = DALSARIO.EW3D.EWData.Direction;
+using Platform = DALSARIO.EW3D.EWData.Platform;
 using Point3D = DALSARIO.Geometry.Point3D;
 
 namespace DALSARIO.BrivoVik {
@@ -32,7 +33,7 @@ namespace DALSARIO.BrivoVik {
             ParaRoad roadParam = Parameter.RoadDesign;
             // Every standard type other than Standard_1 uses the default StandardsDefinition; only
             // Standard_1 selects the V1 definition.
-            if (roadParam.DesignStandards != ParaRoad.StandardType.Standard_1) {
+            if (roadParam.DesignStandards != ParaRoad.StandardType.V1) {
                 IStandardsDefinition ss = new StandardsDefinition();
                 RoadProject = new RoadStandards(ss);
             } else {
@@ -52,7 +53,7 @@ namespace DALSARIO.BrivoVik {
 
             AssignRoadProjectParams();
 
-            DrainType draintype = Parameter.RoadCrossSectDetailLayers.DrainType;
+            Parameters.Road.Drain.DrainType draintype = Parameter.RoadCrossSectDetailLayers.DrainType;
             KerbType kerbType = Parameter.RoadCrossSectDetailLayers.KerbType;
             // The drain width, plus the kerb width when kerbs are on, is divided by 1000 below and
             // written as a fixed offset on each drain reserve.
@@ -166,7 +167,7 @@ namespace DALSARIO.BrivoVik {
 
 
         #region params
-        public Parameter Parameter { get; private set; }
+        public DALSARIO.Parameters.Parameter Parameter { get; private set; }
         #endregion
         #region temp file
         public string FilePath { get; set; }
@@ -213,7 +214,7 @@ namespace DALSARIO.BrivoVik {
         #region load info
         public bool IsLoaded { get; set; }
         #endregion
-        public TracingInfo TraceInfo { get; set; }
+        public Framework.Project.TracingInfo TraceInfo { get; set; }
         public bool IsDirty { get; set; }
         public void SetDirty(bool resetResult) {
             SetDirty(resetResult, true);
@@ -272,14 +273,14 @@ namespace DALSARIO.BrivoVik {
 
             // In MeshSize mode the platform grid size is used with ConstantMeshMethod; in any
             // other mode MeshSize is passed to SizeMeshMethod.
-            if (Parameter.EW3DAnalysis.MeshMethod == MeshingMethod.MeshSize) {
+            if (Parameter.EW3DAnalysis.MeshMethod == MeshingMethod.ConstantStepPerPlatform) {
                 ZoneCutFill.MeshMethod = new ConstantMeshMethod(Parameter.EW3DAnalysis.PlatformGridSize);
             } else {
                 ZoneCutFill.MeshMethod = new SizeMeshMethod(Parameter.EW3DAnalysis.MeshSize);
             }
 
             ZoneCutFill.MeshMethod.Engine = Parameter.EW3DAnalysis.EngineType;
-            ZoneCutFill.UseArrangementBasedCutFill = Parameter.EW3DAnalysis.CutFillMethod == CutFillMethod.Analytical;
+            ZoneCutFill.UseArrangementBasedCutFill = Parameter.EW3DAnalysis.CutFillMethod == CutFillMethod.New;
             InitTerrainMesh();
         }
 
@@ -452,7 +453,7 @@ namespace DALSARIO.BrivoVik {
                         // wall height entry; the three lists stay in step with PtList, and the
                         // split below relies on the same index into all of them.
                         for (int i = 0; i < platform.Polygon.PtList.Count; i++) {
-                            p.CutFillRatios.Add(new CutFillRatio(cut, fill, internalSlope, AutoSlope.Disabled, Direction.Vertical));
+                            p.CutFillRatios.Add(new CutFillRatio(cut, fill, internalSlope, AutoSlope.No, Direction.Out));
                             p.SlopeDesigns.Add(new AutoSlopeLimitingInfo(cutSlopeMaxHeight, fillSlopeMaxHeight, internalSlopeMaxHeight, bermLength, drainAddition));
                             p.WallHeight.Add(new StartEndWallHeight());
                         }

@@ -2,17 +2,13 @@ using DALSARIO.EW3D.Data;
 using DALSARIO.Geometry;
 using DALSARIO.Geometry.DataStructure;
 using DALSARIO.Geometry.DataStructure.Trees.Quad;
-using DALSARIO.Helper;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.RenviTra.Engine;
 using DALSARIO.RenviTra.Engine.Junctions;
 using DALSARIO.RenviTra.Engine.Superelevation;
-using DALSARIO.BrivoVik.Properties;
 using DALSARIO.Framework.Interface;
 using DALSARIO.CGAPINet;
 using DALSARIO.Utilities.Interface;
-using DALSARIO.Utilities.Extensions;
-using DALSARIO.Constant;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -21,15 +17,11 @@ using System.Linq;
 using System.Xml.Linq;
 using RoadSpec = DALSARIO.RenviTra.Engine.IRoadSpec;
 using Platform = DALSARIO.EW3D.EWData.Platform;
-using PavementThickness = DALSARIO.EW3D.EWData.PavementThickness;
-using DALSARIO.I18N;
+using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine;
 using DALSARIO.EW3D.EWEngine.Calc;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.EW3D;
-using DALSARIO.Parameters.EW3D.Typicals;
-using DALSARIO.CGAPIVBNet;
-using DALSARIO.Framework.COMInteropHelper;
 
 namespace DALSARIO.BrivoVik
 {
@@ -147,36 +139,29 @@ namespace DALSARIO.BrivoVik
         #region Analyse methods
 
         /// <summary>
-        /// Checks the project input, then generates cut and fill. State is set to ErrorAnalyzed on
-        /// any failure and HasAnalyzed on success, and status is empty only on success.
+        /// Checks the project input, then generates cut and fill. State is set to Fail on
+        /// any failure and Analyzed on success, and status is empty only on success.
         /// </summary>
         public VerificationEnum Analyze(out string status)
         {
             var zone = GetZone();
-            var meshMethod = Parameter.EW3DAnalysis.MeshMethod == Parameters.EW3D.MeshingMethod.Points
-                ? ZoneCutFill.CalculationMethod.Triangulation
-                : ZoneCutFill.CalculationMethod.Gridding;
+            var meshMethod = Parameter.EW3DAnalysis.MeshMethod == Parameters.EW3D.MeshingMethod.TIN
+                ? ZoneCutFill.CalculationMethod.TIN
+                : ZoneCutFill.CalculationMethod.NormalMeshMethod;
             prepAnalysis(zone, meshMethod);
             var verification = new Verification(zone, ZoneCutFill.TerrainMesh, 0,
                 Parameter.EW3DAnalysis.GetInterpolationTechnique(), 
                 meshMethod, false, Parameter.EW3DAnalysis.EnableAutoSlope);
-            // GuidePointsOut and ChainageOutOfRange checks are turned off, so neither result is
-            // expected to stop the analysis here.
-            verification.NeedVerificationChecking[VerificationEnum.GuidePointsOut] = false;
-            verification.NeedVerificationChecking[VerificationEnum.ChainageOutOfRange] = false;
             verification.Verify();
             // Only the listed verification results stop the analysis; any other result carries on
             // to cut and fill generation.
             switch (verification.VerifyResult)
             {
-                case VerificationEnum.SurveyPointsOut:
-                case VerificationEnum.AttributeOverOneCher:
-                case VerificationEnum.ChainageOutOfRange:
-                case VerificationEnum.AttributeLinesCheckFailed:
-                case VerificationEnum.PlatformsInsufficientData:
-                case VerificationEnum.PlatformDefinitionMismatch:
+                case VerificationEnum.PlatformOutsideSurveyorPoint:
+                case VerificationEnum.IncompletePlatform:
+                case VerificationEnum.InvalidPlatform:
                     status = verification.VerifyStatus;
-                    State = ProjectStateEnum.ErrorAnalyzed;
+                    State = ProjectStateEnum.Fail;
                     return verification.VerifyResult;
             }
             // The slope projection settings must be copied onto ZoneCutFill before Generate, which
@@ -188,7 +173,7 @@ namespace DALSARIO.BrivoVik
             ZoneCutFill.Generate();
             // A failed generation is reported as roads lying outside the terrain, together with
             // the lines that cause it.
-            if (ZoneCutFill.Status != AnalysisStatus.Successeful)
+            if (ZoneCutFill.Status != AnalysisStatus.Success)
             {
                 var results = GetOffendingLines();
                 var faultLnSgmnts =
@@ -204,12 +189,12 @@ namespace DALSARIO.BrivoVik
                                        concatenate,
                                        oneValue ? "is" : "are",
                                        oneValue ? "road" : "roads");
-                State = ProjectStateEnum.ErrorAnalyzed;
-                return VerificationEnum.RoadOutOfTerrain;
+                State = ProjectStateEnum.Fail;
+                return VerificationEnum.PlatformOutsideSurveyorPoint;
             }
             status = string.Empty;
-            State = ProjectStateEnum.HasAnalyzed;
-            return VerificationEnum.Successful;
+            State = ProjectStateEnum.Analyzed;
+            return VerificationEnum.OK;
         }
 
         /// <summary>
@@ -221,7 +206,7 @@ namespace DALSARIO.BrivoVik
             CutFillAlgo algo = new CutFillAlgo();
             var scatteredPoints = SurveyorPoints.List.Select(p => p.Point3D).ToList();
             PolygonD terrainBound = algo.Get2DBoundary(ZoneCutFill.Zone.ScatteredPoints);
-            if (ZoneCutFill.CutFillMethod == ZoneCutFill.CalculationMethod.Gridding)
+            if (ZoneCutFill.CutFillMethod == ZoneCutFill.CalculationMethod.NormalMeshMethod)
             {
                 // Gridding reaches a different extent than triangulation, so the hull of the
                 // scattered points is scaled by a factor that depends on the interpolation
@@ -280,7 +265,7 @@ namespace DALSARIO.BrivoVik
         /// </summary>
         public void ResetAnalysisResult()
         {
-            State = ProjectStateEnum.NotAnalysed;
+            State = ProjectStateEnum.None;
             cutlineDict = null;
             _platforms = null;
             if (ZoneCutFill != null)

@@ -5,25 +5,16 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
 using DALSARIO.Geometry;
-using DALSARIO.DataManagement;
 using DALSARIO.Framework;
 using DALSARIO.Framework.Interface;
-using DALSARIO.Framework.CommonParameter;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.EW3D.Data;
-using DALSARIO.EW3D.Analysis;
-using DALSARIO.EW3D.Report;
 using DALSARIO.EW3D.EWEngine;
-using DALSARIO.Options;
-using DALSARIO.Helper;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Interface;
-using DALSARIO.MathHelper;
 using DALSARIO.Parameters.Road;
-using DALSARIO.Framework.Message;
 using DALSARIO.RenviTra.Engine;
 using DALSARIO.BrivoVik.Validation;
-using DALSARIO.Dashboard;
 
 namespace DALSARIO.BrivoVik
 {
@@ -164,7 +155,7 @@ namespace DALSARIO.BrivoVik
                     DesignStandardID = this.DesignStandardID,
                     LocationType = this.LocationType,
                     TerrainType=this.TerrainType
-                }.ToString(ProjWeakRef.Parameter.RoadDesign.DesignStandards == ParaRoad.StandardType.JKR ? true : false);
+                }.ToString(ProjWeakRef.Parameter.RoadDesign.DesignStandards == ParaRoad.StandardType.V1 ? true : false);
             }
             // The setter is deliberately a no-op. The design-standard editor applies its changes
             // through ChangeStandards or the individual properties instead.

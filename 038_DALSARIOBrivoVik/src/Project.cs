@@ -1,7 +1,5 @@
 using DALSARIO.RenviTra.Engine;
 using DALSARIO.RenviTra.Engine.Junctions;
-using DALSARIO.BrivoVik.DataModel;
-using DALSARIO.Utilities.Events;
 using DALSARIO.Utilities.Helper;
 using System;
 using System.Collections.Generic;
@@ -12,19 +10,12 @@ using DALSARIO.Library.Mvvm;
 using DALSARIO.Utilities.Interface;
 using DALSARIO.Utilities.Extension;
 using DALSARIO.EW3D.EWData;
-using DALSARIO.EW3D.EWData.Road;
-using DALSARIO.EW3D.EWData.Engine;
-using DALSARIO.CheckedResult.ViewModel;
-using DALSARIO.MathHelper;
 using DALSARIO.OutputBase;
 using DALSARIO.BrivoVik.Validation;
 using DALSARIO.DataSharing;
-using DALSARIO.Options;
 using System.ComponentModel;
-using DALSARIO.BrivoVik.Data;
 using DALSARIO.Framework.Interface;
 using DALSARIO.Framework;
-using DALSARIO.Project.Interface;
 using DALSARIO.Geometry;
 
 namespace DALSARIO.BrivoVik
@@ -215,12 +206,12 @@ namespace DALSARIO.BrivoVik
                 var b = new IPPoint() { E = x, N = y, Mark = mark };
                 CurrentRoadString.HorzIPPoints.Add(b);
                 ResetAnalysisResult(); ResetIPTableDefinition();
-                CurrentRoadString.ResetIntermediateData(evaluateSpatialPos: true, clearIntersectIP: true);
+                CurrentRoadString.ResetIntermediateData(clearRWData: true, clearVtData: true);
                 SetUndoPoint("Add an IP Point: " + mark);
                 // The new point is joined to the previous last point by a default straight line.
                 // The undo step has already been recorded before this join.
                 if (a != null)
-                    AddHzLine(a, b, defaultHorzInput);
+                    InsertHzLine(a, b, defaultHorzInput, true);
                 return CurrentRoadString.HorzIPPoints.LastOrDefault();
             }
             return null;
@@ -276,7 +267,7 @@ namespace DALSARIO.BrivoVik
                     s.EndPoint = pt1;
                 // Two consecutive segments that overlap have no angle between them at the shared
                 // point, so the move is refused.
-                if (f.IsLineOverlapEx(s))
+                if (f.IsLineOverlapEx(s, 0.01))
                 {
                     MessageBox.Show("No angle between consecutive lines.",
                         "Moving IP", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -299,7 +290,7 @@ namespace DALSARIO.BrivoVik
             pt.E = x;
             pt.N = y;
             ResetIPTableDefinition(); ResetAnalysisResult();
-            CurrentRoadString.ResetIntermediateData(evaluateSpatialPos: true, clearIntersectIP: true);
+            CurrentRoadString.ResetIntermediateData(clearRWData: true, clearVtData: true);
             SetUndoPoint("Moved Horizontal IP Point, " + pt.Mark);
         }
 
@@ -368,7 +359,7 @@ namespace DALSARIO.BrivoVik
                 if (removed)
                 {
                     SortHzIPNames(); ResetAnalysisResult(); ResetIPTableDefinition();
-                    CurrentRoadString.ResetIntermediateData(evaluateSpatialPos: true, clearIntersectIP: true);
+                    CurrentRoadString.ResetIntermediateData(clearRWData: true, clearVtData: true);
                     SetUndoPoint("Remove horizontal IP points");
                 }
             }
@@ -406,7 +397,7 @@ namespace DALSARIO.BrivoVik
                 CurrentRoadString.HorzLines.Add(hz);
                 SortHzIPNames();
                 ResetAnalysisResult(); ResetIPTableDefinition();
-                CurrentRoadString.ResetIntermediateData(evaluateSpatialPos: true, clearIntersectIP: true);
+                CurrentRoadString.ResetIntermediateData(clearRWData: true, clearVtData: true);
                 SetUndoPoint("Add a horizontal line, " + hz.Mark);
                 return hz;
             }
@@ -467,7 +458,7 @@ namespace DALSARIO.BrivoVik
                     }
                     SortHzIPNames();
                     ResetAnalysisResult(); ResetIPTableDefinition();
-                    CurrentRoadString.ResetIntermediateData(evaluateSpatialPos: true, clearIntersectIP: true);
+                    CurrentRoadString.ResetIntermediateData(clearRWData: true, clearVtData: true);
                     SetUndoPoint("Add a horizontal line" + nhz.Mark);
                     return nhz;
                 }
@@ -502,7 +493,7 @@ namespace DALSARIO.BrivoVik
                     }
                     SortHzIPNames();
                     ResetAnalysisResult(); ResetIPTableDefinition();
-                    CurrentRoadString.ResetIntermediateData(evaluateSpatialPos: true, clearIntersectIP: true);
+                    CurrentRoadString.ResetIntermediateData(clearRWData: true, clearVtData: true);
                     SetUndoPoint("Add a horizontal line" + nhz.Mark);
                     return nhz;
                 }
@@ -560,7 +551,7 @@ namespace DALSARIO.BrivoVik
                     }
                     SortHzIPNames();
                     ResetAnalysisResult(); ResetIPTableDefinition();
-                    CurrentRoadString.ResetIntermediateData(evaluateSpatialPos: true, clearIntersectIP: true);
+                    CurrentRoadString.ResetIntermediateData(clearRWData: true, clearVtData: true);
                     SetUndoPoint("Add a horizontal line" + nhz.Mark);
                     return nhz;
                 }
@@ -595,7 +586,7 @@ namespace DALSARIO.BrivoVik
                     }
                     SortHzIPNames();
                     ResetAnalysisResult(); ResetIPTableDefinition();
-                    CurrentRoadString.ResetIntermediateData(evaluateSpatialPos: true, clearIntersectIP: true);
+                    CurrentRoadString.ResetIntermediateData(clearRWData: true, clearVtData: true);
                     SetUndoPoint("Add a horizontal line" + nhz.Mark);
                     return nhz;
                 }

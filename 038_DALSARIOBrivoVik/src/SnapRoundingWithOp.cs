@@ -6,7 +6,6 @@ using DALSARIO.Utilities;
 using DALSARIO.Utilities.Interface;
 
 using DALSARIO.Geometry;
-using DALSARIO.CGAPI;
 
 namespace DALSARIO.BrivoVik
 {

@@ -5,6 +5,8 @@ using DALSARIO.RenviTra.Engine;
 using DALSARIO.BrivoVik.Validation;
 using DALSARIO.Utilities;
 
+using Superelevation = DALSARIO.RenviTra.Engine.Superelevation;
+
 namespace DALSARIO.BrivoVik
 {
     [TypeConverter(typeof(PropertiesDeluxeTypeConverter))]
@@ -165,11 +167,11 @@ namespace DALSARIO.BrivoVik
 
                 if (value == "RC")
                 {
-                    ty = Superelevation.SuperelevationValueType.REVERSE_CROSSFALL;
+                    ty = Superelevation.SuperelevationValueType.RC;
                 }
                 else if (value == "NC")
                 {
-                    ty = Superelevation.SuperelevationValueType.NORMAL_CROSSFALL;
+                    ty = Superelevation.SuperelevationValueType.NC;
                 }
                 else if (double.TryParse(value, out val))
                 {
@@ -190,7 +192,7 @@ namespace DALSARIO.BrivoVik
                         MessageBox.Show(Form.ActiveForm, "Superelevation rate < Cross slope rate on incoming line.", "Input Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         throw new ArgumentOutOfRangeException();
                     }
-                    ty = Superelevation.SuperelevationValueType.SUPEREVALUE;
+                    ty = Superelevation.SuperelevationValueType.Value;
                 }
                 else
                 {
@@ -200,7 +202,7 @@ namespace DALSARIO.BrivoVik
                 }
                 // Only a real change resets analysis and records an undo point. For "RC" and "NC"
                 // only the type is compared, so re-entering the same keyword does nothing.
-                if (this.SuperEleObj.SuperElevation.Type != ty || (ty == Superelevation.SuperelevationValueType.SUPEREVALUE && this.SuperEleObj.SuperElevation.SuperEValue != val))
+                if (this.SuperEleObj.SuperElevation.Type != ty || (ty == Superelevation.SuperelevationValueType.Value && this.SuperEleObj.SuperElevation.SuperEValue != val))
                 {
                     this.SuperEleObj.SuperElevation.Type = ty;
                     // For "RC" and "NC" this stores the default rate, because val was initialised

@@ -1,5 +1,5 @@
 using DALSARIO.EW3D.EWEngine.Calc;
-using DALSARIO.EW3D.EWEngine.Calc.ZoneCutFill;
+using static DALSARIO.EW3D.EWEngine.Calc.ZoneCutFill;
 using DALSARIO.EW3D.EWEngine.Interpolation;
 using DALSARIO.Geometry;
 using DALSARIO.Parameters.EW3D;
@@ -33,12 +33,12 @@ namespace DALSARIO.BrivoVik
         {
             Analysis ewSett = analysis;
 
-            var triangulationMethod = ewSett.MeshMethod == MeshingMethod.CDT ? CalculationMethod.CDT : CalculationMethod.Delaunay;
+            var triangulationMethod = ewSett.MeshMethod == MeshingMethod.TIN ? CalculationMethod.TIN : CalculationMethod.NormalMeshMethod;
             var interpTechnique = new InterpolationParams(ewSett.EngineType, ewSett.GetInterpolationTechnique());
 
             ZPlane = new ZOnPlaneMesh(lsSurveyor.Select(surv => surv.Point3D).ToList(), triangulationMethod)
             {
-                GridStep = ewSett.CutFillMethod == CutFillMethod.PolygonsOnly ? ewSett.MeshElementSize : 50,
+                GridStep = ewSett.CutFillMethod == CutFillMethod.New ? ewSett.MeshElementSize : 50,
                 InterpolationTech = interpTechnique,
                 MaxSurveyorPoints = ewSett.MaxSurveyorPoints
             };

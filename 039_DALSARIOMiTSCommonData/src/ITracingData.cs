@@ -46,4 +46,6 @@ public interface ITracingData : IBackgroundData
     void Unload();
 
     string ConvertToVDCL(string originalFile);
+
+    VectorDraw.Professional.vdObjects.vdDocument LoadedDoc { get; set; }
 }

@@ -1,7 +1,9 @@
-// Stand-in additions for VectorDraw that the pipe networks' drawing import reads: a B-spline curve
-// (VectorDraw.Professional.vdFigures), traced through its control points as a clamped B-spline of
-// degree 3 (less for fewer points). Own code written from the callers.
+// Stand-in additions for VectorDraw that the pipe networks call: a B-spline curve
+// (VectorDraw.Professional.vdFigures) that the drawing import reads, traced through its control
+// points as a clamped B-spline of degree 3 (less for fewer points), and the theme grey that the
+// renderers colour dimensions with. Own code written from the callers.
 using System;
+using System.Drawing;
 using VectorDraw.Geometry;
 
 namespace VectorDraw.Professional.vdFigures
@@ -46,6 +48,24 @@ namespace VectorDraw.Professional.vdFigures
                 }
             }
             return d[degree];
+        }
+    }
+}
+
+namespace VectorDraw.Professional.vdObjects
+{
+    /// <summary>Colours of the drawing theme.</summary>
+    public enum VdConstColorTheme
+    {
+        /// <summary>A dark grey, 10% light.</summary>
+        VdThColorGray10
+    }
+
+    public partial class vdColor
+    {
+        public vdColor(VdConstColorTheme theme)
+        {
+            SystemColor = Color.FromArgb(26, 26, 26);
         }
     }
 }

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace DALSARIO.EW3D.Data.Compatibility
 {
-    public static class PlatformConverter
+    public static partial class PlatformConverter
     {
         /// <summary>
         /// Maps back to the old format. Only as many retaining-wall flags are copied as the new
@@ -145,12 +145,12 @@ namespace DALSARIO.EW3D.Data.Compatibility
             return new Entities.WallHeightInfo(wallHeightInfo.ZLevel1 / 1000, wallHeightInfo.ZLevel2 / 1000);
         }
 
-        public static EWData.WallHeightInfo WallHeightConverter(Entities.WallHeightInfo wallHeightInfo)
+        public static EWData.WallHeightInfo WallHeightConverter(this Entities.WallHeightInfo wallHeightInfo)
         {
             return new EWData.WallHeightInfo(wallHeightInfo.ZLevel1 * 1000, wallHeightInfo.ZLevel2 * 1000);
         }
 
-        public static EWData.ISlopeDrain SlopeDrainConverter(Entities.ISlopeDrain newSlopeDrain)
+        public static EWData.ISlopeDrain SlopeDrainConverter(this Entities.ISlopeDrain newSlopeDrain)
         {
             switch (newSlopeDrain)
             {

@@ -8,6 +8,8 @@ namespace DALSARIO.EW3D.Data.Entities
         Other,
         Residential,
         Road,
-        Pond
+        Pond,
+        OptimizationSetting,
+        Perforate
     }
 }

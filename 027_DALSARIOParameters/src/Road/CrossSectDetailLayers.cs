@@ -28,7 +28,8 @@ namespace DALSARIO.Parameters.Road
         public enum CrossSectionType
         {
             Platform,
-            Input
+            Input,
+            CombinedCutFill
         }
         /// <summary>
         /// The initializer value 20 is overwritten by LoadDefaults in the constructor, so a new

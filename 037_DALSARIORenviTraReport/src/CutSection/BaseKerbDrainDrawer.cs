@@ -181,7 +181,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
                     pointAfterDrain = new PointD(point.X + type.W1, point.Y);
                 }
 
-                return canvas.CreatePolygon(points, LineLayerEnum.Drain);
+                return canvas.CreatePolygon(points, LineLayerEnum.Drainage);
             }
 
             if (drainData is BoxDrainDimension)
@@ -206,7 +206,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
                     pointAfterDrain = new PointD(point.X + type.W, point.Y);
                 }
 
-                return canvas.CreatePolygon(points, LineLayerEnum.Drain);
+                return canvas.CreatePolygon(points, LineLayerEnum.Drainage);
             }
 
             if (drainData is HalfRoundDrainDimension)
@@ -260,7 +260,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
                     pointAfterDrain = new PointD(point.X + type.W1, point.Y);
                 }
 
-                return canvas.CreatePolygon(points, LineLayerEnum.Drain);
+                return canvas.CreatePolygon(points, LineLayerEnum.Drainage);
             }
 
             if (drainData is TrapezoidDrainDimension)
@@ -287,7 +287,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
                     pointAfterDrain = new PointD(point.X + type.W1, point.Y);
                 }
 
-                return canvas.CreatePolygon(points, LineLayerEnum.Drain);
+                return canvas.CreatePolygon(points, LineLayerEnum.Drainage);
             }
             else
             {
@@ -313,7 +313,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
                     pointAfterDrain = new PointD(point.X + type.W2, point.Y);
                 }
 
-                return canvas.CreatePolygon(points, LineLayerEnum.Drain);
+                return canvas.CreatePolygon(points, LineLayerEnum.Drainage);
             }
         }
 
@@ -321,9 +321,9 @@ namespace DALSARIO.RenviTra.Report.CutSection
         {
             // This takes the first profile elevation found at the drain's end chainage. If none is
             // found, First() throws.
-            var y = segments.Stab(pointAfterDrain.X, SegmentList.SegmentType.Profile).First();
+            var y = segments.Stab(pointAfterDrain.X, SegmentList.SegmentType.Platform).First();
 
-            var line = canvas.CreateLine(new PointD(pointAfterDrain.X, y), pointAfterDrain, LineLayerEnum.Drain);
+            var line = canvas.CreateLine(new PointD(pointAfterDrain.X, y), pointAfterDrain, LineLayerEnum.Drainage);
             // The colour is set directly on the line and overrides its layer colour.
             line.PenColor = new vdColor(Color.Yellow);
             return line;

@@ -19,7 +19,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
             // Lengths are in millimetres and shown with three decimals, e.g. 1250 gives "1.250m"
             // under the current culture's number format.
             var text = (line.Length / 1000.0).ToString("N3") + "m";
-            var dim = canvas.CreateDimAligned(line, text, TextLayerEnum.MinimumHeight);
+            var dim = canvas.CreateDimAligned(line, text, TextLayerEnum.Dimension);
 
             return dim;
         }

@@ -1,9 +1,6 @@
-using DALSARIO.EW3D.EWReport.Utilities;
 using DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers;
 using DALSARIO.Geometry;
 using DALSARIO.Parameters.EW3D;
-using DALSARIO.Report.Base.View;
-using DALSARIO.Report.Context;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Extension;
 using System;
@@ -101,7 +98,7 @@ public class InputBasedLabeler : ICutSectionDrawer<RoadDrawingContext>
             List<DALSARIO.VectorDrawUtilities.Entity.VGeometry> resGeo = new List<DALSARIO.VectorDrawUtilities.Entity.VGeometry>();
             // The margin is whichever is larger, the title height or the cut text height scaled to
             // the vertical scale.
-            double verticalMargin = Math.Max(context.TextLayers[TextLayerEnum.Title].TextHeight * 1.5, context.TextLayers[TextLayerEnum.CutText].TextHeight * context.HorizontalScale / context.VerticalScale * 2.5);
+            double verticalMargin = Math.Max(context.TextLayers[TextLayerEnum.Title].TextHeight * 1.5, context.TextLayers[TextLayerEnum.Cut].TextHeight * context.HorizontalScale / context.VerticalScale * 2.5);
             context.Labeler.Finalize(resGeo, context.Datum, context.Datum + context.VerticalScale, verticalMargin);
             return resGeo;
         }

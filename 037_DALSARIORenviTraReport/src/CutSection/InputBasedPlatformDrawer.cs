@@ -87,7 +87,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
             // AutoSlope is used only when auto-slope is requested and terrain exists to shape
             // against. Otherwise NoSlope is used.
             var slope = (context.Autoslope && terrainProfileCut2Ds.Any()) ?
-            (ISlopeShape)new AutoSlope(context.EW3DTypicalSlope,
+            (ISlopeShape)new Slope.AutoSlope(context.EW3DTypicalSlope,
                 SlopeOutCutDrain,
                 SlopeOutFillDrain,
                 SlopeInDrain,
@@ -121,13 +121,13 @@ namespace DALSARIO.RenviTra.Report.CutSection
                 while (enumerator.MoveNext())
                 {
                     LineD item = enumerator.Current;
-                    segmentList.AddSegment(item, SegmentList.SegmentType.SlopeShape);
+                    segmentList.AddSegment(item, SegmentList.SegmentType.Platform);
 
                     // Marks where the segment crosses each grid level strictly between its end
                     // elevations. For example, with gridStep 5, yMin 12 and yMax 20, floor is 3
                     // and ceil is 4, so only level 15 is marked. Arcs and a zero or negative step
                     // are skipped.
-                    if (item.Type == LineType.Line && gridStep > 0)
+                    if (item.Type != LineType.Horizontal && gridStep > 0)
                     {
                         var yMin = Math.Min(item.StartPoint.Y, item.EndPoint.Y);
                         var yMax = Math.Max(item.StartPoint.Y, item.EndPoint.Y);
@@ -137,7 +137,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
                         {
                             var yLine = i * gridStep;
                             PointD intersection = new PointD();
-                            item.IntersectAny(new LineD(0, yLine, 100, yLine), ref intersection);
+                            item.IntersectAny(new LineD(0, yLine, 100, yLine), out intersection);
                             labeler.Mark(intersection.X);
                         }
                     }
@@ -181,7 +181,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
             subgradeThickness = this.RProfile.GetEartworksVolumes().ToList();
             foreach (var list in subgradeThickness)
             {
-                yield return canvas.CreatePolygonWithoutHatch(list);
+                yield return canvas.CreatePolygonWithoutHatch(list, LineLayerEnum.Earthworks);
             }
 
             foreach (var pointDs in subgradeThickness)
@@ -191,7 +191,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
                 {
                     // Edges with equal X are vertical and are kept out of the Subgrade segments.
                     if (DALSARIO.Geometry.Epsilon.IsEqual(pointDs[i].X, pointDs[i + 1].X, Double.Epsilon)) continue;
-                    segmentList.AddSegment(new LineD(pointDs[i], pointDs[i + 1]), SegmentList.SegmentType.Subgrade);
+                    segmentList.AddSegment(new LineD(pointDs[i], pointDs[i + 1]), SegmentList.SegmentType.Earthworks);
                 }
             }
 
@@ -200,7 +200,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
             {
                 foreach (var poly in this.subgradeThickness)
                 {
-                    yield return canvas.CreatePolygon2(poly);
+                    yield return canvas.CreatePolygon2(poly, SolidLayerEnum.Subgrade);
                 }
             }
 
@@ -233,7 +233,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
                         // The text is rotated to follow the slope. Atan of the rise over run gives
                         // the angle in radians.
                         double angle = Math.Atan(gradient1);
-                        var t1 = canvas.CreateText(gradient.MidPoint, grad, TextLayerEnum.Annotation, angle);
+                        var t1 = canvas.CreateText(gradient.MidPoint, grad, TextLayerEnum.Gradient, angle);
                         yield return t1;
                     }
                     // The next run starts where this one ended, keeping the runs contiguous.
@@ -249,7 +249,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
                 {
                     var finalGrad = CreateGradientLabel(finalGradient, this.GradientType);
                     var finalAngle = Math.Atan(finalGradient);
-                    var finalText = canvas.CreateText(gradient.MidPoint, finalGrad, TextLayerEnum.Annotation,
+                    var finalText = canvas.CreateText(gradient.MidPoint, finalGrad, TextLayerEnum.Gradient,
                         finalAngle);
                     yield return finalText;
                 }
@@ -257,7 +257,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
 
 
             // Closes the sorted profile points into the border outline of the section.
-            yield return canvas.CreatePolygonWithoutHatch(profilePoints, LineLayerEnum.Border);
+            yield return canvas.CreatePolygonWithoutHatch(profilePoints, LineLayerEnum.Platform);
 
         }
 

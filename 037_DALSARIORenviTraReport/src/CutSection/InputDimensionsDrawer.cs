@@ -1,8 +1,6 @@
 using DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers;
 using DALSARIO.Geometry;
-using DALSARIO.OutputBase.Detailing.DimensionsChataigner;
 using DALSARIO.Parameters.EW3D;
-using DALSARIO.Parameters.RenviTra;
 using DALSARIO.VectorDrawUtilities.Entity;
 using System;
 using System.Collections.Generic;
@@ -24,7 +22,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
 		}
 		public IEnumerable<VGeometry> Draw(RoadDrawingContext context)
 		{
-			double distFromTerrain = context.TextLayers[TextLayerEnum.S1].TextHeight * 1.5 + 500;
+			double distFromTerrain = context.TextLayers[TextLayerEnum.Dimension].TextHeight * 1.5 + 500;
 			double y1 = context.Top + distFromTerrain;
 
 			var canvas = context.Canvas;

@@ -1,8 +1,6 @@
 using DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers;
 using DALSARIO.Geometry;
-using DALSARIO.OutputBase.Detailing.DimensionsChataigner;
 using DALSARIO.Parameters.EW3D;
-using DALSARIO.Parameters.RenviTra;
 using DALSARIO.VectorDrawUtilities.Entity;
 using System;
 using System.Collections.Generic;
@@ -37,7 +35,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
 			foreach (var dim in _rp.GetProfile())
 			{
 				var l1 = new LineD(dim.From.X, y1, dim.To.X, y1);
-				yield return canvas.CreateDimAligned(l1, dim.Type, TextLayerEnum.S1);
+				yield return canvas.CreateDimAligned(l1, dim.Type, TextLayerEnum.Dimension);
 			}
 		}
 	}

@@ -1,9 +1,8 @@
 using DALSARIO.EW3D.EWReport.CutSection;
+using DALSARIO.EW3D.EWReport.View;
 using DALSARIO.EW3D.EWReport.View.CutSectionView2;
 using DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers;
-using DALSARIO.OutputBase.Detailing.DimensionsChataigner;
 using DALSARIO.Parameters.EW3D;
-using DALSARIO.Parameters.RenviTra;
 using DALSARIO.VectorDrawUtilities.Entity;
 using System.Collections.Generic;
 
@@ -16,7 +15,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
     {
         public IEnumerable<VGeometry> Draw(RoadDrawingContext context)
         {
-            if (context.DrawMode != DrawMode.Normal) yield break;
+            if (context.DrawMode != DrawingMode.Normal) yield break;
             if (context.WarningMessage)
                 yield return ShowWarningMessage(context);
         }

@@ -8,9 +8,7 @@ using DALSARIO.EW3D.EWReport.View;
 using DALSARIO.EW3D.EWReport.View.CutSectionView2;
 using DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers;
 using DALSARIO.Geometry;
-using DALSARIO.OutputBase.Detailing.DimensionsChataigner;
 using DALSARIO.Parameters.EW3D;
-using DALSARIO.Parameters.RenviTra;
 using DALSARIO.VectorDrawUtilities.Entity;
 
 namespace DALSARIO.RenviTra.Report.CutSection
@@ -47,7 +45,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
 		public IEnumerable<VGeometry> Draw(DrawingContext context)
 		{
 			List<VGeometry> returnList = new List<VGeometry>();
-			double distFromTerrain = context.TextLayers[TextLayerEnum.S1].TextHeight * 1.5 + 500;
+			double distFromTerrain = context.TextLayers[TextLayerEnum.Dimension].TextHeight * 1.5 + 500;
 			double y1 = context.Top + distFromTerrain;
 
 			var plaSections = context.PlatformTerrainSections;

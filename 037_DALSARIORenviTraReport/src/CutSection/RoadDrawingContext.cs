@@ -4,6 +4,7 @@ using DALSARIO.Parameters.EW3D;
 using DALSARIO.Parameters.Road;
 using DALSARIO.Parameters.Road.Drain;
 using DALSARIO.Parameters.Road.Kerb;
+using DrainType = DALSARIO.Parameters.Road.Drain.DrainType;
 using System;
 using System.Linq;
 

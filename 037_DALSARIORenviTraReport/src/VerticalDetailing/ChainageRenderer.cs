@@ -35,7 +35,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
             get
             {
                 // Returns the text height, not its width, since the header text is drawn rotated.
-                DrawDetailingHelper.GetTextSize(Doc, FullHeader, this.GetTextStyle(TextLayerEnum.Chainage), 0,
+                DrawHelper.GetTextSize(Doc, FullHeader, this.GetTextStyle(TextLayerEnum.Chainage), 0,
                     out double w, out double h);
                 return h;
             }
@@ -51,8 +51,8 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                 // drawn until iterated.
                 yield return DrawHeader(y, headerWidth, cellHeight, FullHeader);
 
-                var txtStyle = this.GetTextStyle(TextLayerEnum.ChainageText);
-                var txtLayer = this.GetLayer(TextLayerEnum.ChainageText);
+                var txtStyle = this.GetTextStyle(TextLayerEnum.Chainage);
+                var txtLayer = this.GetLayer(TextLayerEnum.Chainage);
 
                 var chainages = GetChainages(startChainage, endChainage);
                 // The road's final chainage is added when it is the range end and not already
@@ -63,7 +63,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                 {
                     // X is the distance from the range start scaled to drawing units; the trailing
                     // space pads the label.
-                    vdText txt = DrawDetailingHelper.AddText(Doc, blk,
+                    vdText txt = DrawHelper.AddText(Doc, blk,
                         (ch - startChainage) * Settings.HorizontalScale, y,
                         _formatter.Format(Road.GetOffsetChainage(ch)) + " ",
                         txtLayer, txtStyle, txtStyle.Height,
@@ -72,16 +72,16 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                     // Labels after the first are cap-justified and the final one mid-justified, so
                     // the end label sits differently from interior ones.
                     if (ch > startChainage)
-                        txt.VerJustify = VdConstVerJust.VdTextVerCap;
+                        txt.VerJustify = VdConstVerJust.VdTextVerTop;
 
                     if (ch == endChainage)
-                        txt.VerJustify = VdConstVerJust.VdTextVerMid;
+                        txt.VerJustify = VdConstVerJust.VdTextVerCen;
 
                     // Quarter turn, so labels read vertically.
                     txt.Rotation = 1.5707963267948;
 
                     txt.AlignToView = false;
-                    DrawDetailingHelper.RotationSpecialHandle(txt);
+                    DrawHelper.RotationSpecialHandle(txt);
                     yield return txt;
                 }
             }

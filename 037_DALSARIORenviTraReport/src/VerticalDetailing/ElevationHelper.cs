@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using DALSARIO.Geometry;
-using DALSARIO.MathHelper;
 
 namespace DALSARIO.RenviTra.Report.VerticalDetailing
 {

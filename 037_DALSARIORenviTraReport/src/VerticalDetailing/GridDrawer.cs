@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using VectorDraw.Geometry;
-using VectorDraw.Professional.ActionUtilities;
 using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
@@ -43,7 +42,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
             // Grid height in drawing units, e.g. datum 90, top 130, vertical scale 10 gives 400.
             var height = (TopElevation - BottomElevation) * Settings.VerticalScale;
 
-            vdLayer gridLyr = GetLayer(LineLayerEnum.EarthWorkGridLayer);
+            vdLayer gridLyr = GetLayer(LineLayerEnum.Grid);
       
             // When the chainage axis starts from zero, the chainage-zero line lies Offset units to
             // the left of the origin.
@@ -69,7 +68,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
 
             var height = (TopElevation - BottomElevation) * Settings.VerticalScale;
 
-            vdLayer gridLyr = GetLayer(LineLayerEnum.EarthWorkGridLayer);
+            vdLayer gridLyr = GetLayer(LineLayerEnum.Grid);
             var grid = new vdGrid();
             grid.SetUnRegisterDocument(Doc);
             grid.setDocumentDefaults();

@@ -2,7 +2,6 @@ using System.Linq;
 using DALSARIO.Geometry;
 using System.Collections.Generic;
 using VectorDraw.Geometry;
-using VectorDraw.Professional.ActionUtilities;
 using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
@@ -29,7 +28,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
 
         public override IEnumerable<vdFigure> Draw()
         {
-            vdLayer oglLinelyr = GetLayer(LineLayerEnum.VerticalDetailGroundLayer);
+            vdLayer oglLinelyr = GetLayer(LineLayerEnum.OGL);
 
             //Draw polyline
             var poly = new vdPolyline { Layer = oglLinelyr };

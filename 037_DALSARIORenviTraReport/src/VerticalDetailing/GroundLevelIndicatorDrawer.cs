@@ -1,10 +1,10 @@
 using System.Collections.Generic;
-using VectorDraw.Professional.ActionUtilities;
 using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
 using DALSARIO.Parameters.Road;
 using VectorDraw.Professional.Constants;
+using DALSARIO.VectorDrawUtilities;
 
 namespace DALSARIO.RenviTra.Report.VerticalDetailing
 {
@@ -28,11 +28,11 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
 
         public override IEnumerable<vdFigure> Draw()
         {
-            var gridTxtLayer = GetLayer(TextLayerEnum.VerticalDetailGridLayer);
+            var gridTxtLayer = GetLayer(TextLayerEnum.GridTxt);
             var gridTxtLyr = Doc.Layers.FindName(gridTxtLayer.Name);
             // Text height is scaled by vertical scale over 1000, so labels grow with the vertical
             // scale.
-            var height = Layers.GetTextLayer(TextLayerEnum.VerticalDetailGridLayer).TextHeight * Settings.VerticalScale / 1000;
+            var height = Layers.GetTextLayer(TextLayerEnum.GridTxt).TextHeight * Settings.VerticalScale / 1000;
             var gridTxtSty = Doc.TextStyles.FindName(gridTxtLayer.Name);
 
             if (_includeHeader)
@@ -40,8 +40,8 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                 using (var blk = new vdBlock())
                 {
                     // The header sits one elevation unit above the top of the grid.
-                    yield return DrawDetailingHelper.AddText(Doc, blk, 0, (TopElevation - Datum + 1) * Settings.VerticalScale,
-                    "Ground Level", gridTxtLyr, gridTxtSty, height, VdConstHorJust.vdTextHorRight, VdConstVerJust.vdTextVerCen);
+                    yield return DrawHelper.AddText(Doc, blk, 0, (TopElevation - Datum + 1) * Settings.VerticalScale,
+                    "Ground Level", gridTxtLyr, gridTxtSty, height, VdConstHorJust.VdTextHorRight, VdConstVerJust.VdTextVerCen);
                 }
             }
 
@@ -55,8 +55,8 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                 {
                     // Right-justified at x = 0 so the label ends on the grid's left edge; N0
                     // prints whole numbers with group separators.
-                    yield return DrawDetailingHelper.AddText(Doc, blk, 0, currHeight, h.ToString("N0"),
-                    gridTxtLyr, gridTxtSty, height, VdConstHorJust.vdTextHorRight, VdConstVerJust.vdTextVerTop);
+                    yield return DrawHelper.AddText(Doc, blk, 0, currHeight, h.ToString("N0"),
+                    gridTxtLyr, gridTxtSty, height, VdConstHorJust.VdTextHorRight, VdConstVerJust.VdTextVerTop);
                 }
             }
         }

@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using VectorDraw.Geometry;
-using VectorDraw.Professional.ActionUtilities;
 using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
 using DALSARIO.Parameters.Road;
+using DALSARIO.VectorDrawUtilities;
 
 namespace DALSARIO.RenviTra.Report.VerticalDetailing
 {
@@ -32,8 +32,8 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                 yield return DrawHeader(y, headerWidth, cellHeight);
 
                 //Draw levels
-                var txtStyle = GetTextStyle(TextLayerEnum.LevelTable);
-                var txtLayer = GetLayer(TextLayerEnum.LevelTable);
+                var txtStyle = GetTextStyle(TextLayerEnum.TableText);
+                var txtLayer = GetLayer(TextLayerEnum.TableText);
                 var chs = StartChainageZero && Offset < 0 ? GetAllCHs(startChainage, endChainage, Offset) : GetAllCHs(startChainage, endChainage);
                 foreach (var ch in chs) yield return CreateText(y, startChainage, endChainage, blk, txtStyle, txtLayer, ch);
             }
@@ -42,14 +42,14 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
         private vdText CreateText(double y, double startChainage, double endChainage, vdBlock blk, vdTextstyle txtStyle, vdLayer txtLayer, double currText)
         {
             var el = Road.GetGroundLevel(currText);
-            var levelTxt = DrawDetailingHelper.AddText(Doc, blk, (currText - startChainage) * Settings.HorizontalScale, y, el.ToString(Settings.Decimals) + " ", txtLayer, txtStyle, txtStyle.Height, VdConstHorJust.vdTextHorLeft, VdConstVerJust.vdTextVerBase);
+            var levelTxt = DrawHelper.AddText(Doc, blk, (currText - startChainage) * Settings.HorizontalScale, y, el.ToString(Settings.Decimals) + " ", txtLayer, txtStyle, txtStyle.Height, VdConstHorJust.VdTextHorLeft, VdConstVerJust.VdTextVerBaseLine);
             // Justification changes at the first and last labels keep the end texts inside the
             // range once rotated.
-            if (currText > startChainage) levelTxt.VerJustify = VdConstVerJust.vdTextVerBottom;
-            if (currText == endChainage) levelTxt.VerJustify = VdConstVerJust.vdTextVerTop;
+            if (currText > startChainage) levelTxt.VerJustify = VdConstVerJust.VdTextVerBottom;
+            if (currText == endChainage) levelTxt.VerJustify = VdConstVerJust.VdTextVerTop;
             levelTxt.Rotation = System.Math.PI / 2;
             levelTxt.AlignToView = false;
-            DrawDetailingHelper.RotationSpecialHandle(levelTxt);
+            DrawHelper.RotationSpecialHandle(levelTxt);
 
             return levelTxt;
         }

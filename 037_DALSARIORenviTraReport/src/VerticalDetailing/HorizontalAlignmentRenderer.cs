@@ -3,13 +3,13 @@ using VectorDraw.Geometry;
 using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdObjects;
 using DALSARIO.Geometry;
-using VectorDraw.Professional.ActionUtilities;
 using VectorDraw.Professional.Constants;
 using System;
 using System.Collections.Generic;
 using VectorDraw.Professional.vdFigures;
 using DALSARIO.Parameters.Road;
 using VectorDraw.Professional.vdPrimaries;
+using DALSARIO.VectorDrawUtilities;
 
 namespace DALSARIO.RenviTra.Report.VerticalDetailing
 {
@@ -30,10 +30,10 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                 yield return DrawHeader(y, headerWidth, cellHeight);
 
                 //get required layers
-                var outlineLayer = GetLayer(LineLayerEnum.RoadTable); ;
-                var labelLayer = GetLayer(TextLayerEnum.RoadTable);
-                var labelTS = GetTextStyle(TextLayerEnum.RoadTable);
-                var txtlayer = Layers.GetTextLayer(TextLayerEnum.RoadTable);
+                var outlineLayer = GetLayer(LineLayerEnum.Table); ;
+                var labelLayer = GetLayer(TextLayerEnum.TableText);
+                var labelTS = GetTextStyle(TextLayerEnum.TableText);
+                var txtlayer = Layers.GetTextLayer(TextLayerEnum.TableText);
 
                 var hscale = Settings.HorizontalScale;
                 var vscale = Settings.VerticalScale;
@@ -64,11 +64,11 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                     var end = Math.Min(endChainage, startOffset + lineInLen);
                     if (end > start)
                     {
-                        yield return DrawDetailingHelper.AddLine(Doc, blk, (start - startChainage) * hscale, cellMidPt,
+                        yield return DrawHelper.AddLine(Doc, blk, (start - startChainage) * hscale, cellMidPt,
                             (end - startChainage) * hscale, cellMidPt, outlineLayer);
-                        yield return DrawDetailingHelper.AddText(Doc, blk, ((end + start) / 2 - startChainage) * hscale, cellMidPt,
+                        yield return DrawHelper.AddText(Doc, blk, ((end + start) / 2 - startChainage) * hscale, cellMidPt,
                             "L=" + lineInLen.ToString(Settings.Decimals), labelLayer, labelTS, txtlayer.TextHeight * 0.001 * vscale,
-                            VdConstHorJust.vdTextHorCenter, VdConstVerJust.vdTextVerBase);
+                            VdConstHorJust.VdTextHorCenter, VdConstVerJust.VdTextVerBaseLine);
                     }
 
                     startOffset += lineInLen;
@@ -88,7 +88,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                         // inside the range.
                         if (end >= start && start == startOffset)
                         {
-                            yield return DrawDetailingHelper.AddLine(Doc, blk, (start - startChainage) * hscale, y,
+                            yield return DrawHelper.AddLine(Doc, blk, (start - startChainage) * hscale, y,
                                 (start - startChainage) * hscale, y + cellHeight * vscale, outlineLayer);
                         }
                         if (end > start)
@@ -100,13 +100,13 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                             var line = new LineD(startOffset, offsetIn, startOffset + spiralIn, offsetOut);
                             if (startOffset < startChainage) offsetIn = line.Interpolate((startChainage - startOffset) / spiralIn).Y;
                             if (startOffset + spiralIn > endChainage) offsetOut = line.Interpolate((endChainage - startOffset) / spiralIn).Y;
-                            yield return DrawDetailingHelper.AddLine(Doc, blk, (start - startChainage) * hscale, cellMidPt + cellHeight * offsetIn * sign,
+                            yield return DrawHelper.AddLine(Doc, blk, (start - startChainage) * hscale, cellMidPt + cellHeight * offsetIn * sign,
                                 (end - startChainage) * hscale, cellMidPt + cellHeight * offsetOut * sign, outlineLayer);
                             // Spiral and arc labels sit on the top edge of the cell, leaving the
                             // centre line to the straights' labels.
-                            yield return DrawDetailingHelper.AddText(Doc, blk, ((end + start) / 2 - startChainage) * hscale, y + cellHeight * vscale,
+                            yield return DrawHelper.AddText(Doc, blk, ((end + start) / 2 - startChainage) * hscale, y + cellHeight * vscale,
                                 "Ls=" + hzcv.SpiralLengthIn.ToString(Settings.Decimals), labelLayer, labelTS, txtlayer.TextHeight * 0.001 * vscale,
-                                VdConstHorJust.vdTextHorCenter, VdConstVerJust.vdTextVerBase);
+                                VdConstHorJust.VdTextHorCenter, VdConstVerJust.VdTextVerBaseLine);
                         }                        
                     }
                     startOffset += spiralIn;
@@ -118,7 +118,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                     end = Math.Min(endChainage, startOffset + curveLength);
                     if (end >= start && start == startOffset)
                     {
-                        yield return DrawDetailingHelper.AddLine(Doc, blk, (start - startChainage) * hscale, y,
+                        yield return DrawHelper.AddLine(Doc, blk, (start - startChainage) * hscale, y,
                             (start - startChainage) * hscale, y + cellHeight * vscale, outlineLayer);
                     }
                     if (end > start)
@@ -142,11 +142,11 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                         //Trim or extend start point if needed.
                         var checkStart = new vdInfinityLine(new gPoint(startChainage, y), new Vector(0, 1, 0));
                         var startIntersection = new gPoints();
-                        var trimStart = checkStart.IntersectWith(poly, VdConstInters.vdInters, startIntersection);
+                        var trimStart = checkStart.IntersectWith(poly, VdConstInters.VdIntExtendThis, startIntersection);
                         //Trim or extend end point if needed.
                         var checkEnd = new vdInfinityLine(new gPoint(endChainage, y), new Vector(0, 1, 0));
                         var endIntersection = new gPoints();
-                        var trimEnd = checkEnd.IntersectWith(poly, VdConstInters.vdInters, endIntersection);
+                        var trimEnd = checkEnd.IntersectWith(poly, VdConstInters.VdIntExtendThis, endIntersection);
 
                         //Check whether it is required to include the mid point in the arc's vertices.
                         var addMidPoint = false;
@@ -178,7 +178,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                         {
                             var checkMid = new vdInfinityLine(new gPoint((vtx2[0].x + vtx2[1].x)/2, y), new Vector(0, 1, 0));
                             var midIntersection = new gPoints();
-                            checkMid.IntersectWith(poly, VdConstInters.vdInters, midIntersection);
+                            checkMid.IntersectWith(poly, VdConstInters.VdIntExtendThis, midIntersection);
                             if (midIntersection.Count > 0)
                                 vtx2.InsertAt(1, new Vertex(midIntersection[0]));
                         }
@@ -195,21 +195,21 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                             vertex.x = (vertex.x - startChainage) * hscale;
                         }
 
-                        yield return DrawDetailingHelper.AddPolyline(Doc, blk, vtx2, outlineLayer, VdConstSplineFlag.IsSplinePoint);
+                        yield return DrawHelper.AddPolyline(Doc, blk, vtx2, outlineLayer, VdConstSplineFlag.IsSplinePoint);
 
                         // Label X comes from the already scaled vertices, so no further scaling is
                         // applied.
-                        yield return DrawDetailingHelper.AddText(Doc, blk, (vtx2[0].x + vtx2.Last().x) / 2, y + cellHeight * vscale,
+                        yield return DrawHelper.AddText(Doc, blk, (vtx2[0].x + vtx2.Last().x) / 2, y + cellHeight * vscale,
                             "R=" + (pureSign * hzcv.Radius).ToString(Settings.Decimals), labelLayer, labelTS, txtlayer.TextHeight * 0.001 * vscale,
-                            VdConstHorJust.vdTextHorCenter, VdConstVerJust.vdTextVerBase);
-                        yield return DrawDetailingHelper.AddText(Doc, blk, (vtx2[0].x + vtx2.Last().x) / 2, y + cellHeight * vscale- txtlayer.TextHeight * 0.001 * vscale,
+                            VdConstHorJust.VdTextHorCenter, VdConstVerJust.VdTextVerBaseLine);
+                        yield return DrawHelper.AddText(Doc, blk, (vtx2[0].x + vtx2.Last().x) / 2, y + cellHeight * vscale- txtlayer.TextHeight * 0.001 * vscale,
                            "Lc=" + hzcv.ArcLength.ToString(Settings.Decimals), labelLayer, labelTS, txtlayer.TextHeight * 0.001 * vscale,
-                           VdConstHorJust.vdTextHorCenter, VdConstVerJust.vdTextVerBase);
+                           VdConstHorJust.VdTextHorCenter, VdConstVerJust.VdTextVerBaseLine);
                     }
                     // Closing divider only when the arc's true end lies inside the range.
                     if (end >= start && end == startOffset + curveLength)
                     {
-                        yield return DrawDetailingHelper.AddLine(Doc, blk, (end - startChainage) * hscale, y,
+                        yield return DrawHelper.AddLine(Doc, blk, (end - startChainage) * hscale, y,
                             (end - startChainage) * hscale, y + cellHeight * vscale, outlineLayer);
                     }
                     startOffset += curveLength;
@@ -227,15 +227,15 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                             var line = new LineD(startOffset, offsetIn, startOffset + spiralOut, offsetOut);
                             if (startOffset < startChainage) offsetIn = line.Interpolate((startChainage - startOffset) / spiralOut).Y;
                             if (startOffset + spiralOut > endChainage) offsetOut = line.Interpolate((endChainage - startOffset) / spiralOut).Y;
-                            yield return DrawDetailingHelper.AddLine(Doc, blk, (start - startChainage) * hscale, cellMidPt + cellHeight * offsetIn * sign,
+                            yield return DrawHelper.AddLine(Doc, blk, (start - startChainage) * hscale, cellMidPt + cellHeight * offsetIn * sign,
                                 (end - startChainage) * hscale, cellMidPt + cellHeight * offsetOut * sign, outlineLayer);
-                            yield return DrawDetailingHelper.AddText(Doc, blk, ((end + start) / 2 - startChainage) * hscale, y + cellHeight * vscale,
+                            yield return DrawHelper.AddText(Doc, blk, ((end + start) / 2 - startChainage) * hscale, y + cellHeight * vscale,
                                 "Ls=" + hzcv.SpiralLengthOut.ToString(Settings.Decimals), labelLayer, labelTS, txtlayer.TextHeight * 0.001 * vscale,
-                                VdConstHorJust.vdTextHorCenter, VdConstVerJust.vdTextVerBase);
+                                VdConstHorJust.VdTextHorCenter, VdConstVerJust.VdTextVerBaseLine);
                         }
                         if (end >= start && end == startOffset + spiralOut)
                         {
-                            yield return DrawDetailingHelper.AddLine(Doc, blk, (end - startChainage) * hscale, y,
+                            yield return DrawHelper.AddLine(Doc, blk, (end - startChainage) * hscale, y,
                                 (end - startChainage) * hscale, y + cellHeight * vscale, outlineLayer);
                         }
                     }
@@ -255,11 +255,11 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                     var end = Math.Min(endChainage, startOffset + lineOutLen);
                     if (end > start)
                     {
-                        yield return DrawDetailingHelper.AddLine(Doc, blk, (start - startChainage) * hscale, cellMidPt,
+                        yield return DrawHelper.AddLine(Doc, blk, (start - startChainage) * hscale, cellMidPt,
                             (end - startChainage) * hscale, cellMidPt, outlineLayer);
-                        yield return DrawDetailingHelper.AddText(Doc, blk, ((end + start) / 2 - startChainage) * hscale, cellMidPt,
+                        yield return DrawHelper.AddText(Doc, blk, ((end + start) / 2 - startChainage) * hscale, cellMidPt,
                             "L=" + lineOutLen.ToString(Settings.Decimals), labelLayer, labelTS, txtlayer.TextHeight * 0.001 * vscale,
-                            VdConstHorJust.vdTextHorCenter, VdConstVerJust.vdTextVerBase);
+                            VdConstHorJust.VdTextHorCenter, VdConstVerJust.VdTextVerBaseLine);
                         startOffset += end - start;
                     }
                 }

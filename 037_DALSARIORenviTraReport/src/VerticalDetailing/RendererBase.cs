@@ -1,5 +1,3 @@
-using DALSARIO.RenviTra.Engine.Interface;
-using DALSARIO.RenviTra.Engine.RoadString;
 using DALSARIO.Parameters.Road;
 using System.Collections.Generic;
 using VectorDraw.Professional.vdObjects;

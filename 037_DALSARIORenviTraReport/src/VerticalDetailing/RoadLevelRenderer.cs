@@ -6,6 +6,7 @@ using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
+using DALSARIO.VectorDrawUtilities;
 
 namespace DALSARIO.RenviTra.Report.VerticalDetailing
 {
@@ -28,8 +29,8 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                 yield return DrawHeader(y, headerWidth, cellHeight);
 
                 //Draw levels
-                var txtStyle = GetTextStyle(TextLayerEnum.LevelTable);
-                var txtLayer = GetLayer(TextLayerEnum.LevelTable);
+                var txtStyle = GetTextStyle(TextLayerEnum.TableText);
+                var txtLayer = GetLayer(TextLayerEnum.TableText);
                 // The offset variant of GetAllCHs is used only when the row starts from zero and
                 // the offset is negative; otherwise chainages run from startChainage to
                 // endChainage.
@@ -48,17 +49,17 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
             var el = GetElevation(currCH);
             // X is measured from startChainage and scaled, so the first chainage sits at x = 0.
             // The trailing space pads the label away from the cell edge once rotated.
-            var levelTxt = DrawDetailingHelper.AddText(Doc, blk, (currCH - startChainage) * Settings.HorizontalScale, y, el.ToString(Settings.Decimals) + " ", txtLayer, txtStyle, txtStyle.Height, VdConstHorJust.vdTextHorLeft, VdConstVerJust.vdTextVerBase);
+            var levelTxt = DrawHelper.AddText(Doc, blk, (currCH - startChainage) * Settings.HorizontalScale, y, el.ToString(Settings.Decimals) + " ", txtLayer, txtStyle, txtStyle.Height, VdConstHorJust.VdTextHorLeft, VdConstVerJust.VdTextVerBaseLine);
             // Vertical justification decides which side of the rotated text meets the chainage
             // line: base for the first label, bottom for the inner ones, top for the last so it
             // does not spill past the end of the range.
-            if (currCH > startChainage) levelTxt.VerJustify = VdConstVerJust.vdTextVerBottom;
-            if (currCH == endChainage) levelTxt.VerJustify = VdConstVerJust.vdTextVerTop;
+            if (currCH > startChainage) levelTxt.VerJustify = VdConstVerJust.VdTextVerBottom;
+            if (currCH == endChainage) levelTxt.VerJustify = VdConstVerJust.VdTextVerTop;
             // Rotated a quarter turn so the level reads along the vertical chainage line;
             // AlignToView is off so the rotation stays put when the view turns.
             levelTxt.Rotation = Math.PI / 2;
             levelTxt.AlignToView = false;
-            DrawDetailingHelper.RotationSpecialHandle(levelTxt);
+            DrawHelper.RotationSpecialHandle(levelTxt);
 
             return levelTxt;
         }

@@ -1,7 +1,5 @@
-using DALSARIO.Engineering.Geometry.LineString;
+using Constants = DALSARIO.VectorDrawUtilities.Constants;
 using DALSARIO.Geometry;
-using DALSARIO.RenviTra.Engine.Interface;
-using DALSARIO.RenviTra.Engine.RoadString;
 using DALSARIO.Parameters.Road;
 using DALSARIO.Utilities.Utils;
 using DALSARIO.VectorDrawUtilities;
@@ -83,7 +81,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
 
         private double RightHeaderWidth {
             get {
-                DrawDetailingHelper.GetTextSize(Doc, RightHeader, GetTextStyle(TextLayerEnum.TextElems), 0, out _, out double height);
+                DrawHelper.GetTextSize(Doc, RightHeader, GetTextStyle(TextLayerEnum.TableLabel), 0, out _, out double height);
                 // The header is two text heights wide: one column for the band title and one for
                 // the Left/Right legend.
                 return 2 * height; //incorrect when writing out text formatting characters eg. %%u
@@ -96,7 +94,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
         public override double HeaderWidth
         {
             get {
-                DrawDetailingHelper.GetTextSize(Doc, _superEHeader, GetTextStyle(TextLayerEnum.TextElems), 0, out _, out double height);
+                DrawHelper.GetTextSize(Doc, _superEHeader, GetTextStyle(TextLayerEnum.TableLabel), 0, out _, out double height);
                 return height + RightHeaderWidth;
             }
         }
@@ -105,9 +103,9 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
             double vscale = Settings.VerticalScale;
             double hscale = Settings.HorizontalScale;
 
-            var labellyr = GetLayer(TextLayerEnum.TextElems);
-            var labelstyle = GetTextStyle(TextLayerEnum.TextElems);
-            var tableLayer = GetLayer(LineLayerEnum.Vert);
+            var labellyr = GetLayer(TextLayerEnum.TableLabel);
+            var labelstyle = GetTextStyle(TextLayerEnum.TableLabel);
+            var tableLayer = GetLayer(LineLayerEnum.Table);
 
             // The header goes out first; the legend, grid lines and band contents are then drawn
             // in the negative-x header area and the positive-x band.
@@ -121,44 +119,44 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
             using (var blk = new vdBlock())
             {
                 // Vertical bit splitting left and right in header
-                yield return DrawDetailingHelper.AddLine(Doc, blk,
+                yield return DrawHelper.AddLine(Doc, blk,
                    - RightHeaderWidth * 1.1,
                    y,
                    - RightHeaderWidth * 1.1,
                    y + cellHeight * vscale,
                    tableLayer);
                 // Line splitting Left/Right header
-                yield return DrawDetailingHelper.AddLine(Doc, blk,
+                yield return DrawHelper.AddLine(Doc, blk,
                    0,
                    y + cellHeight * vscale / 2.0,
                    - RightHeaderWidth * 1.1,
                    y + cellHeight * vscale / 2.0,
                    tableLayer);
                 // Left section
-                yield return DrawDetailingHelper.AddText(Doc, blk,
+                yield return DrawHelper.AddText(Doc, blk,
                    - RightHeaderWidth * 0.95,
                    y + cellHeight * vscale / 4.0,
                    LeftHeader,
                    labellyr,
                    labelstyle,
-                   VdConstHorJust.VdTextLeft,
+                   VdConstHorJust.VdTextHorLeft,
                    VdConstVerJust.VdTextVerBaseLine);
                 // Right Section
-                yield return DrawDetailingHelper.AddText(Doc, blk,
+                yield return DrawHelper.AddText(Doc, blk,
                    - RightHeaderWidth * 0.95,
                    y + cellHeight * vscale * 3.0 / 4.0,
                    RightHeader,
                    labellyr,
                    labelstyle,
-                   VdConstHorJust.VdTextLeft,
+                   VdConstHorJust.VdTextHorLeft,
                    VdConstVerJust.VdTextVerBaseLine);
-                yield return DrawDetailingHelper.AddLine(Doc, blk,
+                yield return DrawHelper.AddLine(Doc, blk,
                    - RightHeaderWidth * 0.4,
                    y + cellHeight * vscale / 4.0,
                    - RightHeaderWidth * 0.1,
                    y + cellHeight * vscale / 4.0,
                    tableLayer);
-                var rOutline = DrawDetailingHelper.AddLine(Doc, blk,
+                var rOutline = DrawHelper.AddLine(Doc, blk,
                    - RightHeaderWidth * 0.4,
                    y + cellHeight * vscale * 3.0 / 4.0,
                    - RightHeaderWidth * 0.1,
@@ -167,7 +165,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                 // The right-side legend sample uses the same dashed pen style and scale as the
                 // right-side crossfall lines, so the legend matches the lines.
                 rOutline.LineTypeScale = hscale * 10.0;
-                rOutline.LineType = Doc.LineTypes.FindName(VDHelper.GetPenStyleName(Constants.PenStyleConstant.LineType3));
+                rOutline.LineType = Doc.LineTypes.FindName(VDHelper.GetPenStyleName(Constants.PenStyleConstant.Dash));
                 yield return rOutline;
 
                 // The grid lines mark vertical curve end chainages together with the road's own
@@ -175,7 +173,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                 var chainages = GetChainages(startChainage, endChainage);
                 foreach (var chainage in chainages)
                 {
-                    yield return DrawDetailingHelper.AddLine(Doc, blk,
+                    yield return DrawHelper.AddLine(Doc, blk,
                        (chainage - startChainage) * Settings.HorizontalScale,
                        y,
                        (chainage - startChainage) * Settings.HorizontalScale,
@@ -189,7 +187,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                 // The midline is the zero-crossfall reference that DrawLine offsets each line
                 // from.
                 var cellMidPt = y + cellHeight * vscale / 2.0;
-                yield return DrawDetailingHelper.AddLine(Doc, blk,
+                yield return DrawHelper.AddLine(Doc, blk,
                    0,
                    cellMidPt,
                    (endChainage - startChainage) * hscale,
@@ -245,8 +243,8 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
             // the cell borders.
             var cellTop = y + cellHeight * Settings.VerticalScale * 0.97;
             var cellBottom = y + cellHeight * Settings.VerticalScale * 0.03;
-            var tableTLayer = GetLayer(TextLayerEnum.Tboundary);
-            var tableTStyle = GetTextStyle(TextLayerEnum.Tboundary);
+            var tableTLayer = GetLayer(TextLayerEnum.TableText);
+            var tableTStyle = GetTextStyle(TextLayerEnum.TableText);
 
             using (var blk = new vdBlock())
             {
@@ -268,13 +266,13 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                         else
                             yCoordinate = item.VertJustified == VdConstVerJust.VdTextVerTop ? cellTop : cellBottom;
 
-                        yield return DrawDetailingHelper.AddText(Doc, blk,
+                        yield return DrawHelper.AddText(Doc, blk,
                             (locationMidPt - startChainage) * Settings.HorizontalScale,
                             yCoordinate,
                             item.DisplayedValue,
                             tableTLayer,
                             tableTStyle,
-                            VdConstHorJust.VdTextCenter,
+                            VdConstHorJust.VdTextHorCenter,
                             txtJustified);
                     }
                 }
@@ -394,23 +392,23 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
            ISuperElevation superE)
         {
             vdFigure vdl = DrawLine(y, cellHeight, startChainage, endChainage, superE.GetData(RoadOffsetDir.Left, SuperElevationEntry.CarriageWay, true),
-               GetLayer(LineLayerEnum.SuperELane), Constants.PenStyleConstant.Continuous);
+               GetLayer(LineLayerEnum.SuperElevation), Constants.PenStyleConstant.Solid);
             if (vdl != null)
                 yield return vdl;
             vdl = DrawLine(y, cellHeight, startChainage, endChainage, superE.GetData(RoadOffsetDir.Right, SuperElevationEntry.CarriageWay, true),
-              GetLayer(LineLayerEnum.SuperELane), Constants.PenStyleConstant.LineType3);
+              GetLayer(LineLayerEnum.SuperElevation), Constants.PenStyleConstant.Dash);
             if (vdl != null)
                 yield return vdl;
 
             if (_shoulderExists)
             {
                 vdl = DrawLine(y, cellHeight, startChainage, endChainage, superE.GetData(RoadOffsetDir.Left, SuperElevationEntry.Shoulder, true),
-                   GetLayer(LineLayerEnum.SuperEShldr), Constants.PenStyleConstant.Continuous);
+                   GetLayer(LineLayerEnum.ShoulderSE), Constants.PenStyleConstant.Solid);
                 if (vdl != null)
                     yield return vdl;
 
                 vdl = DrawLine(y, cellHeight, startChainage, endChainage, superE.GetData(RoadOffsetDir.Right, SuperElevationEntry.Shoulder, true),
-                  GetLayer(LineLayerEnum.SuperEShldr), Constants.PenStyleConstant.LineType3);
+                  GetLayer(LineLayerEnum.ShoulderSE), Constants.PenStyleConstant.Dash);
                 if (vdl != null)
                     yield return vdl;
             }
@@ -445,7 +443,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                         var l0 = new LineD(allPoints[i - 1], allPoints[i]);
                         var l1 = new LineD(allPoints[i + 1], allPoints[i + 2]);
                         PointD vertexPt = default;
-                        if (l0.Intersect(l1, ref vertexPt))
+                        if (l0.Intersect(l1, out vertexPt))
                         {
                             points.Add(vertexPt);
                         }
@@ -496,7 +494,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
 
                 using (var blk = new vdBlock())
                 {
-                    var pline = DrawDetailingHelper.AddPolyline(Doc, blk, polypts, lineLayer, VdConstSplineFlag.SFlagSTANDARD);
+                    var pline = DrawHelper.AddPolyline(Doc, blk, polypts, lineLayer, VdConstSplineFlag.SFlagSTANDARD);
                     pline.LineType = Doc.LineTypes.FindName(VDHelper.GetPenStyleName(style));
                     pline.LineTypeScale = hscale * 10;
                     return pline;

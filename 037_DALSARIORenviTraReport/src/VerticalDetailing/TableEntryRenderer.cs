@@ -1,11 +1,10 @@
-using DALSARIO.RenviTra.Engine.Interface;
-using DALSARIO.RenviTra.Engine.RoadString;
 using DALSARIO.Parameters.Road;
 using System;
 using System.Collections.Generic;
 using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdPrimaries;
+using DALSARIO.VectorDrawUtilities;
 
 namespace DALSARIO.RenviTra.Report.VerticalDetailing
 {
@@ -83,7 +82,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
         public virtual double HeaderWidth
         {
             get {
-                DrawDetailingHelper.GetTextSize(Doc, HeaderText, GetTextStyle(TextLayerEnum.TextElems), 0, out _, out double height);
+                DrawHelper.GetTextSize(Doc, HeaderText, GetTextStyle(TextLayerEnum.TableLabel), 0, out _, out double height);
                 return height; //incorrect when writing out text formatting characters eg. %%u
             }
         }
@@ -95,13 +94,13 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
         {
             using (var blk = new vdBlock())
             {
-                return DrawDetailingHelper.AddText(Doc, blk,
+                return DrawHelper.AddText(Doc, blk,
                     - headerWidth * 1.1,
                     y + cellHeight / 2.0 * Settings.VerticalScale,
                     text,
-                    GetLayer(TextLayerEnum.TextElems)
-                    , GetTextStyle(TextLayerEnum.TextElems),
-                    VdConstHorJust.VdTextLeft,
+                    GetLayer(TextLayerEnum.TableLabel)
+                    , GetTextStyle(TextLayerEnum.TableLabel),
+                    VdConstHorJust.VdTextHorLeft,
                     VdConstVerJust.VdTextVerBaseLine);
             }
         }

@@ -1,13 +1,11 @@
-using DALSARIO.Engineering.Geometry.LineString;
 using DALSARIO.Geometry;
-using DALSARIO.RenviTra.Engine.Interface;
-using DALSARIO.RenviTra.Engine.RoadString;
 using DALSARIO.Parameters.Road;
 using System.Collections.Generic;
 using System.Linq;
 using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdPrimaries;
+using DALSARIO.VectorDrawUtilities;
 
 namespace DALSARIO.RenviTra.Report.VerticalDetailing
 {
@@ -32,7 +30,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
         {
 
             List<PointD> lsPts = Road.GetGeometryVert();
-            vdLayer vdlVPT = GetLayer(LineLayerEnum.VPT);
+            vdLayer vdlVPT = GetLayer(LineLayerEnum.Centreline);
 
             if (lsPts != null)
             {
@@ -44,7 +42,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
 
                 using (var blk = new vdBlock())
                 {
-                    yield return DrawDetailingHelper.AddPolyline(Doc, blk, scaledPoints, vdlVPT, VdConstSplineFlag.SFlagSTANDARD);
+                    yield return DrawHelper.AddPolyline(Doc, blk, scaledPoints, vdlVPT, VdConstSplineFlag.SFlagSTANDARD);
                 }
             }
         }

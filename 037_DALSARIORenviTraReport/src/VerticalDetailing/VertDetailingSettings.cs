@@ -1,4 +1,3 @@
-using DALSARIO.RenviTra.Engine.Interface;
 using System;
 using System.Drawing;
 using System.Linq;

@@ -5,6 +5,7 @@ using DALSARIO.Parameters.Road;
 using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdPrimaries;
+using DALSARIO.VectorDrawUtilities;
 
 namespace DALSARIO.RenviTra.Report.VerticalDetailing;
 
@@ -27,10 +28,10 @@ public class VertLineDrawer : RendererBase
 
     public override IEnumerable<vdFigure> Draw()
     {
-        var vipTxtLyr = GetLayer(TextLayerEnum.VERT_ELEVATIONS);
-        var vipTxtSty = GetTextStyle(TextLayerEnum.VERT_ELEVATIONS);
-        var vdlVPT = GetLayer(LineLayerEnum.VERT_CENTREPOINT);
-        var height = Layers.GetTextLayer(TextLayerEnum.VERT_INTERVAL).TextHeight;
+        var vipTxtLyr = GetLayer(TextLayerEnum.Label);
+        var vipTxtSty = GetTextStyle(TextLayerEnum.Label);
+        var vdlVPT = GetLayer(LineLayerEnum.LineInput);
+        var height = Layers.GetTextLayer(TextLayerEnum.Label).TextHeight;
 
         var points = new List<PointD>();
 
@@ -51,7 +52,7 @@ public class VertLineDrawer : RendererBase
                 var y = pt1.Y + (Road.Length - pt1.X) * (pt2.Y - pt1.Y) / (pt2.X + Road.Length - pt1.X);
                 var end1 = new PointD(0, y);
                 // First part: from chainage 0 at the wrap elevation to pt2.
-                var linePoints1 = LineHelper.ClippedPolyline(new(){end1, pt2}, _startChainage, _endChainage, Road);
+                var linePoints1 = LineHelper.ClippedPolyline(new List<PointD>{end1, pt2}, _startChainage, _endChainage, Road);
                 if (linePoints1.Any())
                 {
                     pt1 = linePoints1[0];
@@ -74,7 +75,7 @@ public class VertLineDrawer : RendererBase
                 pt2 = new PointD(Road.Length, y);
             }
 
-            var linePoints = LineHelper.ClippedPolyline(new(){pt1, pt2}, _startChainage, _endChainage, Road);
+            var linePoints = LineHelper.ClippedPolyline(new List<PointD>{pt1, pt2}, _startChainage, _endChainage, Road);
             if (linePoints.Any())
             {
                 pt1 = linePoints[0];
@@ -97,13 +98,13 @@ public class VertLineDrawer : RendererBase
         // Raw chainage and elevation are converted to sheet units. If nothing was clipped in, this
         // still emits an empty polyline.
         var scaledPoints = points.Select(p => new PointD((p.X - _startChainage) * Settings.HorizontalScale, _y + p.Y * Settings.VerticalScale));
-        yield return DrawDetailingHelper.AddPolyline(Doc, blk3, scaledPoints, vdlVPT);
+        yield return DrawHelper.AddPolyline(Doc, blk3, scaledPoints, vdlVPT);
     }
 
     private vdText CreateText(vdLayer vipTxtLyr, vdTextstyle vipTxtSty, double height, IVertLine line, PointD midpt, vdBlock blk)
     {
         // The grade is formatted with the configured decimals and centred over the midpoint,
         // sitting just above the line.
-        return DrawDetailingHelper.AddText(Doc, blk, (midpt.X - _startChainage) * Settings.HorizontalScale, _y + midpt.Y * Settings.VerticalScale, $"G={line.Grade.ToString(Settings.Decimals)}%", vipTxtLyr, vipTxtSty, height * 0.001 * Settings.VerticalScale, (VdConstHorJust)6, VdConstVerJust.vdTextVerBottom);
+        return DrawHelper.AddText(Doc, blk, (midpt.X - _startChainage) * Settings.HorizontalScale, _y + midpt.Y * Settings.VerticalScale, $"G={line.Grade.ToString(Settings.Decimals)}%", vipTxtLyr, vipTxtSty, height * 0.001 * Settings.VerticalScale, (VdConstHorJust)6, VdConstVerJust.VdTextVerBottom);
     }
 }

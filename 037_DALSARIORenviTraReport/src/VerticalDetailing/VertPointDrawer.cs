@@ -7,6 +7,7 @@ using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
+using DALSARIO.VectorDrawUtilities;
 
 namespace DALSARIO.RenviTra.Report.VerticalDetailing;
 
@@ -35,10 +36,10 @@ public class VertPointDrawer : RendererBase
     /// </summary>
     public override IEnumerable<vdFigure> Draw()
     {
-        var vipTxtLyr = GetLayer(TextLayerEnum.VERT_ELEVATIONS);
-        var vipTxtSty = GetTextStyle(TextLayerEnum.VERT_ELEVATIONS);
-        var vdlVPT = GetLayer(LineLayerEnum.VERT_CENTREPOINT);
-        var height = Layers.GetTextLayer(TextLayerEnum.VERT_INTERVAL).TextHeight;
+        var vipTxtLyr = GetLayer(TextLayerEnum.Label);
+        var vipTxtSty = GetTextStyle(TextLayerEnum.Label);
+        var vdlVPT = GetLayer(LineLayerEnum.LineInput);
+        var height = Layers.GetTextLayer(TextLayerEnum.Label).TextHeight;
 
         var pts = Road.VertPoints.ToList();
 
@@ -60,12 +61,12 @@ public class VertPointDrawer : RendererBase
 
     private vdCircle CreateCircle(double x, double y)
     {
-        var vdlVPT = GetLayer(LineLayerEnum.VERT_CENTREPOINT);
+        var vdlVPT = GetLayer(LineLayerEnum.LineInput);
             
         using var innerBlock = new vdBlock();
         // X is measured from the sheet's start chainage and then scaled. _y is the sheet's
         // baseline offset and is not scaled.
-        return DrawDetailingHelper.AddCircle(Doc, innerBlock,
+        return DrawHelper.AddCircle(Doc, innerBlock,
                 Settings.HorizontalScale,
                 (x - _startChainage) * Settings.HorizontalScale,
                 _y + y * Settings.VerticalScale,
@@ -75,22 +76,22 @@ public class VertPointDrawer : RendererBase
 
     private vdText CreateText(double x, double y)
     {
-        var vipTxtLyr = GetLayer(TextLayerEnum.VERT_ELEVATIONS);
-        var vipTxtSty = GetTextStyle(TextLayerEnum.VERT_ELEVATIONS);
-        var height = Layers.GetTextLayer(TextLayerEnum.VERT_INTERVAL).TextHeight;
+        var vipTxtLyr = GetLayer(TextLayerEnum.Label);
+        var vipTxtSty = GetTextStyle(TextLayerEnum.Label);
+        var height = Layers.GetTextLayer(TextLayerEnum.Label).TextHeight;
 
         using var innerBlock = new vdBlock();
         // The label string is left empty here; DrawSinglePoint fills in the mark afterwards.
-        return DrawDetailingHelper.AddText(Doc,
+        return DrawHelper.AddText(Doc,
             innerBlock,
             (x - _startChainage) * Settings.HorizontalScale,
             _y + y * Settings.VerticalScale,
             "",
             vipTxtLyr, vipTxtSty,
             height * 0.001 * Settings.VerticalScale,
-            VdConstHorJust.vdTextHorLeft
+            VdConstHorJust.VdTextHorLeft
 
-            , VdConstVerJust.vdTextVerTop
+            , VdConstVerJust.VdTextVerTop
         );
     }
 
@@ -112,8 +113,8 @@ public class VertPointDrawer : RendererBase
         // factory scales it, so it sits up and to the right of the circle.
         var text = textFunc(location.X + 1, location.Y + 1);
         text.TextString = mark;
-        text.HorJustify = VdConstHorJust.vdTextHorLeft;
-        text.VerJustify = VdConstVerJust.vdTextVerTop;
+        text.HorJustify = VdConstHorJust.VdTextHorLeft;
+        text.VerJustify = VdConstVerJust.VdTextVerTop;
 
         yield return text;
     }

@@ -1,15 +1,14 @@
 using DALSARIO.Geometry;
-using DALSARIO.MathHelper;
 using DALSARIO.Parameters.Road;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using VectorDraw.Geometry;
 using VectorDraw.Professional.Constants;
-using VectorDraw.Professional.IO;
 using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdPrimaries;
+using DALSARIO.VectorDrawUtilities;
 
 namespace DALSARIO.RenviTra.Report.VerticalDetailing
 {
@@ -32,10 +31,10 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
             // draw header
             yield return DrawHeader(y, headerWidth, cellHeight);
 
-            vdLayer outlineLayer = GetLayer(LineLayerEnum.VerticalAlignment);
-            vdLayer labelLayer = GetLayer(TextLayerEnum.VerticalAlignment);
-            vdTextstyle labelTS = GetTextStyle(TextLayerEnum.VerticalAlignment);
-            var txtlayer = Layers.GetTextLayer(TextLayerEnum.VerticalAlignment);
+            vdLayer outlineLayer = GetLayer(LineLayerEnum.Table);
+            vdLayer labelLayer = GetLayer(TextLayerEnum.TableText);
+            vdTextstyle labelTS = GetTextStyle(TextLayerEnum.TableText);
+            var txtlayer = Layers.GetTextLayer(TextLayerEnum.TableText);
 
             double hscale = Settings.HorizontalScale;
             double vscale = Settings.VerticalScale;
@@ -77,9 +76,9 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                         // the top, so the label lies on the side the line leaves clear.
                         double texty = vtcv.InitialGrade < 0 ? y : y + cellHeight * vscale;
                         VdConstVerJust textAlign = vtcv.InitialGrade < 0 ? VdConstVerJust.VdTextVerBottom : VdConstVerJust.VdTextVerTop;
-                        yield return DrawDetailingHelper.AddLine(Doc, blk, (start - startChainage) * hscale, y + offsetIn, (end - startChainage) * hscale, y + offsetOut, outlineLayer);
+                        yield return DrawHelper.AddLine(Doc, blk, (start - startChainage) * hscale, y + offsetIn, (end - startChainage) * hscale, y + offsetOut, outlineLayer);
                         // L is the whole grade length even when only part of it is visible.
-                        yield return DrawDetailingHelper.AddText(Doc, blk, ((end + start) / 2 - startChainage) * hscale, texty, "G=" + vtcv.InitialGrade.ToString(Settings.Decimals) + "  L=" + lineInLen.ToString(Settings.Decimals), labelLayer, labelTS, txtlayer.TextHeight * 0.001 * vscale, horzAlign: VdConstHorJust.VdTextHorCenter, VertJust: textAlign);
+                        yield return DrawHelper.AddText(Doc, blk, ((end + start) / 2 - startChainage) * hscale, texty, "G=" + vtcv.InitialGrade.ToString(Settings.Decimals) + "  L=" + lineInLen.ToString(Settings.Decimals), labelLayer, labelTS, txtlayer.TextHeight * 0.001 * vscale, horJust: VdConstHorJust.VdTextHorCenter, verJust: textAlign);
                     }
 
                     startOffset += lineInLen;
@@ -93,7 +92,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                     // when the range starts partway along the curve.
                     if (end >= start && start == startOffset) // the start of curve
                     {
-                        yield return DrawDetailingHelper.AddLine(Doc, blk, (start - startChainage) * hscale, y, (start - startChainage) * hscale, y + cellHeight * vscale, outlineLayer);
+                        yield return DrawHelper.AddLine(Doc, blk, (start - startChainage) * hscale, y, (start - startChainage) * hscale, y + cellHeight * vscale, outlineLayer);
                     }
 
                     if (end > start)
@@ -166,7 +165,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                             vertex.x = (vertex.x - startChainage) * hscale;
                         }
 
-                        yield return DrawDetailingHelper.AddPolyline(Doc, blk, vtx2, outlineLayer, VdConstSplineFlag.SFlagFITTING);
+                        yield return DrawHelper.AddPolyline(Doc, blk, vtx2, outlineLayer, VdConstSplineFlag.SFlagFITTING);
 
                         // Sag labels go at the top and crest labels at the bottom, opposite the
                         // bulge of the symbol.
@@ -174,7 +173,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                         VdConstVerJust textAlign = vtcv.IsSag ? VdConstVerJust.VdTextVerTop : VdConstVerJust.VdTextVerBottom;
                         // The label is centred on the full curve, so for a clipped curve it may
                         // sit off the visible part.
-                        yield return DrawDetailingHelper.AddText(Doc, blk, (startOffset + curveLength / 2 - startChainage) * hscale, texty, "L=" + curveLength.ToString(Settings.Decimals), labelLayer, labelTS, txtlayer.TextHeight * 0.001 * vscale, horzAlign: VdConstHorJust.VdTextHorCenter, VertJust: textAlign);
+                        yield return DrawHelper.AddText(Doc, blk, (startOffset + curveLength / 2 - startChainage) * hscale, texty, "L=" + curveLength.ToString(Settings.Decimals), labelLayer, labelTS, txtlayer.TextHeight * 0.001 * vscale, horJust: VdConstHorJust.VdTextHorCenter, verJust: textAlign);
                     }
 
                     startOffset += curveLength;
@@ -182,7 +181,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                     // The end tick is drawn only when the curve finishes inside the range.
                     if (end >= start && end == startOffset) // the end of curve
                     {
-                        yield return DrawDetailingHelper.AddLine(Doc, blk, (end - startChainage) * hscale, y, (end - startChainage) * hscale, y + cellHeight * vscale, outlineLayer);
+                        yield return DrawHelper.AddLine(Doc, blk, (end - startChainage) * hscale, y, (end - startChainage) * hscale, y + cellHeight * vscale, outlineLayer);
                     }
                 }
 
@@ -221,8 +220,8 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
 
                     double texty = finalGrade < 0 ? y : y + cellHeight * vscale;
                     VdConstVerJust textAlign = finalGrade < 0 ? VdConstVerJust.VdTextVerBottom : VdConstVerJust.VdTextVerTop;
-                    yield return DrawDetailingHelper.AddLine(Doc, blk, (start2 - startChainage) * hscale, y + offsetIn, (endChainage - startChainage) * hscale, y + offsetOut, outlineLayer);
-                    yield return DrawDetailingHelper.AddText(Doc, blk, ((endChainage + start2) / 2 - startChainage) * hscale, texty, "G=" + finalGrade.ToString(Settings.Decimals) + "  L=" + lineLen.ToString(Settings.Decimals), labelLayer, labelTS, txtlayer.TextHeight * 0.001 * vscale, horzAlign: VdConstHorJust.VdTextHorCenter, VertJust: textAlign);
+                    yield return DrawHelper.AddLine(Doc, blk, (start2 - startChainage) * hscale, y + offsetIn, (endChainage - startChainage) * hscale, y + offsetOut, outlineLayer);
+                    yield return DrawHelper.AddText(Doc, blk, ((endChainage + start2) / 2 - startChainage) * hscale, texty, "G=" + finalGrade.ToString(Settings.Decimals) + "  L=" + lineLen.ToString(Settings.Decimals), labelLayer, labelTS, txtlayer.TextHeight * 0.001 * vscale, horJust: VdConstHorJust.VdTextHorCenter, verJust: textAlign);
                 }
             }
         }

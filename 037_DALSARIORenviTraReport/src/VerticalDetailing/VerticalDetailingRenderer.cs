@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DALSARIO.Geometry;
-using DALSARIO.OutputBase.TextFormatters.ChainageFormatters;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.Road;
 using DALSARIO.Utilities.Utils;
@@ -15,7 +14,6 @@ using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
-using DALSARIO.EW3D.EWEngine.VerticalAlignment;
 using DALSARIO.RenviTra.Engine;
 
 namespace DALSARIO.RenviTra.Report.VerticalDetailing
@@ -48,7 +46,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
         /// Row height is the table text height converted from the 0.001 text unit and padded by
         /// 2.5. For example, text height 2 gives a row height of 0.005 before vertical scaling.
         /// </summary>
-        private double TableRowHeight => LayerProvider.GetTextLayer(TextLayerEnum.ProfileTable).TextHeight * 0.001 * 2.5;
+        private double TableRowHeight => LayerProvider.GetTextLayer(TextLayerEnum.TableText).TextHeight * 0.001 * 2.5;
 
         private double BottomElevation(IRoadString selection)
         {
@@ -170,7 +168,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                 lyr.PenColor = new vdColor(layer.PenSystemColor);
                 lyr.On = layer.IsVisible;
                 lyr.LineType = _document.LineTypes.FindName(layer.LineTypeStr);
-                lyr.LineWeight = layer.LineWeight;
+                lyr.LineWeight = (VdConstLineWeight)layer.LineWeight;
             }
 
             foreach (var txtLayer in LayerProvider.TextLayers)
@@ -187,8 +185,8 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                 // Text heights are stored in 0.001 units and multiplied by the vertical scale, so
                 // labels grow with the vertical exaggeration.
                 textStyle.Height = txtLayer.TextHeight * 0.001 * Settings.VerticalScale;
-                textStyle.Extra.TextLine = txtLayer.TextLineFlags;
-                textStyle.Flag = txtLayer.TextStyle;
+                textStyle.Extra.TextLine = (VectorDraw.Render.grTextStyleExtra.TextLineFlags)txtLayer.TextLineFlags;
+                textStyle.Flag = (vdTextstyle.TextOrientationFlag)txtLayer.TextStyle;
                 textStyle.WidthFactor = txtLayer.WidthFactor;
             }
         }
@@ -205,13 +203,13 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
 
         private void AddVerticalDetailingSegment(IRoadString selection, List<VertCurveLabelInfo> curveLabelInfo, VerticalDetailingConfig config, VerticalDetailingSegmentInfo segment)
         {
-            var tableTextLayer = LayerProvider.GetTextLayer(TextLayerEnum.Scale);
+            var tableTextLayer = LayerProvider.GetTextLayer(TextLayerEnum.VIPLabel);
             var tableTextLayerStyle = _document.TextStyles.FindName(tableTextLayer.Name);
 
-            var profileTextLayer = LayerProvider.GetTextLayer(TextLayerEnum.Profile);
+            var profileTextLayer = LayerProvider.GetTextLayer(TextLayerEnum.Label);
             var profileTextLayerStyle = _document.TextStyles.FindName(profileTextLayer.Name);
 
-            var scaleTextLayer = LayerProvider.GetTextLayer(TextLayerEnum.ScaleText);
+            var scaleTextLayer = LayerProvider.GetTextLayer(TextLayerEnum.ScaleTxt);
             var scaleTextLayerStyle = _document.TextStyles.FindName(scaleTextLayer.Name);
 
 
@@ -236,7 +234,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
 
             // The block name carries the road mark and the chainage range, so each segment gets
             // its own block.
-            var curveBlock = DrawDetailingHelper.CreateBlock(_document, $"{selection.Mark}_CH{segment.StartCH}-{segment.EndCH}");
+            var curveBlock = DrawHelper.AddBlock(_document, $"{selection.Mark}_CH{segment.StartCH}-{segment.EndCH}");
             curveBlock.Entities.AddItems(figures.ToArray());
 
             var vdi = new vdInsert(_document);
@@ -397,12 +395,12 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
             var leftCw = selection.GetLeftCWGeometry();
             if (leftCw != null)
             {
-                yield return DrawCarriageWay(selection, y, startChainage, endChainage, leftCw, LineLayerEnum.CarriageWayLeft);
+                yield return DrawCarriageWay(selection, y, startChainage, endChainage, leftCw, LineLayerEnum.CwayLHS);
             }
             var rightCw = selection.GetRightCWGeometry();
             if (rightCw != null)
             {
-                yield return DrawCarriageWay(selection, y, startChainage, endChainage, rightCw, LineLayerEnum.CarriageWayRight);
+                yield return DrawCarriageWay(selection, y, startChainage, endChainage, rightCw, LineLayerEnum.CwayRHS);
             }
         }
 
@@ -484,11 +482,11 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
             if (!selection.VertPoints.Any())
                 yield break;
 
-            var vipTxtLayer = LayerProvider.GetTextLayer(TextLayerEnum.Scale);
+            var vipTxtLayer = LayerProvider.GetTextLayer(TextLayerEnum.VIPLabel);
             var vipTxtLyr = _document.Layers.FindName(vipTxtLayer.Name);
             var vipTxtSty = _document.TextStyles.FindName(vipTxtLayer.Name);
 
-            var txtlayer = LayerProvider.GetTextLayer(TextLayerEnum.Profile);
+            var txtlayer = LayerProvider.GetTextLayer(TextLayerEnum.Label);
             var vdtTxt = _document.TextStyles.FindName(txtlayer.Name);
             var txtH = vdtTxt.Height;
 
@@ -525,11 +523,11 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                     if (vcv.VPC >= startChainage && vcv.VPC < endChainage)
                     {
                         var pty = vcv.GetElevationOnCurve(vcv.VPC);
-                        foreach(var figure in DrawDetailingHelper.AddCustomLeader(_document, blk, $"Pc, {RoadSettings[selection].ChainageFormatter.Format(selection.GetOffsetChainage(vcv.VPC))}",
+                        foreach(var figure in DrawHelper.AddCustomLeader(_document, blk, $"Pc, {RoadSettings[selection].ChainageFormatter.Format(selection.GetOffsetChainage(vcv.VPC))}",
                         (vcv.VPC - startChainage) * Settings.HorizontalScale, y + (pty - BottomElevation(selection)) * Settings.VerticalScale,
                         (vcv.VPC - startChainage) * Settings.HorizontalScale, y + (pty - BottomElevation(selection)) * Settings.VerticalScale + 3 * txtH,
                         (vcv.VPC - 5 - startChainage) * Settings.HorizontalScale, y + (pty - BottomElevation(selection)) * Settings.VerticalScale + 4 * txtH,
-                        2 * Settings.VerticalScale, vipTxtLyr, vipTxtSty, VdConstHorJust.Right))
+                        2 * Settings.VerticalScale, vipTxtLyr, vipTxtSty, VdConstHorJust.VdTextHorRight))
                         {
                             yield return figure;
                         }
@@ -538,11 +536,11 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                     if (vcv.VPT > startChainage && vcv.VPT <= endChainage)
                     {
                         var pty = vcv.GetElevationOnCurve(vcv.VPT);
-                        foreach(var figure in DrawDetailingHelper.AddCustomLeader(_document, blk, $"Pt, {RoadSettings[selection].ChainageFormatter.Format(selection.GetOffsetChainage(vcv.VPT))}",
+                        foreach(var figure in DrawHelper.AddCustomLeader(_document, blk, $"Pt, {RoadSettings[selection].ChainageFormatter.Format(selection.GetOffsetChainage(vcv.VPT))}",
                         (vcv.VPT - startChainage) * Settings.HorizontalScale, y + (pty - BottomElevation(selection)) * Settings.VerticalScale,
                         (vcv.VPT - startChainage) * Settings.HorizontalScale, y + (pty - BottomElevation(selection)) * Settings.VerticalScale + 3 * txtH,
                         (vcv.VPT - 5 - startChainage) * Settings.HorizontalScale, y + (pty - BottomElevation(selection)) * Settings.VerticalScale + 4 * txtH,
-                        2 * Settings.VerticalScale, vipTxtLyr, vipTxtSty, VdConstHorJust.Left))
+                        2 * Settings.VerticalScale, vipTxtLyr, vipTxtSty, VdConstHorJust.VdTextHorLeft))
                         {
                             yield return figure;
                         }
@@ -589,7 +587,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
             polyVertex.Add(new gPoint(xmax, ymax));
             polyVertex.Add(new gPoint(xmin, ymax));
 
-            var poly = DrawDetailingHelper.AddPolyline(_document, blk, polyVertex, layer, VdConstSplineFlag.SFlagNONE);
+            var poly = DrawHelper.AddPolyline(_document, blk, polyVertex, layer, VdConstSplineFlag.SFlagNONE);
             poly.Flag = VdConstPlineFlag.PlFlagCLOSE;
             return poly;
         }
@@ -598,20 +596,20 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
         {
             switch (labelerEnum)
             {
-                case VerticalCurveLabelerEnum.AlgebraicDifference: return (vcv.FinalGrade - vcv.InitialGrade).ToString(Settings.Decimals) + "%";
+                case VerticalCurveLabelerEnum.DeltaGrade: return (vcv.FinalGrade - vcv.InitialGrade).ToString(Settings.Decimals) + "%";
                 case VerticalCurveLabelerEnum.DesignSpeed:
                     var designSpeed = selection.GetDesignSpeed(selection.GetOffsetChainage(vcv.PVI2.Chainage));
                     // A road with no design speed at that chainage gives null, and that label is
                     // skipped.
                     return designSpeed == null ? null : designSpeed + "kph";
-                case VerticalCurveLabelerEnum.EntryGradient: return vcv.InitialGrade.ToString(Settings.Decimals) + "%";
-                case VerticalCurveLabelerEnum.ExitGradient: return vcv.FinalGrade.ToString(Settings.Decimals) + "%";
-                case VerticalCurveLabelerEnum.KValue: return vcv.K.ToString(Settings.Decimals);
-                case VerticalCurveLabelerEnum.MidOrdinate: return vcv.MidOrdinate.ToString(Settings.Decimals);
-                case VerticalCurveLabelerEnum.VCLength: return vcv.VCL.ToString(Settings.Decimals) + "m";
-                case VerticalCurveLabelerEnum.Chainage: return formatter.Format(selection.GetOffsetChainage(vcv.PVI2.Chainage));
-                case VerticalCurveLabelerEnum.Elevation: return vcv.PVI2.Elevation.ToString(Settings.Decimals) + "m";
-                case VerticalCurveLabelerEnum.Label: return vcv.PVI2.Mark;
+                case VerticalCurveLabelerEnum.GradeIn: return vcv.InitialGrade.ToString(Settings.Decimals) + "%";
+                case VerticalCurveLabelerEnum.GradeOut: return vcv.FinalGrade.ToString(Settings.Decimals) + "%";
+                case VerticalCurveLabelerEnum.K: return vcv.K.ToString(Settings.Decimals);
+                case VerticalCurveLabelerEnum.MO: return vcv.MidOrdinate.ToString(Settings.Decimals);
+                case VerticalCurveLabelerEnum.VCL: return vcv.VCL.ToString(Settings.Decimals) + "m";
+                case VerticalCurveLabelerEnum.VIPCH: return formatter.Format(selection.GetOffsetChainage(vcv.PVI2.Chainage));
+                case VerticalCurveLabelerEnum.VIPElev: return vcv.PVI2.Elevation.ToString(Settings.Decimals) + "m";
+                case VerticalCurveLabelerEnum.VIPNo: return vcv.PVI2.Mark;
                 default: return null;
             }
         }
@@ -627,7 +625,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                     var labelerValue = GetValues(selection, vcv, formatter, labeler.LabelEnum);
                     if (!string.IsNullOrEmpty(labelerValue))
                     {
-                        yield return DrawDetailingHelper.AddText(_document, blk, x, y, labeler.Description + " = " + labelerValue, lyr, txtstyle, VdConstHorJust.Left, VdConstVerJust.Top);
+                        yield return DrawHelper.AddText(_document, blk, x, y, labeler.Description + " = " + labelerValue, lyr, txtstyle, VdConstHorJust.VdTextHorLeft, VdConstVerJust.VdTextVerTop);
                         y += offset;
                     }
                 }
@@ -642,9 +640,9 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
         {
             switch (labelerEnum)
             {
-                case VerticalCurveLabelerEnum.Chainage: return formatter.Format(selection.GetOffsetChainage(vip.Chainage));
-                case VerticalCurveLabelerEnum.Elevation: return vip.Elevation.ToString(Settings.Decimals) + "m";
-                case VerticalCurveLabelerEnum.Label: return vip.Mark;
+                case VerticalCurveLabelerEnum.VIPCH: return formatter.Format(selection.GetOffsetChainage(vip.Chainage));
+                case VerticalCurveLabelerEnum.VIPElev: return vip.Elevation.ToString(Settings.Decimals) + "m";
+                case VerticalCurveLabelerEnum.VIPNo: return vip.Mark;
                 default: return null;
             }
         }
@@ -661,7 +659,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                         var labelerValue = GetValues(selection, vip, formatter, labeler.LabelEnum);
                         if (!string.IsNullOrEmpty(labelerValue))
                         {
-                            yield return DrawDetailingHelper.AddText(_document, blk, x, y, labeler.Description + " = " + labelerValue, lyr, txtstyle, VdConstHorJust.Left, VdConstVerJust.Top);
+                            yield return DrawHelper.AddText(_document, blk, x, y, labeler.Description + " = " + labelerValue, lyr, txtstyle, VdConstHorJust.VdTextHorLeft, VdConstVerJust.VdTextVerTop);
                             y += offset;
                         }
                     }
@@ -671,19 +669,19 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
 
         private IEnumerable<vdFigure> DrawAdditionalEntities(IRoadString selection, double y, double startChainage, double endChainage, double tableHeight)
         {
-            var labellayer = LayerProvider.GetTextLayer(TextLayerEnum.ProfileTable);
+            var labellayer = LayerProvider.GetTextLayer(TextLayerEnum.TableText);
             var labellyr = _document.Layers.FindName(labellayer.Name);
             var labelstyle = _document.TextStyles.FindName(labellayer.Name);
 
-            var sctxtlayer = LayerProvider.GetTextLayer(TextLayerEnum.ScaleText);
+            var sctxtlayer = LayerProvider.GetTextLayer(TextLayerEnum.ScaleTxt);
             var scalelyr = _document.Layers.FindName(sctxtlayer.Name);
             var scalestyle = _document.TextStyles.FindName(sctxtlayer.Name);
 
             using (vdBlock blk = new vdBlock())
             {
                 // The datum label sits left of the header, at half a row above the table top.
-                yield return DrawDetailingHelper.AddText(_document, blk, -(TableHeaderWidth(selection) * 1.1), y + TableRowHeight * 0.5 * Settings.VerticalScale,
-                    "Datum R.L " + BottomElevation(selection).ToString(Settings.Decimals) + "m", labellyr, labelstyle, VdConstHorJust.Left, VdConstVerJust.Middle);
+                yield return DrawHelper.AddText(_document, blk, -(TableHeaderWidth(selection) * 1.1), y + TableRowHeight * 0.5 * Settings.VerticalScale,
+                    "Datum R.L " + BottomElevation(selection).ToString(Settings.Decimals) + "m", labellyr, labelstyle, VdConstHorJust.VdTextHorLeft, VdConstVerJust.VdTextVerCen);
             }
 
             var hscale = Settings.HorizontalScale;
@@ -692,11 +690,11 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
             using (vdBlock blk = new vdBlock())
             {
                 // The first text is built from an empty string, so it has no visible content.
-                yield return DrawDetailingHelper.AddMText(_document, blk, str, -(TableHeaderWidth(selection) * 0.9), y - tableHeight - TableRowHeight * vscale, scalelyr, scalestyle);
+                yield return DrawHelper.AddMText(_document, blk, str, -(TableHeaderWidth(selection) * 0.9), y - tableHeight - TableRowHeight * vscale, scalelyr, scalestyle);
                 str = "(" + selection.Mark + ") " + RoadSettings[selection].ChainageFormatter.Format(selection.GetOffsetChainage(startChainage)) + " - " + RoadSettings[selection].ChainageFormatter.Format(selection.GetOffsetChainage(endChainage));
                 // The road mark and chainage range are centred under the sheet, one row below the
                 // table.
-                yield return DrawDetailingHelper.AddMText(_document, blk, str, ((endChainage - startChainage) / 2) * hscale, y - tableHeight - TableRowHeight * vscale, scalelyr, scalestyle);
+                yield return DrawHelper.AddMText(_document, blk, str, ((endChainage - startChainage) / 2) * hscale, y - tableHeight - TableRowHeight * vscale, scalelyr, scalestyle);
             }
         }
 

@@ -6,6 +6,7 @@ namespace DALSARIO.BrivoVik.UIEditor
     using System.ComponentModel;
     using System.Windows.Forms;
     using System.Windows.Forms.Design;
+    using Engine = DALSARIO.RenviTra.Engine;
 
     /// <summary>
     /// Drop-down editor for design radius, built from the engine's list of valid radii.

@@ -7,7 +7,6 @@ namespace DALSARIO.BrivoVik.UIEditor
     using System.Windows.Forms;
     using System.Windows.Forms.Design;
 
-    using DALSARIO.Helper;
     using DALSARIO.RenviTra.Engine;
 
     /// <summary>
@@ -81,12 +80,12 @@ namespace DALSARIO.BrivoVik.UIEditor
                 var editors = (pContext.Instance as Array).Cast<IEditableRoadSpecs>().ToArray();
                 var editor = editors[0];
                 // Standards1 uses the V1 tables; any other standard type uses V2.
-                speeds = editor.ProjWeakRef.Parameter.RoadDesign.DesignStandards == Parameters.Road.ParaRoad.StandardType.Standards1 ? new DALSARIO.RenviTra.Engine.Standards.V1.DesignStandards().GetAllowableSpeeds() : new DALSARIO.RenviTra.Engine.Standards.V2.DesignStandards().GetAllowableSpeeds();
+                speeds = editor.ProjWeakRef.Parameter.RoadDesign.DesignStandards == Parameters.Road.ParaRoad.StandardType.V1 ? new DALSARIO.RenviTra.Engine.Standards.V1.DesignStandards().GetAllowableSpeeds() : new DALSARIO.RenviTra.Engine.Standards.V2.DesignStandards().GetAllowableSpeeds();
             }
             else if (pContext.Instance is IEditableRoadSpecs)
             {
                 var editor = pContext.Instance as IEditableRoadSpecs;
-                speeds = editor.ProjWeakRef.Parameter.RoadDesign.DesignStandards == Parameters.Road.ParaRoad.StandardType.Standards1 ? new DALSARIO.RenviTra.Engine.Standards.V1.DesignStandards().GetAllowableSpeeds() : new DALSARIO.RenviTra.Engine.Standards.V2.DesignStandards().GetAllowableSpeeds();
+                speeds = editor.ProjWeakRef.Parameter.RoadDesign.DesignStandards == Parameters.Road.ParaRoad.StandardType.V1 ? new DALSARIO.RenviTra.Engine.Standards.V1.DesignStandards().GetAllowableSpeeds() : new DALSARIO.RenviTra.Engine.Standards.V2.DesignStandards().GetAllowableSpeeds();
                 // For a single object, speeds above its maximum are dropped; with a maximum of 80
                 // and {60, 80, 100}, the list shows 60 and 80.
                 var maxSpeed = editor.MaxDesignSpeed;

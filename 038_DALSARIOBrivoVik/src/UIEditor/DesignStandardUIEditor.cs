@@ -7,7 +7,6 @@ namespace DALSARIO.BrivoVik.UIEditor
     using System.Windows.Forms;
     using System.Windows.Forms.Design;
 
-    using DALSARIO.Helper;
     using DALSARIO.RenviTra.Engine.Standards;
     using DALSARIO.RenviTra.Dialogs;
     using DALSARIO.RenviTra.Engine;
@@ -22,7 +21,7 @@ namespace DALSARIO.BrivoVik.UIEditor
         {
             // Standards1 projects get the first dialog; every other standard type gets the V2
             // dialog, which shares the same interface.
-            IdlgDesignStandard dlg = (std.Parameter.RoadDesign.DesignStandards != Parameters.Road.ParaRoad.StandardType.Standards1) ? (IdlgDesignStandard)new dlgDesignStandardV2(std.RoadProject)
+            IdlgDesignStandard dlg = (std.Parameter.RoadDesign.DesignStandards != Parameters.Road.ParaRoad.StandardType.V1) ? (IdlgDesignStandard)new dlgDesignStandardV2(std.RoadProject)
                                                                                                                                      : new dlgDesignStandard(std.RoadProject);
             // The interface extends IDisposable, so the dialog is disposed whichever form was
             // built.
@@ -47,8 +46,8 @@ namespace DALSARIO.BrivoVik.UIEditor
             // These defaults stay only when the instance is neither an array nor
             // IEditableRoadSpecs.
             string dsID = string.Empty;
-            TypeOfLocation loc = TypeOfLocation.Type1;
-            RoadCategory cat = RoadCategory.Trunk_Rural_3R;
+            TypeOfLocation loc = TypeOfLocation.Rural;
+            RoadCategory cat = RoadCategory.Highway;
             AreaTerrainType type = null;
             Project std = null;
             if (context.Instance is Array)
@@ -87,7 +86,7 @@ namespace DALSARIO.BrivoVik.UIEditor
             // Returns a display string of the current choice, not the object, formatted for the
             // active standard type.
             var dType = new DesignType { Category = cat, DesignStandardID = dsID, LocationType = loc, TerrainType = type };
-            return dType.ToString(std.Parameter.RoadDesign.DesignStandards == Parameters.Road.ParaRoad.StandardType.Standards1);
+            return dType.ToString(std.Parameter.RoadDesign.DesignStandards == Parameters.Road.ParaRoad.StandardType.V1);
         }
 
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)

@@ -8,7 +8,6 @@ namespace DALSARIO.BrivoVik.UIEditor
     using System.Windows.Forms;
     using System.Windows.Forms.Design;
 
-    using DALSARIO.Helper;
     using DALSARIO.Geometry;
     using DALSARIO.Framework.Dialogs;
 

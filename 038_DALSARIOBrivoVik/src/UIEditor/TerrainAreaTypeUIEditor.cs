@@ -7,7 +7,6 @@ namespace DALSARIO.BrivoVik.UIEditor
     using System.Windows.Forms;
     using System.Windows.Forms.Design;
 
-    using DALSARIO.Helper;
 
     /// <summary>
     /// Drop-down editor for terrain type, listing the terrains the project allows for the object's

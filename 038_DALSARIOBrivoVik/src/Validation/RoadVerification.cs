@@ -7,7 +7,6 @@ using System.Text;
 using System.Collections.ObjectModel;
 using System.Xml.Serialization;
 
-using DALSARIO.RenviTra.Data;
 using DALSARIO.RenviTra.Engine;
 using DALSARIO.RenviTra.Engine.Junctions;
 using Accuracy = DALSARIO.Geometry.Epsilon;
@@ -16,7 +15,6 @@ using LineDList = System.Collections.Generic.IList<DALSARIO.Geometry.LineD>;
 using RoadStringList = System.Collections.Generic.List<DALSARIO.RenviTra.Engine.RoadString>;
 using IL= DALSARIO.RenviTra.Engine;
 using DALSARIO.Geometry;
-using DALSARIO.RenviTra.Engine.Helper;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Extension;
 using GUI = DALSARIO.BrivoVik.Validation.RoadVerification.StatusEnum;
@@ -236,7 +234,7 @@ namespace DALSARIO.BrivoVik.Validation
                     bool hasError = false;
                     foreach(var sup in rs.HorzCurves)
                     {
-                        if (sup.SuperElevation.Type== SE_TYPE.UNKNOWN)
+                        if (sup.SuperElevation.Type== RenviTra.Engine.Superelevation.SuperelevationValueType.Invalid)
                         {
                             OnValidationProgress("" + Environment.NewLine + "error: Superelevation input missing for curve (" + sup.Mark + ")", StatusEnum.Error);
                             hasError = true;
@@ -390,7 +388,7 @@ namespace DALSARIO.BrivoVik.Validation
                     var prevoutpt = prevout.Interpolate_Abs(prevhcurve.TangentLengthOut);                    
                     var curln = curhcurve.GetLineIn();
                     double tmpRatio = 0;
-                    curln.IsPointOnLine2(prevoutpt, 1e-3 , ref tmpRatio);                    
+                    curln.IsPointOnLine2(prevoutpt, 1e-3 , out tmpRatio);                    
                     // tmpRatio is the position of the point along curln as a fraction of its
                     // length, so a ratio of 0.4 on a 100 m line gives 40 m.
                     double distToPrevoutpt = (tmpRatio * curln.Length);
@@ -649,23 +647,23 @@ namespace DALSARIO.BrivoVik.Validation
         {            
             PointD intersectionPt = default(PointD);
             LineDList linesToPrep;
-            JunctionManager.PrepLineSegments(toCheck.GetGeometry().Get2DPoints(1.0), out linesToPrep);
+            JunctionManager.PrepLineSegments(toCheck.GetGeometry(false).Get2DPoints(1.0), out linesToPrep);
             foreach (RoadString other in rs)
             {
                 LineDList otherLines;
-                JunctionManager.PrepLineSegments(other.GetGeometry().Get2DPoints(1.0), out otherLines);
+                JunctionManager.PrepLineSegments(other.GetGeometry(false).Get2DPoints(1.0), out otherLines);
                 foreach (var src in otherLines)
                     foreach (var dest in linesToPrep)
                     {
-                        if (dest.Intersect(src, ref intersectionPt))
+                        if (dest.Intersect(src, out intersectionPt))
                         {
                             // A crossing counts only when none of the four segment end points lies
                             // on the other road within defaultWidth. Crossings close to the road
                             // corridor are treated as joins rather than intersections.
-                            if (other.IsPointOnRoad(src.StartPoint, defaultWidth) == false &&
-                            other.IsPointOnRoad(src.EndPoint, defaultWidth) == false &&
-                            toCheck.IsPointOnRoad(dest.StartPoint, defaultWidth) == false &&
-                            toCheck.IsPointOnRoad(dest.EndPoint, defaultWidth) == false)
+                            if (toCheck.IsPointOnRoad(src.StartPoint, defaultWidth) == false &&
+                            toCheck.IsPointOnRoad(src.EndPoint, defaultWidth) == false &&
+                            other.IsPointOnRoad(dest.StartPoint, defaultWidth) == false &&
+                            other.IsPointOnRoad(dest.EndPoint, defaultWidth) == false)
                             {
                                 return true;
                             }
@@ -686,10 +684,10 @@ namespace DALSARIO.BrivoVik.Validation
             foreach (RoadString other in rs)
             {                
                 LineDList otherLines;
-                JunctionManager.PrepLineSegments(other.GetGeometry().Get2DPoints(1.0), out otherLines);
+                JunctionManager.PrepLineSegments(other.GetGeometry(false).Get2DPoints(1.0), out otherLines);
                 foreach (var otherLine in otherLines)
                 {
-                    if (otherLine.Intersect(originalLine, ref intersectPt))
+                    if (otherLine.Intersect(originalLine, out intersectPt))
                     {
                         if (other.IsPointOnRoad(p1, defaultWidth) == false && 
                             other.IsPointOnRoad(p2, defaultWidth) == false)
@@ -744,7 +742,7 @@ namespace DALSARIO.BrivoVik.Validation
 
         private static bool verifySelfIntersect(RoadString rs)
         {
-            var ip = rs.GetGeometry().Get2DPoints(1);
+            var ip = rs.GetGeometry(false).Get2DPoints(1);
             List<LineD> lines = new List<LineD>();
             PointD dummy = default(PointD);
             for (int i = 0; i < ip.Count - 1; i++)
@@ -767,7 +765,7 @@ namespace DALSARIO.BrivoVik.Validation
                 for (int j = i + 2; j < lines.Count - off; j++)
                 {
                     var dest = lines[j];
-                    if (src.IsIntersectOnLine(dest, ref dummy, 0.000001))
+                    if (src.IsIntersectOnLine(dest, out dummy, 0.000001))
                         return true;
                 }
             }
@@ -808,7 +806,7 @@ namespace DALSARIO.BrivoVik.Validation
                 lineSegments = mapLnSgms[rs.Mark];
                 return;
             }
-            prepLineSegments(rs.GetGeometry().Get2DPoints(1), out lineSegments);
+            prepLineSegments(rs.GetGeometry(false).Get2DPoints(1), out lineSegments);
             mapLnSgms.Add(rs.Mark, lineSegments);
         }
     }

@@ -30,7 +30,7 @@ namespace DALSARIO.MiTS.Common.Data.Async
     /// the running one; IsValueAvailable turns true, with a change notice, when the latest
     /// calculation ends. A calculation that throws gives the default value.
     /// </summary>
-    public abstract class AsyncCalculation<T> : ObservableObject
+    public abstract partial class AsyncCalculation<T> : ObservableObject
     {
         private readonly object _lock = new object();
         private readonly BackgroundTasksManager _manager;
@@ -48,7 +48,7 @@ namespace DALSARIO.MiTS.Common.Data.Async
         public bool IsValueAvailable
         {
             get => Get<bool>();
-            private set => Set(value);
+            protected set => Set(value);
         }
 
         protected abstract T Calculate(CalculationContext context);

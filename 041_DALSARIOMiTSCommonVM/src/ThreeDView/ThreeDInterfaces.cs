@@ -12,5 +12,8 @@ namespace DALSARIO.MiTS.Common.VM.ThreeDView
     /// </summary>
     public interface IMenuItemVM
     {
+        string Header { get; }
+
+        System.Windows.Input.ICommand Command { get; }
     }
 }

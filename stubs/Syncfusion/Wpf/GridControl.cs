@@ -71,6 +71,11 @@ namespace Syncfusion.Windows.Controls.Cells
 
         public int RowIndex { get; set; }
         public int ColumnIndex { get; set; }
+
+        public static bool operator ==(RowColumnIndex a, RowColumnIndex b) => a.RowIndex == b.RowIndex && a.ColumnIndex == b.ColumnIndex;
+        public static bool operator !=(RowColumnIndex a, RowColumnIndex b) => !(a == b);
+        public override bool Equals(object obj) => obj is RowColumnIndex other && this == other;
+        public override int GetHashCode() => RowIndex * 397 ^ ColumnIndex;
     }
 }
 
@@ -301,11 +306,22 @@ namespace Syncfusion.Windows.Controls.Grid
         public NumberFormatInfo NumberFormat { get; set; }
         public RowColumnIndex CellRowColumnIndex { get; set; }
         public object Identity { get; set; }
+        public TextWrapping TextWrapping { get; set; }
+        public GridBorders Borders { get; } = new GridBorders();
+    }
+
+    public class GridBorders
+    {
+        public Pen Left { get; set; }
+        public Pen Top { get; set; }
+        public Pen Right { get; set; }
+        public Pen Bottom { get; set; }
     }
 
     public class GridDataTableStyleInfoIdentity
     {
         public GridDataTableCellType TableCellType { get; set; }
+        public object Record { get; set; }
     }
 
     public class GridDataStyleInfo : GridStyleInfo
@@ -385,6 +401,7 @@ namespace Syncfusion.Windows.Controls.Grid
     {
         public object Record { get; set; }
         public bool Cancel { get; set; }
+        public DataTemplate DetailsViewTemplate { get; set; }
     }
 
     public class CellModelDictionary : Dictionary<string, GridCellModelBase>
@@ -509,6 +526,8 @@ namespace Syncfusion.Windows.Controls.Grid
 
         public GridModel Model { get; protected set; }
         public GridCurrentCell CurrentCell => Model.CurrencyManager.CurrentCell;
+        public GridLineSizes ColumnWidths => Model.ColumnWidths;
+        public GridLineSizes RowHeights => Model.RowHeights;
         public void InvalidateCells() { }
     }
 
@@ -623,6 +642,19 @@ namespace Syncfusion.Windows.Controls.Grid
         protected virtual void OnWireUIElement(T uiElement) { }
         protected virtual void OnUnwireUIElement(T uiElement) { }
         protected bool IsCurrentCell(FrameworkElement element) => element != null && ReferenceEquals(element, CurrentCellUIElement);
+
+        /// <summary>Writes the edited value into the current cell's style; false when there is no current cell.</summary>
+        protected bool SetControlValue(object value)
+        {
+            if (CurrentStyle == null) return false;
+            CurrentStyle.CellValue = value;
+            return true;
+        }
+
+        protected void RefreshContent()
+        {
+            if (CurrentCellUIElement != null && CurrentStyle != null) OnInitializeContent(CurrentCellUIElement, CurrentStyle);
+        }
     }
 
     public class GridCellTextBoxRenderer : GridVirtualizingCellRenderer<TextBox>

@@ -97,6 +97,7 @@ namespace Syncfusion.Windows.PropertyGrid
         public event AutoGeneratingPropertyGridItemEventHandler AutoGeneratingPropertyGridItem;
 
         public CustomEditorCollection CustomEditorCollection { get; } = new CustomEditorCollection();
+        public ObservableCollection<string> HidePropertiesCollection { get; } = new ObservableCollection<string>();
         public PropertyItem SelectedPropertyItem { get; set; }
         public bool DisableAnimationOnObjectSelection { get; set; }
         public ListSortDirection? SortDirection { get; set; }

@@ -143,6 +143,11 @@ namespace Syncfusion.UI.Xaml.Grid
     {
     }
 
+    /// <summary>The row of cells of a data row.</summary>
+    public class VirtualizingCellsControl : Control
+    {
+    }
+
     public class GridCellRendererCollection : Dictionary<string, object>
     {
     }
@@ -150,7 +155,7 @@ namespace Syncfusion.UI.Xaml.Grid
     public class SfDataGrid : Control
     {
         public static readonly DependencyProperty ItemsSourceProperty =
-            DependencyProperty.Register(nameof(ItemsSource), typeof(object), typeof(SfDataGrid),
+            DependencyProperty.Register(nameof(ItemsSource), typeof(IEnumerable), typeof(SfDataGrid),
                 new PropertyMetadata(null, (d, e) => ((SfDataGrid)d).View = e.NewValue == null ? null : new CollectionViewAdv(e.NewValue)));
 
         public static readonly DependencyProperty SelectedItemProperty =
@@ -168,9 +173,9 @@ namespace Syncfusion.UI.Xaml.Grid
         public event EventHandler<AutoGeneratingColumnArgs> AutoGeneratingColumn;
         public event EventHandler<QueryRowHeightEventArgs> QueryRowHeight;
 
-        public object ItemsSource
+        public IEnumerable ItemsSource
         {
-            get => GetValue(ItemsSourceProperty);
+            get => (IEnumerable)GetValue(ItemsSourceProperty);
             set => SetValue(ItemsSourceProperty, value);
         }
 

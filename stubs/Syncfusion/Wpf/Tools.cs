@@ -15,6 +15,7 @@ namespace Syncfusion.Windows.Shared
 {
     public class ChromelessWindow : Window
     {
+        public bool UseNativeChrome { get; set; }
     }
 
     /// <summary>A text box holding a double; Value follows the text.</summary>

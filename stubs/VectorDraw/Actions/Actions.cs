@@ -33,11 +33,11 @@ namespace VectorDraw.Actions
         public event DrawAfterEventHandler OnDrawAfter;
 
         /// <summary>The render of the last drawing pass.</summary>
-        public vdRender Render { get; private set; } = new vdRender();
+        public ActionWrapperRender Render { get; private set; } = new ActionWrapperRender();
 
         internal void RaiseDrawAfter(vdRender render)
         {
-            Render = render;
+            Render = render as ActionWrapperRender ?? Render;
             OnDrawAfter?.Invoke(this, false);
         }
     }

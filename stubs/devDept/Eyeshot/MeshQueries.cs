@@ -84,7 +84,7 @@ namespace devDept.Eyeshot.Entities
     /// <summary>
     /// A triangle that a query found, by its index in the mesh.
     /// </summary>
-    public class HitTriangle
+    public partial class HitTriangle
     {
         public HitTriangle(int triangleIndex)
         {

@@ -24,7 +24,7 @@ namespace devDept.Eyeshot.Entities
         public regenType RegenMode { get; set; }
         public Point3D BoxMin => Vertices.Length == 0 ? new Point3D() : new Point3D(Vertices.Min(p => p.X), Vertices.Min(p => p.Y), Vertices.Min(p => p.Z));
         public Point3D BoxMax => Vertices.Length == 0 ? new Point3D() : new Point3D(Vertices.Max(p => p.X), Vertices.Max(p => p.Y), Vertices.Max(p => p.Z));
-        public Point3D BoxSize => BoxMax - BoxMin;
+        public Size3D BoxSize => new Size3D(BoxMax.X - BoxMin.X, BoxMax.Y - BoxMin.Y, BoxMax.Z - BoxMin.Z);
 
         public virtual object Clone() => MemberwiseClone();
 
@@ -124,6 +124,12 @@ namespace devDept.Eyeshot.Entities
             Mesh.Extrude(new List<IList<Point3D>> { Vertices }, amount, nature);
     }
 
+    public partial class HitTriangle
+    {
+        /// <summary>Where the query crossed the triangle.</summary>
+        public Point3D IntersectionPoint { get; set; }
+    }
+
     public class CompositeCurve : Entity, ICurve
     {
         public CompositeCurve(params ICurve[] curves)
@@ -212,7 +218,7 @@ namespace devDept.Eyeshot
     {
         public Point3D BoxMin => this.Count == 0 ? new Point3D() : new Point3D(this.Min(e => e.BoxMin.X), this.Min(e => e.BoxMin.Y), this.Min(e => e.BoxMin.Z));
         public Point3D BoxMax => this.Count == 0 ? new Point3D() : new Point3D(this.Max(e => e.BoxMax.X), this.Max(e => e.BoxMax.Y), this.Max(e => e.BoxMax.Z));
-        public Point3D BoxSize => BoxMax - BoxMin;
+        public Size3D BoxSize => new Size3D(BoxMax.X - BoxMin.X, BoxMax.Y - BoxMin.Y, BoxMax.Z - BoxMin.Z);
 
         public void Regen() { }
         public void UpdateBoundingBox() { }

@@ -44,6 +44,11 @@ namespace devDept
 
 namespace devDept.Graphics
 {
+    /// <summary>The depth buffer of the renderer; nothing is rendered here.</summary>
+    public class ZBuffer
+    {
+    }
+
     public enum depthStencilStateType { DepthTestLessEqual_DepthWrite_Stencil_Off, NoDepthTest_NoDepthWrite_Stencil_Off }
 
     public abstract class RenderContextBase
@@ -99,43 +104,9 @@ namespace devDept.Eyeshot
         public double[] Values { get; set; } = new double[0];
     }
 
-    public class ToolBarButton : DependencyObject
-    {
-        public enum styleType { PushButton, ToggleButton, Separator }
-
-        public static readonly DependencyProperty PushedProperty =
-            DependencyProperty.Register(nameof(Pushed), typeof(bool), typeof(ToolBarButton));
-
-        public ToolBarButton(System.Windows.Media.ImageSource image, string name, string toolTip, styleType style, bool visible, bool enabled = true)
-        {
-            Image = image; Name = name; ToolTip = toolTip; Style = style; Visible = visible; Enabled = enabled;
-        }
-
-        public System.Windows.Media.ImageSource Image { get; }
-        public string Name { get; }
-        public string ToolTip { get; }
-        public styleType Style { get; }
-        public bool Visible { get; set; }
-        public bool Enabled { get; set; }
-
-        public bool Pushed
-        {
-            get => (bool)GetValue(PushedProperty);
-            set => SetValue(PushedProperty, value);
-        }
-    }
-
-    public class ToolBar
-    {
-        public ObservableCollection<ToolBarButton> Buttons { get; } = new ObservableCollection<ToolBarButton>();
-
-        /// <summary>Nothing is laid out, so no point is on the toolbar.</summary>
-        public bool Contains(System.Drawing.Point point) => false;
-    }
-
     public class Viewport
     {
-        public ToolBar ToolBar { get; } = new ToolBar();
+        public Control.ToolBar ToolBar { get; } = new Control.ToolBar();
         public List<Legend> Legends { get; } = new List<Legend>();
         public NavigationSettings Pan { get; } = new NavigationSettings();
         public NavigationSettings Rotate { get; } = new NavigationSettings();
@@ -175,9 +146,8 @@ namespace devDept.Eyeshot
         public RenderContextBase RenderContext { get; set; }
     }
 
-    public class RenderParams
+    public class RenderParams : DrawParams
     {
-        public RenderContextBase RenderContext { get; set; }
     }
 
     public class FrustumParams
@@ -224,6 +194,43 @@ namespace devDept.Eyeshot
 
 namespace devDept.Eyeshot.Control
 {
+    public class ToolBarButton : DependencyObject
+    {
+        public enum styleType { PushButton, ToggleButton, Separator }
+
+        public static readonly DependencyProperty PushedProperty =
+            DependencyProperty.Register(nameof(Pushed), typeof(bool), typeof(ToolBarButton));
+
+        public ToolBarButton(System.Windows.Media.ImageSource image, string name, string toolTip, styleType style, bool visible, bool enabled = true)
+        {
+            Image = image; Name = name; ToolTip = toolTip; Style = style; Visible = visible; Enabled = enabled;
+        }
+
+        public System.Windows.Media.ImageSource Image { get; }
+
+        public event EventHandler Click;
+        public string Name { get; }
+        public string ToolTip { get; }
+        public styleType Style { get; }
+        public bool Visible { get; set; }
+        public bool Enabled { get; set; }
+
+        public bool Pushed
+        {
+            get => (bool)GetValue(PushedProperty);
+            set => SetValue(PushedProperty, value);
+        }
+    }
+
+    public class ToolBar
+    {
+        public ObservableCollection<ToolBarButton> Buttons { get; } = new ObservableCollection<ToolBarButton>();
+
+        /// <summary>Nothing is laid out, so no point is on the toolbar.</summary>
+        public bool Contains(System.Drawing.Point point) => false;
+    }
+
+
     public class SelectionChangedEventArgs : EventArgs
     {
     }
@@ -290,6 +297,23 @@ namespace devDept.Eyeshot.Control
         public void DoWork(devDept.WorkUnit unit) => StartWork(unit);
 
         public void Invalidate() => InvalidateVisual();
+
+        public System.Drawing.Size Size
+        {
+            get => new System.Drawing.Size((int)Width, (int)Height);
+            set { Width = value.Width; Height = value.Height; }
+        }
+
+        /// <summary>Nothing is rendered: the picture is blank, of the view's size, in the format asked.</summary>
+        public void WriteToFileRaster(int scaleFactor, string fileName, System.Drawing.Imaging.ImageFormat imageFormat, bool transparentBackground, bool useWhiteBackground)
+        {
+            int w = Math.Max(1, (double.IsNaN(Width) ? 1 : (int)Width) * scaleFactor), h = Math.Max(1, (double.IsNaN(Height) ? 1 : (int)Height) * scaleFactor);
+            using (var bitmap = new System.Drawing.Bitmap(w, h))
+            {
+                using (var g = System.Drawing.Graphics.FromImage(bitmap)) g.Clear(System.Drawing.Color.White);
+                bitmap.Save(fileName, imageFormat);
+            }
+        }
         public void ZoomFit() { }
 
         /// <summary>No printer is driven by the stand-in.</summary>

@@ -53,7 +53,7 @@ namespace DALSARIO.RenviTra.Report.CutSection.Slope
             var cutChainage = reference.Y;
             // The ground level used is the first earth level stabbed at reference.X, lowered by
             // the topsoil depth.
-            var terrainLevel = segmentList.Stab(reference.X, SegmentList.SegmentType.Earth).FirstOrDefault() - topSoil;
+            var terrainLevel = segmentList.Stab(reference.X, SegmentList.SegmentType.Terrain).FirstOrDefault() - topSoil;
             
             // The pointer sequence is chosen from the height of the reference Y above or below
             // that ground level. The direction is -1 for the left side and +1 for the right.
@@ -76,7 +76,7 @@ namespace DALSARIO.RenviTra.Report.CutSection.Slope
                 // Only the hit nearest to the start of the leg counts. Ground segments that start
                 // within 200 of the leg start are ignored.
                 var temp = (from t in terrainLines
-                            where t.Intersect(ln, ref iPt, 1)
+                            where t.Intersect(ln, out iPt, 1)
                             where ln.StartPoint.Distance(t.StartPoint) >= 200// avoid the case where the slope generated in opposite direction is encountered with terrain which causes terminates. This refers to a cutChainage which is in a corner of the terrain.
                             select iPt)
                             .OrderBy(x => x.Distance(ln.StartPoint)).Cast<PointD?>().FirstOrDefault();

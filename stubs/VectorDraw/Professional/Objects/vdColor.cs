@@ -9,7 +9,7 @@ using VectorDraw.Render;
 
 namespace VectorDraw.Professional.vdObjects
 {
-    public class vdColor : vdPrimary, ICloneable
+    public partial class vdColor : vdPrimary, ICloneable
     {
         /// <summary>Where the colour comes from, or one of the named colours (which are by colour).</summary>
         public enum ColorType { ByColor = 0, ByLayerOff = 0, ByLayer = 1, ByBlock = 2, vdDXFRed = 16, vdDXFGreen = 17 }

@@ -41,12 +41,12 @@ namespace DALSARIO.RenviTra.Dialogs
   List<string> ruralDsgStd = new List<string>() { "R6", "R5", "R5", "R4", "R4", "R3", "R2", "R1" };
   List<string> urbanDsgStd = new List<string>() { "U6", "U5", "U5", "U4", "U4", "U4", "U3", "U3", "U2", "U1" };
   // row index from 0
-  List<DALSARIO.RenviTra.Engine.RoadCategory> ruralCatRoad = new List<DALSARIO.RenviTra.Engine.RoadCategory>() { Engine.RoadCategory.Expressway, Engine.RoadCategory.Highway, Engine.RoadCategory.Primary, Engine.RoadCategory.Primary, Engine.RoadCategory.Secondary, Engine.RoadCategory.Secondary, Engine.RoadCategory.Minor, Engine.RoadCategory.Minor };
+  List<DALSARIO.RenviTra.Engine.RoadCategory> ruralCatRoad = new List<DALSARIO.RenviTra.Engine.RoadCategory>() { Engine.RoadCategory.Expressway, Engine.RoadCategory.Highway, Engine.RoadCategory.PrimaryRoad, Engine.RoadCategory.PrimaryRoad, Engine.RoadCategory.SecondaryRoad, Engine.RoadCategory.SecondaryRoad, Engine.RoadCategory.MinorRoad, Engine.RoadCategory.MinorRoad };
   /// <summary>
   /// Parallel to urbanDsgStd and the urban grid rows, ten entries each. Reordering one list without
   /// the others maps a clicked row to the wrong standard or category.
   /// </summary>
-  List<DALSARIO.RenviTra.Engine.RoadCategory> urbanCatRoad = new List<DALSARIO.RenviTra.Engine.RoadCategory>() { Engine.RoadCategory.Expressway, Engine.RoadCategory.Arterials, Engine.RoadCategory.Collectors, Engine.RoadCategory.Arterials, Engine.RoadCategory.Collectors, Engine.RoadCategory.LocalStreets, Engine.RoadCategory.Collectors, Engine.RoadCategory.LocalStreets, Engine.RoadCategory.LocalStreets, Engine.RoadCategory.LocalStreets };
+  List<DALSARIO.RenviTra.Engine.RoadCategory> urbanCatRoad = new List<DALSARIO.RenviTra.Engine.RoadCategory>() { Engine.RoadCategory.Expressway, Engine.RoadCategory.Arterials, Engine.RoadCategory.Collector, Engine.RoadCategory.Arterials, Engine.RoadCategory.Collector, Engine.RoadCategory.LocalStreet, Engine.RoadCategory.Collector, Engine.RoadCategory.LocalStreet, Engine.RoadCategory.LocalStreet, Engine.RoadCategory.LocalStreet };
 
   public dlgDesignStandard(DALSARIO.RenviTra.Engine.IRoadStandards std)
   {
