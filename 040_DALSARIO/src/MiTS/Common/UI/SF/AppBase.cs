@@ -297,7 +297,7 @@ namespace DALSARIO.MiTS.Common.UI.SF
             // Any non-zero exit code is logged as a crash.
             _logger.EndLogging(exitEventArgs.ApplicationExitCode == 0
                 ? new LogEndReason(LogEndReason.EndStatus.Normal, "Exited normally")
-                : new LogEndReason(LogEndReason.EndStatus.Canceled, "Crashed"));
+                : new LogEndReason(LogEndReason.EndStatus.Crashed, "Crashed"));
         }
 
         /// <summary>

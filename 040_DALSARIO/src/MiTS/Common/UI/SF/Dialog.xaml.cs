@@ -66,7 +66,7 @@ namespace DALSARIO.MiTS.Common.UI.SF
                 MaxWidth = screen.Bounds.Width * 0.9;
 
                 // Only CenterCursor dialogs get the extra size and position handling below.
-                if (dialogSpec.StartupLocation != ParentLocation.CenterCursor) return;
+                if (dialogSpec.StartupLocation != WindowStartupLocation.Manual) return;
                 SizeChanged += OnSizeChanged;
                 MouseEnter += OnMeMouseEnter;
                 Loaded += OnLoaded;

@@ -34,7 +34,7 @@ namespace DALSARIO.MiTS.Common.UI.SF
                     textBlock.Text = patternDialog.finalSelected.Name;
                     var converter = new HatchPatternConverter();
                     // A chosen name that is not an enum member makes ConvertBack throw.
-                    vm.HatchPattern = (Parameters.SolidEnum.HatchPattern) converter.ConvertBack(patternDialog.finalSelected.Name, typeof(HatchPatternConverter),
+                    vm.HatchPattern = (DALSARIO.Parameters.SolidEnum.HatchPattern) converter.ConvertBack(patternDialog.finalSelected.Name, typeof(HatchPatternConverter),
                         null, System.Globalization.CultureInfo.CurrentCulture);
 
                 }

@@ -248,7 +248,7 @@ namespace DALSARIO.MiTS.Common.UI.SF
                 {
                     // Hotkeys other than All fire only when the key comes from the drawing wrapper
                     // or the input view.
-                    if (hotkey.Applicability != HotKeyApplicability.All && (focus is VectorDrawWrapper) == false &&
+                    if (hotkey.Applicability != HotKeyApplicability.AllArea && (focus is VectorDrawWrapper) == false &&
                         (focus is InputView) == false) continue;
                     var cmd = hotkey.GetCommand(e.Key);
                     if (cmd == null || !cmd.CanExecute(null)) continue;

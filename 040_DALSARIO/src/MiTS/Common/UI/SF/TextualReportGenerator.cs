@@ -330,10 +330,10 @@ namespace DALSARIO.MiTS.Common.UI.SF
                 // horizontal alignment is applied to them below.
                 AddContent(cell.Content, new TextBodyContainer(tablecell), tablecell.Width);
                 tablecell.CellFormat.BackColor = cell.Background;
-                tablecell.CellFormat.VerticalAlignment = Converters.Convert(vm.VerticalAlignment);
+                tablecell.CellFormat.VerticalAlignment = TextualReports.Converters.Convert(vm.VerticalAlignment);
                 foreach (WParagraph paragraph in tablecell.Paragraphs)
                 {
-                    paragraph.ParagraphFormat.HorizontalAlignment = Converters.Convert(vm.HorizontalAlignment);
+                    paragraph.ParagraphFormat.HorizontalAlignment = TextualReports.Converters.Convert(vm.HorizontalAlignment);
                 }
                 tablecell.CellFormat.Paddings.Left = cell.Padding.Left;
                 tablecell.CellFormat.Paddings.Right = cell.Padding.Right;
@@ -532,11 +532,11 @@ namespace DALSARIO.MiTS.Common.UI.SF
 
             switch (horizontalAlignment)
             {
-                case DALSARIO.Parameters.TextJustifyEnum.TextAlignLeft:
+                case DALSARIO.Parameters.TextJustifyEnum.Left:
                 return HorizontalAlignment.Left;
-                case DALSARIO.Parameters.TextJustifyEnum.TextAlignRight:
+                case DALSARIO.Parameters.TextJustifyEnum.Right:
                     return HorizontalAlignment.Right;
-                case DALSARIO.Parameters.TextJustifyEnum.TextAlignCentre:
+                case DALSARIO.Parameters.TextJustifyEnum.Center:
                     return HorizontalAlignment.Center;
                 default:
                     return HorizontalAlignment.Left;

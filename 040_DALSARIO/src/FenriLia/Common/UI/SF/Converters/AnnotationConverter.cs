@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Windows.Data;
 using System.Windows.Media;
-using DALSARIO.FenriLia.Common.VM.Charts;
+using DALSARIO.MiTS.Common.VM.Charts;
 using Syncfusion.UI.Xaml.Charts;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Converters;
+namespace DALSARIO.MiTS.Common.UI.SF.Converters;
 
 /// <summary>
 /// Builds a Syncfusion AnnotationCollection from view-model annotations. Input that is not exactly

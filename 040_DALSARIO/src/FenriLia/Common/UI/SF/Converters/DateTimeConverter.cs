@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Converters;
+namespace DALSARIO.MiTS.Common.UI.SF.Converters;
 
 public class DateTimeConverter : IValueConverter
 {

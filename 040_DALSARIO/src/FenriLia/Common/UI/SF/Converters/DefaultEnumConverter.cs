@@ -2,7 +2,7 @@ using System;
 using System.Windows.Data;
 using DALSARIO.Utilities.Utils;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Converters;
+namespace DALSARIO.MiTS.Common.UI.SF.Converters;
 
 public class DefaultEnumConverter : IValueConverter
 {

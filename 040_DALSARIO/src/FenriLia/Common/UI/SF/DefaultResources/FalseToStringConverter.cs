@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.DefaultResources;
+namespace DALSARIO.MiTS.Common.UI.SF.DefaultResources;
 
 public class FalseToStringConverter : IValueConverter
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Windows.Data;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.DefaultResources;
+namespace DALSARIO.MiTS.Common.UI.SF.DefaultResources;
 
 /// <summary>
 /// Picks a factory by the value's exact runtime type. A subclass does not match a registration made

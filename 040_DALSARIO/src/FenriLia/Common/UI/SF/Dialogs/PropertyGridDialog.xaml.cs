@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Dialogs;
+namespace DALSARIO.MiTS.Common.UI.SF.Dialogs;
 
 /// <summary>
 ///     Interaction logic for PropertyGridDialog.xaml

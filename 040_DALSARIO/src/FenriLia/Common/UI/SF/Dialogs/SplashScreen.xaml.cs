@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Dialogs;
+namespace DALSARIO.MiTS.Common.UI.SF.Dialogs;
 
 /// <summary>
 ///     Interaction logic for SplashScreen.xaml

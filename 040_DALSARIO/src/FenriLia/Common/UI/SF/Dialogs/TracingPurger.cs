@@ -1,10 +1,10 @@
 using System;
-using DALSARIO.FenriLia.Common.VM;
+using DALSARIO.MiTS.Common.VM;
 using DALSARIO.Utilities.FileOp;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Dialogs;
+namespace DALSARIO.MiTS.Common.UI.SF.Dialogs;
 
-public class TracingPurger
+public partial class TracingPurger
 {
     private TmpFile _purgedFile;
 

@@ -9,14 +9,16 @@ using devDept.Eyeshot.Control;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using DALSARIO.EW3D.EWReport.Presenter;
-using DALSARIO.FenriLia.Common.Data.Layers;
-using DALSARIO.FenriLia.Common.UI.SF.WpfUtilities;
-using DALSARIO.FenriLia.Common.VM.ThreeDView;
+using DALSARIO.MiTS.Common.Data.Layers;
+using DALSARIO.MiTS.Common.UI.SF.WpfUtilities;
+using DALSARIO.MiTS.Common.VM.ThreeDView;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Logs;
 using Color = System.Windows.Media.Color;
+using EdgeStyleType = DALSARIO.Parameters.EdgeStyleType;
+using WorkUnit = devDept.WorkUnit;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.ThreeDView
+namespace DALSARIO.MiTS.Common.UI.SF.ThreeDView
 {
     public abstract class Feature : IDisposable, IWeakEventListener
     {

@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using DALSARIO.FenriLia.Common.VM.ThreeDView;
+using DALSARIO.MiTS.Common.VM.ThreeDView;
 using Syncfusion.Windows.Controls.Grid;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.ThreeDView
+namespace DALSARIO.MiTS.Common.UI.SF.ThreeDView
 {
     public partial class FeatureView : UserControl
     {

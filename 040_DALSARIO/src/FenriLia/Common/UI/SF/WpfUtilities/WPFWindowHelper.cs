@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Windows;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.WpfUtilities
+namespace DALSARIO.MiTS.Common.UI.SF.WpfUtilities
 {
     public static class WPFWindowHelper
     {

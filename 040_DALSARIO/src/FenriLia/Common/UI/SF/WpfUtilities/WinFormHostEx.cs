@@ -5,7 +5,7 @@ using System.Windows.Markup;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.WpfUtilities
+namespace DALSARIO.MiTS.Common.UI.SF.WpfUtilities
 {
     public abstract class WinFormHostEx : WindowsFormsHost
     {

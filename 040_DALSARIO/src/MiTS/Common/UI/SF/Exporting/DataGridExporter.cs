@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using DALSARIO.MiTS.Common.VM.Tabs.ExcelReports;
+using DALSARIO.MiTS.Common.VM.Tabs.Print;
 using Syncfusion.Data;
 using Syncfusion.UI.Xaml.Grid.Converter;
 using Syncfusion.XlsIO;

@@ -9,16 +9,12 @@ using System.Runtime.Remoting;
 using System.Windows.Threading;
 using devDept.Eyeshot;
 using devDept.Eyeshot.Control;
-using devDept.Eyeshot.Control.Wpf;
 using devDept.Eyeshot.Entities;
-using devDept.Eyeshot.Programming;
-using devDept.Eyeshot.Rendering;
 using devDept.Eyeshot.Translators;
 using devDept.Geometry;
 using System.Text.RegularExpressions;
-using devDept.Eyeshot.Labels;
 using devDept.Serialization;
-using devDept.Eyeshot.Control.Wpf.Rendering;
+using WorkUnit = devDept.WorkUnit;
 
 namespace DALSARIO.MiTS.Common.UI.SF.Exporting
 {
@@ -56,7 +52,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Exporting
             var extension = Path.GetExtension(file);
             try
             {
-                logger?.Log(new LogEntry(LogEntry.EntrySeverity.Info, extension + " Export", $@"Start {extension} Exporting"));
+                logger?.Log(new LogEntry(LogEntry.EntrySeverity.Information, extension + " Export", $@"Start {extension} Exporting"));
                 action();
             }
             catch (Exception e)

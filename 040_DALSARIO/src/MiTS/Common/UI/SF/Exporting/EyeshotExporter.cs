@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Threading;
 using devDept.Eyeshot;
 using devDept.Eyeshot.Control;
-using devDept.Eyeshot.Control.Wpf;
 using DALSARIO.MiTS.Common.Data.Parameters;
 using DALSARIO.MiTS.Common.VM.Exporting;
 using DALSARIO.MiTS.Common.VM.Various;

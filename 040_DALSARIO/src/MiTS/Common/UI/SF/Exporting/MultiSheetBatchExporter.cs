@@ -56,7 +56,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Exporting
             {
                 // Initialize must be called first; otherwise _formats is default and the saved
                 // version follows that default.
-                masterWorkBook.Version = _formats.ExcelFormat;
+                masterWorkBook.Version = (ExcelVersion)_formats.ExcelFormat;
                 masterWorkBook.SaveAs(stream);
             }
         }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
-using DALSARIO.MiTS.Common.UI.SF.Common;
 using Syncfusion.Pdf;
 using Syncfusion.Pdf.Graphics;
 using Syncfusion.UI.Xaml.Charts;

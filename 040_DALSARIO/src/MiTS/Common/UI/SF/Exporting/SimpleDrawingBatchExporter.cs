@@ -36,7 +36,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Exporting
                 r.Document = component.Document;
             }
 
-            _vm.BeforeExporting();
+            _vm.BeforeExporting(file);
 
             VDrawExporter exporter = new VDrawExporter(() => component.Document, false, _vm.RenderMode) { LoggerProps = _vm.LoggerProps };
             exporter.Initialize(_formats);
@@ -45,7 +45,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Exporting
 
             // AfterExporting and Detach run only when Export returns normally. An exception skips
             // them.
-            _vm.AfterExporting();
+            _vm.AfterExporting(file);
 
             foreach (var r in renderers)
             {

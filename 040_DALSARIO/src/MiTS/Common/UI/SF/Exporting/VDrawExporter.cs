@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using DALSARIO.MiTS.Common.Data.Parameters;
 using DALSARIO.MiTS.Common.Data.Rendering;
-using DALSARIO.MiTS.Common.Data.Various;
 using DALSARIO.MiTS.Common.UI.SF.Extensions;
 using DALSARIO.MiTS.Common.UI.SF.Tabs;
 using DALSARIO.MiTS.Common.VM.Exporting;
@@ -100,10 +99,10 @@ namespace DALSARIO.MiTS.Common.UI.SF.Exporting
             {
                 Tuple.Create(DrawingFormats.STL, VDOutputFileFormatEnum.STL_ASCII),
                 Tuple.Create(DrawingFormats.PDF, VDOutputFileFormatEnum.PDF),
-                Tuple.Create(DrawingFormats.TIFF, VDOutputFileFormatEnum.TIFF),
+                Tuple.Create(DrawingFormats.TIFF, VDOutputFileFormatEnum.TIF),
                 Tuple.Create(DrawingFormats.SVG, VDOutputFileFormatEnum.SVG),
-                Tuple.Create(DrawingFormats.BMP, VDOutputFileFormatEnum.Bmp),
-                Tuple.Create(DrawingFormats.JPEG, VDOutputFileFormatEnum.JPEG),
+                Tuple.Create(DrawingFormats.BMP, VDOutputFileFormatEnum.BMP),
+                Tuple.Create(DrawingFormats.JPEG, VDOutputFileFormatEnum.JPG),
                 Tuple.Create(DrawingFormats.GIF, VDOutputFileFormatEnum.GIF),
                 Tuple.Create(DrawingFormats.DWG, VDOutputFileFormatEnum.DWG2013),
                 Tuple.Create(DrawingFormats.DXF, VDOutputFileFormatEnum.DXF2013),
@@ -209,7 +208,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Exporting
             // The document unit is set before this override, so it still carries the chosen unit
             // while the geometry is only scaled from millimeters to millimeters.
             if (!SetExportUnitFromExportFormat)
-                _exportUnit = Unit.Millimeters;
+                _exportUnit = Unit.Millimeter;
             VDOutputFileFormatEnum format = VDOutputFileFormatEnum.DWG2013;
             if (SaveDialogOptions.FilterIndex > -1)
             {
@@ -238,7 +237,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Exporting
             var originalPtStyleSize = doc.PointStyleSize;
             // The drawing is held in millimeters, so this is the size of one millimeter in the
             // export unit. For example, it is 0.1 for centimeters and 0.001 for meters.
-            double factor = Measurement.Convert(1, Unit.Millimeters, _exportUnit);
+            double factor = Measurement.Convert(1, Unit.Millimeter, _exportUnit);
             Scale(doc, factor);
             if (_exportAs2D)
                 ConvertTo2D(doc);
@@ -260,7 +259,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Exporting
 
             doc.ZoomExtents();
             vdRender.Mode current = doc.RenderMode;
-            doc.RenderMode = _renderMode;
+            doc.RenderMode = _renderMode == RenderMode.CurrentView ? current : vdRender.Mode.Wire2d;
             // A visual exporter with no path goes to the interactive AutoCAD export. Every other
             // case writes to the given file without asking.
             if (_isVisual && file == null)
@@ -272,7 +271,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Exporting
             // Applies the inverse factor to undo the earlier scaling. For example, exporting in
             // centimeters scales by 0.1 here and by 10 back, which restores the original
             // millimeter geometry.
-            Scale(doc, Measurement.Convert(1, _exportUnit, Unit.Millimeters));
+            Scale(doc, Measurement.Convert(1, _exportUnit, Unit.Millimeter));
             doc.RenderMode = current;
             doc.Update();
             if (!doc.ActiveLayOut.IsModel)

@@ -33,6 +33,12 @@ namespace DALSARIO.MiTS.Common.UI.SF.Exporting
         private readonly Func<FormatType, Stream> _documentGetter;
         private readonly Func<Stream> _pdfGetter;
 
+        public WordReportExporter(Func<FormatType, Stream> documentGetter, Func<Stream> pdfGetter)
+        {
+            _documentGetter = documentGetter;
+            _pdfGetter = pdfGetter;
+        }
+
         /// <summary>
         /// The document is fully built before the file is created, so a failing getter leaves no
         /// empty file behind.

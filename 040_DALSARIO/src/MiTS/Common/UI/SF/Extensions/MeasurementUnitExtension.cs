@@ -18,7 +18,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Extensions
             Unit.Kilometer => InsUnitsEnum.Kilometers,
             Unit.Inch => InsUnitsEnum.Inches,
             Unit.Millimeter => InsUnitsEnum.Millimeters,
-            Unit.Foot => InsUnitsEnum.Feet,
+            Unit.Feet => InsUnitsEnum.Feet,
             Unit.Meter => InsUnitsEnum.Meters,
             _ => throw new NotImplementedException()
         };
@@ -32,7 +32,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Extensions
             Unit.Kilometer => linearUnitsType.Kilometers,
             Unit.Millimeter => linearUnitsType.Millimeters,
             Unit.Inch => linearUnitsType.Inches,
-            Unit.Foot => linearUnitsType.Feet,
+            Unit.Feet => linearUnitsType.Feet,
             Unit.Meter => linearUnitsType.Meters,
             _ => throw new NotImplementedException()
         };

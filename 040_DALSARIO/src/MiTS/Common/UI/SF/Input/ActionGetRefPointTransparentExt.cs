@@ -25,7 +25,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Input
             act.ValuePointCS = ValuePointCoordinateSystem.World;
             doc.ActionLayout.ActionAdd(act);
             var state = act.WaitToFinish();
-            if (state != StatusCode.Successful)
+            if (state != StatusCode.Succeeded)
             {
                 return null;
             }

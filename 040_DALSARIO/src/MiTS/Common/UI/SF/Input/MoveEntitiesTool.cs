@@ -29,7 +29,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Input
 
             IInputAction action;
             // Any mode other than AnyPlace moves by entered coordinates instead of free dragging.
-            if (ViewModel.MoveEntity != Common.VM.InputModes.MoveEntityType.AnyPlace)
+            if (ViewModel.MoveEntity != Common.VM.InputModes.MoveEntityType.ByPoint)
             {
                 action = new MoveEntitiesCoordinateAction<T>(InputProvider, ViewModel);
             }

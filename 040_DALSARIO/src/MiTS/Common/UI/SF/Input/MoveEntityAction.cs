@@ -9,7 +9,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Input
     /// <summary>
     /// Holds the point entity and the view model used to move it.
     /// </summary>
-    public class MoveEntityAction<E, VM> : BaseInputAction where E : IPointEntity where VM : IMoveVM<E>, IInputSelectionVM<E>
+    public abstract class MoveEntityAction<E, VM> : BaseInputAction where E : IPointEntity where VM : IMoveVM<E>, IInputSelectionVM<E>
     {
         private readonly E _entity;
         private readonly VM _vm;

@@ -168,7 +168,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Input
             {
                 // Every new segment starts in SpecifiedLength unless the user has just switched
                 // modes.
-                if (!_inputTypeChanged) this._viewModel.CurrentInputType = InputType.SpecifiedLength;
+                if (!_inputTypeChanged) this._viewModel.CurrentInputType = InputType.Line;
                 _inputTypeChanged = false;
                 if (!Points.Any())
                 {
@@ -191,7 +191,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Input
                     // and the segment to be added will be represented by that single point
                     this.CurrentSegment = CreateSegment(pt1, pt2: MousePosition);
                     bool accepted;
-                    if (this._viewModel.CurrentInputType == InputType.SpecifiedLength)
+                    if (this._viewModel.CurrentInputType == InputType.Line)
                     {
                         // For the specified length input mode, create an offset helper and use that to add a valid value to the points.
                         var helper = new OffsetInputHelper(TextBox, this.InputProvider, this);

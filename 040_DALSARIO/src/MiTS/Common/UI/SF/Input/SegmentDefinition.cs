@@ -38,7 +38,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Input
                     if (a != null)
                     {
                         PointD[] points;
-                        if (Type == InputType.BezierCurve)
+                        if (Type == InputType.Curve)
                         {
                             PointD[] bc = new PointD[3];
                             bc[0] = Pt1;

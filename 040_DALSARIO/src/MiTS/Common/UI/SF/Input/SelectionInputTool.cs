@@ -1,5 +1,5 @@
 using DALSARIO.Geometry;
-using DALSARIO.Library.Mvvm.ObservableObject;
+using static DALSARIO.Library.Mvvm.ObservableObject;
 using DALSARIO.MiTS.Common.VM.InputModes;
 using DALSARIO.MiTS.Common.VM.Various;
 using System.ComponentModel;
@@ -12,7 +12,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Input
     /// Click and window selection. Dragging right to left selects entities that touch the window;
     /// dragging left to right passes containing as false.
     /// </summary>
-    public abstract class SelectionInputTool<T, VM> : BaseInputTool where VM : IInputSelectionVM<T>
+    public abstract partial class SelectionInputTool<T, VM> : BaseInputTool where VM : IInputSelectionVM<T>
     {
         private PointD? _windowStart = null;
         private IInputAction _previousAction;

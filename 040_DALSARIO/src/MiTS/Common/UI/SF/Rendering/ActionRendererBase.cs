@@ -13,7 +13,7 @@ using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
 using VectorDraw.Render;
 using ActionWrapperRender = VectorDraw.Actions.ActionWrapperRender;
-using DocumentExtension = DALSARIO.VectorDrawUtilities.DocumentExtension;
+using DocumentExtension = DALSARIO.MiTS.Common.UI.SF.Rendering.DocumentExtension;
 
 namespace DALSARIO.MiTS.Common.UI.SF.Rendering;
 
@@ -81,7 +81,7 @@ public abstract partial class ActionRendererBase : IDocumentExtension
     {
         var act = ((VectorDraw.Actions.BaseAction)action).Render;
 
-        foreach (var fig in Figures.Where(f => f.visibility == vdFigure.VisibilityEnum.vdVisible))
+        foreach (var fig in Figures.Where(f => f.visibility == vdFigure.VisibilityEnum.Visible))
         {
             fig.Draw(act);
         }
@@ -106,14 +106,14 @@ public abstract partial class ActionRendererBase : IDocumentExtension
 /// </summary>
 public abstract class ActionRendererBase<T> : ActionRendererBase where T : BaseInputAction
 {
-    private readonly ToolTip _toolTip;
+    private readonly System.Windows.Forms.ToolTip _toolTip;
 
     protected ActionRendererBase(T action)
     {
         Action = action;
         // Removed again in Detach together with disposing the tooltip.
         Action.PropertyChanged += OnActionPropertyChanged;
-        _toolTip = new ToolTip()
+        _toolTip = new System.Windows.Forms.ToolTip()
         {
             InitialDelay = 0,
             ReshowDelay = 0,

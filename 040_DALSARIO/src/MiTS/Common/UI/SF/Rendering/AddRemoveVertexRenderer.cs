@@ -46,7 +46,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
                     polygonalArc.VertexList.Add(new VectorDraw.Geometry.gPoint(ln1.EndPoint.X, ln1.EndPoint.Y));
                     polygonalArc.VertexList.Add(new VectorDraw.Geometry.gPoint(ln2.EndPoint.X, ln2.EndPoint.Y));
                     polygonalArc.VertexList.Add(new VectorDraw.Geometry.gPoint(ln2.StartPoint.X, ln2.StartPoint.Y));
-                    polygonalArc.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.vdPLINEFLAG_CLOSED;
+                    polygonalArc.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlFlagCLOSE;
                     yield return polygonalArc;
                 }
 

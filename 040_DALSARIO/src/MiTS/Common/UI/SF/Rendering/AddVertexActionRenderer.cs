@@ -59,7 +59,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
                 // Zip pairs each dimension with its neighbour in the order both lists were filled.
                 foreach (var dimAndNeighbour in _lines.Zip(_neighbours))
                 {
-                    var (line, neighbour) = dimAndNeighbour;
+                    var (line, neighbour) = (dimAndNeighbour.Item1, dimAndNeighbour.Item2);
                     line.DefPoint1 = Action.CurrentPoint.ToGPoint();
                     var other = neighbour;
                     line.DefPoint2 = other.ToGPoint();

@@ -1,13 +1,10 @@
-using DALSARIO.Library.Exceptions;
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.UI.SF.Input;
 using DALSARIO.MiTS.Common.VM.InputModes;
 using DALSARIO.MiTS.Common.VM.Renderers;
-using DALSARIO.Utilities.Exceptions;
 using System;
 using System.ComponentModel;
 using System.Windows;
-using VectorDraw.Professional.Actions.InputPointModes;
 using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdObjects;
 

@@ -1,4 +1,3 @@
-using DALSARIO.MiTS.Common.UI.SF.Highlighting;
 using DALSARIO.MiTS.Common.UI.SF.Input;
 using DALSARIO.MiTS.Common.UI.SF.Rendering.MovableTable;
 using DALSARIO.MiTS.Common.VM.InputModes;

@@ -66,7 +66,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
 
                 poly.Layer = Document.Layers.Standard;
                 poly.Flag = polyline.IsClosed ? VdConstPlineFlag.PlFlagCLOSE : VdConstPlineFlag.PlFlagOPEN;
-                poly.PenColor = new vdColor(vdColor.ColorType.Magenta);
+                poly.PenColor = new vdColor(System.Drawing.Color.Magenta);
                 // The pen width is three screen pixels in drawing units, and DrawAfter resets it
                 // on each draw so it follows zoom.
                 poly.PenWidth = Document.ActionLayout.PixelSize * 3;

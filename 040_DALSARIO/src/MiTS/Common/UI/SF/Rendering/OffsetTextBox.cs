@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using DALSARIO.MiTS.Common.Data;
-using DALSARIO.MiTS.Common.VM.Anchors;
 using DALSARIO.MiTS.Common.VM.Renderers;
 using VectorDraw.Actions;
 using System;
@@ -57,7 +56,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering {
 
 		private readonly Panel _grid;
 		private readonly System.Windows.Forms.Label _label;
-		private readonly TextBox _textBox;
+		private readonly System.Windows.Forms.TextBox _textBox;
 		#endregion Private Members
 
 		#region Constructor
@@ -184,7 +183,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering {
 		{
 			if (_viewModel.IsSnapActive && _doc != null) {
 				// Turn snap setting back
-				if ((_doc?.osnapMode & OsnapMode.RelativeCartesianCoord) != OsnapMode.None)
+				if ((_doc?.osnapMode & OsnapMode.RelativeCartesianCoord) != OsnapMode.NONE)
 					_doc.osnapMode &= ~OsnapMode.RelativeCartesianCoord;
 			}
 

@@ -12,7 +12,7 @@ using VectorDraw.Geometry;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Render;
 using ActionWrapperRender = VectorDraw.Actions.ActionWrapperRender;
-using DocumentExtension = DALSARIO.VectorDrawUtilities.DocumentExtension;
+using DocumentExtension = DALSARIO.MiTS.Common.UI.SF.Rendering.DocumentExtension;
 
 namespace DALSARIO.MiTS.Common.UI.SF.Rendering;
 

@@ -14,6 +14,7 @@ using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
+using VectorDraw.Professional.Constants;
 
 #pragma warning disable 1591
 
@@ -183,8 +184,8 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
                     continue;
                 }
 
-                var v1 = (RendererVMBase)Document.Model.Entities[i].XProperties[RenderBaseString];
-                var v2 = (RendererVMBase)Document.Model.Entities[i + 1].XProperties[RenderBaseString];
+                var v1 = (RendererVMBase)Document.Model.Entities[i].XProperties[RenderBaseString]?.PropValue;
+                var v2 = (RendererVMBase)Document.Model.Entities[i + 1].XProperties[RenderBaseString]?.PropValue;
                 if (v1.OrderIndex != v2.OrderIndex)
                     return i + 1;
                 i++;
@@ -395,21 +396,21 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
                 t1.Bold = def.TextProperties.Bold;
                 t1.IsItalic = def.TextProperties.Italic;
                 t1.FontFile = def.TextProperties.Font;
-                t1.Flag = def.TextProperties.Style;
+                t1.Flag = (vdTextstyle.TextOrientationFlag)def.TextProperties.Style;
                 t1.WidthFactor = def.TextProperties.WidthFactor;
                 t1.IsOverLine = def.TextProperties.LineFlags
-                    .HasFlag(TextEnum.TextLineFlags.Overline);
+                    .HasFlag(TextEnum.TextLineFlags.OverLine);
                 t1.IsStrikeOut = def.TextProperties.LineFlags
-                    .HasFlag(TextEnum.TextLineFlags.Strikethrough);
+                    .HasFlag(TextEnum.TextLineFlags.CenterLine);
                 t1.IsUnderLine = def.TextProperties.LineFlags
-                    .HasFlag(TextEnum.TextLineFlags.Underline);
+                    .HasFlag(TextEnum.TextLineFlags.UnderLine);
             }
 
             if (def.LineProperties != null)
             {
                 l.LineType = Document.LineTypes.Add(
-                    VDHelper.GetPenStyleName(def.LineProperties.PenStyle));
-                l.LineWeight = def.LineProperties.Weight;
+                    VDHelper.GetPenStyleName((DALSARIO.VectorDrawUtilities.Constants.PenStyleConstant)def.LineProperties.PenStyle));
+                l.LineWeight = (VdConstLineWeight)def.LineProperties.Weight;
             }
         }
 
@@ -449,7 +450,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
                 {
                     cloud.BackGroundMaskBorderColor.FromRGB(lcm.Layer.Color.R, lcm.Layer.Color.G, lcm.Layer.Color.B);
                     if (lcm.Layer.LineProperties != null)
-                        cloud.BackGroundMaskBorderPenWidth = lcm.Layer.LineProperties?.Weight ?? default;
+                        cloud.BackGroundMaskBorderPenWidth = (VdConstLineWeight)(lcm.Layer.LineProperties?.Weight ?? default);
                 }
 
                 entity.Update();
@@ -481,12 +482,12 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
                 tstyle.IsItalic = tprop.Italic;
             else if (e.PropertyName == nameof(tprop.LineFlags))
             {
-                tstyle.IsOverLine = tprop.LineFlags.HasFlag(TextEnum.TextLineFlags.Overline);
-                tstyle.IsStrikeOut = tprop.LineFlags.HasFlag(TextEnum.TextLineFlags.Strikethrough);
-                tstyle.IsUnderLine = tprop.LineFlags.HasFlag(TextEnum.TextLineFlags.Underline);
+                tstyle.IsOverLine = tprop.LineFlags.HasFlag(TextEnum.TextLineFlags.OverLine);
+                tstyle.IsStrikeOut = tprop.LineFlags.HasFlag(TextEnum.TextLineFlags.CenterLine);
+                tstyle.IsUnderLine = tprop.LineFlags.HasFlag(TextEnum.TextLineFlags.UnderLine);
             }
             else if (e.PropertyName == nameof(tprop.Style))
-                tstyle.Flag = tprop.Style;
+                tstyle.Flag = (vdTextstyle.TextOrientationFlag)tprop.Style;
             else if (e.PropertyName == nameof(tprop.WidthFactor))
                 tstyle.WidthFactor = tprop.WidthFactor;
 
@@ -507,8 +508,8 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
                 {
                     cloud.Height = GetTextHeight(cloud, tprop);
                     cloud.WidthFactor = tprop.WidthFactor;
-                    cloud.HorJustify = tprop.HorizontalJustification;
-                    cloud.VerJustify = tprop.VerticalJustification;
+                    cloud.HorJustify = (VdConstHorJust)tprop.HorizontalJustification;
+                    cloud.VerJustify = (VdConstVerJust)tprop.VerticalJustification;
                 }
 
                 entity.Update();
@@ -531,8 +532,8 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
                 return;
 
             if (e.PropertyName == nameof(lprop.PenStyle))
-                layer.LineType = Document.LineTypes.Add(VDHelper.GetPenStyleName(lprop.PenStyle));
-            else if (e.PropertyName == nameof(lprop.Weight)) layer.LineWeight = lprop.Weight;
+                layer.LineType = Document.LineTypes.Add(VDHelper.GetPenStyleName((DALSARIO.VectorDrawUtilities.Constants.PenStyleConstant)lprop.PenStyle));
+            else if (e.PropertyName == nameof(lprop.Weight)) layer.LineWeight = (VdConstLineWeight)lprop.Weight;
 
             foreach (var entity in layer.GetReferenceObjects())
             {
@@ -546,7 +547,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
 
                     if (entity is TextCloud cloud)
                     {
-                        cloud.BackGroundMaskBorderPenWidth = lprop.Weight;
+                        cloud.BackGroundMaskBorderPenWidth = (VdConstLineWeight)lprop.Weight;
                     }
                 }
                 else if (e.PropertyName == nameof(lprop.ArrowSize) && 
@@ -636,8 +637,8 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
             var tProps = layer.TextProperties;
             if (tProps != null)
             {
-                document.ActiveTextHorJustify = tProps.HorizontalJustification;
-                document.ActiveTextVerJustify = tProps.VerticalJustification;
+                document.ActiveTextHorJustify = (VdConstHorJust)tProps.HorizontalJustification;
+                document.ActiveTextVerJustify = (VdConstVerJust)tProps.VerticalJustification;
             }
 
             figure.SetUnRegisterDocument(document);
@@ -659,14 +660,14 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
                     cloud.Height = GetTextHeight(figure, layer.TextProperties);
                     if (layer.LineProperties != null)
                     {
-                        cloud.BackGroundMaskBorderPenWidth = layer.LineProperties.Weight;
+                        cloud.BackGroundMaskBorderPenWidth = (VdConstLineWeight)layer.LineProperties.Weight;
                     }
                     cloud.BackGroundMaskBorderColor.FromRGB(layer.Color.R, layer.Color.G, layer.Color.B);
                     // This case reads TextProperties without a null check. A text cloud is
                     // expected only on layers that define text properties.
                     cloud.WidthFactor = layer.TextProperties.WidthFactor;
-                    cloud.HorJustify = layer.TextProperties.HorizontalJustification;
-                    cloud.VerJustify = layer.TextProperties.VerticalJustification;
+                    cloud.HorJustify = (VdConstHorJust)layer.TextProperties.HorizontalJustification;
+                    cloud.VerJustify = (VdConstVerJust)layer.TextProperties.VerticalJustification;
                     break;
                 case vdMText vdMText:
                     vdMText.Style = document.TextStyles.FindName(layer.Name);
@@ -700,8 +701,8 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
                 // result is 1, not 0.
                 if (y.XProperties.GetXProperty(RenderBaseString) is null) return 1;
                 if (x.XProperties.GetXProperty(RenderBaseString) is null) return -1;
-                var v1 = (RendererVMBase)x.XProperties[RenderBaseString];
-                var v2 = (RendererVMBase)y.XProperties[RenderBaseString];
+                var v1 = (RendererVMBase)x.XProperties[RenderBaseString]?.PropValue;
+                var v2 = (RendererVMBase)y.XProperties[RenderBaseString]?.PropValue;
                 return v1.OrderIndex.CompareTo(v2.OrderIndex);
             }
         }

@@ -10,6 +10,7 @@ using System.Windows.Media;
 using DALSARIO.Geometry;
 using DALSARIO.MiTS.Common.Data.Layers;
 using DALSARIO.MiTS.Common.Data.Rendering;
+using DALSARIO.MiTS.Common.VM;
 using DALSARIO.MiTS.Common.VM.Renderers;
 using DALSARIO.MiTS.Common.VM.Various;
 using DALSARIO.Utilities;
@@ -24,7 +25,6 @@ using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
 using VectorDraw.Professional.Utilities;
 using VectorDraw.Render;
-using Syncfusion.Linq;
 
 namespace DALSARIO.MiTS.Common.UI.SF.Rendering
 {
@@ -193,7 +193,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
                 {
                     // The colour is changed on the UI thread because layer colour changes can come
                     // from any thread.
-                    layer.PenColor = ConvertColor(layerVM.Color.Color);
+                    layer.PenColor = ConvertColor(((ColorVM)layerVM.Color).Color);
                     layer.Update();
                 });
             }
@@ -232,7 +232,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
                     // Scale factor is how many feet one unit of the chosen scale unit makes. It
                     // multiplies x and y only, leaving z unchanged. Each call multiplies the
                     // current size again, so it is meant to run once per load.
-                    var s = Measurement.Convert(1, CurrentVM.ScaleUnit, Unit.FT);
+                    var s = Measurement.Convert(1, CurrentVM.ScaleUnit, Unit.Feet);
                     m.ScaleMatrix(s, s, 1);
                     entity.Transformby(m);
                     entity.Update();

@@ -35,7 +35,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
             /// </summary>
             public Action<object, MouseClickButton> OnClick { get; } // sender object data and mouse button
             
-            public Config(string layer, string block, vdColor color, CursorEnum hover = CursorEnum.ARROW, Action<object, MouseClickButton> onClick = null)
+            public Config(string layer, string block, vdColor color, CursorEnum hover = CursorEnum.DEFAULT, Action<object, MouseClickButton> onClick = null)
             {
                 LayerName = layer;
                 BlockName = block;
@@ -173,7 +173,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
             }
             else
             {
-                _inputProvider.SetCursor(CursorEnum.ARROW);
+                _inputProvider.SetCursor(CursorEnum.DEFAULT);
                 _document.ToolTipText = "";
             }
 
@@ -250,15 +250,15 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
             polyline.VertexList.Add(new gPoint(1000.0, -1000.0));
             polyline.VertexList.Add(new gPoint(0.0, 1000.0));
             polyline.PenColor = _config.Color;
-            polyline.Flag = VdConstPlineFlag.PlineClose;
-            polyline.HatchProperties = new vdHatchProperties(VdConstFill.vdFillModeSolid);
+            polyline.Flag = VdConstPlineFlag.PlFlagCLOSE;
+            polyline.HatchProperties = new vdHatchProperties(VdConstFill.VdFillModeSolid);
             polyline.HatchProperties.FillColor = _config.Color;
             polyline.Layer = _document.Layers.FindName(_config.LayerName);
             block.Entities.AddItem(polyline);
 
             vdText newTxt = new vdText(_document);
-            newTxt.HorJustify = VdConstHorJust.vdAlignCenter;
-            newTxt.VerJustify = VdConstVerJust.vdAlignMiddle;
+            newTxt.HorJustify = VdConstHorJust.VdTextHorCenter;
+            newTxt.VerJustify = VdConstVerJust.VdTextVerCen;
             newTxt.TextString = "!";
             newTxt.InsertionPoint = new gPoint(0.0, -100.0);
             newTxt.Height = 1600.0;
@@ -283,13 +283,13 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
             {
                 switch (e.Button)
                 {
-                    case MouseButtons.Left: return MouseClickButton.LEFT;
-                    case MouseButtons.Middle: return MouseClickButton.MIDDLE;
-                    case MouseButtons.Right: return MouseClickButton.RIGHT;
+                    case MouseButtons.Left: return MouseClickButton.Left;
+                    case MouseButtons.Middle: return MouseClickButton.Middle;
+                    case MouseButtons.Right: return MouseClickButton.Right;
                 }
 
                 // Any other button, or a button combination, maps to NONE.
-                return MouseClickButton.NONE;
+                return MouseClickButton.None;
             }
         }
     }

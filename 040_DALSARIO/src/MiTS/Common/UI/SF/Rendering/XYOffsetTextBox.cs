@@ -48,12 +48,12 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
         private readonly XYOffsetTextBoxVM _viewModel;
         private readonly Panel _grid;
         private readonly Label _label;
-        private readonly TextBox _textBox;
+        private readonly System.Windows.Forms.TextBox _textBox;
 
         public XYOffsetTextBox(XYOffsetTextBoxVM vm)
         {
             _viewModel = vm;
-            _textBox = new TextBox();
+            _textBox = new System.Windows.Forms.TextBox();
             _textBox.KeyDown += OnKeyDown;
             _textBox.Dock = DockStyle.Left;
 

@@ -9,6 +9,8 @@ using System.Windows.Media.Imaging;
 using Syncfusion.XlsIO;
 using DALSARIO.MiTS.Common.UI.SF.WpfUtilities;
 using DALSARIO.Utilities.Utils;
+using CellHorizontalAlignment = Syncfusion.XlsIO.ExcelHAlign;
+using CellVerticalAlignment = Syncfusion.XlsIO.ExcelVAlign;
 
 namespace DALSARIO.MiTS.Common.UI.SF.SpreadSheet {
     public class ValueOption {

@@ -58,9 +58,9 @@ namespace DALSARIO.MiTS.Common.UI.SF.StatusBar
         {
             switch (value)
             {
-                case State.Ok: return Colors.Green;
+                case State.Yes: return Colors.Green;
                 case State.Fail: return Colors.Red;
-                case State.Detect: return Colors.Orange;
+                case State.Waiting: return Colors.Orange;
                 // A State value without a colour here throws instead of falling back to a default
                 // brush.
                 default: throw new NotSupportedException();
@@ -84,9 +84,9 @@ namespace DALSARIO.MiTS.Common.UI.SF.StatusBar
 
             switch (state)
             {
-                case State.Ok: return "Hardlock OK";
+                case State.Yes: return "Hardlock OK";
                 case State.Fail: return "No suitable hardlock detected";
-                case State.Detect: return "Attempting to detect suitable hardlock...";
+                case State.Waiting: return "Attempting to detect suitable hardlock...";
                 default: throw new NotSupportedException();
             }
         }

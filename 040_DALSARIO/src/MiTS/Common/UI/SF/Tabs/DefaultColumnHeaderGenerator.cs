@@ -1,5 +1,6 @@
 using DALSARIO.MiTS.Common.VM.Dialogs;
 using DALSARIO.MiTS.Common.VM.Tabs.ExcelReports;
+using DALSARIO.MiTS.Common.VM.Tabs.Print;
 using Syncfusion.UI.Xaml.Grid;
 using System.Windows;
 

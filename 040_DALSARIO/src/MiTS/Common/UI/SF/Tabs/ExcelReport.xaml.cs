@@ -1,5 +1,6 @@
 using DALSARIO.MiTS.Common.UI.SF.Exporting;
 using DALSARIO.MiTS.Common.UI.SF.Print;
+using DALSARIO.MiTS.Common.VM.Tabs.Print;
 using DALSARIO.MiTS.Common.UI.SF.WpfUtilities;
 using DALSARIO.MiTS.Common.UI.SF.WpfUtilities.Docking;
 using DALSARIO.MiTS.Common.VM;

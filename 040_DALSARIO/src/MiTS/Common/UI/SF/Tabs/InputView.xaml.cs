@@ -103,7 +103,7 @@ public partial class InputView : UserControl, IDisposable
 		Document.ActionStart += OnActionStart;
 		_mouseLocationProvider = new vdMouseLocationProvider(BaseControl, Document);
 		ContentProperties.SetNavigationProvider(this, new vdNavigationProvider(Document));
-		ContentProperties.SetExporter(this, new VDrawExporter(() => Document, true, RenderMode.CurrentView, null, true)
+		ContentProperties.SetExporter(this, new VDrawExporter(() => Document, true, DALSARIO.MiTS.Common.Data.Rendering.RenderMode.CurrentView, null, true)
 			{
 				LoggerProps = (DataContext as DALSARIO.MiTS.Common.VM.ILoggerElement)?.LoggerProps
 			});

@@ -11,8 +11,7 @@ using DALSARIO.MiTS.Common.VM.Various.LayerProperties;
 using Syncfusion.Windows.Controls.Cells;
 using Syncfusion.Windows.Controls.Grid;
 using Syncfusion.Windows.Controls.Scroll;
-using Syncfusion.Windows.Data;
-using Syncfusion.Windows.Styles;
+using Syncfusion.Data;
 
 namespace DALSARIO.MiTS.Common.UI.SF.Tabs
 {

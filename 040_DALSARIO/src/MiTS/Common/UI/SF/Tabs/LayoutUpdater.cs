@@ -6,7 +6,6 @@ using DALSARIO.MiTS.Common.UI.SF.Plotters;
 using DALSARIO.MiTS.Common.VM.Tabs;
 using DALSARIO.VectorDrawUtilities;
 using DALSARIO.VectorDrawUtilities.Convertor;
-using DALSARIO.VectorDrawUtilities.VisitorEntities;
 using System;
 using System.Collections.Generic;
 using System.IO;

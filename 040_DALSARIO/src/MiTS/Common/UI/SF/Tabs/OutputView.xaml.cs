@@ -16,7 +16,6 @@ using vdControls;
 using VectorDraw.Geometry;
 using VectorDraw.Professional;
 using VectorDraw.Professional.Control;
-using VectorDraw.Professional.GUIContext;
 using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;

@@ -1,4 +1,3 @@
-using DALSARIO.MiTS.Common.VM.Tabs.PropertyGrid;
 using System.Windows;
 using System.Windows.Controls;
 namespace DALSARIO.MiTS.Common.UI.SF.Tabs

@@ -1,4 +1,3 @@
-using DALSARIO.MiTS.Common.Structures;
 using DALSARIO.MiTS.Common.VM.TextualReport;
 using Syncfusion.DocIO;
 using Syncfusion.DocIO.DLS;

@@ -8,7 +8,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs
     /// <summary>
     /// Covers a VectorDraw control with a dimmed panel and centred loading text.
     /// </summary>
-    public class VectorDrawOverlay : UserControl
+    public partial class VectorDrawOverlay : UserControl
     {
         private readonly VectorDrawBaseControl _control;
         private readonly PictureBox _picture;

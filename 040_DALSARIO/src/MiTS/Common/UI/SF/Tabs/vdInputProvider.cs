@@ -1,5 +1,6 @@
 using DALSARIO.Geometry;
 using DALSARIO.MiTS.Common.UI.SF.Input;
+using DALSARIO.MiTS.Common.Data.DataStructures;
 using DALSARIO.MiTS.Common.VM.Various;
 using DALSARIO.VectorDrawUtilities.Convertor;
 using System.Collections.Generic;
@@ -71,11 +72,11 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs
 
 		public double PixelSize => _doc.ActionLayout.PixelSize;
 
-		public OsnapMode ShowSnapDialog()
+		public OnSnapMode ShowSnapDialog()
 		{
 			VectorDraw.Professional.Dialogs.OSnapDialog.Show(_doc, _doc.ActionControl);
 
-			return _doc.osnapMode;
+			return (OnSnapMode)_doc.osnapMode;
 		}
 
 

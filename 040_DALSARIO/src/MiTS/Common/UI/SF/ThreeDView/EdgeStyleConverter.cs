@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.Data.Layers;
+using DALSARIO.Parameters;
 using devDept.Eyeshot.Entities;
 using DALSARIO.MiTS.Common.UI.SF.Extensions;
 using Mesh = devDept.Eyeshot.Entities.Mesh;
@@ -12,9 +13,9 @@ public class EdgeStyleConverter
     private static Dictionary<EdgeStyleType, Mesh.edgeStyleType> EdgeTypeMap { get; } =
         new()
         {
-            { EdgeStyleType.NoEdge, Mesh.edgeStyleType.NoEdges },
-            { EdgeStyleType.MeshEdge, Mesh.edgeStyleType.Sharp },
-            { EdgeStyleType.SmoothEdge, Mesh.edgeStyleType.Angle }
+            { EdgeStyleType.None, Mesh.edgeStyleType.None },
+            { EdgeStyleType.Sharp, Mesh.edgeStyleType.Sharp },
+            { EdgeStyleType.Free, Mesh.edgeStyleType.Free }
         };
 
     /// <summary>

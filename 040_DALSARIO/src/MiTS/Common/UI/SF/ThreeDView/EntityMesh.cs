@@ -52,7 +52,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.ThreeDView
         public void SetTransparency(byte transparency)
         {
             this.NormalAveragingMode = normalAveragingType.AveragedByAngle;
-            this.ColorMethod = devDept.Eyeshot.Entities.colorMethodType.byEntity;
+            this.ColorMethod = devDept.Eyeshot.colorMethodType.byEntity;
 
             this.EdgeStyle = edgeStyleType.None;
             // Only the alpha matters here: DrawEntity reads Color.A for the multicolour natures; 0

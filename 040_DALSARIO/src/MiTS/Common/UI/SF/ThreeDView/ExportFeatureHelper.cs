@@ -2,7 +2,6 @@ using DALSARIO.MiTS.Common.VM;
 using devDept.Eyeshot;
 using devDept.Eyeshot.Control;
 using devDept.Eyeshot.Entities;
-using devDept.Eyeshot.Labels;
 using devDept.Geometry;
 using System.Collections.Generic;
 using System.Windows.Media;

@@ -5,7 +5,6 @@ using DALSARIO.MiTS.Common.UI.SF.Exporting;
 using DALSARIO.MiTS.Common.UI.SF.Print;
 using DALSARIO.MiTS.Common.UI.SF.WpfUtilities;
 using DALSARIO.MiTS.Common.VM;
-using DALSARIO.MiTS.Common.VM.Resources;
 using DALSARIO.MiTS.Common.VM.ThreeDView;
 using System;
 using System.Collections.Generic;
@@ -222,7 +221,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.ThreeDView {
                 var model = (ThreeDVMBase)DataContext;
 
                 //Pass RendererType from the vm to eyeshots view.
-                viewportLayout1.Renderer = model.RenderType;
+                viewportLayout1.Renderer = (rendererType)new RenderTypeConverter().Convert(model.RenderType, typeof(rendererType), null, System.Globalization.CultureInfo.InvariantCulture);
                 model.DisposeRequested += OnDispose;
             }
         }

@@ -19,6 +19,8 @@ using DALSARIO.MiTS.Common.UI.SF.Extensions;
 using DALSARIO.MiTS.Common.VM.ThreeDView;
 using DALSARIO.Utilities.Extension;
 using DALSARIO.Utilities.Measurements;
+using Point3D = devDept.Geometry.Point3D;
+using MouseButton = System.Windows.Input.MouseButton;
 
 namespace DALSARIO.MiTS.Common.UI.SF.ThreeDView
 {

@@ -1,12 +1,12 @@
 using System.Windows;
 using System.Windows.Controls;
 using DALSARIO.Geometry;
-using DALSARIO.FenriLia.Common.UI.SF.Rendering;
-using DALSARIO.FenriLia.Common.UI.SF.Tabs;
-using DALSARIO.FenriLia.Common.UI.SF.WpfUtilities;
-using DALSARIO.FenriLia.Common.VM;
-using DALSARIO.FenriLia.Common.VM.Dialogs.Import;
-using DALSARIO.FenriLia.Common.VM.Various;
+using DALSARIO.MiTS.Common.UI.SF.Rendering;
+using DALSARIO.MiTS.Common.UI.SF.Tabs;
+using DALSARIO.MiTS.Common.UI.SF.WpfUtilities;
+using DALSARIO.MiTS.Common.VM;
+using DALSARIO.MiTS.Common.VM.Dialogs.Import;
+using DALSARIO.MiTS.Common.VM.Various;
 using VectorDraw.Geometry;
 using VectorDraw.Professional.Control;
 using VectorDraw.Professional.vdFigures;
@@ -14,7 +14,7 @@ using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
 using VectorDraw.Render;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Dialogs.Import;
+namespace DALSARIO.MiTS.Common.UI.SF.Dialogs.Import;
 
 /// <summary>
 ///     Interaction logic for ImportCommonControl.xaml

@@ -1,7 +1,7 @@
 using System.Windows.Controls;
-using DALSARIO.FenriLia.Common.VM.Dialogs.Import;
+using DALSARIO.MiTS.Common.VM.Dialogs.Import;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Dialogs.Import;
+namespace DALSARIO.MiTS.Common.UI.SF.Dialogs.Import;
 
 /// <summary>
 ///     Interaction logic for LayerSelectionControl.xaml

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Dialogs.Import;
+namespace DALSARIO.MiTS.Common.UI.SF.Dialogs.Import;
 
 /// <summary>
 ///     Interaction logic for PlaneDrawingScaleControl.xaml

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdPrimaries;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Rendering.MovableTable
+namespace DALSARIO.MiTS.Common.UI.SF.Rendering.MovableTable
 {
     /// <summary>
     /// Primary-constructor class; the two figures are fixed at construction and never replaced

@@ -4,11 +4,10 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using DALSARIO.Geometry;
-using DALSARIO.FenriLia.Common.Data.Layers;
-using DALSARIO.FenriLia.Common.VM;
-using DALSARIO.FenriLia.Common.VM.ObjectsLayer;
-using DALSARIO.FenriLia.Common.VM.Renderers;
-using DALSARIO.FenriLia.Common.VM.Renderers.MovableTable;
+using DALSARIO.MiTS.Common.Data.Layers;
+using DALSARIO.MiTS.Common.VM;
+using DALSARIO.MiTS.Common.VM.Renderers;
+using DALSARIO.MiTS.Common.VM.Renderers.MovableTable;
 using DALSARIO.VectorDrawUtilities.CustomObjects;
 using VectorDraw.Geometry;
 using VectorDraw.Professional.Constants;
@@ -18,7 +17,7 @@ using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
 using vdBlock = VectorDraw.Professional.vdPrimaries.vdBlock;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Rendering.MovableTable;
+namespace DALSARIO.MiTS.Common.UI.SF.Rendering.MovableTable;
 
 /// <summary>
 /// Renders each table as a leader line from the fixed anchor to the table, plus an insert of a
@@ -256,7 +255,7 @@ public abstract class MovableTableRenderer<T> : AsyncEntityRenderer<T, Entities,
             vdText txt = Create<vdText>(txtLayer);
             txt.TextString = line;
             txt.InsertionPoint = new gPoint(startX, PointY, startZ);
-            txt.VerJustify = VdConstVerJust.VdBottom;
+            txt.VerJustify = VdConstVerJust.VdTextVerBottom;
             vdTexts.Add(txt);
             PointY -= incrementY;
             nline++;
@@ -332,7 +331,7 @@ public abstract class MovableTableRenderer<T> : AsyncEntityRenderer<T, Entities,
                 vdText key = keys[nEntry];
                 key.TextString = entry.Key;
                 key.InsertionPoint = new gPoint(keyX, y, z);
-                key.VerJustify = VdConstVerJust.VdBottom;
+                key.VerJustify = VdConstVerJust.VdTextVerBottom;
                 yield return key;
 
                 // Each extra value line is placed one CellHeight lower, inside the taller row that

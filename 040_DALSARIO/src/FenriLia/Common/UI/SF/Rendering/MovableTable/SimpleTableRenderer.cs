@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.ComponentModel;
-using DALSARIO.FenriLia.Common.VM.Renderers.MovableTable;
+using DALSARIO.MiTS.Common.VM.Renderers.MovableTable;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdPrimaries;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Rendering.MovableTable;
+namespace DALSARIO.MiTS.Common.UI.SF.Rendering.MovableTable;
 
 public class SimpleTableRenderer<T>: MovableTableRenderer<T> where T : SimpleTableVM
 {

@@ -4,11 +4,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using DALSARIO.FenriLia.Common.UI.SF.WpfUtilities;
-using DALSARIO.FenriLia.Common.VM.PropertyGrid;
+using DALSARIO.MiTS.Common.UI.SF.WpfUtilities;
+using DALSARIO.MiTS.Common.VM.PropertyGrid;
 using Syncfusion.Windows.PropertyGrid;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Tabs.PropertyEditors;
+namespace DALSARIO.MiTS.Common.UI.SF.Tabs.PropertyEditors;
 
 /// <summary>
 /// Editor for the generic property view model. Depending on the backing value of the property in the model, the editor may be a textbox, a number textbox, a checkbox etc...
@@ -96,7 +96,7 @@ public class GenericPropertyEditor : ITypeEditor, IToggleEditor
                 Source = _wrapper,
                 Path = new PropertyPath("IsReadOnly"),
                 Mode = BindingMode.TwoWay,
-                Converter = new InvertBooleanConverter()
+                Converter = new InverseBooleanConverter()
             };
 
             BindingOperations.SetBinding(_control, UIElement.IsEnabledProperty, readonlyBinding);

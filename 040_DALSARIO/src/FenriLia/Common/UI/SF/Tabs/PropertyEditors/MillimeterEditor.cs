@@ -2,12 +2,12 @@ using System;
 using System.Globalization;
 using System.Reflection;
 using System.Windows.Data;
-using DALSARIO.FenriLia.Common.UI.SF.WpfUtilities;
-using DALSARIO.FenriLia.Common.VM.Tabs.PropertyEditors;
+using DALSARIO.MiTS.Common.UI.SF.WpfUtilities;
+using DALSARIO.MiTS.Common.VM.Tabs.PropertyEditors;
 using Syncfusion.Windows.PropertyGrid;
 using Syncfusion.Windows.Shared;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Tabs.PropertyEditors;
+namespace DALSARIO.MiTS.Common.UI.SF.Tabs.PropertyEditors;
 
 /// <summary>
 /// This editor is designed for editing millimeter values, because passing values to ViewObjects with a VM.MM form is faster simpler (no need to do conversions).

@@ -4,11 +4,11 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
-using DALSARIO.FenriLia.Common.UI.SF.WpfUtilities;
-using DALSARIO.FenriLia.Common.VM.Tabs.PropertyEditors;
+using DALSARIO.MiTS.Common.UI.SF.WpfUtilities;
+using DALSARIO.MiTS.Common.VM.Tabs.PropertyEditors;
 using Syncfusion.Windows.PropertyGrid;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Tabs.PropertyEditors;
+namespace DALSARIO.MiTS.Common.UI.SF.Tabs.PropertyEditors;
 
 public abstract class ModalContentEditor<T> : DependencyObject, ITypeEditorEx where T : TextBox
 {

@@ -2,7 +2,7 @@ using System.Windows;
 using Syncfusion.Windows.PropertyGrid;
 using Syncfusion.Windows.Shared;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Tabs.PropertyEditors;
+namespace DALSARIO.MiTS.Common.UI.SF.Tabs.PropertyEditors;
 
 public class ModalDoubleTextEditor : ModalContentEditor<DoubleTextBox>
 {

@@ -1,8 +1,8 @@
 using System.Windows;
-using DALSARIO.FenriLia.Common.VM.PropertyGrid;
+using DALSARIO.MiTS.Common.VM.PropertyGrid;
 using Syncfusion.Windows.PropertyGrid;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Tabs.PropertyEditors;
+namespace DALSARIO.MiTS.Common.UI.SF.Tabs.PropertyEditors;
 
 /// <summary>
 /// Base editor for the ShapeView Property editors.

@@ -2,11 +2,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
-using DALSARIO.FenriLia.Common.UI.SF.WpfUtilities;
+using DALSARIO.MiTS.Common.UI.SF.WpfUtilities;
 using Syncfusion.Windows.PropertyGrid;
-using PasswordBoxAssistant = DALSARIO.FenriLia.Common.UI.SF.WpfUtilities.RegisteredProperties.PasswordBoxAssistant;
+using PasswordBoxAssistant = DALSARIO.MiTS.Common.UI.SF.WpfUtilities.RegisteredProperties.PasswordBoxAssistant;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Tabs.PropertyEditors;
+namespace DALSARIO.MiTS.Common.UI.SF.Tabs.PropertyEditors;
 
 /// <summary>
 /// Like the modal content editor, but shows a password box, whose password cannot be bound

@@ -3,12 +3,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using DALSARIO.FenriLia.Common.VM.PropertyGrid;
-using DALSARIO.FenriLia.Common.VM.Tabs.PropertyEditors;
+using DALSARIO.MiTS.Common.VM.PropertyGrid;
+using DALSARIO.MiTS.Common.VM.Tabs.PropertyEditors;
 using Syncfusion.Windows.PropertyGrid;
 using DALSARIO.Library.Mvvm.Commands;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.Tabs.PropertyEditors;
+namespace DALSARIO.MiTS.Common.UI.SF.Tabs.PropertyEditors;
 
 /// <summary>
 /// Editor whose "..." button opens a dialog built from the value by EditorConverter; the text shows

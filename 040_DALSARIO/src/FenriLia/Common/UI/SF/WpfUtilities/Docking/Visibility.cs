@@ -1,8 +1,8 @@
-using DALSARIO.FenriLia.Common.VM.WpfUtilities.Docking;
+using DALSARIO.MiTS.Common.VM.WpfUtilities.Docking;
 using System;
 using System.Windows;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.WpfUtilities.Docking
+namespace DALSARIO.MiTS.Common.UI.SF.WpfUtilities.Docking
 {
     public class Visibility: DependencyObject
     {

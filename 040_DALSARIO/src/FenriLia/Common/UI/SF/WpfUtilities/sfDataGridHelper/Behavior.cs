@@ -2,7 +2,7 @@ using Microsoft.Xaml.Behaviors;
 using System.Windows;
 using Syncfusion.UI.Xaml.Grid;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.WpfUtilities.sfDataGridHelper
+namespace DALSARIO.MiTS.Common.UI.SF.WpfUtilities.sfDataGridHelper
 {
     public class Behavior : Behavior<SfDataGrid>
     {

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using Syncfusion.UI.Xaml.Grid;
 using Syncfusion.UI.Xaml.Grid.Cells;
 
-namespace DALSARIO.FenriLia.Common.UI.SF.WpfUtilities.sfDataGridHelper
+namespace DALSARIO.MiTS.Common.UI.SF.WpfUtilities.sfDataGridHelper
 {
     public class SingleClickComboBoxRenderer : GridCellComboBoxRenderer
     {

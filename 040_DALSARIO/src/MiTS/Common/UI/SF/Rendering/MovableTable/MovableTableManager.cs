@@ -10,6 +10,8 @@ using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Render;
 
+using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+
 namespace DALSARIO.MiTS.Common.UI.SF.Rendering.MovableTable
 {
 

@@ -232,7 +232,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering.MovableTable
                         // or indexing fails.
                         aColumn[j].TextString = entryList[j];
                         aColumn[j].InsertionPoint = new gPoint(keyX, y, z);
-                        aColumn[j].VerJustify = VdConstVerJust.VerTop;
+                        aColumn[j].VerJustify = VdConstVerJust.VdTextVerTop;
                         yield return aColumn[j];
                     }
                 }

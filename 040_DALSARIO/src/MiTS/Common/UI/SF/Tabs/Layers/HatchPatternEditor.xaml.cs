@@ -1,5 +1,4 @@
-using DALSARIO.MiTS.Common.VM.Tabs.Layers;
-using DALSARIO.Parameters.SolidEnum;
+using static DALSARIO.Parameters.SolidEnum;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,4 @@
-using DALSARIO.Parameters.LineEnum;
+using static DALSARIO.Parameters.LineEnum;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using DALSARIO.Parameters.LineEnum;
+using static DALSARIO.Parameters.LineEnum;
 
 namespace DALSARIO.MiTS.Common.UI.SF.Tabs.Layers
 {

@@ -1,7 +1,6 @@
 using System.Windows.Data;
 using Syncfusion.Windows.PropertyGrid;
 using System.Linq;
-using DALSARIO.MiTS.Common.UI.SF.Converters.PropertyGrid;
 using DALSARIO.MiTS.Common.VM.Tabs.PropertyEditors;
 using System.Collections;
 using System;

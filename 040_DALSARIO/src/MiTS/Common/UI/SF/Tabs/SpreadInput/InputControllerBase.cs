@@ -1,6 +1,5 @@
 using Microsoft.Win32;
 using DALSARIO.Library.Mvvm.DataStructures;
-using DALSARIO.MiTS.Common.UI.SF.Tabs.SpreadInput.Dialogs;
 using DALSARIO.MiTS.Common.VM;
 using DALSARIO.MiTS.Common.VM.Various;
 using DALSARIO.MiTS.Common.VM.Renderers.Highlighting;
@@ -10,7 +9,6 @@ using Syncfusion.UI.Xaml.Grid;
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows;
-using DALSARIO.MiTS.Common.UI.Converters;
 
 namespace DALSARIO.MiTS.Common.UI.SF.Tabs.SpreadInput
 {

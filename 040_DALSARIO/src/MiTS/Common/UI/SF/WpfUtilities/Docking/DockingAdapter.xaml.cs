@@ -13,6 +13,8 @@ using DALSARIO.MiTS.Common.VM.WpfUtilities.Docking;
 using DALSARIO.Utilities.Logs;
 using Syncfusion.Windows.Shared;
 using Syncfusion.Windows.Tools.Controls;
+using DockState = DALSARIO.MiTS.Common.VM.WpfUtilities.Docking.DockState;
+using UserSettings = DALSARIO.MiTS.Common.Data.UserSettings;
 
 namespace DALSARIO.MiTS.Common.UI.SF.WpfUtilities.Docking;
 
@@ -60,21 +62,19 @@ public partial class DockingAdapter : UserControl
         var file = UserSettings.Layout.GetFile();
         try
         {
-            Logger?.Information(LoadDockingStateMsg, "Load docking state from " + file.FullName);
+            Logger?.Information(LoadDockingStateMsg, "Load docking state from " + file);
             PART_DockingManager.LoadDockState(UserSettings.Layout.GetFile());
             Logger?.Information(LoadDockingStateMsg, "Load Done");
         }
         catch (XmlException ex)
         {
             Logger?.Warning(LoadDockingStateMsg,
-                            "Warning message to inform user.",
                             $"Warning to inform user about XML errors - {ex.Message}");
             UserSettings.Layout.ResetFunction();
         }
         catch (Exception ex)
         {
             Logger?.Warning(LoadDockingStateMsg,
-                            "Warning message to inform user.",
                             $"Warning to inform user about exception - {ex.Message}");
         }
     }
@@ -222,7 +222,7 @@ public partial class DockingAdapter : UserControl
         {
             DockingManager.SetCanDock(control, true);
             var oldSide = DockingManager.GetSideInDockedMode(control);
-            DockingManager.SetSideInDockedMode(control, item.Side);
+            DockingManager.SetSideInDockedMode(control, item.Side.ConvertSide());
             var setSide = DockingManager.GetSideInDockedMode(control);
 
             DockingManager.SetDesiredWidthInDockedMode(control, 200.0);

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using DALSARIO.MiTS.Common.VM.SpreadInput.Toolbars;
 
 namespace DALSARIO.MiTS.Common.UI.SF.Tabs.SpreadInput.Toolbars
 {
