@@ -31,7 +31,7 @@ namespace DALSARIO.Road.Data
 
       private void OnPlatformsChanged(object sender, NotifyCollectionChangedEventArgs e)
       {
-         EarthWorksResults.Slopes = default(Result<Result.Slopes>);
+         EarthWorksResults.Slopes = default(Result<EW3D.Data.Result.Slopes>);
       }
 
       public ProjectResult EarthWorksResults

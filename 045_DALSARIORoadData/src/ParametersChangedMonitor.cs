@@ -5,8 +5,8 @@ using System.Windows;
 using DALSARIO.EW3D.Data;
 using DALSARIO.EW3D.Data.ChangeMonitors;
 using DALSARIO.EW3D.Data.Volume;
+using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.Data.ChangeMonitors;
-using DALSARIO.MiTS.Common.Data.Projects;
 using DALSARIO.Road.Data.Parameters;
 
 namespace DALSARIO.Road.Data

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Linq;
 using DALSARIO.EW3D.Data;
 using DALSARIO.EW3D.Data.Entities;
-using DALSARIO.EW3D.Data.Interfaces;
 using DALSARIO.EW3D.Data.Plotter;
 using DALSARIO.EW3D.Data.Volume;
 using DALSARIO.Geometry;
@@ -22,6 +21,7 @@ using DALSARIO.Road.Data.Entities.Junctions;
 using DALSARIO.Road.Data.Parameters;
 using DALSARIOMath = System.Math;
 using Path = System.IO.Path;
+using RoadString = DALSARIO.Road.Data.Entities.RoadString;
 
 namespace DALSARIO.Road.Data
 {
@@ -562,8 +562,8 @@ namespace DALSARIO.Road.Data
                 {
                     Parameters.Design.Superelevation.SuperETable = curve.CurveStandardValues.LocationType
                         == TypeOfLocation.Rural
-                            ? SuperETableStandards.Rural2022Standards
-                            : SuperETableStandards.Urban2022Standards;
+                            ? SuperETableStandards.TenPercent
+                            : SuperETableStandards.SixPercent;
                 }
             }
         }

@@ -1,4 +1,3 @@
-using DALSARIO.Library.Serialization.Project;
 using DALSARIO.MiTS.Common.Data;
 
 namespace DALSARIO.Road.Data

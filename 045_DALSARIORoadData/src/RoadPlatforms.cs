@@ -5,6 +5,7 @@ using System.Linq;
 using DALSARIO.EW3D.Data;
 using DALSARIO.EW3D.Data.Entities;
 using DALSARIO.Library.Serialization;
+using Platform = DALSARIO.EW3D.Data.Entities.Platform;
 
 namespace DALSARIO.Road.Data
 {

@@ -5,7 +5,6 @@ using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.Data.ChangeMonitors;
 using DALSARIO.MiTS.Common.Data.Parameters;
-using DALSARIO.MiTS.Common.Data.Projects;
 using DALSARIO.Parameters.Road;
 using DALSARIO.Road.Data.Entities;
 using DALSARIO.Road.Data.Parameters;

@@ -5,6 +5,7 @@ using RoadExt = DALSARIO.Road.Data.Entities.RoadWidth.Parameters;
 
 namespace DALSARIO.Road.Data.Compatibility
 {
+    using Parameter = DALSARIO.Parameters.Parameter;
     /// <summary>
     /// Copies drain settings from the old parameter set into the current drain model, and maps
     /// current drain shapes back to the old dimension types.

@@ -4,6 +4,7 @@ using RoadExt= DALSARIO.Road.Data.Entities.RoadWidth.Parameters;
 
 namespace DALSARIO.Road.Data.Compatibility
 {
+    using Parameter = DALSARIO.Parameters.Parameter;
     /// <summary>
     /// Copies kerb settings from the old parameter set, and maps kerb shapes back to the old
     /// dimension types.

@@ -2,12 +2,13 @@ using DALSARIO.MiTS.Common.Data.Compatibility;
 using DALSARIO.Road.Data.Entities.CrossSections;
 using DALSARIO.Road.Data.Parameters.Layers;
 using DALSARIO.Parameters;
-using DALSARIO.Parameters.Road.CrossSectDetailLayers;
+using static DALSARIO.Parameters.Road.CrossSectDetailLayers;
 using RoadParameters = DALSARIO.Road.Data.Parameters;
 using DALSARIO.Parameters.Detailing;
 
 namespace DALSARIO.Road.Data.Compatibility
 {
+    using Parameter = DALSARIO.Parameters.Parameter;
     /// <summary>
     /// Copies plan, long-section and cross-section drawing settings from the old detail layers into
     /// the current output parameters.

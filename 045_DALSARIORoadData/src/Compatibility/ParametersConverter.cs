@@ -5,13 +5,14 @@ using DALSARIO.Road.Data.Parameters.Design;
 using DALSARIO.Road.Data.Parameters.Layers;
 using DALSARIO.Road.Data.Parameters.Output;
 using DALSARIO.Parameters;
-using DALSARIO.Parameters.Road.ParaRoad;
+using static DALSARIO.Parameters.Road.ParaRoad;
 using OldEW3D = DALSARIO.Parameters;
 using DALSARIO.Parameters.Road;
 using RoadParameters = DALSARIO.Road.Data.Parameters;
 
 namespace DALSARIO.Road.Data.Compatibility
 {
+    using Parameter = DALSARIO.Parameters.Parameter;
     /// <summary>
     /// Fills an existing RoadParameters instance from the old parameter set, section by section,
     /// and returns that same instance.
@@ -26,7 +27,7 @@ namespace DALSARIO.Road.Data.Compatibility
             Parameter old, RoadParameters.RoadParameters res)
         {
             // General
-            new ProjectInfoConverter().Convert(old.General, res.ProjectInfo, res.Backup);
+            new ProjectInfoConverter().Convert((ParaGeneral)old.General, res.ProjectInfo, res.Backup);
 
             // Pavement
             res.Platform.CarriagewayThickness= old.RoadDesign.CWThickness/1000;
@@ -39,13 +40,13 @@ namespace DALSARIO.Road.Data.Compatibility
             
             // Design
              // Alignment label format
-             res.General.AlignmentLabelFormat=old.RoadDesign.AlignmentLabelFormat;
+             res.General.AlignmentLabelFormat=(RoadParameters.AlignmentLabelFormat)old.RoadDesign.AlignmentLabelFormat;
 
             // Horizontal Design
-            res.Design.DefaultChainageInterval=old.RoadDesign.ChainageInterval;
-            res.Design.DefaultMinPointSpacing=old.RoadDesign.MinimumPointSpacing;
+            res.General.ChainageInterval=old.RoadDesign.ChainageInterval;
+            res.General.MinPointSpacing=old.RoadDesign.MinimumPointSpacing;
             res.Design.Horizontal.RunoffOnTangent=old.RoadDesign.RunoffLengthRatio;
-            res.Design.Horizontal.SpiralRunoffCalculation=old.RoadDesign.SpiralCalculation;
+            res.Design.Horizontal.SpiralRunoffCalculation=(SpiralRunoffCalculation)old.RoadDesign.SpiralCalculation;
 
             // Only the AASHTO widening table is filled from the old curve widening data.
             ConvertCurveWideningData(
@@ -53,11 +54,11 @@ namespace DALSARIO.Road.Data.Compatibility
                 res.Design.RoadWidth.CurveWideningsData.CurveWideningDataAASTHO);
 
             // Road Width
-            res.Design.Offsets.DefaultCrossSlope  =old.RoadDesign.DefaultCrossfallRate;
-            res.Design.Offsets.DefaultRoadWidth  =old.RoadDesign.DefaultRoadWidth;
-            res.Design.Offsets.DefaultShoulderSlope  =old.RoadDesign.DefaultShoulderCrossSlope;
-            res.Design.Offsets.DefaultVergeSlope=old.RoadDesign.VergeSlope;
-            res.Design.Offsets.IsVergeSlopeIndependentShoulder=old.RoadDesign.VergeSlopeIndependentShoulder;
+            res.Design.RoadWidth.DefaultCrossSlope  =old.RoadDesign.DefaultCrossfallRate;
+            res.Design.RoadWidth.DefaultRoadWidth  =old.RoadDesign.DefaultRoadWidth;
+            res.Design.RoadWidth.DefaultShoulderSlope  =old.RoadDesign.DefaultShoulderCrossSlope;
+            res.Design.RoadWidth.DefaultVergeSlope=old.RoadDesign.VergeSlope;
+            res.Design.RoadWidth.IsVergeSlopeIndependentShoulder=old.RoadDesign.VergeSlopeIndependentShoulder;
 
             // Superelevation
             res.Design.Superelevation.AdjustmentFactors.Data = old.RoadDesign.AdjustmentFactors
@@ -67,8 +68,8 @@ namespace DALSARIO.Road.Data.Compatibility
             res.Design.Superelevation.MaxRelativeGradients.Data = old.RoadDesign.MaxRelativeGradients
                 .ToDictionary(kv => kv.Key , kv=> (double) kv.Value) ;
 
-            res.Design.Superelevation.HighSideSupereType=old.RoadDesign.HighSideShouldSuperE;
-            res.Design.Superelevation.LowSideSupereType=old.RoadDesign.LowSideShouldSuperE;
+            res.Design.Superelevation.HighSideSupereType=(Entities.Superelevation.ShoulderSuperelevationType)old.RoadDesign.HighSideShouldSuperE;
+            res.Design.Superelevation.LowSideSupereType=(Entities.Superelevation.ShoulderSuperelevationType)old.RoadDesign.LowSideShouldSuperE;
             res.Design.Superelevation.MaxRollover=old.RoadDesign.MaximumRollover;
             res.Design.Superelevation.MaxSupereRural=old.RoadDesign.MaximumSuperElevationRateRural_Ratio;
             res.Design.Superelevation.MaxSupereUrban=old.RoadDesign.MaximumSuperElevationRateUrban_Ratio;
@@ -86,10 +87,10 @@ namespace DALSARIO.Road.Data.Compatibility
             // The run-out method is always set to AutoCalculate, because the old format carries no
             // matching setting.
             res.Design.Horizontal.RunOutCalculation= RunOutCalculationMethod.AutoCalculate;
-            // Only AASHTO is kept as it is. Every other old standard becomes JKR.
-            res.Design.DesignStandards=old.RoadDesign.DesignStandards== StandardType.AASHTO ? 
-                RoadParameters.Design.DesignParams.StandardType.AASHTO:
-                RoadParameters.Design.DesignParams.StandardType.JKR;
+            // Only V2 is kept as it is. Every other old standard becomes V1.
+            res.Design.DesignStandards=old.RoadDesign.DesignStandards== StandardType.V2 ? 
+                RoadParameters.Design.DesignParams.StandardType.V2:
+                RoadParameters.Design.DesignParams.StandardType.V1;
 
 
 
@@ -141,9 +142,9 @@ namespace DALSARIO.Road.Data.Compatibility
 
             foreach(var pair in old.AdjustmentTable.GetRawData())
             {
-                // The key is cast to the old VehicleType enum before being written to the new
-                // table.
-                var type = (DALSARIO.Parameters.Road.CurveWideningData.VehicleType) pair.Key;
+                // Each old vehicle is written under the new vehicle of the same name; the old B12m
+                // bus has none and is skipped.
+                if (!System.Enum.TryParse(pair.Key.ToString(), out Entities.CurveWidening.VehicleType type)) continue;
                 foreach(var pair2 in pair.Value)
                 {
                     var width = (double) pair2.Key;
@@ -167,34 +168,34 @@ namespace DALSARIO.Road.Data.Compatibility
 
             // Horizontal
             converter.Convert(old.RoadColorLayers[ColorLayerEnum.Boundary], inputLayers.Boundary);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.ChainageText], inputLayers.Horizontal.Chainage);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.CutText], inputLayers.CutSection);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.Curve], inputLayers.Horizontal.Curve);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.Line], inputLayers.Horizontal.Line);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.Point], inputLayers.Horizontal.Point);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.Slope], inputLayers.Horizontal.Slope);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.RoadJunction], inputLayers.Horizontal.Junction);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.CarriageWay], inputLayers.Horizontal.RoadWidth.Carriageway);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.DrainReserve], inputLayers.Horizontal.RoadWidth.DrainReserve);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.FillVerge], inputLayers.Horizontal.RoadWidth.FillVerge);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.Input], inputLayers.Horizontal.Input);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.Median], inputLayers.Horizontal.RoadWidth.Median);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.Misc], inputLayers.Horizontal.RoadWidth.Misc);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.Shoulder], inputLayers.Horizontal.RoadWidth.Shoulder);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.Chainage], inputLayers.Horizontal.Chainage);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.CutSection], inputLayers.CutSection);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.HorzCurve], inputLayers.Horizontal.Curve);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.HorzLine], inputLayers.Horizontal.Line);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.HorzPoint], inputLayers.Horizontal.Point);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.HorzSlope], inputLayers.Horizontal.Slope);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.Junction], inputLayers.Horizontal.Junction);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.RWCarriageway], inputLayers.Horizontal.RoadWidth.Carriageway);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.RWDrainReserve], inputLayers.Horizontal.RoadWidth.DrainReserve);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.RWFillVerge], inputLayers.Horizontal.RoadWidth.FillVerge);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.RWInput], inputLayers.Horizontal.Input);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.RWMedian], inputLayers.Horizontal.RoadWidth.Median);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.RWMisc], inputLayers.Horizontal.RoadWidth.Misc);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.RWShoulder], inputLayers.Horizontal.RoadWidth.Shoulder);
             converter.Convert(old.RoadColorLayers[ColorLayerEnum.Selection], inputLayers.Selection);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.Surveyor], inputLayers.SurveyorPoint);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.SurveyorPoint], inputLayers.SurveyorPoint);
 
             // Vertical
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.VerticalChainageText], inputLayers.Vertical.Chainage);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.VerticalCurve], inputLayers.Vertical.Curve);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.VerticalLine], inputLayers.Vertical.Line);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.VerticalPoint], inputLayers.Vertical.Point);
-            converter.Convert(old.RoadColorLayers[ColorLayerEnum.LS_Scale], inputLayers.Vertical.Scale);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.VertChainage], inputLayers.Vertical.Chainage);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.VertCurve], inputLayers.Vertical.Curve);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.VertLine], inputLayers.Vertical.Line);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.VertPoint], inputLayers.Vertical.Point);
+            converter.Convert(old.RoadColorLayers[ColorLayerEnum.VertScale], inputLayers.Vertical.Scale);
 
             // The contour layers are looked up in RoadColorLayers with survey layer keys, not road
             // layer keys.
-            converter.Convert(old.RoadColorLayers[DALSARIO.Parameters.EW3D.SurveyColorLayerEnum.MajorContour], inputLayers.MajorContour);
-            converter.Convert(old.RoadColorLayers[DALSARIO.Parameters.EW3D.SurveyColorLayerEnum.MinorContour], inputLayers.MinorContour);
+            converter.Convert(old.RoadColorLayers[DALSARIO.Parameters.EW3D.SurveyColorLayerEnum.ContourMajor], inputLayers.MajorContour);
+            converter.Convert(old.RoadColorLayers[DALSARIO.Parameters.EW3D.SurveyColorLayerEnum.ContourMinor], inputLayers.MinorContour);
             converter.Convert(old.RoadColorLayers[DALSARIO.Parameters.EW3D.SurveyColorLayerEnum.ContourText], inputLayers.ContourText);
 
 
@@ -204,58 +205,58 @@ namespace DALSARIO.Road.Data.Compatibility
 
             var horzPlan = res.Output.Horizontal.PlanLayers;
             converter.Convert(
-                old.RoadDetailLayers.TextLayers[TextLayerEnum.ChainageText], horzPlan.Chainage);
+                old.RoadDetailLayers.TextLayers[TextLayerEnum.Chainage], horzPlan.Chainage);
             converter.Convert(
-                old.RoadDetailLayers.LineLayers[LineLayerEnum.Curve], horzPlan.Curve);
+                old.RoadDetailLayers.LineLayers[LineLayerEnum.RoadCurve], horzPlan.Curve);
             // Plan layers for slope and road width reuse the old colour layers, because the old
             // detail layers are not used for these.
             converter.Convert(
-                old.RoadColorLayers[ColorLayerEnum.Slope], horzPlan.Slope);
+                old.RoadColorLayers[ColorLayerEnum.HorzSlope], horzPlan.Slope);
             converter.Convert(
-                old.RoadDetailLayers.TextLayers[TextLayerEnum.JunctionText], horzPlan.Junction);
+                old.RoadDetailLayers.TextLayers[TextLayerEnum.Junction], horzPlan.Junction);
 
             converter.Convert(
-                old.RoadColorLayers[ColorLayerEnum.CarriageWay], horzPlan.RoadWidth.Carriageway);
+                old.RoadColorLayers[ColorLayerEnum.RWCarriageway], horzPlan.RoadWidth.Carriageway);
             converter.Convert(
-                old.RoadColorLayers[ColorLayerEnum.DrainReserve], horzPlan.RoadWidth.DrainReserve);
+                old.RoadColorLayers[ColorLayerEnum.RWDrainReserve], horzPlan.RoadWidth.DrainReserve);
             converter.Convert(
-                old.RoadColorLayers[ColorLayerEnum.FillVerge], horzPlan.RoadWidth.FillVerge);
+                old.RoadColorLayers[ColorLayerEnum.RWFillVerge], horzPlan.RoadWidth.FillVerge);
             converter.Convert(
-                old.RoadColorLayers[ColorLayerEnum.Median], horzPlan.RoadWidth.Median);
+                old.RoadColorLayers[ColorLayerEnum.RWMedian], horzPlan.RoadWidth.Median);
             converter.Convert(
-                old.RoadColorLayers[ColorLayerEnum.Misc], horzPlan.RoadWidth.Misc);
+                old.RoadColorLayers[ColorLayerEnum.RWMisc], horzPlan.RoadWidth.Misc);
             converter.Convert(
-                old.RoadColorLayers[ColorLayerEnum.Shoulder], horzPlan.RoadWidth.Shoulder);
+                old.RoadColorLayers[ColorLayerEnum.RWShoulder], horzPlan.RoadWidth.Shoulder);
             converter.Convert(
-                old.RoadDetailLayers.TextLayers[TextLayerEnum.FTCText], horzPlan.Label);
+                old.RoadDetailLayers.TextLayers[TextLayerEnum.Label], horzPlan.Label);
             converter.Convert(
-                old.RoadDetailLayers.TextLayers[TextLayerEnum.SETText], horzPlan.Width);
+                old.RoadDetailLayers.TextLayers[TextLayerEnum.Width], horzPlan.Width);
             converter.Convert(
-                old.RoadDetailLayers.LineLayers[LineLayerEnum.SEArrow], horzPlan.SuperEAnnotation);
+                old.RoadDetailLayers.LineLayers[LineLayerEnum.SuperElevation], horzPlan.SuperEAnnotation);
              converter.Convert(
-                old.RoadDetailLayers.LineLayers[LineLayerEnum.CentreLine], horzPlan.CentreLine);
+                old.RoadDetailLayers.LineLayers[LineLayerEnum.Centreline], horzPlan.CentreLine);
            
            // Horizontal - Outline
             var horzOutline = res.Output.Horizontal.OutlineLayers;
            converter.Convert(
-                old.RoadDetailLayers.TextLayers[TextLayerEnum.ChainageText], horzOutline.Chainage);
+                old.RoadDetailLayers.TextLayers[TextLayerEnum.Chainage], horzOutline.Chainage);
              converter.Convert(
-                old.RoadDetailLayers.LineLayers[LineLayerEnum.Curve], horzOutline.Curve);
+                old.RoadDetailLayers.LineLayers[LineLayerEnum.RoadCurve], horzOutline.Curve);
             // Outline line and point layers both take the old Curve line layer.
             converter.Convert(
-                old.RoadDetailLayers.LineLayers[LineLayerEnum.Curve],
+                old.RoadDetailLayers.LineLayers[LineLayerEnum.RoadCurve],
                  horzOutline.Line);
             converter.Convert(
-                old.RoadDetailLayers.LineLayers[LineLayerEnum.Curve],
+                old.RoadDetailLayers.LineLayers[LineLayerEnum.RoadCurve],
                  horzOutline.Point);
             converter.Convert(
-                old.RoadDetailLayers.TextLayers[TextLayerEnum.JunctionText],
+                old.RoadDetailLayers.TextLayers[TextLayerEnum.Junction],
                  horzOutline.Junction);
             converter.Convert(
-                old.RoadDetailLayers.TextLayers[TextLayerEnum.JunctionText],
+                old.RoadDetailLayers.TextLayers[TextLayerEnum.Junction],
                  horzOutline.JunctionChainage);
             converter.Convert(
-                old.RoadDetailLayers.TextLayers[TextLayerEnum.FTCText],
+                old.RoadDetailLayers.TextLayers[TextLayerEnum.Label],
                  horzOutline.Label);
             converter.Convert(
                 old.RoadDetailLayers.TextLayers[TextLayerEnum.TableText],
@@ -264,17 +265,17 @@ namespace DALSARIO.Road.Data.Compatibility
                 old.RoadDetailLayers.LineLayers[LineLayerEnum.Table],
                  horzOutline.Table);
             converter.Convert(
-                old.RoadDetailLayers.LineLayers[LineLayerEnum.LineConnector],
+                old.RoadDetailLayers.LineLayers[LineLayerEnum.LineConnect],
                  horzOutline.LineConnect);
 
             //Horizontal - Cross Section
             var crossSection = res.Output.CrossSection.Layers;
             converter.Convert(
-                old.EW3DDetail.TextLayers[DALSARIO.Parameters.EW3D.TextLayerEnum.CutText], crossSection.Cut);
+                old.EW3DDetail.TextLayers[DALSARIO.Parameters.EW3D.TextLayerEnum.Cut], crossSection.Cut);
             converter.Convert(
-                old.EW3DDetail.TextLayers[DALSARIO.Parameters.EW3D.TextLayerEnum.FillText], crossSection.Fill);
+                old.EW3DDetail.TextLayers[DALSARIO.Parameters.EW3D.TextLayerEnum.Fill], crossSection.Fill);
             converter.Convert(
-                old.EW3DDetail.TextLayers[DALSARIO.Parameters.EW3D.TextLayerEnum.TopSoilText], crossSection.TopSoil);
+                old.EW3DDetail.TextLayers[DALSARIO.Parameters.EW3D.TextLayerEnum.TopSoil], crossSection.TopSoil);
             // Dimension is converted twice: first from the text layer, then from the line layer,
             // which is written to the same target.
             converter.Convert(
@@ -291,10 +292,10 @@ namespace DALSARIO.Road.Data.Compatibility
             // LayerConverter overload is chosen. The major cut contour feeds Cut, and the minor
             // cut contour feeds Fill.
             converter.Convert((OldEW3D.DetailLayer)old.EW3DDetail.DetailCutFillContourLayers
-                [DALSARIO.Parameters.EW3D.CutFillContourLayers.MajorCutContour],
+                [DALSARIO.Parameters.EW3D.CutFillContourLayers.Cut],
                  cutfill.Cut);
             converter.Convert((OldEW3D.DetailLayer)old.EW3DDetail.DetailCutFillContourLayers
-                [DALSARIO.Parameters.EW3D.CutFillContourLayers.MinorCutContour],
+                [DALSARIO.Parameters.EW3D.CutFillContourLayers.Fill],
                  cutfill.Fill);
             converter.Convert((OldEW3D.DetailLayer)old.EW3DDetail.DetailCutFillContourLayers
                 [DALSARIO.Parameters.EW3D.CutFillContourLayers.Platform],
@@ -303,10 +304,10 @@ namespace DALSARIO.Road.Data.Compatibility
                 [DALSARIO.Parameters.EW3D.CutFillContourLayers.Boundary],
                  cutfill.Boundary);
             converter.Convert((OldEW3D.DetailLayer)old.EW3DDetail.DetailCutFillContourLayers
-                [DALSARIO.Parameters.EW3D.CutFillContourLayers.CutAreaBoundaries],
+                [DALSARIO.Parameters.EW3D.CutFillContourLayers.CutAreaBoundaryLine],
                  cutfill.CutAreaBoundaries);
             converter.Convert((OldEW3D.DetailLayer)old.EW3DDetail.DetailCutFillContourLayers
-                [DALSARIO.Parameters.EW3D.CutFillContourLayers.FillAreaBoundaries],
+                [DALSARIO.Parameters.EW3D.CutFillContourLayers.FillAreaBoundaryLine],
                  cutfill.FillAreaBoundaries);
         }
     }

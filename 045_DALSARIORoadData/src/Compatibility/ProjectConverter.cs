@@ -26,6 +26,7 @@ using VertPointConverter = DALSARIO.Road.Data.Compatibility.VertPointConverter;
 
 namespace DALSARIO.Road.Data.Compatibility
 {
+    using Parameter = DALSARIO.Parameters.Parameter;
     /// <summary>
     /// Loads an old-format project file and builds the current project model from it.
     /// </summary>
@@ -39,9 +40,9 @@ namespace DALSARIO.Road.Data.Compatibility
         public Project Open(string file, bool isModule, bool includeDefaultRs = true, RoadParameters param = null)
         {
             BrivoVik.Project oldProject = new BrivoVik.Project();
-            // With no parameters, or with the REAM standard, the file is read with the V1
+            // With no parameters, or with the V1 standard, the file is read with the V1
             // standards definition; any other standard uses V2.
-            if (param == null || param.Design.DesignStandards == DesignParams.StandardType.REAM)
+            if (param == null || param.Design.DesignStandards == DesignParams.StandardType.V1)
             {
                 oldProject.RoadProject = new RenviTra.Engine.RoadStandards(new RenviTra.Engine.Standards.V1.StandardsDefinition());
             }
@@ -72,7 +73,7 @@ namespace DALSARIO.Road.Data.Compatibility
 
             SurveyPointCollection newCol = new SurveyPointCollection();
 
-            foreach (SurveyorPoint v in oldProject.SurveyorPoints.List)
+            foreach (BrivoVik.SurveyorPoint v in oldProject.SurveyorPoints.List)
             {
                 newCol.Add(new SurveyPoint(v.Point3D));
             }

@@ -5,6 +5,7 @@ using DALSARIO.Road.Data.Entities.RoadWidth;
 using Carriageway = DALSARIO.Road.Data.Entities.RoadWidth.Carriageway;
 using DrainReserve = DALSARIO.Road.Data.Entities.RoadWidth.DrainReserve;
 using Median = DALSARIO.Road.Data.Entities.RoadWidth.Median;
+using RoadOffsets = DALSARIO.Road.Data.Entities.RoadWidth.RoadOffsets;
 using Shoulder = DALSARIO.Road.Data.Entities.RoadWidth.Shoulder;
 using Verge = DALSARIO.Road.Data.Entities.RoadWidth.Verge;
 
@@ -52,13 +53,13 @@ namespace DALSARIO.Road.Data.Compatibility
                 {
                     // Subrow indexes follow region order: the region at position 0 fills subrow 0,
                     // and so on.
-                    offset.AddSubrow();
+                    if (ssch > 0) offset.AddSubrow();
                     offset.UpdateSubrowChainage(ssch, v.From.Chainage, v.To.Chainage);
                     offset.UpdateSubrowWidth(ssch, v.From.Width, v.To.Width);
                     offset.Last().offsetType =
                         v.TransitionType == TransitionType.CubicReverse ?
-                           CurveOffsetType.CubicReverse :
-                           CurveOffsetType.Cubic;
+                           CurveOffsetType.CubicReverseCurve :
+                           CurveOffsetType.Linear;
                     ssch++;
                 }
 
@@ -147,9 +148,9 @@ namespace DALSARIO.Road.Data.Compatibility
                     target.Offsets.Single().To.Chainage = va.ChainageEnd;
                     target.Offsets.Single().To.Width = va.OffsetEnd;
                     target.Offsets.Single().TransitionType =
-                        va.offsetType == RenviTra.Engine.CurveOffsetType.CubicReverse ?
+                        va.offsetType == RenviTra.Engine.CurveOffsetType.CubicReverseCurve ?
                             TransitionType.CubicReverse :
-                            TransitionType.Cubic;
+                            TransitionType.Linear;
                 }
                 else
                 {
@@ -160,9 +161,9 @@ namespace DALSARIO.Road.Data.Compatibility
                     nv.To.Chainage = va.ChainageEnd;
                     nv.To.Width = va.OffsetEnd;
                     nv.TransitionType =
-                        va.offsetType == RenviTra.Engine.CurveOffsetType.CubicReverse ?
+                        va.offsetType == RenviTra.Engine.CurveOffsetType.CubicReverseCurve ?
                             TransitionType.CubicReverse :
-                            TransitionType.Cubic;
+                            TransitionType.Linear;
                 }
 
                 i++;

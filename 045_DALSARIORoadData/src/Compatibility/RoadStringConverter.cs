@@ -105,7 +105,10 @@ namespace DALSARIO.Road.Data.Compatibility
             newrs.Mark = old.Mark;
             newrs.GeneralizedWidth = old.GeneralizedWidth;
             newrs.ChainageOffset = old.ChainageOffset;
-            newrs.CurveWideningProperties.VehicleType = old.DesignVehicle;
+            // The design vehicle keeps its name; the old B12m bus has no namesake and becomes the
+            // single-unit truck, the closest vehicle.
+            newrs.CurveWideningProperties.VehicleType = System.Enum.TryParse(old.DesignVehicle.ToString(), out Entities.CurveWidening.VehicleType vehicle)
+                ? vehicle : Entities.CurveWidening.VehicleType.SU;
             newrs.SuperelevationProperties.ShoulderCrossfall = old.ShoulderCrossSlope;
 
             return newrs;

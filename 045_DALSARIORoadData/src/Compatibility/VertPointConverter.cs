@@ -17,7 +17,7 @@ namespace DALSARIO.Road.Data.Compatibility
         {
             if (!_cache2.ContainsKey(old.Mark))
             {
-                Entities.Vertical.VerticalPoint result = new VerticalPoint()
+                Entities.Vertical.VerticalPoint result = new Entities.Vertical.VerticalPoint()
                 {
                     Mark = old.Mark,
                     X = old.Chainage,

@@ -5,22 +5,6 @@ namespace DALSARIO.Road.Data.Parameters
 
 
     /// <summary>
-    /// Specifies the layout of the alignment chainage labels
-    /// </summary>
-    public enum AlignmentLabelFormat
-    {
-        /// <summary>
-        /// Alignment will use names in labels
-        /// </summary>
-        AlignmentName = 0,
-
-        /// <summary>
-        /// All alignment chainage labels will be sequential with the first label of the first alignment being at chainage 0 (or the start chainage given in the alignmnent)
-        /// </summary>
-        Chainage = 1
-    }
-
-    /// <summary>
     /// Represents general parameters for the Road Design module, in particular the kernel
     /// </summary>
     public class RoadGeneralParams : ObservableObject, IMESSerializable

@@ -6,11 +6,9 @@ namespace DALSARIO.Road.Data.RoadStandards
     using Library.Mvvm;
     using MiTS.Common.Data.Serialization;
     using Library.Serialization;
-    using Parameters.Alignment;
     using Entities.Horizontal;
     using Entities.Superelevation;
     using Parameters.Design;
-    using Parameters.Common;
 
     /// <summary>
     /// Provides access to values against the relevant design standard for a curve
@@ -107,7 +105,7 @@ namespace DALSARIO.Road.Data.RoadStandards
                     () =>
                     {
                         // The value is unsupported, unless we say otherwise later on
-                        var result = SuperelevationValueType.Unsupported;
+                        var result = SuperelevationValueType.Invalid;
                         // With no table provider there is no standard to look up, so the type
                         // stays Unsupported.
                         if(SuperelvationTableProvider == null)

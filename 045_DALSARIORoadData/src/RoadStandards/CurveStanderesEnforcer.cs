@@ -79,12 +79,12 @@ namespace DALSARIO.Road.Data.RoadStandards
 
             // A proposed crossfall that is less than the negated inward crossfall on the turning
             // side is turned into a reverse crossfall before it is applied.
-            if (type == SuperelevationValueType.Crossfall)
+            if (type == SuperelevationValueType.NC)
             {
                 if ((_sub.IsLeftTurning && rate < -_sub.CrossfallIn.Left) ||
                     (!_sub.IsLeftTurning && rate < -_sub.CrossfallIn.Right))
                 {
-                    type = SuperelevationValueType.ReverseCrossfall;
+                    type = SuperelevationValueType.RC;
                 }
             }
 

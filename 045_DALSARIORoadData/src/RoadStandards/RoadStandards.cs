@@ -132,7 +132,7 @@ namespace DALSARIO.Road.Data.RoadStandards
             // the location. First() throws if the provider returns no terrains for it.
             LocationType = TypeOfLocation.Urban;
             DesignStandardID = "U1";
-            Category = RoadCategory.TwoLaneTwoWayRural;
+            Category = RoadCategory.LocalStreet;
             var terrain_provider = new BasicTerrainTypeProvider();
             TerrainType = terrain_provider.GetTerrains(LocationType).First();            
         }

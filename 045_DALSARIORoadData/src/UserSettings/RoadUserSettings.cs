@@ -5,6 +5,7 @@ using DALSARIO.Road.Data.Parameters;
 
 namespace DALSARIO.Road.Data.UserSettings
 {
+    using UserSettings = DALSARIO.MiTS.Common.Data.UserSettings.UserSettings;
     public class RoadUserSettings : UserSettings, DALSARIO.EW3D.Data.UserSettings.IEWUserSettings, IMESSerializable
     {
         public RoadUserSettings() : base()

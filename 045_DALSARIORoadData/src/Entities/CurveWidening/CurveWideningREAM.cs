@@ -142,7 +142,7 @@ namespace DALSARIO.Road.Data.Entities.CurveWidening
 
             public void Serialize(IMESSerializer writer)
             {
-                writer.WriteData(this);
+                this.WriteData(writer);
             }
 
             /// <summary>
@@ -151,7 +151,7 @@ namespace DALSARIO.Road.Data.Entities.CurveWidening
             /// </summary>
             public void Deserialize(IMESDeserializer reader, uint version)
             {
-                reader.DeserializeData(this);
+                this.DeserializeData(reader);
             }
         }
 

@@ -43,7 +43,7 @@ namespace DALSARIO.Road.Data.Entities.Horizontal
         {
             // Marks are recomputed on every point change and when IsClosed toggles, so automatic
             // labels follow their positions.
-            Points.CollectionChanged += OnPointsChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)Points).CollectionChanged += OnPointsChanged;
 
             PropertyChanged += (o, e) => { if (e.PropertyName == nameof(IsClosed)) OnPointsChanged(o, e); };
         }

@@ -35,7 +35,7 @@ namespace DALSARIO.Road.Data.Entities.Horizontal
         {
             // Both stored and deserialized values are clamped on read, so a percentage outside 0
             // to 100 never reaches the fraction properties.
-            get => Get<double>().Clamp(0, 100);
+            get => DALSARIO.Geometry.XMath.Clamp(Get<double>(), 0.0, 100.0);
             set => Set(value);
         }
 

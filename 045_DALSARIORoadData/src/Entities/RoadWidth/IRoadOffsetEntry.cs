@@ -1,5 +1,4 @@
 using DALSARIO.Library.Serialization;
-using DALSARIO.Library.Serialization.Xml;
 
 namespace DALSARIO.Road.Data.Entities.RoadWidth
 {

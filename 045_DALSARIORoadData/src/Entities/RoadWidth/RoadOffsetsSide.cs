@@ -156,18 +156,18 @@ namespace DALSARIO.Road.Data.Entities.RoadWidth
 
         public Median Median
         {
-            get { return _median.Item; }
+            get { return (Median)_median.Item; }
             set { AddUnique(value, _median, "median"); }
         }
 
         public CutsideDrainReserve CutDrain
         {
-            get { return _cutDrain.Item; }
+            get { return (CutsideDrainReserve)_cutDrain.Item; }
             set { AddUnique(value, _cutDrain, "cutdrain"); }
         }
         public FillsideVerge FillVerge
         {
-            get { return _fillVerge.Item; }
+            get { return (FillsideVerge)_fillVerge.Item; }
             set { AddUnique(value, _fillVerge, "fillverge"); }
         }
 
@@ -205,22 +205,22 @@ namespace DALSARIO.Road.Data.Entities.RoadWidth
         }
         public Shoulder Shoulder
         {
-            get { return _shoulder.Item; }
+            get { return (Shoulder)_shoulder.Item; }
             set { AddUnique(value, _shoulder, "shoulder"); }
         }
         public Kerb Kerb
         {
-            get { return _kerb.Item; }
+            get { return (Kerb)_kerb.Item; }
             set { AddUnique(value, _kerb, "kerb"); }
         }
         public Verge Verge
         {
-            get { return _verge.Item; }
+            get { return (Verge)_verge.Item; }
             set { AddUnique(value, _verge, "verge"); }
         }
         public DrainReserve DrainReserve
         {
-            get { return _drain.Item; }
+            get { return (DrainReserve)_drain.Item; }
             set { AddUnique(value, _drain, "drain reserve"); }
         }
 

@@ -161,13 +161,13 @@ namespace DALSARIO.Road.Data.Entities.Superelevation
         public double LeftSuperE
         {
             get {
-                if (Type == SuperelevationValueType.Uninitialised)
+                if (Type == SuperelevationValueType.Invalid)
                     return double.NaN;
 
-                if (Type == SuperelevationValueType.NormalCrossfall)
+                if (Type == SuperelevationValueType.NC)
                     return CrossFallRateIn.Left;
 
-                if (Type == SuperelevationValueType.ReverseCrossfall)
+                if (Type == SuperelevationValueType.RC)
                     return Curve.IsLeftTurning ? CrossFallRateIn.Left : -CrossFallRateIn.Left;
 
                 return Curve.IsLeftTurning ? Math.Min(-SuperEValue, CrossFallRateIn.Left) : SuperEValue;
@@ -184,13 +184,13 @@ namespace DALSARIO.Road.Data.Entities.Superelevation
         public double RightSuperE
         {
             get {
-                if (Type == SuperelevationValueType.Uninitialised)
+                if (Type == SuperelevationValueType.Invalid)
                     return double.NaN;
 
-                if (Type == SuperelevationValueType.NormalCrossfall)
+                if (Type == SuperelevationValueType.NC)
                     return CrossFallRateIn.Right;
 
-                if (Type == SuperelevationValueType.ReverseCrossfall)
+                if (Type == SuperelevationValueType.RC)
                     return Curve.IsLeftTurning ? -CrossFallRateIn.Right : CrossFallRateIn.Right;
 
                 return Curve.IsLeftTurning ? SuperEValue : Math.Min(-SuperEValue, CrossFallRateIn.Right);
@@ -204,11 +204,11 @@ namespace DALSARIO.Road.Data.Entities.Superelevation
         {
             switch (Type)
             {
-                case SuperelevationValueType.NormalCrossfall:
+                case SuperelevationValueType.NC:
                     return String.Format("NC (" + (LeftSuperE * 100).ToString("0.0#") + ", " + (RightSuperE * 100).ToString("0.0#") + ")");
-                case SuperelevationValueType.ReverseCrossfall:
+                case SuperelevationValueType.RC:
                     return String.Format("RC (" + (LeftSuperE * 100).ToString("0.0#") + ", " + (RightSuperE * 100).ToString("0.0#") + ")");
-                case SuperelevationValueType.Superelevated:
+                case SuperelevationValueType.Value:
                     return String.Format((SuperEValue * 100).ToString("0.0#"));
                 default:
                     return String.Empty;

@@ -29,7 +29,7 @@ namespace DALSARIO.Road.Data.Entities.Superelevation
             this.LowSideSupereType = ShoulderSuperelevationType.FollowCarriageway;
             this.MaxRollover = 8.0;
             MedianGradient = MedianGradientOption.FollowSuperElevation;
-            SuperETable = SuperETableStandards.AS_Urban;
+            SuperETable = SuperETableStandards.SixPercent;
         }
 
         /// <summary>

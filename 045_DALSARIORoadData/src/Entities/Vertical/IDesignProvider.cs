@@ -1,4 +1,3 @@
-using DALSARIO.Library.Extensions;
 using DALSARIO.Road.Data.RoadStandards;
 using System;
 

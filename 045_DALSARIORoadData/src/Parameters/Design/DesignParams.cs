@@ -71,7 +71,7 @@ namespace DALSARIO.Road.Data.Parameters.Design
         /// <summary>
         /// Forwards changes of the REAM table's Interpolation as changes of this property.
         /// </summary>
-        [Delegator(nameof(CurveWideningDataREAM), nameof(Interpolation))]
+        [Delegator(nameof(CurveWideningDataREAM), nameof(CurveWideningREAM.Interpolation))]
         public object InternalDataChangedMonitor => null;
 
         public ICurveWideningData Current
@@ -212,9 +212,9 @@ namespace DALSARIO.Road.Data.Parameters.Design
             switch (DesignStandards)
             {
                 case StandardType.V1:
-                    return new RoadStandards(new RenviTra.Engine.Standards.V1.StandardsDefinition());
+                    return new RenviTra.Engine.RoadStandards(new RenviTra.Engine.Standards.V1.StandardsDefinition());
                 case StandardType.V2:
-                    return new RoadStandards(new RenviTra.Engine.Standards.V2.StandardsDefinition());
+                    return new RenviTra.Engine.RoadStandards(new RenviTra.Engine.Standards.V2.StandardsDefinition());
                 default:
                     // Reached only when DesignStandards holds a number that has no named member,
                     // for example one cast from a file.

@@ -129,11 +129,11 @@ namespace DALSARIO.Road.Data.Parameters.Layers
             EWLayers = layers;
 
             //----------------Defaults for additional Layers
-            Drainage = new Layer(LineLayerEnum.Centreline.ToString(), Colors.Aqua, draw: true) { LineProperties = new LineProperties() };
-            Kerb = new Layer(LineLayerEnum.LineString.ToString(), Colors.DarkGray, draw: true) { LineProperties = new LineProperties() };
+            Drainage = new Layer(LineLayerEnum.Drainage.ToString(), Colors.Aqua, isVisible: true) { LineProperties = new LineProperties() };
+            Kerb = new Layer(LineLayerEnum.Kerb.ToString(), Colors.DarkGray, isVisible: true) { LineProperties = new LineProperties() };
             // The dimension text defaults to a height of 300, centred horizontally and justified
             // to the bottom.
-            Dimension = new Layer(LineLayerEnum.Text.ToString(), Colors.Cyan, true) { TextProperties = new TextProperties() { Height = 300, HorizontalJustification = DALSARIO.Parameters.TextEnum.ConstHorJust.HC, VerticalJustification = DALSARIO.Parameters.TextEnum.ConstVerJust.BC }, LineProperties = new LineProperties() };
+            Dimension = new Layer(LineLayerEnum.Dimension.ToString(), Colors.Cyan, true) { TextProperties = new TextProperties() { Height = 300, HorizontalJustification = DALSARIO.Parameters.TextEnum.ConstHorJust.VdTextHorCenter, VerticalJustification = DALSARIO.Parameters.TextEnum.ConstVerJust.VdTextVerBottom }, LineProperties = new LineProperties() };
         }
 
         /// <summary>

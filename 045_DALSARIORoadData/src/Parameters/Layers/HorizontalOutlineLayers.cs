@@ -39,8 +39,8 @@ namespace DALSARIO.Road.Data.Parameters.Layers
                 TextProperties = new TextProperties()
                 {
                     Height = 3000,
-                    HorizontalJustification = TextEnum.ConstHorJust.Left,
-                    VerticalJustification = TextEnum.ConstVerJust.Bottom,
+                    HorizontalJustification = TextEnum.ConstHorJust.VdTextHorLeft,
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerBottom,
                 },
             };
             // Curve, Line, Table and LineConnect get explicit line settings, while Point and
@@ -74,8 +74,8 @@ namespace DALSARIO.Road.Data.Parameters.Layers
                 TextProperties = new TextProperties()
                 {
                     Height = 3000,
-                    HorizontalJustification = TextEnum.ConstHorJust.Left,
-                    VerticalJustification = TextEnum.ConstVerJust.Top,
+                    HorizontalJustification = TextEnum.ConstHorJust.VdTextHorLeft,
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerTop,
                 }
             };
             TableText = new Layer("Table Text", Colors.LightGray, true)
@@ -83,8 +83,8 @@ namespace DALSARIO.Road.Data.Parameters.Layers
                 TextProperties = new TextProperties()
                 {
                     Height = 3000,
-                    HorizontalJustification = TextEnum.ConstHorJust.Left,
-                    VerticalJustification = TextEnum.ConstVerJust.Bottom,
+                    HorizontalJustification = TextEnum.ConstHorJust.VdTextHorLeft,
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerBottom,
                 }
             };
             Table = new Layer("Table", Colors.Gray, true)

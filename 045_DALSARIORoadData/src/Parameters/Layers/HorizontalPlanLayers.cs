@@ -83,8 +83,8 @@ namespace DALSARIO.Road.Data.Parameters.Layers
                 TextProperties = new TextProperties
                 {
                     Height = 3000,
-                    HorizontalJustification = ConstHorJust.Left,
-                    VerticalJustification = ConstVerJust.Middle
+                    HorizontalJustification = ConstHorJust.VdTextHorLeft,
+                    VerticalJustification = ConstVerJust.VdTextVerCen
                 }
             };
             ViewportBox = new Layer("Viewport Box", Colors.White, true);
@@ -103,8 +103,8 @@ namespace DALSARIO.Road.Data.Parameters.Layers
                 TextProperties = new TextProperties
                 {
                     Height = 1000,
-                    HorizontalJustification = ConstHorJust.Center,
-                    VerticalJustification = ConstVerJust.Middle
+                    HorizontalJustification = ConstHorJust.VdTextHorCenter,
+                    VerticalJustification = ConstVerJust.VdTextVerCen
                 }
             };
             SuperEAnnotation = new Layer("Superelevation Annotation", Color.FromArgb(255, 255, 191, 127), true)
@@ -116,8 +116,8 @@ namespace DALSARIO.Road.Data.Parameters.Layers
                 TextProperties = new TextProperties
                 {
                     Height = 3000,
-                    HorizontalJustification = ConstHorJust.Left,
-                    VerticalJustification = ConstVerJust.Top
+                    HorizontalJustification = ConstHorJust.VdTextHorLeft,
+                    VerticalJustification = ConstVerJust.VdTextVerTop
                 }
             };
             Width = new Layer("Width", Colors.Cyan, true)
@@ -125,8 +125,8 @@ namespace DALSARIO.Road.Data.Parameters.Layers
                 TextProperties = new TextProperties
                 {
                     Height = 1000,
-                    HorizontalJustification = ConstHorJust.Center,
-                    VerticalJustification = ConstVerJust.Middle
+                    HorizontalJustification = ConstHorJust.VdTextHorCenter,
+                    VerticalJustification = ConstVerJust.VdTextVerCen
                 }
             };
             Elevation = new Layer("Elevation", Colors.Red, true)
@@ -141,8 +141,8 @@ namespace DALSARIO.Road.Data.Parameters.Layers
                 TextProperties = new TextProperties
                 {
                     Height = 10,
-                    HorizontalJustification = ConstHorJust.Center,
-                    VerticalJustification = ConstVerJust.Baseline
+                    HorizontalJustification = ConstHorJust.VdTextHorCenter,
+                    VerticalJustification = ConstVerJust.VdTextVerBaseLine
                 }
             };
         }

@@ -12,6 +12,7 @@ namespace DALSARIO.Road.Data.Parameters.Layers
 
     using LegacyLayer = DALSARIO.MiTS.Common.Data.Legacy.Layer;
     using LegacyTextLayer = DALSARIO.MiTS.Common.Data.Legacy.TextLayer;
+    using IInputLayers = DALSARIO.MiTS.Common.Data.Parameters.IInputLayers;
 
     #endregion
 

@@ -31,7 +31,7 @@ namespace DALSARIO.Road.Data.Parameters.Output
 
             // The standard gradient is the default, and it is also the value that saves older than
             // version 3 end up with.
-            GradientType = GradientTypes.StandardGradient;
+            GradientType = GradientTypes.Ratio;
         }
 
         /// <summary>
