@@ -22,7 +22,7 @@ namespace DALSARIO.Library.Mvvm
         /// property; each attribute lists a path of property names to follow.
         /// </summary>
         [AttributeUsage(AttributeTargets.Property, AllowMultiple = true)]
-        protected class Delegator : Attribute
+        protected partial class Delegator : Attribute
         {
             public string[] Properties { get; }
 

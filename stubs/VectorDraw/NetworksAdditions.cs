@@ -1,10 +1,12 @@
 // Stand-in additions for VectorDraw that the pipe networks call: a B-spline curve
 // (VectorDraw.Professional.vdFigures) that the drawing import reads, traced through its control
-// points as a clamped B-spline of degree 3 (less for fewer points), and the theme grey that the
-// renderers colour dimensions with. Own code written from the callers.
+// points as a clamped B-spline of degree 3 (less for fewer points); for the renderers, the theme
+// grey of dimensions, a dash-dot line type, adding a list of figures to a selection and moving a
+// selection from a base point to a destination. Own code written from the callers.
 using System;
 using System.Drawing;
 using VectorDraw.Geometry;
+using VectorDraw.Professional.vdCollections;
 
 namespace VectorDraw.Professional.vdFigures
 {
@@ -66,6 +68,35 @@ namespace VectorDraw.Professional.vdObjects
         public vdColor(VdConstColorTheme theme)
         {
             SystemColor = Color.FromArgb(26, 26, 26);
+        }
+    }
+}
+
+namespace VectorDraw.Professional.vdCollections
+{
+    public partial class vdLineTypes
+    {
+        public vdPrimaries.vdLineType DPIDashDot => Add("DPIDASHDOT");
+    }
+
+    public partial class vdSelection
+    {
+        public void AddRange(vdEntities entities) => AddRange(entities, AddItemCheck.AllwaysAdd);
+    }
+}
+
+namespace VectorDraw.Professional.CommandLines
+{
+    public partial class vdCommandAction
+    {
+        /// <summary>Moves every figure of the selection by the step from basePoint to destination.</summary>
+        public bool CmdMove(vdSelection selection, gPoint basePoint, gPoint destination)
+        {
+            var move = new Matrix();
+            move.TranslateMatrix(destination - basePoint);
+            foreach (var figure in selection)
+                figure.Transformby(move);
+            return true;
         }
     }
 }

@@ -56,5 +56,26 @@ namespace DALSARIO.Utilities.Extension
         /// </summary>
         public static bool CountGreaterThan<T>(this IEnumerable<T> source, int count)
             => source.Skip(count).Any();
+
+        /// <summary>
+        /// Every index at which the item stands, in order (empty when it is absent).
+        /// </summary>
+        public static IEnumerable<int> IndexOf<T>(this IEnumerable<T> source, T item)
+        {
+            var comparer = EqualityComparer<T>.Default;
+            return source.Select((x, i) => comparer.Equals(x, item) ? i : -1).Where(i => i >= 0);
+        }
+
+        /// <summary>
+        /// from, from + step, ... up to and including to; a step that is not positive gives from only.
+        /// </summary>
+        public static IEnumerable<double> Iterate(double from, double to, double step)
+        {
+            for (int i = 0; from + i * step <= to; i++)
+            {
+                yield return from + i * step;
+                if (step <= 0) yield break;
+            }
+        }
     }
 }

@@ -6,7 +6,5 @@ namespace DALSARIO.MiTS.Common.Data.ChangeMonitors
     public interface IUpdating
     {
         bool IsUpdating { get; }
-
-        void BatchUpdate(Action a);
     }
 }

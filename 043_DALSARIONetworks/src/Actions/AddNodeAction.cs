@@ -48,7 +48,7 @@ namespace DALSARIO.Networks.Actions
             var intersectedDrain = _drainDetection.EntityAt(Entity.Position, _tolerance);
             if (intersectedDrain != null)
             {
-                var simpleLines = IEnumerableExtensions.Pairwise(intersectedDrain.Points, (p1, p2) => new LineD(p1, p2));
+                var simpleLines = EnumerableExtensions.Pairwise(intersectedDrain.Points, (p1, p2) => new LineD(p1, p2));
                 var index = 0;
                 double alongLayout = 0;
                 // Fixed slack on the segment parameter so a node sitting exactly on a vertex still

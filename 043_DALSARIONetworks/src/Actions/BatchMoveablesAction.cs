@@ -1,6 +1,7 @@
 using DALSARIO.Geometry;
 using DALSARIO.MiTS.Common.VM.Actions;
 using DALSARIO.Networks.Data;
+using BatchMove = DALSARIO.MiTS.Common.VM.BatchMove;
 
 namespace DALSARIO.Networks.Actions
 {

@@ -49,7 +49,7 @@ namespace DALSARIO.Networks.Actions
         {
             switch (_ilUpdateInfo.ILUpdateType)
             {
-                case ILUpdateType.Level:
+                case ILUpdateType.Adjustment:
                     return startEndIL() + _ilUpdateInfo.Adjustment;
 
                 default:

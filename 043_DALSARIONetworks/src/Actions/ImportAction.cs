@@ -19,6 +19,7 @@ namespace DALSARIO.Networks.Actions
         private readonly ImportOptions _options;
         private readonly IEnumerable<E> _edges;
         private readonly INetworkContainer<E, N> _networkContainer;
+        private List<N> _connectingNodes = new List<N>();
 
         public ImportAction(IEnumerable<E> edges, INetworkContainer<E, N> networkContainer, ImportOptions options)
         {
@@ -85,7 +86,7 @@ namespace DALSARIO.Networks.Actions
 
         public void Execute()
         {
-            var connectingNodes = ConnectToExistingLayouts();
+            _connectingNodes = ConnectToExistingLayouts();
 
             // Seed the generators with the marks already in use so new marks do not clash with them.
             var drainMarkGenerator = new PrefixedNumericMarkGenerator(_networkContainer.ActiveNetwork.EdgePrefix)
@@ -96,7 +97,7 @@ namespace DALSARIO.Networks.Actions
 
             // Distinct uses the node type's equality, so an imported node shared by several edges
             // gets one mark.
-            var allNodes = _edges.SelectMany(e => new[] { e.From, e.To }).Except(connectingNodes).Distinct().ToList();
+            var allNodes = _edges.SelectMany(e => new[] { e.From, e.To }).Except(_connectingNodes).Distinct().ToList();
 
             _networkContainer.NodeMonitor.BatchUpdate(
                 () =>
@@ -152,9 +153,8 @@ namespace DALSARIO.Networks.Actions
 
         public void Undo()
         {
-            // Removing nodes here also includes existing nodes that the import joined to, because
-            // their edges now point at them.
-            var allNodes = _edges.SelectMany(e => new[] { e.From, e.To }).Distinct().ToList();
+            // Existing nodes that the import joined to stay, although the imported edges point at them.
+            var allNodes = _edges.SelectMany(e => new[] { e.From, e.To }).Except(_connectingNodes).Distinct().ToList();
 
             _networkContainer.NodeMonitor.BatchUpdate(
                 () =>

@@ -2,6 +2,7 @@ using DALSARIO.Networks.Data;
 using DALSARIO.NodeBranchCompute.Algorithm;
 using DALSARIO.NodeBranchCompute.Boost;
 using DALSARIO.NodeBranchCompute.Data;
+using INode = DALSARIO.Networks.Data.INode;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -44,7 +44,7 @@ namespace DALSARIO.Networks.Commands
             {
                 // Gives the level at an edge end: true means start. Floor level uses node ground
                 // levels, otherwise edge invert levels.
-                Func<E, bool, double> calculation = (edge, start) => (edgeDialog.EdgeReorientation == EdgeReorientation.FlooLevel)? 
+                Func<E, bool, double> calculation = (edge, start) => (edgeDialog.EdgeReorientation == EdgeReorientationEnum.FollowGL)? 
                     (start? edge.From.GroundLevel : edge.To.GroundLevel) :(start? edge.StartInvertLevel : edge.EndInvertLevel);
 
                 var action = new ReverseEdgesAction<E, N>(ProjectData.NetworkMonitor, ProjectData.NetworkEdges, calculation);

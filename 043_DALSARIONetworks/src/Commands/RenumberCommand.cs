@@ -6,8 +6,8 @@ using DALSARIO.MiTS.Common.VM.Dialogs;
 using DALSARIO.MiTS.Common.VM.Menu.Commands;
 using DALSARIO.MiTS.Common.VM.Verification;
 using DALSARIO.MiTS.Common.VM.WpfUtilities;
+using DALSARIO.Networks.Actions;
 using DALSARIO.Networks.Data;
-using DALSARIO.Utilities.Extension.System;
 using DALSARIO.Utilities.Logs;
 using System;
 using System.Collections.Generic;
@@ -60,7 +60,7 @@ namespace DALSARIO.Networks.Commands
                 // is shown, but the full error is logged.
                 _progressStatusFactory().Monitor(this).OnFailed(e => {
                     _logger.Error("Renumbering.Commands", e);
-                    _msgSrv.Show(e.InnerExceptions.First().Message, "Unexpected error");
+                    _msgSrv.Show(((AggregateException)e).InnerExceptions.First().Message, "Unexpected error");
                 });
             }, TaskContinuationOptions.OnlyOnRanToCompletion);
         }

@@ -1,7 +1,7 @@
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Serialization;
 using DALSARIO.MiTS.Common.Data.Rendering;
-using DALSARIO.Parameters.TextEnum;
+using static DALSARIO.Parameters.TextEnum;
 
 namespace DALSARIO.Networks.Data
 {
@@ -19,9 +19,9 @@ namespace DALSARIO.Networks.Data
         {
             MarkPosition = NodeMarkPosition.Center;
             HorzJustifySetting = TextPositionSetting.BestPosition;
-            HorzJustify = ConstHorJust.Center;
+            HorzJustify = ConstHorJust.VdTextHorCenter;
             VerticalJustifySetting = TextPositionSetting.BestPosition;
-            VerticalJustify = ConstVerJust.NoJust;
+            VerticalJustify = ConstVerJust.VdTextVerBaseLine;
         }
 
         public NodeMarkPosition MarkPosition {

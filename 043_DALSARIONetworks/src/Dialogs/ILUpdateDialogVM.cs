@@ -39,7 +39,7 @@ namespace DALSARIO.Networks.Dialogs
         /// </summary>
         [Delegator(nameof(UpdateType))]
         public string UpdateTypeNote =>
-            UpdateType == ILUpdateType.RelativeToInvert
+            UpdateType == ILUpdateType.Adjustment
                 ? "Raise (or lower) the Invert Level by :"
                 : "Set IL higher (or lower) than GL by ";
 

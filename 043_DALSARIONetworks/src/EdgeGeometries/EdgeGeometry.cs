@@ -20,9 +20,9 @@ namespace DALSARIO.Networks.EdgeGeometries
         /// <summary>
         /// Recomputed when the centre line, offset direction or inner width changes.
         /// </summary>
-        [Delegator(nameof(Edge), nameof(DALSARIO.Networks.Data.IEdgeGeometryData.Shape))]
-        [Delegator(nameof(Edge), nameof(DALSARIO.Networks.Data.IEdgeGeometryData.OffsetDirection))]
-        [Delegator(nameof(Edge), nameof(DALSARIO.Networks.Data.IEdgeGeometryData.InnerWidth))]
+        [Delegator(nameof(Edge), nameof(IEdgeGeometryData.Shape))]
+        [Delegator(nameof(Edge), nameof(IEdgeGeometryData.OffsetDirection))]
+        [Delegator(nameof(Edge), nameof(IEdgeGeometryData.InnerWidth))]
         public Edges InnerEdges
         {
             get
@@ -36,7 +36,7 @@ namespace DALSARIO.Networks.EdgeGeometries
         /// outline.
         /// </summary>
         [Delegator(nameof(InnerEdges))]
-        [Delegator(nameof(Edge), nameof(DALSARIO.Networks.Data.IEdgeGeometryData.Thickness))]
+        [Delegator(nameof(Edge), nameof(IEdgeGeometryData.Thickness))]
         public Edges OuterEdges
         {
             get

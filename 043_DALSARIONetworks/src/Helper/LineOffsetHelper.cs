@@ -74,7 +74,7 @@ namespace DALSARIO.Networks.Helper
                 if (firstLine2.Length == 0)
                     continue;
 
-                if (firstLine2.Intersection(IntersectionType.Segment, secondLine2, out var point, out var t1, out var t2))
+                if (firstLine2.Intersection(IntersectionType.OnBoth, secondLine2, out var point, out var t1, out var t2))
                 {
                     // Height at the corner is interpolated along the first segment. Example: Z 0
                     // to 10 with t1 = 0.3 gives 3.
@@ -118,13 +118,13 @@ namespace DALSARIO.Networks.Helper
 
                     // Two segments that meet after offsetting form a loop; the segments between
                     // them are dropped and both are cut at the crossing.
-                    if (line1_.Intersection(IntersectionType.VirtualOnBoth, line2_, 0, out var point, out var t1, out var t2))
+                    if (line1_.Intersection(IntersectionType.OnBoth, line2_, 0, out var point, out var t1, out var t2))
                     {
                         var line1Org = (LineD)flat[index1].GetOrigLine();
                         var line2Org = (LineD)flat[index2].GetOrigLine();
                         // The t values come from crossing the original segments, so positions
                         // along the original polyline stay right for the new corner.
-                        line1Org.Intersection(IntersectionType.Segment, line2Org, out point, out t1, out t2);
+                        line1Org.Intersection(IntersectionType.OnBoth, line2Org, out point, out t1, out t2);
 
                         var ots1 = flat[index1].OriginalLine.Item1.TEnd + t1 * (flat[index1].OriginalLine.Item2.TStart - flat[index1].OriginalLine.Item1.TEnd);
                         var ots2 = flat[index2].OriginalLine.Item1.TEnd + t2 * (flat[index2].OriginalLine.Item2.TStart - flat[index2].OriginalLine.Item1.TEnd);
@@ -216,7 +216,7 @@ namespace DALSARIO.Networks.Helper
                     {
                         var p1 = new Point3D(line.StartPoint.X + offset, line.StartPoint.Y, line.StartPoint.Z);
                         var p2 = new Point3D(line.EndPoint.X + offset, line.EndPoint.Y, line.EndPoint.Z);
-                        var res1 = new OffsetLine(groupPoints.Select(pt => pt).ToList(), System.Tuple.Create(new OffsetPoint(p1, origTVals[i]), new OffsetPoint(p2, origTVals[i + 1])));
+                        var res1 = new OffsetLine(groupPoints, System.Tuple.Create(new OffsetPoint(p1, origTVals[i]), new OffsetPoint(p2, origTVals[i + 1])));
 
                         group.Add(res1);
                         continue;
@@ -228,9 +228,9 @@ namespace DALSARIO.Networks.Helper
                     var p = new Point3D(l.X, l.Y, line.StartPoint.Z);
                     var p3 = new Point3D(l2.X, l2.Y, line.EndPoint.Z);
 
-                    var res = new OffsetLine(groupPoints.Select(pt => pt).ToList(), System.Tuple.Create(new OffsetPoint(p, origTVals[i]), new OffsetPoint(p3, origTVals[i + 1])));
+                    var res2 = new OffsetLine(groupPoints, System.Tuple.Create(new OffsetPoint(p, origTVals[i]), new OffsetPoint(p3, origTVals[i + 1])));
 
-                    group.Add(res);
+                    group.Add(res2);
                 }
 
                 res.Add(group);

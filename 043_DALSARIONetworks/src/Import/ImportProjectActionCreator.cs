@@ -1,5 +1,5 @@
 using DALSARIO.Library.ActionsManager.Interfaces;
-using DALSARIO.FenriLia.Common.VM.Actions;
+using DALSARIO.MiTS.Common.VM.Actions;
 using DALSARIO.Networks.Data;
 using System.Collections.Generic;
 using System.Linq;

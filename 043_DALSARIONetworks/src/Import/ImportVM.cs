@@ -1,12 +1,12 @@
 using DALSARIO.Geometry;
 using DALSARIO.Library.ActionsManager.Interfaces;
-using DALSARIO.FenriLia.Common.Data;
-using DALSARIO.FenriLia.Common.Data.Import;
-using DALSARIO.FenriLia.Common.Data.UserSettings;
-using DALSARIO.FenriLia.Common.VM;
-using DALSARIO.FenriLia.Common.VM.Dialogs;
-using DALSARIO.FenriLia.Common.VM.Dialogs.Import;
-using DALSARIO.FenriLia.Common.VM.WpfUtilities;
+using DALSARIO.MiTS.Common.Data;
+using DALSARIO.MiTS.Common.Data.Import;
+using DALSARIO.MiTS.Common.Data.UserSettings;
+using DALSARIO.MiTS.Common.VM;
+using DALSARIO.MiTS.Common.VM.Dialogs;
+using DALSARIO.MiTS.Common.VM.Dialogs.Import;
+using DALSARIO.MiTS.Common.VM.WpfUtilities;
 using DALSARIO.Networks.Data;
 using DALSARIO.Networks.Parameters;
 using System;
@@ -76,13 +76,13 @@ namespace DALSARIO.Networks.Import
         public double Tolerance { get; set; }
     }
 
-    public abstract class ImportCommand<T> : DALSARIO.FenriLia.Common.VM.Menu.Commands.ProjectCommand<T> where T : class, IProjectInstance
+    public abstract class ImportCommand<T> : DALSARIO.MiTS.Common.VM.Menu.Commands.ProjectCommand<T> where T : class, IProjectInstance
     {
         private readonly IDialogService dialogService;
-        private readonly DALSARIO.FenriLia.Common.VM.Various.IFileDialogProvider fileService;
+        private readonly DALSARIO.MiTS.Common.VM.Various.IFileDialogProvider fileService;
 
         protected ImportCommand(ProjectState state, IDialogService dialogService
-                    , DALSARIO.FenriLia.Common.VM.Various.IFileDialogProvider fileService) : base(state)
+                    , DALSARIO.MiTS.Common.VM.Various.IFileDialogProvider fileService) : base(state)
         {
             this.dialogService = dialogService;
             this.fileService = fileService;
@@ -90,7 +90,7 @@ namespace DALSARIO.Networks.Import
 
         public override void Execute(object param)
         {
-             var fileDialogOptions = new DALSARIO.FenriLia.Common.VM.Various.FileDialogOptions()
+             var fileDialogOptions = new DALSARIO.MiTS.Common.VM.Various.FileDialogOptions()
              {
                  Filter = ImporterHelper.LineEntityImportFilter ,
                  Title = "Open Drawing",
@@ -112,7 +112,7 @@ namespace DALSARIO.Networks.Import
     }
 
 
-    public abstract class ImportVM2 : DALSARIO.FenriLia.Common.VM.Dialogs.Import.ImportCommonVM<NetworkImportSubViewVM>
+    public abstract class ImportVM2 : DALSARIO.MiTS.Common.VM.Dialogs.Import.ImportCommonVM<NetworkImportSubViewVM>
     {
 
         protected readonly IInputLimit _inputLimit;
@@ -126,7 +126,7 @@ namespace DALSARIO.Networks.Import
             UserSettingsManager userSettings, OriginSelectionVM origin, bool iterateILVisibility,
             Func<bool, DrawingSelectionVM> drawSelectionFunc,
             IDialogService dialogService, MessageBoxService msgSrv) : base(
-                tracingData: tracingData, "Entity Import Dialog",
+                tracingData, "Entity Import Dialog",
                 progress, monitor, actionManager, false,drawSelectionFunc,
                 new PlaneDrawingScaleVM(), dialogService, msgSrv)
         {

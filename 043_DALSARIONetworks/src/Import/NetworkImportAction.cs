@@ -3,7 +3,6 @@ using DALSARIO.MiTS.Common.VM.Dialogs.Import;
 using DALSARIO.Networks.Actions;
 using DALSARIO.Networks.Data;
 using DALSARIO.Networks.InputModes;
-using DALSARIO.Networks.Update;
 using DALSARIO.VectorDrawUtilities.Convertor;
 using System;
 using System.Collections.Generic;
@@ -41,12 +40,12 @@ namespace DALSARIO.Networks.Import
         }
 
         /// <summary>
-        /// The limit's maximum length is held in millimetres; it is converted to the drawing's XY
+        /// The limit's maximum length is held in metres; it is converted to the drawing's XY
         /// unit so it can be compared with drawing lengths.
         /// </summary>
         private double ConvertMaxLength(double maxLength)
         {
-            return Measurement.Convert(maxLength, Unit.Millimetre, TracingContent.DrawingScale.XYScaleUnit);
+            return Measurement.Convert(maxLength, Unit.Meter, TracingContent.DrawingScale.XYScaleUnit);
         }
 
         protected override string TaskName { get { return "Networks"; } }

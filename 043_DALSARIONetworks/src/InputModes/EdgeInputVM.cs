@@ -428,18 +428,18 @@ namespace DALSARIO.Networks.InputModes
         /// IsEntitySelected is true.
         /// </summary>
         public ICommand Delete => new ObservingConditionalCommand(
-                changeEventOwner: this,
-                watchProperty: nameof(IsEntitySelected),
-                exec: DoDelete
+                this,
+                nameof(IsEntitySelected),
+                DoDelete
             );
 
         #endregion
 
         #region Adjustments
         public ICommand Adjustments => new ObservingConditionalCommand(
-                changeEventOwner: this,
-                watchProperty: nameof(IsEntitySelected),
-                exec: DoAdjustment
+                this,
+                nameof(IsEntitySelected),
+                DoAdjustment
             );
 
         protected virtual double DefaultAdjustmentLevel => 0;

@@ -7,7 +7,6 @@ using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.Data.InputModes;
 using DALSARIO.MiTS.Common.VM.InputModes;
-using DALSARIO.MiTS.Common.VM.Norms;
 using DALSARIO.MiTS.Common.VM.Renderers;
 using DALSARIO.MiTS.Common.VM.Tabs;
 using DALSARIO.MiTS.Common.VM.Various;

@@ -4,15 +4,15 @@ using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Mvvm.Commands;
 using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.Library.Mvvm.Delegating;
-using DALSARIO.FenriLia.Common.Data;
-using DALSARIO.FenriLia.Common.Data.InputModes;
-using DALSARIO.FenriLia.Common.Data.InputModes.EntityDetection;
-using DALSARIO.FenriLia.Common.Data.Layers;
-using DALSARIO.FenriLia.Common.VM;
-using DALSARIO.FenriLia.Common.VM.Dialogs;
-using DALSARIO.FenriLia.Common.VM.InputModes;
-using DALSARIO.FenriLia.Common.VM.Renderers;
-using DALSARIO.FenriLia.Common.VM.Various;
+using DALSARIO.MiTS.Common.Data;
+using DALSARIO.MiTS.Common.Data.InputModes;
+using DALSARIO.MiTS.Common.Data.InputModes.EntityDetection;
+using DALSARIO.MiTS.Common.Data.Layers;
+using DALSARIO.MiTS.Common.VM;
+using DALSARIO.MiTS.Common.VM.Dialogs;
+using DALSARIO.MiTS.Common.VM.InputModes;
+using DALSARIO.MiTS.Common.VM.Renderers;
+using DALSARIO.MiTS.Common.VM.Various;
 using DALSARIO.Networks.Data;
 using DALSARIO.Networks.Helper;
 using DALSARIO.Utilities.Extension;
@@ -161,7 +161,7 @@ namespace DALSARIO.Networks.InputModes
     /// Node input mode: hit-testing, selection, adding, moving, deleting and level adjustment of
     /// network nodes, with subclasses supplying the add and delete actions.
     /// </summary>
-    public abstract class NodeInputVM<N, E> : ObservableObject, IInputSelectionVM<N>, DALSARIO.FenriLia.Common.VM.Tabs.IInputMode, IScaleVM, INodeInputVM
+    public abstract class NodeInputVM<N, E> : ObservableObject, IInputSelectionVM<N>, DALSARIO.MiTS.Common.VM.Tabs.IInputMode, IScaleVM, INodeInputVM
         where N : class, INode where E : class, IEdge<N>
     {
 
@@ -186,7 +186,7 @@ namespace DALSARIO.Networks.InputModes
         protected abstract IAction CreateDeleteNodesAction(IEnumerable<N> nodes);
         protected abstract DALSARIO.Networks.Actions.AddNodeAction<E, N> CreateAddNodeAction(N nodes, double tolerance, PrefixedNumericMarkGenerator drainMarkGenerator);
 
-        ISelection DALSARIO.FenriLia.Common.VM.Tabs.IInputMode.Selection => Selection.Selection;
+        ISelection DALSARIO.MiTS.Common.VM.Tabs.IInputMode.Selection => Selection.Selection;
 
         protected NodeInputVM(
             INetworkContainer<E, N> project, ISelection<N> selection, IActionManager actionManager, Func<N> constructor,
@@ -312,7 +312,7 @@ namespace DALSARIO.Networks.InputModes
         public void MoveNode(N node, PointD position)
         {
             // All actions from DoMove are executed as one batch through the node monitor.
-            var action = new DALSARIO.FenriLia.Common.VM.Actions.BatchUpdateMonitorAction<N>(
+            var action = new DALSARIO.MiTS.Common.VM.Actions.BatchUpdateMonitorAction<N>(
                 _project.NodeMonitor, DoMove(node, position).ToList());
             _actionManager.ExecuteAction(action);
         }

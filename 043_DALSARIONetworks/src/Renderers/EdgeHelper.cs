@@ -4,12 +4,8 @@ using DALSARIO.MiTS.Common.Data.Parameters;
 using DALSARIO.MiTS.Common.UI.SF.Rendering.Utils;
 using DALSARIO.Networks.Data;
 using DALSARIO.Networks.EdgeGeometries;
-using DALSARIO.Networks.Gizmos;
 using DALSARIO.Networks.Helper;
 using DALSARIO.Networks.Renderers;
-using DALSARIO.Networks.ViewModels;
-using DALSARIO.Options;
-using DALSARIO.Start;
 using DALSARIO.Utilities.Extension;
 using DALSARIO.VectorDrawUtilities.Convertor;
 using System;
@@ -40,7 +36,7 @@ namespace DALSARIO.Networks.Renderers
 
             // Center mode builds only the centre line. Otherwise Center is created by one or both
             // profile branches, and when both run the second instance replaces the first.
-            if (this._viewModel.DisplaySettings.EdgeDisplay == EdgeDisplay.Center)
+            if (this._viewModel.DisplaySettings.EdgeDisplay == EdgeDisplay.CenterLine)
             {
                 lines.Center = factory();
             }
@@ -159,7 +155,7 @@ namespace DALSARIO.Networks.Renderers
             // width along the line.
             ResetToZeroAngle(texts);
 
-            LineD line = referenceLine;
+            LineD line = (LineD)referenceLine;
 
             double totalWidth = 0;
             double accWidth = 0;
@@ -199,8 +195,8 @@ namespace DALSARIO.Networks.Renderers
 
                 text.InsertionPoint = new gPoint(p.X, p.Y, z);
                 text.Rotation = angle;
-                text.HorJustify = VdConstHorJust.VdTextHorJustCenter;
-                text.VerJustify = VdConstVerJust.VdTextVerJustMiddle;
+                text.HorJustify = VdConstHorJust.VdTextHorCenter;
+                text.VerJustify = VdConstVerJust.VdTextVerCen;
                 text.Update();
             }
         }
@@ -227,7 +223,7 @@ namespace DALSARIO.Networks.Renderers
         {
             get
             {
-                LineD line = this.ReferenceLine;
+                LineD line = (LineD)this.ReferenceLine;
 
                 // The sign is flipped so the angle runs from the +X axis to the segment, which is
                 // what vdText.Rotation expects.

@@ -1,8 +1,6 @@
 using DALSARIO.Networks.InputTools;
-using DALSARIO.MiTS.Common.Start;
 using System.Collections.Specialized;
 using System.Linq;
-using DALSARIO.Networks.Gizmos;
 using DALSARIO.Geometry;
 using DALSARIO.MiTS.Common.UI.SF.Rendering;
 using System.ComponentModel;
@@ -14,7 +12,6 @@ using VectorDraw.Professional.vdPrimaries;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Render;
 using VectorDraw.Geometry;
-using DALSARIO.Networks.Extension;
 
 namespace DALSARIO.Networks.Renderers
 {

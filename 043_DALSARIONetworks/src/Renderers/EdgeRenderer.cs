@@ -88,7 +88,7 @@ namespace DALSARIO.Networks.Renderers
     /// </summary>
     protected virtual void AttachedHandlers()
     {
-      PropertyChangedEventManager.AddHandler(ViewModel.Layer.TextProperties, OnDetailsChanged, string.Empty);
+      PropertyChangedEventManager.AddHandler(ViewModel.Layer.TextProperties, OnPropertyChanged, string.Empty);
       PropertyChangedEventManager.AddHandler(ViewModel.Layer.LineProperties, OnPropertyChanged, "ArrowSize");
       PropertyChangedEventManager.AddHandler(ViewModel.DisplaySettings, OnPropertyChanged, "EdgeDisplay");
       foreach (var item in ViewModel.Properties)
@@ -103,7 +103,7 @@ namespace DALSARIO.Networks.Renderers
     /// </summary>
     protected virtual void DetachedHandlers()
     {
-      PropertyChangedEventManager.RemoveHandler(ViewModel.Layer.TextProperties, OnDetailsChanged, string.Empty);
+      PropertyChangedEventManager.RemoveHandler(ViewModel.Layer.TextProperties, OnPropertyChanged, string.Empty);
       PropertyChangedEventManager.RemoveHandler(ViewModel.Layer.LineProperties, OnPropertyChanged, "ArrowSize");
       PropertyChangedEventManager.RemoveHandler(ViewModel.DisplaySettings, OnPropertyChanged, "EdgeDisplay");
       foreach (var item in ViewModel.Properties)

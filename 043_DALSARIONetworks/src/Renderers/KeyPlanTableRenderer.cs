@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.Linq;
 using VectorDraw.Geometry;
 using VectorDraw.Professional;
+using vdObjects = VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;
@@ -170,7 +171,7 @@ namespace DALSARIO.Networks.Renderers
             // falls in the space that the returned height reserves.
             var pt = new PointD(leftX + columnCount * columnWidth / 2, topY - headerHeight - rowHeight * lineCount - headerHeight);
             var tableTitleText = AddText(tableTitle, pt);
-            tableTitleText.VerJustify = VdConstVerJust.VdjBaseline;
+            tableTitleText.VerJustify = VdConstVerJust.VdTextVerBaseLine;
             tableTitleText.Bold = true;
             tableTitleText.TextLine |= grTextStyleExtra.TextLineFlags.TL_UNDERLINE;
             return lineCount * rowHeight + headerHeight * 3;
@@ -228,8 +229,8 @@ namespace DALSARIO.Networks.Renderers
             var text = Create<vdText>(ViewModel.Layer);
             text.TextString = str;
             text.Bold = true;
-            text.HorJustify = VdConstHorJust.VdjMiddle;
-            text.VerJustify = VdConstVerJust.VdjMiddle;
+            text.HorJustify = VdConstHorJust.VdTextHorCenter;
+            text.VerJustify = VdConstVerJust.VdTextVerCen;
             return text;
         }
 
@@ -238,8 +239,8 @@ namespace DALSARIO.Networks.Renderers
             var text = Create<vdText>(ViewModel.Layer);
             text.TextString = str;
             text.InsertionPoint = GeometryConvert.ToGPoint(pt);
-            text.HorJustify = VdConstHorJust.VdjMiddle;
-            text.VerJustify = VdConstVerJust.VdjMiddle;
+            text.HorJustify = VdConstHorJust.VdTextHorCenter;
+            text.VerJustify = VdConstVerJust.VdTextVerCen;
             _figures.Add(text);
             return text;
         }

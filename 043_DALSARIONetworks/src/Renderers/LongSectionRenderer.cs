@@ -7,6 +7,7 @@ using DALSARIO.MiTS.Common.VM.Renderers;
 using DALSARIO.Networks.Data;
 using DALSARIO.Networks.Parameters.Detailing;
 using VectorDraw.Professional;
+using vdObjects = VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
 
 

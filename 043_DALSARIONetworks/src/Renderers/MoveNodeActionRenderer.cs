@@ -52,9 +52,9 @@ namespace DALSARIO.Networks.Renderers
                 foreach (var neighbouringEdge in Action.NeighbouringEdges)
                 {
                     var dimension = CreateDimension();
-                    dimension.ExtLineColor = new vdColor(vdColor.ColorType.COLOR_BYLAYER);
-                    dimension.DimLineColor = new vdColor(vdColor.ColorType.COLOR_BYLAYER);
-                    dimension.TextColor = new vdColor(vdColor.ColorType.COLOR_BYLAYER);
+                    dimension.ExtLineColor = new vdColor(vdColor.ColorType.ByLayer);
+                    dimension.DimLineColor = new vdColor(vdColor.ColorType.ByLayer);
+                    dimension.TextColor = new vdColor(vdColor.ColorType.ByLayer);
 
                     var color2 = this.GetEdgeColor(neighbouringEdge);
                     dimension.PenColor.FromRGB(color2.R, color2.G, color2.B);

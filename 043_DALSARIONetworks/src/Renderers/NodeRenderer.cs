@@ -57,6 +57,21 @@ namespace DALSARIO.Networks.Renderers
         protected UpdateHelper<N> UpdateHelper { get; }
 
         /// <summary>
+        /// Moves and rotations are queued through the node monitor, a change of node sizes
+        /// redraws everything, and a change of the details' text repositions the details.
+        /// </summary>
+        protected NodeRenderer(NodeRendererVM<E, N> viewModel) : base(viewModel)
+        {
+            UpdateHelper = new UpdateHelper<N>(viewModel.Monitor, UpdateNodes);
+            viewModel.NetworkMonitor.NetworkChanged += OnNetworkChanged;
+            viewModel.RegenRequest += OnRegenRequested;
+            foreach (var layers in viewModel.LayerGroups)
+            {
+                PropertyChangedEventManager.AddHandler(layers.Details.TextProperties, OnDetailsChanged, string.Empty);
+            }
+        }
+
+        /// <summary>
         /// The OnNetworkChanged
         /// </summary>
         private void OnNetworkChanged(object? sender, EventArgs e)
@@ -141,8 +156,8 @@ namespace DALSARIO.Networks.Renderers
             mark.Rotation = item.Rotation;
             // Justification comes from the node only when its setting is Custom; otherwise the
             // text layer's own justification applies.
-            mark.HorJustify = item.NodeMarkDisplay.HorzJustifySetting == TextPositionSetting.Custom ? item.NodeMarkDisplay.HorzJustify : txtLayer.TextProperties.HorizontalJustification;
-            mark.VerJustify = item.NodeMarkDisplay.VerticalJustifySetting == TextPositionSetting.Custom ? item.NodeMarkDisplay.VerticalJustify : txtLayer.TextProperties.VerticalJustification;
+            mark.HorJustify = (VectorDraw.Professional.Constants.VdConstHorJust)(item.NodeMarkDisplay.HorzJustifySetting == TextPositionSetting.Custom ? item.NodeMarkDisplay.HorzJustify : txtLayer.TextProperties.HorizontalJustification);
+            mark.VerJustify = (VectorDraw.Professional.Constants.VdConstVerJust)(item.NodeMarkDisplay.VerticalJustifySetting == TextPositionSetting.Custom ? item.NodeMarkDisplay.VerticalJustify : txtLayer.TextProperties.VerticalJustification);
         }
 
         /// <summary>

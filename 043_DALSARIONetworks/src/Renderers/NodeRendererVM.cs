@@ -8,7 +8,6 @@ using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.Networks.Data;
 using DALSARIO.Networks.Helper;
 using System.Windows;
-using DALSARIO.Library.MathHelper;
 
 namespace DALSARIO.Networks.Renderers
 {

@@ -3,7 +3,6 @@ using DALSARIO.MiTS.Common.Data.Parameters;
 using System;
 using DALSARIO.MiTS.Common.VM.Renderers.MovableTable;
 using System.Linq;
-using DALSARIO.Library.Mvvm.ObservableObject;
 using DALSARIO.Networks.Parameters.Detailing;
 using System.ComponentModel;
 

@@ -44,7 +44,7 @@ namespace DALSARIO.Networks.Renderers
         {
             // _prev starts as NaN, so the first change always rebuilds; repeated notifications
             // with an unchanged distance do no work.
-            if (e.PropertyName == nameof(OffsetEdgeActionVM<E, N>.OffsetDistance) && _prev != Action.ViewModel.OffsetDistance)
+            if (e.PropertyName == nameof(InputModes.EdgeOffsetVM<E, N>.OffsetDistance) && _prev != Action.ViewModel.OffsetDistance)
             {
                 _prev = Action.ViewModel.OffsetDistance;
                 // Old preview lines are cleared before the CanOffset check, so an offset that

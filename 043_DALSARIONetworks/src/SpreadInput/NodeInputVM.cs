@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DALSARIO.Library.ActionsManager.Actions;
 using DALSARIO.Library.ActionsManager.Interfaces;
-using DALSARIO.Library.Mvvm.ObservableObject;
+using DALSARIO.Library.Serialization;
 using DALSARIO.MiTS.Common.Data.ChangeMonitors;
 using DALSARIO.MiTS.Common.VM;
 using DALSARIO.MiTS.Common.VM.Actions;
@@ -12,7 +12,6 @@ using DALSARIO.MiTS.Common.VM.SpreadInput;
 using DALSARIO.Networks.Dialogs;
 using DALSARIO.Networks.Data;
 using DALSARIO.Utilities.Extension;
-using DALSARIO.Utilities.UI;
 
 namespace DALSARIO.Networks.SpreadInput
 {

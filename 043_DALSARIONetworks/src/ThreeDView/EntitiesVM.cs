@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using DALSARIO.Library.Mvvm.DataStructures;
-using DALSARIO.MathHelper;
 using DALSARIO.MiTS.Common.Data.Layers;
 using DALSARIO.MiTS.Common.Data.Parameters;
 using DALSARIO.MiTS.Common.VM;

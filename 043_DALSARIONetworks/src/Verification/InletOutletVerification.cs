@@ -7,7 +7,7 @@ using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.Networks.Data;
 using DALSARIO.Networks.Helper;
-using DALSARIO.FenriLia.Common.Data.Verification;
+using DALSARIO.MiTS.Common.Data.Verification;
 using DALSARIO.Utilities.Extension;
 
 namespace DALSARIO.Networks.Verification

@@ -4,8 +4,8 @@ using System.Linq;
 using DALSARIO.Geometry;
 using DALSARIO.Networks.Data;
 using DALSARIO.Networks.Helper;
-using DALSARIO.FenriLia.Common.Data.Async;
-using DALSARIO.FenriLia.Common.Data.Verification;
+using DALSARIO.MiTS.Common.Data.Async;
+using DALSARIO.MiTS.Common.Data.Verification;
 using DALSARIO.Utilities.Extension;
 
 namespace DALSARIO.Networks.Verification

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Networks.Data;
-using DALSARIO.FenriLia.Common.Data.Verification;
+using DALSARIO.MiTS.Common.Data.Verification;
 
 namespace DALSARIO.Networks.Verification
 {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.Networks.Data;
-using DALSARIO.FenriLia.Common.Data.Verification;
+using DALSARIO.MiTS.Common.Data.Verification;
 
 namespace DALSARIO.Networks.Verification
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using DALSARIO.FenriLia.Common.Data.Async;
-using DALSARIO.FenriLia.Common.Data.Verification;
+using DALSARIO.MiTS.Common.Data.Async;
+using DALSARIO.MiTS.Common.Data.Verification;
 using DALSARIO.Networks.Data;
 using DALSARIO.Networks.Helper;
 

@@ -1,6 +1,6 @@
 using System;
-using DALSARIO.FenriLia.Common.Data.Async;
-using DALSARIO.FenriLia.Common.Data.Verification;
+using DALSARIO.MiTS.Common.Data.Async;
+using DALSARIO.MiTS.Common.Data.Verification;
 using DALSARIO.Networks.Data;
 using DALSARIO.Networks.Helper;
 

@@ -31,7 +31,7 @@ namespace DALSARIO.Networks.Verification
             {
                 AddOutput(new VerificationOutput(
                     $"Node {nodeOnEdge.Mark} is not connected to any {NodeName}.",
-                    VerificationOutput.Level.Failed,
+                    VerificationOutput.Level.Error,
                     _displayFactory.Create(nodeOnEdge),
                     $"do you want to delete {nodeOnEdge.Mark}?"));
             }

@@ -5,7 +5,7 @@ using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.Networks.Data;
 using DALSARIO.NodeBranchCompute.Boost;
 using DALSARIO.NodeBranchCompute.Algorithm;
-using DALSARIO.FenriLia.Common.Data.Verification;
+using DALSARIO.MiTS.Common.Data.Verification;
 
 namespace DALSARIO.Networks.Verification
 {

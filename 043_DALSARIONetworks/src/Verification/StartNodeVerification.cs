@@ -20,7 +20,7 @@ namespace DALSARIO.Networks.Verification
 
         private IObservableList<E> Drains { get; }
 
-        public StartNodeVerification(IObservableList<E> drains, IEntityDisplayFactory<IEnumerable<E>> displayFac,VerificationOutput.Level verificationLevel = VerificationOutput.Level.Failed)
+        public StartNodeVerification(IObservableList<E> drains, IEntityDisplayFactory<IEnumerable<E>> displayFac,VerificationOutput.Level verificationLevel = VerificationOutput.Level.Error)
         {
             _displayFac = displayFac;
             Drains = drains;

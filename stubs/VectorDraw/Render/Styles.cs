@@ -59,7 +59,7 @@ namespace VectorDraw.Render
     public class grTextStyleExtra
     {
         [System.Flags]
-        public enum TextLineFlags { }
+        public enum TextLineFlags { TL_UNDERLINE = 1 }
 
         public double ObliquingAngle { get; set; }
         public bool Bold { get; set; }

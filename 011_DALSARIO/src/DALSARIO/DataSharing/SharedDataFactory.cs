@@ -130,7 +130,7 @@ namespace DALSARIO.DataSharing
     /// DALSARIO Data sharing system
     /// This system should be used as it is
     /// </summary>
-    public class SharedDataFactory
+    public partial class SharedDataFactory
     {
 
         /// <summary>

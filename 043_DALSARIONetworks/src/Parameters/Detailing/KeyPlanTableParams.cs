@@ -4,8 +4,6 @@ using DALSARIO.Networks.Data;
 using DALSARIO.Networks.SpreadInput;
 using System;
 using System.ComponentModel.DataAnnotations;
-using DALSARIO.Networks.Data.Autolabel;
-using DALSARIO.Networks.Types;
 
 namespace DALSARIO.Networks.Parameters.Detailing
 {

@@ -14,7 +14,7 @@ namespace DALSARIO.Road.Data.Entities.RoadWidth
     /// each entry holds at most one item, and enumeration yields only the filled ones, in chain
     /// order.
     /// </summary>
-    public class RoadOffsetsSide : ObservableObject, IEnumerable<RoadOffsetItem>, INotifyCollectionChanged, IMESSerializable
+    public partial class RoadOffsetsSide : ObservableObject, IEnumerable<RoadOffsetItem>, INotifyCollectionChanged, IMESSerializable
     {
         private MedianEntry _median;
         private MovableEntry<Shoulder> _shoulder;

@@ -11,7 +11,7 @@ using VectorDraw.Render;
 
 namespace VectorDraw.Professional.vdCollections
 {
-    public class vdSelection : vdEntities, INamedItem
+    public partial class vdSelection : vdEntities, INamedItem
     {
         /// <summary>Whether AddItem checks for a figure already in the set.</summary>
         public enum AddItemCheck { AllwaysAdd, RemoveInVisibleEntities }

@@ -12,7 +12,7 @@ namespace VectorDraw.Professional.vdObjects
     public partial class vdColor : vdPrimary, ICloneable
     {
         /// <summary>Where the colour comes from, or one of the named colours (which are by colour).</summary>
-        public enum ColorType { ByColor = 0, ByLayerOff = 0, ByLayer = 1, ByBlock = 2, vdDXFRed = 16, vdDXFGreen = 17 }
+        public enum ColorType { ByColor = 0, ByLayerOff = 0, ByLayer = 1, ByBlock = 2, vdDXFRed = 16, vdDXFGreen = 17, _191191191 = 18, RedA = 19, BlueViolet = 20 }
 
         private Color color = Color.White;
         private short colorIndex = -1;
@@ -25,6 +25,9 @@ namespace VectorDraw.Professional.vdObjects
             {
                 case ColorType.vdDXFRed: ColorIndex = 1; break;
                 case ColorType.vdDXFGreen: ColorIndex = 3; break;
+                case ColorType._191191191: SystemColor = Color.FromArgb(191, 191, 191); break;
+                case ColorType.RedA: SystemColor = Color.Red; break;
+                case ColorType.BlueViolet: SystemColor = Color.BlueViolet; break;
                 default: ColorFlag = type; break;
             }
         }

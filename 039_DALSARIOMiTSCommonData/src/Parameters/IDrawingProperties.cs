@@ -1,7 +1,7 @@
+using System;
 using System.Collections.Generic;
-using DALSARIO.MiTS.Common.Data.Parameters;
 
-namespace DALSARIO.MiTS.Common.VM.Parameters
+namespace DALSARIO.MiTS.Common.Data.Parameters
 {
     /// <summary>
     /// The default drawing properties of one kind of entity.
@@ -11,5 +11,13 @@ namespace DALSARIO.MiTS.Common.VM.Parameters
         string PropertyType { get; }
 
         IEnumerable<IDrawingProperty> All { get; }
+    }
+
+    /// <summary>
+    /// The drawing properties of entities of type T, keyed by the enum E.
+    /// </summary>
+    public interface IDrawingProperties<T, E> : IDrawingProperties
+        where E : Enum
+    {
     }
 }

@@ -1,0 +1,86 @@
+using System.Linq;
+using DALSARIO.Geometry;
+using DALSARIO.Networks.Actions;
+using DALSARIO.Networks.Data;
+using Xunit;
+
+namespace DALSARIO.Networks.Tests
+{
+    public class ActionTests
+    {
+        [Fact]
+        public void Deleting_a_node_joins_its_pipes_and_reversing_turns_uphill_pipes_and_both_are_undone()
+        {
+            var net = new Network();
+            var p1 = net.Edge("P1", net.Node("X1", 0, 0), net.Node("X2", 10000, 0));
+            var p2 = net.Edge("P2", net["X2"], net.Node("X3", 20000, 0));
+            p1.StartInvertLevel = 10;
+            p1.EndInvertLevel = 9;
+            p2.StartInvertLevel = 8;
+            p2.EndInvertLevel = 8.5;
+
+            var reverse = new ReverseEdgesAction<Pipe, Manhole>(net.NetworkMonitor, net.NetworkEdges, (e, start) => start ? e.StartInvertLevel : e.EndInvertLevel);
+            reverse.Execute();
+            Assert.Equal(new[] { "P1:X1>X2", "P2:X3>X2" }, net.Describe());
+            Assert.Equal((8.5, 8.0), (p2.StartInvertLevel, p2.EndInvertLevel));
+            reverse.Undo();
+            Assert.Equal(new[] { "P1:X1>X2", "P2:X2>X3" }, net.Describe());
+
+            var delete = new DeleteNodesAction<Manhole, Pipe>(net.NodeMonitor, new[] { net["X2"] }, net.NetworkNodes, net.NetworkEdges);
+            delete.Execute();
+            var joined = Assert.Single(net.NetworkEdges);
+            Assert.Equal("P1:X1>X3", net.Describe().Single());
+            Assert.Equal(new[] { new PointD(10000, 0) }, joined.IntermediatePoints);
+            Assert.Equal(new[] { "X1", "X3" }, net.NetworkNodes.Select(n => n.Mark));
+
+            delete.Undo();
+            Assert.Equal(new[] { p1, p2 }, net.NetworkEdges.OrderBy(e => e.Mark));
+            Assert.Equal(3, net.NetworkNodes.Count);
+        }
+
+        [Fact]
+        public void Invert_levels_shift_from_themselves_or_follow_ground_level_and_ground_levels_shift_and_all_undo()
+        {
+            var net = new Network();
+            var pipe = net.Edge("P1", net.Node("A", 0, 0), net.Node("B", 1000, 0));
+            net["A"].GroundLevel = 12;
+            net["B"].GroundLevel = 11;
+            pipe.StartInvertLevel = 10;
+            pipe.EndInvertLevel = 9;
+
+            var shift = new ILUpdateAction<Pipe, Manhole>(net, new[] { pipe }, new ILUpdateInformation(ILUpdateType.Adjustment, -0.5));
+            shift.Execute();
+            Assert.Equal((9.5, 8.5), (pipe.StartInvertLevel, pipe.EndInvertLevel));
+            var follow = new ILUpdateAction<Pipe, Manhole>(net, new[] { pipe }, new ILUpdateInformation(ILUpdateType.FollowGL, -1.5));
+            follow.Execute();
+            Assert.Equal((10.5, 9.5), (pipe.StartInvertLevel, pipe.EndInvertLevel));
+            var ground = new GLUpdateAction<Pipe, Manhole>(net, new[] { net["B"] }, 0.25);
+            ground.Execute();
+            Assert.Equal((12, 11.25), (net["A"].GroundLevel, net["B"].GroundLevel));
+
+            ground.Undo();
+            follow.Undo();
+            shift.Undo();
+            Assert.Equal((12, 11), (net["A"].GroundLevel, net["B"].GroundLevel));
+            Assert.Equal((10.0, 9.0), (pipe.StartInvertLevel, pipe.EndInvertLevel));
+        }
+
+        [Fact]
+        public void Deleting_a_junction_removes_its_pipes_without_joining_them()
+        {
+            var net = new Network();
+            var j = net.Node("J", 0, 0);
+            net.Edge("P1", net.Node("A", -1000, 0), j);
+            net.Edge("P2", net.Node("B", 0, 1000), j);
+            net.Edge("P3", j, net.Node("C", 1000, 0));
+
+            var delete = new DeleteNodesAction<Manhole, Pipe>(net.NodeMonitor, new[] { j }, net.NetworkNodes, net.NetworkEdges);
+            delete.Execute();
+            Assert.Empty(net.NetworkEdges);
+            Assert.Equal(new[] { "A", "B", "C" }, net.NetworkNodes.Select(n => n.Mark));
+
+            delete.Undo();
+            Assert.Equal(3, net.NetworkEdges.Count);
+        }
+    }
+}
