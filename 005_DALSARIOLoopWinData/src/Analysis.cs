@@ -1,13 +1,16 @@
+extern alias Engine;
+
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using DALSARIO.LoopWin.Data.Compatibility;
-using DALSARIO.LoopWin.Engine;
+using Engine::DALSARIO.LoopWin.Engine;
 using DALSARIO.LoopWin.Data.Parameters;
-using DALSARIO.LoopWin.Data.Pipes;
-using static DALSARIO.LoopWin.Data.NodeOutput;
-using DALSARIO.LoopWin.Engine.EpaNet;
+using Engine::DALSARIO.LoopWin.Data;
+using Engine::DALSARIO.LoopWin.Data.Pipes;
+using static Engine::DALSARIO.LoopWin.Data.NodeOutput;
+using Engine::DALSARIO.LoopWin.Engine.EpaNet;
 using DALSARIO.MiTS.Common.Data;
 using DiameterSet = DALSARIO.LoopWin.Data.Entities.DiameterSet;
 using Pipe = DALSARIO.LoopWin.Data.Entities.Pipe;
@@ -71,7 +74,7 @@ namespace DALSARIO.LoopWin.Data
                 var iterateDimension = GetIterateDiameter();
 
                 pSizeDesignList = PipeSizeDesign.AnalysisCall(_legacyProject,
-                    ObtainCustomizedPeakFireFlow(),iterateDimension, ref pressurisedNodesPressures);
+                    ObtainCustomizedPeakFireFlow(),iterateDimension, out pressurisedNodesPressures);
 
                 // Critical node pressures are computed by the engine anyway and are dropped here
                 // when identification is switched off.
@@ -137,9 +140,9 @@ namespace DALSARIO.LoopWin.Data
 
             // These statuses mean the design did not reach a usable solution, which outranks the
             // pressure and fixed head warnings.
-            var fail = pSizeDesignList.Any(res => res.DesignStatus == ConvergenceStatus.NoConvergence ||
-                                                  res.DesignStatus == ConvergenceStatus.ConvergingSlowly ||
-                                                  res.DesignStatus == ConvergenceStatus.TanksEqualized);
+            var fail = pSizeDesignList.Any(res => res.DesignStatus == PipeDesignEnum.LoopCantConverge ||
+                                                  res.DesignStatus == PipeDesignEnum.NodeSourceNotTallied ||
+                                                  res.DesignStatus == PipeDesignEnum.PipeSourceNotConserved);
             var warningHeadOut = pSizeDesignList.Any(res => !res.IsFixHeadOK);
             var warningPress = pSizeDesignList.Any(res => !res.IsResiduePressureOK);
 
@@ -355,7 +358,7 @@ namespace DALSARIO.LoopWin.Data
                                 msg.AppendLine("[" + pipeOutput.PipeNo + " (" + pipeOutput.PipePostFix + ")] : " + type + " valve is " + state);
                             }
                             break;
-                        case ValveType.FlowModulating:
+                        case ValveType.FlowControl:
                             // An open flow control valve is reported as not reaching its target
                             // flow.
                             if (valveData.State == ValveState.Open)
@@ -367,13 +370,13 @@ namespace DALSARIO.LoopWin.Data
                 }
                 else if(pipeOutput.AdditionalOutput is PumpOutput pumpData)
                 {
-                    if (pumpData.State == PumpState.Off)
+                    if (pumpData.State == PumpState.Closed)
                     {
                         msg.AppendLine("[" + pipeOutput.PipeNo + " (" + pipeOutput.PipePostFix + ")] : Pump is closed");
                     }
                     // A running pump is reported when its flow in litres per second is above its
                     // maximum operating flow.
-                    if (pumpData.State == PumpState.On && pipeOutput.FLOWls > pumpData.MaxFlow)
+                    if (pumpData.State == PumpState.Working && pipeOutput.FLOWls > pumpData.MaxFlow)
                     {
                         msg.AppendLine("[" + pipeOutput.PipeNo + " (" + pipeOutput.PipePostFix + ")] : Flow exceeds maximum operating flow of the pump.");
                     }

@@ -1,9 +1,10 @@
+extern alias Engine;
+
 using System;
-using DALSARIO.LoopWin.Utility;
 using DALSARIO.LoopWin.Data.Entities;
+using Engine::DALSARIO.LoopWin.Data;
 using DALSARIO.Library.Serialization;
 using DALSARIO.MiTS.Common.Data.Serialization;
-using LoopWin.Utility.WaterDemand;
 
 namespace DALSARIO.LoopWin.Data
 {

@@ -1,7 +1,9 @@
+extern alias Engine;
+
 using System;
 using System.Linq;
-using DALSARIO.LoopWin.Utility;
 using DALSARIO.LoopWin.Data.Entities;
+using Engine::DALSARIO.LoopWin.Data;
 using DALSARIO.Library.Serialization;
 using DALSARIO.MiTS.Common.Data.Serialization;
 

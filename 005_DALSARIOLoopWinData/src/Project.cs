@@ -1,5 +1,4 @@
 using DALSARIO.Geometry;
-using DALSARIO.Helper.Properties;
 using DALSARIO.LoopWin.Data.Entities;
 using DALSARIO.LoopWin.Data.Parameters;
 using DALSARIO.Library.Mvvm.DataStructures;
@@ -15,6 +14,7 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using INode = DALSARIO.LoopWin.Data.Entities.INode;
+using PipeType = DALSARIO.LoopWin.Data.Entities.PipeType;
 
 namespace DALSARIO.LoopWin.Data
 {
@@ -358,7 +358,7 @@ namespace DALSARIO.LoopWin.Data
             var dem = node.WaterDemand;
             // Converts each input to litres per day and divides by 86400 to get litres per second.
             // The minus sign follows the sign used for node demand.
-            var calc = node.WaterDemandInputs.Sum(i => -i.NrOfUnits * i.Type.Unit.ConvertTo(WaterDemandUnit.LitrePerDay, i.Type.WaterDemand)) * (1.0 / 86400);
+            var calc = node.WaterDemandInputs.Sum(i => -i.NrOfUnits * i.Type.Unit.ConvertTo(WaterDemandUnit.LiterPerDay, i.Type.WaterDemand)) * (1.0 / 86400);
 
             // Compared to 2 decimals, e.g. 0.0382 and 0.04 both round to 0.04 and count as a
             // match.

@@ -31,8 +31,8 @@ namespace DALSARIO.LoopWin.Data
             _tracingMonitor = new TracingDataChangedMonitor(project.TracingData, data);
             // The mapping creates one pipe monitor per pipe and follows additions and removals in
             // the pipe collection.
-            _pipes = project.Pipes.CreateMapping(rs => new PipeChangedMonitor(rs, data, project));
-            _accessories = project.Pipes.CreateMapping(rs => new SimpleMonitor(rs, data));
+            _pipes = ObservableCollectionMapping.Create(project.Pipes, rs => new PipeChangedMonitor(rs, data, project));
+            _accessories = ObservableCollectionMapping.Create(project.Pipes, rs => new SimpleMonitor(rs, data));
             _parameter = new ParametersChangedMonitor(project.Parameters, project, data);
         }
 

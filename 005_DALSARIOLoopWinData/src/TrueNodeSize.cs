@@ -3,6 +3,7 @@ using DALSARIO.Networks.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using INode = DALSARIO.LoopWin.Data.Entities.INode;
 
 namespace DALSARIO.LoopWin.Data
 {

@@ -7,7 +7,7 @@ namespace DALSARIO.Utilities
     public static class SerializeHelperEx
     {
         public static void WriteWithType<T>(
-            System.IO.BinaryWriter writer,
+            this System.IO.BinaryWriter writer,
             IEnumerable<T> itemList)
             where T : IMESSerialize
         {
@@ -24,7 +24,7 @@ namespace DALSARIO.Utilities
         }
 
         public static List<T> ReadListWithType<T>(
-            System.IO.BinaryReader reader,
+            this System.IO.BinaryReader reader,
             Dictionary<string, string> legacyMapper = null)
             where T : IMESSerialize
         {

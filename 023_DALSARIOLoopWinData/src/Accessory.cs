@@ -139,7 +139,7 @@ public abstract class Accessory : DALSARIO.Utilities.Interface.IMESSerialize
 
         var vl = vDraw.CreateLine(0, -2 * UnitSize, 0, 2 * UnitSize);
         vl.LayerName = layerName;
-        var vi = vDraw.CreateGeometriesAsBlock(insertionPoint, blkName, [vl]);
+        var vi = vDraw.CreateGeometriesAsBlock(insertionPoint, blkName, vl);
         vi.LayerName = layerName;
         return vi;
     }

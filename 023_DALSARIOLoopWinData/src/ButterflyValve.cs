@@ -5,7 +5,6 @@ using VectorDraw.Geometry;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
-using VectorDraw.Professional.vdTables;
 using DALSARIO.Geometry;
 using DALSARIO.VectorDrawUtilities.Entity;
 using DALSARIO.VectorDrawUtilities.WinForm;
@@ -67,7 +66,7 @@ namespace DALSARIO.LoopWin.Data
                 vdText.InsertionPoint = new gPoint(0, -1 * UnitSize);
                 vdText.Height = 2 * UnitSize;
                 vdText.HorJustify = VectorDraw.Professional.Constants.VdConstHorJust.VdTextHorLeft;
-                vdText.VerJustify = VectorDraw.Professional.Constants.VdConstVerJust.VdTextVerBase;
+                vdText.VerJustify = VectorDraw.Professional.Constants.VdConstVerJust.VdTextVerBaseLine;
                 vdText.PenColor = new vdColor(vdColor.ColorType.ByBlock);
                 vdText.Layer = document.Layers.FindName(layerName);
                 vdText.TextString = "BF";

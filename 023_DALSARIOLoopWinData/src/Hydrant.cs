@@ -46,7 +46,7 @@ namespace DALSARIO.LoopWin.Data
                 line.EndPoint = new gPoint(6.0 * Accessory.UnitSize, 0);
                 // ColorByBlock lets each insert's colour drive the symbol, so one shared block can
                 // be shown in different colours.
-                line.PenColor = new vdColor(vdColor.ColorType.ColorByBlock);
+                line.PenColor = new vdColor(vdColor.ColorType.ByBlock);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -55,7 +55,7 @@ namespace DALSARIO.LoopWin.Data
                 line.setDocumentDefaults();
                 line.StartPoint = new gPoint(0, 3.0 * Accessory.UnitSize);
                 line.EndPoint = new gPoint(0, 0);
-                line.PenColor = new vdColor(vdColor.ColorType.ColorByBlock);
+                line.PenColor = new vdColor(vdColor.ColorType.ByBlock);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -64,7 +64,7 @@ namespace DALSARIO.LoopWin.Data
                 circle.setDocumentDefaults();
                 circle.Center = new gPoint(0, 4.5 * Accessory.UnitSize);
                 circle.Radius = 1.5 * Accessory.UnitSize;
-                circle.PenColor = new vdColor(vdColor.ColorType.ColorByBlock);
+                circle.PenColor = new vdColor(vdColor.ColorType.ByBlock);
                 circle.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(circle);
 
@@ -73,9 +73,9 @@ namespace DALSARIO.LoopWin.Data
                 text.setDocumentDefaults();
                 text.InsertionPoint = new gPoint(0, 4.5 * Accessory.UnitSize);
                 text.Height = 2.0 * Accessory.UnitSize;
-                text.HorJustify = VdConstHorJust.hjCenter;
-                text.VerJustify = VdConstVerJust.vjMedium;
-                text.PenColor = new vdColor(vdColor.ColorType.ColorByBlock);
+                text.HorJustify = VdConstHorJust.VdTextHorCenter;
+                text.VerJustify = VdConstVerJust.VdTextVerCen;
+                text.PenColor = new vdColor(vdColor.ColorType.ByBlock);
                 text.Layer = document.Layers.FindName(layerName);
                 text.TextString = "H";
                 block.Entities.AddItem(text);

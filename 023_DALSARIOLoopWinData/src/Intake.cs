@@ -1,4 +1,3 @@
-using DALSARIO.CGAPI;
 using DALSARIO.Geometry;
 using DALSARIO.VectorDrawUtilities.Entity;
 using DALSARIO.VectorDrawUtilities.WinForm;

@@ -45,7 +45,7 @@ namespace DALSARIO.LoopWin.Data
                 line.StartPoint = new gPoint(-6.0 * Accessory.UnitSize, 0);
                 line.EndPoint = new gPoint(-2.0 * Accessory.UnitSize, 0);
                 // ColorByBlock lets each insert set the colour of the shared block.
-                line.PenColor = new vdColor(vdColor.ColorType.ColorByBlock);
+                line.PenColor = new vdColor(vdColor.ColorType.ByBlock);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -54,7 +54,7 @@ namespace DALSARIO.LoopWin.Data
                 line.setDocumentDefaults();
                 line.StartPoint = new gPoint(-2.0 * Accessory.UnitSize, 2 * Accessory.UnitSize);
                 line.EndPoint = new gPoint(-2.0 * Accessory.UnitSize, -2.0 * Accessory.UnitSize);
-                line.PenColor = new vdColor(vdColor.ColorType.ColorByBlock);
+                line.PenColor = new vdColor(vdColor.ColorType.ByBlock);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -63,7 +63,7 @@ namespace DALSARIO.LoopWin.Data
                 line.setDocumentDefaults();
                 line.StartPoint = new gPoint(-2.0 * Accessory.UnitSize, 2 * Accessory.UnitSize);
                 line.EndPoint = new gPoint(2.0 * Accessory.UnitSize, 2 * Accessory.UnitSize);
-                line.PenColor = new vdColor(vdColor.ColorType.ColorByBlock);
+                line.PenColor = new vdColor(vdColor.ColorType.ByBlock);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -72,7 +72,7 @@ namespace DALSARIO.LoopWin.Data
                 line.setDocumentDefaults();
                 line.StartPoint = new gPoint(-2.0 * Accessory.UnitSize, -2.0 * Accessory.UnitSize);
                 line.EndPoint = new gPoint(2.0 * Accessory.UnitSize, -2 * Accessory.UnitSize);
-                line.PenColor = new vdColor(vdColor.ColorType.ColorByBlock);
+                line.PenColor = new vdColor(vdColor.ColorType.ByBlock);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -81,7 +81,7 @@ namespace DALSARIO.LoopWin.Data
                 line.setDocumentDefaults();
                 line.StartPoint = new gPoint(2.0 * Accessory.UnitSize, 2 * Accessory.UnitSize);
                 line.EndPoint = new gPoint(2.0 * Accessory.UnitSize, -2.0 * Accessory.UnitSize);
-                line.PenColor = new vdColor(vdColor.ColorType.ColorByBlock);
+                line.PenColor = new vdColor(vdColor.ColorType.ByBlock);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -90,7 +90,7 @@ namespace DALSARIO.LoopWin.Data
                 line.setDocumentDefaults();
                 line.StartPoint = new gPoint(2.0 * Accessory.UnitSize, 0 * Accessory.UnitSize);
                 line.EndPoint = new gPoint(6.0 * Accessory.UnitSize, 0);
-                line.PenColor = new vdColor(vdColor.ColorType.ColorByBlock);
+                line.PenColor = new vdColor(vdColor.ColorType.ByBlock);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -101,7 +101,7 @@ namespace DALSARIO.LoopWin.Data
                 line.setDocumentDefaults();
                 line.StartPoint = new gPoint(-2.0 * Accessory.UnitSize, -3.0 * Accessory.UnitSize);
                 line.EndPoint = new gPoint(2.0 * Accessory.UnitSize, -3 * Accessory.UnitSize);
-                line.PenColor = new vdColor(vdColor.ColorType.ColorByBlock);
+                line.PenColor = new vdColor(vdColor.ColorType.ByBlock);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -112,7 +112,7 @@ namespace DALSARIO.LoopWin.Data
                 line.setDocumentDefaults();
                 line.StartPoint = new gPoint(2.0 * Accessory.UnitSize, -3 * Accessory.UnitSize);
                 line.EndPoint = new gPoint(1.0 * Accessory.UnitSize, -2.5 * Accessory.UnitSize);
-                line.PenColor = new vdColor(vdColor.ColorType.ColorByBlock);
+                line.PenColor = new vdColor(vdColor.ColorType.ByBlock);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -121,7 +121,7 @@ namespace DALSARIO.LoopWin.Data
                 line.setDocumentDefaults();
                 line.StartPoint = new gPoint(2.0 * Accessory.UnitSize, -3 * Accessory.UnitSize);
                 line.EndPoint = new gPoint(1.0 * Accessory.UnitSize, -3.5 * Accessory.UnitSize);
-                line.PenColor = new vdColor(vdColor.ColorType.ColorByBlock);
+                line.PenColor = new vdColor(vdColor.ColorType.ByBlock);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
             }

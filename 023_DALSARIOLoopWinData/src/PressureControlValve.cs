@@ -1,5 +1,4 @@
 using DALSARIO.Geometry;
-using DALSARIO.VectorDrawUtilities.Dim;
 using DALSARIO.VectorDrawUtilities.Entity;
 using DALSARIO.VectorDrawUtilities.WinForm;
 using System.Collections.Generic;
@@ -8,7 +7,6 @@ using VectorDraw.Geometry;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
-using VectorDraw.Professional.vdTables;
 
 namespace DALSARIO.LoopWin.Data
 {

@@ -1,6 +1,5 @@
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.LoopWin;
-using DALSARIO.MathHelper;
 using DALSARIO.Utilities.Helper;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Interface;
@@ -10,17 +9,17 @@ using System.IO;
 using System.Linq;
 using System.Collections.Generic;
 using VectorDraw.Geometry;
-using VectorDraw.Geometry.G3D;
 using DALSARIO.Geometry;
 using DALSARIO.DataSharing.EW3D;
 using System.Windows.Forms;
 using System.Drawing;
 using DALSARIO.DataSharing;
 using System.Collections.Concurrent;
-using DALSARIO.Utilities.NodeBranchCompute;
 
 namespace DALSARIO.LoopWin.Data
 {
+	using Parameter = DALSARIO.Parameters.Parameter;
+
 	/// <summary>
 	/// Network project root. Owns the pipe, node, accessory, tracing and output collections, which
 	/// are all built with a back-reference to this instance.
@@ -86,7 +85,7 @@ namespace DALSARIO.LoopWin.Data
 			this.Accessories = new Accessories(this);
 			this.TraceInfo = new TracingInfo(this);
 			this.Output = new ProjectOutput(this);
-			this.State = ProjectStateEnum.Initiated;
+			this.State = ProjectStateEnum.Initial;
 			this.IsGraphicalInput = isGraphicalInput;
 		}
 
@@ -363,7 +362,7 @@ namespace DALSARIO.LoopWin.Data
 			if (resetResult)
 			{
 				Output = new ProjectOutput(this);
-				State = ProjectStateEnum.Initiated;
+				State = ProjectStateEnum.Initial;
 
 				ProjectChanged?.Invoke(this, new EventArgs());
 			}
@@ -674,7 +673,7 @@ namespace DALSARIO.LoopWin.Data
 			string strPlatPath = Path.ChangeExtension(Path.GetFileName(proj.FilePath), SharedDataFactory.EW3DPlatformFileExt);
 			Color platColor = Color.Empty;
 			double platScale = 0;
-			List<EW3DPlatform> platforms = factory.LoadEW3DPlatforms(Path.Combine(strEWFolder, strPlatPath), out platColor, out platScale);
+			List<EW3DPlatform> platforms = factory.LoadEW3DPlatforms(Path.Combine(strEWFolder, strPlatPath), ref platColor, ref platScale);
 
 			height = 0;
 			if (platforms == null)
@@ -690,7 +689,7 @@ namespace DALSARIO.LoopWin.Data
 				PolygonD platformPts = new PolygonD();
 				for (int kk = 0; kk < platforms[i].Points.Count; kk++)
 				{
-					platformPts.Add(platforms[i].Points[kk]);
+					platformPts.Add((PointD)platforms[i].Points[kk]);
 				}
 				platformPts = platformPts.ReturnCounterClockWise();
 				// A negative offset grows the outline, so points just outside a platform edge
@@ -730,7 +729,7 @@ namespace DALSARIO.LoopWin.Data
 			string strPlatPath = Path.ChangeExtension(Path.GetFileName(proj.FilePath), SharedDataFactory.EW3DPlatformFileExt);
 			Color platColor = Color.Empty;
 			double platScale = 0;
-			List<EW3DPlatform> platforms = factory.LoadEW3DPlatforms(Path.Combine(strEWFolder, strPlatPath), out platColor, out platScale);
+			List<EW3DPlatform> platforms = factory.LoadEW3DPlatforms(Path.Combine(strEWFolder, strPlatPath), ref platColor, ref platScale);
 
 			if (platforms == null)
 			{
@@ -745,7 +744,7 @@ namespace DALSARIO.LoopWin.Data
 				PolygonD platformPts = new PolygonD();
 				for (int kk = 0; kk < platforms[i].Points.Count; kk++)
 				{
-					platformPts.Add(platforms[i].Points[kk]);
+					platformPts.Add((PointD)platforms[i].Points[kk]);
 				}
 				polys.Add(platformPts);
 			}

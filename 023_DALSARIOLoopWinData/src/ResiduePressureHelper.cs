@@ -9,7 +9,7 @@ namespace DALSARIO.LoopWin.Data
 		/// </summary>
 		public static NodeOutput.IResiduePressureCalculator GetFireFlowMethod(Analysis paraAnalysis)
 		{
-			return paraAnalysis.FireFlowSupplyLevel != Analysis.SupplyLevel.HigherSupplyLevel
+			return paraAnalysis.FireFlowSupplyLevel != Analysis.SupplyLevel.HSL
 				? (NodeOutput.IResiduePressureCalculator)new NodeOutput.GLResiduePressureCalculator()
 				: new NodeOutput.HSLResiduePressureCalculator();
 		}

@@ -45,7 +45,7 @@ namespace DALSARIO.LoopWin.Data
                 line.StartPoint = new gPoint(-6.0 * Accessory.UnitSize, 0);
                 line.EndPoint = new gPoint(6.0 * Accessory.UnitSize, 0);
                 // ColorByBlock lets each insert's colour drive the shared block.
-                line.PenColor = new vdColor(vdColor.ColorType.ColorByBlock);
+                line.PenColor = new vdColor(vdColor.ColorType.ByBlock);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -54,7 +54,7 @@ namespace DALSARIO.LoopWin.Data
                 line.setDocumentDefaults();
                 line.StartPoint = new gPoint(0, 3.0 * Accessory.UnitSize);
                 line.EndPoint = new gPoint(0, 0);
-                line.PenColor = new vdColor(vdColor.ColorType.ColorByBlock);
+                line.PenColor = new vdColor(vdColor.ColorType.ByBlock);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -63,7 +63,7 @@ namespace DALSARIO.LoopWin.Data
                 circle.setDocumentDefaults();
                 circle.Center = new gPoint(0, 4.5 * Accessory.UnitSize);
                 circle.Radius = 1.5 * Accessory.UnitSize;
-                circle.PenColor = new vdColor(vdColor.ColorType.ColorByBlock);
+                circle.PenColor = new vdColor(vdColor.ColorType.ByBlock);
                 circle.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(circle);
 
@@ -72,9 +72,9 @@ namespace DALSARIO.LoopWin.Data
                 text.setDocumentDefaults();
                 text.InsertionPoint = new gPoint(0, 4.5 * Accessory.UnitSize);
                 text.Height = 2.0 * Accessory.UnitSize;
-                text.HorJustify = VdConstHorJust.hjCenter;
-                text.VerJustify = VdConstVerJust.vjMedium;
-                text.PenColor = new vdColor(vdColor.ColorType.ColorByBlock);
+                text.HorJustify = VdConstHorJust.VdTextHorCenter;
+                text.VerJustify = VdConstVerJust.VdTextVerCen;
+                text.PenColor = new vdColor(vdColor.ColorType.ByBlock);
                 text.Layer = document.Layers.FindName(layerName);
                 // The letter alone separates this symbol from the hydrant, since the geometry is
                 // otherwise identical.

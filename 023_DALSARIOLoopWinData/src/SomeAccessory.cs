@@ -40,7 +40,7 @@ namespace DALSARIO.LoopWin.Data
                 // with UnitSize 0.5 it spans 2 drawing units.
                 line.StartPoint = new gPoint(-1 * 2 * UnitSize, 0);
                 line.EndPoint = new gPoint(1 * 2 * UnitSize, 0);
-                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.vdBYLAYER);
+                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.ByLayer);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -51,7 +51,7 @@ namespace DALSARIO.LoopWin.Data
                 // straddle the pipe. RectBound relies on this and covers only that side.
                 line.StartPoint = new gPoint(0, 6 * UnitSize);
                 line.EndPoint = new gPoint(-1 * 2 * UnitSize, 0);
-                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.vdBYLAYER);
+                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.ByLayer);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -60,7 +60,7 @@ namespace DALSARIO.LoopWin.Data
                 line.setDocumentDefaults();
                 line.StartPoint = new gPoint(0, 6 * UnitSize);
                 line.EndPoint = new gPoint(1 * 2 * UnitSize, 0);
-                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.vdBYLAYER);
+                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.ByLayer);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
             }
@@ -158,7 +158,7 @@ namespace DALSARIO.LoopWin.Data
                 // pipe. It is drawn as four separate lines rather than a polyline.
                 line.StartPoint = new gPoint(-3 * UnitSize, 2 * UnitSize);
                 line.EndPoint = new gPoint(3 * UnitSize, 2 * UnitSize);
-                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.vdBYLAYER);
+                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.ByLayer);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -167,7 +167,7 @@ namespace DALSARIO.LoopWin.Data
                 line.setDocumentDefaults();
                 line.StartPoint = new gPoint(-3 * UnitSize, -2 * UnitSize);
                 line.EndPoint = new gPoint(3 * UnitSize, -2 * UnitSize);
-                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.vdBYLAYER);
+                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.ByLayer);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -176,7 +176,7 @@ namespace DALSARIO.LoopWin.Data
                 line.setDocumentDefaults();
                 line.StartPoint = new gPoint(-3 * UnitSize, 2 * UnitSize);
                 line.EndPoint = new gPoint(-3 * UnitSize, -2 * UnitSize);
-                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.vdBYLAYER);
+                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.ByLayer);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -186,7 +186,7 @@ namespace DALSARIO.LoopWin.Data
                 line.setDocumentDefaults();
                 line.StartPoint = new gPoint(3 * UnitSize, 2 * UnitSize);
                 line.EndPoint = new gPoint(3 * UnitSize, -2 * UnitSize);
-                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.vdBYLAYER);
+                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.ByLayer);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
             }
@@ -275,7 +275,7 @@ namespace DALSARIO.LoopWin.Data
                 // The radius of 2.5 units matches the half-width and offsets used in RectBound, so
                 // the hit box is the square that encloses the circle.
                 Ele.Radius = 2.5 * UnitSize;
-                Ele.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.vdBYLAYER);
+                Ele.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.ByLayer);
                 Ele.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(Ele);
             }
@@ -358,7 +358,7 @@ namespace DALSARIO.LoopWin.Data
                 // centre added after the four sides.
                 line.StartPoint = new gPoint(-1 * 2 * UnitSize, 2 * UnitSize);
                 line.EndPoint = new gPoint(1 * 2 * UnitSize, 2 * UnitSize);
-                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.vdBYLAYER);
+                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.ByLayer);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -367,7 +367,7 @@ namespace DALSARIO.LoopWin.Data
                 line.setDocumentDefaults();
                 line.StartPoint = new gPoint(-1 * 2 * UnitSize, -2 * UnitSize);
                 line.EndPoint = new gPoint(1 * 2 * UnitSize, -2 * UnitSize);
-                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.vdBYLAYER);
+                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.ByLayer);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -376,7 +376,7 @@ namespace DALSARIO.LoopWin.Data
                 line.setDocumentDefaults();
                 line.StartPoint = new gPoint(-1 * 2 * UnitSize, 2 * UnitSize);
                 line.EndPoint = new gPoint(-1 * 2 * UnitSize, -2 * UnitSize);
-                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.vdBYLAYER);
+                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.ByLayer);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -386,7 +386,7 @@ namespace DALSARIO.LoopWin.Data
                 line.setDocumentDefaults();
                 line.StartPoint = new gPoint(1 * 2 * UnitSize, 2 * UnitSize);
                 line.EndPoint = new gPoint(1 * 2 * UnitSize, -2 * UnitSize);
-                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.vdBYLAYER);
+                line.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.ByLayer);
                 line.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(line);
 
@@ -397,7 +397,7 @@ namespace DALSARIO.LoopWin.Data
                 // The dot has a radius of 0.2 units. It is kept as a circle entity so it scales
                 // with UnitSize like the rest of the block.
                 Ele.Radius = 0.2 * UnitSize;
-                Ele.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.vdBYLAYER);
+                Ele.PenColor = new VectorDraw.Professional.vdObjects.vdColor(vdColor.ColorType.ByLayer);
                 Ele.Layer = document.Layers.FindName(layerName);
                 block.Entities.AddItem(Ele);
             }

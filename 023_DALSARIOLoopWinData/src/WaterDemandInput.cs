@@ -43,7 +43,7 @@ namespace DALSARIO.LoopWin.Data
                 if (bldType != null) return bldType.Unit;
                 // With no project, or a type not in the list, the unit falls back to LpdPerson and
                 // WaterDemand to 0, so the totals are 0.
-                return WaterDemandUnit.LpdPerson;
+                return WaterDemandUnit.LiterPerDay;
             }
         }
 

@@ -7,7 +7,7 @@ using DALSARIO.LoopWin.Engine.BasicCal;
 using DALSARIO.LoopWin.Engine.ConnectionAnalysis;
 using DALSARIO.LoopWin.Engine.EpaNet;
 using DALSARIO.Parameters.LoopWin;
-using DALSARIO.Parameters.LoopWin.Analysis;
+using static DALSARIO.Parameters.LoopWin.Analysis;
 using DALSARIO.Utilities.DataStructures;
 using DALSARIO.Utilities.SortAlgorithms;
 

@@ -1,10 +1,11 @@
-using DALSARIO.Helper;
 using DALSARIO.LoopWin.Data;
 using DALSARIO.Parameters;
 using System.Collections.Generic;
 
 namespace DALSARIO.LoopWin.Engine
 {
+    using Parameter = DALSARIO.Parameters.Parameter;
+
     public class PeakFlowComputation : PureFactorFlowComputation
     {
         public PeakFlowComputation(List<PipeProperty> pipes, List<NodeProperty> nodes, Dictionary<string, double> peakfactor, LoopBranchComputation.ComputeParams computeParams) : base(pipes, nodes, peakfactor, computeParams)
@@ -33,7 +34,7 @@ namespace DALSARIO.LoopWin.Engine
         /// Argument order must match the ComputeParams constructor; several are doubles, so a swap
         /// still compiles.
         /// </summary>
-        public static LoopBranchComputation.ComputeParams ToComputeParams(Parameter parameter)
+        public static LoopBranchComputation.ComputeParams ToComputeParams(this Parameter parameter)
         {
             return new LoopBranchComputation.ComputeParams(parameter.LoopWinInputLimit.Gravity, parameter.LoopWinInputLimit.WaterDensity,
                                         parameter.LoopWinAnalysis.MaxUnbalance, parameter.LoopWinAnalysis.NodeSourceVerifcationTolerance,

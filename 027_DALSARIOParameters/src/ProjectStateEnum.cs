@@ -14,5 +14,16 @@ namespace DALSARIO.Parameters
         Initial = -999,
         Analyzed,
         ParameterSet,
+        // PondCAD: inputs changed since the last calculation, results missing, and the
+        // module steps that the loaders read back.
+        InputChanged,
+        Incomplete,
+        Catchment,
+        Drain,
+        Pond,
+        PondSizing,
+        PondDetailing,
+        BasicCalculation,
+        CalculatedPiping,
     }
 }

@@ -15,6 +15,8 @@ using System.Windows.Media;
 
 namespace DALSARIO.LoopWin.Data.Compatibility
 {
+	using Parameter = DALSARIO.Parameters.Parameter;
+
 	/// <summary>
 	/// Copies settings from the older generation's Parameter object into the new parameter model.
 	/// </summary>
@@ -26,7 +28,7 @@ namespace DALSARIO.LoopWin.Data.Compatibility
 		/// </summary>
 		public void Convert(Parameter mits1Parameter, DALSARIO.LoopWin.Data.Parameters.Parameters parameters)
 		{
-			new ProjectInfoConverter().Convert(mits1Parameter.General, parameters.ProjectInfo, parameters.Backup);
+			new ProjectInfoConverter().Convert((ParaGeneral)mits1Parameter.General, parameters.ProjectInfo, parameters.Backup);
 			parameters.Input.InputLimit.DefaultInvertDepth = mits1Parameter.LoopWinDetailLayers.InvertLevelDepth;
 			parameters.Input.InputLimit.MinNodeSpacing = mits1Parameter.LoopWinInputLimit.MinNodeSpacing;
 			parameters.Input.InputLimit.MinLength = mits1Parameter.LoopWinInputLimit.MinPipeLength;
@@ -65,13 +67,13 @@ namespace DALSARIO.LoopWin.Data.Compatibility
 			// Some enum members are addressed by number and not by name, so those numbers must
 			// stay in step with ColorLayerEnum.
 			layerConverter.Convert(mits1Parameter.LoopWinColorLayers[(DALSARIO.Parameters.LoopWin.ColorLayerEnum)14], parameters.Input.Layers.Accessory);
-			layerConverter.Convert(mits1Parameter.LoopWinColorLayers[DALSARIO.Parameters.LoopWin.ColorLayerEnum.PipeDiameter], parameters.Input.Pipe.Diameter.Layers);
-			layerConverter.Convert(mits1Parameter.LoopWinColorLayers[DALSARIO.Parameters.LoopWin.ColorLayerEnum.PipeMark], parameters.Input.Pipe.Mark.Layers);
+			layerConverter.Convert(mits1Parameter.LoopWinColorLayers[DALSARIO.Parameters.LoopWin.ColorLayerEnum.PipeDiameter], parameters.Input.Layers.Pipe);
+			layerConverter.Convert(mits1Parameter.LoopWinColorLayers[DALSARIO.Parameters.LoopWin.ColorLayerEnum.PipeMark], parameters.Input.Layers.Pipe);
 			// One old colour layer feeds both the node and the details layers, and the same holds
 			// for hydrants and fixed heads below.
-			layerConverter.Convert(mits1Parameter.LoopWinColorLayers[DALSARIO.Parameters.LoopWin.ColorLayerEnum.Nodes_General], parameters.Input.Layers.Node.Node);
-			layerConverter.Convert(mits1Parameter.LoopWinColorLayers[DALSARIO.Parameters.LoopWin.ColorLayerEnum.Nodes_General], parameters.Input.Layers.Node.Details);
-			layerConverter.Convert(mits1Parameter.LoopWinColorLayers[DALSARIO.Parameters.LoopWin.ColorLayerEnum.Nodes_NodeMarks], parameters.Input.Layers.Node.Mark);
+			layerConverter.Convert(mits1Parameter.LoopWinColorLayers[DALSARIO.Parameters.LoopWin.ColorLayerEnum.Node], parameters.Input.Layers.Node.Node);
+			layerConverter.Convert(mits1Parameter.LoopWinColorLayers[DALSARIO.Parameters.LoopWin.ColorLayerEnum.Node], parameters.Input.Layers.Node.Details);
+			layerConverter.Convert(mits1Parameter.LoopWinColorLayers[DALSARIO.Parameters.LoopWin.ColorLayerEnum.NodeMark], parameters.Input.Layers.Node.Mark);
 			layerConverter.Convert(mits1Parameter.LoopWinColorLayers[(DALSARIO.Parameters.LoopWin.ColorLayerEnum)12], parameters.Input.Layers.Hydrant.Node);
 			layerConverter.Convert(mits1Parameter.LoopWinColorLayers[(DALSARIO.Parameters.LoopWin.ColorLayerEnum)12], parameters.Input.Layers.Hydrant.Details);
 			layerConverter.Convert(mits1Parameter.LoopWinColorLayers[(DALSARIO.Parameters.LoopWin.ColorLayerEnum)13], parameters.Input.Layers.Hydrant.Mark);
@@ -85,9 +87,9 @@ namespace DALSARIO.LoopWin.Data.Compatibility
 			parameters.Input.Pipe.Length.Visible = mits1Parameter.LoopWinColorLayers[DALSARIO.Parameters.LoopWin.ColorLayerEnum.PipeLength].IsVisible;
 			parameters.Input.Pipe.Mark.Visible = mits1Parameter.LoopWinColorLayers[DALSARIO.Parameters.LoopWin.ColorLayerEnum.PipeMark].IsVisible;
 			parameters.Input.Pipe.PipeType.Visible = mits1Parameter.LoopWinColorLayers[DALSARIO.Parameters.LoopWin.ColorLayerEnum.PipeType].IsVisible;
-			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.LineLayers[LineLayerEnum.ConnectionLine], parameters.Detailing.KeyplanLayers.LineConnect);
-			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.LineLayers[LineLayerEnum.NodeTable], parameters.Detailing.KeyplanLayers.Table);
-			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.NodeTable], parameters.Detailing.KeyplanLayers.TableText);
+			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.LineLayers[LineLayerEnum.LineConnect], parameters.Detailing.KeyplanLayers.LineConnect);
+			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.LineLayers[LineLayerEnum.KeyplanTable], parameters.Detailing.KeyplanLayers.Table);
+			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.TableText], parameters.Detailing.KeyplanLayers.Table);
 			// Old table rows are matched to new entries by comparing their key with the entry
 			// content's string form. Rows with no match are skipped.
 			foreach (DetailTableEntry entry in mits1Parameter.LoopWinDetailLayers.Table)
@@ -122,21 +124,21 @@ namespace DALSARIO.LoopWin.Data.Compatibility
 			// Several line layers and text layers map onto the same target layer. For example,
 			// GroundLevel receives both the natural surface line and the natural surface text.
 			// Converting into the same target twice may overwrite what the first call set.
-			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.LineLayers[LineLayerEnum.NaturalSurfaceLine], parameters.Detailing.LongSection.LongSectLayers.GroundLevel);
+			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.LineLayers[LineLayerEnum.GroundLevel], parameters.Detailing.LongSection.LongSectLayers.GroundLevel);
 			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.LineLayers[LineLayerEnum.PipeLine], parameters.Detailing.LongSection.LongSectLayers.PipeLine);
-			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.LineLayers[LineLayerEnum.OtherLine], parameters.Detailing.LongSection.LongSectLayers.Others);
+			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.LineLayers[LineLayerEnum.OtherElement], parameters.Detailing.LongSection.LongSectLayers.Others);
 			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.LineLayers[LineLayerEnum.Accessories], parameters.Detailing.LongSection.LongSectLayers.Accessories);
-			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.LineLayers[LineLayerEnum.NodeTable], parameters.Detailing.LongSection.LongSectLayers.Table);
+			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.LineLayers[LineLayerEnum.Table], parameters.Detailing.LongSection.LongSectLayers.Table);
 			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.LineLayers[LineLayerEnum.LeadLine], parameters.Detailing.LongSection.LongSectLayers.LeadLine);
 			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.Distance], parameters.Detailing.LongSection.LongSectLayers.Distance);
-			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.NaturalSurface], parameters.Detailing.LongSection.LongSectLayers.GroundLevel);
-			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.PipeLabel], parameters.Detailing.LongSection.LongSectLayers.PipeLine);
-			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.ChainageAndProperties], parameters.Detailing.LongSection.LongSectLayers.Label);
-			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.OtherText], parameters.Detailing.LongSection.LongSectLayers.Others);
-			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.AccessoryText], parameters.Detailing.LongSection.LongSectLayers.Accessories);
-			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.NodeTable], parameters.Detailing.LongSection.LongSectLayers.Table);
+			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.GroundLevel], parameters.Detailing.LongSection.LongSectLayers.GroundLevel);
+			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.Pipe], parameters.Detailing.LongSection.LongSectLayers.PipeLine);
+			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.Label], parameters.Detailing.LongSection.LongSectLayers.Label);
+			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.OtherElement], parameters.Detailing.LongSection.LongSectLayers.Others);
+			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.Accessories], parameters.Detailing.LongSection.LongSectLayers.Accessories);
+			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.Table], parameters.Detailing.LongSection.LongSectLayers.Table);
 			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.Title], parameters.Detailing.LongSection.LongSectLayers.Title);
-			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.NodeDescription], parameters.Detailing.LongSection.LongSectLayers.Node);
+			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.Node], parameters.Detailing.LongSection.LongSectLayers.Node);
 			layerConverter.Convert(mits1Parameter.LoopWinDetailLayers.TextLayers[TextLayerEnum.Gradient], parameters.Detailing.LongSection.LongSectLayers.Gradient);
 		}
 
@@ -192,7 +194,7 @@ namespace DALSARIO.LoopWin.Data.Compatibility
 			target.MaximumResidualPressure = source.MaximumResidualPressure;
 			target.MaxUnbalance = source.MaxUnbalance;
 			target.TankSupplyLevel = source.TankSupplyLevel;
-			target.HeadlossFormula = source.HeadlossFormula;
+			target.HeadlossFormula = (DALSARIO.Parameters.LoopWin.HeadlossFormula)source.HeadlossFormula;
 		}
 	}
 }

@@ -1,18 +1,23 @@
+extern alias Engine;
+
 using DALSARIO.MiTS.Common.Data.Compatibility;
-using DALSARIO.MiTS.Common.Data.Pipes;
 using DALSARIO.LoopWin.Data.Entities;
 using DALSARIO.LoopWin.Data.WaterDemand;
 using DALSARIO.Networks.Data;
 using System;
+using Engine::DALSARIO.LoopWin.Data;
+using Accessory = Engine::DALSARIO.LoopWin.Data.Accessory;
+using AccessoryType = DALSARIO.LoopWin.Data.Entities.AccessoryType;
+using Valve = Engine::DALSARIO.LoopWin.Data.Valve;
 
 namespace DALSARIO.LoopWin.Data.Compatibility
 {
-	public class ProjectConverter : ProjectConverterBase
+	public partial class ProjectConverter : ProjectConverterBase
 	{
 		/// <summary>
 		/// Maps an old accessory object to its AccessoryType by checking its runtime type.
 		/// </summary>
-		private AccessoryType GetAccessoryType(MiTS.Common.Data.Pipes.Accessory acc)
+		private AccessoryType GetAccessoryType(Accessory acc)
 		{
 			// The checks run in order and the first match wins. A subclass must be tested before
 			// its base class, or it gets the base's type.
@@ -86,7 +91,7 @@ namespace DALSARIO.LoopWin.Data.Compatibility
 			}
 			// The general Valve test comes after the specific valve types, so any of those that
 			// derive from it still get their own type.
-			if (acc is MiTS.Common.Data.Pipes.Valve)
+			if (acc is Valve)
 			{
 				return AccessoryType.Valve;
 			}

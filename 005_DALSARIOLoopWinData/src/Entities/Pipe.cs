@@ -89,9 +89,9 @@ namespace DALSARIO.LoopWin.Data.Entities
 
 		public PolygonD Shape => new PolygonD(Points.ToList());
 
-		public void InsertPoint(int index, PointD position) => this.InsertPoint<INode>(index, position);
-		public void RemovePoint(int index) => this.RemovePoint<INode>(index);
-	    public void MovePoint(int index, PointD to) => this.MovePoint<INode>(index, to);
+		public void InsertPoint(int index, PointD position) => EdgeHelper.InsertPoint<INode>(this, index, position);
+		public void RemovePoint(int index) => EdgeHelper.RemovePoint<INode>(this, index);
+	    public void MovePoint(int index, PointD to) => EdgeHelper.MovePoint<INode>(this, index, to);
 
 		public double StartInvertLevel { get => Get<double>(); set => Set(value); }
 

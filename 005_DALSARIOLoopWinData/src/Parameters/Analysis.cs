@@ -27,7 +27,7 @@ namespace DALSARIO.LoopWin.Data.Parameters
             FireFlow.Factor = 1.0;
             AverageFlow.Factor = 1.0;
             FireFlowWaterDemand = 22.7;
-            FireFlowSupplyLevel = SupplyLevel.AtLeastEmergency;
+            FireFlowSupplyLevel = SupplyLevel.GL;
             PeakFlow.MaxHeadlossPerKM = 2.0;
             FireFlow.MaxHeadlossPerKM = 15.0;
             AverageFlow.MaxHeadlossPerKM = 2.0;
@@ -36,7 +36,7 @@ namespace DALSARIO.LoopWin.Data.Parameters
             HighVelocityLimit = 2.0;
             NodeSourceVerifcationTolerance = 0.01;
             CriticalNodeIdentification = false;
-            TankSupplyLevel = TankHSL.Min;
+            TankSupplyLevel = TankHSL.None;
             HeadlossFormula = HeadlossFormula.HazenWilliams;
             Perturbation = 2;
         }

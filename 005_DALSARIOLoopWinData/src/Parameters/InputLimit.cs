@@ -9,7 +9,7 @@ namespace DALSARIO.LoopWin.Data.Parameters
     /// constructor, so a file from an older version keeps the defaults for any field it does not
     /// contain.
     /// </summary>
-    public class InputLimit : ObservableObject, IInputLimit
+    public class InputLimit : ObservableObject, IMESSerializable, IInputLimit
     {
         #region Ctor
 

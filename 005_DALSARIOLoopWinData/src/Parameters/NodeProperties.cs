@@ -17,12 +17,12 @@ namespace DALSARIO.LoopWin.Data.Parameters
             // GroundLevel is read through the Networks INode interface, hence the cast. Format:
             // three decimals with a metre suffix, e.g. 12.5 becomes "12.500m".
             GroundLevel = new DrawingProperty<INode, NodePropertyEnum>(
-                propertyEnum: NodePropertyEnum.GroundLevel,
+                key: NodePropertyEnum.GroundLevel,
                 label: "GL",
                 getter: n => ((DALSARIO.Networks.Data.INode)n).GroundLevel.ToString("n3") + "m");
 
             WaterDemand = new DrawingProperty<INode, NodePropertyEnum>(
-                propertyEnum: NodePropertyEnum.WD,
+                key: NodePropertyEnum.WD,
                 label: "WD",
                 getter: n => n.WaterDemand.ToString("n3") + "L/s");
         }

@@ -1,7 +1,6 @@
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Serialization;
 using DALSARIO.LoopWin.Data.Entities;
-using DALSARIO.LoopWin.Data.Parameters.ReportTypes;
 using DALSARIO.LoopWin.Data.WaterDemand;
 using DALSARIO.MiTS.Common.Data.Parameters;
 using DALSARIO.Parameters.LoopWin;
@@ -12,6 +11,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Media;
 using DALSARIO.LoopWin.Data.Parameters.Detailing;
+using PipeType = DALSARIO.LoopWin.Data.Entities.PipeType;
 
 namespace DALSARIO.LoopWin.Data.Parameters
 {

@@ -15,19 +15,19 @@ namespace DALSARIO.LoopWin.Data.Parameters
         public PipeProperties()
         {
             Mark = new DrawingProperty<Pipe, PipePropertyEnum>(
-                propertyEnum: PipePropertyEnum.Mark,
+                key: PipePropertyEnum.Mark,
                 label: null,
                 getter: d => d.Mark + " : ");
 
             PipeType = new DrawingProperty<Pipe, PipePropertyEnum>(
-                propertyEnum: PipePropertyEnum.PipeType,
+                key: PipePropertyEnum.PipeType,
                 label: null,
                 getter: d => d.PipeType.Type);
 
             // Hidden by default. Shows the outer diameter rounded to whole mm, e.g. 110 becomes
             // "110mm".
             Diameter = new DrawingProperty<Pipe, PipePropertyEnum>(
-                propertyEnum: PipePropertyEnum.Diameter,
+                key: PipePropertyEnum.Diameter,
                 label: null,
                 getter: d => d.Diameter.OuterDiameter.ToString("n0") + "mm")
             {
@@ -35,7 +35,7 @@ namespace DALSARIO.LoopWin.Data.Parameters
             };
 
             Length = new DrawingProperty<Pipe, PipePropertyEnum>(
-                propertyEnum: PipePropertyEnum.Length,
+                key: PipePropertyEnum.Length,
                 label: "L",
                 getter: d => d.LengthM.ToString("n1") + "m");
 
@@ -63,7 +63,7 @@ namespace DALSARIO.LoopWin.Data.Parameters
                 };
 
             StartIL = new DrawingProperty<Pipe, PipePropertyEnum>(
-                propertyEnum: PipePropertyEnum.StartIL,
+                key: PipePropertyEnum.StartIL,
                 label: "SIL",
                 getter: d => d.StartInvertLevel.ToString("N2") + "m")
             {
@@ -71,7 +71,7 @@ namespace DALSARIO.LoopWin.Data.Parameters
             };
 
             EndIL = new DrawingProperty<Pipe, PipePropertyEnum>(
-                propertyEnum: PipePropertyEnum.EndIL,
+                key: PipePropertyEnum.EndIL,
                 label: "EIL",
                 getter: d => d.EndInvertLevel.ToString("N2") + "m")
             {

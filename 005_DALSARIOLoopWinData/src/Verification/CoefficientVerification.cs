@@ -4,6 +4,8 @@ using DALSARIO.MiTS.Common.Data.Verification;
 
 namespace DALSARIO.LoopWin.Data.Verification
 {
+    using Analysis = DALSARIO.LoopWin.Data.Parameters.Analysis;
+
     public class CoefficientVerification : VerificationBase
     {
         private IEntityDisplayFactory<Pipe> displayFac;

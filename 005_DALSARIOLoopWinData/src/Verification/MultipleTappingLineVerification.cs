@@ -28,9 +28,9 @@ namespace DALSARIO.LoopWin.Data.Verification
         /// Recomputed when any pipe's ends change or the node list changes, so rewiring a pipe
         /// updates the warnings.
         /// </summary>
-        [Delegator(nameof(Edges), Delegator.Any, nameof(Pipe.From))]
-        [Delegator(nameof(Edges), Delegator.Any, nameof(Pipe.To))]
-        [Delegator(nameof(Nodes), Delegator.Any)]
+        [Delegator(nameof(Edges), Delegator.Many, nameof(Pipe.From))]
+        [Delegator(nameof(Edges), Delegator.Many, nameof(Pipe.To))]
+        [Delegator(nameof(Nodes), Delegator.Many)]
         private IEnumerable<INode> MultiTapNodes
         {
             get
@@ -63,7 +63,7 @@ namespace DALSARIO.LoopWin.Data.Verification
                 // One warning per node, rebuilt from scratch after each change.
                 foreach(var node in MultiTapNodes)
                 {
-                    this.AddOutput(new VerificationOutput("Tapping Node " + node.Mark + " has multiple pipes connect to it", VerificationOutput.Level.Warn,
+                    this.AddOutput(new VerificationOutput("Tapping Node " + node.Mark + " has multiple pipes connect to it", VerificationOutput.Level.Warning,
                                    _diplayFac.Create(node), "Make sure only one pipe connect to tapping node " + node.Mark + ", or define a one dummy pipe that begins at " + node.Mark + " and let the multipe pipe connection at this pipe end"));
                 }
             }

@@ -138,7 +138,7 @@ namespace DALSARIO.LoopWin.Data.Verification
             {
                 // Groups are built only from pipes, so a node with no pipe belongs to no group and
                 // is never checked here.
-                var groups = _project.Pipes.ToList().GroupEdges();
+                var groups = Adaptors<INode, Pipe>.GroupEdges(_project.Pipes.ToList());
                 foreach (var g in groups)
                 {
                     // A node shared by two pipes appears twice in this list, so a fixed head on a

@@ -9,9 +9,12 @@ using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.Data.Verification;
 using DALSARIO.Networks.Data;
 using DALSARIO.Networks.Verification;
+using INode = DALSARIO.LoopWin.Data.Entities.INode;
 
 namespace DALSARIO.LoopWin.Data.Verification
 {
+    using Analysis = DALSARIO.LoopWin.Data.Parameters.Analysis;
+
     /// <summary>
     /// Gathers the category, length, coefficient, duplicated point and pipe type checks of one
     /// pipe, and labels outputs with "Pipe [{0}]".

@@ -35,7 +35,7 @@ namespace DALSARIO.LoopWin.Data.Verification
 
         [Delegator(nameof(Pump), nameof(Pump.Type))]
         [Delegator(nameof(Pump), nameof(Pump.Power))]
-        private bool IsMissingPower => Pump.Type == PumpType.Power && Pump.Power <= 0;
+        private bool IsMissingPower => Pump.Type == PumpType.ConstantPower && Pump.Power <= 0;
 
         [Delegator(nameof(Pump), nameof(Pump.Type))]
         [Delegator(nameof(Pump), nameof(Pump.Curve))]

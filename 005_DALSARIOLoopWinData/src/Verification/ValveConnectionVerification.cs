@@ -31,8 +31,8 @@ namespace DALSARIO.LoopWin.Data.Verification
         /// Never read; its attributes make a change to any node's IsFixHead or any pipe's Category
         /// raise a change for Monitor, which triggers the rescan.
         /// </summary>
-        [Delegator(nameof(Project), nameof(Project.Nodes), Delegator.Any, nameof(INode.IsFixHead))]
-        [Delegator(nameof(Project), nameof(Project.Pipes), Delegator.Any, nameof(Pipe.Category))]
+        [Delegator(nameof(Project), nameof(Project.Nodes), Delegator.Many, nameof(INode.IsFixHead))]
+        [Delegator(nameof(Project), nameof(Project.Pipes), Delegator.Many, nameof(Pipe.Category))]
         private object Monitor => null;
 
 
@@ -65,7 +65,7 @@ namespace DALSARIO.LoopWin.Data.Verification
 
                 // Maps each node to the pipes touching it; only nodes with two or more pipes can
                 // hold consecutive valves.
-                var pipeWithConnectedNode = Algorithm.NodeAnalysis<INode, Pipe>.ComputeConnection(Project.Pipes);
+                var pipeWithConnectedNode = NodeBranchCompute.Algorithm.NodeAnalysis<INode, Pipe>.ComputeConnection(Project.Pipes);
                 foreach (var kvp in pipeWithConnectedNode)
                 {
                     if (kvp.Value.Count >= 2)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DALSARIO.LoopWin.Data.Verification.PipeType;
 using DALSARIO.MiTS.Common.Data.Verification;
 
 namespace DALSARIO.LoopWin.Data.Verification

@@ -39,7 +39,7 @@ namespace DALSARIO.LoopWin.Data.Verification
             {
                 // An input without a type yields NaN, which makes the sum NaN, and NaN never
                 // equals the node value, so such a node is flagged unless manual.
-                double unitWD = wdi.Type == null ? double.NaN : wdi.Type.Unit.ConvertTo(WaterDemandUnit.LPS, wdi.Type.WaterDemand);
+                double unitWD = wdi.Type == null ? double.NaN : wdi.Type.Unit.ConvertTo(WaterDemandUnit.LiterPerDay, wdi.Type.WaterDemand);
                 double total = wdi.NrOfUnits * unitWD;
                 calcWD += total;
             }
@@ -67,7 +67,7 @@ namespace DALSARIO.LoopWin.Data.Verification
                 this.ClearOutputs();
                 if (IsUnmatchingWD)
                 {
-                    this.AddOutput(new VerificationOutput("The water demand and its inputs are unmatching", VerificationOutput.Level.Warn,
+                    this.AddOutput(new VerificationOutput("The water demand and its inputs are unmatching", VerificationOutput.Level.Warning,
                                    _displayFac.Create(Node), "Please fix by setting input to manual in the water demand calculator."));
                 }
             }

@@ -13,7 +13,7 @@ namespace DALSARIO.LoopWin.Data.WaterDemand
         public BuildingType()
         {
             // New types default to MlPerDay, and IsMatching converts from the type's own unit.
-            Unit = WaterDemandUnit.MlPerDay;
+            Unit = WaterDemandUnit.LiterPerDay;
         }
 
         public String Type

@@ -27,7 +27,7 @@ namespace DALSARIO.LoopWin.Data.WaterDemand
         /// </summary>
         public WaterDemandParams()
         {
-            Unit = WaterDemandUnit.MlPerDay;
+            Unit = WaterDemandUnit.LiterPerDay;
         }
 
         public WaterDemandUnit Unit

@@ -132,7 +132,7 @@ namespace DALSARIO.Utilities.Interface
         /// Overwrites target with the state of source by serializing one into the other. Both must
         /// use the same field layout.
         /// </summary>
-        public static void CopyObject<T>(T source, T target)
+        public static void CopyObject<T>(this T source, T target)
             where T : IMESSerialize
         {
             using (MemoryStream ms = new MemoryStream())

@@ -263,7 +263,7 @@ namespace DALSARIO.Utilities.Utils
         }
 
 
-        public static T GetValue<T>(string enumString) where T : Enum
+        public static T GetValue<T>(this string enumString) where T : Enum
         {
             return (T)Enum.Parse(typeof(T), enumString);
         }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using DALSARIO.DataSharing.InfraDesign.Pump;
-using DALSARIO.LoopWin.Data.Misc;
 using DALSARIO.NodeBranchCompute.Boost;
 
 namespace DALSARIO.LoopWin.Data.Grouping

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DALSARIO.Helper;
 
 namespace DALSARIO.LoopWin.Engine.ConnectionAnalysis
 {

@@ -5,7 +5,8 @@ using DALSARIO.LoopWin.Engine.EpaNet;
 using DALSARIO.Parameters.LoopWin;
 using DALSARIO.LoopWin.Engine.ConnectionAnalysis;
 using Vertex = DALSARIO.GraphAlgorithm.Vertex;
-using DALSARIO.Parameters.LoopWin.Analysis;
+using Valve = DALSARIO.LoopWin.Data.Pipes.Valve;
+using static DALSARIO.Parameters.LoopWin.Analysis;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -245,14 +246,14 @@ namespace DALSARIO.LoopWin.Engine.EpaNet
 
                 // Under Darcy-Weisbach the column holds the pipe type's roughness instead; Find
                 // returns null for an unlisted pipe type and the property access then throws.
-                output.HazenWilliamConstant = HeadlossFormula == HeadlossFormula.HazenWilliam ? pipe.HWC : pipe.ProjectRef.Parameter.LoopWinPipeTypes.PipesList.Find(p => p.Type == pipe.PipeType).DWC;
+                output.HazenWilliamConstant = HeadlossFormula == HeadlossFormula.HazenWilliams ? pipe.HWC : pipe.ProjectRef.Parameter.LoopWinPipeTypes.PipesList.Find(p => p.Type == pipe.PipeType).DWC;
 
                 // Check and shut-off valves are written as ordinary pipes, so the solver's own
                 // headloss applies; for pumps and other valves it reports no meaningful
                 // length-based loss.
                 if (pipe.Category is RegularPipe ||
-                    (pipe.Category is Valve && ((pipe.Category as Valve).Type == ValveType.Cv ||
-                                                (pipe.Category as Valve).Type == ValveType.Sv)))
+                    (pipe.Category is Valve && ((pipe.Category as Valve).Type == ValveType.NonReturn ||
+                                                (pipe.Category as Valve).Type == ValveType.Sluice)))
                 {
                     float headloss = facade.GetPipeValue(pipe.Mark, EpaNetFacade.PipeValues.Headloss);
                     // Gradient per kilometre: headloss in metres times 1000 over length in metres,
@@ -270,11 +271,11 @@ namespace DALSARIO.LoopWin.Engine.EpaNet
                 
                 if (pipe.Category is Pump)
                 {
-                    PumpState state = PumpState.Online;
+                    PumpState state = PumpState.Working;
                     // The status value is 0 when EPANET turns the pump off.
                     if (facade.GetPipeValue(pipe.Mark, EpaNetFacade.PipeValues.Status) == 0)
                     {
-                        state = PumpState.Offline;
+                        state = PumpState.Closed;
                     }
                     
                     output.AdditionalOutput = new PumpOutput(pipe.Category as Pump, state);
@@ -287,7 +288,7 @@ namespace DALSARIO.LoopWin.Engine.EpaNet
                     {
                         state = ValveState.Closed;
                     }
-                    else if (valve.Type == ValveType.Fcv)
+                    else if (valve.Type == ValveType.FlowControl)
                     {
                         // An FCV passing less than its set flow cannot be throttling, so it is
                         // reported as fully open.
@@ -361,23 +362,23 @@ namespace DALSARIO.LoopWin.Engine.EpaNet
             {
                 switch ((pipe.Category as Valve).Type)
                 {
-                    case ValveType.Psv:
+                    case ValveType.PressureSustaining:
                         return "PSV";
-                    case ValveType.Prv:
+                    case ValveType.PressureReducing:
                         return "PRV";
-                    case ValveType.Sv:
+                    case ValveType.Sluice:
                         return "SV";
-                    case ValveType.Cv:
+                    case ValveType.NonReturn:
                         // Check valves are shown as NRV to the user although the solver knows them
                         // as CV.
                         return "NRV";
-                    case ValveType.Pbv:
+                    case ValveType.PressureBreaker:
                         return "PBV";
-                    case ValveType.Fcv:
+                    case ValveType.FlowControl:
                         return "FCV";
-                    case ValveType.Tcv:
+                    case ValveType.ThrottleControl:
                         return "TCV";
-                    case ValveType.Gpv:
+                    case ValveType.GeneralPurpose:
                         return "GPV";
                 }
             }
@@ -415,7 +416,7 @@ namespace DALSARIO.LoopWin.Engine.EpaNet
             {
                 // With an additional supply level the junction sits at ground level; otherwise at
                 // the higher supply level.
-                double mark = SupplyLevel == SupplyLevel.Additional ? node.GroundLevel : node.HigherSupplyLevel;
+                double mark = SupplyLevel == SupplyLevel.GL ? node.GroundLevel : node.HigherSupplyLevel;
                 // Demands must be specified as negative values (-1 x the withdrawal rate)
                 writer.WriteLine($"{node.Mark} {mark} {-node.WaterDemand}");
             }
@@ -451,7 +452,7 @@ namespace DALSARIO.LoopWin.Engine.EpaNet
             Valve valve = p.Category as Valve;
             // True only for control valves that go into the valve section; SV and CV count as
             // pipes.
-            return valve != null && valve.Type != ValveType.Sv && valve.Type != ValveType.Cv;
+            return valve != null && valve.Type != ValveType.Sluice && valve.Type != ValveType.NonReturn;
         }
 
         private bool IsPipe(Pipe p)
@@ -463,7 +464,7 @@ namespace DALSARIO.LoopWin.Engine.EpaNet
         {
             IEnumerable<Pipe> curvePumps =
                 pipes.Where(p => p.Category is Pump).Where(p => ((Pump) p.Category).Type == PumpType.Curve);
-            IEnumerable<Pipe> curveValves = pipes.Where(IsValve).Where(v => ((Valve) v.Category).Type == ValveType.Gpv);
+            IEnumerable<Pipe> curveValves = pipes.Where(IsValve).Where(v => ((Valve) v.Category).Type == ValveType.GeneralPurpose);
 
             // An empty Curves section is not written at all.
             if (!curvePumps.Any() && !curveValves.Any())
@@ -501,7 +502,7 @@ namespace DALSARIO.LoopWin.Engine.EpaNet
                 Valve valve = pipe.Category as Valve;
                 if (valve != null)
                 {
-                    if (valve.Type == ValveType.Cv)
+                    if (valve.Type == ValveType.NonReturn)
                     {
                         status = "CV";
                     } 
@@ -511,7 +512,7 @@ namespace DALSARIO.LoopWin.Engine.EpaNet
                     }
                 }
 
-                double hwc = HeadlossFormula == HeadlossFormula.HazenWilliam ? pipe.HWC : pipe.ProjectRef.Parameter.LoopWinPipeTypes.PipesList.Find(p => p.Type == pipe.PipeType).DWC;
+                double hwc = HeadlossFormula == HeadlossFormula.HazenWilliams ? pipe.HWC : pipe.ProjectRef.Parameter.LoopWinPipeTypes.PipesList.Find(p => p.Type == pipe.PipeType).DWC;
 
                 // The zero column is the minor loss coefficient; status is CV for check valves,
                 // Closed for shut valves, otherwise Open.
@@ -558,15 +559,15 @@ namespace DALSARIO.LoopWin.Engine.EpaNet
         {
             switch (valve.Type)
             {
-                case ValveType.Prv: 
-                case ValveType.Psv:
-                case ValveType.Pbv:
+                case ValveType.PressureReducing: 
+                case ValveType.PressureSustaining:
+                case ValveType.PressureBreaker:
                     return valve.Pressure;
-                case ValveType.Fcv:
+                case ValveType.FlowControl:
                     return valve.Flow;
-                case ValveType.Tcv:
+                case ValveType.ThrottleControl:
                     return valve.LossCoefficient;
-                case ValveType.Gpv:
+                case ValveType.GeneralPurpose:
                     // A GPV setting is its headloss curve ID, taken from the shared counter after
                     // the pump curves.
                     return curveCounter++;
@@ -579,17 +580,17 @@ namespace DALSARIO.LoopWin.Engine.EpaNet
         {
             switch (type)
             {
-                case ValveType.Prv:
+                case ValveType.PressureReducing:
                     return "PRV";
-                case ValveType.Psv:
+                case ValveType.PressureSustaining:
                     return "PSV";
-                case ValveType.Pbv:
+                case ValveType.PressureBreaker:
                     return "PBV";
-                case ValveType.Fcv:
+                case ValveType.FlowControl:
                     return "FCV";
-                case ValveType.Tcv:
+                case ValveType.ThrottleControl:
                     return "TCV";
-                case ValveType.Gpv:
+                case ValveType.GeneralPurpose:
                     return "GPV";
                 default:
                     throw new ArgumentException("Unknown Valve Type: " + type);
@@ -600,7 +601,7 @@ namespace DALSARIO.LoopWin.Engine.EpaNet
         {
             writer.WriteLine("[Options]");
             writer.WriteLine("UNITS LPS");
-            string headlossFormula = HeadlossFormula == HeadlossFormula.HazenWilliam ? "H-W" : "D-W";  
+            string headlossFormula = HeadlossFormula == HeadlossFormula.HazenWilliams ? "H-W" : "D-W";  
             writer.WriteLine("HEADLOSS " + headlossFormula);
             // A zero or negative value leaves the solver's default accuracy in place.
             if (MaxUnbalance > 0)

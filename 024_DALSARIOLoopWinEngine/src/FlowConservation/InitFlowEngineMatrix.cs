@@ -40,7 +40,7 @@ namespace DALSARIO.LoopWin.Engine.FlowConservation
 
             // With n vertices there are n-1 rows and n-1 tree-edge unknowns, so the matrix is
             // square. The terminate code and report are not checked.
-            double[] edgeDistribution = alglib.rmaxtrixsolve(matrixA, matrixB, out int terminate, out alglib.densesolverreport rep);
+            alglib.rmatrixsolve(matrixA, matrixB.Length, matrixB, out int terminate, out alglib.densesolverreport rep, out double[] edgeDistribution);
 
             // Get the edge distribution from the solved matrix.
             for (int i = 0; i < edgeDistribution.Length; i++)

@@ -41,5 +41,7 @@ namespace DALSARIO.Parameters.LoopWin
         RPAverage = 14,
         [Utilities.Utils.OverrideName("HGL (Average Flow) (m)")]
         HGLAverage = 15,
+        [Utilities.Utils.OverrideName("Select Offset")]
+        SelectOffset = 16,
     }
 }

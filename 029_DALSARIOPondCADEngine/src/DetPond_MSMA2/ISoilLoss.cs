@@ -20,7 +20,10 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
 		BorneoRegion6,
 		BorneoRegion7,
 		BorneoRegion8,
-		BorneoRegion9
+		BorneoRegion9,
+		// No table of their own: GetTable gives them the Brunei table.
+		Sabah,
+		Unknown
 	}
 	public interface ISoilLoss
 	{

@@ -1,6 +1,8 @@
+extern alias Engine;
+
 using DALSARIO.MiTS.Common.Data.Serialization;
 using DALSARIO.LoopWin.Data.Entities.Pipes;
-using DALSARIO.LoopWin.Data.Pipes;
+using Engine::DALSARIO.LoopWin.Data.Pipes;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Serialization;
 using DALSARIO.Utilities.Interface;

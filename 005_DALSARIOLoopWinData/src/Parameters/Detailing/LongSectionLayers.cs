@@ -19,12 +19,12 @@ namespace DALSARIO.LoopWin.Data.Parameters.Detailing
 
         public LongSectionLayers()
         {
-            this.Label        = new Layer("Label", System.Windows.Media.Colors.Green, true)       { TextProperties = new TextProperties() { Height = 600,  VerticalJustification = VerJust.VertBottom } };
-            this.Title        = new Layer("Title", System.Windows.Media.Colors.Purple, true)      { TextProperties = new TextProperties() { Height = 2000, VerticalJustification = VerJust.VertBottom, HorizontalJustification = DALSARIO.Parameters.TextEnum.ConstHorJust.Centered, LineFlags = DALSARIO.Parameters.TextEnum.TextLineFlags.Underline } };
+            this.Label        = new Layer("Label", System.Windows.Media.Colors.Green, true)       { TextProperties = new TextProperties() { Height = 600,  VerticalJustification = VerJust.VdTextVerBottom } };
+            this.Title        = new Layer("Title", System.Windows.Media.Colors.Purple, true)      { TextProperties = new TextProperties() { Height = 2000, VerticalJustification = VerJust.VdTextVerBottom, HorizontalJustification = DALSARIO.Parameters.TextEnum.ConstHorJust.VdTextHorCenter, LineFlags = DALSARIO.Parameters.TextEnum.TextLineFlags.UnderLine } };
             this.Distance     = new Layer("Distance", System.Windows.Media.Colors.Green, true)    { TextProperties = new TextProperties() { Height = 600 } };
-            this.GroundLevel  = new Layer("GroundLevel", System.Windows.Media.Colors.Green, true) { TextProperties = new TextProperties() { Height = 600 }, LineProperties = new LineProperties { PenStyle = PenStyle.LineStylePhantom } };
+            this.GroundLevel  = new Layer("GroundLevel", System.Windows.Media.Colors.Green, true) { TextProperties = new TextProperties() { Height = 600 }, LineProperties = new LineProperties { PenStyle = PenStyle.PHANTOM } };
             this.PipeLine     = new Layer("PipeLine", System.Windows.Media.Colors.Blue, true)     { TextProperties = new TextProperties() { Height = 600 }, LineProperties = new LineProperties() };
-            this.Table        = new Layer("Table", System.Windows.Media.Colors.Green, true)       { TextProperties = new TextProperties() { Height = 1000, VerticalJustification = VerJust.VertMid }, LineProperties = new LineProperties() };
+            this.Table        = new Layer("Table", System.Windows.Media.Colors.Green, true)       { TextProperties = new TextProperties() { Height = 1000, VerticalJustification = VerJust.VdTextVerCen }, LineProperties = new LineProperties() };
             this.Node         = new Layer("Node", System.Windows.Media.Colors.Gray, true)         { TextProperties = new TextProperties() { Height = 600 } };
             this.Accessories  = new Layer("Accessories", System.Windows.Media.Colors.Red, true)   { TextProperties = new TextProperties() { Height = 700 }, LineProperties = new LineProperties() };
             this.Others       = new Layer("Miscellaneous", System.Windows.Media.Colors.Silver, true)     { TextProperties = new TextProperties() { Height = 700 }, LineProperties = new LineProperties() };
