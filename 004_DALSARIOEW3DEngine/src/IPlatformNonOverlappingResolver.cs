@@ -10,6 +10,6 @@ namespace DALSARIO.EW3D.Engine
     public interface IPlatformNonOverlappingResolver
     {
         /// <returns>Platform successfully resolved, unresolvable, and intact.</returns>
-        (List<Platform>, List<Platform>, List<Platform>) Resolve();
+        (List<Platform> Driven, List<Platform> NewPlatform, List<Platform> OrphanedPlatform) Resolve();
     }
 }

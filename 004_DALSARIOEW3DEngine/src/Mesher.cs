@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using DALSARIO.CGAPINet;
 using DALSARIO.EW3D.Data;
 using DALSARIO.EW3D.Data.Parameters.Design;
-using DALSARIO.EW3D.EWEngine.Calc.ZoneCutFill;
+using static DALSARIO.EW3D.EWEngine.Calc.ZoneCutFill;
 using DALSARIO.EW3D.EWEngine.Controller;
 using DALSARIO.EW3D.EWEngine.Interpolation;
 using DALSARIO.Geometry;
@@ -27,16 +27,16 @@ namespace DALSARIO.EW3D.Engine
         /// </summary>
         private Mesher(int maxPoints,string interpolationMethod, int elementSize, bool useAllSurveyorPoints)
         {
-            _method = CalculationMethod.Trn;
+            _method = CalculationMethod.NormalMeshMethod;
             _maxPoints = maxPoints;
-             _interpolationMethod = new InterpolationParams(EngineEnum.Trn, interpolationMethod);
+             _interpolationMethod = new InterpolationParams(EngineEnum.Native, interpolationMethod);
             _elementSize = elementSize;
             _useAllSurveyorPoints = useAllSurveyorPoints;
         }
 
         private Mesher(int maxPoints, bool useAllSurveyorPoints)
         {
-            _method = CalculationMethod.Tin;
+            _method = CalculationMethod.TIN;
             _maxPoints = maxPoints;
             _useAllSurveyorPoints = useAllSurveyorPoints;
         }
@@ -61,10 +61,10 @@ namespace DALSARIO.EW3D.Engine
                 _maxPoints,_useAllSurveyorPoints);
             switch (_method)
             {
-                case CalculationMethod.Tin:
+                case CalculationMethod.TIN:
                     break;
                 // Grid settings are applied only in Trn mode.
-                case CalculationMethod.Trn:
+                case CalculationMethod.NormalMeshMethod:
                     elementCoordinateCompute.InterpolationTech = _interpolationMethod;
                     elementCoordinateCompute.GridStep = _elementSize;
                     break;
@@ -85,7 +85,7 @@ namespace DALSARIO.EW3D.Engine
         public ElementCoordinate3D Mesh(IEnumerable<Point3D> surveyPoints, TerrainGeneration parameter)
         {
             // Any meshing method other than Tin goes to grid mode.
-            var mesher = parameter.MeshingMethod == MeshingMethod.Tin
+            var mesher = parameter.MeshingMethod == MeshingMethod.TIN
                 ? Tin(parameter.MaxSurveyPoint, parameter.UseAllSurveyorPoints)
                 : Trn(parameter.MaxSurveyPoint,
                     parameter.InterpolationTechnique.GetLegacyString(),

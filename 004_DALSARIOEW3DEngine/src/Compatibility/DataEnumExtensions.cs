@@ -13,23 +13,23 @@ namespace DALSARIO.EW3D.Engine.Compatibility
 
 		public static EWData.AutoSlope ToEwAutoSlope(this SlopeDirection direction)
 		{
-			// Every direction other than Slope, including Bank and OneOwnSlope, maps to Soft.
-			if (direction == SlopeDirection.Slope)
-				return EWData.AutoSlope.Slope;
-			return EWData.AutoSlope.Soft;
+			// An edge with no slope gets no auto slope; In and Out both do.
+			if (direction == SlopeDirection.None)
+				return EWData.AutoSlope.No;
+			return EWData.AutoSlope.Yes;
 		}
 
 		public static EWData.Direction ToEwDirection(this SlopeDirection direction)
 		{
 			switch (direction)
 			{
-				case SlopeDirection.Slope:
+				case SlopeDirection.In:
 					return EWData.Direction.In;
-				case SlopeDirection.Bank:
+				case SlopeDirection.Out:
 					return EWData.Direction.Out;
-				// OneOwnSlope points inward like Slope; any value not listed throws instead of
+				// None (no slope) points inward like In; any value not listed throws instead of
 				// picking a default.
-				case SlopeDirection.OneOwnSlope:
+				case SlopeDirection.None:
 					return EWData.Direction.In;
 				default:
 					throw new ArgumentOutOfRangeException(nameof(direction), direction, null);

@@ -7,7 +7,6 @@ using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine.MeshManipulator;
 using DALSARIO.Geometry;
 using DALSARIO.Geometry.DataStructure.Trees.Quad;
-using DALSARIO.Geometry.Polygonization;
 using DALSARIO.Library.Mvvm.DataStructures;
 using System;
 using System.Collections.Generic;

@@ -11,8 +11,9 @@ using DALSARIO.EW3D.Data.Parameters;
 using DALSARIO.EW3D.Data.Result;
 using DALSARIO.EW3D.Engine.Compatibility;
 using DALSARIO.Library.Mvvm.DataStructures;
-using DALSARIO.FenriLia.Common.Data.Async;
+using DALSARIO.MiTS.Common.Data.Async;
 using Platform = DALSARIO.EW3D.EWData.Platform;
+using Boundary = DALSARIO.EW3D.Data.Entities.Boundary;
 
 namespace DALSARIO.EW3D.Engine.Entities
 {
@@ -63,7 +64,7 @@ namespace DALSARIO.EW3D.Engine.Entities
 
 		private void OnParamChanged(object sender, PropertyChangedEventArgs e)
 		{
-			if (e.PropertyName == nameof(EW3DInputParameters.Tolerance))
+			if (e.PropertyName == nameof(Input.Tolerance))
 				ClearAndUpdate();
 		}
 

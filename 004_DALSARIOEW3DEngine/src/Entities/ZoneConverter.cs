@@ -1,6 +1,7 @@
 using System.Linq;
 using DALSARIO.EW3D.Data;
 using DALSARIO.EW3D.EWData;
+using Platform = DALSARIO.EW3D.EWData.Platform;
 
 namespace DALSARIO.EW3D.Engine.Entities
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using DALSARIO.EW3D.Data.Entities;
 using DALSARIO.EW3D.EWReport.CutSection;
 using DALSARIO.EW3D.EWReport.Presenter;
 using DALSARIO.Utilities.Extension;

@@ -13,7 +13,6 @@ using DALSARIO.EW3D.Data.Parameters;
 using DALSARIO.EW3D.EWEngine.MeshManipulator;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Mvvm.DataStructures;
-using DALSARIO.EW3D.Data.Common;
 using DALSARIO.EW3D.EWEngine.Controller;
 
 namespace DALSARIO.EW3D.Engine.Inquiry
@@ -155,7 +154,7 @@ namespace DALSARIO.EW3D.Engine.Inquiry
                 }
                 // MeshOverlay returns -1 as a face index where a face lies in only one of the two
                 // meshes; only faces covered by both are kept.
-                var faceInfos = DALSARIO.CGAPINet.CGAPIInteropWrapper.MeshOverlay(SoilSurfaceContainer.MeshData, soilInfo.Item2);
+                var faceInfos = DALSARIO.CGAPINet.CGAPIInteropWrapper.MeshOverlay((ElementCoordinate2D)SoilSurfaceContainer.MeshData, (ElementCoordinate2D)soilInfo.Item2);
                 List<PolygonD> overlayFaces = new List<PolygonD>();
                 foreach (var faceInfo in faceInfos)
                 {
@@ -211,9 +210,9 @@ namespace DALSARIO.EW3D.Engine.Inquiry
                 var profileElement = SoilProfileMesh.Elements[index];
                 // Single throws unless exactly one borehole lies within Epsilon of the vertex; the
                 // equality comparer used when building the list keeps positions unique.
-                var boreHole1 = BoreHoleList.Single(bh => PointD.Equals(bh.Position, SoilProfileMesh2D.ElementMesh.Coordinates[profileElement[0]], Epsilon.Value));
-                var boreHole2 = BoreHoleList.Single(bh => PointD.Equals(bh.Position, SoilProfileMesh2D.ElementMesh.Coordinates[profileElement[1]], Epsilon.Value));
-                var boreHole3 = BoreHoleList.Single(bh => PointD.Equals(bh.Position, SoilProfileMesh2D.ElementMesh.Coordinates[profileElement[2]], Epsilon.Value));
+                var boreHole1 = BoreHoleList.Single(bh => PointD.Equals(bh.Position, SoilProfileMesh2D.ElementMesh.Coordinates[profileElement[0]].ToPointD(), Epsilon.Value));
+                var boreHole2 = BoreHoleList.Single(bh => PointD.Equals(bh.Position, SoilProfileMesh2D.ElementMesh.Coordinates[profileElement[1]].ToPointD(), Epsilon.Value));
+                var boreHole3 = BoreHoleList.Single(bh => PointD.Equals(bh.Position, SoilProfileMesh2D.ElementMesh.Coordinates[profileElement[2]].ToPointD(), Epsilon.Value));
 
                 var layerCount = new List<BoreHoleInfo>() { boreHole1, boreHole2, boreHole3 }.Min(bh => bh.SoilComposition.Count);
 
@@ -366,7 +365,7 @@ namespace DALSARIO.EW3D.Engine.Inquiry
                     // Perpendicular rays from both ends of each hull edge, plus a diagonal at the
                     // end point (edge direction plus perpendicular), project boreholes out to the
                     // boundary so the triangulation covers the terrain.
-                    var line1 = new LineD(boreHoleLine.StartPoint, boreHoleLine.GetPerpPoint(10));
+                    var line1 = new LineD(boreHoleLine.StartPoint, boreHoleLine.GetPerpPoint(10, 0));
                     var dummy1 = CreateDummyBH(boreHole1, line1, surveyorPointBoundary, farfieldSoil, profileInterpolation, boreHole1.Mark + ", " + boreHole2.Mark + ", 1");
                     listBh.Add(dummy1);
 
@@ -386,7 +385,7 @@ namespace DALSARIO.EW3D.Engine.Inquiry
 
                 ElementCoordinateCompute elementCoordinateCompute = new ElementCoordinateCompute(
                     listBh.Select(bh => (Point3D)bh.Position).ToList(), 
-                    EWEngine.Calc.ZoneCutFill.CalculationMethod.Triangulation, 
+                    EWEngine.Calc.ZoneCutFill.CalculationMethod.TIN, 
                     _terrainGeneration.MaxSurveyPoint,
                     true); 
                 return new Tuple<List<BoreHoleInfo>, ElementCoordinate3D>(listBh.ToList(), elementCoordinateCompute.GenerateTriangulation());
@@ -397,11 +396,11 @@ namespace DALSARIO.EW3D.Engine.Inquiry
                 // The intersections are sorted so that the point furthest along the ray comes
                 // first, and that point becomes the dummy position. First throws if the ray misses
                 // the boundary.
-                List<PointD> intersectPoints = surveyorPointBoundary.Intersect(bhPerpLine, IntersectionType.One);
+                List<PointD> intersectPoints = surveyorPointBoundary.Intersect(bhPerpLine, IntersectionType.OnFirstLine);
                 intersectPoints.Sort(new PointListLineSorter(bhPerpLine));
                 // In Set mode the dummy copies the source borehole's layers; otherwise it uses the
                 // far-field layers.
-                var layerInfo = profileInterpolation == SoilProfileInterpolation.Set ? boreHole.SoilComposition : farfieldSoil;
+                var layerInfo = profileInterpolation == SoilProfileInterpolation.AutoInterpolation ? boreHole.SoilComposition : farfieldSoil;
 
                 DummyBoreHole dummy = new DummyBoreHole()
                 {

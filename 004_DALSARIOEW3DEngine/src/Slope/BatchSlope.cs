@@ -31,23 +31,23 @@ namespace DALSARIO.EW3D.Engine.Slope {
 			}
 			
 			for (var i = 0; i < (option.Platforms).Count; i++) {
-				option.Platforms[i].Move(offset);
+				option.Platforms[i].Move((Point3D)offset);
 			}
 
 			foreach (var key in option.EffectivePlatform.Keys) {
 				var collection = option.EffectivePlatform[key];
 				for (var i = 0; i < collection.Count; i++) {
-					collection[i].Move(offset);
+					collection[i].Move((Point3D)offset);
 				}
 			}
 
-			option.Terrain.Mesh.Move(offset);
+			option.Terrain.Mesh.Move((Point3D)offset);
 		}
 
 		private void Move(Dictionary<Platform, List<SubPlatform2>> results, PointD offset) {
 			foreach (var result in results) {
 				for (var i = 0; i < result.Value.Count; i++) {
-					result.Value[i].Move(offset);
+					result.Value[i].Move((Point3D)offset);
 				}
 			}
 		}

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ISlopeDrain = DALSARIO.EW3D.Data.Entities.ISlopeDrain;
+using Platform = DALSARIO.EW3D.EWData.Platform;
 
 namespace DALSARIO.EW3D.Engine.Slope {
 	public class BatchSlopeOption {
@@ -74,7 +75,7 @@ namespace DALSARIO.EW3D.Engine.Slope {
 				RayInterval = slopeGeneration.RayInterval,
 				MaxRayNumber = slopeGeneration.MaxRayNumber,
 				MaxSlopeLength = slopeGeneration.MaxSlopeLength,
-				InterpolationTechnique = terParam.MeshingMethod == MeshingMethod.GPF
+				InterpolationTechnique = terParam.MeshingMethod == MeshingMethod.TIN
 					? string.Empty
 					: snapPlatformCal.Proj.Parameters.Terrain.InterpolationTechnique.GetLegacyString(),
 				CentralizeJointInSlopes = slopeGeneration.CentralizeJointInSlopes

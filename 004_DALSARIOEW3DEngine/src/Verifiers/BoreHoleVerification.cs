@@ -135,7 +135,7 @@ namespace DALSARIO.EW3D.Engine.Verifiers
                 base("Only Grid Method considers extra defined soil profile in cut and fill " +
                      "results, DTM and End Area behaves as if the soil is only consisting of one " +
                      "layer throughout the soils",
-                    Level.Information,
+                    Level.Info,
                     display,
                     "") { }
         }

@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using DALSARIO.MiTS.Common.Data.Async;
 using DALSARIO.MiTS.Common.Data.Verification;
-using DALSARIO.EW3D.Data.Async;
 using DALSARIO.EW3D.Data.Entities;
 using DALSARIO.EW3D.Data.Operation;
-using DALSARIO.EW3D.EWData.Extension;
 using DALSARIO.EW3D.Engine.Entities;
 using static DALSARIO.EW3D.Data.Entities.EffectivePlatform;
 

@@ -3,6 +3,7 @@ using DALSARIO.EW3D.Data.Volume;
 using DALSARIO.MiTS.Common.Data.Verification;
 using System.Collections.Specialized;
 using System.ComponentModel;
+using GridSystem = DALSARIO.EW3D.Data.Volume.GridSystem;
 
 namespace DALSARIO.EW3D.Engine.Verifiers
 {

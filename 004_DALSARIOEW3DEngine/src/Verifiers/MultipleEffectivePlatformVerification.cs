@@ -4,7 +4,6 @@ using DALSARIO.MiTS.Common.Data.Async;
 using DALSARIO.MiTS.Common.Data.Verification;
 using DALSARIO.EW3D.Data.Entities;
 using DALSARIO.EW3D.Data.Operation;
-using DALSARIO.EW3D.EWData.Extension;
 using DALSARIO.EW3D.Engine.Entities;
 using static DALSARIO.EW3D.Data.Entities.EffectivePlatform;
 

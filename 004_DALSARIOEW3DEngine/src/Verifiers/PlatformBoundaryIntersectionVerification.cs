@@ -131,7 +131,7 @@ public class PlatformBoundaryIntersectionVerification : VerificationBase
                 // reason, and the entity supplies the mark and display.
                 foreach (var tup2 in Platforms.Zip(snapPlatforms).ToList())
                     foreach (var platform in PolygonSanitizer.Sanitize(tup2.Item2.PolyBound().ReturnCounterClockWise()))
-                        if (platform.Direction == PolyDirection.Positive && IsIntersect(boundary, platform))
+                        if (platform.Direction == PolyDirection.CounterClockwise && IsIntersect(boundary, platform))
                         {
                             warnings.Add(new VerificationOutput(
                                 "Boundary [" + tup1.Item1.Mark + "] intersects with platform [" + tup2.Item1.Mark + "].",
@@ -159,7 +159,7 @@ public class PlatformBoundaryIntersectionVerification : VerificationBase
             foreach (var platPoint in platform)
             {
                 var isBorder = false;
-                var isIn = boundary.Contains(platPoint, ref isBorder);
+                var isIn = boundary.Contains(platPoint, out isBorder);
                 if (isBorder) continue;
                 if (isIn) inPoints.Add(platPoint);
                 else outPoints.Add(platPoint);

@@ -9,6 +9,7 @@ using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.MiTS.Common.Data.Async;
 using DALSARIO.MiTS.Common.Data.Verification;
+using Platform = DALSARIO.EW3D.Data.Entities.Platform;
 
 namespace DALSARIO.EW3D.Engine.Verifiers;
 

@@ -11,6 +11,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using Point = System.Windows.Point;
+using Platform = DALSARIO.EW3D.Data.Entities.Platform;
 
 namespace DALSARIO.EW3D.Engine.Verifiers
 {
@@ -111,10 +112,10 @@ namespace DALSARIO.EW3D.Engine.Verifiers
                 {
                     switch (platformEdge.Slope.Direction)
                     {
-                        case SlopeDirection.FaceIn:
+                        case SlopeDirection.In:
                             if (platformEdge.Slope.SlopeInRatio == 0) return true;
                             break;
-                        case SlopeDirection.Cut:
+                        case SlopeDirection.Out:
                             if (platformEdge.Slope.CutRatio == 0
                                 || platformEdge.Slope.FillRatio == 0)
                             {
@@ -140,13 +141,13 @@ namespace DALSARIO.EW3D.Engine.Verifiers
                 {
                     switch (platformEdge.Slope.Direction)
                     {
-                        case SlopeDirection.FaceIn:
+                        case SlopeDirection.In:
                             if (platformEdge.Slope.SlopeInMaxHeight == 0)
                             {
                                 return false;
                             }
                             break;
-                        case SlopeDirection.Cut:
+                        case SlopeDirection.Out:
                             if (platformEdge.Slope.CutMaxHeight == 0
                                 || platformEdge.Slope.FillMaxHeight == 0) return false;
                             break;

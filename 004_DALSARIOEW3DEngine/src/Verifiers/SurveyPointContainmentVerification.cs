@@ -2,10 +2,10 @@ using DALSARIO.EW3D.Data;
 using DALSARIO.EW3D.Data.Entities;
 using DALSARIO.EW3D.Data.Operation;
 using DALSARIO.Geometry;
-using DALSARIO.Library.Mvvm.ObservableObject;
 using DALSARIO.MiTS.Common.Data.Async;
 using DALSARIO.MiTS.Common.Data.Verification;
 using DALSARIO.Utilities.Logs;
+using Platform = DALSARIO.EW3D.Data.Entities.Platform;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,7 +73,7 @@ namespace DALSARIO.EW3D.Engine.Verifiers {
 			private TerrainMesh Mesh => MeshContainer?.GetMesh(Surfaces?.ActiveBaseSurface);
 
 			[Delegator(nameof(Mesh), nameof(Mesh.IsValueAvailable))]
-			private PolyHoles Bounds => Mesh?.GetValue()?.Bounds;
+			private PolyHoles Bounds => Mesh?.GetValue().Bounds;
 
 			public Calculation(PlatformCollection platforms, AnalysisSurfaceProvider surfaces, Func<IEnumerable<PolygonD>> snapRounded,
 				TerrainMeshPool meshContainer,

@@ -123,7 +123,7 @@ namespace DALSARIO.EW3D.Engine.Verifiers
         {
 
             public InsufficientElementWarningOutput(TerrainMesh terrainMesh, Kernel kernel) :
-                base($"Surveyor point group name '{terrainMesh.Name}' Mesh vertex count is only {terrainMesh.ActualPointInMesh} out of the possible {terrainMesh.InitialPointInMesh}, it's not sufficient for accurate mesh ( < {kernel.InsufficientVertexWarningPercentage}%)", Level.Caution, null, $"Try to use TIN method by toggling the Meshing Method in either the Parameter or RHS Terrain tab Properties, or increase the 'Survey Point Usage indicator' And inform us at support@vendor.example so that we can take a look")
+                base($"Surveyor point group name '{terrainMesh.Name}' Mesh vertex count is only {terrainMesh.ActualPointInMesh} out of the possible {terrainMesh.InitialPointInMesh}, it's not sufficient for accurate mesh ( < {kernel.InsufficientVertexWarningPercentage}%)", Level.Warning2, null, $"Try to use TIN method by toggling the Meshing Method in either the Parameter or RHS Terrain tab Properties, or increase the 'Survey Point Usage indicator' And inform us at support@vendor.example so that we can take a look")
             {
                 TerrainMesh = terrainMesh;
             }

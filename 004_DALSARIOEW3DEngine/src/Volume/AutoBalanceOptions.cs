@@ -2,14 +2,10 @@ using System.Collections.Generic;
 using DALSARIO.CGAPINet;
 using DALSARIO.EW3D.Data.Entities;
 using DALSARIO.EW3D.Data.Result.Volume;
-using DALSARIO.EW3D.Data.Shared;
 using DALSARIO.EW3D.EWEngine.AdvancedGeometry;
 using DALSARIO.EW3D.EWEngine.Calc;
-using DALSARIO.EW3D.EWEngine.Calc.Balancing;
 using DALSARIO.EW3D.EWEngine.Contours;
-using DALSARIO.EW3D.EWEngine.GeomCompute;
 using DALSARIO.EW3D.EWEngine.PolyHedronCompute;
-using DALSARIO.EW3D.EWEngine.ResourceEngineOptions;
 
 namespace DALSARIO.EW3D.Engine.Volume
 {

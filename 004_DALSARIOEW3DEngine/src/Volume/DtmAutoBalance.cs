@@ -5,6 +5,7 @@ using DALSARIO.Geometry;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Platform = DALSARIO.EW3D.EWData.Platform;
 
 namespace DALSARIO.EW3D.Engine.Volume
 {
@@ -69,21 +70,22 @@ namespace DALSARIO.EW3D.Engine.Volume
         }
 
         /// <summary>
-        /// Raises every non-fixed platform in the group by the same height, equal to the volume
-        /// excess divided by their combined area. Example: excess 500 over 250 of area gives a
-        /// height of 2. Returns the excess measured before the move.
+        /// Moves every non-fixed platform in the group by the same height, equal to the volume
+        /// excess divided by their combined area: down for excess fill, up for excess cut. Example:
+        /// a fill excess of 500 over 250 of area lowers them by 2. Returns the excess measured
+        /// before the move.
         /// </summary>
         private decimal ChangePlatformHeight(Dictionary<Platform, CondensedMeshWithPlatForm> result, List<Platform> platforms, double desiredCutFill)
         {
             var flPl = platforms.Where(pl => !pl.FixHeight).ToList();
-            var fill = GetVolume(result, platforms, PlatFormCondition.Filling);
-            var cut = GetVolume(result, platforms, PlatFormCondition.Cutting);
+            var fill = GetVolume(result, platforms, PlatFormCondition.FillType);
+            var cut = GetVolume(result, platforms, PlatFormCondition.CutType);
             // Positive when fill exceeds cut plus the target.
             var totalVolDiff = fill - cut - (decimal)desiredCutFill;
             var footPrint = flPl.Sum(pl => (decimal)pl.PlatformArea);
             // A group whose platforms are all FixHeight has a zero footprint, and decimal division
             // by zero throws.
-            decimal determinedHeight = totalVolDiff / footPrint;
+            decimal determinedHeight = -totalVolDiff / footPrint;
             foreach (var pl in flPl)
             {
                 var pts = pl.PtList.Select(pt => new Point3D(pt.X, pt.Y, pt.Z + (double)determinedHeight)).ToList();

@@ -1,20 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DALSARIO.EW3D.Data.Advanced;
 using DALSARIO.EW3D.Data.Entities;
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms;
 using DALSARIO.EW3D.EWEngine.Calc;
-using DALSARIO.EW3D.EWEngine.PlatformProcessor;
 using DALSARIO.EW3D.EWReport;
-using DALSARIO.EW3D.Extension;
-using DALSARIO.EW3D.Resources;
 using DALSARIO.Geometry;
-using DALSARIO.Options;
-using Error = DALSARIO.EW3D.Resources.Error;
-using ExceptionMessage = DALSARIO.EW3D.Resources.ExceptionMessage;
+using Platform = DALSARIO.EW3D.EWData.Platform;
 
 namespace DALSARIO.EW3D.Engine.Volume
 {
@@ -85,7 +79,7 @@ namespace DALSARIO.EW3D.Engine.Volume
             var res = platformWithOffset.Select(p => Tuple.Create(p.Key, platformRemainingPoly[p.Key], platformWithOffset[p.Key])).ToList();
             var pfCalc = new CutFill(option.Terrain)
             {
-                CutFillOptions = CutFill.Options.OneToOne | CutFill.Options.SlopeFocus | CutFill.Options.ContourFocus
+                CutFillOptions = CutFill.Options.MeshPlatformPolygon | CutFill.Options.HandleOverlappingPolygon
             };
 
             return pfCalc.Difference(res);
@@ -114,7 +108,7 @@ namespace DALSARIO.EW3D.Engine.Volume
             var platforms = subPlatforms.Select((p, i) => new Tuple<ISubPlatform, IEnumerable<Polygon3D>, double>(p, platformRemainingPoly[p], platformWithOffset[p])).ToList();
             var pfCalc = new CutFill(option.Terrain)
             {
-                CutFillOptions = CutFill.Options.OneToOne | CutFill.Options.SlopeFocus | CutFill.Options.ContourFocus
+                CutFillOptions = CutFill.Options.MeshPlatformPolygon | CutFill.Options.HandleOverlappingPolygon
             };
 
             return pfCalc.Difference(platforms);

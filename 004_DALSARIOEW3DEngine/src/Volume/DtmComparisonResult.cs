@@ -1,7 +1,4 @@
-using DALSARIO.EW3D.Data.Advanced;
 using DALSARIO.EW3D.EWData;
-using DALSARIO.EW3D.Resources;
-using DALSARIO.Options;
 using System.Collections.Generic;
 
 namespace DALSARIO.EW3D.Engine.Volume

@@ -5,6 +5,7 @@ using DALSARIO.EW3D.Data;
 using DALSARIO.EW3D.Data.Entities;
 using DALSARIO.EW3D.Engine.Entities;
 using DALSARIO.Geometry;
+using Platform = DALSARIO.EW3D.Data.Entities.Platform;
 
 namespace DALSARIO.EW3D.Engine.Inquiry.ZValueProviders;
 
@@ -44,11 +45,12 @@ public class PlatformInputZValueProvider : IPlatformZValueProvider
 
     EW3D.EWData.PlatformType IPlatformZValueProvider.PlatformType => this.PlatformTypeOld switch
     {
-        PlatformType.Platform => EWData.PlatformType.Platform,
-        PlatformType.TopSoil => EWData.PlatformType.TopSoil,
+        PlatformType.Other => EWData.PlatformType.Others,
+        PlatformType.Residential => EWData.PlatformType.Residential,
         PlatformType.OptimizationSetting => EWData.PlatformType.OptimizationSetting,
-        PlatformType.InputTopSoil => EWData.PlatformType.InputTopSoil,
-        _ => EWData.PlatformType.Platform
+        PlatformType.Road => EWData.PlatformType.Road,
+        PlatformType.Pond => EWData.PlatformType.Pond,
+        _ => EWData.PlatformType.Others
     };
 
     public bool TryGetZ(PointD location, out double z, HeightPreference preference, Platform excludedPlatform)

@@ -7,6 +7,7 @@ using DALSARIO.EW3D.EWData;
 using DALSARIO.Geometry;
 using DALSARIO.Geometry.DataStructure.Trees.Quad;
 using DALSARIO.Library.Mvvm;
+using Platform = DALSARIO.EW3D.EWData.Platform;
 
 namespace DALSARIO.EW3D.Engine.Inquiry.ZValueProviders;
 

@@ -3,6 +3,7 @@ using System.Linq;
 using DALSARIO.EW3D.Data;
 using DALSARIO.EW3D.Data.Entities;
 using DALSARIO.Geometry;
+using Platform = DALSARIO.EW3D.Data.Entities.Platform;
 
 namespace DALSARIO.EW3D.Engine.Inquiry.ZValueProviders;
 

@@ -1,6 +1,5 @@
 using DALSARIO.EW3D.Data;
 using DALSARIO.EW3D.Data.Volume;
-using DALSARIO.EW3D.Data.Volume.AreaCalculation;
 using DALSARIO.Geometry;
 using DALSARIO.MiTS.Common.Data;
 using System;

@@ -132,7 +132,7 @@ namespace DALSARIO.EW3D.Engine.Volume.EndArea
             }
             // Union removes duplicate points, so a point shared by top and bottom appears once;
             // the result is made counter-clockwise.
-            Polygon3D polygon = new Polygon3D(filteredTop.Union(filteredBottom.Reverse()).ToList());
+            Polygon3D polygon = new Polygon3D(filteredTop.Union(filteredBottom.AsEnumerable().Reverse()).ToList());
             listBuffer.Add(new CutFillCrossSection(polygon.ReturnCounterClockWise())
             {
                 BoundaryMarks = boundaryMarks

@@ -58,7 +58,7 @@ namespace DALSARIO.EW3D.Engine.Volume.Grid
         double EffectiveTopSoil(PointD pt, Boundary boundary)
         {
             if (boundary == null) { return 0; }
-            if (_topSoilRemoval == TopSoilRemovalArea.WholeInGrid) { return boundary.TopSoilDepth; }
+            if (_topSoilRemoval == TopSoilRemovalArea.Boundary) { return boundary.TopSoilDepth; }
             if (!(_platformFinder is PlatformSlopeZValueFinder platformSlopeZ)) { return boundary.TopSoilDepth; }
             if (double.IsNaN(platformSlopeZ.FindZ(pt))) { return 0; }
             return boundary.TopSoilDepth;

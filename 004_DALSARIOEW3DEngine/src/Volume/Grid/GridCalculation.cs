@@ -1,6 +1,5 @@
 using DALSARIO.EW3D.Data.Result.Volume;
 using DALSARIO.EW3D.Data.Volume;
-using DALSARIO.EW3D.Data.Volume.AreaCalculation;
 using DALSARIO.MiTS.Common.Data.Async;
 using System;
 using System.Linq;

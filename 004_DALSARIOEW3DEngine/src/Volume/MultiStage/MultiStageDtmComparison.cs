@@ -4,10 +4,8 @@ using DALSARIO.EW3D.Data.Entities;
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine.Calc;
 using DALSARIO.EW3D.EWReport;
-using DALSARIO.EW3D.Resources;
 using DALSARIO.Geometry;
-using DALSARIO.Options;
-using ExceptionMessage = DALSARIO.EW3D.Resources.ExceptionMessage;
+using Platform = DALSARIO.EW3D.EWData.Platform;
 
 namespace DALSARIO.EW3D.Engine.Volume.MultiStage
 {
