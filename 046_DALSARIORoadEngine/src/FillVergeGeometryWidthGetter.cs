@@ -1,7 +1,7 @@
 using System;
 using DALSARIO.Road.Data.Entities.RoadWidth;
 using DALSARIO.Road.Engine.Geometry;
-using DALSARIO.Road.Engine.Geometry.RoadGeometries;
+using static DALSARIO.Road.Engine.Geometry.RoadGeometries;
 using DALSARIO.Road.Data.Entities.RoadWidth.Parameters;
 
 namespace DALSARIO.Road.Engine

@@ -116,7 +116,7 @@ namespace DALSARIO.Road.Engine
             // A positive distance keeps the single-sided buffer ring in its own order, a negative
             // one reverses it, and the closing point that repeats the first is then dropped so the
             // ring can be cut as an open list.
-            var bufferd = isLeft ? op.GetResultGeometry(distance).Coordinates.ToList() : op.GetResultGeometry(distance).Coordinates.Reverse().ToList();
+            var bufferd = isLeft ? op.GetResultGeometry(distance).Coordinates.ToList() : Enumerable.Reverse(op.GetResultGeometry(distance).Coordinates).ToList();
             bufferd.Remove(bufferd.Last());
             return TrimOriginal(lineString.Coordinates, bufferd);
         }

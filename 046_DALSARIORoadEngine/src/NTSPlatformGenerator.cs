@@ -1,8 +1,6 @@
 using DALSARIO.Geometry;
 using DALSARIO.RenviTra.Engine;
-using DALSARIO.Road.Data.Entities.RoadCS;
 using DALSARIO.Road.Data.Entities.RoadWidth;
-using DALSARIO.Road.Data.Entities.Surfaces;
 using DALSARIO.Road.Engine.EntityEngines;
 using DALSARIO.Road.Engine.Ranges;
 using NetTopologySuite.Geometries;
@@ -15,7 +13,7 @@ using NetTopologySuite.Operation.Buffer;
 
 namespace DALSARIO.Road.Engine
 {
-    using Geometry = NetTopologySuite.Geometries.Geometry;
+    using NtsGeometry = NetTopologySuite.Geometries.Geometry;
 
     public partial class NTSPlatformGenerator
     {
@@ -33,7 +31,7 @@ namespace DALSARIO.Road.Engine
         readonly LineSegment startPer;
         readonly LineSegment endPer;
 
-        readonly Geometry completeBuffer;
+        readonly NtsGeometry completeBuffer;
 
         readonly double totalWidthAtStart;
         readonly double totalWidthAtEnd;
@@ -329,7 +327,7 @@ namespace DALSARIO.Road.Engine
             return (perBefore, perAfter);
         }
 
-        public static List<Polygon3D> ApplyZOnPolies(List<Geometry> triangles, List<Point3D> outerZ, List<Point3D> innerZ)
+        public static List<Polygon3D> ApplyZOnPolies(List<NtsGeometry> triangles, List<Point3D> outerZ, List<Point3D> innerZ)
         {
             var both = innerZ.Concat(outerZ);
             var polys = new List<Polygon3D>();
@@ -388,14 +386,14 @@ namespace DALSARIO.Road.Engine
             return new Polygon(new LinearRing(combined.ToArray()));
         }
 
-        public static List<Geometry> DoDelaunayTriangulate(Polygon poly)
+        public static List<NtsGeometry> DoDelaunayTriangulate(Polygon poly)
         {
             var dtBuilder = new DelaunayTriangulationBuilder();
             dtBuilder.SetSites(poly);
             var gf = GeometryFactory.Default;
             var triangleCollection = dtBuilder.GetTriangles(gf);
 
-            var result = new List<Geometry>();
+            var result = new List<NtsGeometry>();
             foreach (var triangle in triangleCollection)
             {
                 // Delaunay triangulates the convex hull of the vertices, so triangles whose
@@ -604,7 +602,7 @@ namespace DALSARIO.Road.Engine
             outerLine.InsertRange(0, list);
         }
 
-        Geometry ToLineString(LineSegment line)
+        NtsGeometry ToLineString(LineSegment line)
         {
             return new LineString(new Coordinate[] { line.P0, line.P1 });
         }

@@ -4,11 +4,9 @@ using DALSARIO.EW3D.Data.Entities;
 using System.Linq;
 using DALSARIO.EW3D.Data.Parameters;
 using DALSARIO.Geometry;
-using DALSARIO.Geometry.PolygonSnapRounding;
 using DALSARIO.Road.Data;
 using DALSARIO.Road.Data.Parameters;
 using DALSARIO.Utilities.Extension;
-using RenviTra.Report.Reports;
 using DALSARIO.BrivoVik;
 
 namespace DALSARIO.Road.Engine

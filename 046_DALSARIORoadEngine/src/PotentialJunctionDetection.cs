@@ -6,7 +6,6 @@ using DALSARIO.Geometry.EquationSolver;
 using DALSARIO.RenviTra.Engine;
 using DALSARIO.Road.Data.Entities.Junctions;
 using DALSARIO.Road.Engine.EntityEngines;
-using DALSARIO.Road.Engine.GeometryEngines;
 using DALSARIO.Utilities.Extension;
 
 namespace DALSARIO.Road.Engine
@@ -108,7 +107,7 @@ namespace DALSARIO.Road.Engine
 
                 // The minor line is taken as infinite, so an end that stops short of the major
                 // road still gets an intersection.
-                bool intersects = Epsilon.WithValue(0.01, () => line.Intersection(IntersectionType.LineInfinite, minorLine, ref intersection));
+                bool intersects = Epsilon.WithValue(0.01, () => line.Intersection(IntersectionType.Anywhere, minorLine, out intersection));
                 if (!intersects)
                     continue;
 

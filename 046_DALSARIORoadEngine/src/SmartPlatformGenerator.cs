@@ -5,7 +5,6 @@ using DALSARIO.EW3D.Engine;
 using DALSARIO.EW3D.EWEngine;
 using DALSARIO.Geometry;
 using DALSARIO.Geometry.DataStructure.Trees.Quad;
-using DALSARIO.GridMarching.Data;
 using DALSARIO.MiTS.Common.Data.Async;
 using DALSARIO.MiTS.Common.Data.Parameters;
 using DALSARIO.Road.Data;
@@ -25,6 +24,11 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using Polygon = NetTopologySuite.Geometries.Polygon;
+using Platform = DALSARIO.EW3D.Data.Entities.Platform;
+using RoadOffsets = DALSARIO.Road.Data.Entities.RoadWidth.RoadOffsets;
+using Median = DALSARIO.Road.Data.Entities.RoadWidth.Median;
+using Shoulder = DALSARIO.Road.Data.Entities.RoadWidth.Shoulder;
+using DrainReserve = DALSARIO.Road.Data.Entities.RoadWidth.DrainReserve;
 
 namespace DALSARIO.Road.Engine
 {
@@ -598,8 +602,8 @@ namespace DALSARIO.Road.Engine
             {
                 for (int j = 0; j < outerPts.Count - 1; j++)
                 {
-                    var l = new LineD(outerPts[j], outerPts[j + 1]);
-                    if (l.IsPointOnLine(pt, out _))
+                    var l = new LineD((PointD)outerPts[j], (PointD)outerPts[j + 1]);
+                    if (l.IsPointOnLine((PointD)pt, out _))
                     {
                         outerPts.Insert(j + 1, pt);
                         return;
@@ -719,7 +723,7 @@ namespace DALSARIO.Road.Engine
         /// </summary>
         private IEnumerable<Platform> GenerateJunctionPlatforms(JunctionGeometryElement item, bool rightSide, RoadGeometry innerGeom, RoadGeometry outerGeom, double thickness, bool _useNTSBuffer, bool atLeftOfMajor, RoadStringEngine road)
         {
-            var midLine = new LineD(item.Outer.IntersectionPoint, (outerGeom.First().Point.ToPointD() + outerGeom.Last().Point.ToPointD()) / 2);
+            var midLine = new LineD((PointD)item.Outer.IntersectionPoint, (outerGeom.First().Point.ToPointD() + outerGeom.Last().Point.ToPointD()) / 2);
 
             // A zero-length mid line has no side, so side 1 is assumed.
             var startSide = midLine.Length == 0 ? 1 : Math.Sign(midLine.PendDistToLine(outerGeom.First().Point.ToPointD()));
@@ -849,7 +853,7 @@ namespace DALSARIO.Road.Engine
             return new Platform(new Polygon3D(poly.PtList.Select(p => new Point3D(p.ToPointD(), p.Z * zScale)).ToList()).ReturnCounterClockWise(), SlopeProperties.None)
             {
                 PavementThickness = thickness * 1000,
-                Type = PlatformType.Carriageway,
+                Type = PlatformType.Road,
                 GenerateExtras = hasCutSideDrain,
                 XProperties = xprop
             };
@@ -900,8 +904,8 @@ namespace DALSARIO.Road.Engine
                 }
                 else
                 {
-                    var l1 = new LineD(res[res.Count - 1], res[res.Count - 2]);
-                    var l2 = new LineD(res[res.Count - 1], points[j]);
+                    var l1 = new LineD((PointD)res[res.Count - 1], (PointD)res[res.Count - 2]);
+                    var l2 = new LineD((PointD)res[res.Count - 1], (PointD)points[j]);
                     // Only an exact zero angle merges points, so nearly collinear points are kept.
                     if (LineD.Angle(l1, l2) == 0.0)
                         res[res.Count - 1] = points[j];
@@ -928,7 +932,7 @@ namespace DALSARIO.Road.Engine
                 yield return new Platform(p, SlopeProperties.None)
                 {
                     PavementThickness = thickness,
-                    Type = PlatformType.Carriageway
+                    Type = PlatformType.Road
                 };
             }
         }
@@ -944,7 +948,7 @@ namespace DALSARIO.Road.Engine
             {
                 var cgpMinor = new ConstrainedGeometryProvider(jt.MinorRoad.Geometries);
                 var latest = geometryGetter.Invoke(cgpMinor, item.MinorItem, MakeRange(minorFrom, (isInner ? item.Inner : item.Outer).ChainageOnMinor)).Points;
-                if (!jt.Junction.AtStartOfMinor) latest = latest.Reverse();
+                if (!jt.Junction.AtStartOfMinor) latest = latest.Reverse().ToList();
                 var latestPts = latest.Skip(1).ToList();
                 if (points.Any() && curve != null)
                 {
@@ -1000,7 +1004,7 @@ namespace DALSARIO.Road.Engine
             {
                 var cgpMinor = new ConstrainedGeometryProvider(jt.MinorRoad.Geometries);
                 var latest = geometryGetter.Invoke(cgpMinor, item.MinorItem, MakeRange(minorFrom, (isInner ? item.Inner : item.Outer).ChainageOnMinor)).Points;
-                if (!jt.Junction.AtStartOfMinor) latest = latest.Reverse();
+                if (!jt.Junction.AtStartOfMinor) latest = latest.Reverse().ToList();
                 var latestPts = latest.Skip(1).ToList();
                 if (points.Any() && curve != null)
                 {
@@ -1734,7 +1738,7 @@ namespace DALSARIO.Road.Engine
         RoadPlatform.Type GetPlatformType(RoadOffsetItem lane)
         {
             if (lane is Carriageway)
-                return RoadPlatform.Type.Carriageway;
+                return RoadPlatform.Type.CarriageWay;
             if (lane is Shoulder)
                 return RoadPlatform.Type.Shoulder;
             if (lane is Verge)
@@ -1742,11 +1746,11 @@ namespace DALSARIO.Road.Engine
             if (lane is Median)
                 return RoadPlatform.Type.Median;
             if (lane is Kerb || lane is DrainReserve)
-                return RoadPlatform.Type.Kerb;
+                return RoadPlatform.Type.DrainReserve;
             if (lane is CutsideDrainReserve)
-                return RoadPlatform.Type.CutSideDrain;
+                return RoadPlatform.Type.CutDrain;
             if (lane is FillsideVerge)
-                return RoadPlatform.Type.FillSideVerge;
+                return RoadPlatform.Type.FillVerge;
             // Any lane type not listed here throws.
             throw new ArgumentException();
         }
@@ -1810,7 +1814,7 @@ namespace DALSARIO.Road.Engine
                 var platform = new Platform(pp)
                 {
                     PavementThickness = laneThickness * 1000,
-                    Type = PlatformType.Carriageway,
+                    Type = PlatformType.Road,
                     XProperties = roadMetaInfo
                 };
                 platforms_raw.Add(platform);

@@ -4,6 +4,7 @@ using NetTopologySuite.LinearReferencing;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using NtsGeometry = NetTopologySuite.Geometries.Geometry;
 
 namespace DALSARIO.Road.Engine
 {
@@ -13,7 +14,7 @@ namespace DALSARIO.Road.Engine
     /// </summary>
     static public class VariableBufferHelper
     {
-        static public List<Coordinate> GetSegmentBetweenLine(Geometry polygon, LineSegment cutLine)
+        static public List<Coordinate> GetSegmentBetweenLine(NtsGeometry polygon, LineSegment cutLine)
         {
             List<Coordinate> newSegment = new List<Coordinate>();
             var originPoints = polygon.Coordinates.ToList();
@@ -68,7 +69,7 @@ namespace DALSARIO.Road.Engine
         /// Returns the boundary stretch that runs from a crossing of line1 to the next crossing of
         /// line2, or an empty list after two laps without a match.
         /// </summary>
-        static public List<Coordinate> GetSegmentBetweenTwoLines(Geometry polygon, LineSegment line1, LineSegment line2)
+        static public List<Coordinate> GetSegmentBetweenTwoLines(NtsGeometry polygon, LineSegment line1, LineSegment line2)
         {
             List<Coordinate> originPoints = polygon.Coordinates.ToList();
             originPoints.RemoveAt(originPoints.Count - 1);
@@ -187,7 +188,7 @@ namespace DALSARIO.Road.Engine
         /// vertex shared with innerLine; reverse walks the ring the other way and flips the result
         /// back.
         /// </summary>
-        static public List<Coordinate> GetSegmentBetweenLineAndIntersection(Geometry polygon, LineSegment cutLine, LineString innerLine, bool reverse)
+        static public List<Coordinate> GetSegmentBetweenLineAndIntersection(NtsGeometry polygon, LineSegment cutLine, LineString innerLine, bool reverse)
         {
             List<Coordinate> newSegment = new List<Coordinate>();
             var originPoints = polygon.Coordinates.ToList();
@@ -393,7 +394,7 @@ namespace DALSARIO.Road.Engine
         /// Walks the ring from an innerLine vertex to another one lying further along innerLine
         /// (isLeft) or further back (not isLeft).
         /// </summary>
-        internal static List<Coordinate> GetSegmentBetweenTwoIntersect(Geometry polygon, LineString innerLine, bool isLeft)
+        internal static List<Coordinate> GetSegmentBetweenTwoIntersect(NtsGeometry polygon, LineString innerLine, bool isLeft)
         {
             List<Coordinate> segment = new List<Coordinate>();
 

@@ -12,6 +12,7 @@ using DALSARIO.Road.Data.Parameters.Design;
 using DALSARIO.Road.Engine.EntityEngines;
 using DALSARIO.Road.Engine.EntityEngines.Horizontal;
 using DALSARIO.RenviTra.Engine;
+using Median = DALSARIO.Road.Data.Entities.RoadWidth.Median;
 
 
 namespace DALSARIO.Road.Engine.CurveWidening
@@ -98,7 +99,7 @@ namespace DALSARIO.Road.Engine.CurveWidening
 
                         var p = new PointD();
                         
-                        if (firstLine.IsIntersectOnLine(secondLine, ref p))
+                        if (firstLine.IsIntersectOnLine(secondLine, out p))
                         {
                             // The intersection's sign gives the turning side back; spiral is kept
                             // if either merged point had it.
@@ -130,7 +131,7 @@ namespace DALSARIO.Road.Engine.CurveWidening
 
         public IList<double> GetWideningOffsets(IList<double> chainages)
         {
-            return GetWideningOffsets(chainages, _dummyMedian, RoadOffsetDirection.RIGHT);
+            return GetWideningOffsets(chainages, _dummyMedian, RoadOffsetDirection.Right);
         }
         
         /// <summary>
@@ -157,14 +158,14 @@ namespace DALSARIO.Road.Engine.CurveWidening
             }
             else if(roadOffset is Carriageway)
             {
-                if (dir == RoadOffsetDirection.LEFT)
+                if (dir == RoadOffsetDirection.Left)
                     offsetId = -(leftLanes.IndexOf(roadOffset as Carriageway) + 1);
                 else
                     offsetId = rightLanes.IndexOf(roadOffset as Carriageway) + 1;
             }
             else
             {
-                if (dir == RoadOffsetDirection.LEFT)
+                if (dir == RoadOffsetDirection.Left)
                     offsetId = -leftLanes.Count;
                 else
                     offsetId = rightLanes.Count;
@@ -219,7 +220,7 @@ namespace DALSARIO.Road.Engine.CurveWidening
         private double GetBaseRatio(int offsetId, int totalLanes, List<Carriageway> leftLanes, List<Carriageway> rightLanes, bool isSpiral,  bool leftTurning)
         {
             double ret;
-            if (!isSpiral || Road.Road.SpiralWideningType == SpiralWideningType.RoadAxisRotating)
+            if (!isSpiral || Road.Road.SpiralWideningType == SpiralWideningType.InsideOnly)
             {
                 // Widening applied on the inside of the turn: e.g. 2 left and 2 right lanes,
                 // offsetId 1 right-turning gives (1+2)/4 = 0.75, left-turning gives (1-2)/4 =

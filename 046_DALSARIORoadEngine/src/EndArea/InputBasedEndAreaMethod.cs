@@ -1,5 +1,4 @@
 using DALSARIO.EW3D.Data.Compatibility;
-using DALSARIO.EW3D.Data.Elements;
 using DALSARIO.EW3D.Data.Entities;
 using DALSARIO.EW3D.Data.Parameters.Design;
 using DALSARIO.EW3D.Data.Volume;
@@ -7,7 +6,6 @@ using DALSARIO.EW3D.Engine.Volume.EndArea;
 using DALSARIO.Geometry;
 using DALSARIO.RenviTra.Report.CutSection;
 using DALSARIO.RenviTra.Report.CutSection.Slope;
-using DALSARIO.RenviTra.Report.CutSection.Topsoil;
 using DALSARIO.Road.Data.Entities.CrossSections;
 using DALSARIO.Road.Engine.ChainageFormatters;
 using DALSARIO.Road.Engine.CrossSections;
@@ -146,7 +144,7 @@ namespace DALSARIO.Road.Engine.EndArea
                 if (autoSlope && cut2dLines.Any())
                 {
                     var terrain = new EW3D.EWReport.View.CutSectionView2.SegmentList();
-                    foreach (var tl in cut2dLines) terrain.AddSegment(tl.OGL);
+                    foreach (var tl in cut2dLines) terrain.AddSegment(tl.OGL, EW3D.EWReport.View.CutSectionView2.SegmentList.SegmentType.Ogl);
                     slopeShape = new AutoSlope(slopeParams, PlatformConverter.SlopeDrainConverter(_slopeParams.CutProperties.SlopeDrain),
                     PlatformConverter.SlopeDrainConverter(_slopeParams.FillProperties.SlopeDrain),
                     PlatformConverter.SlopeDrainConverter(_slopeParams.SlopeInProperties.SlopeDrain), _slopeParams.UseVDrainLegacy, terrain, cut2dLines.Select(l1 => l1.StrippedOGL).ToList(), _topsoilDepth);

@@ -1,7 +1,6 @@
 using DALSARIO.Geometry;
 using DALSARIO.Library.Serialization;
 using DALSARIO.Road.Data.Entities.RoadWidth.Parameters;
-using DALSARIO.Road.Engine.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,12 +10,10 @@ using DALSARIO.Geometry;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.Library.Mvvm.Delegating;
-using DALSARIO.Library.Mvvm.Exception;
 using DALSARIO.RenviTra.Engine;
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.Data.ChangeMonitors;
 using DALSARIO.MiTS.Common.Data.Entities;
-using DALSARIO.MiTS.Common.Data.Exceptions;
 using DALSARIO.MiTS.Common.Data.Parameters;
 using DALSARIO.Road.Data;
 using DALSARIO.Road.Data.Entities;
@@ -37,6 +35,8 @@ using DALSARIO.Road.Engine.Geometry;
 using DALSARIO.Road.Engine.Superelevation;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Extension;
+using Median = DALSARIO.Road.Data.Entities.RoadWidth.Median;
+using RoadString = DALSARIO.Road.Data.Entities.RoadString;
 
 namespace DALSARIO.Road.Engine.EntityEngines
 {
@@ -119,7 +119,7 @@ namespace DALSARIO.Road.Engine.EntityEngines
             RaisePropertyChanged(nameof(CurveWideningEngine));
 
             //Assigned designspeed provide to newly added vertical curves
-            VerticalAlignment.Curves.CollectionChanged += OnVertCurvesChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)VerticalAlignment.Curves).CollectionChanged += OnVertCurvesChanged;
 
             Geometries = new RoadGeometries(this, platformParam, HorOutputParam);
             RaisePropertyChanged(nameof(Geometries));
@@ -294,13 +294,13 @@ namespace DALSARIO.Road.Engine.EntityEngines
 
         #endregion
 
-        [Delegator(nameof(Road), nameof(Data.Entities.Road.Mark))]
+        [Delegator(nameof(Road), nameof(RoadString.Mark))]
         public string Mark
         {
             get => Road.Mark;
         }
 
-        [Delegator(nameof(Road), nameof(Data.Entities.Road.RoadOffsets), "**items**")]
+        [Delegator(nameof(Road), nameof(RoadString.RoadOffsets), "**items**")]
         public int NrOfLanes
         {
             get => Road.RoadOffsets.Left.Concat(Road.RoadOffsets.Right).Count(o => o is Carriageway);
@@ -311,7 +311,7 @@ namespace DALSARIO.Road.Engine.EntityEngines
             get => HorizontalAlignment.TotalLength;
         }
 
-        [Delegator(nameof(HorizontalAlignment), nameof(ProfileEngine.IsUpdating))]
+        [Delegator(nameof(HorizontalAlignment), nameof(HorizontalAlignmentEngine.IsUpdating))]
         public bool IsHorizontalUpdating
         {
             get => HorizontalAlignment.IsUpdating;
@@ -487,7 +487,7 @@ namespace DALSARIO.Road.Engine.EntityEngines
                 // Built on first access after each invalidation; the interval is multiplied by
                 // 1000 when passed to RoadEndAreas.
                 if (_endAreas == null)
-                    _endAreas = new RoadEndAreas(this, GetAllCrossSections(new OffsetFormatter(new ChainageFormatter(), Road.ChainageOffset), _crossSectionParams), _crossSectionParams.Interval * 1000);
+                    _endAreas = new RoadEndAreas(this, GetAllCrossSections(new OffsetFormatter(new ChainageFormatter(0, false), Road.ChainageOffset), _crossSectionParams), _crossSectionParams.Interval * 1000);
                 return _endAreas.Definition;
             }
         }
@@ -655,7 +655,7 @@ namespace DALSARIO.Road.Engine.EntityEngines
                 {
                     // One ground level per interval step along the centre line; the list is cached
                     // until the interval, road length or terrain finder changes.
-                    foreach (double chainage in IEnumerableExtensions.Iterate(0.0, Road.Length, Interval))
+                    foreach (double chainage in EnumerableExtensions.Iterate(0.0, Road.Length, Interval))
                     {
                         list.Add(GetGroundLevelAt(chainage));
                     }

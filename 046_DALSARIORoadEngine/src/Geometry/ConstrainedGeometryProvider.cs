@@ -3,7 +3,6 @@ using System.Linq;
 using DALSARIO.Road.Data.Entities.RoadWidth;
 using DALSARIO.Road.Engine.Ranges;
 using DALSARIO.Geometry;
-using DALSARIO.Geometry.MathHelper;
 using DALSARIO.RenviTra.Engine;
 
 namespace DALSARIO.Road.Engine.Geometry

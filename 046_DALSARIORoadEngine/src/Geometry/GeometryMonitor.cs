@@ -5,9 +5,9 @@ using DALSARIO.Library.Mvvm;
 using System.ComponentModel;
 using DALSARIO.Road.Data.Entities.RoadWidth;
 using System;
-using DALSARIO.Road.Data.Entities.Verge;
 using DALSARIO.Road.Data.Entities.Vertical;
 using DALSARIO.RenviTra.Engine;
+using VerticalPoint = DALSARIO.Road.Data.Entities.Vertical.VerticalPoint;
 
 namespace DALSARIO.Road.Engine.Geometry
 {

@@ -540,7 +540,7 @@ namespace DALSARIO.Road.Engine.Geometry
                     var lineLeft = new LineD(len[i], len[i + 1]);
                     var lineRight = new LineD(len[j], len[j + 1]);
                     PointD pt = default;
-                    if (lineLeft.Intersect(lineRight, ref pt, 0.01))
+                    if (lineLeft.Intersect(lineRight, out pt, 0.01))
                     {
                         double avgdist = 0;
 
@@ -614,7 +614,7 @@ namespace DALSARIO.Road.Engine.Geometry
                 var last = lineList.Last();
                 var first = lineList.First();
                 var joint = default(PointD);
-                if (last.IntersectAny(first, ref joint))
+                if (last.IntersectAny(first, out joint))
                 {
                     pts.Add(joint);
                 }
@@ -639,7 +639,7 @@ namespace DALSARIO.Road.Engine.Geometry
                 //If the two lines are closer than 'epsilon', then they are the same line
                 //and should just be snapped together at the endpoints, otherwise we use
                 //LineD.Intersection to get the point where the two lines intersect:
-                if (!prev.IsLineParallelEx(cur, 0.000001) && prev.Intersection(IntersectionType.IntersectSegments, cur, ref pt, ref ap, ref bp))
+                if (!prev.IsLineParallelEx(cur, 0.000001) && prev.Intersection(IntersectionType.OnBoth, cur, out pt, out ap, out bp))
                 {
                     var bp2 = prev.MapPointToLinePos(cur.EndPoint);
 
@@ -670,7 +670,7 @@ namespace DALSARIO.Road.Engine.Geometry
                 var last = lineList.Last();
                 var first = lineList.First();
                 var joint = default(PointD);
-                if (last.IntersectAny(first, ref joint))
+                if (last.IntersectAny(first, out joint))
                 {
                     pts.Add(joint);
                 }

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DALSARIO.Road.Data.Entities.Horizontal;
-using DALSARIO.Road.Data.Entities.Verge;
 using DALSARIO.Geometry;
-using DALSARIO.Geometry.MathHelper;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.RenviTra.Engine;
 

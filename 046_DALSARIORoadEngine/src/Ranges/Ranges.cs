@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DALSARIO.Geometry;
 using DALSARIO.Road.Data.Entities.Horizontal;
-using DALSARIO.Road.Data.Entities.Verge;
-using DALSARIO.Geometry.MathHelper;
 using DALSARIO.RenviTra.Engine;
 
 namespace DALSARIO.Road.Engine.Ranges

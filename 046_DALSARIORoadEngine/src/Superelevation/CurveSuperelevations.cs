@@ -36,7 +36,7 @@ namespace DALSARIO.Road.Engine.Superelevation
             ShoulderSuperelevationType lowSide,
             double maxRollover)
         {
-            if (_curve.Superelevation.Type == SuperEType.None)
+            if (_curve.Superelevation.Type == SuperelevationValueType.Invalid)
             {
                 // All four fields share one empty list, so adding to one of them would show up in
                 // the others.
@@ -80,14 +80,14 @@ namespace DALSARIO.Road.Engine.Superelevation
             // A non-stepped high shoulder rolls over only when the carriageway superelevation
             // reaches the maximum rollover less the shoulder crossfall; a maxRollover of zero or
             // below turns this off.
-            if (isHighSide && highSide == ShoulderSuperelevationType.NotStepped
+            if (isHighSide && highSide == ShoulderSuperelevationType.FollowCarriageway
                 && maxRollover > 0 && superE >= maxRollover- xFall)
             {
                 rollover = true;
                 rolloverValue = maxRollover;
             }
-            else if (((isHighSide && highSide != ShoulderSuperelevationType.NotStepped)
-                || (!isHighSide && lowSide != ShoulderSuperelevationType.NotStepped
+            else if (((isHighSide && highSide != ShoulderSuperelevationType.FollowCarriageway)
+                || (!isHighSide && lowSide != ShoulderSuperelevationType.FollowCarriageway
                 && superE<-xFall)))
             {
                 rollover = true;
@@ -168,7 +168,7 @@ namespace DALSARIO.Road.Engine.Superelevation
             
             // Auto uses the same transition layout on both sides; manual adds a mid-runout
             // Transition point only on the high side.
-            if (_horzParams.RunOutCalculation == RunOutCalculationMethod.Auto)
+            if (_horzParams.RunOutCalculation == RunOutCalculationMethod.AutoCalculate)
             {
                 TransitionAutoCalculate(leftSide, superE, res);
             }
@@ -256,7 +256,7 @@ namespace DALSARIO.Road.Engine.Superelevation
         {
             // Parabolic spirals take their own runoff length; other types take the fraction of the
             // computed transition length that lies on the curve.
-            var runoffLength = horzSpiral.CurveType == HorizontalCurveType.Parabola
+            var runoffLength = horzSpiral.CurveType == HorizontalCurveType.Spiral
                 ? horzSpiral.RunoffLength
                 : curve.ComputeTransitionLength(superE) * _horzParams.RunoffOnCurveFraction;
 
@@ -268,7 +268,7 @@ namespace DALSARIO.Road.Engine.Superelevation
         private void AddForTransitionManualCalculate_LowSide(double xFall, double superE, HorzSpiralEngine horzSpiral,
             System.Action<double, double> addAction)
         {
-            if (horzSpiral.CurveType == HorizontalCurveType.Parabola)
+            if (horzSpiral.CurveType == HorizontalCurveType.Spiral)
             {
                 // The runout is negated so the callers' "start - runout" moves the start forward
                 // by the user runout length.
@@ -293,7 +293,7 @@ namespace DALSARIO.Road.Engine.Superelevation
             // are added.
             if (xFall == superE) return;
 
-            if (horzSpiral.CurveType == HorizontalCurveType.Parabola)
+            if (horzSpiral.CurveType == HorizontalCurveType.Spiral)
             {
                 addAction(horzSpiral.RunoffLength, horzSpiral.UserDefinedRunoutLength);
             }
@@ -319,7 +319,7 @@ namespace DALSARIO.Road.Engine.Superelevation
             double runoffLength)
         {
             var runoutLength = horzSpiral.CurveType ==
-                HorizontalCurveType.Parabola
+                HorizontalCurveType.Spiral
                 ? GetRunOutLength(xFall, superE, runoffLength)
                 : curve.ComputeTransitionLength(xFall - superE) - runoffLength;
             return runoutLength;

@@ -36,7 +36,7 @@ namespace DALSARIO.Road.Engine.Superelevation
                 return new SuperEOutputs();
 
             bool left = false, right = false;
-            rs.Road.HasRoadOffsets(ref left, ref right);
+            rs.Road.HasRoadOffsets(out left, out right);
             var curveSeData = LoadCurves(rs);
             var outputs = new SuperEOutputs();
             if (left)
@@ -120,7 +120,7 @@ namespace DALSARIO.Road.Engine.Superelevation
 
             if (!trim) return new SuperEOutput
             {
-                [SuperEEntries.Pavement] = outputD,
+                [SuperEEntries.CarriageWay] = outputD,
                 [SuperEEntries.Shoulder] = outputShoulder
             };
 
@@ -128,7 +128,7 @@ namespace DALSARIO.Road.Engine.Superelevation
             var trimmedOutputShoulder = TrimSuperEItems(outputShoulder, chainage);
             return new SuperEOutput
             {
-                [SuperEEntries.Pavement] = trimmedOutputs,
+                [SuperEEntries.CarriageWay] = trimmedOutputs,
                 [SuperEEntries.Shoulder] = trimmedOutputShoulder
             };
         }
@@ -166,7 +166,7 @@ namespace DALSARIO.Road.Engine.Superelevation
 
                         // determine if lines cross
                         var point = new PointD();
-                        bool hasIntersection = line.Intersect(line1, ref point);
+                        bool hasIntersection = line.Intersect(line1, out point);
                         // if they cross, and crossing point within chainage extents of primary item pair
                         if (hasIntersection && XMath.IsWithinRange(point.X, line.StartPoint.X, line.EndPoint.X))
                         {

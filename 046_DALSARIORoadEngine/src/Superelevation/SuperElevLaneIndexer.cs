@@ -3,10 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DALSARIO.Road.Data.Entities.Horizontal;
-using DALSARIO.Road.Data.Entities.Verge;
-using DALSARIO.Road.Data.Entities.Widths;
 using DALSARIO.Geometry;
-using DALSARIO.Geometry.MathHelper;
 using DALSARIO.RenviTra.Engine.Superelevation;
 using DALSARIO.RenviTra.Engine;
 
@@ -185,7 +182,7 @@ namespace DALSARIO.Road.Engine.Superelevation
         {
 
             // Positive offset direction is treated as the left side.
-            return GetOutput(direction == RoadOffsetDirection.Positive) ;
+            return GetOutput(direction == RoadOffsetDirection.Left) ;
         }
     }
     public class SuperESection

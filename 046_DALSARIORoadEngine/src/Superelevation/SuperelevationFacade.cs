@@ -16,6 +16,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
+using Median = DALSARIO.Road.Data.Entities.RoadWidth.Median;
+using Shoulder = DALSARIO.Road.Data.Entities.RoadWidth.Shoulder;
+using DrainReserve = DALSARIO.Road.Data.Entities.RoadWidth.DrainReserve;
 
 namespace DALSARIO.Road.Engine.Superelevation
 {
@@ -207,13 +210,13 @@ namespace DALSARIO.Road.Engine.Superelevation
             }
             else if (item is Median)
             {
-                if (DesignParams.Superelevation.MedianGradient == MedianGradientOption.Horizontal)
+                if (DesignParams.Superelevation.MedianGradient == MedianGradientOption.Flat)
                     return 0d;
-                else return GetIndexer(side, SuperEEntries.SuperElevation)[chainage];
+                else return GetIndexer(side, SuperEEntries.CarriageWay)[chainage];
             }
             else if (item is Carriageway)
             {
-                return GetIndexer(side, SuperEEntries.SuperElevation)[chainage];
+                return GetIndexer(side, SuperEEntries.CarriageWay)[chainage];
             }
             else if (item is Shoulder)
             {
@@ -278,14 +281,14 @@ namespace DALSARIO.Road.Engine.Superelevation
         /// </summary>
         public Dictionary<HorzCurveEngine, List<SuperESection>> GetSESections()
         {
-            var leftIndexer = GetIndexer(RoadOffsetDirection.Left, SuperEEntries.SuperElevation);
-            var rightIndexer = GetIndexer(RoadOffsetDirection.Right, SuperEEntries.SuperElevation);
+            var leftIndexer = GetIndexer(RoadOffsetDirection.Left, SuperEEntries.CarriageWay);
+            var rightIndexer = GetIndexer(RoadOffsetDirection.Right, SuperEEntries.CarriageWay);
 
             // NaN chainages come from interpolating between two equal slopes or from NaN data.
             // They are dropped before grouping.
-            var leftSide = GetSectionChainages(GetData(RoadOffsetDirection.Left, SuperEEntries.SuperElevation))
+            var leftSide = GetSectionChainages(GetData(RoadOffsetDirection.Left, SuperEEntries.CarriageWay))
                 .Where(d => !double.IsNaN(d.chainage)).ToList();
-            var rightSide = GetSectionChainages(GetData(RoadOffsetDirection.Right, SuperEEntries.SuperElevation))
+            var rightSide = GetSectionChainages(GetData(RoadOffsetDirection.Right, SuperEEntries.CarriageWay))
                 .Where(d => !double.IsNaN(d.chainage)).ToList();
 
             var dict = new Dictionary<HorzCurveEngine, List<SuperESection>>();
@@ -511,7 +514,7 @@ namespace DALSARIO.Road.Engine.Superelevation
 
         public SuperElevationItem() { }
 
-        public SuperElevationItem(double chainage, double supere, SuperEType type, HorzCurveEngine curve)
+        public SuperElevationItem(double chainage, double supere, SuperEType type = SuperEType.None, HorzCurveEngine curve = null)
         {
             Type = type;
             Chainage = chainage;

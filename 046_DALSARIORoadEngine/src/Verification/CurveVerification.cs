@@ -6,7 +6,6 @@ using DALSARIO.Library.Mvvm;
 using DALSARIO.Road.Data.Entities;
 using DALSARIO.Road.Data.RoadStandards;
 using DALSARIO.Road.Engine.EntityEngines;
-using DALSARIO.Road.Engine.Helpers;
 using ObservableObject = DALSARIO.Library.Mvvm.ObservableObject;
 
 namespace DALSARIO.Road.Engine.Verification

@@ -10,12 +10,11 @@ using DALSARIO.Road.Data.Entities.Superelevation;
 using DALSARIO.Road.Data.RoadStandards;
 using DALSARIO.Road.Engine.EntityEngines;
 using DALSARIO.Road.Engine.EntityEngines.Horizontal;
-using DALSARIO.Road.Library;
 using DALSARIO.Library.Mvvm;
 using static DALSARIO.Geometry.Epsilon;
-using static DALSARIO.MiTS.Common.Data.Epsilon;
-using static DALSARIO.Road.Engine.Verification.InverseHorzLineVerification;
 using static System.Math;
+using Crossfall = DALSARIO.Road.Data.Entities.Superelevation.CrossfallDefinition;
+using CurveDataEngine = DALSARIO.Road.Data.Entities.Horizontal.HorizontalCurve;
 
 namespace DALSARIO.Road.Engine.Verification
 {
@@ -53,9 +52,9 @@ namespace DALSARIO.Road.Engine.Verification
       this.RaisePropertyChanged(nameof (IsSuperEValid));
     }
 
-    [Delegator(nameof(HorizontalAlignmentParams), nameof(RunOutCalculation))]
-    [Delegator(nameof(Curve), nameof(HorzCurveEngine.SpiralIn), nameof(HorzLineEngine.UserDefinedRunoutLength))]
-    [Delegator(nameof(Curve), nameof(HorzCurveEngine.SpiralOut), nameof(HorzLineEngine.UserDefinedRunoutLength))]
+    [Delegator(nameof(HorizontalAlignmentParams), nameof(HorizontalAlignmentParams.RunOutCalculation))]
+    [Delegator(nameof(Curve), nameof(HorzCurveEngine.SpiralIn), nameof(HorzSpiralEngine.UserDefinedRunoutLength))]
+    [Delegator(nameof(Curve), nameof(HorzCurveEngine.SpiralOut), nameof(HorzSpiralEngine.UserDefinedRunoutLength))]
     [Delegator(nameof(Curve), nameof(HorzCurveEngine.Data), nameof(CurveDataEngine.CurveStandardValues),
       nameof(CurveStandardValues.SuggestedRunoutLength))]
     bool IsSameWithCompute
@@ -64,7 +63,7 @@ namespace DALSARIO.Road.Engine.Verification
       {
         // With user-defined runout calculation the table comparison does not apply, so no runout
         // warning is ever produced.
-        if (HorizontalAlignmentParams.RunOutCalculation == RunOutCalculationMethod.UserDefine)
+        if (HorizontalAlignmentParams.RunOutCalculation == RunOutCalculationMethod.UserDefined)
         {
           return true;
         }
@@ -93,7 +92,7 @@ namespace DALSARIO.Road.Engine.Verification
         return true;
       // Compared with the tolerance-based IsEqual rather than ==, so small floating-point drift
       // does not raise a warning.
-      return ((IsEqual(curveSpiral.UserDefinedRunoutLength, Curve.Data.CurveStandardValues.SuggestedRunoutLength)));
+      return ((IsEqual(curveSpiral.UserDefinedRunoutLength, Curve.Data.CurveStandardValues.SuggestedRunoutLength, Value)));
     }
 
 
@@ -109,8 +108,8 @@ namespace DALSARIO.Road.Engine.Verification
       }
     }
 
-    [Delegator(nameof(Curve), nameof(HorzCurveEngine.Superelevation),nameof(Superelevation.SuperEValue))]
-    [Delegator(nameof(Curve), nameof(HorzCurveEngine.Superelevation),nameof(Superelevation.Type))]
+    [Delegator(nameof(Curve), nameof(HorzCurveEngine.Superelevation),nameof(SuperelevationDefinition.SuperEValue))]
+    [Delegator(nameof(Curve), nameof(HorzCurveEngine.Superelevation),nameof(SuperelevationDefinition.Type))]
     [Delegator(nameof(Curve), nameof(HorzCurveEngine.Data), nameof(CurveDataEngine.CurveStandardValues),
       nameof(CurveStandardValues.LocationType))]
     [Delegator(nameof(SupereParams), nameof(DALSARIO.Road.Data.Entities.Superelevation.SuperelevationParams.MaxSupereRural))]
@@ -120,7 +119,7 @@ namespace DALSARIO.Road.Engine.Verification
       get {
         // Only automatically computed rates are checked; a manually entered rate is always
         // accepted.
-        if (this.Curve.Superelevation.Type != SuperelevationValueType.Auto)
+        if (this.Curve.Superelevation.Type != SuperelevationValueType.Value)
         {
           return true;
         }
@@ -185,8 +184,8 @@ namespace DALSARIO.Road.Engine.Verification
         return _curveMark.GetHashCode() ^ _locationType.GetHashCode();
       }
     }
-    [Delegator(nameof(Curve), nameof(HorzCurveEngine.Superelevation),nameof(Superelevation.SuperEValue))]
-    [Delegator(nameof(Curve), nameof(HorzCurveEngine.Superelevation),nameof(Superelevation.Type))]
+    [Delegator(nameof(Curve), nameof(HorzCurveEngine.Superelevation),nameof(SuperelevationDefinition.SuperEValue))]
+    [Delegator(nameof(Curve), nameof(HorzCurveEngine.Superelevation),nameof(SuperelevationDefinition.Type))]
     [Delegator(nameof(Curve), nameof(HorzCurveEngine.LineIn), nameof(HorzLineEngine.Crossfall), nameof(Crossfall.Left))]
     [Delegator(nameof(Curve), nameof(HorzCurveEngine.LineIn), nameof(HorzLineEngine.Crossfall), nameof(Crossfall.Right))]
     bool IsSuperEValid
@@ -195,7 +194,7 @@ namespace DALSARIO.Road.Engine.Verification
       {
         // Manual rates, and curves with no incoming line, have nothing to compare against and
         // pass.
-        if (Curve.Superelevation.Type != SuperelevationValueType.Auto || Curve.LineIn == null)
+        if (Curve.Superelevation.Type != SuperelevationValueType.Value || Curve.LineIn == null)
           return true;
 
         // Crossfall is negative for a normal fall, so negating gives a rate; with Left -0.025 and
@@ -222,7 +221,7 @@ namespace DALSARIO.Road.Engine.Verification
         return;
 
 
-      if (args.PropertyName == nameof(MainRoad.IsDataUpdating))
+      if (args.PropertyName == "IsDataUpdating")
       {
         if(this.MainRoad.IsUpdating == false && Curve != null )
           NotifyEveryone();

@@ -5,8 +5,8 @@ using DALSARIO.Road.Data.Entities;
 using DALSARIO.Road.Data.Entities.Horizontal;
 using DALSARIO.Road.Data.Entities.Superelevation;
 using DALSARIO.Road.Engine.EntityEngines;
-using DALSARIO.Road.Library;
 using DALSARIO.Library.Mvvm;
+using Crossfall = DALSARIO.Road.Data.Entities.Superelevation.CrossfallDefinition;
 
 namespace DALSARIO.Road.Engine.Verification
 {

@@ -6,7 +6,6 @@ using DALSARIO.Road.Data.Entities;
 using DALSARIO.Road.Data.Entities.Junctions;
 using DALSARIO.Road.Engine.EntityEngines;
 using DALSARIO.Road.Engine.EntityEngines.Junctions;
-using DALSARIO.Road.Library;
 using DALSARIO.Library.Mvvm;
 
 namespace DALSARIO.Road.Engine.Verification

@@ -8,7 +8,6 @@ using DALSARIO.MiTS.Common.Data.Verification;
 using DALSARIO.Road.Data.Entities;
 using DALSARIO.Road.Data.Entities.Vertical;
 using DALSARIO.Road.Engine.EntityEngines.Junctions;
-using DALSARIO.Road.Engine.Extensions;
 using DALSARIO.Road.Engine.Geometry;
 using DALSARIO.Road.Engine.Ranges;
 

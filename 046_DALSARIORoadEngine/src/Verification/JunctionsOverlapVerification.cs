@@ -9,7 +9,6 @@ using DALSARIO.MiTS.Common.Data.Verification;
 using DALSARIO.Road.Data.Entities;
 using DALSARIO.Road.Data.Entities.Junctions;
 using DALSARIO.Road.Engine.EntityEngines.Junctions;
-using DALSARIO.Road.Engine.Extensions;
 using DALSARIO.Road.Engine.Geometry;
 using DALSARIO.Road.Engine.Ranges;
 
@@ -33,8 +32,8 @@ namespace DALSARIO.Road.Engine.Verification
        /// </summary>
        [Delegator(nameof(Junctions),"**items**",nameof(JunctionT.LeftRadius))]
        [Delegator(nameof(Junctions),"**items**",nameof(JunctionT.RightRadius))]
-       [Delegator(nameof(Junctions),"**items**",nameof(JunctionT.MajorRoad),nameof(RoadString.IsHorizontalUpdating))]
-       [Delegator(nameof(Junctions),"**items**",nameof(JunctionT.MinorRoad),nameof(RoadString.IsHorizontalUpdating))]
+       [Delegator(nameof(Junctions),"**items**",nameof(JunctionT.MajorRoad),nameof(EntityEngines.RoadStringEngine.IsHorizontalUpdating))]
+       [Delegator(nameof(Junctions),"**items**",nameof(JunctionT.MinorRoad),nameof(EntityEngines.RoadStringEngine.IsHorizontalUpdating))]
        public object JunctionOrRoadChanged => null;
 
        public List<((Dir dir,JunctionT junc) junctionTuple1, (Dir,JunctionT) junctionTuple2)> OverlappedEntities
@@ -148,13 +147,13 @@ namespace DALSARIO.Road.Engine.Verification
                // Outputs are rebuilt from scratch on each change so resolved overlaps disappear.
                ClearOutputs();
                if (OverlappedEntities.Any())
-                   OverlappedEntities.ForEach(o => AddOutput(new Verification($"The {o.junctionTuple1.dir} radius of {o.junctionTuple1.junc.Mark} is overlapping with the {o.junctionTuple2.dir} radius of {o.junctionTuple2.junc.Mark}",_displayFac.Create((new[] {o.junctionTuple1.junc,o.junctionTuple2.junc}))),true));
+                   OverlappedEntities.ForEach(o => AddOutput(new Verification($"The {o.junctionTuple1.dir} radius of {o.junctionTuple1.junc.Mark} is overlapping with the {o.junctionTuple2.Item1} radius of {o.junctionTuple2.Item2.Mark}",_displayFac.Create((new[] {o.junctionTuple1.junc,o.junctionTuple2.Item2}))),true));
            }
        }
 
        internal class Verification : VerificationOutput
        {
-           public Verification(string msg,IEntityDisplay display) : base(msg,Level.Warn,display,"Ensure that the junctions are not too close or adjust the radius so that the junctions do not overlap")
+           public Verification(string msg,IEntityDisplay display) : base(msg,Level.Warning,display,"Ensure that the junctions are not too close or adjust the radius so that the junctions do not overlap")
            {
            }
        }

@@ -7,6 +7,7 @@ using DALSARIO.Road.Data.Entities;
 using DALSARIO.Road.Data.Entities.RoadWidth;
 using DALSARIO.Road.Data.Parameters;
 using DALSARIO.Road.Engine.EntityEngines;
+using OffsetModel = DALSARIO.Road.Data.Entities.RoadWidth.OffsetPoint;
 
 namespace DALSARIO.Road.Engine.Verification
 {

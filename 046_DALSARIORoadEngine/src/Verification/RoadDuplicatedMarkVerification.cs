@@ -21,7 +21,7 @@ namespace DALSARIO.Road.Engine.Verification
         /// </summary>
         private Alignment<P, L, C> Alignment { get; }
 
-        [Delegator(nameof(Alignment), nameof(ObservableObject.IsUpdating))]
+        [Delegator(nameof(Alignment), nameof(IsUpdating))]
         private bool IsUpdating => Alignment.IsUpdating;
 
         public RoadDuplicatedMarkVerification(Alignment<P, L, C> alignment, IObservableList<P> source, string entityNameMultiple,

@@ -10,6 +10,7 @@ using DALSARIO.Road.Data.Entities;
 using DALSARIO.Road.Data.Entities.Horizontal;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Geometry;
+using HorizontalAlignment = DALSARIO.Road.Data.Entities.Horizontal.HorizontalAlignment;
 
 namespace DALSARIO.Road.Engine.Verification
 { 
@@ -37,7 +38,7 @@ namespace DALSARIO.Road.Engine.Verification
                 // message drops until the result arrives.
                 var isSelfIntersect = _calculation.IsValueAvailable && _calculation.GetValue();
                 var output = new VerificationOutput("Road self-intersects.",
-                    VerificationOutput.Level.Minor, null, "make sure the road is not self-intersecting");
+                    VerificationOutput.Level.Warning, null, "make sure the road is not self-intersecting");
                 UpdateOutput(isSelfIntersect, output);
                 // IsComputing follows IsValueAvailable, so it is raised from the same
                 // notification.
@@ -100,7 +101,7 @@ namespace DALSARIO.Road.Engine.Verification
                     for (int j = i+2; j < lines.Count - closed; j++)
                     {
                         var l2 = lines[j];
-                        if (l1.IsIntersectOnLine(l2, ref ip))
+                        if (l1.IsIntersectOnLine(l2, out ip))
                         {
                             return true;
                         }

@@ -38,7 +38,7 @@ namespace DALSARIO.Road.Engine.Verification
             if (MainRoad.IsUpdating) return;
             // When the curve finishes updating its data, ViolatesMinK is raised explicitly so the
             // rule is checked against the new values.
-            if (args.PropertyName == nameof(VerticalCurveEngine.IsDataUpdating) && !MainRoad.IsUpdating && Curve != null)
+            if (args.PropertyName == "IsDataUpdating" && !MainRoad.IsUpdating && Curve != null)
             {
                 NotifyEveryone();
             }

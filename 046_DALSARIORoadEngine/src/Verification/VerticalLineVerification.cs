@@ -154,7 +154,7 @@ namespace DALSARIO.Road.Engine.Verification
                 RaisePropertyChanged(nameof(Line));
             }
 
-            public VerificationOutput.Level Type => VerificationOutput.Level.Minor;
+            public VerificationOutput.Level Type => VerificationOutput.Level.Warning;
 
             [Delegator(nameof(Line), nameof(Line.FromPoint), nameof(Line.FromPoint.Mark))]
             [Delegator(nameof(Line), nameof(Line.ToPoint), nameof(Line.ToPoint.Mark))]

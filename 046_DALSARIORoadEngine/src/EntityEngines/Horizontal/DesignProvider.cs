@@ -28,9 +28,9 @@ namespace DALSARIO.Road.Engine.EntityEngines.Horizontal
         [Delegator(nameof(Alignment), nameof(IsUpdating))]
         public bool IsUpdating => Alignment.IsUpdating;
 
-        [Delegator(nameof(Alignment), nameof(HorizontalAlignmentEngine.Lines), "**items**", nameof(IGeometrySource.Length))]
-        [Delegator(nameof(Alignment), nameof(HorizontalAlignmentEngine.Lines), "**items**", nameof(IGeometrySource.Data), nameof(HorizontalLine.DesignSpeed))]
-        [Delegator(nameof(Alignment), nameof(HorizontalAlignmentEngine.Curves), "**items**", nameof(IGeometrySource.Data), nameof(HorizontalCurve.DesignSpeed))]
+        [Delegator(nameof(Alignment), nameof(HorizontalAlignmentEngine.Lines), "**items**", nameof(HorzLineEngine.Length))]
+        [Delegator(nameof(Alignment), nameof(HorizontalAlignmentEngine.Lines), "**items**", nameof(HorzLineEngine.Data), nameof(HorizontalLine.DesignSpeed))]
+        [Delegator(nameof(Alignment), nameof(HorizontalAlignmentEngine.Curves), "**items**", nameof(HorzCurveEngine.Data), nameof(HorizontalCurve.DesignSpeed))]
         private object Monitor { get; }
 
         protected override void OnMyPropertyChanged(object sender, PropertyChangedEventArgs args)

@@ -9,6 +9,8 @@ using DALSARIO.Road.Data.Entities.Vertical;
 using DALSARIO.Road.Data.Parameters.Design;
 using DALSARIO.Road.Engine.EntityEngines.Vertical;
 using DALSARIO.Utilities.Extension;
+using HorizontalSuperElevation = DALSARIO.Road.Data.Entities.Superelevation.SuperelevationDefinition;
+using WideningCurve = DALSARIO.Road.Data.Entities.CurveWidening.WideningDefinition;
 
 namespace DALSARIO.Road.Engine.EntityEngines.Horizontal
 {
@@ -39,11 +41,11 @@ namespace DALSARIO.Road.Engine.EntityEngines.Horizontal
         [Delegator(nameof(Curves), "**items**", nameof(HorizontalCurve.Superelevation))]
         [Delegator(nameof(Curves), "**items**", nameof(HorizontalCurve.Superelevation), nameof(HorizontalSuperElevation.LeftSuperE))]
         [Delegator(nameof(Curves), "**items**", nameof(HorizontalCurve.Superelevation), nameof(HorizontalSuperElevation.RightSuperE))]
-        [Delegator(nameof(Curves), "**items**", nameof(HorizontalCurve.WideningData))]
-        [Delegator(nameof(Curves), "**items**", nameof(HorizontalCurve.WideningData), nameof(WideningCurve.DoApply))]
-        [Delegator(nameof(Curves), "**items**", nameof(HorizontalCurve.WideningData), nameof(WideningCurve.WideningAmount))]
-        [Delegator(nameof(Curves), "**items**", nameof(HorizontalCurve.SpiralIn), nameof(HorizontalSpiral.TangentLength))]
-        [Delegator(nameof(Curves), "**items**", nameof(HorizontalCurve.SpiralOut), nameof(HorizontalSpiral.TangentLength))]
+        [Delegator(nameof(Curves), "**items**", nameof(HorzCurveEngine.WideningData))]
+        [Delegator(nameof(Curves), "**items**", nameof(HorzCurveEngine.WideningData), nameof(WideningCurve.DoApply))]
+        [Delegator(nameof(Curves), "**items**", nameof(HorzCurveEngine.WideningData), nameof(WideningCurve.WideningAmount))]
+        [Delegator(nameof(Curves), "**items**", nameof(HorizontalCurve.SpiralIn), nameof(HorzSpiralEngine.TangentLength))]
+        [Delegator(nameof(Curves), "**items**", nameof(HorizontalCurve.SpiralOut), nameof(HorzSpiralEngine.TangentLength))]
         private object PropertyChangeMonitor { get; }
 
         [Delegator(nameof(PropertyChangeMonitor))]

@@ -145,12 +145,12 @@ namespace DALSARIO.Road.Engine.EntityEngines.Horizontal
         /// If there's no curve, returns 0
         /// </summary>
         [Delegator(nameof(SpiralRunoffCalculationType)), Delegator(nameof(UserDefinedRunoffLength)), Delegator(nameof(Curve), nameof(Curve.AdjustmentFactor)), Delegator(nameof(ComputedRunoffLength))]
-        public double RunoffLength => Curve == null ? 0 : CurveType == HorizontalCurveType.SIMPLE ? 0 :
+        public double RunoffLength => Curve == null ? 0 : CurveType == HorizontalCurveType.Circular ? 0 :
                     SpiralRunoffCalculationType switch
                     {
-                        SpiralRunoffCalculation.USER_DEFINE => UserDefinedRunoffLength * Curve.AdjustmentFactor,
-                        SpiralRunoffCalculation.COMPUTE => ComputedRunoffLength,
-                        SpiralRunoffCalculation.USER_DEFINE_NO_ADJ_FACTOR => UserDefinedRunoffLength,
+                        SpiralRunoffCalculation.Fixed => UserDefinedRunoffLength * Curve.AdjustmentFactor,
+                        SpiralRunoffCalculation.MaxRelativeGradient => ComputedRunoffLength,
+                        SpiralRunoffCalculation.UserDefinedUnaltered => UserDefinedRunoffLength,
                         _ => throw new NotSupportedException($"Unknown spiral runoff calculation type: {SpiralRunoffCalculationType}"),
                     };
 

@@ -1,11 +1,11 @@
 using DALSARIO.Geometry;
 using DALSARIO.RenviTra.Engine;
-using DALSARIO.RenviTra.Engine.Ranges;
 using DALSARIO.Road.Data.Entities.Horizontal;
 using DALSARIO.Road.Data.Entities.RoadWidth;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Median = DALSARIO.Road.Data.Entities.RoadWidth.Median;
 
 namespace DALSARIO.Road.Engine.EntityEngines.Junctions
 {
@@ -570,7 +570,7 @@ namespace DALSARIO.Road.Engine.EntityEngines.Junctions
 					var l1 = new LineD(geom1.First(), geom1.Last());
 					var l2 = new LineD(geom2.First(), geom2.Last());
 					var interceptPoint = default(PointD);
-					var result = l1.Intersect(l2, ref interceptPoint, 1e-06);
+					var result = l1.Intersect(l2, out interceptPoint, 1e-06);
 					if (result)
 						ipt.Add(interceptPoint);
 				}

@@ -1,5 +1,4 @@
 using System;
-using DALSARIO.RenviTra.Engine.Ranges;
 using DoubleRange = DALSARIO.Road.Engine.Ranges.DoubleRange;
 
 namespace DALSARIO.Road.Engine.EntityEngines.Junctions
