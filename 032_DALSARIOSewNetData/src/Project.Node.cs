@@ -8,7 +8,7 @@ using System.Linq;
 using System.Windows.Forms;
 using DALSARIO.Utilities.Helper;
 
-namespace DALSARIO.SewNet.Data
+namespace DALSARIO.SewNet.Data.Compatibility
 {
     public class Node : IMESSerialize, INodeProperty
     {

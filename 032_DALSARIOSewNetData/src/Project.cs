@@ -5,7 +5,6 @@ using DALSARIO.NodeBranchCompute;
 using DALSARIO.NodeBranchCompute.Data;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.SewNet;
-using DALSARIO.PhysicalCalculator;
 using DALSARIO.SewNet.SewNetEngine;
 using DALSARIO.SewNet.SewNetEngine.ForceMain;
 using DALSARIO.Utilities;
@@ -18,8 +17,10 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
-namespace DALSARIO.SewNet.Data
+namespace DALSARIO.SewNet.Data.Compatibility
 {
+  using Parameter = DALSARIO.Parameters.Parameter;
+
   public class Project : IMESSerialize, DALSARIO.Utilities.Interface.IMESCopy<Project>
   {
     public static readonly string ProjExt = "sew";
@@ -49,7 +50,7 @@ namespace DALSARIO.SewNet.Data
       this.Sewers = new Sewers(this);
       this.Result = new List<DALSARIO.SewNet.SewNetEngine.Result>();
       this.Drains = new List<ElementGeometry>();
-      this.State = ProjectStateEnum.Drawing;
+      this.State = ProjectStateEnum.Initial;
     }
 
     /// <summary>
@@ -164,7 +165,7 @@ namespace DALSARIO.SewNet.Data
         // A loaded project with no engine pipes in its results is put back to Drawing, whatever
         // State was saved.
         if (Result.SelectMany(res => res.SewerList).Count() == 0)
-          State = ProjectStateEnum.Drawing;
+          State = ProjectStateEnum.Initial;
       }
       finally
       {
@@ -250,7 +251,7 @@ namespace DALSARIO.SewNet.Data
       {
         this.Result = new List<DALSARIO.SewNet.SewNetEngine.Result>();
         this.Drains = new List<ElementGeometry>();
-        this.State = ProjectStateEnum.Drawing;
+        this.State = ProjectStateEnum.Initial;
         EventHandler projectChanged = this.ProjectChanged;
         if (projectChanged != null)
           projectChanged(this, EventArgs.Empty);
@@ -414,7 +415,7 @@ namespace DALSARIO.SewNet.Data
                     // Throws unless engine marks map one to one onto project pipe marks.
                     var sewer2 = proj.Sewers.Record.Single(sw => sw.Mark == s.Mark);
                     ((DALSARIO.SewNet.SewNetEngine.Sewer)s).SetSewerType(sewer2.Type);
-                    if (sewer2.Type != DALSARIO.SewNet.SewNetEngine.Sewer.SewerTypes.Forcemain)
+                    if (sewer2.Type != DALSARIO.SewNet.SewNetEngine.Sewer.SewerTypes.ForceMain)
                         return;
                     DALSARIO.SewNet.SewNetEngine.ForceMain.ForceMainCalculator forceMainCalculator = new DALSARIO.SewNet.SewNetEngine.ForceMain.ForceMainCalculator(s, sewer2.ForceMainPropreties, Parameter.SewNetDesign, proj.Parameter.SewNetPipeTypes.PipesList.Single(p => p.Type == sewer2.PipeType));
                     var sewerType = (s.SewerType as ForceMainSewerType);

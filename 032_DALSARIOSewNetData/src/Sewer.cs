@@ -8,14 +8,14 @@ using System.IO;
 using System.Windows.Forms;
 using DALSARIO.Utilities;
 using DALSARIO.Geometry;
-using DALSARIO.Options;
 using DALSARIO.SewNet.SewNetEngine;
 using DALSARIO.SewNet.SewNetEngine.ForceMain;
 using DALSARIO.Parameters.SewNet;
-using SewerTypes = DALSARIO.SewNet.SewNetEngine.Sewer.SewerTypes;
 
-namespace DALSARIO.SewNet.Data
+namespace DALSARIO.SewNet.Data.Compatibility
 {
+    using SewerTypes = DALSARIO.SewNet.SewNetEngine.Sewer.SewerTypes;
+
     /// <summary>
     /// One pipe between two nodes referenced by mark. Most setters record an undo point on
     /// ProjectRef; the constructor, the UpdateFrom methods and deserialization write the fields
@@ -113,7 +113,7 @@ namespace DALSARIO.SewNet.Data
                     {
                         return pipe.HazenWilliams_OldPipe;
                     }
-                    else if (ProjectRef.Parameter.SewNetPipeTypes.Equation == VelocityEquation.ColeBrookWhite)
+                    else if (ProjectRef.Parameter.SewNetPipeTypes.Equation == VelocityEquation.ColebrookWhite)
                     {
                         return pipe.ColeBrookWhite_OldPipe;
                     }
@@ -138,7 +138,7 @@ namespace DALSARIO.SewNet.Data
                     {
                         return pipe.HazenWilliams_NewPipe;
                     }
-                    else if (ProjectRef.Parameter.SewNetPipeTypes.Equation == VelocityEquation.ColeBrookWhite)
+                    else if (ProjectRef.Parameter.SewNetPipeTypes.Equation == VelocityEquation.ColebrookWhite)
                     {
                         return pipe.ColeBrookWhite_NewPipe;
                     }
@@ -370,7 +370,7 @@ namespace DALSARIO.SewNet.Data
             this.inverseGradient = inverseGradient;
             this.iterateInverseGradient = iterateInverseGradient;
             this.reverseLabeling = reverseLabeling;
-            _type = SewerTypes.GRAVITY;
+            _type = SewerTypes.Gravity;
             ForceMainPropreties = new ForceMainSewerProperties();
             // These overwrite the iterateStartIL and iterateEndIL arguments set above, so both
             // always end up true.
@@ -488,7 +488,7 @@ namespace DALSARIO.SewNet.Data
                     tmpLine2 = new LineD(fNodeMarkCount[0].Line.StartPoint, fNodeMarkCount[0].Line.EndPoint);
                 }
 
-                if (tmpLine.IntersectAny(tmpLine2, ref intersectedPoint))
+                if (tmpLine.IntersectAny(tmpLine2, out intersectedPoint))
                 {
                     if (!tmpLine.IsPointOnLine(intersectedPoint, 0.01))
                     {

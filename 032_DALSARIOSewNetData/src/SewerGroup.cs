@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace DALSARIO.SewNet.Data
+namespace DALSARIO.SewNet.Data.Compatibility
 {
     public class SewerGroup
     {

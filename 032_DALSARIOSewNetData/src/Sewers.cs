@@ -9,7 +9,7 @@ using DALSARIO.Parameters.SewNet;
 using DALSARIO.Utilities.Helper;
 using DALSARIO.Utilities.Interface;
 
-namespace DALSARIO.SewNet.Data
+namespace DALSARIO.SewNet.Data.Compatibility
 {
     /// <summary>
     /// Holds every sewer of one project. Sewers point at their end nodes by mark, so node lookups
@@ -209,7 +209,7 @@ namespace DALSARIO.SewNet.Data
             for (var i = 0; i < proj.Sewers.Count; i++)
             {
                 var crossPoint = PointD.Empty;
-                if ((proj.Sewers.Record[i].Line.Intersect(ln, ref crossPoint) && crossPoint != ln.StartPoint &&
+                if ((proj.Sewers.Record[i].Line.Intersect(ln, out crossPoint) && crossPoint != ln.StartPoint &&
                     crossPoint != ln.EndPoint) || proj.Sewers.Record[i].Line.IsLineOverlap(ln))
                 {
                     return true;
@@ -232,7 +232,7 @@ namespace DALSARIO.SewNet.Data
                     if (i == j) continue;
                     var ln1 = proj.Sewers.Record[i].Line;
                     var ln2 = proj.Sewers.Record[j].Line;
-                    if (ln1.Intersect(ln2, ref crossPoint) && crossPoint != ln2.StartPoint && crossPoint != ln2.EndPoint ||
+                    if (ln1.Intersect(ln2, out crossPoint) && crossPoint != ln2.StartPoint && crossPoint != ln2.EndPoint ||
                     ln1.IsLineOverlap(ln2))
                         return true;
                 }

@@ -8,7 +8,7 @@ using DALSARIO.DataSharing;
 using DALSARIO.Geometry;
 using DALSARIO.Utilities.Interface;
 
-namespace DALSARIO.SewNet.Data
+namespace DALSARIO.SewNet.Data.Compatibility
 {
     /// <summary>
     /// Settings for the background tracing drawing: file, visibility, colour, origin and visible

@@ -4,7 +4,7 @@ using DALSARIO.NodeBranchCompute.Algorithm;
 using DALSARIO.Parameters.SewNet;
 using DALSARIO.SewNet.SewNetEngine;
 
-namespace DALSARIO.SewNet.Data
+namespace DALSARIO.SewNet.Data.Compatibility
 {
     /// <summary>
     /// Checks the network before a design run. It returns an empty string when the network is

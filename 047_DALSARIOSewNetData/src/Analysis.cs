@@ -1,6 +1,5 @@
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.NodeBranchCompute.Algorithm;
-using DALSARIO.Options.ParameterValidation.SewNet;
 using DALSARIO.Parameters;
 using DALSARIO.SewNet.Data.Compatibility;
 using DALSARIO.SewNet.Data.Entities;
@@ -9,7 +8,6 @@ using DALSARIO.SewNet.SewNetEngine;
 using DALSARIO.SewNet.SewNetEngine.AnalysisStates;
 using DALSARIO.SewNet.SewNetEngine.ForceMain;
 using DALSARIO.SewNet.SewNetEngine.RevisedIteration;
-using DALSARIO.SewNet.SewNetEngine.SewerSortingStratergies;
 using DALSARIO.Utilities.Utils;
 using System;
 using System.Collections.Generic;
@@ -23,9 +21,7 @@ using ForceMainSewerType = DALSARIO.SewNet.SewNetEngine.ForceMainSewerType;
 using LegacySewer = DALSARIO.SewNet.Data.Entities.Sewer;
 using LegacyProject = DALSARIO.SewNet.Data.Compatibility.Project;
 using LegacyData = DALSARIO.Parameters.Parameter;
-using DALSARIO.SewNet.SewNetEngine.ForceMain.Validation;
-
-using DALSARIO.Utilities.Native;
+using Node = DALSARIO.SewNet.Data.Compatibility.Node;
 
 namespace DALSARIO.SewNet.Data
 {
@@ -123,7 +119,7 @@ namespace DALSARIO.SewNet.Data
             try
             {
                 // The first pass lets the engine adjust gradients freely.
-                engineResult = analyser.Analyse(SewerAnalyser.GradientInclusion.Adjustable);
+                engineResult = analyser.Analyse(SewerAnalyser.GradientInclusion.All);
 
                 var allErrorStates = engineResult.SelectMany(r => r, (r, a) => a.AnalysisState).OfType<ErrorState>();
 
@@ -132,13 +128,13 @@ namespace DALSARIO.SewNet.Data
                     // An unknown gradient with a fixed invert level at either end is retried with
                     // a constant gradient on a fresh analyser, because the first analyser's sewers
                     // already carry its failed states.
-                    if (allErrorStates.Any(e => e.Errors.Contains(ErrorItem.UnknownGradient)))
+                    if (allErrorStates.Any(e => e.Errors.Contains(ErrorItem.Gradient)))
                     {
                         // if any invert level is fixed, analyse again with a constant gradient
                         if (analyser.Sewers.Any(s => !s.StartNodeIL.Iterate || !s.EndNodeIL.Iterate))
                         {
                             analyser = CreateAnalyser();
-                            engineResult = analyser.Analyse(SewerAnalyser.GradientInclusion.Constant);
+                            engineResult = analyser.Analyse(SewerAnalyser.GradientInclusion.GentlestOnly);
                         }
                     }
                 }
@@ -364,7 +360,7 @@ namespace DALSARIO.SewNet.Data
             var result = new Dictionary<string, SewerDesignConstraint>();
             foreach (var sewer in _project.Sewers)
             {
-                if (sewer.ConstraintType == Networks.Data.ConstraintType.Standard)
+                if (sewer.ConstraintType == Networks.Data.ConstraintType.UseGlobal)
                 {
                     var constraint = new SewerDesignConstraint
                     {

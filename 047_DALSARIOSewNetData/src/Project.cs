@@ -16,6 +16,8 @@ using DALSARIO.Utilities.Interface;
 using System;
 using System.Collections.Specialized;
 using System.Linq;
+using Node = DALSARIO.SewNet.Data.Entities.Node;
+using Sewer = DALSARIO.SewNet.Data.Entities.Sewer;
 
 namespace DALSARIO.SewNet.Data;
 
@@ -138,7 +140,7 @@ public class Project : ObservableObject, IProject, IMESSerializable, INetworkCon
     {
         foreach (var s in Sewers)
         {
-            s.ConstraintType = ConstraintType.Segment;
+            s.ConstraintType = ConstraintType.Customize;
             s.Constraint = ProjectConverter.Convert(Parameters.Design);
         }
     }

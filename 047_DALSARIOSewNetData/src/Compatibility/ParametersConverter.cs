@@ -5,6 +5,7 @@ namespace DALSARIO.SewNet.Data.Compatibility
 {
     using SewNet = DALSARIO.Parameters.SewNet;
     using DraNet = DALSARIO.Parameters.DraNet;
+    using Parameter = DALSARIO.Parameters.Parameter;
 
     public class ParametersConverter
     {
@@ -14,7 +15,7 @@ namespace DALSARIO.SewNet.Data.Compatibility
         /// </summary>
         public void Convert(Parameter mits1Parameter, Parameters.Parameters parameters)
         {
-            new ProjectInfoConverter().Convert(mits1Parameter.General, parameters.ProjectInfo, parameters.Backup);
+            new ProjectInfoConverter().Convert((ParaGeneral)mits1Parameter.General, parameters.ProjectInfo, parameters.Backup);
             parameters.Input.InputLimit.MaxLength = mits1Parameter.SewNetInputLimit.MaxSewerLength;
             parameters.Input.InputLimit.MinNodeSpacing = mits1Parameter.SewNetInputLimit.MinNodeSpacing;
             parameters.Input.InputLimit.MinLength = mits1Parameter.SewNetInputLimit.MinSewerLength;
@@ -61,11 +62,11 @@ namespace DALSARIO.SewNet.Data.Compatibility
             TextStyleConverter textStyleConverter = new TextStyleConverter();
 
             //report
-            textStyleConverter.Convert(mits1Parameter.Report.TextStyles[ReportTextStyleEnum.AppendixTitle], parameters.Report.Footer);
-            textStyleConverter.Convert(mits1Parameter.Report.TextStyles[ReportTextStyleEnum.ProjectTitle], parameters.Report.Header);
+            textStyleConverter.Convert(mits1Parameter.Report.TextStyles[ReportTextStyleEnum.Footer], parameters.Report.Footer);
+            textStyleConverter.Convert(mits1Parameter.Report.TextStyles[ReportTextStyleEnum.Header], parameters.Report.Header);
             textStyleConverter.Convert(mits1Parameter.Report.TextStyles[ReportTextStyleEnum.Heading1], parameters.Report.Heading1);
             textStyleConverter.Convert(mits1Parameter.Report.TextStyles[ReportTextStyleEnum.Heading2], parameters.Report.Heading2);
-            textStyleConverter.Convert(mits1Parameter.Report.TextStyles[ReportTextStyleEnum.TableData], parameters.Report.Paragraph);
+            textStyleConverter.Convert(mits1Parameter.Report.TextStyles[ReportTextStyleEnum.TableText], parameters.Report.Paragraph);
 
 
             // The output table layers are taken from the drainage tool's layer set, not from the
@@ -90,13 +91,13 @@ namespace DALSARIO.SewNet.Data.Compatibility
 
 
             // The text layers are converted first and the line layers after them.
-            layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.TextLayers[SewNet.TextLayerEnum.d], parameters.Output.LongSection.LonSectLayers.Distance);
-            layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.TextLayers[SewNet.TextLayerEnum.GL], parameters.Output.LongSection.LonSectLayers.GroundLevel);
-            layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.TextLayers[SewNet.TextLayerEnum.IL], parameters.Output.LongSection.LonSectLayers.InvertLevel);
+            layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.TextLayers[SewNet.TextLayerEnum.Distance], parameters.Output.LongSection.LonSectLayers.Distance);
+            layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.TextLayers[SewNet.TextLayerEnum.GroundLevel], parameters.Output.LongSection.LonSectLayers.GroundLevel);
+            layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.TextLayers[SewNet.TextLayerEnum.InvertLevel], parameters.Output.LongSection.LonSectLayers.InvertLevel);
             layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.TextLayers[SewNet.TextLayerEnum.Label], parameters.Output.LongSection.LonSectLayers.Label);
             layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.TextLayers[SewNet.TextLayerEnum.Sewer], parameters.Output.LongSection.LonSectLayers.Sewer);
-            layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.TextLayers[SewNet.TextLayerEnum.Manhole], parameters.Output.LongSection.LonSectLayers.Manhole);
-            layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.TextLayers[SewNet.TextLayerEnum.ManholeDepth], parameters.Output.LongSection.LonSectLayers.ManholeDepth);
+            layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.TextLayers[SewNet.TextLayerEnum.ManHole], parameters.Output.LongSection.LonSectLayers.Manhole);
+            layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.TextLayers[SewNet.TextLayerEnum.NodeDepth], parameters.Output.LongSection.LonSectLayers.ManholeDepth);
             layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.TextLayers[SewNet.TextLayerEnum.Table], parameters.Output.LongSection.LonSectLayers.Table);
             layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.TextLayers[SewNet.TextLayerEnum.Title], parameters.Output.LongSection.LonSectLayers.Title);
             layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.TextLayers[SewNet.TextLayerEnum.Gradient], parameters.Output.LongSection.LonSectLayers.Gradient);
@@ -105,7 +106,7 @@ namespace DALSARIO.SewNet.Data.Compatibility
             // layer and share one target, so the line layer conversion runs second and its values
             // are the ones that remain.
             layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.LineLayers[SewNet.LineLayerEnum.GroundLevel], parameters.Output.LongSection.LonSectLayers.GroundLevel);
-            layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.LineLayers[SewNet.LineLayerEnum.Manhole], parameters.Output.LongSection.LonSectLayers.Manhole);
+            layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.LineLayers[SewNet.LineLayerEnum.ManHole], parameters.Output.LongSection.LonSectLayers.Manhole);
             layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.LineLayers[SewNet.LineLayerEnum.LeadLine], parameters.Output.LongSection.LonSectLayers.LeadLine);
             layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.LineLayers[SewNet.LineLayerEnum.Sewer], parameters.Output.LongSection.LonSectLayers.Sewer);
             layerConverter.Convert(mits1Parameter.SewNetDetail.DetailLayers.LineLayers[SewNet.LineLayerEnum.ForceMain], parameters.Output.LongSection.LonSectLayers.ForceMain);

@@ -1,20 +1,13 @@
-using DALSARIO.Literals;
 using DALSARIO.Networks.Data;
-using DALSARIO.Networks.Data.Entities;
 using DALSARIO.MiTS.Common.Data.Compatibility;
 using DALSARIO.SewNet.Data.Entities;
 using DALSARIO.SewNet.Data.PE;
 using DALSARIO.SewNet.Data.SewerTypes;
-using DALSARIO.Library.Data.DistPointSys;
-using DALSARIO.Networks.Data.ConnectedStructures;
 using DALSARIO.MiTS.Common.Data.Parameters;
 using DALSARIO.SewNet.Data.Parameters;
-using DALSARIO.Settings;
 using System;
-using MathHelper;
 using Param = DALSARIO.Parameters;
 using DALSARIO.Utilities.Extension;
-using DALSARIO.SewNet.Data.WorkData;
 
 namespace DALSARIO.SewNet.Data.Compatibility
 {
@@ -22,7 +15,7 @@ namespace DALSARIO.SewNet.Data.Compatibility
     /// Converts entities from the older design tool's model into their counterparts in the current
     /// model.
     /// </summary>
-    public class ProjectConverter : ProjectConverterBase
+    public partial class ProjectConverter : ProjectConverterBase
     {
         #region Convert Entity
 

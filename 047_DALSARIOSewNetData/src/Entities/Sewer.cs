@@ -16,7 +16,6 @@ using DALSARIO.Utilities.Interface;
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.Data.Serialization;
 using DALSARIO.SewNet.Data.PE;
-using DALSARIO.SewNet.SewNetEngine.Sewer;
 using DALSARIO.SewNet.SewNetEngine.ForceMain;
 
 namespace DALSARIO.SewNet.Data.Entities
@@ -272,7 +271,7 @@ namespace DALSARIO.SewNet.Data.Entities
             SewerType = reader.ReadEnum<SewerTypes>();
             // An undefined stored type is read back as gravity, the same default the constructor
             // sets.
-            if (SewerType == SewerTypes.Undefined)
+            if (SewerType == default(SewerTypes))
                 SewerType = SewerTypes.Gravity;
 
             ForceMainPropreties = LegacySerialization.Read<ForceMainSewerProperties>(reader);

@@ -108,7 +108,7 @@ namespace DALSARIO.SewNet.Data.Parameters
         {
             // Part-full flow is always reported false while Colebrook-White is the selected
             // equation, whatever value was stored.
-            get => _pipeTypes.Equation != VelocityEquation.ColeBrookWhite && Get<bool>();
+            get => _pipeTypes.Equation != VelocityEquation.ColebrookWhite && Get<bool>();
             set => Set(value);
         }
 

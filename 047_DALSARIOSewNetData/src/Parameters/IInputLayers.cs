@@ -1,5 +1,3 @@
-using DALSARIO.Layer.Enumerations;
-using DALSARIO.Literals;
 using DALSARIO.MiTS.Common.Data.Layers;
 using DALSARIO.MiTS.Common.Data.Parameters;
 using DALSARIO.SewNet.Data.Parameters.Detailing;

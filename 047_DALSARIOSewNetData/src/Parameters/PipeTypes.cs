@@ -8,6 +8,8 @@ using DALSARIO.Library.Serialization.SerializationMethods;
 using DALSARIO.Parameters.SewNet;
 using DALSARIO.Utilities.Extension;
 using DALSARIO.SewNet.Data.SewerTypes;
+using PipeType = DALSARIO.SewNet.Data.SewerTypes.PipeType;
+using DiameterSet = DALSARIO.SewNet.Data.SewerTypes.DiameterSet;
 
 namespace DALSARIO.SewNet.Data.Parameters
 {
@@ -625,7 +627,7 @@ namespace DALSARIO.SewNet.Data.Parameters
         {
             switch (Equation)
             {
-                case VelocityEquation.ColeBrookWhite:
+                case VelocityEquation.ColebrookWhite:
                     return type.ColeBrookWhiteCoefficients;
                 case VelocityEquation.HazenWilliams:
                     return type.HazenWilliamsCoefficients;

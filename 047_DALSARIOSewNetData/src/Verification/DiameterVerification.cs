@@ -62,8 +62,8 @@ namespace DALSARIO.SewNet.Data.Verification
                     if (outgoing.Diameter.InnerDiameter < sewer.Diameter.InnerDiameter)
                     {
                         var output = new VerificationOutput("Fixed diameter is smaller than fixed diameter of incoming pipe.", VerificationOutput.Level.Info,
-                            suggestedSolution: "make sure that outgoing pipe has a bigger diameter than incoming pipe");
-                        var finalOutput = new EntityVerificationOutput(sewer, output, displayFactory: _displayFac.Create(sewer))
+                            suggestion: "make sure that outgoing pipe has a bigger diameter than incoming pipe");
+                        var finalOutput = new EntityVerificationOutput(sewer, output, entityDisplay: _displayFac.Create(sewer))
                         {
                             Format = "Sewer [{0}]"
                         };

@@ -24,7 +24,7 @@ namespace DALSARIO.SewNet.Data.Verification
         [Delegator(nameof(Pipe),nameof(Pipe.IterateStartIL))]
         [Delegator(nameof(Pipe),nameof(Pipe.EndInvertLevel))]
         [Delegator(nameof(Pipe),nameof(Pipe.IterateEndIL))]
-        private bool IsIncorrect => !Pipe.IterateGradient && ! Pipe.IterateEndIL && ! Pipe.IterateStartIL && Pipe.Length/Pipe.InverseGradient > Pipe.StartInvertLevel -Pipe.EndInvertLevel;
+        private bool IsIncorrect => !Pipe.IterateGradient && ! Pipe.IterateEndIL && ! Pipe.IterateStartIL && Pipe.LengthM/Pipe.InverseGradient > Pipe.StartInvertLevel -Pipe.EndInvertLevel;
 
         protected override void OnMyPropertyChanged(object sender, PropertyChangedEventArgs args)
         {
@@ -38,7 +38,7 @@ namespace DALSARIO.SewNet.Data.Verification
             if (IsIncorrect)
                 AddOutput(
                     new VerificationOutput("Fixed gradient conflicts with fixed invert levels of its start- and end-node."
-                        , VerificationOutput.Level.Error, suggestedSolution: "unfix either one to make this error go away")
+                        , VerificationOutput.Level.Error, suggestion: "unfix either one to make this error go away")
                     , true);
         }
     }

@@ -44,7 +44,7 @@ namespace DALSARIO.SewNet.Data.Verification
                 // false.
                 UpdateOutput(IsInvalid, new VerificationOutput(
                     "Force main sewer without storage well may not have fixed invert level at start node."
-                    , VerificationOutput.Level.Error, suggestedSolution: "unfix the invert level at start node"));
+                    , VerificationOutput.Level.Error, suggestion: "unfix the invert level at start node"));
             }
         }
     }

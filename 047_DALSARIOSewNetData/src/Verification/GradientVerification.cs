@@ -49,11 +49,11 @@ namespace DALSARIO.SewNet.Data.Verification
             // The two checks are independent; each reacts only to its own property's change.
             if (args.PropertyName == nameof(IsOutOfRange))
                 UpdateOutput(IsOutOfRange, new VerificationOutput("Gradient is out of range."
-                    ,VerificationOutput.Level.Error, suggestedSolution: $"make sure tha the gradient is within the range of parameter ({Param.MaxInverseGradient} and {Param.MinInverseGradient})"));
+                    ,VerificationOutput.Level.Error, suggestion: $"make sure tha the gradient is within the range of parameter ({Param.MaxInverseGradient} and {Param.MinInverseGradient})"));
 
             if (args.PropertyName == nameof(IsValid))
                 UpdateOutput(!IsValid, new VerificationOutput("Not enough freedom of design for Sewer "+Sewer.Mark
-                    , VerificationOutput.Level.Error, suggestedSolution: "Allow iterate for either Start IL, End IL or Gradient"));
+                    , VerificationOutput.Level.Error, suggestion: "Allow iterate for either Start IL, End IL or Gradient"));
         }
     }
 }

@@ -33,7 +33,7 @@ namespace DALSARIO.SewNet.Data.Verification
                 AddOutput(
                     new VerificationOutput("Node has invalid ground level."
                         , VerificationOutput.Level.Error
-                        , suggestedSolution: "manually define the ground level, or move the node to within surveyor point or platform boundary"), true);
+                        , suggestion: "manually define the ground level, or move the node to within surveyor point or platform boundary"), true);
         }
     }
 }

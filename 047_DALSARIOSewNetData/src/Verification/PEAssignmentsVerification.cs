@@ -41,7 +41,7 @@ namespace DALSARIO.SewNet.Data.Verification
                 // Clears before updating so the single warning is never duplicated.
                 ClearOutputs();
                 var output = new VerificationOutput("Must have at least one sewer with some PE values", VerificationOutput.Level.Warning
-                    , suggestedSolution: "Create at least a sewer with some PE values");
+                    , suggestion: "Create at least a sewer with some PE values");
                 UpdateOutput(!AtLeastOneValidPE, output);
             }
 

@@ -52,7 +52,7 @@ namespace DALSARIO.SewNet.Data.Verification
             base.OnMyPropertyChanged(sender, args);
             if (args.PropertyName == nameof(IsUnmatchingPE))
                 UpdateOutput(IsUnmatchingPE, new VerificationOutput("The PE and its inputs are unmatching", VerificationOutput.Level.Info
-                    , suggestedSolution: "Please fix by setting input to manual in the PE calculator"));
+                    , suggestion: "Please fix by setting input to manual in the PE calculator"));
         }
 
     }

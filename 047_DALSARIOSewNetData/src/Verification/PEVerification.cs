@@ -27,7 +27,7 @@ namespace DALSARIO.SewNet.Data.Verification
             base.OnMyPropertyChanged(sender, args);
             if (args.PropertyName == nameof(IsInvalidPE))
                 UpdateOutput(IsInvalidPE, new VerificationOutput("PE may not be negative.", VerificationOutput.Level.Error
-                    , suggestedSolution: "Change PE value to positive value"));
+                    , suggestion: "Change PE value to positive value"));
         }
 
     }

@@ -43,7 +43,7 @@ namespace DALSARIO.SewNet.Data.Verification
             base.OnMyPropertyChanged(sender, args);
             if (args.PropertyName == nameof(IsUnmatchingPipeType))
                 UpdateOutput(IsUnmatchingPipeType, new VerificationOutput("The pipe type is not specified in project parameter", VerificationOutput.Level.Error
-                    , suggestedSolution: "Please fix by changing the pipe type"));
+                    , suggestion: "Please fix by changing the pipe type"));
         }
 
     }

@@ -1,8 +1,5 @@
-using DALSARIO.Layer.Enumerations;
-using DALSARIO.Literals;
 using DALSARIO.MiTS.Common.Data.Layers;
 using DALSARIO.MiTS.Common.Data.Parameters;
-using DALSARIO.Reporting.Data.Style;
 using System.ComponentModel;
 
 namespace DALSARIO.SewNet.Data.Parameters.Detailing

@@ -15,13 +15,13 @@ namespace DALSARIO.SewNet.Data.Parameters.Detailing
     {
         public LongSectionLayers()
         {
-            Label = new Layer("Label", Colors.Green, true) { TextProperties = new TextProperties { Height = 600, VerticalJustification = TextEnum.ConstVerJust.Center } };
-            Title = new Layer("Title", Colors.Purple, true) { TextProperties = new TextProperties { Height = 2000, VerticalJustification = TextEnum.ConstVerJust.Center, HorizontalJustification = TextEnum.ConstHorJust.Bottom, LineFlags = TextEnum.TextLineFlags.Overline } };
+            Label = new Layer("Label", Colors.Green, true) { TextProperties = new TextProperties { Height = 600, VerticalJustification = TextEnum.ConstVerJust.VdTextVerCen } };
+            Title = new Layer("Title", Colors.Purple, true) { TextProperties = new TextProperties { Height = 2000, VerticalJustification = TextEnum.ConstVerJust.VdTextVerCen, HorizontalJustification = TextEnum.ConstHorJust.VdTextHorCenter, LineFlags = TextEnum.TextLineFlags.OverLine } };
             Distance = new Layer("Distance", Colors.Blue, true) { TextProperties = new TextProperties { Height = 600 } };
-            GroundLevel = new Layer("GroundLevel", Colors.Gray, true) { TextProperties = new TextProperties { Height = 600 }, LineProperties = new LineProperties { PenStyle = LineEnum.PenStyleConstant.ByLineWeightAndColor } };
+            GroundLevel = new Layer("GroundLevel", Colors.Gray, true) { TextProperties = new TextProperties { Height = 600 }, LineProperties = new LineProperties { PenStyle = LineEnum.PenStyleConstant.ByLayer } };
             Sewer = new Layer("Sewer (Normal)", Colors.Blue, true) { TextProperties = new TextProperties { Height = 700, }, LineProperties = new LineProperties { } };
             ForceMain = new Layer("Sewer (Force Main)", Colors.Red, true) { LineProperties = new LineProperties() };
-            Table = new Layer("Table", Colors.Green, true) { TextProperties = new TextProperties { Height = 1000, VerticalJustification = TextEnum.ConstVerJust.Bottom }, LineProperties = new LineProperties { } };
+            Table = new Layer("Table", Colors.Green, true) { TextProperties = new TextProperties { Height = 1000, VerticalJustification = TextEnum.ConstVerJust.VdTextVerBottom }, LineProperties = new LineProperties { } };
             Manhole = new Layer("Manhole", Colors.Green, true) { LineProperties = new LineProperties { }, TextProperties = new TextProperties { Height = 700 } };
             ManholeDepth = new Layer("ManholeDepth", Colors.Green, true) { TextProperties = new TextProperties { Height = 600 } };
             InvertLevel = new Layer("InvertLevel", Colors.Yellow, true) { TextProperties = new TextProperties { Height = 600 } };
