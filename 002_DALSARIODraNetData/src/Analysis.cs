@@ -29,9 +29,9 @@ public static class DrainEx
     /// </summary>
     public static DrainDesignConstraint CreateIndividualConstraint(this Drain dr, Parameters.Design design)
     {
-        return dr.ConstraintType == ConstraintType.Global ? new DrainDesignConstraint
+        return dr.ConstraintType == ConstraintType.UseGlobal ? new DrainDesignConstraint
         {
-            CascadingDrainApply = design.UseCascadingDrains,
+            CascadingDrainApply = (CascadingOptionEnum)design.UseCascadingDrains,
             CascadingDrop = design.CascadingDrop,
             MinDepthValue = design.MinDepth * 1000, //m -> mm
             MaxDepth = design.MaxDepth * 1000, //m -> mm
@@ -42,7 +42,7 @@ public static class DrainEx
         }
         : new DrainDesignConstraint
         {
-            CascadingDrainApply = dr.Constraint.CascadingConstraint.CascadingDrainOption,
+            CascadingDrainApply = (CascadingOptionEnum)dr.Constraint.CascadingConstraint.CascadingDrainOption,
             CascadingDrop = dr.Constraint.CascadingConstraint.CascadingDrop,
             MinDepthValue = dr.Constraint.MinDepth * 1000, //m -> mm
             MaxDepth = dr.Constraint.MaxDepth * 1000, //m -> mm
@@ -113,7 +113,7 @@ public class Analysis : IAnalysis
     {
         // ARI is compared as an integer, so only a value of exactly 200 with manual version V1 is
         // rejected here.
-        if (_project.Parameters.Manual.Version == MSMA.V1 && (int)_project.Parameters.Design.ARI == 200)
+        if (_project.Parameters.Manual.Version == MSMA._1st_Edition && (int)_project.Parameters.Design.ARI == 200)
         {
             return new VerificationResult
             {
@@ -139,7 +139,7 @@ public class Analysis : IAnalysis
             return optionVerification;
 
         DrainVerification dranetVerification = new(_sumps, _drains, CreateDrainDesignConstraint(),
-            new DrainTypesConverter().Convert(_project.Parameters.DrainTypes), checkSecondaryConstraint: true);
+            new DrainTypesConverter().Convert(_project.Parameters.DrainTypes), allowMultipleOutflow: true);
 
         dranetVerification.Verify();
 
@@ -230,11 +230,11 @@ public class Analysis : IAnalysis
 
         // The whole network is rechecked together after each group was designed alone, so node
         // results reflect every drain meeting at a sump.
-        _ = DranetSystemDesign.IsOK(constraint, drAllList, out sumpCheckList, out drainCheckList, out NodeILEnd<Sump, EngineDrain> _, true);
+        DranetSystemDesign.IsOK(constraint, drAllList, out sumpCheckList, out drainCheckList, out NodeILEnd<Sump, EngineDrain> _, true);
 
         var res = UpdateToProject(sumpCheckList, drainCheckList, drAllList);
 
-        var problemStat = systemStat.Where(stat => stat.Status == DesignStatusEnum.Unsolvable).ToList();
+        var problemStat = systemStat.Where(stat => stat.Status == DesignStatusEnum.Failed).ToList();
 
         // Only the first unsolvable group's description is reported, though every group is still
         // written back.
@@ -282,21 +282,21 @@ public class Analysis : IAnalysis
                         sumpCheckList[drain.EndNode]);
 
                     // Status takes the first failure in order start node, end node, drain; a
-                    // negative drop below then overrides it with H1IsOk.
+                    // negative drop below then overrides it with IncomingILsLower.
                     var status = startNode.Status;
-                    if (status == ConstraintCheckEnum.Ok)
+                    if (status == ConstraintCheckEnum.OK)
                     {
                         status = endNode.Status;
                     }
 
-                    if (status == ConstraintCheckEnum.Ok)
+                    if (status == ConstraintCheckEnum.OK)
                     {
                         status = drainCheckList[drain];
                     }
                     UpdateIterateValues(drain);
                     var test = NodeILEnd<Sump, EngineDrain>.GotDrop(testIL, drain.StartNodeIL);
                     if (test.Item2 < 0)
-                        status = ConstraintCheckEnum.H1IsOk;
+                        status = ConstraintCheckEnum.IncomingILsLower;
 
                     outputBranch.Add(new DrainOutput(_project.Drains.Single(d => d.Mark == drain.Mark), drain, startNode,
                         endNode, test.Item2, status));
@@ -312,14 +312,14 @@ public class Analysis : IAnalysis
 
     /// <summary>
     /// First tries a design with the secondary depth constraints; if that is not solvable, it
-    /// redesigns without them and accepts an Ok or ReverseGradient overall status.
+    /// redesigns without them and accepts an OK or GradientOutOfRange overall status.
     /// </summary>
     private DranetSystemDesign DrainageSystemComputation(Dictionary<string, DrainDesignConstraint> constraint,
         List<EngineDrain> groupedDr)
     {
         (DranetSystemDesign? systemDesign, DrainSizeIterationParameter3? sizeIterator) =
             DrainageSystemComputation(constraint, groupedDr, true);
-        if (systemDesign.Status == DesignStatusEnum.Solvable)
+        if (systemDesign.Status == DesignStatusEnum.OK)
         {
             // Downsizing is only attempted after a solvable design, using the same
             // secondary-constraint setting as that design.
@@ -330,14 +330,14 @@ public class Analysis : IAnalysis
         var (system, parameter) = DrainageSystemComputation(constraint, groupedDr, false);
         Optimization(parameter, constraint, false);
         var res = DranetSystemDesign.IsOK(system.Constraint, system.BranchList, true).OveralStatus;
-        if (res == ConstraintCheckEnum.Ok || res == ConstraintCheckEnum.ReverseGradient)
+        if (res == ConstraintCheckEnum.OK || res == ConstraintCheckEnum.GradientOutOfRange)
         {
-            system.Status = DesignStatusEnum.Solvable;
+            system.Status = DesignStatusEnum.OK;
             system.StatusDescription = "";
         }
         else
         {
-            system.Status = DesignStatusEnum.Unsolvable;
+            system.Status = DesignStatusEnum.Failed;
             system.StatusDescription = res.Description();
         }
 

@@ -76,15 +76,15 @@ namespace DALSARIO.DraNet.Data
                     // The length is divided by 1000 before use, so a 120000 length at an average
                     // velocity of 1 gives 120000/1000/(60×1) = 2.
                     var length = Drain.Length / 1000;
-                    if (DesignParams.DrainFlowMethod == DrainFlowMethod.AverageVelocity)
+                    if (DesignParams.DrainFlowMethod == DrainFlowMethod.ConstantAverageVelocity)
                     {
                         // With the average-velocity method the drain's own hydraulics are ignored.
                         return length / (60 * DesignParams.AverageDrainVelocity);
                     }
 
-                    var from = Drain.From.Convert();
-                    var to = Drain.To.Convert();
-                    var dt = Drain.Convert(from, to, DrainTypes, Parameters);
+                    var from = ProjectConverter.Convert(Drain.From);
+                    var to = ProjectConverter.Convert(Drain.To);
+                    var dt = ProjectConverter.Convert(Drain, from, to, DrainTypes, Parameters);
                     return length / (60 * dt.Velocity());
                 });
             }

@@ -44,7 +44,7 @@ namespace DALSARIO.DraNet.Data
             IterateStartIL = true;
             IterateEndIL = true;
             Constraint = new DrainConstraint();
-            ConstraintType = ConstraintType.Artificial;
+            ConstraintType = ConstraintType.UseGlobal;
             RunningNetwork = new RunningNetwork();
         }
 
@@ -85,17 +85,17 @@ namespace DALSARIO.DraNet.Data
 
         public void InsertPoint(int index, PointD position)
         {
-            this.InsertPoint<INode>(index, position);
+            EdgeHelper.InsertPoint<INode>(this, index, position);
         }
 
         public void RemovePoint(int index)
         {
-           this.RemovePoint<INode>(index);
+           EdgeHelper.RemovePoint<INode>(this, index);
         }
 
         public void MovePoint(int index, PointD to)
         {
-           this.MovePoint<INode>(index, to);
+           EdgeHelper.MovePoint<INode>(this, index, to);
         }
 
 

@@ -16,7 +16,7 @@ namespace DALSARIO.DraNet.Data
         /// </summary>
         public static IIDFCalculator IDFCalculatorGenerator(Parameters.Parameters parameters)
         {
-            if (parameters.Manual.Version == DALSARIO.Parameters.PondCAD.MSMA.MSMA1)
+            if (parameters.Manual.Version == DALSARIO.Parameters.PondCAD.MSMA._1st_Edition)
             {
                 MSMA1Location currentLocation = (MSMA1Location)parameters.Location.Current;
                 // MSMA1 takes the 2-year 24-hour value from the location, and the location is

@@ -3,7 +3,6 @@ namespace DALSARIO.DraNet.Data
     using DALSARIO.Library.Mvvm.DataStructures;
     using DALSARIO.MiTS.Common.Data.ChangeMonitors;
     using DALSARIO.MiTS.Common.Data;
-    using DALSARIO.MiTS.Common.Data.NetworkAnalysis;
     using DALSARIO.MiTS.Common.Data.Parameters;
     using DALSARIO.Networks.Data;
     using DALSARIO.NodeBranchCompute.Data;

@@ -18,7 +18,6 @@ namespace DALSARIO.DraNet.Data.Parameters
 {
     using DALSARIO.Library.Mvvm;
     using DALSARIO.Library.Serialization;
-    using DALSARIO.Library.Serialization.Serializers;
     using DALSARIO.MiTS.Common.Data.Parameters;
 
     /// <summary>

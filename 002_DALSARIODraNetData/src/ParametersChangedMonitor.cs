@@ -5,6 +5,7 @@ using DALSARIO.MiTS.Common.Data.Parameters;
 using System;
 using System.ComponentModel;
 using System.Linq;
+using LayerChangedMonitor = DALSARIO.MiTS.Common.Data.ChangeMonitors.LayerChangedMonitor;
 
 namespace DALSARIO.DraNet.Data
 {
@@ -37,7 +38,7 @@ namespace DALSARIO.DraNet.Data
             }
 
             // Drain and node style slots can be null, so null slots are skipped.
-            foreach(INotifyPropertyChanged style in parameters.Input.Drain.All.Concat(parameters.Input.Node.All))
+            foreach(INotifyPropertyChanged style in parameters.Input.Drain.All.Concat<INotifyPropertyChanged>(parameters.Input.Node.All))
             {
                 if (style != null)
                 {

@@ -344,7 +344,7 @@ namespace DALSARIO.DraNet.Data
         {
             foreach (var d in Drains)
             {
-                d.ConstraintType = ConstraintType.Design;
+                d.ConstraintType = ConstraintType.Customize;
                 d.Constraint = ProjectConverter.Convert(Parameters.Design);
             }
         }

@@ -92,7 +92,7 @@ namespace DALSARIO.DraNet.Data
         /// <summary>
         /// Time of concentration of the drain 
         /// </summary>
-        [Delegator(nameof(Drain), nameof(DALSARIO.DraNet.Data.Drain.ConcentrationTime), nameof(ValueItem.Value))]
+        [Delegator(nameof(Drain), nameof(DALSARIO.DraNet.Data.Drain.ConcentrationTime), nameof(ConcentrationTime.Value))]
         private double TimeOfConcentration => Drain.ConcentrationTime.Value;
 
         public bool IsUserDefined

@@ -8,7 +8,7 @@ using DALSARIO.Utilities.Interface;
 using DALSARIO.Utilities.Helper;
 using DALSARIO.Utilities;
 
-namespace DALSARIO.DraNet.Data
+namespace DALSARIO.Dranet.Data
 {
     [System.ComponentModel.TypeConverter(typeof(PropertiesDeluxeTypeConverter))]
     public class Catchment : IMESSerialize

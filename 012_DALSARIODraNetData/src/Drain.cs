@@ -20,7 +20,7 @@ using IDFMSMA = DALSARIO.PondCAD.Engine.IDF_MSMA2.FCDetail;
 using DALSARIO.Utilities;
 using DALSARIO.Parameters.DraNet;
 
-namespace DALSARIO.DraNet.Data
+namespace DALSARIO.Dranet.Data
 {
 	/// <summary>
 	/// A drain data object.
@@ -843,7 +843,7 @@ namespace DALSARIO.DraNet.Data
 		/// <summary>
 		/// ARI.
 		/// </summary>
-		private ARIValues ariValue = ARIValues.ARI5;
+		private ARIValues ariValue = ARIValues.FiveYears;
 
 		/// <summary>
 		/// Flag for user defined rainfall intensity.
@@ -917,9 +917,9 @@ namespace DALSARIO.DraNet.Data
 			get
 			{
 				// ProjectRef.Parameter is not null-checked here, unlike in Manning.
-				if (ProjectRef != null && ProjectRef.Parameter.DraNetDesign.DrainFlowMethod ==  DrainFlowMethod.Average)
+				if (ProjectRef != null && ProjectRef.Parameter.DraNetDesign.DrainFlowMethod ==  DrainFlowMethod.ConstantAverageVelocity)
 					return ProjectRef.Parameter.DraNetDesign.AverageDrainVelocity;
-				else if(ProjectRef != null && ProjectRef.Parameter.DraNetDesign.DrainFlowMethod == DrainFlowMethod.Full)
+				else if(ProjectRef != null && ProjectRef.Parameter.DraNetDesign.DrainFlowMethod == DrainFlowMethod.ManningEquation)
 				{
 					// Builds the whole engine network through ProjectRef.Convert on every read,
 					// then finds the engine drain by its node pair.
@@ -955,9 +955,9 @@ namespace DALSARIO.DraNet.Data
 				if (ProjectRef != null)
 				{
 					double len = Length / 1000; // in meter
-					if (ProjectRef.Parameter.DraNetDesign.DrainFlowMethod == DrainFlowMethod.Average)
+					if (ProjectRef.Parameter.DraNetDesign.DrainFlowMethod == DrainFlowMethod.ConstantAverageVelocity)
 						return len / (60 * ProjectRef.Parameter.DraNetDesign.AverageDrainVelocity);
-					else if (ProjectRef.Parameter.DraNetDesign.DrainFlowMethod == DrainFlowMethod.Full)
+					else if (ProjectRef.Parameter.DraNetDesign.DrainFlowMethod == DrainFlowMethod.ManningEquation)
 					{
 						// Full-flow timing reads the velocity from the last stored engine results,
 						// not from a fresh conversion as DrainVelocity does.
@@ -1311,7 +1311,7 @@ namespace DALSARIO.DraNet.Data
 			L = double.NaN;
 			S = double.NaN;
 			overlandTime = 0;
-			ariValue = ARIValues.ARI5;
+			ariValue = ARIValues.FiveYears;
 			userDefinedRI = false;
 			rainfallIntensity = 150;
 			reverseLabeling = false;
@@ -1344,7 +1344,7 @@ namespace DALSARIO.DraNet.Data
 			Project proj, string mark, string fromNode, string toNode, double startIL, bool iterateStartIL, double endIL, bool iterateEndIL,
 			List<PointD> intermediatePoints)
 			: this(proj, mark, fromNode, toNode, startIL, iterateStartIL, endIL, iterateEndIL, intermediatePoints,
-				  DrainType.HalfRound, false, 200, false, 0, ARIValues.ARI50, false, 150, false, double.NaN)
+				  DrainType.HalfRound, false, 200, false, 0, ARIValues.FiftyYears, false, 150, false, double.NaN)
 		{
 		}
 
@@ -1451,7 +1451,7 @@ namespace DALSARIO.DraNet.Data
 			}
 
 			// Create union to eliminate the curve collision.
-			List<PolyHoles> union = CGAPINet.CGAPIInteropWrapper.PolygonUnion(polys.Select(pol => pol.ReturnCounterClockWise()).Where(pol => pol.Direction == PolyDirection.CCW).ToList());
+			List<PolyHoles> union = CGAPINet.CGAPIInteropWrapper.PolygonUnion(polys.Select(pol => pol.ReturnCounterClockWise()).Where(pol => pol.Direction == PolyDirection.CounterClockwise).ToList());
 			if (union.Count == 0)
 				return new PolygonD();
 

@@ -9,7 +9,7 @@ using System.Linq;
 /// <summary>
 /// 排水渠尺寸类
 /// </summary>
-namespace DALSARIO.DraNet.Data
+namespace DALSARIO.Dranet.Data
 {
     /// <summary>
     /// Field meaning depends on DrainType. For example, d3 is W1 for half-round, block and V-shape

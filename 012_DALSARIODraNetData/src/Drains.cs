@@ -8,7 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
-namespace DALSARIO.DraNet.Data
+namespace DALSARIO.Dranet.Data
 {
     /// <summary>
     /// Ordered list of drains in the project; each drain refers to its end nodes by mark, so node
@@ -271,7 +271,7 @@ namespace DALSARIO.DraNet.Data
                     {
                         var l = otherDrainLines[j];
                         var l2 = lns[k];
-                        if (l.Intersect(l2, ref pt))
+                        if (l.Intersect(l2, out pt))
                         {
                             if (pt != l2.StartPoint && pt != l2.EndPoint)
                                 return true;
@@ -306,7 +306,7 @@ namespace DALSARIO.DraNet.Data
                             {
                                 var l1 = lines1[l];
                                 var l2 = lines2[m];
-                                if (l1.Intersect(l2, ref pt))
+                                if (l1.Intersect(l2, out pt))
                                 {
                                     if (pt != l2.StartPoint && pt != l2.EndPoint)
                                         return true;

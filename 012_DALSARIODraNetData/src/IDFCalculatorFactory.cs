@@ -5,12 +5,12 @@ using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Engine.IDF;
 using IDF_MSMA2 = DALSARIO.PondCAD.Engine.IDF_MSMA2;
 
-namespace DALSARIO.DraNet.Data
+namespace DALSARIO.Dranet.Data
 {
     public static class IDFCalculatorFactory
     {
         /// <summary>
-        /// Edition 3 uses the calculator built from the 2P24h value of Location. Every other
+        /// The 1st edition uses the calculator built from the 2P24h value of Location. Every other
         /// edition uses the IDF_MSMA2 calculator, indexed by Location2 and honouring the
         /// climate-change setting.
         /// </summary>
@@ -19,7 +19,7 @@ namespace DALSARIO.DraNet.Data
             var parameter = projectRef.Parameter.DraNetDesign;
             IIDFCalculator idfCalc = null;
 
-            if (parameter.Edition == MSMA.Edition3)
+            if (parameter.Edition == MSMA._1st_Edition)
             {
                 idfCalc = new IDFCalculator(parameter.IncludeArealReductor)
                 {

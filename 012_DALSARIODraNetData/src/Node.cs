@@ -7,7 +7,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 
-namespace DALSARIO.DraNet.Data
+namespace DALSARIO.Dranet.Data
 {
     /// <summary>
     /// A drainage point identified by a unique mark. Levels are stored rounded to three decimals

@@ -7,7 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
-namespace DALSARIO.DraNet.Data
+namespace DALSARIO.Dranet.Data
 {
     /// <summary>
     /// Ordered node list. Marks are unique, and new nodes must be at least the minimum spacing away

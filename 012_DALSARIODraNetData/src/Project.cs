@@ -13,8 +13,11 @@ using System.Windows.Forms;
 using DALSARIO.NodeBranchCompute.Boost;
 using DALSARIO.Geometry;
 
-namespace DALSARIO.DraNet.Data
+namespace DALSARIO.Dranet.Data
 {
+    using Parameters = DALSARIO.Parameters;
+    using Parameter = DALSARIO.Parameters.Parameter;
+
     public class Project : IMESSerialize, IMESCopy<Project>
     {
         #region Properties
@@ -100,7 +103,7 @@ namespace DALSARIO.DraNet.Data
             Drains = new Drains(this);
             Catchments = new Catchments(this);
             OutputResult = new List<Result>();
-            State = ProjectStateEnum.NotYetSet;
+            State = ProjectStateEnum.Initial;
         }
 
         #endregion
@@ -277,7 +280,7 @@ namespace DALSARIO.DraNet.Data
                 //为了防止人工染指数据
                 if (OutputResult.SelectMany(res => res.DrainList).Count() == 0)
                 {
-                    State = ProjectStateEnum.NotYetSet;
+                    State = ProjectStateEnum.Initial;
                 }
             }
             finally
@@ -470,7 +473,7 @@ namespace DALSARIO.DraNet.Data
             if (resetResult)
             {
                 OutputResult = new List<Result>();
-                State = ProjectStateEnum.NotYetSet;
+                State = ProjectStateEnum.Initial;
                 if (ProjectChanged != null)
                     ProjectChanged(this, new EventArgs());
             }

@@ -7,7 +7,7 @@ using DALSARIO.Geometry;
 using DALSARIO.Utilities.Interface;
 
 
-namespace DALSARIO.DraNet.Data
+namespace DALSARIO.Dranet.Data
 {
 	/// <summary>
 	/// Settings for the background drawing traced under the network; every public setter and layer

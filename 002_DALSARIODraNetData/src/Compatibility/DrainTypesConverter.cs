@@ -9,6 +9,7 @@ using System.Text;
 using SUDrain = DALSARIO.Parameters.DraNet.Drain.SUDrain;
 using UDrainStandard = DALSARIO.Parameters.DraNet.Drain.UDrainStandard;
 using UDrainDWF = DALSARIO.Parameters.DraNet.Drain.UDrainDWF;
+using DrainType = DALSARIO.DraNet.Data.DrainTypes.DrainType;
 
 namespace DALSARIO.DraNet.Data.Compatibility
 {

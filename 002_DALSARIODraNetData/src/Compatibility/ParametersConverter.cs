@@ -5,12 +5,13 @@ using DALSARIO.Utilities.Utils;
 using System;
 using System.Linq;
 using DALSARIO.DraNet.Data.DrainTypes;
-using DALSARIO.DraNet.Data.Layers;
 using DALSARIO.DraNet.Data.Parameters;
-using DALSARIO.DraNet.Data.Labels;
 
 namespace DALSARIO.DraNet.Data.Compatibility
 {
+    using Parameter = DALSARIO.Parameters.Parameter;
+    using ColorLayerEnum = DALSARIO.Parameters.DraNet.ColorLayerEnum;
+    using ReportTextStyleEnum = DALSARIO.Parameters.ReportTextStyleEnum;
     /// <summary>
     /// Copies a legacy parameter set into an existing current parameter object in place. Fields not
     /// assigned here keep whatever the target already held.
@@ -38,18 +39,18 @@ namespace DALSARIO.DraNet.Data.Compatibility
 
             parameters.Design.AverageDrainVelocity = mits1Parameter.DraNetDesign.AverageDrainVelocity;
             parameters.Design.IncludeArealFactor = mits1Parameter.DraNetDesign.IncludeArealReductor;
-            parameters.Design.IncludeCCF = CCFEnum.None;
+            parameters.Design.IncludeCCF = CCFEnum.NotInclude;
             parameters.Design.MinDepth = 0;
             // The legacy culvert maximum depth becomes the general maximum depth for all drains.
             parameters.Design.MaxDepth = mits1Parameter.DraNetDesign.MaxDepthCulvert;
             parameters.Design.Culvert.MinCover = mits1Parameter.DraNetDesign.MinCoverCulvert;
-            parameters.Design.DrainFlowMethod = mits1Parameter.DraNetDesign.DrainFlowMethod;
+            parameters.Design.DrainFlowMethod = (Parameters.DrainFlowMethod)mits1Parameter.DraNetDesign.DrainFlowMethod;
             parameters.Design.MaxVelocity = mits1Parameter.DraNetDesign.MaxVelocity;
             parameters.Design.MinVelocity = mits1Parameter.DraNetDesign.MinVelocity;
-            parameters.Design.PeakFlowMethod = mits1Parameter.DraNetDesign.PeakFlowMethod;
+            parameters.Design.PeakFlowMethod = (Parameters.PeakFlowMethod)mits1Parameter.DraNetDesign.PeakFlowMethod;
             // The legacy flag is a bool, while the current setting is an enum; true maps to Apply
             // and false to Ignore.
-            parameters.Design.UseCascadingDrains = mits1Parameter.DraNetDesign.CascadingDrainApply ? CascadingDrainEnum.Apply : CascadingDrainEnum.Ignore; 
+            parameters.Design.UseCascadingDrains = mits1Parameter.DraNetDesign.CascadingDrainApply ? CascadingDrainEnum.Auto : CascadingDrainEnum.DontApply; 
             parameters.Design.MaxGroundLevelGradient = mits1Parameter.DraNetDesign.MaxGroundLevelGradient;
             parameters.Design.CascadingDrop = mits1Parameter.DraNetDesign.CascadingDrop;
             parameters.Design.IncludeWallHeight = mits1Parameter.DraNetDesign.IncludeWall;
@@ -90,14 +91,14 @@ namespace DALSARIO.DraNet.Data.Compatibility
             // Node ground level visibility follows the legacy ColorTable layer, and drain mark
             // visibility follows the legacy Label layer, so the source and target names differ
             // here.
-            parameters.Input.Node.GroundLevel.Visible = mits1Parameter.DraNetColorLayers[ColorLayerEnum.ColorTable].IsVisible;
-            parameters.Input.Drain.Dimensions.Visible = mits1Parameter.DraNetColorLayers[ColorLayerEnum.DrainDimension].IsVisible;
+            parameters.Input.Node.GroundLevel.Visible = mits1Parameter.DraNetColorLayers[ColorLayerEnum.NodeDetails].IsVisible;
+            parameters.Input.Drain.Dimensions.Visible = mits1Parameter.DraNetColorLayers[ColorLayerEnum.DrainDimensions].IsVisible;
             parameters.Input.Drain.DrainSize.Visible = mits1Parameter.DraNetColorLayers[ColorLayerEnum.DrainSize].IsVisible;
             parameters.Input.Drain.DrainType.Visible = mits1Parameter.DraNetColorLayers[ColorLayerEnum.DrainType].IsVisible;
-            parameters.Input.Drain.Freeboard.Visible = mits1Parameter.DraNetColorLayers[ColorLayerEnum.Freeboard].IsVisible;
-            parameters.Input.Drain.Length.Visible = mits1Parameter.DraNetColorLayers[ColorLayerEnum.Length].IsVisible;
-            parameters.Input.Drain.Mark.Visible = mits1Parameter.DraNetColorLayers[ColorLayerEnum.Label].IsVisible;
-            parameters.Input.Drain.Slope.Visible = mits1Parameter.DraNetColorLayers[ColorLayerEnum.Slope].IsVisible;
+            parameters.Input.Drain.Freeboard.Visible = mits1Parameter.DraNetColorLayers[ColorLayerEnum.DrainFreeboard].IsVisible;
+            parameters.Input.Drain.Length.Visible = mits1Parameter.DraNetColorLayers[ColorLayerEnum.DrainLength].IsVisible;
+            parameters.Input.Drain.Mark.Visible = mits1Parameter.DraNetColorLayers[ColorLayerEnum.DrainMark].IsVisible;
+            parameters.Input.Drain.Slope.Visible = mits1Parameter.DraNetColorLayers[ColorLayerEnum.DrainSlope].IsVisible;
 
             // Each report text style is looked up by its enum key, so the legacy report must hold
             // all five styles.
@@ -107,11 +108,11 @@ namespace DALSARIO.DraNet.Data.Compatibility
             textStyleConverter.Convert(mits1Parameter.Report.TextStyles[ReportTextStyleEnum.Header], parameters.Report.Header);
             textStyleConverter.Convert(mits1Parameter.Report.TextStyles[ReportTextStyleEnum.Heading1], parameters.Report.Heading1);
             textStyleConverter.Convert(mits1Parameter.Report.TextStyles[ReportTextStyleEnum.Heading2], parameters.Report.Heading2);
-            textStyleConverter.Convert(mits1Parameter.Report.TextStyles[ReportTextStyleEnum.Paragraph], parameters.Report.Paragraph);
+            textStyleConverter.Convert(mits1Parameter.Report.TextStyles[ReportTextStyleEnum.ParaText], parameters.Report.Paragraph);
 
             // The key plan node table takes its styling from the legacy NodeID layer.
             layerConverter.Convert(mits1Parameter.DraNetColorLayers[ColorLayerEnum.LineConnect], parameters.Output.KeyPlan.Layers.LineConnect);
-            layerConverter.Convert(mits1Parameter.DraNetColorLayers[ColorLayerEnum.NodeID], parameters.Output.KeyPlan.Layers.NodeTable);
+            layerConverter.Convert(mits1Parameter.DraNetColorLayers[ColorLayerEnum.KeyPlanTable], parameters.Output.KeyPlan.Layers.NodeTable);
             layerConverter.Convert(mits1Parameter.DraNetColorLayers[ColorLayerEnum.Table], parameters.Output.KeyPlan.Layers.Table);
 
             parameters.Output.LongSection.Datum.AutoDatum = mits1Parameter.DraNetDetailLayers.AutoDatum;
@@ -134,10 +135,10 @@ namespace DALSARIO.DraNet.Data.Compatibility
             layerConverter.Convert(mits1Parameter.DraNetDetailLayers.TextLayers[TextLayerEnum.GroundLevel], parameters.Output.LongSection.LongSectLayers.GroundLevel);
             layerConverter.Convert(mits1Parameter.DraNetDetailLayers.TextLayers[TextLayerEnum.InvertLevel], parameters.Output.LongSection.LongSectLayers.InvertLevel);
             layerConverter.Convert(mits1Parameter.DraNetDetailLayers.TextLayers[TextLayerEnum.Label], parameters.Output.LongSection.LongSectLayers.Label);
-            layerConverter.Convert(mits1Parameter.DraNetDetailLayers.TextLayers[TextLayerEnum.Others], parameters.Output.LongSection.LongSectLayers.Others);
+            layerConverter.Convert(mits1Parameter.DraNetDetailLayers.TextLayers[TextLayerEnum.OtherElement], parameters.Output.LongSection.LongSectLayers.Others);
             layerConverter.Convert(mits1Parameter.DraNetDetailLayers.TextLayers[TextLayerEnum.Sump], parameters.Output.LongSection.LongSectLayers.Sump);
             layerConverter.Convert(mits1Parameter.DraNetDetailLayers.TextLayers[TextLayerEnum.Drain], parameters.Output.LongSection.LongSectLayers.Drain);
-            layerConverter.Convert(mits1Parameter.DraNetDetailLayers.TextLayers[TextLayerEnum.SumpDepth], parameters.Output.LongSection.LongSectLayers.SumpDepth);
+            layerConverter.Convert(mits1Parameter.DraNetDetailLayers.TextLayers[TextLayerEnum.NodeDepth], parameters.Output.LongSection.LongSectLayers.SumpDepth);
             layerConverter.Convert(mits1Parameter.DraNetDetailLayers.TextLayers[TextLayerEnum.Table], parameters.Output.LongSection.LongSectLayers.Table);
             layerConverter.Convert(mits1Parameter.DraNetDetailLayers.TextLayers[TextLayerEnum.Title], parameters.Output.LongSection.LongSectLayers.Title);
             layerConverter.Convert(mits1Parameter.DraNetDetailLayers.TextLayers[TextLayerEnum.Gradient], parameters.Output.LongSection.LongSectLayers.Gradient);
@@ -148,7 +149,7 @@ namespace DALSARIO.DraNet.Data.Compatibility
             layerConverter.Convert(mits1Parameter.DraNetDetailLayers.LineLayers[LineLayerEnum.GroundLevel], parameters.Output.LongSection.LongSectLayers.GroundLevel);
             layerConverter.Convert(mits1Parameter.DraNetDetailLayers.LineLayers[LineLayerEnum.InvertLevel], parameters.Output.LongSection.LongSectLayers.InvertLevel);
             layerConverter.Convert(mits1Parameter.DraNetDetailLayers.LineLayers[LineLayerEnum.LeadLine], parameters.Output.LongSection.LongSectLayers.LeadLine);
-            layerConverter.Convert(mits1Parameter.DraNetDetailLayers.LineLayers[LineLayerEnum.Others], parameters.Output.LongSection.LongSectLayers.Others);
+            layerConverter.Convert(mits1Parameter.DraNetDetailLayers.LineLayers[LineLayerEnum.OtherElement], parameters.Output.LongSection.LongSectLayers.Others);
             layerConverter.Convert(mits1Parameter.DraNetDetailLayers.LineLayers[LineLayerEnum.Sump], parameters.Output.LongSection.LongSectLayers.Sump);
             layerConverter.Convert(mits1Parameter.DraNetDetailLayers.LineLayers[LineLayerEnum.Table], parameters.Output.LongSection.LongSectLayers.Table);
             layerConverter.Convert(mits1Parameter.DraNetDetailLayers.LineLayers[LineLayerEnum.Drain], parameters.Output.LongSection.LongSectLayers.Drain);

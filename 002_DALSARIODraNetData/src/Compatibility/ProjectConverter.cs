@@ -7,7 +7,6 @@ using DALSARIO.Geometry;
 using DALSARIO.MiTS.Common.Data.Compatibility;
 using DALSARIO.NodeBranchCompute.Data;
 using DALSARIO.Networks.Data;
-using DALSARIO.Parameters.DNManning;
 using DALSARIO.Parameters.DraNet;
 using System;
 using System.Collections.Generic;
@@ -205,7 +204,7 @@ namespace DALSARIO.DraNet.Data.Compatibility
                 (double.IsNaN(ca.OverlandFlow.Time) ?
                 0 : ca.OverlandFlow.Time), ca.Mark)).ToList();
             var rainfall = new DrainInfo.Drain.RainfallInfo(rainfallIntensity, catchments, 
-                parameters.Design.DrainFlowMethod, parameters.Design.AverageDrainVelocity, parameters.Design.MinTC);
+                (DALSARIO.Parameters.DraNet.DrainFlowMethod)parameters.Design.DrainFlowMethod, parameters.Design.AverageDrainVelocity, parameters.Design.MinTC);
             DrainInfo.Drain res;
             if (drain.Dimension is DrainDimensions.Block)
             {
@@ -349,7 +348,7 @@ namespace DALSARIO.DraNet.Data.Compatibility
             res.IntermediatePoints = drain.IntermediatePoints?.ToList() ?? new List<PointD>();
             // Manning coefficients come from the drain type, not the dimension, and are combined
             // using the natural composite equation.
-            var man = new ManningConverter(CompositeManningEq.Natural).Convert(drain.DrainType.ManningCoefficients);
+            var man = new ManningConverter(CompositeManningEq.HortonEinstein).Convert(drain.DrainType.ManningCoefficients);
             res.Properties = new DrainPhysicalProperties()
             {
                 ManningCoeffs = man

@@ -15,6 +15,7 @@ using DrainParams = DALSARIO.Parameters.DraNet.Drain;
 
 namespace DALSARIO.DraNet.Data.DesignParameters
 {
+    using Drain = DALSARIO.Dranet.DranetEngine.DrainInfo.Drain;
     /// <summary>
     /// Sizes each drain by walking a dimension table generated from its drain type settings under a
     /// per-type rule.

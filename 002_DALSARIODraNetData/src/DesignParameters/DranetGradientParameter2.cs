@@ -9,6 +9,8 @@ using DALSARIO.NodeBranchCompute.DesignParameters;
 
 namespace DALSARIO.DraNet.Data.DesignParameters
 {
+    using Drain = DALSARIO.Dranet.DranetEngine.DrainInfo.Drain;
+    using static DALSARIO.DraNet.Data.DrainTypes.DrainTypes;
     /// <summary>
     /// Holds the drains of one branch and their starting gradients, so the design loop can adjust
     /// them, check whether to go on, and restore them.
@@ -70,54 +72,54 @@ namespace DALSARIO.DraNet.Data.DesignParameters
                     // Single throws if the part family has no catalogue entry or more than one.
                     // Gradient is stored as the reciprocal of MinGradient; for example, a
                     // MinGradient of 200 gives 0.005.
-                    var minGradient = DrainTypes.Dictionary[DrainTypes.ID.HalfRound].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
+                    var minGradient = DrainTypes.Dictionary[ID.HalfRound].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
                     drain.Gradient = 1 / minGradient;
                 }
                 else if (drain.GetType() == typeof(BlockDrain))
                 {
-                    var minGradient = DrainTypes.Dictionary[DrainTypes.ID.Block].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
+                    var minGradient = DrainTypes.Dictionary[ID.Block].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
                     drain.Gradient = 1 / minGradient;
                 }
                 else if (drain.GetType() == typeof(Box))
                 {
-                    var minGradient = DrainTypes.Dictionary[DrainTypes.ID.Box].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
+                    var minGradient = DrainTypes.Dictionary[ID.Box].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
                     drain.Gradient = 1.0 / minGradient;
                 }
                 else if (drain.GetType() == typeof(SUDrain))
                 {
-                    var minGradient = DrainTypes.Dictionary[DrainTypes.ID.SUDrain].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
+                    var minGradient = DrainTypes.Dictionary[ID.SUDrain].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
                     drain.Gradient = 1.0 / minGradient;
                 }
                 else if(drain.GetType() == typeof(UDrainStandard))
                 {
-                    var minGradient = DrainTypes.Dictionary[DrainTypes.ID.UDrainStandard].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
+                    var minGradient = DrainTypes.Dictionary[ID.UDrainStandard].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
                     drain.Gradient = 1 / minGradient;
                 }
                 else if (drain.GetType() == typeof(UDrainDWF))
                 {
-                    var minGradient = DrainTypes.Dictionary[DrainTypes.ID.UDrainDWF].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
+                    var minGradient = DrainTypes.Dictionary[ID.UDrainDWF].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
                     drain.Gradient = 1 / minGradient;
                 }
                 else if (drain.GetType() == typeof(BoxCulvert))
                 {
-                    var minGradient = DrainTypes.Dictionary[DrainTypes.ID.BoxCulvert].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
+                    var minGradient = DrainTypes.Dictionary[ID.BoxCulvert].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
                     drain.Gradient = 1 / minGradient;
                 }
                 else if (drain.GetType() == typeof(VShape))
                 {
-                    var minGradient = DrainTypes.Dictionary[DrainTypes.ID.VShape].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
+                    var minGradient = DrainTypes.Dictionary[ID.VShape].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
                     drain.Gradient = 1 / minGradient;
                 }
                 else if (drain.GetType() == typeof(Trapezoid))
                 {
-                    var minGradient = DrainTypes.Dictionary[DrainTypes.ID.Trapezoid].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
+                    var minGradient = DrainTypes.Dictionary[ID.Trapezoid].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
                     drain.Gradient = 1 / minGradient;
 
                 }
 
                 else if (drain.GetType() == typeof(PipeCulvert))
                 {
-                    var minGradient = DrainTypes.Dictionary[DrainTypes.ID.PipeCulvert].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
+                    var minGradient = DrainTypes.Dictionary[ID.PipeCulvert].Where(dr => dr.PartFamilyName == drain.PartFamilyName).Single().MinGradient;
                     drain.Gradient = 1 / minGradient;
                 }
                 else

@@ -2,7 +2,6 @@ namespace DALSARIO.DraNet.Data.DrainDimensions
 {
     using DALSARIO.Library.Mvvm;
     using DALSARIO.Library.Serialization;
-    using DALSARIO.Library.Serialization.Serializers;
 
     /// <summary>
     /// Dimensions shared by prefabricated box-like drains.

@@ -1,4 +1,3 @@
-using DALSARIO.Helper;
 
 namespace DALSARIO.DraNet.Data.DrainDimensions
 {

@@ -8,6 +8,7 @@ using DALSARIO.MiTS.Common.Data.Entities;
 using DALSARIO.MiTS.Common.Data.Serialization;
 using DALSARIO.DraNet.Data.Materials;
 using DALSARIO.DraNet.Data.Parameters;
+using static DALSARIO.DraNet.Data.DrainTypes.DrainTypes;
 
 namespace DALSARIO.DraNet.Data.DrainTypes
 {

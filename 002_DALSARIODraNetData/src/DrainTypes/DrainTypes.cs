@@ -5,6 +5,7 @@ using System.Linq;
 using DALSARIO.DraNet.Data.DrainDimensions;
 using DALSARIO.DraNet.Data.Materials;
 using DALSARIO.DraNet.Data.Parameters;
+using DALSARIO.Library.Serialization;
 using DALSARIO.Library.Mvvm.DataStructures;
 
 namespace DALSARIO.DraNet.Data.DrainTypes

@@ -4,6 +4,7 @@ using GMap.NET;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.PondCAD.Engine;
 using EngineIDF = DALSARIO.PondCAD.Engine.IDF;
+using IDF_MSMA2 = DALSARIO.PondCAD.Engine.IDF_MSMA2;
 
 namespace DALSARIO.DraNet.Data.GMaps
 {
@@ -21,7 +22,7 @@ namespace DALSARIO.DraNet.Data.GMaps
             for (int i = 0; i < rainguageLoc.Count; i++)
             {
                 double distance =
-                    givenLocation.GetDistance(rainguageLoc[i].Location);
+                    PointLatLngHelpers.GetDistance(givenLocation, rainguageLoc[i].Location);
                 if (distance < min)
                 {
                     kq = i;

@@ -11,10 +11,10 @@ namespace DALSARIO.DraNet.Data.IDF
     public class FitCoeffPair : ObservableObject, IMESSerializable
     {
         /// <summary>
-        /// The default ARI1 and the zero coefficients are placeholders that deserialization
+        /// The default TwoYears and the zero coefficients are placeholders that deserialization
         /// overwrites.
         /// </summary>
-        public FitCoeffPair() : this (string.Empty, ARIValues.ARI1, new Coeffs()) { }
+        public FitCoeffPair() : this (string.Empty, ARIValues.TwoYears, new Coeffs()) { }
 
         public FitCoeffPair(string eventName, ARIValues ari, Coeffs fitCoeffi)
         {

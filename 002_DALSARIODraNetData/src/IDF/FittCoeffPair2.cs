@@ -10,7 +10,7 @@ namespace DALSARIO.DraNet.Data.IDF
     /// </summary>
     public class FittCoeffPair2 : ObservableObject, IMESSerializable
     {
-        public FittCoeffPair2() : this(string.Empty, ARIValues.ARI1, new Coeffs2()) { }
+        public FittCoeffPair2() : this(string.Empty, ARIValues.TwoYears, new Coeffs2()) { }
 
         public FittCoeffPair2(string eventName, ARIValues ari, Coeffs2 fitCoeff)
         {

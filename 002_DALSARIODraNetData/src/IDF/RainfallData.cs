@@ -21,7 +21,7 @@ namespace DALSARIO.DraNet.Data.IDF
             // handler, which keeps this set.
             _idf2 = new IDFDataMSMA2();
             IDF = _idf2;
-            DesignEdition = MSMA.ARIMSMA2018;
+            DesignEdition = MSMA._2nd_Edition;
         }
 
         public MSMA DesignEdition
@@ -53,7 +53,7 @@ namespace DALSARIO.DraNet.Data.IDF
             base.OnMyPropertyChanged(sender, args);
             if (args.PropertyName == "DesignEdition")
             {
-                if (DesignEdition == MSMA.ARIMSMA2012)
+                if (DesignEdition == MSMA._1st_Edition)
                 {
                     if (_idf1 == null)
                     {
@@ -65,7 +65,7 @@ namespace DALSARIO.DraNet.Data.IDF
                     _idf2 = (IDFDataMSMA2) IDF;
                     IDF = _idf1;
                 }
-                else if (DesignEdition == MSMA.ARIMSMA2018)
+                else if (DesignEdition == MSMA._2nd_Edition)
                 {
                     if (_idf2 == null)
                     {

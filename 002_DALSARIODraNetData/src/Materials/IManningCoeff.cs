@@ -2,11 +2,8 @@ namespace DALSARIO.DraNet.Data.Materials
 {
     using System;
     using System.Collections.Generic;
-    using DALSARIO.Helper;
     using DALSARIO.Library.Mvvm.DataStructures;
     using DALSARIO.Library.Serialization;
-    using DALSARIO.Library.Serialization.Serializers;
-    using DALSARIO.Library.DataStructures;
 
     public interface IManningCoeff : IMESSerializable
     {

@@ -1,5 +1,4 @@
 using DALSARIO.DraNet.Data.DrainTypes;
-using DALSARIO.DraNet.Parameters;
 using DALSARIO.Dranet.DranetEngine;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Serialization;
@@ -34,7 +33,7 @@ public class Design : ObservableObject, IMESSerializable
         AverageDrainVelocity = 1;
 
         PeakFlowMethod = PeakFlowMethod.PeakFlows;
-        ARI = ARIValues.ARI10;
+        ARI = ARIValues.TenYears;
 
         MaxGroundLevelGradient = 50;
         CascadingDrop = 150;
@@ -51,7 +50,7 @@ public class Design : ObservableObject, IMESSerializable
 
         // MinTC is not set here, so it keeps the default value of double unless loaded from a
         // file.
-        IncludeCCF = DALSARIO.Parameters.PondCAD.CCFEnum.DontApply;
+        IncludeCCF = DALSARIO.Parameters.PondCAD.CCFEnum.NotInclude;
     }
 
     public bool OptimizeDrainSize { get { return Get<bool>(); } set { Set(value); } }
@@ -123,9 +122,9 @@ public class Design : ObservableObject, IMESSerializable
 
     void IMESSerializable.Deserialize(IMESDeserializer reader, uint version)
     {
-        // Files older than version 9 carry no CCF value, so they load as Inlet, not as the
-        // DontApply that LoadDefaults gives.
-        IncludeCCF = DALSARIO.Parameters.PondCAD.CCFEnum.Inlet;
+        // Files older than version 9 carry no CCF value, so they load as Include, not as the
+        // NotInclude that LoadDefaults gives.
+        IncludeCCF = DALSARIO.Parameters.PondCAD.CCFEnum.Include;
         Culvert = reader.ReadObject<CulvertDesign>();
         OpenDrain = reader.ReadObject<OpenDrainDesign>();
         MinVelocity = reader.ReadDouble();
@@ -138,12 +137,12 @@ public class Design : ObservableObject, IMESSerializable
         if (version == 1) return;
         ARI = reader.ReadEnum<ARIValues>();
         if (version == 2) return;
-        // Up to version 3 this was stored as a bool: true reads as IntoCascadingDrain, false as
-        // IntoNormalDrain.
+        // Up to version 3 this was stored as a bool: true reads as Auto, false as
+        // DontApply.
         if (version <= 3)
         {
             bool useD50LinkedAsDrain = reader.ReadBoolean();
-            UseCascadingDrains = useD50LinkedAsDrain ? CascadingDrainEnum.IntoCascadingDrain : CascadingDrainEnum.IntoNormalDrain;
+            UseCascadingDrains = useD50LinkedAsDrain ? CascadingDrainEnum.Auto : CascadingDrainEnum.DontApply;
         }
         else UseCascadingDrains = reader.ReadEnum<CascadingDrainEnum>();
         MaxGroundLevelGradient = reader.ReadDouble();

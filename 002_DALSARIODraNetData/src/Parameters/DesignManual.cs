@@ -14,7 +14,7 @@ public class DesignManual : ObservableObject, IMESSerializable
     public DesignManual()
     {
         // New projects start on MSMA2.
-        Version = MSMA.MSMA2;
+        Version = MSMA._2nd_Edition;
     }
 
     public MSMA Version { get { return Get<MSMA>(); } set { Set(value); } }

@@ -76,12 +76,12 @@ public class InputLayers : ObservableObject, IInputLayers, NodeInputLayers, Drai
     public InputLayers()
     {
         CommonLayers = new CommonLayers();
-        Node = new Layer(ColorLayerEnum.DraNetNode.ToString(), Colors.Yellow, true);
+        Node = new Layer(ColorLayerEnum.Node.ToString(), Colors.Yellow, true);
         // Text heights use drawing units; catchment text is twice the size of node and drain text.
-        NodeMark = new Layer(ColorLayerEnum.DraNetNodeMark.ToString(), Colors.Yellow, true) { TextProperties = new TextProperties() { Height = 1000 } };
-        NodeDetails = new Layer(ColorLayerEnum.DraNetNodeDetails.ToString(), Colors.Gold, true) { TextProperties = new TextProperties() { Height = 1000 } };
-        Drain = new Layer(ColorLayerEnum.DraNetDrain.ToString(), Colors.Orange, true) { TextProperties = new TextProperties() { Height = 1000 }, LineProperties = new LineProperties() { IsArrowSizeAvailable = true } };
-        Catchment = new Layer(ColorLayerEnum.DraNetCatchment.ToString(), Colors.Magenta, true) { TextProperties = new TextProperties() { Height = 2000 }, LineProperties = new LineProperties() };
+        NodeMark = new Layer(ColorLayerEnum.NodeMark.ToString(), Colors.Yellow, true) { TextProperties = new TextProperties() { Height = 1000 } };
+        NodeDetails = new Layer(ColorLayerEnum.NodeDetails.ToString(), Colors.Gold, true) { TextProperties = new TextProperties() { Height = 1000 } };
+        Drain = new Layer(ColorLayerEnum.Drain.ToString(), Colors.Orange, true) { TextProperties = new TextProperties() { Height = 1000 }, LineProperties = new LineProperties() { IsArrowSizeAvailable = true } };
+        Catchment = new Layer(ColorLayerEnum.Catchment.ToString(), Colors.Magenta, true) { TextProperties = new TextProperties() { Height = 2000 }, LineProperties = new LineProperties() };
         LayoutSettings = new LayoutSettings();
     }
 

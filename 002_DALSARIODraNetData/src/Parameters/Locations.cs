@@ -138,7 +138,7 @@ namespace DALSARIO.DraNet.Data.Parameters
 
 			// New instances take their fitting coefficients from the 100-year ARI row of the first
 			// location.
-			const PondCAD.Engine.ARIValues ari = PondCAD.Engine.ARIValues.ARI_100;
+			const PondCAD.Engine.ARIValues ari = PondCAD.Engine.ARIValues.OneHundredYears;
 
 			λ = Location.coef[ari].λ;
 			K = Location.coef[ari].K;

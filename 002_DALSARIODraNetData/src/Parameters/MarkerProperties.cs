@@ -5,17 +5,11 @@ namespace DALSARIO.DraNet.Data.Parameters
     using DALSARIO.Library.Mvvm;
     using DALSARIO.Library.Mvvm.DataStructures;
     using DALSARIO.Library.Serialization;
-    using DALSARIO.Library.Serialization.Serializers;
     using DALSARIO.Geometry;
-    using DALSARIO.Geometry.Intersectors;
-    using DALSARIO.MiTS.Common.Data.GraphicLayers;
     using DALSARIO.MiTS.Common.Data.Layers;
     using DALSARIO.MiTS.Common.Data.Parameters;
-    using DALSARIO.MiTS.Common.Utilities;
-    using DALSARIO.Options;
     using DALSARIO.DraNet.Data.DrainTypes;
     using DALSARIO.DraNet.Data.Materials;
-    using DALSARIO.DraNet.Data.Parameters.Markers;
 
     /// <summary>
     /// Drain attributes that can be shown on markers; the Description text is the display label.

@@ -56,7 +56,7 @@ namespace DALSARIO.DraNet.Data.Parameters
 		{
 			if (e.PropertyName == nameof(Manual.Version))
 			{
-				if (Manual.Version == DALSARIO.Parameters.PondCAD.MSMA.MSMA1)
+				if (Manual.Version == DALSARIO.Parameters.PondCAD.MSMA._1st_Edition)
 					Location.Current = Location.MSMA1;
 				else
 					Location.Current = Location.MSMA2;

@@ -52,7 +52,7 @@ namespace DALSARIO.DraNet.Data.Verification
             {
                 ClearOutputs();
                 var outp = new VerificationOutput("Must have at least one catchment with valid drain assignment",
-                    VerificationOutput.Level.Error, help: "Create at least a catchment with a drain properly attached to it");
+                    VerificationOutput.Level.Error, suggestion: "Create at least a catchment with a drain properly attached to it");
                 UpdateOutput(!AtLeastOneValidCatchment, outp);
             }
         }

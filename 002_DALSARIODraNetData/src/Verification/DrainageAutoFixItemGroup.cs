@@ -1,6 +1,5 @@
 using DALSARIO.Library.Mvvm;
 using DALSARIO.MiTS.Common.Data.Verification;
-using DALSARIO.MiTS.Common.Data.Verification.Entities;
 using System.Collections.Generic;
 
 namespace DALSARIO.DraNet.Data.Verification

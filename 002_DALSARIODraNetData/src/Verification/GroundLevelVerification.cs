@@ -1,6 +1,5 @@
 using DALSARIO.Library.Mvvm;
 using DALSARIO.MiTS.Common.Data.Verification;
-using DALSARIO.MiTS.Common.Data.Verification.Entities;
 using DALSARIO.Networks.Data;
 using System.ComponentModel;
 
@@ -28,7 +27,7 @@ namespace DALSARIO.DraNet.Data.Verification
         protected override void OnMyPropertyChanged(object sender, PropertyChangedEventArgs args)
         {
             base.OnMyPropertyChanged(sender, args);
-            // Ground level changes reset the outputs. The critical error is added again only while
+            // Ground level changes reset the outputs. The error is added again only while
             // the level is invalid.
             if (args.PropertyName == nameof(IsInvalidGL))
             {
@@ -36,7 +35,7 @@ namespace DALSARIO.DraNet.Data.Verification
                 if (IsInvalidGL)
                 {
                     AddOutput(new VerificationOutput("Node has invalid ground level.",
-                        VerificationOutput.Level.Critical, help: "move the node to within platform or surveyor point boundary, or manually assign the node ground level"), true);
+                        VerificationOutput.Level.Error, suggestion: "move the node to within platform or surveyor point boundary, or manually assign the node ground level"), true);
                 }
             }
         }

@@ -2,7 +2,6 @@ using DALSARIO.DraNet.Data.Parameters;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.MiTS.Common.Data.ChangeMonitors;
 using DALSARIO.MiTS.Common.Data.Verification;
-using DALSARIO.MiTS.Common.Data.Verification.Entities;
 using System;
 using System.Collections;
 using System.Collections.Generic;

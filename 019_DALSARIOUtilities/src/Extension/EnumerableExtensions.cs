@@ -77,5 +77,11 @@ namespace DALSARIO.Utilities.Extension
                 if (step <= 0) yield break;
             }
         }
+
+        /// <summary>
+        /// Whether no two elements are equal under the comparer (an empty sequence is unique).
+        /// </summary>
+        public static bool IsAllUnique<T>(this IEnumerable<T> source, IEqualityComparer<T> comparer)
+            => source.Distinct(comparer).Count() == source.Count();
     }
 }

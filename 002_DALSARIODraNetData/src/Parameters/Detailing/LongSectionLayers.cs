@@ -11,7 +11,7 @@ namespace DALSARIO.DraNet.Data.Parameters.Detailing
     /// exposed as a get-only property, so loading updates layers in place rather than replacing
     /// them.
     /// </summary>
-    public class LongSectionLayers : IMESSerializable, DALSARIO.MiTS.Common.Data.Parameters.ILayers
+    public class LongSectionLayers : IMESSerializable, DALSARIO.MiTS.Common.Data.Layers.ILayers
     {
         public LongSectionLayers()
         {
@@ -20,7 +20,7 @@ namespace DALSARIO.DraNet.Data.Parameters.Detailing
                 TextProperties = new Layers.TextProperties()
                 {
                     Height = 600,
-                    VerticalJustification = TextEnum.ConstVerJust.VerTCEN
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerCen
                 }
             };
             Title = new Layers.Layer(nameof(App.Layers.Title), Colors.Purple)
@@ -28,9 +28,9 @@ namespace DALSARIO.DraNet.Data.Parameters.Detailing
                 TextProperties = new Layers.TextProperties()
                 {
                     Height = 2000,
-                    VerticalJustification = TextEnum.ConstVerJust.VerTCEN,
-                    HorizontalJustification = TextEnum.ConstHorJust.HorCCEN,
-                    LineFlags = TextEnum.TextLineFlags.TextLineUnderlinedFlag
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerCen,
+                    HorizontalJustification = TextEnum.ConstHorJust.VdTextHorCenter,
+                    LineFlags = TextEnum.TextLineFlags.UnderLine
                 }
             };
             Distance = new Layers.Layer(nameof(App.Layers.Distance), Colors.Blue)
@@ -48,7 +48,7 @@ namespace DALSARIO.DraNet.Data.Parameters.Detailing
                 },
                 LineProperties = new Layers.LineProperties()
                 {
-                    PenStyle = LineEnum.PenStyleConstant.LSGPEN
+                    PenStyle = LineEnum.PenStyleConstant.DASHEDX2
                 }
             };
             WaterLevel = new Layers.Layer(nameof(App.Layers.WaterLevel), Colors.Pink)
@@ -59,7 +59,7 @@ namespace DALSARIO.DraNet.Data.Parameters.Detailing
                 },
                 HatchProperties = new Layers.HatchProperties()
                 {
-                    Pattern = SolidEnum.HatchPattern.HATCH3
+                    Pattern = SolidEnum.HatchPattern.U10_45
                 }
             };
             InvertLevel = new Layers.Layer(nameof(App.Layers.InvertLevel), Colors.Yellow)
@@ -75,7 +75,7 @@ namespace DALSARIO.DraNet.Data.Parameters.Detailing
                 TextProperties = new Layers.TextProperties()
                 {
                     Height = 1000,
-                    VerticalJustification = TextEnum.ConstVerJust.VerNORMAL
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerBaseLine
                 },
                 LineProperties = new Layers.LineProperties()
             };
@@ -84,7 +84,7 @@ namespace DALSARIO.DraNet.Data.Parameters.Detailing
                 TextProperties = new Layers.TextProperties()
                 {
                     Height = 1000,
-                    VerticalJustification = TextEnum.ConstVerJust.VerBCEN
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerBottom
                 },
                 LineProperties = new Layers.LineProperties()
             };
@@ -93,7 +93,7 @@ namespace DALSARIO.DraNet.Data.Parameters.Detailing
                 TextProperties = new Layers.TextProperties()
                 {
                     Height = 500,
-                    VerticalJustification = TextEnum.ConstVerJust.VerBCEN
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerBottom
                 },
                 LineProperties = new Layers.LineProperties()
             };
@@ -111,7 +111,7 @@ namespace DALSARIO.DraNet.Data.Parameters.Detailing
                 TextProperties = new Layers.TextProperties()
                 {
                     Height = 600,
-                    VerticalJustification = TextEnum.ConstVerJust.VerNORMAL
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerBaseLine
                 },
                 LineProperties = new Layers.LineProperties()
             };
@@ -127,7 +127,7 @@ namespace DALSARIO.DraNet.Data.Parameters.Detailing
                 TextProperties = new Layers.TextProperties()
                 {
                     Height = 600d,
-                    VerticalJustification = TextEnum.ConstVerJust.VerBCEN
+                    VerticalJustification = TextEnum.ConstVerJust.VdTextVerBottom
                 }
             };
         }

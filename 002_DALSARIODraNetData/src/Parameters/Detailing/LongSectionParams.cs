@@ -1,4 +1,3 @@
-using DALSARIO.DraNet.Data.Parameters.Data.Designing;
 using DALSARIO.Library.Serialization;
 using Layers = DALSARIO.MiTS.Common.Data.Layers;
 

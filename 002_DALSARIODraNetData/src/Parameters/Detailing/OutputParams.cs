@@ -1,4 +1,3 @@
-using DALSARIO.DraNet.Data.Parameters.Data.Designing;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Serialization;
 using DALSARIO.Networks.Data;

@@ -40,7 +40,7 @@ namespace DALSARIO.DraNet.Data.Verification.Drain
                     AddOutput(new VerificationOutput(
                             $"Fixed gradient conflicts with fixed invert levels of its start- and end-node.",
                             VerificationOutput.Level.Error,
-                            recommendedAction: "Unfix either the gradient or the invert level"
+                            suggestion: "Unfix either the gradient or the invert level"
                         ), true
                     );
             }

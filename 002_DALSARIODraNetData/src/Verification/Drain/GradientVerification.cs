@@ -1,3 +1,4 @@
+using DALSARIO.DraNet.Data.DrainTypes;
 using DALSARIO.MiTS.Common.Data.Verification;
 using System;
 using System.ComponentModel;
@@ -57,7 +58,7 @@ namespace DALSARIO.DraNet.Data.Verification.Drain
                     new VerificationOutput(
                           $"Gradient is out of range.",
                           VerificationOutput.Level.Error,
-                      recommendedAction: $"Set the gradient value to be between {Drain.DrainType.MaxGradient} and {Drain.DrainType.MinGradient}, as defined in the parameter"
+                      suggestion: $"Set the gradient value to be between {Drain.DrainType.MaxGradient} and {Drain.DrainType.MinGradient}, as defined in the parameter"
                   )
                 );
             }
@@ -69,7 +70,7 @@ namespace DALSARIO.DraNet.Data.Verification.Drain
                     new VerificationOutput(
                           $"Not enough freedom of design for Drain {Drain.Mark}",
                           VerificationOutput.Level.Error,
-                      recommendedAction: $"Allow iterate for either Start IL, End IL or Gradient"
+                      suggestion: $"Allow iterate for either Start IL, End IL or Gradient"
                   )
                 );
             }

@@ -52,7 +52,7 @@ namespace DALSARIO.DraNet.Data.Verification.Drain
                     AddOutput(new VerificationOutput(
                         "Drain contains an invalid node.",
                         VerificationOutput.Level.Error,
-                        recommendedAction: "Delete and reinput the drain"
+                        suggestion: "Delete and reinput the drain"
                     ), true);
                 }
             }

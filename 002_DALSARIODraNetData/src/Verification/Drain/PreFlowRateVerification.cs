@@ -120,7 +120,7 @@ namespace DALSARIO.DraNet.Data.Verification.Drain
                           $"drain group({Group}) has incorrect total outflow ratio {_summation}",
                           VerificationOutput.Level.Error,
                           _displayFac.Create(drains),
-                      recommendedAction: "the total sum of outflow ratio must be 1"
+                      suggestion: "the total sum of outflow ratio must be 1"
                   ), true
                 );
             }

@@ -31,7 +31,7 @@ namespace DALSARIO.DraNet.Data.Verification.Drain
                     new VerificationOutput(
                         $"Tc is only {Drain.ConcentrationTime.Value:N2} min, Rainfall Intensity equation requires Tc to be more than 5 min to be valid",
                         VerificationOutput.Level.Warning,
-                        recommendedAction: "Change the Tc manually for the drain, or go to Parameter->Drain->Design->Min. Time of Concentration, set it to 5 min to ensure that the min Tc is 5 min"
+                        suggestion: "Change the Tc manually for the drain, or go to Parameter->Drain->Design->Min. Time of Concentration, set it to 5 min to ensure that the min Tc is 5 min"
                     )
                 );
             }

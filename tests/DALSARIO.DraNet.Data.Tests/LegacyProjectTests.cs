@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DALSARIO.Geometry;
+using DALSARIO.PondCAD.Engine;
+using Xunit;
+using DrainType = DALSARIO.Parameters.DraNet.Drain.DrainType;
+using LegacyProject = DALSARIO.Dranet.Data.Project;
+
+namespace DALSARIO.DraNet.Data.Tests
+{
+    /// <summary>
+    /// The older project (012) that PondCAD reads its drainage network from: drains keyed by node
+    /// marks, undo by copy, binary save and load.
+    /// </summary>
+    public class LegacyProjectTests
+    {
+        public LegacyProjectTests() => Setup.Tables();
+
+        private static LegacyProject Network()
+        {
+            var project = new LegacyProject();
+            project.InitiateUndoRedo();
+            project.Nodes.Add(new PointD(0, 0), 10, false, 0);
+            project.Nodes.Add(new PointD(40000, 30000), 9, false, 0);
+            var marks = project.Nodes.Record.Select(n => n.Mark).ToList();
+            var drain = project.Drains.Add(marks[0], marks[1], 9, true, 8, true, new List<PointD>(), DrainType.UDrainStandard,
+                true, 200, true, 5, ARIValues.TenYears, false, 0, false, 0);
+            project.Catchments.Add(drain.Mark, new List<PointD> { new PointD(0, 0), new PointD(40000, 0), new PointD(40000, 30000) });
+            return project;
+        }
+
+        [Fact]
+        public void NetworkIsSavedAndLoadedBack()
+        {
+            var project = Network();
+            var stream = new MemoryStream();
+            project.Serialize(new BinaryWriter(stream));
+            stream.Position = 0;
+            var back = new LegacyProject();
+            back.Deserialize(new BinaryReader(stream));
+
+            var drain = back.Drains.Record.Single();
+            Assert.Equal(project.Nodes.Record.Select(n => n.Mark), back.Nodes.Record.Select(n => n.Mark));
+            Assert.Equal((project.Drains.Record[0].Mark, 50000d), (drain.Mark, drain.Length));
+            Assert.Equal(drain.Mark, back.Catchments.Record.Single(c => c.Drain == drain.Mark).Drain);
+        }
+
+        [Fact]
+        public void UndoTakesBackTheLastEditAndRedoRestoresIt()
+        {
+            var project = Network();
+            Assert.True(project.Undo(out var desc));
+            Assert.Empty(project.Catchments.Record);
+            Assert.Single(project.Drains.Record);
+            Assert.True(project.Redo());
+            Assert.Single(project.Catchments.Record);
+        }
+
+        [Fact]
+        public void DrainBetweenUnknownNodesIsNotAdded()
+        {
+            var project = Network();
+            Assert.Null(project.Drains.Add("X", "Y", 0, true, 0, true, new List<PointD>(), DrainType.Box,
+                true, 200, true, 5, ARIValues.TenYears, false, 0, false, 0));
+            Assert.Single(project.Drains.Record);
+        }
+    }
+}
