@@ -116,7 +116,7 @@ namespace DALSARIO.MiTS.Common.Data.Tests
             var displays = new Displays();
 
             var verification = new OverlapCheck(plots, displays);
-            for (var wait = 0; verification.IsComputing && wait < 200; wait++)
+            for (var wait = 0; (verification.IsComputing || !verification.Outputs.Any()) && wait < 200; wait++)
                 System.Threading.Thread.Sleep(50);
 
             var output = Assert.Single(verification.Outputs);
