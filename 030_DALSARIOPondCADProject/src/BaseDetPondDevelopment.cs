@@ -69,7 +69,7 @@ namespace DALSARIO.PondCAD.Project
                     break;
                 // Custom storms get all-zero coefficients here; only Minor and Major take them
                 // from the parent, and any other type throws.
-                case StormDesignType.Custom:
+                case StormDesignType.Secondary:
                     coeff = new double[]
                     {
                         0,0,0,0
@@ -253,7 +253,7 @@ namespace DALSARIO.PondCAD.Project
             findMajorCriticalInflowResult();
             // Marks the project progress after both peak flows are set, as the last step of the
             // batch run.
-            _parent.ProjectProgress = ProjectStateEnum.ComputedOutOfData;
+            _parent.ProjectProgress = ProjectStateEnum.InputChanged;
         }
 
 

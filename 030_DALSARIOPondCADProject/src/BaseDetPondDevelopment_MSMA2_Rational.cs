@@ -1,7 +1,5 @@
-using DALSARIO.Dranet.Data.HelperClasses;
 using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Engine.DetPond_MSMA2;
-using DALSARIO.PondCAD.Engine.DraNetWrapper;
 using DALSARIO.PondCAD.Engine.IDF_MSMA2;
 using DALSARIO.Utilities.Interface;
 using System;
@@ -51,7 +49,7 @@ namespace DALSARIO.PondCAD.Project
 
             // Initialised from the project's CCF setting but can be changed afterwards; all
             // rainfall intensities and hydrographs read the current value.
-            IncludeCCF = parent.CCFApplicability == Param.PondCAD.CCFApplicabilityEnum.Include;
+            IncludeCCF = parent.CCFApplicability == Param.PondCAD.CCFApplicabilityEnum.ApplyToPrePost;
         }
 
         /// <summary>
@@ -453,7 +451,7 @@ namespace DALSARIO.PondCAD.Project
             writer.Write(Tc);
             // SubAreaProvider is written before Catchments; DeserializeVer100 reads them back in
             // this same order.
-            writer.Serialize(SubAreaProvider);
+            SubAreaProvider.Serialize(writer);
             writer.Write(Catchments.ToList());
 
             writer.Write(EffectiveMinorRationalPeakFlow);

@@ -69,10 +69,10 @@ namespace DALSARIO.PondCAD.Project
             SubAreaProvider = new SubcatchmentAreaProvider(StdDurationGet, setPerviousAllZero);
             // CCF is applied to every storm only when the project applies it to all study areas;
             // the flag is fixed at construction unless set later.
-            IncludeCCF = parent.CCFApplicability == CCFApplicabilityEnum.AllStormStudyAreas;
+            IncludeCCF = parent.CCFApplicability == CCFApplicabilityEnum.ApplyToPrePost;
         }
 
-        private double RainfallIntensity(ARIValues ariValues, IDF_MSMA2.IDFCoefficient coeff, double duration)
+        private double RainfallIntensity(ARIValues ariValues, Engine.IDF_MSMA2.IDFCoefficient coeff, double duration)
         {
             return DALSARIO.PondCAD.Engine.DetPond_MSMA2.InflowHydrograph.CalcRainfallIntensity(ariValues,
                 coeff, _parent.CatchmentAreaKm2, _parent.State, _parent.Location, duration, _parent.IDFParam, IncludeCCF).EffectiveRainfallIntensity;

@@ -24,7 +24,7 @@ namespace DALSARIO.PondCAD.Project
 
         public BaseIDFProject()
         {
-            ProjectProgress = ProjectStateEnum.Not_Initialized;
+            ProjectProgress = ProjectStateEnum.Initial;
 
             // An empty State and Location together with LocationIndex -1 mean no rain gauge
             // location has been picked.
@@ -74,16 +74,16 @@ namespace DALSARIO.PondCAD.Project
                 // stored. Any change marks the results as stale.
                 double newDuration = RoundToFive.Round(value, 5, 1000);
                 stormDuration = newDuration;
-                ProjectProgress = ProjectStateEnum.No_Data_Available;
+                ProjectProgress = ProjectStateEnum.Incomplete;
             }
         }
 
-        ARIValues ari = ARIValues.Y10;
+        ARIValues ari = ARIValues.TenYears;
 
         public ARIValues ARI
         {
             get { return ari; }
-            set { ari = value; ProjectProgress = ProjectStateEnum.No_Data_Available; }
+            set { ari = value; ProjectProgress = ProjectStateEnum.Incomplete; }
         }
 
 
@@ -147,7 +147,7 @@ namespace DALSARIO.PondCAD.Project
         {
             State = state;
             Location = loc;
-            ProjectProgress = ProjectStateEnum.No_Data_Available;
+            ProjectProgress = ProjectStateEnum.Incomplete;
 
             if (!string.IsNullOrEmpty(state) && !string.IsNullOrEmpty(loc))
             {
@@ -169,12 +169,12 @@ namespace DALSARIO.PondCAD.Project
             fd = stormDuration = 0;
             stormDuration = 30;
             rainfallDepth = oriRainfallDepth = 100;
-            ari = ARIValues.Y10;
+            ari = ARIValues.TenYears;
 
             State = Location = string.Empty;
             LocationIndex = -1;
 
-            ProjectProgress = ProjectStateEnum.No_Data_Available;
+            ProjectProgress = ProjectStateEnum.Incomplete;
         }
 
         #region --- Serialize / Deserialize ---

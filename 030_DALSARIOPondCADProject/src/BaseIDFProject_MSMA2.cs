@@ -26,7 +26,7 @@ namespace DALSARIO.PondCAD.Project
 
         public BaseIDFProject_MSMA2()
         {
-            ProjectProgress = ProjectStateEnum.Not_Initialized;
+            ProjectProgress = ProjectStateEnum.Initial;
 
             State = Location = string.Empty;
             LocationIndex = -1;
@@ -100,16 +100,16 @@ namespace DALSARIO.PondCAD.Project
             set
             {
                 stormDuration = value;
-                ProjectProgress = ProjectStateEnum.No_Data_Available;
+                ProjectProgress = ProjectStateEnum.Incomplete;
             }
         }
 
-        ARIValues ari = ARIValues.Y10;
+        ARIValues ari = ARIValues.TenYears;
 
         public ARIValues ARI
         {
             get { return ari; }
-            set { ari = value; ProjectProgress = ProjectStateEnum.No_Data_Available; }
+            set { ari = value; ProjectProgress = ProjectStateEnum.Incomplete; }
         }
         #endregion
 
@@ -247,7 +247,7 @@ namespace DALSARIO.PondCAD.Project
         {
             State = state;
             Location = loc;
-            ProjectProgress = ProjectStateEnum.No_Data_Available;
+            ProjectProgress = ProjectStateEnum.Incomplete;
 
             if (!string.IsNullOrEmpty(state) && !string.IsNullOrEmpty(loc))
             {
@@ -266,11 +266,11 @@ namespace DALSARIO.PondCAD.Project
         /// </summary>
         public void Reset()
         {
-            ari = ARIValues.Y10;
+            ari = ARIValues.TenYears;
 
             State = Location = string.Empty;
             LocationIndex = -1;
-            ProjectProgress = ProjectStateEnum.No_Data_Available;
+            ProjectProgress = ProjectStateEnum.Incomplete;
         }
 
         #region --- Serialize / Deserialize ---

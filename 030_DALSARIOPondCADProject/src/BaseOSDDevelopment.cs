@@ -32,7 +32,7 @@ namespace DALSARIO.PondCAD.Project
 		/// <summary>
 		/// an user input of Average Recurrence Interval
 		/// </summary>
-		private ARIValues ari = ARIValues.ARI10;
+		private ARIValues ari = ARIValues.TenYears;
 
 		/// <summary>
 		/// an user input for Rainfall Depth 100yr.
@@ -621,11 +621,11 @@ namespace DALSARIO.PondCAD.Project
 			this.intensity = idfCalc.Output.AvgRainfallIntensity;
 			// Only the two graph kinds are handled; any other value leaves the coefficient
 			// unchanged.
-			if (RCCValues.SoilConditionGraph == this.rcci)
+			if (RCCValues.Rural == this.rcci)
 			{
 				this.runoffCImpv = RCCInterpolator.Instance.SoilCondition((SoilConditionGraphType)this.rccTypei, this.RainfallIntensity);
 			}
-			else if (this.rcci == RCCValues.TypeOfLandGraph)
+			else if (this.rcci == RCCValues.Urban)
 			{
 				this.runoffCImpv = RCCInterpolator.Instance.TypeOfLand((TypeOfLandGraphType) this.rccTypei, this.RainfallIntensity);
 			}
@@ -634,11 +634,11 @@ namespace DALSARIO.PondCAD.Project
 		public void CalcPreRunoffCoefficient()
 		{
 			this.intensity = idfCalc.Output.AvgRainfallIntensity;
-			if (RCCValues.SoilConditionGraph == this.rccp)
+			if (RCCValues.Rural == this.rccp)
 			{
 				this.runoffCPerv = RCCInterpolator.Instance.SoilCondition((SoilConditionGraphType)this.rccTypep, this.RainfallIntensity);
 			}
-			else if (this.rccp == RCCValues.TypeOfLandGraph)
+			else if (this.rccp == RCCValues.Urban)
 			{
 				this.runoffCPerv = RCCInterpolator.Instance.TypeOfLand((TypeOfLandGraphType) this.rccTypep, this.RainfallIntensity);
 			}
@@ -671,13 +671,13 @@ namespace DALSARIO.PondCAD.Project
 
 			if (IsCustomRunoffCoeff_Impv == false)
 			{
-				if (RCCValues.SoilConditionGraph == this.rcci)
+				if (RCCValues.Rural == this.rcci)
 				{
 					// Uses RainfallIntensity, so a user intensity, when set, drives the
 					// coefficient in place of the calculated one.
 					this.runoffCImpv = RCCInterpolator.Instance.SoilCondition((SoilConditionGraphType) this.rccTypei, this.RainfallIntensity);
 				}
-				else if (this.rcci == RCCValues.TypeOfLandGraph)
+				else if (this.rcci == RCCValues.Urban)
 				{
 					this.runoffCImpv = RCCInterpolator.Instance.TypeOfLand((TypeOfLandGraphType) this.rccTypei, this.RainfallIntensity);
 				}
@@ -685,11 +685,11 @@ namespace DALSARIO.PondCAD.Project
 
 			if (IsCustomRunoffCoeff_Pre == false)
 			{
-				if (RCCValues.SoilConditionGraph == this.rccp)
+				if (RCCValues.Rural == this.rccp)
 				{
 					this.runoffCPerv = RCCInterpolator.Instance.SoilCondition((SoilConditionGraphType) this.rccTypep, this.RainfallIntensity);
 				}
-				else if (this.rccp == RCCValues.TypeOfLandGraph)
+				else if (this.rccp == RCCValues.Urban)
 				{
 					this.runoffCPerv = RCCInterpolator.Instance.TypeOfLand((TypeOfLandGraphType) this.rccTypep, this.RainfallIntensity);
 				}

@@ -21,7 +21,7 @@ namespace DALSARIO.PondCAD.Project
 
         public abstract double RawTC { get; }
 
-        public ARIValues ari = ARIValues.ARI10;
+        public ARIValues ari = ARIValues.TenYears;
         private double pervious = 10;
 
         public double tc = 5; // default 5 min
@@ -42,7 +42,7 @@ namespace DALSARIO.PondCAD.Project
             IDFCoefficient = new IDFCoefficient();
             // Copied once, at construction. Later changes to the parent's CCF applicability do not
             // reach this instance unless IncludeCCF is set again.
-            IncludeCCF = parent.CCFApplicability == CCFApplicabilityEnum.IncludeCCF;
+            IncludeCCF = parent.CCFApplicability == CCFApplicabilityEnum.ApplyToPrePost;
         }
 
         /// <summary>
@@ -265,7 +265,7 @@ namespace DALSARIO.PondCAD.Project
             if (!IncludeCCF)
             {
                 // explicitly define if this child use CCF or not
-                includeCCF = CCFEnum.Exclude;
+                includeCCF = CCFEnum.NotInclude;
             }
 
             IDFCalculator idfCalc = new IDFCalculator(BaseOSDProject_MSMA2.IncludeArealReductor, includeCCF);

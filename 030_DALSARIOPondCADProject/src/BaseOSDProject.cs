@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.ComponentModel;
 
-using DALSARIO.Options;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.PondCAD;
 using DALSARIO.PondCAD.Engine;
@@ -10,9 +9,6 @@ using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Engine.Converter;
 using DALSARIO.PondCAD.Engine.IDF;
 using DALSARIO.PondCAD.Engine.OSD;
-using DALSARIO.PondCAD.Engine.MED_OSD;
-using DALSARIO.PondCAD.Engine.Pond_OSD;
-using DALSARIO.PondCAD.Engine.PipeDesign_OSD;
 using DALSARIO.Utilities.Interface;
 using DALSARIO.Utilities;
 using System.Linq.Expressions;
@@ -64,7 +60,7 @@ namespace DALSARIO.PondCAD.Project
 
             PipeDesign = new PipeDischargeDesign(this);
           
-            ProjectProgress = ProjectStateEnum.Not_Initialized;
+            ProjectProgress = ProjectStateEnum.Initial;
         }
 
         public TcCalculationMethod PreDevTc { get; set; }
@@ -170,7 +166,7 @@ namespace DALSARIO.PondCAD.Project
                         PostDev.ImperviousCatchmentArea = catchmentArea;
                         PostDev.PerviousCatchmentArea = 0;
                     }
-                    ProjectProgress = ProjectStateEnum.No_Data_Available;
+                    ProjectProgress = ProjectStateEnum.Incomplete;
                 }
             }
         }
@@ -200,7 +196,7 @@ namespace DALSARIO.PondCAD.Project
         {
             State = state;
             Location = loc;
-            ProjectProgress = ProjectStateEnum.No_Data_Available;
+            ProjectProgress = ProjectStateEnum.Incomplete;
 
             // Location was just set to loc, so this tests the same value as the parameter.
             if (!string.IsNullOrEmpty(state) && !string.IsNullOrEmpty(Location))

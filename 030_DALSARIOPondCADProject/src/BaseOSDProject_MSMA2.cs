@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -39,7 +40,7 @@ public class BaseOSDProject_MSMA2 : IOSDProject_MSMA2, IPMProject, INotifyProper
     public BaseOSDProject_MSMA2(ParaIDF paraIDF, ParaOSD osdParam)
     {
         ParaIDF = paraIDF;
-        PreDevTc = TcCalculationMethod.SCS;
+        PreDevTc = TcCalculationMethod.BransbyWilliamEquation;
         CCFApplicability = paraIDF.CCFApplicability;
 
         // PreDev and PostDev must be built after CatchmentArea is set, because they take its value
@@ -53,7 +54,7 @@ public class BaseOSDProject_MSMA2 : IOSDProject_MSMA2, IPMProject, INotifyProper
         PondSizing                    = new(this, osdParam);
         PondDetailing                 = new(this);
         PipeDesign                    = new(this);
-        ProjectProgress               = ProjectStateEnum.Initialized;
+        ProjectProgress               = ProjectStateEnum.Initial;
     }
 
     public bool IsLegacyProject => true;

@@ -40,7 +40,7 @@ namespace DALSARIO.PondCAD.Project
             PondDetailing = new PondDetailingDevelopment_MSMA2_SimplifiedMethod(this);
             PipeDesign = new PipeDischargeDesign_MSMA2_SimplifiedMethod(this);
 
-            ProjectProgress = ProjectStateEnum.Unknown;
+            ProjectProgress = ProjectStateEnum.None;
         }
         #endregion
 

@@ -433,7 +433,7 @@ namespace DALSARIO.PondCAD.Project
                 // getter stays the same for anyone holding it.
                 value.CopyTo(avgMonthlyRainfallData, 0);
 
-                ProjectProgress = ProjectStateEnum.InputReceived;
+                ProjectProgress = ProjectStateEnum.ParameterSet;
             }
         }
 
@@ -461,7 +461,7 @@ namespace DALSARIO.PondCAD.Project
                 roofFtPrint = value;
                 HarvestedRainfallCalculated = false;
                 RequiredTankStorageCalculated = false;
-                ProjectProgress = ProjectStateEnum.InputReceived;
+                ProjectProgress = ProjectStateEnum.ParameterSet;
             }
         }
 
@@ -482,7 +482,7 @@ namespace DALSARIO.PondCAD.Project
                 impPavement = value;
                 HarvestedRainfallCalculated = false;
                 RequiredTankStorageCalculated = false;
-                ProjectProgress = ProjectStateEnum.InputReceived;
+                ProjectProgress = ProjectStateEnum.ParameterSet;
             }
         }
 
@@ -503,7 +503,7 @@ namespace DALSARIO.PondCAD.Project
                 landscapeCA = value;
                 HarvestedRainfallCalculated = false;
                 RequiredTankStorageCalculated = false;
-                ProjectProgress = ProjectStateEnum.InputReceived;
+                ProjectProgress = ProjectStateEnum.ParameterSet;
             }
         }
 
@@ -526,7 +526,7 @@ namespace DALSARIO.PondCAD.Project
                 roofFtPrintRCC = value;
                 HarvestedRainfallCalculated = false;
                 RequiredTankStorageCalculated = false;
-                ProjectProgress = ProjectStateEnum.InputReceived;
+                ProjectProgress = ProjectStateEnum.ParameterSet;
             }
         }
 
@@ -547,7 +547,7 @@ namespace DALSARIO.PondCAD.Project
                 impPavementRCC = value;
                 HarvestedRainfallCalculated = false;
                 RequiredTankStorageCalculated = false;
-                ProjectProgress = ProjectStateEnum.InputReceived;
+                ProjectProgress = ProjectStateEnum.ParameterSet;
             }
         }
 
@@ -568,7 +568,7 @@ namespace DALSARIO.PondCAD.Project
                 landscapeCARCC = value;
                 HarvestedRainfallCalculated = false;
                 RequiredTankStorageCalculated = false;
-                ProjectProgress = ProjectStateEnum.InputReceived;
+                ProjectProgress = ProjectStateEnum.ParameterSet;
             }
         }
 
@@ -902,7 +902,7 @@ namespace DALSARIO.PondCAD.Project
             // Adding an appliance changes demand but not harvest, so only the storage flag is
             // cleared.
             RequiredTankStorageCalculated = false;
-            ProjectProgress = ProjectStateEnum.InputReceived;
+            ProjectProgress = ProjectStateEnum.ParameterSet;
         }
 
         /// <summary>
@@ -913,7 +913,7 @@ namespace DALSARIO.PondCAD.Project
         {
             outdoorWaterUsage.Add(new WaterUsagePerAppliance() { Appliance = appliance, Unit = unit, AvgWaterUsed = avgWtrUsed, Frequency = frequency });
             RequiredTankStorageCalculated = false;
-            ProjectProgress = ProjectStateEnum.InputReceived;
+            ProjectProgress = ProjectStateEnum.ParameterSet;
         }
 
         /// <summary>
@@ -1024,7 +1024,7 @@ namespace DALSARIO.PondCAD.Project
         /// </summary>
         public void CalculateTankStorage()
         {
-            if (TypeOfTank == RWHDetailingType.CIRCULAR_ABOVE_GROUND)
+            if (TypeOfTank == RWHDetailingType.Circular)
             {
                 // Total provided storage is the volume of one tank times the number of identical
                 // tanks. Any type other than circular is treated as rectangular.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using DALSARIO.DraNet.Data;
-using DALSARIO.Options;
 using DALSARIO.Parameters;
 using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Engine.OSD;
@@ -62,7 +61,7 @@ namespace DALSARIO.PondCAD.Project
             //
             //  initiate to non-existing parameters
             //
-            ProjectProgress = ProjectStateEnum.UNDEFINED;
+            ProjectProgress = ProjectStateEnum.None;
         }
         public bool CanProceedToCalculation => true;
         public string ToolTip => null;
@@ -350,7 +349,7 @@ namespace DALSARIO.PondCAD.Project
                 // same. An array longer than twelve makes Array.CopyTo throw. A shorter one leaves
                 // the later months unchanged.
                 value.CopyTo(avgMonthlyRainfallData, 0);
-                ProjectProgress = ProjectStateEnum.INPUT_CHANGING;
+                ProjectProgress = ProjectStateEnum.InputChanged;
             }
         }
         public string Location { get; set; }
@@ -368,7 +367,7 @@ namespace DALSARIO.PondCAD.Project
                     return;
                 }
                 roofFtPrint = value;
-                ProjectProgress = ProjectStateEnum.INPUT_CHANGING;
+                ProjectProgress = ProjectStateEnum.InputChanged;
             }
         }
         public double AvgDaysPerMonth { get; set; }
@@ -517,7 +516,7 @@ namespace DALSARIO.PondCAD.Project
                 AvgWaterUsed = avgWtrUsed,
                 Frequency = frequency
             });
-            ProjectProgress = ProjectStateEnum.INPUT_CHANGING;
+            ProjectProgress = ProjectStateEnum.InputChanged;
         }
         public void AddOutdoorAppliance(string appliance, string unit, double avgWtrUsed, double frequency)
         {
@@ -528,7 +527,7 @@ namespace DALSARIO.PondCAD.Project
                 AvgWaterUsed = avgWtrUsed,
                 Frequency = frequency
             });
-            ProjectProgress = ProjectStateEnum.INPUT_CHANGING;
+            ProjectProgress = ProjectStateEnum.InputChanged;
         }
         public double[] GetAverageHarvestedRainfallValues()
         {
@@ -669,7 +668,7 @@ namespace DALSARIO.PondCAD.Project
         {
             // Only the selected shape is used. The other shape's sizes are kept but ignored. The
             // result overwrites any loaded or typed-in ProvidedTankStorage.
-            if (TypeOfTank == RWHDetailingType.CIR)
+            if (TypeOfTank == RWHDetailingType.Circular)
             {
                 var volume = ((IPondVolumeCalculator)new AboveGroundCircularPondVolume(Dtop, Dbottom, DepthCircular)).GetVolume();
                 ProvidedTankStorage = volume * nosCircular;

@@ -12,9 +12,9 @@ namespace DALSARIO.PondCAD.Project
         {
             switch (type)
             {
-                case BasinType.DryPond:
+                case BasinType.Dry:
                     return PondProject.Dry;
-                case BasinType.WetPond:
+                case BasinType.Wet:
                     return PondProject.Wet;
                 default:
                     return null;

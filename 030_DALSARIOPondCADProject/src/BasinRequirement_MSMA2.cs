@@ -51,7 +51,7 @@ namespace DALSARIO.PondCAD.Project
             // Derives the duration from the default L, S and n before the design storm is set.
             // This also marks the project as needing sizing.
             GetTimeConcentration();
-            _parent.ProjectProgress = Parameters.ProjectStateEnum.needSizing;
+            _parent.ProjectProgress = Parameters.ProjectStateEnum.Incomplete;
             designStorm = 50;
         }
         public double CatchmentArea { get { return _parent.CatchAreaBasinRequirement; } }
@@ -92,7 +92,7 @@ namespace DALSARIO.PondCAD.Project
             // Overwrites any manual duration, so recalculating from L, S and n always discards an
             // edited tc and stores the raw, unrounded flow time.
             tc = StormDuration;
-            _parent.ProjectProgress = Parameters.ProjectStateEnum.needSizing;
+            _parent.ProjectProgress = Parameters.ProjectStateEnum.Incomplete;
 
         }
 
@@ -145,7 +145,7 @@ namespace DALSARIO.PondCAD.Project
             RequiredSettlingZoneVolumeAreaWet = eval.GetWetSettlingZoneVolume(idSite, DesignStorm);
             RequiredTotalBasinVolumeAreaWet = eval.GetWetTotalVolume(idSite, DesignStorm);
             RequiredTotalBasinVolumeWet = RequiredTotalBasinVolumeAreaWet * CatchmentArea;
-            if(VolumeCalculationMethod == VolCalcMethod.SettlingZoneVolumePercentage)
+            if(VolumeCalculationMethod == VolCalcMethod.Percentage)
             {
                 RequiredSurfaceAreaAreaWet = eval.GetWetSettlingZoneVolume(idSite, DesignStorm);
                 RequiredSurfaceAreaWet = RequiredSurfaceAreaAreaWet * CatchmentArea;

@@ -35,7 +35,7 @@ namespace DALSARIO.PondCAD.Project
             : base(parent)
         {
             // A new sizing marks the project as having a warning until values are entered.
-            _parent.ProjectProgress = Parameters.ProjectStateEnum.S_Warning;
+            _parent.ProjectProgress = Parameters.ProjectStateEnum.Incomplete;
         }
         #endregion
         #region Public Property

@@ -15,7 +15,7 @@ namespace DALSARIO.PondCAD.Project
         {
             // Creating this object moves the owning project into the parameter stage, so
             // constructing one has a side effect on the parent.
-            this._parent.ProjectProgress = DALSARIO.Parameters.ProjectStateEnum.ParameterState;
+            this._parent.ProjectProgress = DALSARIO.Parameters.ProjectStateEnum.ParameterSet;
         }
 
         public double L1Y1 { get; set; }
@@ -300,7 +300,7 @@ namespace DALSARIO.PondCAD.Project
         {
             get
             {
-                if (this._parent.Type == BasinType.DryPond)
+                if (this._parent.Type == BasinType.Dry)
                 {
                     return this._parent.Requirement.RequiredSedimentStorageZoneVolume;
                 }
@@ -332,7 +332,7 @@ namespace DALSARIO.PondCAD.Project
         {
             get
             {
-                if (this._parent.Type == BasinType.DryPond)
+                if (this._parent.Type == BasinType.Dry)
                 {
                     if (!double.IsNaN(this.WidthDry) && this.WidthDry != 0 && !double.IsNaN(this.SettlingZoneDepthDry) && this.SettlingZoneDepthDry != 0)
                     {
@@ -357,7 +357,7 @@ namespace DALSARIO.PondCAD.Project
         {
             get
             {
-                if (this._parent.Type == BasinType.DryPond)
+                if (this._parent.Type == BasinType.Dry)
                 {
                     if (!double.IsNaN(this.LengthDry) && this.LengthDry != 0.0 && !double.IsNaN(this.SettlingZoneDepthDry) && this.SettlingZoneDepthDry != 0)
                     {
@@ -493,7 +493,7 @@ namespace DALSARIO.PondCAD.Project
             }
             else { this.SedimentStorageZoneVolumeBasinSizing = Double.NaN; }
             DimensionCalculate dimCal = new DimensionCalculate();
-            if (this._parent.Type == BasinType.DryPond)
+            if (this._parent.Type == BasinType.Dry)
             {
                 // The top and bottom dimensions need a non-zero storage depth Y2 as well;
                 // otherwise all four are reset to NaN together so stale values never mix with new

@@ -8,8 +8,7 @@ using DALSARIO.Utilities.Interface;
 using DALSARIO.PondCAD.Engine.IDF;
 using DALSARIO.PondCAD.Engine.DetPond;
 using DALSARIO.PondCAD.Engine;
-using DALSARIO.DraNet.Data;
-using DALSARIO.MathHelper.Statistics;
+using DALSARIO.Dranet.Data;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.PondCAD;
 using DALSARIO.Dranet.DranetEngine.DrainInfo;
@@ -169,7 +168,7 @@ namespace DALSARIO.PondCAD.Project
         /// velocity divided by the number of marks in the route. With no matching drain, it returns
         /// 0, a velocity of 0 and a null route.
         /// </summary>
-        public double getMaxNodeLength(int z, string endNode, out double averageVelocity, List<string> initialMarkRoute, DALSARIO.DraNet.Data.Project draProj, out List<string> markRoute)
+        public double getMaxNodeLength(int z, string endNode, out double averageVelocity, List<string> initialMarkRoute, DALSARIO.Dranet.Data.Project draProj, out List<string> markRoute)
         {
             List<DALSARIO.Dranet.DranetEngine.Result> by = draProj.OutputResult;
             List<Node1> drainList = new List<Node1>();
@@ -221,7 +220,7 @@ namespace DALSARIO.PondCAD.Project
         /// velocity summed along that path and the marks on it. A drain with an empty start mark
         /// ends the recursion. Cycles in the network would recurse without end.
         /// </summary>
-        public double getMaxLengthInterval(string endNode,int z,out double totalVelocity,int initialNodeCount,DALSARIO.DraNet.Data.Project draProj,out int count, out List<string> markList)
+        public double getMaxLengthInterval(string endNode,int z,out double totalVelocity,int initialNodeCount,DALSARIO.Dranet.Data.Project draProj,out int count, out List<string> markList)
         {
             List<DALSARIO.Dranet.DranetEngine.DrainInfo.Drain> nodeList = draProj.OutputResult[z].DrainList;
             double maxLength = 0;
@@ -278,7 +277,7 @@ namespace DALSARIO.PondCAD.Project
             return maxLength;
         }
 
-        public void ChangeInputsBaseOnDranetNetwork(DALSARIO.DraNet.Data.Project draProj)
+        public void ChangeInputsBaseOnDranetNetwork(DALSARIO.Dranet.Data.Project draProj)
         {
 
             // A registered handler replaces all of the built-in network import below.
@@ -297,12 +296,12 @@ namespace DALSARIO.PondCAD.Project
                 isL1MitsModified = true;
                 List<DALSARIO.Dranet.DranetEngine.Result> by = draProj.OutputResult;
                 List<double> areaHaList = new List<double>();
-                List<List<DALSARIO.DraNet.Data.Drain>> drainLists = new List<List<DALSARIO.DraNet.Data.Drain>>();
-                List<DALSARIO.DraNet.Data.Drain> allDrainsInSelectedNetwork = new List<DALSARIO.DraNet.Data.Drain>();
+                List<List<DALSARIO.Dranet.Data.Drain>> drainLists = new List<List<DALSARIO.Dranet.Data.Drain>>();
+                List<DALSARIO.Dranet.Data.Drain> allDrainsInSelectedNetwork = new List<DALSARIO.Dranet.Data.Drain>();
                 List<double> totalPeakFlowList = new List<double>();
                 for (int z = 0; z < checkedList.Length; z++)
                 {
-                    List<DALSARIO.DraNet.Data.Drain> tempDrainList = new List<DALSARIO.DraNet.Data.Drain>();
+                    List<DALSARIO.Dranet.Data.Drain> tempDrainList = new List<DALSARIO.Dranet.Data.Drain>();
                     List<DALSARIO.Dranet.DranetEngine.DrainInfo.Drain> list = by[checkedList[z]].DrainList;
 					List<double> currentConcentrationTime = new List<double>();
 					foreach (DALSARIO.Dranet.DranetEngine.DrainInfo.Drain dr in list)
@@ -318,14 +317,14 @@ namespace DALSARIO.PondCAD.Project
 					for (int i = 0; i < list.Count(); i++)
 					{
 						DALSARIO.Dranet.DranetEngine.DrainInfo.Drain drain = list[i];
-                        DALSARIO.DraNet.Data.Drain draNetdrain = draProj.Drains.Record.Find(x => x.Mark == drain.Mark);
+                        DALSARIO.Dranet.Data.Drain draNetdrain = draProj.Drains.Record.Find(x => x.Mark == drain.Mark);
                         if (draNetdrain != null)
                         {
                             tempDrainList.Add(draNetdrain);
                             allDrainsInSelectedNetwork.Add(draNetdrain);
                         }
 
-                        foreach(DALSARIO.DraNet.Data.Catchment c in draProj.Catchments.Record.Where(x => x.Drain == drain.Mark))
+                        foreach(DALSARIO.Dranet.Data.Catchment c in draProj.Catchments.Record.Where(x => x.Drain == drain.Mark))
                         {
                             if(c != null)
                             {
@@ -342,7 +341,7 @@ namespace DALSARIO.PondCAD.Project
                 // decides the Tc inputs. A missing record in drains.Record would leave this list
                 // empty and make the index -1.
                 int index = allDrainsInSelectedNetwork.FindIndex(x => x.CurrentConcentrationTime == allDrainsInSelectedNetwork.Max(y => y.CurrentConcentrationTime));
-                DALSARIO.DraNet.Data.Drain drain1 = allDrainsInSelectedNetwork[index];
+                DALSARIO.Dranet.Data.Drain drain1 = allDrainsInSelectedNetwork[index];
                 drain1.ProjectRef.Parameter.DraNetDesign.DrainFlowMethod = draProj.Parameter.DraNetDesign.DrainFlowMethod;
                 drain1.ProjectRef.Parameter.DraNetDesign.AverageDrainVelocity = draProj.Parameter.DraNetDesign.AverageDrainVelocity;
                 var maxARI = allDrainsInSelectedNetwork.Max(x => x.ARI);
@@ -357,7 +356,7 @@ namespace DALSARIO.PondCAD.Project
                     double k = 0;
                     double averageK = 0;
                     double maningRoughness = 0;
-                    drain1.GetDefaultOverlandValues(ref k, ref averageK, ref maningRoughness);
+                    drain1.GetDefaultOverlandValues(out k, out averageK, out maningRoughness);
 
                     // NaN values mean the value was not set on the drain, so defaults from
                     // GetDefaultOverlandValues are used instead. The names of the ref arguments
@@ -384,14 +383,14 @@ namespace DALSARIO.PondCAD.Project
                     RoundedTc = Math.Round(tc,2);
                     MinorPeakFlow = totalPeakFlowList.Sum();
 
-                    if(draProj.Parameter.DraNetDesign.Edition == MSMA.MSMA_2nd && _parent.Location != drain1.Location.Location)
+                    if(draProj.Parameter.DraNetDesign.Edition == MSMA._2nd_Edition && _parent.Location != drain1.Location.Location)
                     {
-                        _parent.SetLocation(drain1.Location.State, drain1.Location.Location, raiseEvent: true);
+                        _parent.SetLocation(drain1.Location.State, drain1.Location.Location, true);
                     }
                 }
                 else
                 {
-                    List<DALSARIO.DraNet.Data.Drain> drainList = new List<DALSARIO.DraNet.Data.Drain>();
+                    List<DALSARIO.Dranet.Data.Drain> drainList = new List<DALSARIO.Dranet.Data.Drain>();
 					int findNextDrainIndex = draProj.Drains.Record.FindIndex(y => y.ToNode == drain1.FromNode && drain1.CurrentConcentrationTime == y.CurrentConcentrationTime + drain1.DrainTime);
 					double overlandFlowPathLength;
                     double ovLandTime;
@@ -412,7 +411,7 @@ namespace DALSARIO.PondCAD.Project
                     }
                     if (findNextDrainIndex != -1)
                     {
-                             DALSARIO.DraNet.Data.Drain drain2 = draProj.Drains.Record[findNextDrainIndex];
+                             DALSARIO.Dranet.Data.Drain drain2 = draProj.Drains.Record[findNextDrainIndex];
                             drain2.ProjectRef.Parameter.DraNetDesign.AverageDrainVelocity = draProj.Parameter.DraNetDesign.AverageDrainVelocity;
                              drain2.ProjectRef.Parameter.DraNetDesign.DrainFlowMethod = draProj.Parameter.DraNetDesign.DrainFlowMethod;
 						drainList.Add(drain1);
@@ -443,7 +442,7 @@ namespace DALSARIO.PondCAD.Project
                     double defaultFlowPathLength = 0;
                     double defaultSurfaceSlope = 0;
                     totalDrainLength = drainList.Sum(x => x.LengthInM);
-                    drainList.Last().GetDefaultOverlandValues(ref defaultManningRoughness, ref defaultFlowPathLength, ref defaultSurfaceSlope);
+                    drainList.Last().GetDefaultOverlandValues(out defaultManningRoughness, out defaultFlowPathLength, out defaultSurfaceSlope);
 
                     overlandFlowPathLength = double.IsNaN(drainList.Last().L) ? defaultFlowPathLength : drainList.Last().L;
                     ovLandTime = drainList.Last().OverlandTime;
@@ -467,9 +466,9 @@ namespace DALSARIO.PondCAD.Project
                     RoundedTc = Math.Round(tc, 2);
                     MinorPeakFlow = totalPeakFlowList.Sum();
 
-                    if (draProj.Parameter.DraNetDesign.Edition == MSMA.MSMA_2nd && _parent.Location != drainList.Last().Location.Location)
+                    if (draProj.Parameter.DraNetDesign.Edition == MSMA._2nd_Edition && _parent.Location != drainList.Last().Location.Location)
                     {
-                        _parent.SetLocation(drainList.Last().Location.State, drainList.Last().Location.Location, raiseEvent: true);
+                        _parent.SetLocation(drainList.Last().Location.State, drainList.Last().Location.Location, true);
                     }
                 }
 			}
@@ -511,7 +510,7 @@ namespace DALSARIO.PondCAD.Project
                 double actualTc = TcComputed;
                 _roundedTc = InflowHydrograph.ApproxDuration(actualTc);
                 SubAreaProvider.Update(_roundedTc);
-                _parent.ProjectProgress = ProjectStateEnum.DATA_MODIFIED;
+                _parent.ProjectProgress = ProjectStateEnum.InputChanged;
             }
 			
 		}

@@ -1,4 +1,4 @@
-using DALSARIO.DraNet.Data;
+using DALSARIO.Dranet.Data;
 using DALSARIO.Dranet.DranetEngine;
 using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Engine.DetPond_MSMA2;
@@ -243,7 +243,7 @@ namespace DALSARIO.PondCAD.Project
                 ChangeInputBaseOnDrainNetworkHandler?.Invoke(draProjObj);
                 return;
             }
-            var project = (DALSARIO.DraNet.Data.Project)draProjObj;
+            var project = (DALSARIO.Dranet.Data.Project)draProjObj;
 
 
             // With no networks ticked the import is dropped and Tc goes back to being computed
@@ -257,7 +257,7 @@ namespace DALSARIO.PondCAD.Project
             // From here on, ComputeTc does nothing and Tc stays equal to the network value.
             isL1MitsModified = true;
 
-            DALSARIO.DraNet.Data.Project dranet = project;
+            DALSARIO.Dranet.Data.Project dranet = project;
             List<Result> outputResults = dranet.OutputResult;
 
             List<double> Catchment_Area_List = new List<double>();
@@ -352,7 +352,7 @@ namespace DALSARIO.PondCAD.Project
 
                 EffectiveMinorRationalPeakFlow = NetworkPeakFlow;
 
-                if (project.Parameter.DraNetDesign.Edition == DALSARIO.Parameters.PondCAD.MSMA.MSMA2)
+                if (project.Parameter.DraNetDesign.Edition == DALSARIO.Parameters.PondCAD.MSMA._2nd_Edition)
                 {
                     if (_parent.Location != drain.Location2.Location)
                         _parent.SetLocation(drain.Location2.State, drain.Location2.Location);
@@ -438,7 +438,7 @@ namespace DALSARIO.PondCAD.Project
 
                 EffectiveMinorRationalPeakFlow = NetworkPeakFlow;
 
-                if (project.Parameter.DraNetDesign.Edition == DALSARIO.Parameters.PondCAD.MSMA.MSMA2)
+                if (project.Parameter.DraNetDesign.Edition == DALSARIO.Parameters.PondCAD.MSMA._2nd_Edition)
                 {
                     if (_parent.Location != drainsInSeries.Last().Location2.Location)
                         _parent.SetLocation(drainsInSeries.Last().Location2.State,drainsInSeries.Last().Location2.Location);
@@ -487,7 +487,7 @@ namespace DALSARIO.PondCAD.Project
             DrainTime = double.IsNaN(pipeFTC.Value) ? 0.0 : pipeFTC.Value;
             Tc = TcComputed;
 
-            _parent.ProjectProgress = Parameters.ProjectStateEnum.ParametersDefined;
+            _parent.ProjectProgress = Parameters.ProjectStateEnum.ParameterSet;
         }
 
         public override bool IsCatchmentAreaTally()

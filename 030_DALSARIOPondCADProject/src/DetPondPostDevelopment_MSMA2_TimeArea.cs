@@ -19,7 +19,7 @@ namespace DALSARIO.PondCAD.Project
     using System.Linq;
     using System.IO;
     using Utilities.Interface;
-    using DALSARIO.DraNet.Data;
+    using DALSARIO.Dranet.Data;
     using DALSARIO.Dranet.DranetEngine;
     #endregion
 
@@ -235,7 +235,7 @@ namespace DALSARIO.PondCAD.Project
         /// <param name="draProj"></param>
         /// <param name="markRoute"></param>
         /// <returns></returns>
-        public double getMaxNodeLength(int z, string endNode, out double averageVelocity, List<string> initialMarkRoute, DALSARIO.DraNet.Data.Project draProj, out List<string> markRoute)
+        public double getMaxNodeLength(int z, string endNode, out double averageVelocity, List<string> initialMarkRoute, DALSARIO.Dranet.Data.Project draProj, out List<string> markRoute)
         {
             var outputResult = draProj.OutputResult;
             var selectedOutputTab = outputResult[z];
@@ -304,7 +304,7 @@ namespace DALSARIO.PondCAD.Project
         /// <param name="initialNodeCount"></param>
         /// <param name="draProj"></param>
         /// <returns></returns>
-        public double getMaxLengthInterval(string endNode, int z, out double totalVelocity, int initialNodeCount, DALSARIO.DraNet.Data.Project draProj, out int count, out List<string> markList)
+        public double getMaxLengthInterval(string endNode, int z, out double totalVelocity, int initialNodeCount, DALSARIO.Dranet.Data.Project draProj, out int count, out List<string> markList)
         {
             var dr = draProj.OutputResult[z].DrainList;
             double breaker = 0;
@@ -365,7 +365,7 @@ namespace DALSARIO.PondCAD.Project
         /// Changes the inputs base on dranet network.
         /// </summary>
         /// <param name="draProj">The dranet project which is to be used for updating inputs.</param>
-        public void ChangeInputsBaseOnDranetNetwork(DALSARIO.DraNet.Data.Project draProj)
+        public void ChangeInputsBaseOnDranetNetwork(DALSARIO.Dranet.Data.Project draProj)
         {
             // When a handler is set, it replaces all of the network-driven updating below.
             if (ChangeInputBaseOnDrainNetworkHandler != null)
@@ -447,7 +447,7 @@ namespace DALSARIO.PondCAD.Project
                 if (drain.FromNode == string.Empty || draProj.Drains.Record.FindIndex(x => x.ToNode == drain.FromNode && drain.CurrentConcentrationTime == x.CurrentConcentrationTime + drain.DrainTime) == -1)
                 {
                         double @break1 = 0, slope1 = 0, @break2 = 0;
-                        drain.GetDefaultOverlandValues(ref @break1, ref slope1, ref @break2);
+                        drain.GetDefaultOverlandValues(out @break1, out slope1, out @break2);
                         // A NaN on the drain means no overland value was entered for it. The
                         // matching default from GetDefaultOverlandValues is used instead. The
                         // argument order is roughness, length, slope, so slope1 holds the default
@@ -481,7 +481,7 @@ namespace DALSARIO.PondCAD.Project
                     RoundedTc = Math.Round(roundedTc, 2, MidpointRounding.AwayFromZero);
                     MinorPeakFlow = peakFlowList.Sum();
                     // Only MSMA1 network designs push their drain location onto the pond project.
-                    if (draProj.Parameter.DraNetDesign.Edition == MSMA.MSMA1 && _parent.Location != drain.Location2.Location)
+                    if (draProj.Parameter.DraNetDesign.Edition == MSMA._1st_Edition && _parent.Location != drain.Location2.Location)
                     {
                         _parent.SetLocation(drain.Location2.State, drain.Location2.Location);
                     }
@@ -541,7 +541,7 @@ namespace DALSARIO.PondCAD.Project
                     // values come from the last drain, at the head of the path. Tc comes from the
                     // first drain, at the outlet end.
                     var drainageLength = drainlistWithPreconTime.Sum(x => x.LengthInM);
-                    drainlistWithPreconTime.Last().GetDefaultOverlandValues(ref defaultRoughness, ref defaultLength, ref defaultSlope);
+                    drainlistWithPreconTime.Last().GetDefaultOverlandValues(out defaultRoughness, out defaultLength, out defaultSlope);
                     var overlandFlowPathLength = double.IsNaN(drainlistWithPreconTime.Last().L) ? defaultLength : drainlistWithPreconTime.Last().L;
                     var overlandSheetFlowTravelTime = drainlistWithPreconTime.Last().OverlandTime;
                     var overlandSurfaceSlope = double.IsNaN(drainlistWithPreconTime.Last().S) ? defaultSlope : drainlistWithPreconTime.Last().S;
@@ -562,7 +562,7 @@ namespace DALSARIO.PondCAD.Project
                     DrainTime = Math.Round(drainTime, 2, MidpointRounding.AwayFromZero);
                     RoundedTc = Math.Round(roundedTc, 2, MidpointRounding.AwayFromZero);
                     MinorPeakFlow = peakFlowList.Sum();
-                    if (draProj.Parameter.DraNetDesign.Edition == MSMA.MSMA1 && _parent.Location != drainlistWithPreconTime.Last().Location2.Location)
+                    if (draProj.Parameter.DraNetDesign.Edition == MSMA._1st_Edition && _parent.Location != drainlistWithPreconTime.Last().Location2.Location)
                     {
                         _parent.SetLocation(drainlistWithPreconTime.Last().Location2.State, drainlistWithPreconTime.Last().Location2.Location);
                     }
@@ -639,7 +639,7 @@ namespace DALSARIO.PondCAD.Project
                 this._roundedTc = Engine.DetPond_MSMA2.InflowHydrograph.ApproxDuration(this.StdDurationGet, this.TcComputed, false);
                 this.SubAreaProvider.Update(this.StdDurationGet, this._roundedTc);
                 // Any change in Tc marks the computed results as out of date.
-                _parent.ProjectProgress = ProjectStateEnum.OutdatedComputed;
+                _parent.ProjectProgress = ProjectStateEnum.InputChanged;
             }
         }
 

@@ -77,7 +77,7 @@ namespace DALSARIO.PondCAD.Project
             _roundedTc = InflowHydrograph.ApproxDuration(tcReal);
             SubAreaProvider.Update(_roundedTc);
             // A new Tc invalidates the project's results.
-            _parent.ProjectProgress = ProjectStateEnum.Tq_Undone;
+            _parent.ProjectProgress = ProjectStateEnum.Incomplete;
         }
         #region Serialize
         public override void Serialize(BinaryWriter writer)

@@ -4,7 +4,6 @@ using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Engine.DetPond_MSMA2;
 using DALSARIO.PondCAD.Engine.IDF;
 using DALSARIO.PondCAD.Engine.IDF_MSMA2;
-using DALSARIO.PondCAD.Engine.Summary;
 using DALSARIO.Utilities.Interface;
 using System;
 using System.IO;
@@ -18,7 +17,7 @@ namespace DALSARIO.PondCAD.Project
     public sealed class DetPondPreDevelopment_MSMA2_Rational : BaseDetPondDevelopment_MSMA2_Rational, IMESCopy<DetPondPreDevelopment_MSMA2_Rational>
     {
         public DetPondPreDevelopment_MSMA2_Rational(IDetPondProject_MSMA2_Rational parent)
-            :base(parent, CreateDefaultCatchment(), isSWMMLink:false)
+            :base(parent, CreateDefaultCatchment(), setPerviousAllZero:false)
         {
         }
 
@@ -90,7 +89,7 @@ namespace DALSARIO.PondCAD.Project
         public override void ComputeTc()
         {
             this.Tc = this.TcComputed;
-            _parent.ProjectProgress = ProjectStateEnum.Modified;
+            _parent.ProjectProgress = ProjectStateEnum.InputChanged;
         }
 
         /// <summary>
@@ -208,7 +207,7 @@ namespace DALSARIO.PondCAD.Project
         {
             get
             {
-                if (this._parent.PreDevTc == TcCalculationMethod.Natural)
+                if (this._parent.PreDevTc == TcCalculationMethod.BransbyWilliamEquation)
                 {
                     NaturalCatchmentFTC FTC = new NaturalCatchmentFTC();
                     FTC.AreaInKM2 = !this.InHectare;

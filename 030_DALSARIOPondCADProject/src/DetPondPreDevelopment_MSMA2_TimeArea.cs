@@ -1,13 +1,12 @@
 using DALSARIO.PondCAD.Engine.DetPond_MSMA2;
+using DALSARIO.Parameters.PondCAD;
 using System;
 using System.Collections.Generic;
 using DALSARIO.PondCAD.Engine;
 using System.IO;
-using DALSARIO.PondCAD.Engine.IDF.TimeArea;
 using DALSARIO.Utilities.Interface;
 using DALSARIO.PondCAD.Engine.Converter;
 using DALSARIO.PondCAD.Engine.IDF;
-using DALSARIO.MathHelper;
 
 namespace DALSARIO.PondCAD.Project
 {
@@ -146,7 +145,7 @@ namespace DALSARIO.PondCAD.Project
             {
                 // A natural catchment uses area, length in km and slope. Any other method adds
                 // overland sheet-flow time to drain travel time.
-                if (_parent.PreDevTc == TcCalculationMethod.NaturalCatchment)
+                if (_parent.PreDevTc == TcCalculationMethod.BransbyWilliamEquation)
                 {
                     NaturalCatchmentFTC cal = new NaturalCatchmentFTC();
                     cal.AreaInKM2 = !InHectare;
@@ -187,7 +186,7 @@ namespace DALSARIO.PondCAD.Project
             _roundedTc = InflowHydrograph.ApproxDuration(std, TcComputed, false);
             this.SubAreaProvider.Update(std, _roundedTc);
             // Recomputing Tc moves the parent back to the input stage.
-            _parent.ProjectProgress = DALSARIO.Parameters.ProjectStateEnum.InputParameter;
+            _parent.ProjectProgress = DALSARIO.Parameters.ProjectStateEnum.ParameterSet;
         }
 
 

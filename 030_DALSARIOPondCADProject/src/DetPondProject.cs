@@ -62,13 +62,13 @@ namespace DALSARIO.PondCAD.Project
         {
             switch (stormDesignType)
             {
-                case StormDesignType.MINOR:
+                case StormDesignType.Minor:
                     return ARIMinor;
 
-                case StormDesignType.MAJOR:
+                case StormDesignType.Major:
                     return ARIMajor;
 
-                case StormDesignType.SECONDARY:
+                case StormDesignType.Secondary:
                     return PondSizing.SecOutlet_ARI;
 
                 default:
@@ -135,7 +135,7 @@ namespace DALSARIO.PondCAD.Project
                 // Keeps the pre-development sub-area total equal to the catchment area.
                 PreDev.SubAreaProvider.TotalArea = catchmentArea;
                 // Any area change marks the results as needing recalculation.
-                ProjectProgress = ProjectStateEnum.Tq_Undone;
+                ProjectProgress = ProjectStateEnum.Incomplete;
             }
             get => catchmentArea;
         }
@@ -241,8 +241,8 @@ namespace DALSARIO.PondCAD.Project
         int _locationIndex;
         double rainfallDepth = 100;
         double catchmentArea = 10;
-        ARIValues ariMinor = ARIValues.Secondary_2_YEAR;
-        ARIValues ariMajor = ARIValues.ARI_50_YEAR;
+        ARIValues ariMinor = ARIValues.TwoYears;
+        ARIValues ariMajor = ARIValues.FiftyYears;
         private void SetLocation()
         {
             SetLocation(State, Location, true);
@@ -251,7 +251,7 @@ namespace DALSARIO.PondCAD.Project
         {
             State = state;
             Location = loc;
-            ProjectProgress = ProjectStateEnum.Tq_Undone;
+            ProjectProgress = ProjectStateEnum.Incomplete;
             // The second check reads the Location property, which was just set to loc. With an
             // empty state or location, LocationIndex keeps its previous value.
             if (!string.IsNullOrEmpty(state) && !string.IsNullOrEmpty(Location))
@@ -355,9 +355,9 @@ namespace DALSARIO.PondCAD.Project
             foreach (var ari in overrideARIs)
             {
                 writer.Write((int)ari);
-                // The buffer starts as null and is filled by GetFC through ref before the four
+                // The buffer starts as null and is filled by GetFC through out before the four
                 // values are written.
-                ARI_FCProvider.GetFC(ari, ref buffer);
+                ARI_FCProvider.GetFC(ari, out buffer);
                 writer.Write(buffer[0]);
                 writer.Write(buffer[1]);
                 writer.Write(buffer[2]);

@@ -1,6 +1,5 @@
 using DALSARIO.PondCAD.Engine.DetPond_MSMA2;
 using DALSARIO.PondCAD.Engine.IDF;
-using DALSARIO.PondCAD.Engine.Summary;
 using System;
 using System.Collections.Generic;
 using DALSARIO.PondCAD.Engine;

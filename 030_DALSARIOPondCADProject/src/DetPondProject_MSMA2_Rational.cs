@@ -4,6 +4,7 @@ using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Engine.DetPond_MSMA2;
 using DALSARIO.PondCAD.Engine.IDF;
 using DALSARIO.PondCAD.Engine.IDF_MSMA2;
+using FC4UrbanCentre = DALSARIO.PondCAD.Engine.IDF_MSMA2.FC4UrbanCentre;
 using DALSARIO.Utilities.Interface;
 using System;
 using System.Collections.Generic;
@@ -39,11 +40,11 @@ namespace DALSARIO.PondCAD.Project
 
         private double catchmentArea = 10.0;
 
-        private ARIValues ariMinor = ARIValues.Year2;
+        private ARIValues ariMinor = ARIValues.TwoYears;
 
-        private ARIValues ariMajor = ARIValues.Year50;
+        private ARIValues ariMajor = ARIValues.FiftyYears;
 
-        private ARIValues _ariSecondary = ARIValues.Year100;
+        private ARIValues _ariSecondary = ARIValues.OneHundredYears;
 
         public DetPondProject_MSMA2_Rational(ParaIDF idf)
         {
@@ -62,7 +63,7 @@ namespace DALSARIO.PondCAD.Project
             PreDev = new DetPondPreDevelopment_MSMA2_Rational(this);
             PostDev = new DetPondPostDevelopment_MSMA2_Rational(this);
             PondSizing = new DetPondSizingDevelopment_MSMA2_Rational(this);
-            ProjectProgress = ProjectStateEnum.New;
+            ProjectProgress = ProjectStateEnum.Initial;
             OutletEqSettings = new Engine.DetPond_MSMA2.DischargeComputation.OutletEquationSettings();
             CCFApplicability = idf.CCFApplicability;
         }
@@ -264,7 +265,7 @@ namespace DALSARIO.PondCAD.Project
                 this.PreDev.SubAreaProvider.TotalArea = this.catchmentArea;
                 this.PreDev.ResetOutput();
                 this.PostDev.ResetOutput();
-                this.ProjectProgress = ProjectStateEnum.Modified;
+                this.ProjectProgress = ProjectStateEnum.InputChanged;
 
             }
         }
@@ -348,7 +349,7 @@ namespace DALSARIO.PondCAD.Project
             State = state;
             Location = loc;
 
-            this.ProjectProgress = ProjectStateEnum.Modified;
+            this.ProjectProgress = ProjectStateEnum.InputChanged;
             ARI_FCProvider.SetLocation(state, loc);//reset the CCFApplicability
 
             UpdateCoefficients();

@@ -34,7 +34,7 @@ namespace DALSARIO.PondCAD.Project
             PreDev = new DetPondPreDevelopment_MSMA2_TimeArea(this);
             PostDev = new DetPondPostDevelopment_MSMA2_TimeArea(this);
             PondSizing = new DetPondSizingDevelopment_MSMA2_TimeArea(this);
-            ProjectProgress = ProjectStateEnum.Undefined;
+            ProjectProgress = ProjectStateEnum.None;
             OutletEqSettings = new OutletEquationSettings();
             // Only the constructor copies this from the IDF parameters, so it is never read back
             // from a file.
@@ -219,7 +219,7 @@ namespace DALSARIO.PondCAD.Project
             }
         }
 
-        private ARIValues ariMinor = ARIValues.ARI2;
+        private ARIValues ariMinor = ARIValues.TwoYears;
 
         /// <summary>
         /// ARI
@@ -235,7 +235,7 @@ namespace DALSARIO.PondCAD.Project
             }
         }
 
-        private ARIValues ariMajor = ARIValues.ARI50;
+        private ARIValues ariMajor = ARIValues.FiftyYears;
 
         public ARIValues ARISecondary
         {
@@ -260,7 +260,7 @@ namespace DALSARIO.PondCAD.Project
         public FCProvider_MSMA2 ARI_FCProvider { get; set; }
 
 
-        ARIValues _ariSecondary = ARIValues.ARI100;
+        ARIValues _ariSecondary = ARIValues.OneHundredYears;
         #endregion
 
         #region IDrylandDrage Member
@@ -300,7 +300,7 @@ namespace DALSARIO.PondCAD.Project
             Location = loc;
             // Picking a location moves the project back to the input stage, so results based on
             // the old station are treated as stale.
-            ProjectProgress = ProjectStateEnum.InputParameter;
+            ProjectProgress = ProjectStateEnum.ParameterSet;
             if (!String.IsNullOrEmpty(state) && !String.IsNullOrEmpty(Location))
             {
                 FCDetail detail = FC4UrbanCentre.Instance.Find(state, Location);
@@ -345,31 +345,31 @@ namespace DALSARIO.PondCAD.Project
         {
             if (State == "Terrengganu" || State == "Kelantan")
             {
-                region = Region.EAST;
+                region = Region.TerengganuKelantan;
             }
             else if (State == "Johor" || State == "Negeri Sembilan" || State == "Malacca" || State == "Selangor" || State == "Pahang")
             {
-                region = Region.CENTRAL;
+                region = Region.JohorNegeriSembilanMalaccaSelangorPahang;
             }
             else if (State == "Perak" || State == "Kedah" || State == "Penang" || State == "Perlis")
             {
-                region = Region.WEST;
+                region = Region.PerakKedahPenangPerlis;
             }
             else if (State == "Kuala Lumpur")
             {
-                region = Region.KL;
+                region = Region.UrbanAreaKualaLumpur;
             }
             else if (State == "Sarawak")
             {
-                region = Region.SARAWAK;
+                region = Region.BorneoRegion1;
             }
             else if (State == "Brunei")
             {
-                region = Region.BRUNEI;
+                region = Region.BruneiAirport;
             }
             else if (State == "Sabah")
             {
-                region = Region.SABAH;
+                region = Region.Sabah;
             }
         }
 

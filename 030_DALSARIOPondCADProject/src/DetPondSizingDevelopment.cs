@@ -95,7 +95,7 @@ namespace DALSARIO.PondCAD.Project
         {
             { PondDetailingType.Rectangular, new RectangularPond() },
             { PondDetailingType.Irregular, new IrregularPond() },
-            { PondDetailingType.DetentionDrainage, new DetDrainPond() }
+            { PondDetailingType.DetDrain, new DetDrainPond() }
         };
         public PondDetailingType CurrentAreaProvider { get; set; }
 
@@ -147,7 +147,7 @@ namespace DALSARIO.PondCAD.Project
                 _parent.PreDev.RoundedTc).Time; }
         }
 
-        public ARIValues ARIMinorBasinOutflow { get; set; } = ARIValues.Y2;
+        public ARIValues ARIMinorBasinOutflow { get; set; } = ARIValues.TwoYears;
 
         public InflowHydrograph CalcOutflowLimitHydrograph()
         {
@@ -518,7 +518,7 @@ namespace DALSARIO.PondCAD.Project
                 case StormDesignType.Major:
                     return new[]{_parent.Coeff_aMajor, _parent.Coeff_bMajor, _parent.Coeff_cMajor,
                      _parent.Coeff_dMajor};
-                case StormDesignType.EmergencySpillway:
+                case StormDesignType.Secondary:
                     // Emergency storm uses four zero coefficients.
                     return new double[4];
                 default:
@@ -533,7 +533,7 @@ namespace DALSARIO.PondCAD.Project
                     return _parent.ARIMinor;
                 case StormDesignType.Major:
                     return _parent.ARIMajor;
-                case StormDesignType.EmergencySpillway:
+                case StormDesignType.Secondary:
                     return _parent.PondSizing.SecOutlet_ARI;
                 default:
                     throw new NotImplementedException();
@@ -560,7 +560,7 @@ namespace DALSARIO.PondCAD.Project
         {
             DetPondPostDevelopment postdev = _parent.PostDev;
             ariList = new Dictionary<ARIValues, InflowHydrograph>();
-            var stormDesignTypes = new List<StormDesignType>() { StormDesignType.Minor, StormDesignType.Major, StormDesignType.EmergencySpillway };
+            var stormDesignTypes = new List<StormDesignType>() { StormDesignType.Minor, StormDesignType.Major, StormDesignType.Secondary };
 
             foreach (var stormDesignType in stormDesignTypes)
             {
@@ -633,7 +633,7 @@ namespace DALSARIO.PondCAD.Project
                     return this._parent.ARIMinor;
                 case StormDesignType.Major:
                     return this._parent.ARIMajor;
-                case StormDesignType.EmergencySpillway:
+                case StormDesignType.Secondary:
                     return this.SecOutlet_ARI;
                 default:
                     throw new NotImplementedException();
@@ -653,7 +653,7 @@ namespace DALSARIO.PondCAD.Project
                     return StateDischargeRelations_OrificeMinor;
                 case StormDesignType.Major:
                     return StateDischargeRelations_OrificeMajor;
-                case StormDesignType.EmergencySpillway:
+                case StormDesignType.Secondary:
                     return StateDischargeRelations_Weir;
                 default:
                     throw new NotImplementedException();
@@ -1126,7 +1126,7 @@ namespace DALSARIO.PondCAD.Project
                 if (!this._isDeserializing) ensureAllHydrographsExist();
             }
         }
-        private ARIValues _secOutlet_ARI = ARIValues.Y100;
+        private ARIValues _secOutlet_ARI = ARIValues.OneHundredYears;
 
         public InflowHydrograph GetHydrographInflowDesign()
         {
@@ -1518,7 +1518,7 @@ namespace DALSARIO.PondCAD.Project
 
         private void DataCorrection()
         {
-            if (this.SecOutlet_ARI == ARIValues.Y0) this.SecOutlet_ARI = ARIValues.Y100;
+            if (this.SecOutlet_ARI == default(ARIValues)) this.SecOutlet_ARI = ARIValues.OneHundredYears;
         }
 
         private void SecondaryDataComputation()

@@ -1,7 +1,10 @@
 using DALSARIO.Geometry;
 using DALSARIO.PondCAD.Engine;
-using DALSARIO.PondCAD.Engine.DetPond;
 using DALSARIO.PondCAD.Engine.DetPond_MSMA2;
+using IPondAreaProvider = DALSARIO.PondCAD.Engine.DetPond.IPondAreaProvider;
+using RectangularPond = DALSARIO.PondCAD.Engine.DetPond.RectangularPond;
+using IrregularPond = DALSARIO.PondCAD.Engine.DetPond.IrregularPond;
+using DetDrainPond = DALSARIO.PondCAD.Engine.DetPond.DetDrainPond;
 using DALSARIO.PondCAD.Engine.DetPond_MSMA2.DischargeComputation;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.Interface;
@@ -41,7 +44,7 @@ namespace DALSARIO.PondCAD.Project
 
         public Dictionary<ARIValues, InflowHydrograph> ariList = new Dictionary<ARIValues, InflowHydrograph>();
 
-        public ARIValues ARIMinorBasinOutflow { get; set; } = ARIValues.ARI_2Year;
+        public ARIValues ARIMinorBasinOutflow { get; set; } = ARIValues.TwoYears;
 
         private bool _shouldDesignPOMajor = true;
 
@@ -53,7 +56,7 @@ namespace DALSARIO.PondCAD.Project
         private List<StorageOutflow> sec_outflows = new List<StorageOutflow>();
 
         [Obsolete("Should only be used for legacy deserialization purpose")]
-        public ARIValues SecOutlet_ARI { get; set; } = ARIValues.ARI_100Year;
+        public ARIValues SecOutlet_ARI { get; set; } = ARIValues.OneHundredYears;
 
         /// <summary>
         /// There is one area provider per detailing type. AreaProvider throws if
@@ -64,7 +67,7 @@ namespace DALSARIO.PondCAD.Project
             {
                 { PondDetailingType.Rectangular, new RectangularPond() },
                 { PondDetailingType.Irregular, new IrregularPond() },
-                { PondDetailingType.Truncated, new DetDrainPond() }
+                { PondDetailingType.DetDrain, new DetDrainPond() }
             };
 
         public DetPondSizingDevelopment_MSMA2_Rational(IDetPondProject_MSMA2_Rational parent)
@@ -844,16 +847,16 @@ namespace DALSARIO.PondCAD.Project
             {
                 switch (WeirOption)
                 {
-                    case WeirOption.BroadCrested:
+                    case WeirOption.BroadCrestedWeir:
                         return BCWeir_Base;
-                    case WeirOption.SharpCrested:
+                    case WeirOption.SharpCrestedWeir:
                         return SCWeir_Base;
-                    case WeirOption.VNotch:
+                    case WeirOption.VNotchWeir:
                         // For a V-notch, the effective base is the notch width at the embankment
                         // crest, 2*tan(theta/2)*(PondDepth - SecOutlet_H). With theta = 50 deg,
                         // depth 2.0 and H 0.2, this is 2*0.4663*1.8 = 1.679 m.
                         return 2 * Math.Tan(XMath.Deg2Rad(VWeir_Theta) / 2) * (AreaProvider.PondDepth - SecOutlet_H);
-                    case WeirOption.Proportional:
+                    case WeirOption.ProportionalWeir:
                         return PWeir_B;
                     default:
                         throw new NotImplementedException();
@@ -865,15 +868,15 @@ namespace DALSARIO.PondCAD.Project
         {
             switch (WeirOption)
             {
-                case WeirOption.BroadCrested:
+                case WeirOption.BroadCrestedWeir:
                     return new DischargeRelationBCWeirGenerator(BCWeir_Base, SecOutlet_H,
                         _parent.OutletEqSettings);
-                case WeirOption.SharpCrested:
+                case WeirOption.SharpCrestedWeir:
                     return new DischargeRelationshipSCWeirGenerator(SCWeir_Base, SCWeir_NEndContraction, SecOutlet_H,
                         _parent.OutletEqSettings);
-                case WeirOption.VNotch:
+                case WeirOption.VNotchWeir:
                     return new DischargeRelationVNotchWeirGenerator(VWeir_Theta, SecOutlet_H, _parent.OutletEqSettings);
-                case WeirOption.Proportional:
+                case WeirOption.ProportionalWeir:
                     return new DischargeRelationProportionalWeirGenerator(PWeir_A, PWeir_B, PWeir_Y, SecOutlet_H, _parent.OutletEqSettings);
                 default:
                     throw new NotImplementedException(string.Format("{0} is not implemented", WeirOption));
@@ -988,9 +991,9 @@ namespace DALSARIO.PondCAD.Project
                 double sumImpervious;
 
                 // check ARI < 10years for the runoff coefficient
-                if (ARIMinorBasinOutflow == ARIValues.ARI_2Year
-                    || ARIMinorBasinOutflow == ARIValues.ARI_5Year
-                    || ARIMinorBasinOutflow == ARIValues.ARI_10Year
+                if (ARIMinorBasinOutflow == ARIValues.TwoYears
+                    || ARIMinorBasinOutflow == ARIValues.FiveYears
+                    || ARIMinorBasinOutflow == ARIValues.TenYears
                 )
                 {
                     // The coefficients are area-weighted averages. A zero total area gives a
@@ -1665,10 +1668,10 @@ namespace DALSARIO.PondCAD.Project
         private void DataCorrection()
         {
             // Files that left this value unset get the 100-year default.
-            if (SecOutlet_ARI == ARIValues.NULL)
+            if (SecOutlet_ARI == default(ARIValues))
             {
                 //correction of missing SecOutlet_ARI value
-                SecOutlet_ARI = ARIValues.ARI_100Year;
+                SecOutlet_ARI = ARIValues.OneHundredYears;
             }
         }
 

@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DALSARIO.PondCAD.Engine.DetPond;
 using DALSARIO.PondCAD.Engine.DetPond_MSMA2;
+using IPondAreaProvider = DALSARIO.PondCAD.Engine.DetPond.IPondAreaProvider;
+using RectangularPond = DALSARIO.PondCAD.Engine.DetPond.RectangularPond;
+using IrregularPond = DALSARIO.PondCAD.Engine.DetPond.IrregularPond;
+using DetDrainPond = DALSARIO.PondCAD.Engine.DetPond.DetDrainPond;
 using DALSARIO.PondCAD.Engine.DetPond_MSMA2.DischargeComputation;
 using DALSARIO.PondCAD.Engine.Converter;
 using DALSARIO.PondCAD.Engine;
@@ -12,11 +15,8 @@ using DALSARIO.Utilities;
 using DALSARIO.Utilities.Utils;
 using DALSARIO.Geometry;
 using System.Diagnostics;
-using DALSARIO.PondCAD.Engine.IDF_MSMA2.FCDetail;
+using static DALSARIO.PondCAD.Engine.IDF_MSMA2.FCDetail;
 using DALSARIO.PondCAD.Engine.IDF_MSMA2;
-using DALSARIO.PondCAD.Engine.ExceptionType;
-using DALSARIO.PondCAD.Engine.DetPond_MSMA2.SubcatchmentData;
-using DALSARIO.PondCAD.Engine.Computation;
 
 namespace DALSARIO.PondCAD.Project
 {
@@ -109,14 +109,14 @@ namespace DALSARIO.PondCAD.Project
         {
             get;
             set;
-        } = ARIValues.ARI2;
+        } = ARIValues.TwoYears;
 
         [Obsolete("keep just for legacy purpose")]
         public ARIValues SecOutlet_ARI
         {
             get;
             set;
-        } = ARIValues.ARI100;
+        } = ARIValues.OneHundredYears;
 
         #endregion
 
@@ -126,7 +126,7 @@ namespace DALSARIO.PondCAD.Project
         /// </summary>
         public Dictionary<PondDetailingType, IPondAreaProvider> areaProviders = new Dictionary<PondDetailingType, IPondAreaProvider>
         {
-            {PondDetailingType.Default, new RectangularPond() },
+            {PondDetailingType.Rectangular, new RectangularPond() },
             {PondDetailingType.Irregular, new IrregularPond() },
             {PondDetailingType.DetDrain, new DetDrainPond() }
         };
@@ -140,9 +140,9 @@ namespace DALSARIO.PondCAD.Project
             // still empty here.
             DesignPrimaryOutletMajor = true;
 
-            minorOrificeType = OrificeType.OrificeByDiameter;
+            minorOrificeType = OrificeType.Circular;
 
-            majorOrificeType = OrificeType.OrificeByDiameter;
+            majorOrificeType = OrificeType.Circular;
 
             this.PriOutlet_OrificeWidthMinor = 100;
             this.PriOutlet_OrificeWidthMajor = 100;
@@ -303,7 +303,7 @@ namespace DALSARIO.PondCAD.Project
                 });
             }
 
-            if (CurrentAreaProvider == PondDetailingType.Default)
+            if (CurrentAreaProvider == PondDetailingType.Rectangular)
             {
                 for (int i = 1; i < storagerelations.Count; i++)
                 {
@@ -584,7 +584,7 @@ namespace DALSARIO.PondCAD.Project
                     // each replace it with a new empty list, so only the last system routed for
                     // this duration keeps its list.
                     rountingtable.RationalDurationList = null;
-                    if (minorOrificeType == OrificeType.OrificeByDiameter)
+                    if (minorOrificeType == OrificeType.Circular)
                     {
                         rountingtable.generateMinorTable(
                             _parent.ARIMinor, ariList[_parent.ARIMinor],
@@ -625,7 +625,7 @@ namespace DALSARIO.PondCAD.Project
                     int PriWidth = this._shouldDesignPOMajor ? this.PriOutlet_OrificeWidthMajor : -1;
                     int PriCount = this._shouldDesignPOMajor ? this.PriOutlet_OrificeCountMajor : -1;
 
-                    if (this.majorOrificeType == OrificeType.OrificeByDiameter)
+                    if (this.majorOrificeType == OrificeType.Circular)
                     {
                         rountingtable.generateMajorTable(
                             _parent.ARIMajor, ariList[_parent.ARIMajor],
@@ -677,7 +677,7 @@ namespace DALSARIO.PondCAD.Project
         /// </summary>
         private void ComputeStageDischargeRelationshipMinor()
         {
-            if (minorOrificeType == OrificeType.OrificeByDiameter)
+            if (minorOrificeType == OrificeType.Circular)
             {
                 var dischargeRelationsTemp = DischargeRelation_Orifice.Generate(
                            AreaProvider.PondInvertLevel,
@@ -685,8 +685,8 @@ namespace DALSARIO.PondCAD.Project
                            this.PriOutlet_OrificeDiaMinor.FromMMToM(),
                            this.PriOutlet_OrificeCountMinor,
                            this._parent.OutletEqSettings,
-                           deltaH: 0.05,
-                           num: this.StorageRelations.Count);
+                           waterLevelIncrement: 0.05,
+                           iteration: this.StorageRelations.Count);
 
                 this.dischargeRelations = new List<IDischargeRelation>(dischargeRelationsTemp);
             }
@@ -699,7 +699,7 @@ namespace DALSARIO.PondCAD.Project
                             this.PriOutlet_OrificeDepthMinor.FromMMToM(),
                             this.PriOutlet_OrificeCountMinor,
                             this._parent.OutletEqSettings,
-                            deltaH: 0.05, num: StorageRelations.Count);
+                            waterLevelIncrement: 0.05, iteration: StorageRelations.Count);
 
                 this.dischargeRelations = new List<IDischargeRelation>(dischargeRelationsTemp);
             }
@@ -713,7 +713,7 @@ namespace DALSARIO.PondCAD.Project
             IList<IDischargeRelation> major;
             if (_shouldDesignPOMajor)
             {
-                if (majorOrificeType == OrificeType.OrificeByDiameter)
+                if (majorOrificeType == OrificeType.Circular)
                 {
                     major = DischargeRelation_Orifice.Generate(
                            AreaProvider.PondInvertLevel,
@@ -721,8 +721,8 @@ namespace DALSARIO.PondCAD.Project
                            this.PriOutlet_OrificeDiaMajor.FromMMToM(),
                            this.PriOutlet_OrificeCountMajor,
                            this._parent.OutletEqSettings,
-                           deltaH: 0.05,
-                           num: this.StorageRelations.Count);
+                           waterLevelIncrement: 0.05,
+                           iteration: this.StorageRelations.Count);
                 }
                 else
                 {
@@ -733,12 +733,12 @@ namespace DALSARIO.PondCAD.Project
                            this.PriOutlet_OrificeDepthMajor.FromMMToM(),
                            this.PriOutlet_OrificeCountMajor,
                            this._parent.OutletEqSettings,
-                           deltaH: 0.05, num: StorageRelations.Count);
+                           waterLevelIncrement: 0.05, iteration: StorageRelations.Count);
                 }
             }
             else
             {
-                if (this.minorOrificeType == OrificeType.OrificeByDiameter)
+                if (this.minorOrificeType == OrificeType.Circular)
                 {
                     major = DischargeRelation_Orifice.Generate(
                            AreaProvider.PondInvertLevel,
@@ -746,8 +746,8 @@ namespace DALSARIO.PondCAD.Project
                            this.PriOutlet_OrificeDiaMinor.FromMMToM(),
                            this.PriOutlet_OrificeCountMinor,
                            this._parent.OutletEqSettings,
-                           deltaH: 0.05,
-                           num: this.StorageRelations.Count);
+                           waterLevelIncrement: 0.05,
+                           iteration: this.StorageRelations.Count);
                 }
                 else
                 {
@@ -758,7 +758,7 @@ namespace DALSARIO.PondCAD.Project
                             this.PriOutlet_OrificeDepthMinor.FromMMToM(),
                             this.PriOutlet_OrificeCountMinor,
                             this._parent.OutletEqSettings,
-                            deltaH: 0.05, num: StorageRelations.Count);
+                            waterLevelIncrement: 0.05, iteration: StorageRelations.Count);
                 }
             }
 
@@ -1020,17 +1020,17 @@ namespace DALSARIO.PondCAD.Project
             {
                 switch (WeirOption)
                 {
-                    case WeirOption.BCWeir:
+                    case WeirOption.BroadCrestedWeir:
                         return BCWeir_Base; //DC Weir...
-                    case WeirOption.SCWeir:
+                    case WeirOption.SharpCrestedWeir:
                         return SCWeir_Base; //SC Weir...
-                    case WeirOption.VWeir:
+                    case WeirOption.VNotchWeir:
                         // For a V-notch, the effective base is the top width of the notch at the
                         // embankment crest, 2·tan(θ/2)·(pond depth − weir level). Example: θ = 50°
                         // gives 2·tan 25° ≈ 0.9326. With a 1.2 m deep pond and a weir 0.2 m up,
                         // the head is 1.0 m, so the base is about 0.933 m.
                         return 2.0 * Math.Tan(XMath.Deg2Rad(VWeir_Theta) / 2) * (AreaProvider.PondDepth - SecOutlet_H); //V Weir...
-                    case WeirOption.PWeir:
+                    case WeirOption.ProportionalWeir:
                         return PWeir_B;//P Weir...
                     default:
                         throw new NotImplementedException();
@@ -1042,13 +1042,13 @@ namespace DALSARIO.PondCAD.Project
         {
             switch (WeirOption)
             {
-                case WeirOption.BCWeir:
+                case WeirOption.BroadCrestedWeir:
                     return new DischargeRelationBCWeirGenerator(BCWeir_Base, SecOutlet_H, _parent.OutletEqSettings); //DC Weir...
-                case WeirOption.SCWeir:
+                case WeirOption.SharpCrestedWeir:
                     return new DischargeRelationshipSCWeirGenerator(SCWeir_Base, SCWeir_NEndContraction, SecOutlet_H, _parent.OutletEqSettings); //SC Weir...
-                case WeirOption.VWeir:
+                case WeirOption.VNotchWeir:
                     return new DischargeRelationVNotchWeirGenerator(VWeir_Theta, SecOutlet_H, _parent.OutletEqSettings); //V Weir...
-                case WeirOption.PWeir:
+                case WeirOption.ProportionalWeir:
                     return new DischargeRelationProportionalWeirGenerator(PWeir_A, PWeir_B, PWeir_Y, SecOutlet_H, _parent.OutletEqSettings); //P Weir...
                 default:
                     throw new NotImplementedException(string.Format("{0} is not implemented", WeirOption));
@@ -1062,7 +1062,7 @@ namespace DALSARIO.PondCAD.Project
         {
             var genweir =  WeirDischargeGenerator();
             var stgdischarge = genweir.Generate(
-                       AreaProvider.PondInvertLevel, deltaH: 0.05, num: StorageRelations.Count);
+                       AreaProvider.PondInvertLevel, waterLevelIncrement: 0.05, iteration: StorageRelations.Count);
 
             // The weir flow is added to the primary outlet flow beneath it. That is the combined
             // minor and major table when the major outlet is designed and computed, and the minor
@@ -1588,7 +1588,7 @@ namespace DALSARIO.PondCAD.Project
         {
             get
             {
-                if (minorOrificeType == OrificeType.OrificeByDiameter)
+                if (minorOrificeType == OrificeType.Circular)
                     return CalcSizeofOrifice(this.PriOutlet_OrificeDiaMinor, this.PriOutlet_OrificeCountMinor);
                 else //OrificeOption.OrificeByRectangle
                     return CalcSizeofOrifice(this.PriOutlet_OrificeWidthMinor, this.PriOutlet_OrificeDepthMinor, this.PriOutlet_OrificeCountMinor);
@@ -1599,7 +1599,7 @@ namespace DALSARIO.PondCAD.Project
         {
             get
             {
-                if (majorOrificeType == OrificeType.OrificeByDiameter)
+                if (majorOrificeType == OrificeType.Circular)
                     return CalcSizeofOrifice(this.PriOutlet_OrificeDiaMajor, this.PriOutlet_OrificeCountMajor);
                 else //OrificeOption.OrificeByRectangle
                     return CalcSizeofOrifice(this.PriOutlet_OrificeWidthMajor, this.PriOutlet_OrificeDepthMajor, this.PriOutlet_OrificeCountMajor);
@@ -1911,9 +1911,9 @@ namespace DALSARIO.PondCAD.Project
         {
             // Files that never stored the legacy ARI leave it NotValid. It is set to the same
             // ARI100 that a new object starts with.
-            if (SecOutlet_ARI == ARIValues.NotValid)
+            if (SecOutlet_ARI == default(ARIValues))
             {
-                SecOutlet_ARI = ARIValues.ARI100;
+                SecOutlet_ARI = ARIValues.OneHundredYears;
             }
         }
 

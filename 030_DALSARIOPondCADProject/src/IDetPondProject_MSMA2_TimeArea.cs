@@ -1,7 +1,6 @@
-using DALSARIO.Dranet.Project;
 using DALSARIO.Parameters.PondCAD;
 using DALSARIO.PondCAD.Engine;
-using static DALSARIO.PondCAD.Engine.DetPond_MSMA2;
+using DALSARIO.PondCAD.Engine.DetPond_MSMA2;
 
 namespace DALSARIO.PondCAD.Project
 {
@@ -106,6 +105,6 @@ namespace DALSARIO.PondCAD.Project
         /// site location.
         /// </summary>
         void SetLocation(string state, string loc);
-        DischargeComputation.OutletEquationSettings OutletEqSettings { get; }
+        Engine.DetPond_MSMA2.DischargeComputation.OutletEquationSettings OutletEqSettings { get; }
     }
 }

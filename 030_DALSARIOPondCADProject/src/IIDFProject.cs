@@ -1,4 +1,3 @@
-using DALSARIO.Dranet.Project;
 using DALSARIO.Parameters.PondCAD;
 using DALSARIO.PondCAD.Engine;
 
@@ -64,7 +63,7 @@ namespace DALSARIO.PondCAD.Project
         string NearestLocation { get; }
         double distance { get; }
 
-        IDF_MSMA2.IDFCoefficient IDFCoefficient { get; }
+        Engine.IDF_MSMA2.IDFCoefficient IDFCoefficient { get; }
 
         void SetLocation(string state, string loc);
         void ResetIDFCoefficient();

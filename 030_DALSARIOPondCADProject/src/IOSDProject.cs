@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using DALSARIO.Dranet.Project;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.PondCAD;
 using DALSARIO.PondCAD.Engine;

@@ -1,4 +1,3 @@
-using DALSARIO.Dranet.Project;
 
 namespace DALSARIO.PondCAD.Project
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DALSARIO.Dranet.Project;
 using DALSARIO.PondCAD.Engine;
 
 namespace DALSARIO.PondCAD.Project

@@ -1,5 +1,4 @@
 using System;
-using DALSARIO.Dranet.Project;
 using DALSARIO.Parameters.PondCAD;
 using DALSARIO.PondCAD.Engine;
 

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq.Expressions;
 
 using DALSARIO.Parameters;
+using DALSARIO.Parameters.PondCAD;
 using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Engine.Converter;
 using DALSARIO.PondCAD.Engine.IDF;
@@ -58,14 +59,14 @@ namespace DALSARIO.PondCAD.Project
         public void ComputeTc()
         {
             Tc = TcComputed;
-            _parent.ProjectProgress = ProjectStateEnum.No_Data_Available;
+            _parent.ProjectProgress = ProjectStateEnum.Incomplete;
         }
 
         public double TcComputed
         {
             get
             {
-                if (_parent.PreDevTc == TcCalculationMethod.Empirical_Formula)
+                if (_parent.PreDevTc == TcCalculationMethod.BransbyWilliamEquation)
                 {
                     var ftc = new NaturalCatchmentFTC();
                     // InHectare false means the catchment area is given in km².
@@ -134,7 +135,7 @@ namespace DALSARIO.PondCAD.Project
             ImperviousCatchmentArea = defaultImpArea;
             PerviousCatchmentArea = defaultPervArea;
             // Both surfaces start as grassland.
-            RCCPerv = RCCImpv = RCCValues.Grassland;
+            RCCPerv = RCCImpv = RCCValues.Rural;
             CustomFD = false;
             // Runs after the areas are set, so the initial time of concentration uses them.
             GetTimeConcentration();
@@ -145,7 +146,7 @@ namespace DALSARIO.PondCAD.Project
         public override double RawTC
         {
             get  {
-                    if (_parent.PreDevTc == TcCalculationMethod.Empirical_Formula)
+                    if (_parent.PreDevTc == TcCalculationMethod.BransbyWilliamEquation)
                     {
                         var ftc = new NaturalCatchmentFTC()
                         {

@@ -119,7 +119,7 @@ public sealed class OSDPreDevelopment_MSMA2 : BaseOSDDevelopment_MSMA2, IMESSeri
     {
         get
         {
-            if (_parent.PreDevTc == TcCalculationMethod.SCS)
+            if (_parent.PreDevTc == TcCalculationMethod.BransbyWilliamEquation)
             {
                 ITimeFlowCalc scstc = new NaturalCatchmentFTC
                 {
@@ -152,7 +152,7 @@ public sealed class OSDPreDevelopment_MSMA2 : BaseOSDDevelopment_MSMA2, IMESSeri
     {
         get
         { 
-            if (_parent.PreDevTc == TcCalculationMethod.SCS)
+            if (_parent.PreDevTc == TcCalculationMethod.BransbyWilliamEquation)
             {
                 ITimeFlowCalc scstc = new NaturalCatchmentFTC
                 {

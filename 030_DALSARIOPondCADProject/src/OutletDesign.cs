@@ -2,7 +2,7 @@ using System.IO;
 using DALSARIO.Parameters.PondCAD;
 using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Engine.IDF;
-using DALSARIO.PondCAD.Engine.IDF.FCDetail;
+using static DALSARIO.PondCAD.Engine.IDF.FCDetail;
 using DALSARIO.PondCAD.Engine.OSD;
 using DALSARIO.PondCAD.Engine.sedBasin;
 using DALSARIO.Utilities.Interface;
@@ -26,7 +26,7 @@ namespace DALSARIO.PondCAD.Project
         internal double pervious = 10d;
         private double rainfallDepth = 100d;
         private double oriRainfallDepth = 100d;
-        private ARIValues ari = ARIValues.Twenty; private double discharge = double.NaN;
+        private ARIValues ari = ARIValues.TwentyYears; private double discharge = double.NaN;
         private IDFCalculator idfCalc = new IDFCalculator(false);
 
         public int RCCGraphTypeImp { get; set; } = 1;
@@ -295,19 +295,19 @@ namespace DALSARIO.PondCAD.Project
             intensity = idfCalc.Output.AvgRainfallIntensity;
 
             // updating discharge value for back compatibility.
-            if (RCCValues.SoilCondition == RCCImpv)
+            if (RCCValues.Rural == RCCImpv)
             {
                 CImperviousEmergencySpillway = RCCInterpolator.Instance.SoilCondition((SoilConditionGraphType)RCCGraphTypeImp, RainfallIntensityEmergencySpillway);
             }
-            else if (RCCValues.TypeOfLand == RCCImpv)
+            else if (RCCValues.Urban == RCCImpv)
             {
                 CImperviousEmergencySpillway = RCCInterpolator.Instance.TypeOfLand((TypeOfLandGraphType)RCCGraphTypeImp, RainfallIntensityEmergencySpillway);
             }
-            if (RCCValues.SoilCondition == RCCPerv)
+            if (RCCValues.Rural == RCCPerv)
             {
                 CPerviousEmergencySpillway = RCCInterpolator.Instance.SoilCondition((SoilConditionGraphType)RCCGraphTypePerv, RainfallIntensityEmergencySpillway);
             }
-            else if (RCCValues.TypeOfLand == RCCPerv)
+            else if (RCCValues.Urban == RCCPerv)
             {
                 CPerviousEmergencySpillway = RCCInterpolator.Instance.TypeOfLand((TypeOfLandGraphType)RCCGraphTypePerv, RainfallIntensityEmergencySpillway);
             }

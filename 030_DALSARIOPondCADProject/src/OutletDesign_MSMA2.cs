@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using DALSARIO.Helper;
-using DALSARIO.MathHelper;
 using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Engine.IDF_MSMA2;
 using DALSARIO.PondCAD.Engine.sedBasin;
@@ -28,7 +26,7 @@ namespace DALSARIO.PondCAD.Project
         /// Static, so every instance shares one ARI. Changing it changes the coefficients read by
         /// CustomCoeff, ResetIDFCoefficients and ComputeIntensity for all projects at once.
         /// </summary>
-        public static ARIValues ari = ARIValues.ARI10;
+        public static ARIValues ari = ARIValues.TenYears;
 
         internal int outletDesignOutletRiserDiameter = 900;
         internal int outletDesignDiameterOfEachOrifice = 50;
@@ -54,7 +52,7 @@ namespace DALSARIO.PondCAD.Project
         /// </summary>
         public OutletDesign_MSMA2(ISedBasinProject_MSMA2 parent, ParaSedBasin sedBasinParam) : base(parent)
         {
-            _parent.ProjectProgress = ProjectStateEnum.CatchmentAndLocation;
+            _parent.ProjectProgress = ProjectStateEnum.Catchment;
             RiserPipeHead_mm = sedBasinParam.RiserPipeHead;
             IDFCoefficient = new IDFCoefficient();
         }
@@ -132,7 +130,7 @@ namespace DALSARIO.PondCAD.Project
 
                 // Dry basins use the dry settling depth and every other type uses the wet one, so
                 // a new basin type would fall into the wet branch.
-                if (_parent.Type == BasinType.DryBasin)
+                if (_parent.Type == BasinType.Dry)
                 {
                     OrificeAreaOutletDesign = Calc.getOrificeArea(AverageSurfaceAreaOutletPipe, _parent.Sizing.SettlingZoneDepthDry, _parent.Sizing.SedimentStorageDepthY2);
                 }
@@ -325,7 +323,7 @@ namespace DALSARIO.PondCAD.Project
             get
             {
                 outletDesignCalculation_MSMA2 Calc = new outletDesignCalculation_MSMA2();
-                if (_parent.Type == BasinType.DryBasin)
+                if (_parent.Type == BasinType.Dry)
                 {
                     return Calc.getRequiredSpillwayDischargeCapacity(ARIPeakFlowOutletDesign, OutletRiserDischargeCapacityOutletDesign);
                 }
@@ -405,7 +403,7 @@ namespace DALSARIO.PondCAD.Project
         public double TotalBasinDepth
         {
             get {
-                if (_parent.Type == BasinType.DryBasin)
+                if (_parent.Type == BasinType.Dry)
                 {
                     return (_parent.Sizing.DrySettlingZoneDepth + _parent.Sizing.SedimentStorageDepthY2 + SpillwayHeadOutletDesign + RiserPipeHead_M);
                 }

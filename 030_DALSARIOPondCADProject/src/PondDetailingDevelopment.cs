@@ -166,11 +166,11 @@ namespace DALSARIO.PondCAD.Project
                 {
                     d = this.CircularPipeDetailingData.Diameter;
                 }
-                if (this.DetailingType == PondDetailingType.RectPipe)
+                if (this.DetailingType == PondDetailingType.RectanglePipe)
                 {
                     d = this.RectPipeDetailingData.Height;
                 }
-                if (this.DetailingType == PondDetailingType.Drain)
+                if (this.DetailingType == PondDetailingType.DetDrain)
                 {
                     d = this.DrainDetailingData.dEnd;
                 }
@@ -186,18 +186,18 @@ namespace DALSARIO.PondCAD.Project
         {
             switch (this.DetailingType)
             {
-                case PondDetailingType.Rectangle:
+                case PondDetailingType.Rectangular:
                     // Underground ponds use the below-ground shape. Side slope and Dbottom affect
                     // only the above-ground calculators.
-                    if (this._parent.Type.Type == OSDType.Underground)
+                    if (this._parent.Type.Type == OSDType.Below)
                     {
                         return new BelowGroundRectangularPondVolume(this.Length, this.Width, this.Depth);
                     }
 
                     return new AboveGroundRectangularPondVolume(this.Length, this.Width, this.Depth, this.SideSlope.InverseRatio);
-                case PondDetailingType.Circle:
+                case PondDetailingType.Circular:
 
-                    if (this._parent.Type.Type == OSDType.Underground)
+                    if (this._parent.Type.Type == OSDType.Below)
                     {
                         return new BelowGroundCircularPondVolume(this.Dtop, this.Depth);
                     }
@@ -215,7 +215,7 @@ namespace DALSARIO.PondCAD.Project
 
                     return new IrregularPondVolume(lst.ToArray());
                 // UDrain/Drain
-                case PondDetailingType.Drain:
+                case PondDetailingType.DetDrain:
                     return new UDrainPondVolume(this.DrainDetailingData.dStart,
                                                 this.DrainDetailingData.dEnd,
                                                 this.DrainDetailingData.DrainWidth,
@@ -226,7 +226,7 @@ namespace DALSARIO.PondCAD.Project
                     return new CircularPipeVolume(this.CircularPipeDetailingData.Diameter,
                                                   this.CircularPipeDetailingData.Length,
                                                   this.CircularPipeDetailingData.Number);
-                case PondDetailingType.RectPipe:
+                case PondDetailingType.RectanglePipe:
                     return new RectanglePipeVolume(this.RectPipeDetailingData.Width,
                                                   this.RectPipeDetailingData.Height,
                                                   this.RectPipeDetailingData.Length,

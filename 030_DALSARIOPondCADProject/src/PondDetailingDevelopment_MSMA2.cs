@@ -24,7 +24,7 @@ namespace DALSARIO.PondCAD.Project
         /// </summary>
         public Dictionary<PondDetailingType, IPondAreaProvider> areaProviders = new Dictionary<PondDetailingType, IPondAreaProvider>()
         {
-            {PondDetailingType.UserDefinedAreaDepthVariation, new IrregularPond()}
+            {PondDetailingType.Irregular, new IrregularPond()}
         };
 
         #region property
@@ -42,7 +42,7 @@ namespace DALSARIO.PondCAD.Project
         public double Dtop { get; set; }
         public double Dbottom { get; set; }
 
-        public IPondAreaProvider AreaProvider => areaProviders[PondDetailingType.UserDefinedAreaDepthVariation];
+        public IPondAreaProvider AreaProvider => areaProviders[PondDetailingType.Irregular];
 
 
         public readonly CircularPipeDetailingData CircularPipeDetailingData = new CircularPipeDetailingData();
@@ -61,8 +61,8 @@ namespace DALSARIO.PondCAD.Project
             {
                 double depth = Depth;
                 if (DetailingType == PondDetailingType.CircularPipe) depth = CircularPipeDetailingData.Diameter;
-                if (DetailingType == PondDetailingType.RectPipe) depth = RectPipeDetailingData.Height;
-                if (DetailingType == PondDetailingType.Drain) depth = DrainDetailingData.dEnd;
+                if (DetailingType == PondDetailingType.RectanglePipe) depth = RectPipeDetailingData.Height;
+                if (DetailingType == PondDetailingType.DetDrain) depth = DrainDetailingData.dEnd;
 
                 return depth;
             }
@@ -107,7 +107,7 @@ namespace DALSARIO.PondCAD.Project
             {
                 case PondDetailingType.Rectangular:
                     {
-                        if (_parent.Type.Type == OSDType.BelowGround)
+                        if (_parent.Type.Type == OSDType.Below)
                         {
                             return new BelowGroundRectangularPondVolume(this.Length, this.Width, this.Depth);
                         }
@@ -118,7 +118,7 @@ namespace DALSARIO.PondCAD.Project
                     }
                 case PondDetailingType.Circular:
                     {
-                        if (_parent.Type.Type == OSDType.BelowGround)
+                        if (_parent.Type.Type == OSDType.Below)
                         {
                             return new BelowGroundCircularPondVolume(this.Dtop, this.Depth);
                         }
@@ -127,7 +127,7 @@ namespace DALSARIO.PondCAD.Project
                             return new AboveGroundCircularPondVolume(this.Dtop, this.Dbottom, this.Depth);
                         }
                     }
-                case PondDetailingType.UserDefinedAreaDepthVariation:
+                case PondDetailingType.Irregular:
                     {
                         // The irregular calculator takes one flat array: depth, point count, all
                         // depths, then all areas. For example, 3 points give 2 + 3 + 3 = 8 values,
@@ -141,7 +141,7 @@ namespace DALSARIO.PondCAD.Project
                         values.AddRange(((IrregularPond)this.AreaProvider).Areas);
                         return new IrregularPondVolume(values.ToArray());
                     }
-                case PondDetailingType.Drain:
+                case PondDetailingType.DetDrain:
                     {
                         return new UDrainPondVolume(this.DrainDetailingData.dStart, this.DrainDetailingData.dEnd,
                             this.DrainDetailingData.DrainWidth, this.DrainDetailingData.DrainLength);
@@ -151,7 +151,7 @@ namespace DALSARIO.PondCAD.Project
                         return new CircularPipeVolume(this.CircularPipeDetailingData.Diameter,
                             this.CircularPipeDetailingData.Length, this.CircularPipeDetailingData.Number);
                     }
-                case PondDetailingType.RectPipe:
+                case PondDetailingType.RectanglePipe:
                     {
                         return new RectanglePipeVolume(this.RectPipeDetailingData.Width, this.RectPipeDetailingData.Height,
                             this.RectPipeDetailingData.Length, this.RectPipeDetailingData.Number);

@@ -117,17 +117,17 @@ namespace DALSARIO.PondCAD.Project
             get
             {
                 double result = Depth;
-                if (this.DetailingType == PondDetailingType.CirclePipeUsage)
+                if (this.DetailingType == PondDetailingType.CircularPipe)
                 {
                     result = this.CircularPipeDetailingData.Diameter;
                 }
 
-                if (this.DetailingType == PondDetailingType.RectangularPipeUsage)
+                if (this.DetailingType == PondDetailingType.RectanglePipe)
                 {
                     result = this.RectPipeDetailingData.Height;
                 }
 
-                if (this.DetailingType == PondDetailingType.U_Drain)
+                if (this.DetailingType == PondDetailingType.DetDrain)
                 {
                     result = this.DrainDetailingData.dEnd;
                 }
@@ -150,7 +150,7 @@ namespace DALSARIO.PondCAD.Project
             switch (this.DetailingType)
             {
                 case PondDetailingType.Rectangular:
-                    if(this._parent.Type.Type == OSDType.BelowGround)
+                    if(this._parent.Type.Type == OSDType.Below)
                     {
                         return new BelowGroundRectangularPondVolume(Length, Width, freeboard);
                     }
@@ -158,8 +158,8 @@ namespace DALSARIO.PondCAD.Project
                     {
                         return new AboveGroundRectangularPondVolume(Length, Width, freeboard, SideSlope.InverseRatio);
                     }
-                case PondDetailingType.Cicular:
-                    if (this._parent.Type.Type == OSDType.BelowGround)
+                case PondDetailingType.Circular:
+                    if (this._parent.Type.Type == OSDType.Below)
                     {
                         return new BelowGroundCircularPondVolume(Dtop, freeboard);
                     }
@@ -179,7 +179,7 @@ namespace DALSARIO.PondCAD.Project
             switch (detType)
             {
                 case PondDetailingType.Rectangular:
-                    if (this._parent.Type.Type == OSDType.BelowGround)
+                    if (this._parent.Type.Type == OSDType.Below)
                     {
                         return new BelowGroundRectangularPondVolume(Length, Width, Depth);
                     }
@@ -187,8 +187,8 @@ namespace DALSARIO.PondCAD.Project
                     {
                         return new AboveGroundRectangularPondVolume(Length, Width, Depth, SideSlope.InverseRatio);
                     }
-                case PondDetailingType.Cicular:
-                    if (this._parent.Type.Type == OSDType.BelowGround)
+                case PondDetailingType.Circular:
+                    if (this._parent.Type.Type == OSDType.Below)
                     {
                         return new BelowGroundCircularPondVolume(Dtop, Depth);
                     }
@@ -209,14 +209,14 @@ namespace DALSARIO.PondCAD.Project
                     return new IrregularPondVolume(paras.ToArray());
 
 
-                case PondDetailingType.U_Drain:
+                case PondDetailingType.DetDrain:
                     return new UDrainPondVolume(DrainDetailingData.dStart, DrainDetailingData.dEnd, DrainDetailingData.DrainWidth, DrainDetailingData.DrainLength);
  
-                case PondDetailingType.CirclePipeUsage:
+                case PondDetailingType.CircularPipe:
                     return new CircularPipeVolume(CircularPipeDetailingData.Diameter, 
                         CircularPipeDetailingData.Length, CircularPipeDetailingData.Number);
 
-                case PondDetailingType.RectangularPipeUsage:
+                case PondDetailingType.RectanglePipe:
                     return new RectanglePipeVolume(
                       RectPipeDetailingData.Width,
                       RectPipeDetailingData.Height,

@@ -1,11 +1,9 @@
 namespace DALSARIO.PondCAD.Project
 {
-    using DALSARIO.DraNet.Dranet;
-    using DALSARIO.DraNet.Entities;
-    using DALSARIO.Helper;
     using DALSARIO.Parameters;
     using DALSARIO.PondCAD.Engine;
     using DALSARIO.PondCAD.Engine.DetPond;
+    using DALSARIO.PondCAD.Engine.OSD_Simplified;
     using System;
     using System.Collections.Generic;
     using System.Xml.Linq;
@@ -40,7 +38,7 @@ namespace DALSARIO.PondCAD.Project
                 // value other than AbovGround maps to BelowGround.
                 OSDType osdType = (OSDType)Enum.Parse(typeof(OSDType), osdEle.Attribute("OSDType").Value);
 
-                if (osdType == OSDType.AbovGround)
+                if (osdType == OSDType.Above)
                     osdPrj_MSMA2_SimplifiedMethod.Type = PondProject.AboveGround;
                 else
                     osdPrj_MSMA2_SimplifiedMethod.Type = PondProject.BelowGround;
@@ -164,7 +162,7 @@ namespace DALSARIO.PondCAD.Project
                         // When the legacy pond is cubical, a blank irregular pond is added as
                         // well, so that both providers exist, as they do in files that carry
                         // AreaProviders.
-                        if (pondType.PondType == PondDetailingType.Cubical)
+                        if (pondType.PondType == PondDetailingType.Rectangular)
                         {
                             osdPrj_MSMA2_SimplifiedMethod.PondDetailing.areaProviders.Add(PondDetailingType.Irregular, new IrregularPond());
                         }

@@ -4,12 +4,10 @@ using System.Linq;
 using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Engine.DetPond;
 using DALSARIO.PondCAD.Engine.DetPond_MSMA2;
+using SubcatchmentAreaProvider = DALSARIO.PondCAD.Engine.DetPond_MSMA2.SubcatchmentAreaProvider;
 using DALSARIO.PondCAD.Engine.IDF_MSMA2;
-using DALSARIO.PondCAD.Engine.ImprovedModifiedSATS;
-using DALSARIO.Options;
 using DALSARIO.Parameters;
 using System.Xml.Linq;
-using DetPond_MSMA2Project = DALSARIO.PondCAD.Engine.DetPond_MSMA2.DetPond_MSMA2Project;
 using DALSARIO.Utilities.Utils;
 
 namespace DALSARIO.PondCAD.Project

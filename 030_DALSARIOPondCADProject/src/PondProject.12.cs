@@ -3,21 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using DALSARIO.PondCAD.Engine;
-using API_Handler;
 using System.IO;
 using DALSARIO.PondCAD.Engine.IDF;
 using DALSARIO.PondCAD.Engine.IDF_MSMA2;
-using DALSARIO.PondCAD.Engine.IDF_MSMA2.IDFMaps;
+using FCDetail = DALSARIO.PondCAD.Engine.IDF_MSMA2.FCDetail;
 using DALSARIO.Utilities.Utils;
 using DALSARIO.PondCAD.Engine.DetPond;
 using DALSARIO.Parameters; 
-using Dranet.Data;
 using DALSARIO.PondCAD.Engine.DetPond_MSMA2;
-using o = DALSARIO.OptionsMgr.Option.Message;
-using DALSARIO.MathHelper.Matrices;
-using Dranet.Data.Exceptions;
-using DALSARIO.PondCAD.ProjectMgr;
-using DALSARIO.Helper;
+using SubcatchmentAreaProvider = DALSARIO.PondCAD.Engine.DetPond_MSMA2.SubcatchmentAreaProvider;
 namespace DALSARIO.PondCAD.Project
 {
 	public partial class PondProject : IProject 
@@ -246,12 +240,12 @@ namespace DALSARIO.PondCAD.Project
                         }
                     }
                     // it is mandatory to have ID Detail
-                    if (!(detPrj_MSMA2_Rational.PondSizing.areaProviders.ContainsKey(PondDetailingType.ID)))
+                    if (!(detPrj_MSMA2_Rational.PondSizing.areaProviders.ContainsKey(PondDetailingType.DetDrain)))
                     {
                         // ID is always present after loading: whichever providers were read, a
                         // missing ID entry gets a default DetDrainPond so later lookups by
-                        // PondDetailingType.ID cannot fail.
-                        detPrj_MSMA2_Rational.PondSizing.areaProviders.Add(PondDetailingType.ID, new DetDrainPond() as IPondAreaProvider);
+                        // PondDetailingType.DetDrain cannot fail.
+                        detPrj_MSMA2_Rational.PondSizing.areaProviders.Add(PondDetailingType.DetDrain, new DetDrainPond() as IPondAreaProvider);
                     }
                     // Selected is parsed before the providers are read but assigned only after the
                     // dictionary is rebuilt, so CurrentAreaProvider may name a type that no
@@ -273,9 +267,9 @@ namespace DALSARIO.PondCAD.Project
                         detPrj_MSMA2_Rational.PondSizing.areaProviders.Add(
                                 PondDetailingType.Rectangular, new RectangularPond() as IPondAreaProvider);
 
-                    if (!(detPrj_MSMA2_Rational.PondSizing.areaProviders.ContainsKey(PondDetailingType.ID)))
+                    if (!(detPrj_MSMA2_Rational.PondSizing.areaProviders.ContainsKey(PondDetailingType.DetDrain)))
                     {
-                        detPrj_MSMA2_Rational.PondSizing.areaProviders.Add(PondDetailingType.ID, new DetDrainPond() as IPondAreaProvider);
+                        detPrj_MSMA2_Rational.PondSizing.areaProviders.Add(PondDetailingType.DetDrain, new DetDrainPond() as IPondAreaProvider);
                     }
 
                     detPrj_MSMA2_Rational.PondSizing.CurrentAreaProvider = pondType.PondType;
@@ -424,11 +418,11 @@ namespace DALSARIO.PondCAD.Project
 		static Tuple<ARIValues, IDFCoefficient> ParseIDFCoeffcients(XElement root, string minorOrMajor)
 		{
 			var element = root.Element(minorOrMajor);
-			// A missing Minor, Major or Secondary child yields ARIValues.NO_EXIST with a default
+			// A missing Minor, Major or Secondary child yields default(ARIValues) with a default
 			// IDFCoefficient instead of throwing, so a file may omit the secondary storm.
 			if (element == null)
 			{
-				return new Tuple<ARIValues, IDFCoefficient>(ARIValues.NO_EXIST, new IDFCoefficient());
+				return new Tuple<ARIValues, IDFCoefficient>(default(ARIValues), new IDFCoefficient());
 			}
 
 			var ari = element.Attribute("Year").Value.GetValue<ARIValues>();

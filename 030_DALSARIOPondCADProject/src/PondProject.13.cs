@@ -1,6 +1,4 @@
-using DALSARIO.AStar;
 using DALSARIO.DraNet.Data;
-using DALSARIO.DraNet.DranetEngine;
 using DALSARIO.Parameters;
 using System;
 using System.Collections.Generic;

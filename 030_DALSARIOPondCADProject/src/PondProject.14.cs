@@ -1,11 +1,5 @@
-using DALSARIO.Helper;
-using DALSARIO.MathHelper;
-using DALSARIO.Options;
 using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Engine.OSD;
-using DALSARIO.PondCAD.Project.BasePond;
-using DALSARIO.PondCAD.Project.Standard;
-using DALSARIO.PropertyGridUtility;
 using System;
 using System.Xml.Linq;
 
@@ -46,13 +40,13 @@ namespace DALSARIO.PondCAD.Project {
                 BasinType otype = (BasinType)Enum.Parse(typeof(BasinType), el.Attribute("SedBasinType").Value);
                 // Only Wetbasin is kept as wet; any other parsed BasinType value is collapsed to
                 // Drybasin, so the project always ends up with one of these two types.
-                if (otype == BasinType.Wetbasin)
+                if (otype == BasinType.Wet)
                 {
-                    sedPrj.Type = BasinType.Wetbasin;
+                    sedPrj.Type = BasinType.Wet;
                 }
                 else
                 {
-                    sedPrj.Type = BasinType.Drybasin;
+                    sedPrj.Type = BasinType.Dry;
                 }
 
                 //state

@@ -5,18 +5,13 @@ using System.Collections.Generic;
 using Microsoft.Win32;
 
 //Helper
-using ExceptionReport;
 //End Helper
 
 using DALSARIO.Parameters;
 using DALSARIO.PondCAD.Engine;
-using DALSARIO.PondCAD.Project.Loader;
-using DALSARIO.PondCAD.Project.Saver;
-using DALSARIO.Engine;
 using DALSARIO.PondCAD.Engine.OSD;
 using DALSARIO.PondCAD.Engine.RWH;
 using DALSARIO.PondCAD.Engine.DetPond;
-using DALSARIO.PondCAD.Engine.RWH_MSMA2;
 
 namespace DALSARIO.PondCAD.Project
 {
@@ -143,12 +138,12 @@ namespace DALSARIO.PondCAD.Project
 
 
         // predefined parameters
-        public static readonly OSDGroundLevel AboveGround = new OSDGroundLevel { Type = OSDType.AboveGround, PSDCalc = new AboveGroudStoragePSDCalc(), SSRCalc = new AboveGroundSSRCalc() }; // type for Above Ground OSD
+        public static readonly OSDGroundLevel AboveGround = new OSDGroundLevel { Type = OSDType.Above, PSDCalc = new AboveGroudStoragePSDCalc(), SSRCalc = new AboveGroundSSRCalc() }; // type for Above Ground OSD
         /// <summary>
         /// These are shared static instances. Any change to them is seen by every project that uses
         /// them.
         /// </summary>
-        public static readonly OSDGroundLevel BelowGround = new OSDGroundLevel { Type = OSDType.BelowGround, PSDCalc = new BelowGroudStoragePSDCalc(), SSRCalc = new BelowGroundSSRCalc() }; // type for Below Ground OSD
+        public static readonly OSDGroundLevel BelowGround = new OSDGroundLevel { Type = OSDType.Below, PSDCalc = new BelowGroudStoragePSDCalc(), SSRCalc = new BelowGroundSSRCalc() }; // type for Below Ground OSD
 
         /// <summary>
         /// Dry and Wet are also shared static instances; the sediment loader stores only the
@@ -406,7 +401,7 @@ namespace DALSARIO.PondCAD.Project
                 // A missing CoeffA, B, C or D becomes 0 instead of leaving the previous value.
                 // Every coefficient set is rebuilt whole, so a file with no coefficients yields an
                 // all-zero set before the correction below is applied.
-                sedPrj_MSMA2.Outlet.IDFCoefficient.Coefficients = new IDF_MSMA2.FCDetail.CoefficientItem(a, b, c, d,1);
+                sedPrj_MSMA2.Outlet.IDFCoefficient.Coefficients = new Engine.IDF_MSMA2.FCDetail.CoefficientItem(a, b, c, d,1);
 
                 reader = element_OutletDesign.Element("RainfallIntensityEmergencySpillway");
                 if (reader != null) sedPrj_MSMA2.Outlet.RainfallIntensity = Convert.ToDouble(reader.Value);

@@ -1,15 +1,10 @@
-using DALSARIO.PondCAD.Project.ConvertArea;
-using DALSARIO.PondCAD.Project.ConvertArea.From;
-using DALSARIO.PondCAD.Project.ConvertArea.To;
 using System.Xml.Linq;
 using System.Linq;
 using DALSARIO.PondCAD.Engine;
 
 using System.Xml;
 using System;
-using DALSARIO.Helper;
 using System.Collections.Generic;
-using DALSARIO.Dranet.DranetEngine.Interfaces;
 
 namespace DALSARIO.PondCAD.Project
 {
@@ -118,7 +113,7 @@ namespace DALSARIO.PondCAD.Project
                     ),
 
                     new XElement("PondDetailing",
-                        saveAreaProviders(PondDetailingType.MSMA2, osdPrj_MSMA2.PondDetailing.areaProviders),
+                        saveAreaProviders(PondDetailingType.Irregular, osdPrj_MSMA2.PondDetailing.areaProviders),
                         new XElement("DetailingType", osdPrj_MSMA2.PondDetailing.DetailingType),
                         new XElement("Length",osdPrj_MSMA2.PondDetailing.Length),
                         new XElement("Width",osdPrj_MSMA2.PondDetailing.Width),
@@ -161,7 +156,7 @@ namespace DALSARIO.PondCAD.Project
         private System.Xml.Linq.XElement getOSDItems_MSMA2_SimplifiedMethod()
         {
             // The PondDetailing block has the same child names and order as in the full method. It
-            // is also tagged with PondDetailingType.MSMA2 when the area providers are saved, so
+            // is also tagged with PondDetailingType.Irregular when the area providers are saved, so
             // the same detailing layout is written for both methods.
             return new XElement("OSD_MSMA2_SimplifiedMethod",
                                     new XAttribute("OSDType", osdPrj_MSMA2_SimplifiedMethod.Type.Type),
@@ -185,7 +180,7 @@ namespace DALSARIO.PondCAD.Project
                                     new XElement("OutletDia2", osdPrj_MSMA2_SimplifiedMethod.PondSizing.OutletDia2),
                                     new XElement("WeirArea2", osdPrj_MSMA2_SimplifiedMethod.PondSizing.WeirArea2)),
                                     new XElement("PondDetailing",
-                                    saveAreaProviders(PondDetailingType.MSMA2, osdPrj_MSMA2_SimplifiedMethod.PondDetailing.areaProviders),
+                                    saveAreaProviders(PondDetailingType.Irregular, osdPrj_MSMA2_SimplifiedMethod.PondDetailing.areaProviders),
                                     new XElement("DetailingType", osdPrj_MSMA2_SimplifiedMethod.PondDetailing.DetailingType),
                                     new XElement("Length", osdPrj_MSMA2_SimplifiedMethod.PondDetailing.Length),
                                     new XElement("Width", osdPrj_MSMA2_SimplifiedMethod.PondDetailing.Width),

@@ -2,15 +2,8 @@ using System.Xml.Linq;
 using System.Linq;
 using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Engine.DetPond;
-using DALSARIO.PondCAD.Engine.MitsCalc;
-using static DALSARIO.PondCAD.Engine.Helper;
 using DALSARIO.DraNet.Data;
-using static DALSARIO.Dranet.DranetEngine.DrawPondSymbol;
-using DALSARIO.MathHelper;
-using static DALSARIO.PondCAD.Engine.DetPond_MSMA2.Helper_MSMA2;
-using static DALSARIO.DraNet.Data.Helper_MSMA2_Rational;
 using DALSARIO.PondCAD.Engine.IDF_MSMA2;
-using static DALSARIO.Dranet.DranetEngine.Helper;
 
 namespace DALSARIO.PondCAD.Project
 {

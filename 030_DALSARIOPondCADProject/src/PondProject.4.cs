@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 
-using DALSARIO.HelperExtensions;
 
 namespace DALSARIO.PondCAD.Project
 {

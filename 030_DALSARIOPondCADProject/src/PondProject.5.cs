@@ -1,20 +1,9 @@
-using DALSARIO.Helper;
-using DALSARIO.Options;
-using DALSARIO.PondCAD.Data;
 using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Engine.DetPond;
-using DALSARIO.PondCAD.Engine.RecPond;
-using DALSARIO.PondCAD.Engine.ProdDes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using DALSARIO.PondCAD.Engine.MParea;
-using DALSARIO.PondCAD.Engine.MPInletPipe;
-using DALSARIO.PondCAD.Engine.MPOutletPipe;
-using DALSARIO.PondCAD.Engine.MPSheetFlow;
-using static DALSARIO.PondCAD.Engine.RCC.RCCSizing;
-using DALSARIO.PondCAD.Engine.SedBasin;
 
 namespace DALSARIO.PondCAD.Project
 {
@@ -152,7 +141,7 @@ namespace DALSARIO.PondCAD.Project
         /// </summary>
         private XElement getPondType(IPondAreaProvider area)
         {
-            if (area.PondType == PondDetailingType.Manual)
+            if (area.PondType == PondDetailingType.Rectangular)
             {
                 var areaP = area as RectangularPond;
 
@@ -167,7 +156,7 @@ namespace DALSARIO.PondCAD.Project
                          new XElement("Denominator", areaP.PondSideSlope.Denominator)
                         ));
             }
-            else if (area.PondType == PondDetailingType.Drain)
+            else if (area.PondType == PondDetailingType.DetDrain)
             {
                 var areaP = area as DetDrainPond;
 
@@ -194,7 +183,7 @@ namespace DALSARIO.PondCAD.Project
                     new XElement("Areas", cats)
                     );
             }
-            else if (area.PondType == PondDetailingType.IrregularPond)
+            else if (area.PondType == PondDetailingType.Irregular)
             {
                 var areaP = area as IrregularPond;
 
@@ -225,7 +214,7 @@ namespace DALSARIO.PondCAD.Project
         /// </summary>
         private XElement getPondType_MSMA2(IPondAreaProvider area)
         {
-            if (area.PondType == PondDetailingType.Manual)
+            if (area.PondType == PondDetailingType.Rectangular)
             {
                 var areaP = area as RectangularPond;
 
@@ -240,7 +229,7 @@ namespace DALSARIO.PondCAD.Project
                          new XElement("Denominator", areaP.PondSideSlope.Denominator)
                         ));
             }
-            else if (area.PondType == PondDetailingType.Drain)
+            else if (area.PondType == PondDetailingType.DetDrain)
             {
                 var areaP = area as DetDrainPond;
 
@@ -266,7 +255,7 @@ namespace DALSARIO.PondCAD.Project
                     new XElement("Areas", cats)
                     );
             }
-            else if (area.PondType == PondDetailingType.IrregularPond)
+            else if (area.PondType == PondDetailingType.Irregular)
             {
                 var areaP = area as IrregularPond;
 

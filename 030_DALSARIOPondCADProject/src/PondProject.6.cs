@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using DALSARIO.DranetEngine;
 using System.Xml.Linq;
-using DALSARIO.Utilities.PondCAD;
 using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Engine.DetPond_MSMA2;
 using DALSARIO.Utilities.Utils;

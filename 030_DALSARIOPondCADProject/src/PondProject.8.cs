@@ -1,12 +1,8 @@
 namespace DALSARIO.PondCAD.Project
 {
-	using DALSARIO.DraNet;
 	using DALSARIO.DraNet.Data;
-	using DALSARIO.Helper;
-	using DALSARIO.Options;
 	using DALSARIO.PondCAD.Engine;
 	using DALSARIO.PondCAD.Engine.DetPond;
-	using DALSARIO.PondCAD.Engine.MakeBuild;
 	using DALSARIO.PondCAD.Engine.OSD;
 	using DALSARIO.Parameters;
 	using System;
@@ -31,7 +27,7 @@ namespace DALSARIO.PondCAD.Project
 			foreach (XElement item in root.Descendants("OSD")) {
 				// Any OSDType other than AboveGround maps to BelowGround. An unknown name throws
 				// from Enum.Parse.
-				if (OSDType.AboveGround == (OSDType) Enum.Parse(typeof(OSDType), item.Attribute("OSDType").Value)) {
+				if (OSDType.Above == (OSDType) Enum.Parse(typeof(OSDType), item.Attribute("OSDType").Value)) {
 					osdPrj.Type = AboveGround;
 				} else {
 					osdPrj.Type = BelowGround;
@@ -353,7 +349,7 @@ namespace DALSARIO.PondCAD.Project
 						osdPrj.PondDetailing.areaProviders.Add(pond.PondType, pond);
 						// A saved Regular pond gets a fresh Irregular provider, so both types are
 						// present as in multi-provider files.
-						if (pond.PondType == PondDetailingType.Regular) {
+						if (pond.PondType == PondDetailingType.Rectangular) {
 							osdPrj.PondDetailing.areaProviders.Add(PondDetailingType.Irregular, new IrregularPond());
 						}
 					}

@@ -1,18 +1,11 @@
 namespace DALSARIO.PondCAD.Project
 {
     using DraNet.Data;
-    using DALSARIO.DraNet.Data.OSM;
     using DALSARIO.Dranet.DranetEngine;
-    using DALSARIO.Helper;
-    using DALSARIO.Options;
     using DALSARIO.Parameters;
     using DALSARIO.PondCAD.Engine;
     using DALSARIO.PondCAD.Engine.DetPond;
-    using DALSARIO.PondCAD.Engine.FC_MSMA2;
     using DALSARIO.PondCAD.Engine.IDF_MSMA2;
-    using DALSARIO.PondCAD.Engine.OrificeDesign;
-    using DALSARIO.PondCAD.Engine.OSD_MSMA2;
-    using DALSARIO.PondCAD.Engine.ST_MSMA2;
     using System;
     using System.Collections.Generic;
     using System.IO.Compression;
@@ -310,9 +303,9 @@ namespace DALSARIO.PondCAD.Project
                         var apro = this.readPondType(pondType);
                         this.osdPrj_MSMA2.PondDetailing.areaProviders.Clear();
                         this.osdPrj_MSMA2.PondDetailing.areaProviders.Add(apro.PondType, apro);
-                        if(apro.PondType == PondDetailingType.Regular)
+                        if(apro.PondType == PondDetailingType.Rectangular)
                         {
-                            this.osdPrj_MSMA2.PondDetailing.areaProviders.Add(PondDetailingType.Equations, new IrregularPond());
+                            this.osdPrj_MSMA2.PondDetailing.areaProviders.Add(PondDetailingType.Irregular, new IrregularPond());
                         }
                     }
                 }

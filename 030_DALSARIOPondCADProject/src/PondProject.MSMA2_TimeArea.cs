@@ -2,27 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using DALSARIO.DranetProfile;
-using DALSARIO.Helper;
-using DALSARIO.Options;
 using DALSARIO.Parameters;
 using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Engine.DetPond;
 using DALSARIO.PondCAD.Engine.DetPond_MSMA2;
+using SubcatchmentAreaProvider = DALSARIO.PondCAD.Engine.DetPond_MSMA2.SubcatchmentAreaProvider;
 using DALSARIO.PondCAD.Engine.IDF_MSMA2;
-using DALSARIO.PondCAD.Engine.IDF_MSMA2.FCDetail;
-using DALSARIO.PondCAD.Engine.IDF_MSMA2.IDFGenerator;
-using DALSARIO.PondCAD.Engine.MITS1;
-using DALSARIO.PondCAD.Engine.Polygonization.Triangle;
-using DALSARIO.PondCAD.Engine.ReportData;
-using DALSARIO.PondCAD.Engine.TimeArea;
+using static DALSARIO.PondCAD.Engine.IDF_MSMA2.FCDetail;
 using DALSARIO.Utilities.Utils;
 
 namespace DALSARIO.PondCAD.Project
 {
     public partial class PondProject : IProject
     {
-        private DetPondProject_MSMA2_TimeArea detPrj_MSMA2_TimeArea;
 
         private static void AssignToProject(IARIIDF_MSMA2 project, ARIValues ariMinor, ARIValues ariMajor, CoefficientItem coeff)
         {
@@ -87,7 +79,7 @@ namespace DALSARIO.PondCAD.Project
                 if (element != null)
                     this.detPrj_MSMA2_TimeArea.LongitudeSec = Convert.ToDouble(element.Value);
 
-                this.ExtractARIMinorMajor(pondItem, this.detPrj_MSMA2_TimeArea);
+                ExtractARIMinorMajor(pondItem, this.detPrj_MSMA2_TimeArea);
 
                 // This comes after ExtractARIMinorMajor, and it uses the freshly read State and
                 // Location so the stored custom coefficients apply only to the same location.
@@ -329,9 +321,9 @@ namespace DALSARIO.PondCAD.Project
                     }
                     // DetDrainPond is always present after loading, even when the file does not
                     // list it.
-                    if (!this.detPrj_MSMA2_TimeArea.PondSizing.areaProviders.ContainsKey(PondDetailingType.DetDrainPond))
+                    if (!this.detPrj_MSMA2_TimeArea.PondSizing.areaProviders.ContainsKey(PondDetailingType.DetDrain))
                     {
-                        this.detPrj_MSMA2_TimeArea.PondSizing.areaProviders.Add(PondDetailingType.DetDrainPond, new DetDrainPond());
+                        this.detPrj_MSMA2_TimeArea.PondSizing.areaProviders.Add(PondDetailingType.DetDrain, new DetDrainPond());
                     }
                     // CurrentAreaProvider is set after the dictionary is filled, so the selected
                     // type may name a provider that was not loaded.
@@ -350,26 +342,26 @@ namespace DALSARIO.PondCAD.Project
                         detPrj_MSMA2_TimeArea.PondSizing.areaProviders.Clear();
                         detPrj_MSMA2_TimeArea.PondSizing.areaProviders.Add(
                             areaProvider.PondType, areaProvider);
-                        if (areaProvider.PondType == PondDetailingType.DetPond)
+                        if (areaProvider.PondType == PondDetailingType.Rectangular)
                         {
                             detPrj_MSMA2_TimeArea.PondSizing.areaProviders.Add(
-                                PondDetailingType.PreDev, new IrregularPond());
+                                PondDetailingType.Irregular, new IrregularPond());
                         }
-                        else if (areaProvider.PondType == PondDetailingType.PreDev)
+                        else if (areaProvider.PondType == PondDetailingType.Irregular)
                         {
                             detPrj_MSMA2_TimeArea.PondSizing.areaProviders.Add(
-                                PondDetailingType.DetPond, new RectangularPond());
+                                PondDetailingType.Rectangular, new RectangularPond());
                         }
-                        else if (areaProvider.PondType == PondDetailingType.DetDrainPond)
+                        else if (areaProvider.PondType == PondDetailingType.DetDrain)
                         {
                             // When the single type is DetDrainPond, this Add uses a key that is
                             // already in the dictionary and throws ArgumentException.
                             detPrj_MSMA2_TimeArea.PondSizing.areaProviders.Add(
-                                PondDetailingType.DetDrainPond, new DetDrainPond());
+                                PondDetailingType.DetDrain, new DetDrainPond());
                         }
-                        if (!this.detPrj_MSMA2_TimeArea.PondSizing.areaProviders.ContainsKey(PondDetailingType.DetDrainPond))
+                        if (!this.detPrj_MSMA2_TimeArea.PondSizing.areaProviders.ContainsKey(PondDetailingType.DetDrain))
                         {
-                            this.detPrj_MSMA2_TimeArea.PondSizing.areaProviders.Add(PondDetailingType.DetDrainPond, new DetDrainPond());
+                            this.detPrj_MSMA2_TimeArea.PondSizing.areaProviders.Add(PondDetailingType.DetDrain, new DetDrainPond());
                         }
                         this.detPrj_MSMA2_TimeArea.PondSizing.CurrentAreaProvider = areaProvider.PondType;                        
                     }

@@ -8,7 +8,6 @@ namespace DALSARIO.PondCAD.Project {
     using System.Xml.Linq;
 
     public partial class PondProject : IProject {
-        private DetPondProject detPrj;
 
         /// <summary>
         /// Restores the detention pond design from every "DetPond" element under root, writing each
@@ -262,8 +261,8 @@ namespace DALSARIO.PondCAD.Project {
                     }
 
                     // Detention Basin(Drain) must also be available in existing files.
-                    if (!detPrj.PondSizing.areaProviders.ContainsKey(PondDetailingType.DrainDetentionBasinSSR)) {
-                        detPrj.PondSizing.areaProviders.Add(PondDetailingType.DrainDetentionBasinSSR, new DetDrainPond());
+                    if (!detPrj.PondSizing.areaProviders.ContainsKey(PondDetailingType.DetDrain)) {
+                        detPrj.PondSizing.areaProviders.Add(PondDetailingType.DetDrain, new DetDrainPond());
                     }
 
                     // Set only after the map is filled, so the selection is applied to the rebuilt
@@ -278,17 +277,17 @@ namespace DALSARIO.PondCAD.Project {
                         var pondTmp = readPondType(elemHolder);
                         detPrj.PondSizing.areaProviders.Clear();
                         detPrj.PondSizing.areaProviders.Add(pondTmp.PondType, pondTmp);
-                        if (pondTmp.PondType == PondDetailingType.RectangularPondModel) {
-                            detPrj.PondSizing.areaProviders.Add(PondDetailingType.IrregularPondModel, new IrregularPond());
-                        } else if (pondTmp.PondType == PondDetailingType.IrregularPondModel) {
-                            detPrj.PondSizing.areaProviders.Add(PondDetailingType.RectangularPondModel, new RectangularPond());
-                        } else if (pondTmp.PondType == PondDetailingType.DrainDetentionBasinSSR) {
-                            detPrj.PondSizing.areaProviders.Add(PondDetailingType.DrainDetentionBasinSSR, new DetDrainPond());
+                        if (pondTmp.PondType == PondDetailingType.Rectangular) {
+                            detPrj.PondSizing.areaProviders.Add(PondDetailingType.Irregular, new IrregularPond());
+                        } else if (pondTmp.PondType == PondDetailingType.Irregular) {
+                            detPrj.PondSizing.areaProviders.Add(PondDetailingType.Rectangular, new RectangularPond());
+                        } else if (pondTmp.PondType == PondDetailingType.DetDrain) {
+                            detPrj.PondSizing.areaProviders.Add(PondDetailingType.DetDrain, new DetDrainPond());
                         }
 
                         // Detention Basin(Drain) must also be available in existing files.
-                        if (!detPrj.PondSizing.areaProviders.ContainsKey(PondDetailingType.DrainDetentionBasinSSR)) {
-                            detPrj.PondSizing.areaProviders.Add(PondDetailingType.DrainDetentionBasinSSR, new DetDrainPond());
+                        if (!detPrj.PondSizing.areaProviders.ContainsKey(PondDetailingType.DetDrain)) {
+                            detPrj.PondSizing.areaProviders.Add(PondDetailingType.DetDrain, new DetDrainPond());
                         }
 
                         // The single saved shape becomes the current provider.

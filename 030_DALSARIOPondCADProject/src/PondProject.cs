@@ -51,8 +51,8 @@ namespace DALSARIO.PondCAD.Project
         {
             switch (type)
             {
-                case OSDType.AboveGround: return AboveGround; 
-                case OSDType.BelowGround: return BelowGround;
+                case OSDType.Above: return AboveGround; 
+                case OSDType.Below: return BelowGround;
                 default: return null;
             }
         }
@@ -216,7 +216,7 @@ namespace DALSARIO.PondCAD.Project
                            ),
 
                    new XElement("PondDetailing",                          
-                           saveAreaProviders(PondDetailingType.UserDefinedTable, osdPrj.PondDetailing.areaProviders),
+                           saveAreaProviders(PondDetailingType.Irregular, osdPrj.PondDetailing.areaProviders),
                            new XElement("DetailingType", osdPrj.PondDetailing.DetailingType),
                            new XElement("Length", osdPrj.PondDetailing.Length),
                            new XElement("Width", osdPrj.PondDetailing.Width),

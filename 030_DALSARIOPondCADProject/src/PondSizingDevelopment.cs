@@ -34,7 +34,7 @@ namespace DALSARIO.PondCAD.Project
 
             this.osdParam = osdParam;
 
-            SSR_ARI = ARIValues.Y10;
+            SSR_ARI = ARIValues.TenYears;
 
             tcs = 5;
 
@@ -44,7 +44,7 @@ namespace DALSARIO.PondCAD.Project
             PriOutlet_H = 0.3;
             PriOutlet_Cd = 0.6200;
 
-            SecOutlet_ARI = ARIValues.Y50;
+            SecOutlet_ARI = ARIValues.FiftyYears;
             SecOutlet_Cbcw = 1.7;
             SecOutlet_H = 0.2;
             SecOutlet_BaseWeir = 1.0;
@@ -168,11 +168,11 @@ namespace DALSARIO.PondCAD.Project
         /// </summary>
         public void CalcImpreRunoffCoefficient()
         {
-            if (RCCValues.SoildConditionDevelopment == RCCImpv)
+            if (RCCValues.Rural == RCCImpv)
             {
                 SecOutlet_Impervious = RCCInterpolator.Instance.SoilCondition((SoilConditionGraphType)RCCGraphTypeImp, _parent.PostDev.RainfallIntensity);
             }
-            else if (RCCValues.TypesOfLandDevelopment == RCCImpv)
+            else if (RCCValues.Urban == RCCImpv)
             {
                 SecOutlet_Impervious = RCCInterpolator.Instance.TypeOfLand((TypeOfLandGraphType)RCCGraphTypeImp, _parent.PostDev.RainfallIntensity);
             }
@@ -183,11 +183,11 @@ namespace DALSARIO.PondCAD.Project
         /// </summary>
         public void CalcPreRunoffCoefficient()
         {
-            if (RCCValues.SoildConditionDevelopment == RCCPerv)
+            if (RCCValues.Rural == RCCPerv)
             {
                 SecOutlet_Pervious = RCCInterpolator.Instance.SoilCondition((SoilConditionGraphType)RCCGraphTypePerv, _parent.PostDev.RainfallIntensity);
             }
-            else if (RCCValues.TypesOfLandDevelopment == RCCPerv)
+            else if (RCCValues.Urban == RCCPerv)
             {
                 SecOutlet_Pervious = RCCInterpolator.Instance.TypeOfLand((TypeOfLandGraphType)RCCGraphTypePerv, _parent.PostDev.RainfallIntensity);
             }
@@ -324,20 +324,20 @@ namespace DALSARIO.PondCAD.Project
 
                 // The coefficients are looked up again for each duration because they depend on I.
                 // An RCC type that matches neither branch leaves the coefficient at 0.
-                if (RCCValues.SoildConditionDevelopment == _parent.PostDev.RCCImpv)
+                if (RCCValues.Rural == _parent.PostDev.RCCImpv)
                 {
                     c1 = RCCInterpolator.Instance.SoilCondition((SoilConditionGraphType)_parent.PostDev.RCCGraphTypeImp, I);
                 }
-                else if (_parent.PostDev.RCCImpv == RCCValues.TypesOfLandDevelopment)
+                else if (_parent.PostDev.RCCImpv == RCCValues.Urban)
                 {
                     c1 = RCCInterpolator.Instance.TypeOfLand((TypeOfLandGraphType)_parent.PostDev.RCCGraphTypeImp, I);
                 }
 
-                if (RCCValues.SoildConditionDevelopment == _parent.PostDev.RCCPerv)
+                if (RCCValues.Rural == _parent.PostDev.RCCPerv)
                 {
                     c2 = RCCInterpolator.Instance.SoilCondition((SoilConditionGraphType)_parent.PostDev.RCCGraphTypePerv, I);
                 }
-                else if (_parent.PostDev.RCCPerv == RCCValues.TypesOfLandDevelopment)
+                else if (_parent.PostDev.RCCPerv == RCCValues.Urban)
                 {
                     c2 = RCCInterpolator.Instance.TypeOfLand((TypeOfLandGraphType)_parent.PostDev.RCCGraphTypePerv, I);
                 }
@@ -354,13 +354,13 @@ namespace DALSARIO.PondCAD.Project
                 // Any option not listed keeps the post-development rate psd_1.
                 switch (osdParam.SwinburneSSRComputation)
                 {
-                    case OSDSwinburneSSRComputation.AdoptPostDevFlow:
+                    case OSDSwinburneSSRComputation.UsePSD:
                         psd = psd_1;
                         break;
-                    case OSDSwinburneSSRComputation.AdoptPreDevFlow:
+                    case OSDSwinburneSSRComputation.UseQPre:
                         psd = UnitConverter.FromM3ToL(_parent.PreDev.Discharge) * 0.7;
                         break;
-                    case OSDSwinburneSSRComputation.ReduceDevRate:
+                    case OSDSwinburneSSRComputation.Use70PSD:
                         psd = psd_1 * 0.7;
                         break;
                 }

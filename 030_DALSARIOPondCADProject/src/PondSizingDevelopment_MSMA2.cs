@@ -25,20 +25,20 @@ namespace DALSARIO.PondCAD.Project
         static bool _includeArealReductor = false;
         private double _qSecondary;
         private double _qOverflow;
-        static CCFEnum _includeCCF = CCFEnum.Exclude;
+        static CCFEnum _includeCCF = CCFEnum.NotInclude;
 
         public PondSizingDevelopment_MSMA2(IOSDProject_MSMA2 parent, ParaOSD osdParam)
         {
             _parent = parent;
             this.osdParam = osdParam;
-            SSR_ARI = ARIValues.ARI10;
+            SSR_ARI = ARIValues.TenYears;
             tcs = 5;
             PriOutlet_OrificeDia = 100;
             PriOutlet_OrificeCount = 1;
             PriOutlet_Ho = 0;
             PriOutlet_H = 0.3;
             PriOutlet_Cd = 0.62;
-            SecOutlet_ARI = ARIValues.ARI50;
+            SecOutlet_ARI = ARIValues.FiftyYears;
             SecOutlet_Cbcw = 1.7;
             SecOutlet_H = 0.2;
             SecOutlet_BaseWeir = 1;
@@ -217,13 +217,13 @@ namespace DALSARIO.PondCAD.Project
                 // of the pre-development discharge in litres, or 70% of the PSD.
                 switch (osdParam.SwinburneSSRComputation)
                 {
-                    case OSDSwinburneSSRComputation.NoPSDCorrection:
+                    case OSDSwinburneSSRComputation.UsePSD:
                         valuePSD = psd;
                         break;
-                    case OSDSwinburneSSRComputation.CorrectPreDev70Percent:
+                    case OSDSwinburneSSRComputation.UseQPre:
                         valuePSD = UnitConverter.FromM3ToL(_parent.PreDev.Discharge)*0.7;
                         break;
-                    case OSDSwinburneSSRComputation.CorrectPSDLitres70Percent:
+                    case OSDSwinburneSSRComputation.Use70PSD:
                         valuePSD = psd*0.7;
                         break;
                 }

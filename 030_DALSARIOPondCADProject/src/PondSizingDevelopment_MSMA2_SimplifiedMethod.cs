@@ -157,7 +157,7 @@ namespace DALSARIO.PondCAD.Project
             {
                 // The smaller of PSD and PSD2 is used, divided by 1000. The b, c and d values are
                 // overwritten in place with the discharge-method results.
-                table5A.getDataDischargeMethod(TerrainType, this.Inlet, (PSD > PSD2 ? PSD2 / 1000.0 : PSD / 1000.0), ref b, ref c, ref d);
+                table5A.getDataDischargeMethod(TerrainType, this.Inlet, (PSD > PSD2 ? PSD2 / 1000.0 : PSD / 1000.0), out b, out c, out d);
 
                 // The second-method diameters are floored to whole numbers. A NaN result stays
                 // NaN.

@@ -85,9 +85,9 @@ namespace DALSARIO.PondCAD.Project
 				case DetentionFacilityType.OSD:
 					switch (modelOSD)
 				    {
-                        case Parameters.PondCAD.OSD_MSMA2_Method.RainfallDepthAccumulationMethod:
+                        case Parameters.PondCAD.OSD_MSMA2_Method._Swinburne_Method:
 					        return new BaseOSDProject_MSMA2(idfParam, osdParam);
-						case Parameters.PondCAD.OSD_MSMA2_Method.SimplifedMethodV21:
+						case Parameters.PondCAD.OSD_MSMA2_Method._Simplified_Method:
 							return new BaseOSDProject_MSMA2_SimplifiedMethod();
 						default:
 							throw new NotImplementedException();
@@ -98,9 +98,9 @@ namespace DALSARIO.PondCAD.Project
 				case DetentionFacilityType.RWH:
 					switch (methodRWH)
 				    {
-					    case Parameters.PondCAD.rwh_MSMA2_Method.TraditionalAverageMethod:
+					    case Parameters.PondCAD.rwh_MSMA2_Method._Simplified_Method:
 						    return new BaseRWHProject_MSMA2();
-					    case Parameters.PondCAD.rwh_MSMA2_Method.TankStorageMethod:
+					    case Parameters.PondCAD.rwh_MSMA2_Method._Water_Balance_Method:
 						    return new BaseRWHProject_MSMA2_WaterBalance();
 						default:
 							throw new NotImplementedException();
@@ -116,9 +116,9 @@ namespace DALSARIO.PondCAD.Project
 				case DetentionFacilityType.Pond:
 					switch (methodDet)
 				    {
-					    case Parameters.PondCAD.DetMethod.TimeAreaMethod:
+					    case Parameters.PondCAD.DetMethod._Time_Area_Method:
 						    return new DetPondProject_MSMA2_TimeArea(idfParam);
-					    case Parameters.PondCAD.DetMethod.RationalMethod:
+					    case Parameters.PondCAD.DetMethod._Rational_Method:
 						    return new DetPondProject_MSMA2_Rational(idfParam);
 						default:
 							throw new NotImplementedException();
@@ -144,8 +144,8 @@ namespace DALSARIO.PondCAD.Project
 		{
 			switch (msmaEd)
 			{
-				case Parameters.PondCAD.MSMA.ONE: return ResolveMSMA1(detType, idfParam, sedParam, osdParam);
-				case Parameters.PondCAD.MSMA.TWO: return ResolveMSMA2(detType, osdMethod, detMethod, rwhMethod, idfParam, sedParam, osdParam);
+				case Parameters.PondCAD.MSMA._1st_Edition: return ResolveMSMA1(detType, idfParam, sedParam, osdParam);
+				case Parameters.PondCAD.MSMA._2nd_Edition: return ResolveMSMA2(detType, osdMethod, detMethod, rwhMethod, idfParam, sedParam, osdParam);
 				default: throw new NotImplementedException();
 			}
 		}

@@ -14,7 +14,7 @@ namespace DALSARIO.PondCAD.Project
 	/// The base project for RWH MSMA2 Method
 	/// </summary>
 	[Description("RWH Water Balance MSMA 2")]
-	public class BaseRWHProject_MSMA2_WaterBalance : IRWHProject_MSMA2_WaterBalance
+	public class BaseRWHProject_MSMA2_WaterBalance : IRWHProject_MSMA2_WaterBalance, Utilities.Interface.IMESSerialize
 	{
 		#region attribute
 		/// <summary>
@@ -352,7 +352,7 @@ namespace DALSARIO.PondCAD.Project
 				if (value.Any(x => x < 0))
 					return;
 				value.CopyTo(this.avgMonthlyRainfallData, 0);
-				ProjectProgress = Parameters.ProjectStateEnum.Imported;
+				ProjectProgress = Parameters.ProjectStateEnum.ParameterSet;
 			}
 		}
 		/// <summary>
@@ -375,7 +375,7 @@ namespace DALSARIO.PondCAD.Project
 				this.roofFtPrint = value;
 				this.HarvestedRainfallCalculated = false;
 				this.RequiredTankStorageCalculated = false;
-				ProjectProgress = Parameters.ProjectStateEnum.Imported;
+				ProjectProgress = Parameters.ProjectStateEnum.ParameterSet;
 			}
 		}
 
@@ -393,7 +393,7 @@ namespace DALSARIO.PondCAD.Project
 				this.impPavement = value;
 				this.HarvestedRainfallCalculated = false;
 				this.RequiredTankStorageCalculated = false;
-				ProjectProgress = Parameters.ProjectStateEnum.Imported;
+				ProjectProgress = Parameters.ProjectStateEnum.ParameterSet;
 			}
 		}
 
@@ -411,7 +411,7 @@ namespace DALSARIO.PondCAD.Project
 				this.landscapeCA = value;
 				this.HarvestedRainfallCalculated = false;
 				this.RequiredTankStorageCalculated = false;
-				ProjectProgress = Parameters.ProjectStateEnum.Imported;
+				ProjectProgress = Parameters.ProjectStateEnum.ParameterSet;
 			}
 		}
 
@@ -429,7 +429,7 @@ namespace DALSARIO.PondCAD.Project
 				this.roofFtPrintRCC = value;
 				this.HarvestedRainfallCalculated = false;
 				this.RequiredTankStorageCalculated = false;
-				ProjectProgress = Parameters.ProjectStateEnum.Imported;
+				ProjectProgress = Parameters.ProjectStateEnum.ParameterSet;
 			}
 		}
 		private double impPavementRCC = 0.7;
@@ -446,7 +446,7 @@ namespace DALSARIO.PondCAD.Project
 				this.impPavementRCC = value;
 				this.HarvestedRainfallCalculated = false;
 				this.RequiredTankStorageCalculated = false;
-				ProjectProgress = Parameters.ProjectStateEnum.Imported;
+				ProjectProgress = Parameters.ProjectStateEnum.ParameterSet;
 			}
 		}
 		private double landscapeCARCC = 0.15;
@@ -463,7 +463,7 @@ namespace DALSARIO.PondCAD.Project
 				this.landscapeCARCC = value;
 				this.HarvestedRainfallCalculated = false;
 				this.RequiredTankStorageCalculated = false;
-				ProjectProgress = Parameters.ProjectStateEnum.Imported;
+				ProjectProgress = Parameters.ProjectStateEnum.ParameterSet;
 			}
 		}
 
@@ -634,7 +634,7 @@ namespace DALSARIO.PondCAD.Project
 			});
 
 			this.RequiredTankStorageCalculated = false;
-			ProjectProgress = Parameters.ProjectStateEnum.Imported;
+			ProjectProgress = Parameters.ProjectStateEnum.ParameterSet;
 		}
 		/// <summary>
 		/// Add Outdoor Water Usage
@@ -654,7 +654,7 @@ namespace DALSARIO.PondCAD.Project
 			});
 
 			this.RequiredTankStorageCalculated = false;
-			ProjectProgress = Parameters.ProjectStateEnum.Imported;
+			ProjectProgress = Parameters.ProjectStateEnum.ParameterSet;
 		}
 
 		/// <summary>
@@ -743,7 +743,7 @@ namespace DALSARIO.PondCAD.Project
 		public void CalculateTankStorage()
 		{
 			if (this.TypeOfTank == 
-				RWHDetailingType.CirlularTank)
+				RWHDetailingType.Circular)
 			{
 				IPondVolumeCalculator topTankVol = new AboveGroundCircularPondVolume(this.Dtop, this.Dbottom, this.DepthCircular);
 				this.ProvidedTankStorage = topTankVol.GetVolume() * this.nosCircular;

@@ -11,7 +11,7 @@ using DALSARIO.PondCAD.Project;
 namespace DALSARIO.PondCAD.Data
 {
     [Description("Culvert Design")]
-    public class CulvertDesignProject : ObservableObject, IPMProject
+    public class CulvertDesignProject : ObservableObject, IPMProject, IMESSerializable
     {
         /// <summary>
         /// New projects open with a filled-in sample design, so every one of these values is a
@@ -20,7 +20,7 @@ namespace DALSARIO.PondCAD.Data
         public CulvertDesignProject()
         {
             this.DesignData = new Entities.Culvert.Data();
-            DesignData.DesignEdition = MSMA.Five;
+            DesignData.DesignEdition = MSMA._2nd_Edition;
             DesignData.Discharge = 4.8;
             DesignData.CulvertData.Length = 36;
             DesignData.CulvertData.ChannelTotalWidth = 2.5;

@@ -9,7 +9,7 @@ using DALSARIO.PondCAD.Project;
 namespace DALSARIO.PondCAD.Data
 {
     [Description("ESCP")]
-    public class ESCPDesignProject : ObservableObject, IPMProject
+    public class ESCPDesignProject : ObservableObject, IPMProject, IMESSerializable
     {
         public bool IsLegacyProject { get; } = false;
 

@@ -8,6 +8,7 @@ using DALSARIO.Parameters.PondCAD;
 using DALSARIO.PondCAD.Data.EntitiesSerialization;
 using DALSARIO.PondCAD.Data.Parameters;
 using DALSARIO.PondCAD.Project;
+using IProject = DALSARIO.MiTS.Common.Data.IProject;
 
 namespace DALSARIO.PondCAD.Data
 {
@@ -30,7 +31,7 @@ namespace DALSARIO.PondCAD.Data
             // constructor and is never replaced.
             TracingData = new TracingData(this);
             // New projects leave CCF out. Only version 1 files switch it on when they load.
-            Parameters.PondCADIDF.IncludeCCF = CCFEnum.FALSE;
+            Parameters.PondCADIDF.IncludeCCF = CCFEnum.NotInclude;
         }
         #region IProject impl
         public void SaveTracingFileInformation()
@@ -122,7 +123,7 @@ namespace DALSARIO.PondCAD.Data
             {
                 // Set before the modules load, because version 1 files come from a time when CCF
                 // was always included.
-                Parameters.PondCADIDF.IncludeCCF = CCFEnum.TRUE;
+                Parameters.PondCADIDF.IncludeCCF = CCFEnum.Include;
                 Deserialize(SubModules,
                     Parameters.PondCADIDF, Parameters.PondCADSedBasin, Parameters.PondCADOSD, reader);
                 // In version 1 the parameters come after the modules. Modules have already been

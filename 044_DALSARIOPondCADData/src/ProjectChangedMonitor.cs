@@ -2,10 +2,8 @@ using System;
 using System.ComponentModel;
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.Data.ChangeMonitors;
-using DALSARIO.MiTS.Common.Data.Events;
 using DALSARIO.Parameters;
 using DALSARIO.PondCAD.Project;
-using DALSARIO.Library.Mvvm.Utilities;
 using DALSARIO.Library.Mvvm;
 
 
@@ -53,7 +51,7 @@ namespace DALSARIO.PondCAD.Data
         /// </summary>
         private void OnCulvertDesignChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (_prj.CurrentModule is CulvertDesignProject pd) pd.ProjectProgress = ProjectStateEnum.INPUT;
+            if (_prj.CurrentModule is CulvertDesignProject pd) pd.ProjectProgress = ProjectStateEnum.ParameterSet;
             OnResultInvalidated();
         }
 

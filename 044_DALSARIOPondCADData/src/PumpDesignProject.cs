@@ -4,6 +4,7 @@ using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Serialization;
 using DALSARIO.Parameters;
 using DALSARIO.PondCAD.Data.Entities.Pump;
+using DALSARIO.PondCAD.Data.Entities.Storage;
 using DALSARIO.PondCAD.Project;
 
 namespace DALSARIO.PondCAD.Data
@@ -23,7 +24,7 @@ namespace DALSARIO.PondCAD.Data
     }
 
     [Description("Pump")]
-    public class PumpDesignProject : ObservableObject, IPMProject
+    public class PumpDesignProject : ObservableObject, IPMProject, IMESSerializable
         {
             public string    Name { get; set; } = string.Empty;
 
@@ -45,7 +46,7 @@ namespace DALSARIO.PondCAD.Data
         /// notice follows theirs.
         /// </summary>
         [Delegator(nameof(DesignData), nameof(StorageSizing), nameof(StorageSizing.ResultOK))]
-        [Delegator(nameof(DesignData), nameof(PumpData), nameof(PumpData.PumpStage))]
+        [Delegator(nameof(DesignData), nameof(PumpData), nameof(PumpDesignData.PumpStage))]
         public virtual bool CanProceedToCalculation
             => DesignData?.StorageSizing?.ResultOK == true &&
                DesignData.PumpData.PumpStage == PumpConfigStage.ConfigureIL;

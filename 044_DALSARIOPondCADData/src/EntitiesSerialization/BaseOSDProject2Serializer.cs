@@ -6,7 +6,6 @@ using DALSARIO.PondCAD.Project;
 
 using DALSARIO.PondCAD.Engine;
 
-using DALSARIO.PondCAD.Engine.GroundLevel;
 
 using DALSARIO.MiTS.Common.Data.Serialization;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DALSARIO.Library.Serialization;
 using DALSARIO.Library.Serialization.SerializationMethods;
 using DALSARIO.MiTS.Common.Data.Serialization;
-using DALSARIO.Options;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.PondCAD;
 using DALSARIO.PondCAD.Engine;

@@ -1,9 +1,10 @@
 using DALSARIO.Library.Serialization;
 using DALSARIO.Library.Serialization.SerializationMethods;
 using DALSARIO.MiTS.Common.Data.Serialization;
-using DALSARIO.Options;
+using DALSARIO.Parameters;
 using DALSARIO.Parameters.PondCAD;
 using DALSARIO.PondCAD.Engine;
+using DALSARIO.PondCAD.Engine.OSD_Simplified;
 using DALSARIO.PondCAD.Project;
 using System;
 using System.Collections.Generic;

@@ -50,7 +50,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
         {
             var ver = reader.ReadUInt32();
             prj.Name = reader.ReadString();
-            prj.ProjectProgress = reader.ReadEnum<Parameters.ProjectStateEnum>();
+            prj.ProjectProgress = reader.ReadEnum<DALSARIO.Parameters.ProjectStateEnum>();
             //panel 1
             prj.RainfallTableSelectedIndex = reader.ReadInt32();
             prj.Location = reader.ReadString();

@@ -50,7 +50,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             // The version is read only to move past it; every saved file is parsed as layout 1.
             var ver = reader.ReadUInt32();
             prj.Name = reader.ReadString();
-            prj.ProjectProgress = reader.ReadEnum<Parameters.ProjectStateEnum>();
+            prj.ProjectProgress = reader.ReadEnum<DALSARIO.Parameters.ProjectStateEnum>();
             prj.AvgMonthlyRainfallData = SerializerExtension.Deserialize(reader);
             prj.RoofFootprint = reader.ReadDouble();
             prj.RoofRCC = reader.ReadDouble();

@@ -50,7 +50,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             // branching here.
             var ver = reader.ReadUInt32();
             prj.Name = reader.ReadString();
-            prj.ProjectProgress = reader.ReadEnum<Parameters.ProjectStateEnum>();
+            prj.ProjectProgress = reader.ReadEnum<DALSARIO.Parameters.ProjectStateEnum>();
             prj.AvgMonthlyRainfallData = SerializerExtension.Deserialize(reader); //because monthly rainfall data class is same from ver 1
             prj.RoofFootprint = reader.ReadDouble();
             prj.RoofRCC = reader.ReadDouble();

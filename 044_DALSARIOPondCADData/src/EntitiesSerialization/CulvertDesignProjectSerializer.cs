@@ -205,7 +205,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
                 // These sub-objects are filled in place, so DesignData and its child objects must
                 // already exist.
                 Deserialize(data.CulvertData, reader);
-                data.DesignEdition = reader.ReadEnum<Parameters.PondCAD.MSMA>();
+                data.DesignEdition = reader.ReadEnum<DALSARIO.Parameters.PondCAD.MSMA>();
                 data.Discharge = reader.ReadDouble();
                 Deserialize(data.Downstream, reader);
                 data.RunoffCoefficient = reader.ReadDouble();
@@ -220,7 +220,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             if (reader.ReadBoolean())
             {
                 Deserialize(data.CulvertData, reader);
-                data.DesignEdition = reader.ReadEnum<Parameters.PondCAD.MSMA>();
+                data.DesignEdition = reader.ReadEnum<DALSARIO.Parameters.PondCAD.MSMA>();
                 data.Discharge = reader.ReadDouble();
                 Deserialize(data.Downstream, reader);
                 data.RunoffCoefficient = reader.ReadDouble();
@@ -241,7 +241,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             if (reader.ReadBoolean())
             {
                 Deserialize(data.CulvertData, reader);
-                data.DesignEdition = reader.ReadEnum<Parameters.PondCAD.MSMA>();
+                data.DesignEdition = reader.ReadEnum<DALSARIO.Parameters.PondCAD.MSMA>();
                 data.Discharge = reader.ReadDouble();
                 Deserialize(data.Downstream, reader);
                 data.RunoffCoefficient = reader.ReadDouble();
@@ -263,7 +263,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             if (reader.ReadBoolean())
             {
                 Deserialize(data.CulvertData, reader);
-                data.DesignEdition = reader.ReadEnum<Parameters.PondCAD.MSMA>();
+                data.DesignEdition = reader.ReadEnum<DALSARIO.Parameters.PondCAD.MSMA>();
                 data.Discharge = reader.ReadDouble();
                 Deserialize(data.Downstream, reader);
                 data.RunoffCoefficient = reader.ReadDouble();

@@ -42,7 +42,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             }
             catch
             {
-                return Region.NON_ALL;
+                return Region.Unknown;
             }
         }
 

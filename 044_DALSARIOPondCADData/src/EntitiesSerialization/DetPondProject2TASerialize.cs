@@ -40,7 +40,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             }
             catch
             {
-                return Region.NON_ALL;
+                return Region.Unknown;
             }
         }
 

@@ -11,7 +11,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
 {
     public static class PCSerializerHelper
     {
-        public static void Serialize(IList<WaterUsagePerAppliance> waterList,
+        public static void Serialize(this IList<WaterUsagePerAppliance> waterList,
             IMESSerializer writer)
         {
             writer.Write(waterList.Count);
@@ -28,7 +28,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             writer.Write(water.Unit);
         }
 
-        public static void Deserialize(IList<WaterUsagePerAppliance> waterList,
+        public static void Deserialize(this IList<WaterUsagePerAppliance> waterList,
             IMESDeserializer reader)
         {
             waterList.Clear();
@@ -55,7 +55,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
                 writer.Write(list[i]);
         }
 
-        public static int[] DeserializeIntList(IMESDeserializer reader)
+        public static int[] DeserializeIntList(this IMESDeserializer reader)
         {
             int[] iL = new int[reader.ReadInt32()];
             for (int i = 0; i < iL.Length; i++)
@@ -110,7 +110,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             return dict;
         }
 
-        public static void Serialize(double[] fcs, IMESSerializer writer)
+        public static void Serialize(this double[] fcs, IMESSerializer writer)
         {
             writer.Write(fcs.Length);
             for (int i = 0; i < fcs.Length; i++)
@@ -124,7 +124,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
                 writer.Write(pts[i]);
         }
 
-        public static bool[] DeserializeBoolArray(IMESDeserializer reader)
+        public static bool[] DeserializeBoolArray(this IMESDeserializer reader)
         {
             bool[] list = new bool[reader.ReadInt32()];
             for (int i = 0; i < list.Length; i++)
@@ -133,7 +133,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             return list;
         }
 
-        public static double[] DeserializeDoubleArray(IMESDeserializer reader)
+        public static double[] DeserializeDoubleArray(this IMESDeserializer reader)
         {
             double[] list = new double[reader.ReadInt32()];
             for (int i = 0; i < list.Length; i++)
@@ -142,31 +142,31 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             return list;
         }
 
-        public static void Serialize(double? nullableDouble, IMESSerializer writer)
+        public static void Serialize(this double? nullableDouble, IMESSerializer writer)
         {
             writer.Write(nullableDouble.HasValue);
             if (nullableDouble.HasValue)
                 writer.Write(nullableDouble.Value);
         }
 
-        public static double? DeserializeNullDouble(IMESDeserializer reader)
+        public static double? DeserializeNullDouble(this IMESDeserializer reader)
         {
             return reader.ReadBoolean() ? reader.ReadDouble() : default(double?);
         }
 
-        public static void Serialize(CircularPipeDetailingData prj, IMESSerializer writer)
+        public static void Serialize(this CircularPipeDetailingData prj, IMESSerializer writer)
         {
             writer.Write(prj.Diameter);
             writer.Write(((PipeDetailingData)prj).Length);
         }
 
-        public static void Deserialize(CircularPipeDetailingData prj, IMESDeserializer reader)
+        public static void Deserialize(this CircularPipeDetailingData prj, IMESDeserializer reader)
         {
             prj.Diameter = reader.ReadDouble();
             ((PipeDetailingData)prj).Length = reader.ReadDouble();
         }
 
-        public static void Serialize(DrainDetailingData prj, IMESSerializer writer)
+        public static void Serialize(this DrainDetailingData prj, IMESSerializer writer)
         {
             writer.Write(prj.TDLStart);
             writer.Write(prj.TDLEnd);
@@ -176,7 +176,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             writer.Write(prj.DrainWidth);
         }
 
-        public static void Deserialize(DrainDetailingData prj, IMESDeserializer reader)
+        public static void Deserialize(this DrainDetailingData prj, IMESDeserializer reader)
         {
             prj.TDLStart = reader.ReadDouble();
             prj.TDLEnd = reader.ReadDouble();
@@ -196,7 +196,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             }
         }
 
-        public static void Deserialize(Dictionary<int, double> ssari, IMESDeserializer reader)
+        public static void Deserialize(this Dictionary<int, double> ssari, IMESDeserializer reader)
         {
             ssari.Clear();
             int count = reader.ReadInt32();
@@ -221,7 +221,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             }
         }
 
-        internal static void Deserialize(Dictionary<PondDetailingType, IPondAreaProvider> detailType,
+        internal static void Deserialize(this Dictionary<PondDetailingType, IPondAreaProvider> detailType,
             IMESDeserializer reader)
         {
             detailType.Clear();

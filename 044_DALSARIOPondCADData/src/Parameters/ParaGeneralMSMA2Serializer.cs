@@ -1,5 +1,4 @@
 using System;
-using DALSARIO.DataSharing.PondCAD;
 using DALSARIO.Library.Serialization;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.PondCAD;

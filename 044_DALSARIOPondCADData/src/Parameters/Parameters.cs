@@ -10,6 +10,7 @@ using DALSARIO.PondCAD.Data.Parameters.ESCP;
 using DALSARIO.PondCAD.Data.Parameters.Pump;
 using DALSARIO.Utilities.Interface;
 using Parameter.PondCAD;
+using ParaReport = DALSARIO.Parameters.ParaReport;
 using System.ComponentModel;
 
 namespace DALSARIO.PondCAD.Data.Parameters

@@ -1,5 +1,4 @@
 using DALSARIO.Library.Mvvm;
-using DALSARIO.MathHelper;
 using DALSARIO.PondCAD.Data.Entities.Pump;
 using DALSARIO.PondCAD.Engine.OSD_Simplified;
 using System;

@@ -11,7 +11,7 @@ namespace DALSARIO.PondCAD.Data.Entities.Culvert
         /// <summary>
         /// Argument order is height then width, while the stream stores width then height.
         /// </summary>
-        public BoxCulvert(double height, double width, double manning) : base(manning)
+        public BoxCulvert(double height, double width, double manning = 0.013) : base(manning)
         {
             WidthMM = width;
             HeightMM = height;

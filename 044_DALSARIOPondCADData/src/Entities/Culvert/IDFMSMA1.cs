@@ -4,7 +4,7 @@ using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Serialization;
 using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Engine.IDF;
-using DALSARIO.PondCAD.Engine.IDF.FCDetail;
+using static DALSARIO.PondCAD.Engine.IDF.FCDetail;
 using System.ComponentModel;
 
 namespace DALSARIO.PondCAD.Data.Entities.Culvert
@@ -109,7 +109,7 @@ namespace DALSARIO.PondCAD.Data.Entities.Culvert
             // Coefficient must exist before ARI and the location are set, or their change handlers
             // return before loading defaults.
             this.Coefficient = new Coeffs();
-            this.ARI = ARIValues.Year10;
+            this.ARI = ARIValues.TenYears;
             this.State = FC4UrbanCentre.Instance.List[0].State;
             this.Location = FC4UrbanCentre.Instance.List[0].Location;
         }

@@ -4,7 +4,7 @@ using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Serialization;
 using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Engine.IDF_MSMA2;
-using DALSARIO.PondCAD.Engine.IDF_MSMA2.FCDetail;
+using static DALSARIO.PondCAD.Engine.IDF_MSMA2.FCDetail;
 using System.ComponentModel;
 
 namespace DALSARIO.PondCAD.Data.Entities.Culvert
@@ -38,7 +38,7 @@ namespace DALSARIO.PondCAD.Data.Entities.Culvert
         public IDFMSMA2()
         {
             this.Coefficient = new Coeffs2();
-            this.ARI = ARIValues.Year10;
+            this.ARI = ARIValues.TenYears;
             this.State = FC4UrbanCentre.Instance.List[0].State;
             this.Location = FC4UrbanCentre.Instance.List[0].Location;
         }

@@ -13,7 +13,7 @@ namespace DALSARIO.PondCAD.Data.Entities.Culvert
         {
         }
 
-        public PipeCulvert(double diameter, double manning) : base(manning)
+        public PipeCulvert(double diameter, double manning = 0.013) : base(manning)
         {
             Diameter = diameter;
         }

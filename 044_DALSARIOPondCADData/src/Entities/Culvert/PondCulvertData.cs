@@ -1,7 +1,6 @@
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Serialization;
 using DALSARIO.Parameters.PondCAD;
-using DALSARIO.PondCAD.Engine.IDF_MSMA1;
 using DALSARIO.PondCAD.Engine.IDF_MSMA2;
 
 namespace DALSARIO.PondCAD.Data.Entities.Culvert
@@ -103,7 +102,7 @@ namespace DALSARIO.PondCAD.Data.Entities.Culvert
             this.SelectedLostCoefficients = new LostCoefficients();
             // Raised explicitly so OnMyPropertyChanged sets IDFInfo even when the edition equals
             // the default and Set may not fire.
-            this.DesignEdition = MSMA.MSMA2;
+            this.DesignEdition = MSMA._2nd_Edition;
             this.RaisePropertyChanged(nameof(DesignEdition));
         }
 
@@ -129,7 +128,7 @@ namespace DALSARIO.PondCAD.Data.Entities.Culvert
         {
             if (args.PropertyName == nameof(DesignEdition))
             {
-                this.IDFInfo = (DesignEdition != MSMA.MSMA1) ? (IIDFInfo)MSMA2 : MSMA1;
+                this.IDFInfo = (DesignEdition != MSMA._1st_Edition) ? (IIDFInfo)MSMA2 : MSMA1;
             }
             base.OnMyPropertyChanged(sender, args);
         }
@@ -225,7 +224,7 @@ namespace DALSARIO.PondCAD.Data.Entities.Culvert
         /// </summary>
         public void IDFCoefficientCorrection()
         {
-            if (this.DesignEdition != MSMA.MSMA2 || this.IDFInfo.LocationIndex == -1)
+            if (this.DesignEdition != MSMA._2nd_Edition || this.IDFInfo.LocationIndex == -1)
                 return;
             this.MSMA2.Coefficient.CCF = FC4UrbanCentre.Instance.List[this.IDFInfo.LocationIndex].coef[this.IDFInfo.ARI].CCF;
         }

@@ -17,8 +17,8 @@ namespace DALSARIO.PondCAD.Data.Entities.Pump
         public DesignData()
         {
             RainfallData = new RainfallData();
-            RainfallData.AddARIEvents("Minor Event", ARIValues._5);
-            RainfallData.AddARIEvents("Major Event", ARIValues._100);
+            RainfallData.AddARIEvents("Minor Event", ARIValues.FiveYears);
+            RainfallData.AddARIEvents("Major Event", ARIValues.OneHundredYears);
 
             PostDev = new DevelopmentAreaInfo();
             StorageSizing = new StorageSizing();

@@ -19,12 +19,12 @@ namespace DALSARIO.PondCAD.Data.Entities.Pump
             // This takes the first key of the location table as the default, so that table must
             // not be empty, or First throws.
             Location = RegionInMalaysia.GetAllLocations().First().Key;
-            TerrainType = Terrain.Developed;
+            TerrainType = Terrain.Mild;
         }
 
         public string Location { get { return Get<string>(); } set { Set(value); } }
 
-        public ARIValues ARI { get { return ARIValues.ARI100; } }
+        public ARIValues ARI { get { return ARIValues.OneHundredYears; } }
 
 		[Delegator(nameof(Location))]
 		public string Region { get { return RegionInMalaysia.ContainsCity(Location); } }

@@ -1,7 +1,6 @@
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.Library.Serialization;
-using DALSARIO.PondCAD.Data.Entities.FlowEntity;
 using DALSARIO.PondCAD.Data.Parameters.Pump;
 using System.Linq;
 using System;

@@ -1,5 +1,4 @@
 using DALSARIO.DataSharing.InfraDesign.Pump;
-using DALSARIO.DataSharing.InfraDesign.WDN;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Serialization;
 using DALSARIO.MiTS.Common.Data.Serialization;

@@ -1,6 +1,5 @@
 using System;
 using DALSARIO.Library.Mvvm;
-using DALSARIO.Library.Mvvm.ComponentModel;
 using DALSARIO.Library.Serialization;
 
 namespace DALSARIO.PondCAD.Data.Entities.ESCP.Legacy

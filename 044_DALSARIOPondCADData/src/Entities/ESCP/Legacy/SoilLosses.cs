@@ -1,5 +1,4 @@
 using DALSARIO.Library.Mvvm;
-using DALSARIO.Library.Mvvm.ComponentModel;
 using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.Library.Serialization;
 using DALSARIO.PondCAD.Data.Parameters.ESCP;
