@@ -40,7 +40,7 @@ namespace DALSARIO.MiTS.Data
 
         private void PopulatePondPlatformBridge()
         {
-            foreach (var pp in _platforms.Where(plat=>plat.Type == PlatformType.MarchingGrid))
+            foreach (var pp in _platforms.Where(plat=>plat.Type == PlatformType.Pond))
             {
                 _pondPlatformBridge.Add(new PondPlatform(pp));
             }
@@ -57,7 +57,7 @@ namespace DALSARIO.MiTS.Data
                 foreach (var oldItem in e.OldItems)
                 {
                     var pmProject = (IPMProject)oldItem;
-                    foreach (var mg in _platforms.Where(plat => plat.Type == PlatformType.MarchingGrid && plat.PondPrjName == pmProject.Name))
+                    foreach (var mg in _platforms.Where(plat => plat.Type == PlatformType.Pond && plat.PondPrjName == pmProject.Name))
                     {
                         mg.PondPrjName = string.Empty;
                     }
@@ -84,7 +84,7 @@ namespace DALSARIO.MiTS.Data
             if (changedPlatform != null && e.PropertyName == "Type")
             {
                 var pondPlatform = _pondPlatformBridge.Where(pond => pond.Platform == changedPlatform);
-                if (changedPlatform.Type == PlatformType.MarchingGrid)
+                if (changedPlatform.Type == PlatformType.Pond)
                 {
                     if (pondPlatform.Count() == 0)
                     {
@@ -114,7 +114,7 @@ namespace DALSARIO.MiTS.Data
             {
                 foreach (Platform oldItem in e.OldItems)
                 {
-                    if (oldItem.Type == PlatformType.MarchingGrid)
+                    if (oldItem.Type == PlatformType.Pond)
                     {
                         foreach (var p in _pondPlatformBridge.Where(pond=>pond.Platform == oldItem).ToList())
                         {
@@ -128,7 +128,7 @@ namespace DALSARIO.MiTS.Data
             {
                 foreach (Platform item in e.NewItems)
                 {
-                    if (item.Type == PlatformType.MarchingGrid)
+                    if (item.Type == PlatformType.Pond)
                     {
                         _pondPlatformBridge.Add(new PondPlatform(item));
                     }

@@ -25,19 +25,19 @@ namespace DALSARIO.MiTS.Data
         public CutSectionLayers(EW3D.Data.Parameters.Layers.CutSectionLayers ewLayers)
         {
             EWLayers = ewLayers;
-            Drain = new Layer(TextLayerEnum.DrainLabels.ToString(), Colors.Purple, true)
+            Drain = new Layer(TextLayerEnum.Drains.ToString(), Colors.Purple, true)
             {
                 LineProperties = new LineProperties(),
                 TextProperties = new TextProperties()
             };
 
-            Sewer = new Layer(TextLayerEnum.SewerLabels.ToString(), Colors.Orange, true)
+            Sewer = new Layer(TextLayerEnum.Sewers.ToString(), Colors.Orange, true)
             {
                 LineProperties = new LineProperties(),
                 TextProperties = new TextProperties(),
             };
 
-            Pipe = new Layer(TextLayerEnum.PipeLabels.ToString(), Colors.Blue, true)
+            Pipe = new Layer(TextLayerEnum.Pipes.ToString(), Colors.Blue, true)
             {
                 LineProperties = new LineProperties(),
                 TextProperties = new TextProperties(),

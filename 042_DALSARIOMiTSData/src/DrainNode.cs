@@ -74,7 +74,7 @@ namespace DALSARIO.MiTS.Data
         {
             // Nothing changes while the level is user-defined or the provider is unavailable.
             if (_groundLevelProvider != null && !UserDefinedGroundLevel && _groundLevelProvider.IsAvailable)
-                GroundLevel = _groundLevelProvider.LevelAt(Position, preference: HeightPreference.TerrainObstacles);
+                GroundLevel = _groundLevelProvider.LevelAt(Position, preference: HeightPreference.Highest);
         }
 
         uint IMESSerializable.Version => 2;

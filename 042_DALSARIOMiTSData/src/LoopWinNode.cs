@@ -75,7 +75,7 @@ namespace DALSARIO.MiTS.Data
             // Only an available provider overrides the level, and never while the user has set the
             // level.
             if (_groundLevelProvider != null && !UserDefinedGroundLevel && _groundLevelProvider.IsAvailable)
-                GroundLevel = _groundLevelProvider.LevelAt(Position, preference: HeightPreference.TerrainObstacles);
+                GroundLevel = _groundLevelProvider.LevelAt(Position, preference: HeightPreference.Highest);
         }
 
         uint IMESSerializable.Version => 1;

@@ -214,6 +214,12 @@ namespace DALSARIO.MiTS.Data
             }
         }
 
+        /// <summary>
+        /// The modules' boxes in the order of ProjectModules; IProject itself has no box.
+        /// </summary>
+        private IEnumerable<RectangleD> ModuleBoundingBoxes => new[]
+            { EarthWorks.BoundingBox, Road.BoundingBox, Drainage.BoundingBox, LoopWin.BoundingBox, SewNet.BoundingBox, Pond.BoundingBox };
+
         #endregion
 
         #region General MiTS
@@ -384,10 +390,8 @@ namespace DALSARIO.MiTS.Data
                 var yMax = double.MinValue;
 
 
-                foreach (var mod in ProjectModules)
+                foreach (var box in ModuleBoundingBoxes)
                 {
-                    var box = mod.BoundingBox;
-
                     if (box.IsZero) continue;
 
                     xMin = Math.Min(xMin, box.Left);

@@ -104,7 +104,7 @@ namespace DALSARIO.MiTS.Data
 
             if (!_groundLevelProvider.IsAvailable) return;
 
-            GroundLevel = _groundLevelProvider.LevelAt(Position, HeightPreference.Surface);
+            GroundLevel = _groundLevelProvider.LevelAt(Position, HeightPreference.Highest);
         }
 
         #region IMESSerializable

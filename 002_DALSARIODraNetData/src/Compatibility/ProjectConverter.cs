@@ -15,7 +15,7 @@ using DrainInfo = DALSARIO.Dranet.DranetEngine.DrainInfo;
 
 namespace DALSARIO.DraNet.Data.Compatibility
 {
-    public class ProjectConverter : ProjectConverterBase
+    public partial class ProjectConverter : ProjectConverterBase
     {
         /// <summary>
         /// Maps a stored drain type enum to the first DrainType registered under the matching ID.

@@ -10,7 +10,7 @@ using ProjectConverterBase = DALSARIO.MiTS.Common.Data.Compatibility.ProjectConv
 
 namespace DALSARIO.EW3D.Data.Compatibility
 {
-    public class ProjectConverter: ProjectConverterBase
+    public partial class ProjectConverter: ProjectConverterBase
     {
         public EW3DParameters ConvertToParameters(Project project)
         {

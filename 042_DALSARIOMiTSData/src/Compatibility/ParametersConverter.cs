@@ -2,6 +2,8 @@ using DALSARIO.Parameters;
 
 namespace DALSARIO.MiTS.Data.Compatibility;
 
+using Parameter = DALSARIO.Parameters.Parameter;
+
 /// <summary>
 /// Moves an older single parameter set into the per-discipline settings.
 /// </summary>

@@ -5,7 +5,6 @@ using System.Linq;
 using DALSARIO.Geometry;
 using DALSARIO.EW3D.Data;
 using DALSARIO.Library.Serialization;
-using DALSARIO.Options;
 using DALSARIO.Geometry.DataStructure;
 using DALSARIO.Geometry.DataStructure.Trees.Quad;
 using DALSARIO.MiTS.Common.Data;
@@ -161,7 +160,7 @@ namespace DALSARIO.MiTS.Data.Compatibility
                 // a .dwg extension, in millimetres.
                 string tmpdwg = Path.ChangeExtension(file, ".dwg");
                 string vdcl = ret.TracingData.ConvertToVDCL(tmpdwg);
-                ret.TracingData.Load(vdcl, DALSARIO.Utilities.Measurements.Unit.Millimeters);
+                ret.TracingData.Load(vdcl, DALSARIO.Utilities.Measurements.Unit.Millimeter);
             }
 
             ret.CopyFrom(ret);
@@ -188,7 +187,7 @@ namespace DALSARIO.MiTS.Data.Compatibility
                 var plats = new List<EW3D.Data.Entities.Platform>();
                 foreach (var poly in platform.Value)
                 {
-                    foreach (var res in qtEw.Query(poly.RectBound()))
+                    foreach (var res in qtEw.Query(((PolygonD)poly).RectBound()))
                     {
                         // A polygon with no match is silently dropped, so a group may hold fewer
                         // platforms than polygons.

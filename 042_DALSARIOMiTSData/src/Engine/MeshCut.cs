@@ -33,7 +33,7 @@ namespace DALSARIO.MiTS.Data.Engine
             foreach (var t in _tree.Query(l))
             {
                 var tri = _mesh.GetTriangle(t.ElementIndex);
-                var pint = tri.ConvertToPoly().Intersect(l, 0.000001);
+                var pint = ((PolygonD)tri.ConvertToPoly()).Intersect(l, 0.000001);
 
                 Line3D ln = default;
                 // A single crossing point gets its height from the triangle edges it lies on; a

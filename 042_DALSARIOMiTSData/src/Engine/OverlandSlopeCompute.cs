@@ -29,8 +29,8 @@ namespace DALSARIO.MiTS.Data.Engine
             if (line.Length == 0) return 0;
             // The end reads the higher level and the start the lower one where the ground gives a
             // choice.
-            double ey = _groundLevels.LevelAt(line.EndPoint, HeightPreference.HigherThanGround);
-            double sy = _groundLevels.LevelAt(line.StartPoint, HeightPreference.LowerthanGround);
+            double ey = _groundLevels.LevelAt(line.EndPoint, HeightPreference.Highest);
+            double sy = _groundLevels.LevelAt(line.StartPoint, HeightPreference.Lowest);
             // Percent slope using a line length divided by 1000, e.g. a 2 m rise over a length of
             // 50,000 gives 2 / 50 × 100 = 4.
             return (ey - sy) / (line.Length / 1000) * 100;

@@ -8,7 +8,7 @@ namespace DALSARIO.MiTS.Data.Layers
     /// Wraps another layer so every property reads and writes through to Source, except Name, which
     /// is shown with a module prefix.
     /// </summary>
-    public class ModuleLayer : ObservableObject, ILayer, ILayerXProp
+    public partial class ModuleLayer : ObservableObject, ILayer, ILayerXProp
     {
         private readonly string _prefix;
 

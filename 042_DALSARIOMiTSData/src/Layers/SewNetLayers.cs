@@ -1,6 +1,5 @@
 using DALSARIO.MiTS.Common.Data.Layers;
 using DALSARIO.MiTS.Common.Data.Parameters;
-using DALSARIO.MiTS.Common.Data.Types;
 using DALSARIO.Networks.Data;
 using DALSARIO.SewNet.Data.Parameters;
 using System.Collections.Generic;

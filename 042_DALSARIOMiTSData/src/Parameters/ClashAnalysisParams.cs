@@ -132,7 +132,7 @@ namespace DALSARIO.MiTS.Data.Parameters
 
         public ClashAnalysisLayers()
         {
-            Drain = new Layer("D - Drain", Colors.Magenta, on: true)
+            Drain = new Layer("D - Drain", Colors.Magenta, isVisible: true)
             {
                 LineProperties = new LineProperties()
                 {
@@ -143,11 +143,11 @@ namespace DALSARIO.MiTS.Data.Parameters
                     Height = 1000
                 }
             };
-            DrainNode = new Layer("D - Node", Colors.Magenta, on: true)
+            DrainNode = new Layer("D - Node", Colors.Magenta, isVisible: true)
             {
                 LineProperties = new LineProperties()
             };
-            DrainMark = new Layer("D - Node Mark", Colors.Magenta, on: true)
+            DrainMark = new Layer("D - Node Mark", Colors.Magenta, isVisible: true)
             {
                 TextProperties = new TextProperties()
                 {
@@ -155,7 +155,7 @@ namespace DALSARIO.MiTS.Data.Parameters
                 }
             };
 
-            Pipe = new Layer("L - Pipe", Colors.Orange, on: true)
+            Pipe = new Layer("L - Pipe", Colors.Orange, isVisible: true)
             {
                 LineProperties = new LineProperties()
                 {
@@ -166,11 +166,11 @@ namespace DALSARIO.MiTS.Data.Parameters
                     Height = 1000
                 }
             };
-            PipeNode = new Layer("L - Node", Colors.Orange, on: true)
+            PipeNode = new Layer("L - Node", Colors.Orange, isVisible: true)
             {
                 LineProperties = new LineProperties()
             };
-            PipeMark = new Layer("L - Node Mark", Colors.Orange, on: true)
+            PipeMark = new Layer("L - Node Mark", Colors.Orange, isVisible: true)
             {
                 TextProperties = new TextProperties()
                 {
@@ -178,7 +178,7 @@ namespace DALSARIO.MiTS.Data.Parameters
                 }
             };
 
-            Sewer = new Layer("S - Sewer", Colors.Red, on: true)
+            Sewer = new Layer("S - Sewer", Colors.Red, isVisible: true)
             {
                 LineProperties = new LineProperties()
                 {
@@ -189,11 +189,11 @@ namespace DALSARIO.MiTS.Data.Parameters
                     Height = 1000
                 }
             };
-            SewerNode = new Layer("S - Node", Colors.Red, on: true)
+            SewerNode = new Layer("S - Node", Colors.Red, isVisible: true)
             {
                 LineProperties = new LineProperties()
             };
-            SewerMark = new Layer("S - Node Mark", Colors.Red, on: true)
+            SewerMark = new Layer("S - Node Mark", Colors.Red, isVisible: true)
             {
                 TextProperties = new TextProperties()
                 {
@@ -349,12 +349,12 @@ namespace DALSARIO.MiTS.Data.Parameters
         {
             BaseLayers = baseLayers;
 
-            Sewer = new Layer("Sewer", Colors.Purple, on: true)
+            Sewer = new Layer("Sewer", Colors.Purple, isVisible: true)
             {
                 LineProperties = new LineProperties(),
                 TextProperties = new TextProperties()
             };
-            Pipe = new Layer("Water Pipe", Colors.Aqua, on: true)
+            Pipe = new Layer("Water Pipe", Colors.Aqua, isVisible: true)
             {
                 LineProperties = new LineProperties(),
                 TextProperties = new TextProperties()
@@ -390,12 +390,12 @@ namespace DALSARIO.MiTS.Data.Parameters
         {
             BaseLayers = baseLayers;
 
-            Sewer = new Layer("Sewer", Colors.Purple, on: true)
+            Sewer = new Layer("Sewer", Colors.Purple, isVisible: true)
             {
                 LineProperties = new LineProperties(),
                 TextProperties = new TextProperties()
             };
-            Drain = new Layer("Drain", Colors.Orange, on: true)
+            Drain = new Layer("Drain", Colors.Orange, isVisible: true)
             {
                 LineProperties = new LineProperties(),
                 TextProperties = new TextProperties()

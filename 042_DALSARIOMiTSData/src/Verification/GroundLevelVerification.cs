@@ -93,7 +93,7 @@ namespace DALSARIO.MiTS.Data.Verification
                 }
                 // The lower of the candidate heights is used, so a node set exactly on the ground
                 // level is valid: 10.0 against 10.0 passes and 10.01 warns.
-                double ogl = DrNode.GroundLevelProvider.LevelAt(DrNode.Position, HeightPreference.Lower);
+                double ogl = DrNode.GroundLevelProvider.LevelAt(DrNode.Position, HeightPreference.Lowest);
 
                 return DrNode.GroundLevel > ogl ? false : true;
             }
@@ -122,7 +122,7 @@ namespace DALSARIO.MiTS.Data.Verification
                 ClearOutputs();
                 if (IsValidGroundLevel == false)
                     AddOutput(new VerificationOutput("The defined drain level should be lower than actual PL/OGL level",
-                    VerificationOutput.Level.WARNING, displayFac.Create(DrNode), ""), true);
+                    VerificationOutput.Level.Warning, displayFac.Create(DrNode), ""), true);
             }
         }
 

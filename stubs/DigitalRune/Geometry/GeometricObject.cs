@@ -14,7 +14,7 @@ namespace DigitalRune.Geometry
         Vector3F Scale { get; }
     }
 
-    public class GeometricObject : IGeometricObject
+    public partial class GeometricObject : IGeometricObject
     {
         public GeometricObject(Shape shape) : this(shape, Pose.Identity)
         {

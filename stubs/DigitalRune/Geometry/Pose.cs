@@ -4,7 +4,7 @@ using DigitalRune.Mathematics.Algebra;
 
 namespace DigitalRune.Geometry
 {
-    public struct Pose
+    public partial struct Pose
     {
         public Vector3F Position;
         public Matrix33F Orientation;

@@ -21,6 +21,8 @@ namespace DALSARIO.MiTS.Data.Engine.ClashAnalysis
         /// </summary>
         public EntityMarker ClashEntity1 => Parent.ClashEntity1;
         public EntityMarker ClashEntity2 => Parent.ClashEntity2;
+        public CompositeShape ClashingProfile => new CompositeShape(new IHighlightShape[]
+            { new LineShape(Parent.Upper.ShapeOriginal), new LineShape(Parent.Lower.ShapeOriginal) });
 
         public GeneralClashStatus ClashStatus
         {

@@ -53,7 +53,7 @@ namespace DALSARIO.MiTS.Data.Engine.ClashAnalysis
                     if (!upperLine.IsLineOverlap(lowerLine))
                     {
                         PointD ip = default;
-                        if (upperLine.Intersect(lowerLine, ref ip, 0))
+                        if (upperLine.Intersect(lowerLine, out ip, 0))
                         {
                             double toIp = upperLen + ip.Distance(upperLine.StartPoint);
                             double uInvert = this.Upper.InvertLevelAt(toIp);

@@ -8,6 +8,7 @@ using DALSARIO.Road.Engine.EntityEngines.Junctions;
 using DALSARIO.Road.Engine.Geometry;
 using DALSARIO.Road.Engine.Ranges;
 using DALSARIO.Utilities.Extension;
+using DrainReserve = DALSARIO.Road.Data.Entities.RoadWidth.DrainReserve;
 
 namespace DALSARIO.MiTS.Data.Engine.RoadDrainage
 {

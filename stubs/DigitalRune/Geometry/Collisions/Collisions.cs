@@ -202,7 +202,7 @@ namespace DigitalRune.Geometry.Collisions
     /// Objects and the contacts between them. Update compares every pair whose boxes overlap and
     /// that the broad phase's filter lets through.
     /// </summary>
-    public class CollisionDomain
+    public partial class CollisionDomain
     {
         public CollisionDomain(CollisionDetection collisionDetection)
         {

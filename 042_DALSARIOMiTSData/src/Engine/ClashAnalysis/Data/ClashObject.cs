@@ -6,7 +6,6 @@ using DigitalRune.Geometry.Collisions;
 using DigitalRune.Mathematics.Algebra;
 using DALSARIO.Dranet.DranetEngine;
 using DALSARIO.Geometry;
-using DALSARIO.EW3D.Interfaces;
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Data.Engine.ClashAnalysis.CollisionDetection;
 using DALSARIO.Networks.Data;
