@@ -3,7 +3,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Gibraltar.Agent;
 using DALSARIO.Civil3DIntegrator.Data.Parameters;
-using DALSARIO.Schemas.Parameters;
 using DALSARIO.Utilities;
 using DALSARIO.Utilities.FileOp;
 using Ookii.Dialogs.Wpf;

@@ -27,7 +27,7 @@ namespace DALSARIO.Civil3DIntegrator
         protected abstract string NodeLayer { get; }
         protected abstract string PipeLayer { get; }
 
-        protected abstract void SyncGlobalRules(Transaction ts, Autodesk.Civil.DatabaseServices.Network network);
+        protected virtual void SyncGlobalRules(Transaction ts, Autodesk.Civil.DatabaseServices.Network network) { }
 
         protected abstract void UpdateInverseGradient(E pipe);
 
@@ -128,7 +128,7 @@ namespace DALSARIO.Civil3DIntegrator
             var (familyId, sizeId) = GetPartFamilySize(ts, networkGroupInfo, network);
             // MinIL over the node's connections gives the elevation for the insertion point; the
             // final position is set again just below.
-            var minIL = nodeConnection.MinIL(source);
+            var minIL = NetworkAnalysis<N, E>.MinIL(nodeConnection, source);
             var point = source.NodePositionToDbUnits(minIL, CivilDoc);
             var structureId = ObjectId.Null;
             network.AddStructure(familyId, sizeId, point, 0, ref structureId, true);
@@ -196,7 +196,7 @@ namespace DALSARIO.Civil3DIntegrator
             target.Mark = sourceAcObj.Name;
             // Position is stored in millimetres and ground level in metres, each converted from
             // drawing units.
-            target.Position = sourceAcObj.Position.ToMM(CivilDoc);
+            target.Position = (PointD)sourceAcObj.Position.ToMM(CivilDoc);
             var surfacePoint = surface.GetSurfacePoint(sourceAcObj.Position.ToPoint2D());
 
             // Ground level is written only when the position lies on the surface; otherwise the

@@ -3,9 +3,8 @@ using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using DALSARIO.Civil3DIntegrator.Data.Parameters;
 using DALSARIO.DraNet.Data.DrainTypes;
-using DALSARIO.MiTS.Data.Parameters.ThreeDLayers;
+using static DALSARIO.MiTS.Data.Parameters.ThreeDLayers;
 using DALSARIO.Networks.Parameters;
-using DALSARIO.Schemas.Parameters;
 using DALSARIO.Utilities.Utils;
 
 namespace DALSARIO.Civil3DIntegrator
@@ -52,8 +51,8 @@ namespace DALSARIO.Civil3DIntegrator
 
             LayerNames type = GetEntityType(entity);
 
-            if (type == LayerNames.Manhole || type == LayerNames.SpecialManhole ||
-                type == LayerNames.DrainNode)
+            if (type == LayerNames.SewNet_Node || type == LayerNames.SewNet_Node ||
+                type == LayerNames.Drain_Node)
             {
                 return true;
             }
@@ -133,13 +132,13 @@ namespace DALSARIO.Civil3DIntegrator
                 return $"{Id}-{category}";
             }
 
-            if (type == LayerNames.RoundPipe)
+            if (type == LayerNames.Pipe)
             {
                 int pipeTypeIndex = PipeTypeIndex(versionCompared);
                 return typeValues[pipeTypeIndex].Value.ToString();
             }
 
-            if (type == LayerNames.SewerPipe)
+            if (type == LayerNames.Sewer)
             {
                 int sewerTypeIndex = SewerTypeIndex(versionCompared);
                 return typeValues[sewerTypeIndex].Value.ToString();
@@ -240,7 +239,7 @@ namespace DALSARIO.Civil3DIntegrator
         {
             // Slot 2 has to hold a LayerNames member name. What happens on an unknown name depends
             // on GetEnumFromEnumName.
-            return entity.XData.AsArray()[2].Value.ToString().GetEnumFromEnumName<LayerNames>();
+            return EnumUtils.GetEnumFromEnumName<LayerNames>(entity.XData.AsArray()[2].Value.ToString());
         }
     }
 }

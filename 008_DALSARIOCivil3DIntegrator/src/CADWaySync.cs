@@ -7,15 +7,15 @@ using Autodesk.AutoCAD.Geometry;
 using DALSARIO.Civil3DIntegrator.Data;
 using DALSARIO.Civil3DIntegrator.Data.Parameters;
 using DALSARIO.MiTS.Data;
-using DALSARIO.MiTS.Data.Parameters.ThreeDLayers;
+using static DALSARIO.MiTS.Data.Parameters.ThreeDLayers;
 using DALSARIO.Utilities.Extension;
 using DALSARIO.Utilities.Utils;
-using DALSARIO.CGAPI.Data;
 using DALSARIO.Civil3DIntegrator.Extensions;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
 
 using DALSARIO.MiTS.Common.UI.SF.ThreeDView;
+using Entity = Autodesk.AutoCAD.DatabaseServices.Entity;
 
 namespace DALSARIO.Civil3DIntegrator
 {
@@ -184,11 +184,11 @@ namespace DALSARIO.Civil3DIntegrator
         {
             switch (layerNames)
             {
-                case LayerNames.NETWORK_ID_EXT: case LayerNames.NETWORK_ID_INT:
+                case LayerNames.Drain: case LayerNames.Drain_Node:
                     return CivilEntityType.Drainage;
-                case LayerNames.SEWER_ID_EXT: case LayerNames.SEWER_ID_INT:
+                case LayerNames.Sewer: case LayerNames.SewNet_Node:
                     return CivilEntityType.Sewage;
-                case LayerNames.WATER_ID_INT: case LayerNames.WATER_ID_EXT:
+                case LayerNames.LoopWin_Node: case LayerNames.Pipe:
                     return CivilEntityType.WaterRet;
                 default:
                     return CivilEntityType.Others;
@@ -228,8 +228,8 @@ namespace DALSARIO.Civil3DIntegrator
         {
             get
             {
-                yield return LayerNames.NETWORK_ID_EXT.ToString();
-                yield return LayerNames.NETWORK_ID_INT.ToString();
+                yield return LayerNames.Drain.ToString();
+                yield return LayerNames.Drain_Node.ToString();
             }
         }
 
@@ -237,19 +237,19 @@ namespace DALSARIO.Civil3DIntegrator
         {
             get
             {
-                yield return DALSARIO.EW3D.Data.Parameters.Layers.ThreeDLayers.LayerNames.PLATFORM_LV1.ToString();
-                yield return DALSARIO.EW3D.Data.Parameters.Layers.ThreeDLayers.LayerNames.PLATFORM_LV2.ToString();
-                yield return DALSARIO.EW3D.Data.Parameters.Layers.ThreeDLayers.LayerNames.PLATFORM_LV3.ToString();
-                yield return DALSARIO.EW3D.Data.Parameters.Layers.ThreeDLayers.LayerNames.PLATFORM_LV4.ToString();
-                yield return DALSARIO.EW3D.Data.Parameters.Layers.ThreeDLayers.LayerNames.PLATFORM_LV5.ToString();
+                yield return DALSARIO.EW3D.Data.Parameters.Layers.ThreeDLayers.LayerNames.Road.ToString();
+                yield return DALSARIO.EW3D.Data.Parameters.Layers.ThreeDLayers.LayerNames.Residential.ToString();
+                yield return DALSARIO.EW3D.Data.Parameters.Layers.ThreeDLayers.LayerNames.Pond.ToString();
+                yield return DALSARIO.EW3D.Data.Parameters.Layers.ThreeDLayers.LayerNames.Others.ToString();
+                yield return DALSARIO.EW3D.Data.Parameters.Layers.ThreeDLayers.LayerNames.Slope.ToString();
             }
         }
         public IEnumerable<string> SewerLayers
         {
             get
             {
-                yield return LayerNames.SEWER_ID_INT.ToString();
-                yield return LayerNames.SEWER_ID_EXT.ToString();
+                yield return LayerNames.SewNet_Node.ToString();
+                yield return LayerNames.Sewer.ToString();
             }
         }
 
@@ -257,8 +257,8 @@ namespace DALSARIO.Civil3DIntegrator
         {
             get
             {
-                yield return LayerNames.WATER_ID_EXT.ToString();
-                yield return LayerNames.WATER_ID_INT.ToString();
+                yield return LayerNames.Pipe.ToString();
+                yield return LayerNames.LoopWin_Node.ToString();
             }
         }
 
@@ -266,8 +266,8 @@ namespace DALSARIO.Civil3DIntegrator
         {
             get
             {
-                yield return DALSARIO.EW3D.Data.Parameters.Layers.ThreeDLayers.LayerNames.OGL.ToString();
-                yield return DALSARIO.EW3D.Data.Parameters.Layers.ThreeDLayers.LayerNames.EARTH_VOLUME_OHE.ToString();
+                yield return DALSARIO.EW3D.Data.Parameters.Layers.ThreeDLayers.LayerNames.Terrain.ToString();
+                yield return DALSARIO.EW3D.Data.Parameters.Layers.ThreeDLayers.LayerNames.OriginalTerrain.ToString();
             }
         }
 
@@ -362,7 +362,7 @@ namespace DALSARIO.Civil3DIntegrator
                 return _syncSetting.WaterNetworks.Mode;
             }
 
-            if (entity.Layer == LayerNames.WATER_ID_INT.ToString())
+            if (entity.Layer == LayerNames.LoopWin_Node.ToString())
             {
                 return _syncSetting.WaterNetworks.Mode;
             }

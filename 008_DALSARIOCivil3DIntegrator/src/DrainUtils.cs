@@ -20,48 +20,48 @@ namespace DALSARIO.Civil3DIntegrator
         public static void SyncPartInformation(DrainPipeMapping info, DrainTypes drainTypesTemplate, DrainType drainType, List<PartSize> c3DPartList, Limits limits)
         {
             //Diameter Bases
-            if (info.DrainShape == DrainTypes.ID.CIRCULAR)
+            if (info.DrainShape == DrainTypes.ID.PipeCulvert)
             {
                 GenerateDimensionList(c3DPartList, drainType, (pS) => new PipeCulvert(drainType) { InnerDiameter = pS.GetDiameterMM() }, limits);
             }
-            else if (info.DrainShape == DrainTypes.ID.BOX_CULVERT)
+            else if (info.DrainShape == DrainTypes.ID.BoxCulvert)
             {
                 GenerateDimensionList(c3DPartList, drainType, (ps) => { var (w, h) = ps.GetBoxDimensionMM(); return new BoxCulvert(drainType) { InnerWidth = w, Height = h }; }, limits);
             }
 
             //InnerWidth, Height bases
-            else if (info.DrainShape == DrainTypes.ID.BOX)
+            else if (info.DrainShape == DrainTypes.ID.Box)
             {
                 GenerateDimensionList(c3DPartList, drainType, (ps) => { var (w, h) = ps.GetBoxDimensionMM(); return new Box(drainType) { Width = w, Height = h }; }, limits);
             }
-            else if (info.DrainShape == DrainTypes.ID.STANDARD_U_DRAIN)
+            else if (info.DrainShape == DrainTypes.ID.UDrainStandard)
             {
                 // td and MaterialThickness use the fixed default 70 because the part size supplies
                 // only width and height.
                 GenerateDimensionList(c3DPartList, drainType, (ps) => { var (w, h) = ps.GetBoxDimensionMM(); return new UDrainStandard(drainType) { Width = w, Height = h, td = 70, MaterialThickness = 70 }; }, limits);
             }
-            else if (info.DrainShape == DrainTypes.ID.U_DRAIN_DWF)
+            else if (info.DrainShape == DrainTypes.ID.UDrainDWF)
             {
                 // c is set to half the width, so w = 600 gives c = 300. The 70 values are fixed
                 // defaults, not read from the part.
                 GenerateDimensionList(c3DPartList, drainType, (ps) => { var (w, h) = ps.GetBoxDimensionMM(); return new UDrainDWF(drainType) { Width = w, Height = h, c = w / 2, e = 70, td = 70, MaterialThickness = 70 }; }, limits);
             }
-            else if (info.DrainShape == DrainTypes.ID.HALF_ROUND)
+            else if (info.DrainShape == DrainTypes.ID.HalfRound)
             {
                 // W2 is derived from the template's W1Ratio. A ratio of zero would make W2
                 // infinite or NaN.
                 GenerateDimensionList(c3DPartList, drainType, (ps) => { var (w, h) = ps.GetBoxDimensionMM(); return new HalfRound(drainType) { W1 = w, W2 = w / drainTypesTemplate.HalfRoundIteration.W1Ratio, MaterialThickness = 70 }; }, limits);
             }
-            else if (info.DrainShape == DrainTypes.ID.V_SHAPE)
+            else if (info.DrainShape == DrainTypes.ID.VShape)
             {
                 // The width is split evenly into W1 and W2, so w = 600 gives 300 on each side.
                 GenerateDimensionList(c3DPartList, drainType, (ps) => { var (w, h) = ps.GetBoxDimensionMM(); return new VShape(drainType) { W1 = w / 2, W2 = w / 2, Height = h, MaterialThickness = 70 }; }, limits);
             }
-            else if (info.DrainShape == DrainTypes.ID.BLOCK)
+            else if (info.DrainShape == DrainTypes.ID.Block)
             {
                 GenerateDimensionList(c3DPartList, drainType, (ps) => { var (w, h) = ps.GetBoxDimensionMM(); return new Block(drainType) { W1 = w, W2 = w / drainTypesTemplate.HalfRoundIteration.W1Ratio, H2 = h, MaterialThickness = 70 }; }, limits);
             }
-            else if (info.DrainShape == DrainTypes.ID.TRAPEZOID)
+            else if (info.DrainShape == DrainTypes.ID.Trapezoid)
             {
                 // W2 comes from the part's height, not its width, so h = 400 gives W2 = 200.
                 GenerateDimensionList(c3DPartList, drainType, (ps) => { var (w, h) = ps.GetBoxDimensionMM(); return new Trapezoid(drainType) { Height = h, W1 = w, W2 = h / 2, MaterialThickness = 70 }; }, limits);
@@ -112,26 +112,26 @@ namespace DALSARIO.Civil3DIntegrator
         {
             switch (id)
             {
-                case DrainTypes.ID.CIRCULAR:
+                case DrainTypes.ID.PipeCulvert:
                     // Both sides are rounded to NSignificantDigit decimal places before the exact
                     // comparison. With 2, 600.004 and 600.001 both become 600.00 and count as
                     // equal. Math.Round rounds midpoints to even by default.
                     return Math.Round(((PipeCulvert)dimensionBase).InnerDiameter, (int)limits.NSignificantDigit) == Math.Round(diameterFunc(), (int)limits.NSignificantDigit);
-                case DrainTypes.ID.BOX:
-                case DrainTypes.ID.STANDARD_U_DRAIN:
-                case DrainTypes.ID.U_DRAIN_DWF:
+                case DrainTypes.ID.Box:
+                case DrainTypes.ID.UDrainStandard:
+                case DrainTypes.ID.UDrainDWF:
                     // The casts assume the dimension's runtime type matches the id. A mismatched
                     // pair throws InvalidCastException rather than returning false.
                     return IsDimensionSame(((Box)dimensionBase), boxDimFunc(), limits);
-                case DrainTypes.ID.BOX_CULVERT:
+                case DrainTypes.ID.BoxCulvert:
                     return IsDimensionSame((BoxCulvert)dimensionBase, boxDimFunc(), limits);
-                case DrainTypes.ID.V_SHAPE:
+                case DrainTypes.ID.VShape:
                     return IsDimensionSame((VShape)dimensionBase, boxDimFunc(), limits);
-                case DrainTypes.ID.HALF_ROUND:
+                case DrainTypes.ID.HalfRound:
                     return true;
-                case DrainTypes.ID.BLOCK:
+                case DrainTypes.ID.Block:
                     return true;
-                case DrainTypes.ID.TRAPEZOID:
+                case DrainTypes.ID.Trapezoid:
                     return IsDimensionSame((Trapezoid)dimensionBase, boxDimFunc(), limits);
                 default:
                     return false;
@@ -155,36 +155,36 @@ namespace DALSARIO.Civil3DIntegrator
             // Rectangular families take their width and height from the first inner width and
             // inner height parameters. Every other shape only gets the first inner diameter
             // parameter.
-            if (partFamily.GetPartShape() == PartFamily.ID.ShapeRectangular)
+            if (partFamily.GetPartShape() == PartsShape.Box)
             {
                 var parWidth = sizeRecord.GetParamByContextAndIndex(PartContextType.PipeInnerWidth, 0);
                 var parHeight = sizeRecord.GetParamByContextAndIndex(PartContextType.PipeInnerHeight, 0);
 
                 switch (pipeDALSARIO.DrainType.ID)
                 {
-                    case DrainTypes.ID.BLOCK:
+                    case DrainTypes.ID.Block:
                         parWidth.Value = ((Block)pipeDALSARIO.Dimension).W1;
                         parHeight.Value = ((Block)pipeDALSARIO.Dimension).H2;
                         break;
-                    case DrainTypes.ID.BOX:
-                    case DrainTypes.ID.STANDARD_U_DRAIN:
-                    case DrainTypes.ID.U_DRAIN_DWF:
+                    case DrainTypes.ID.Box:
+                    case DrainTypes.ID.UDrainStandard:
+                    case DrainTypes.ID.UDrainDWF:
                         parWidth.Value = ((Box)pipeDALSARIO.Dimension).Width;
                         parHeight.Value = ((Box)pipeDALSARIO.Dimension).Height;
                         break;
-                    case DrainTypes.ID.BOX_CULVERT:
+                    case DrainTypes.ID.BoxCulvert:
                         parWidth.Value = ((BoxCulvert)pipeDALSARIO.Dimension).InnerWidth;
                         parHeight.Value = ((BoxCulvert)pipeDALSARIO.Dimension).Height;
                         break;
-                    case DrainTypes.ID.HALF_ROUND:
+                    case DrainTypes.ID.HalfRound:
                         parWidth.Value = ((HalfRound)pipeDALSARIO.Dimension).W1;
                         parHeight.Value = ((HalfRound)pipeDALSARIO.Dimension).H2;
                         break;
-                    case DrainTypes.ID.TRAPEZOID:
+                    case DrainTypes.ID.Trapezoid:
                         parWidth.Value = ((Trapezoid)pipeDALSARIO.Dimension).TotalWidth;
                         parHeight.Value = ((Trapezoid)pipeDALSARIO.Dimension).Height;
                         break;
-                    case DrainTypes.ID.V_SHAPE:
+                    case DrainTypes.ID.VShape:
                         parWidth.Value = ((VShape)pipeDALSARIO.Dimension).TotalWidth;
                         parHeight.Value = ((VShape)pipeDALSARIO.Dimension).Height;
                         break;
@@ -201,17 +201,17 @@ namespace DALSARIO.Civil3DIntegrator
 
                 switch (pipeDALSARIO.DrainType.ID)
                 {
-                    case DrainTypes.ID.CIRCULAR:
+                    case DrainTypes.ID.PipeCulvert:
                         pDia.Value = ((PipeCulvert)pipeDALSARIO.Dimension).InnerDiameter;
                         break;
                     // these do not have diameter anywhere
-                    case DrainTypes.ID.HALF_ROUND:
-                    case DrainTypes.ID.V_SHAPE:
-                    case DrainTypes.ID.BLOCK:
-                    case DrainTypes.ID.BOX_CULVERT:
-                    case DrainTypes.ID.BOX:
-                    case DrainTypes.ID.STANDARD_U_DRAIN:
-                    case DrainTypes.ID.U_DRAIN_DWF:
+                    case DrainTypes.ID.HalfRound:
+                    case DrainTypes.ID.VShape:
+                    case DrainTypes.ID.Block:
+                    case DrainTypes.ID.BoxCulvert:
+                    case DrainTypes.ID.Box:
+                    case DrainTypes.ID.UDrainStandard:
+                    case DrainTypes.ID.UDrainDWF:
                     default:
                         // Non-circular drains have no diameter, so a non-rectangular family
                         // receives 0 for them.

@@ -35,9 +35,9 @@ namespace DALSARIO.Civil3DIntegrator
 
         public override CivilEntityType CivilType => CivilEntityType.Drainage;
 
-        protected override string NodeLayer => LayerNames.Nodes.ToString();
+        protected override string NodeLayer => LayerNames.Drain_Node.ToString();
 
-        protected override string PipeLayer => LayerNames.Pipes.ToString();
+        protected override string PipeLayer => LayerNames.Drain.ToString();
 
         protected override void AddRNToDALSARIO(INetworkGroupInfo networkGroupInfo)
         {

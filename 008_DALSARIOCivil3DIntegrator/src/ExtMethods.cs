@@ -154,7 +154,7 @@ namespace DALSARIO.Civil3DIntegrator
         /// Only millimetre and inch fields are supported; any other unit text throws, and the value
         /// must box a double or the cast throws.
         /// </summary>
-        public static double Convert2MM(PartDataField dataField)
+        public static double Convert2MM(this PartDataField dataField)
         {
             if (dataField.Units == "mm") return (double)dataField.Value;
             if (dataField.Units == "inch") return (double)dataField.Value * 25.4;

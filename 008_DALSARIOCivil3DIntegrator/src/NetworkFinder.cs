@@ -6,6 +6,8 @@ using DALSARIO.Civil3DIntegrator.Data;
 using DALSARIO.Civil3DIntegrator.Extensions;
 using System.Collections.Generic;
 using System.Linq;
+using Entity = Autodesk.AutoCAD.DatabaseServices.Entity;
+using DBObject = Autodesk.AutoCAD.DatabaseServices.DBObject;
 
 namespace DALSARIO.Civil3DIntegrator
 {

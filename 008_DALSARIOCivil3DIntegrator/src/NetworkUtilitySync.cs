@@ -18,7 +18,7 @@ namespace DALSARIO.Civil3DIntegrator
     /// <summary>
     /// 单一类型的管网和CAD之间的同步机制
     /// </summary>
-    public abstract class NetworkUtilitySync<N, E> : ACADTransaction, ICivilIndividualTypeSync, ICADIndividualTypeSync
+    public abstract partial class NetworkUtilitySync<N, E> : ACADTransaction, ICivilIndividualTypeSync, ICADIndividualTypeSync
         where N : INode where E : IEdge<N>
     {
         /// <summary>
@@ -133,9 +133,9 @@ namespace DALSARIO.Civil3DIntegrator
 
         private void SyncFunc(INetworkGroupInfo networkGroupInfo, Action action)
         {
-            // With SyncMode.None, or with a group that has no Civil 3D network or only a default
+            // With SyncMode.NoSync, or with a group that has no Civil 3D network or only a default
             // handle, the group is skipped without a message.
-            if (Mode == SyncMode.None)
+            if (Mode == SyncMode.NoSync)
                 return;
 
             if (networkGroupInfo.Civil3DNetwork == null ||

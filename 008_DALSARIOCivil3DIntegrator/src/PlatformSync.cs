@@ -18,6 +18,7 @@ using DALSARIO.Geometry;
 using DALSARIO.MiTS.Data;
 using DALSARIO.Utilities.Extension;
 using Platform = DALSARIO.EW3D.Data.Entities.Platform;
+using Project = DALSARIO.MiTS.Data.Project;
 
 namespace DALSARIO.Civil3DIntegrator
 {
@@ -47,7 +48,7 @@ namespace DALSARIO.Civil3DIntegrator
                 var btr = (BlockTableRecord)ts.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
 
                 List<TinSurface> tinSurfaces;
-                if (_platformMapping.PlatformSyncType == PlatformSyncType.Normal)
+                if (_platformMapping.PlatformSyncType == PlatformSyncType.IndividualSurface)
                 {
                     // With slope results available, platforms are built from what remains after
                     // slopes are cut out, plus one slope surface; otherwise from the raw design
@@ -384,7 +385,7 @@ namespace DALSARIO.Civil3DIntegrator
                         var newPolygon = new Polygon3D(ti.Vertex1.Location.ToMM(CivilDoc), ti.Vertex2.Location.ToMM(CivilDoc), ti.Vertex3.Location.ToMM(CivilDoc));
 
                         // Triangles under 1e-3 m^2, which is 1000 mm^2, are skipped as slivers.
-                        if (System.Math.Abs(newPolygon.Area / System.Math.Pow(1000, 2)) < 1e-3)
+                        if (System.Math.Abs(newPolygon.Area() / System.Math.Pow(1000, 2)) < 1e-3)
                         {
                             continue;
                         }

@@ -8,22 +8,18 @@ using DALSARIO.Civil3DIntegrator.Extensions;
 using DALSARIO.Geometry;
 using DALSARIO.Geometry.Extension;
 using DALSARIO.MiTS.Data;
-using DALSARIO.MiTS.Data.Parameters.ThreeDLayers;
+using static DALSARIO.MiTS.Data.Parameters.ThreeDLayers;
 using DALSARIO.Networks.Data;
 using DALSARIO.SewNet.Data;
 using DALSARIO.SewNet.Data.Entities;
 using DALSARIO.SewNet.Data.SewerTypes;
-using DALSARIO.SewNet.SewNetEngine.Sewer;
 using System.Collections.Generic;
 using System.Linq;
 using static DALSARIO.Civil3DIntegrator.Data.Parameters.PipeMapping;
 using DALSARIO.MiTS.Data.Parameters;
 using DALSARIO.SewNet.Data.Parameters;
 using System;
-using EWObjectId = DALSARIO.EW3D.EWData.EWObjectId;
-using BranchConfigurations = DALSARIO.Civil3DIntegrator.Data.Parameters.NetworkGroupInfo<DALSARIO.Civil3DIntegrator.Data.Parameters.PipeMapping>.BranchConfigurations;
-using static DALSARIO.Civil3DIntegrator.XDataForMiTS.EntityXData;
-using static DALSARIO.SewNet.SewNetEngine.Sewer.Sewer;
+using static DALSARIO.SewNet.SewNetEngine.Sewer;
 using Node = DALSARIO.SewNet.Data.Entities.Node;
 using Sewer = DALSARIO.SewNet.Data.Entities.Sewer;
 using Pipe = Autodesk.Civil.DatabaseServices.Pipe;
@@ -80,9 +76,9 @@ namespace DALSARIO.Civil3DIntegrator
                 .Add(new RunningNetwork(networkGroupInfo.DALSARIORunningNetwork));
         }
         
-        protected override string NodeLayer => LayerNames.SewageNodes.ToString();
+        protected override string NodeLayer => LayerNames.SewNet_Node.ToString();
 
-        protected override string PipeLayer => LayerNames.SewagePipes.ToString();
+        protected override string PipeLayer => LayerNames.Sewer.ToString();
 
         PipeType FindDALSARIOPipeType(Transaction ts, NetworkGroupInfo<PipeMapping> mappingInfo, Pipe pipec3D)
         {
@@ -219,7 +215,7 @@ namespace DALSARIO.Civil3DIntegrator
             // Can be null when the family has no mapping or no reference, and the diameter lookup
             // below would then fail.
             target.PipeType = FindDALSARIOPipeType(ts, networkGroupInfo, cadDWGEntity);
-            target.SewerType = SewerTypes.GravitySewer;
+            target.SewerType = SewerTypes.Gravity;
 
             var diameterMM = cadDWGEntity.GetDiameterMM();
             // Exact match on the drawing diameter cut to two decimals, otherwise the type's first

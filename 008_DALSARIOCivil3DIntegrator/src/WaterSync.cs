@@ -20,9 +20,9 @@ using DALSARIO.MiTS.Data;
 using DALSARIO.MiTS.Data.Parameters;
 using DALSARIO.Networks.Data.Algorithms;
 using DALSARIO.Utilities.DataStructures;
-using DALSARIO.Utilities.Future;
 using INode = DALSARIO.LoopWin.Data.Entities.INode;
 using Pipe = DALSARIO.LoopWin.Data.Entities.Pipe;
+using Project = DALSARIO.LoopWin.Data.Project;
 using Surface = Autodesk.Civil.DatabaseServices.Surface;
 using ObjectId = Autodesk.AutoCAD.DatabaseServices.ObjectId;
 using Transaction = Autodesk.AutoCAD.DatabaseServices.Transaction;
@@ -56,7 +56,7 @@ namespace DALSARIO.Civil3DIntegrator
                 return;
             }
 
-            _proj.Parameters.Input.RunningNetworks.Add(new RunningPipe(networkGroupInfo.DALSARIORunningNetwork, RunningPipe.DisplayOption.OnDesignPipes));
+            _proj.Parameters.Input.RunningNetworks.Add(new RunningPipe(networkGroupInfo.DALSARIORunningNetwork, RunningPipe.DisplayOption.Prefix));
         }
 
         private Tuple<List<C3DLWNodeTemp2>, List<C3DWaterPipeTemp2>> ConvertWaterPipeTemp(Transaction ts,
@@ -275,7 +275,7 @@ namespace DALSARIO.Civil3DIntegrator
         /// Fittings and appurtenances together form the structure list. Both kinds can stand for a
         /// model node.
         /// </summary>
-        protected override (List<ObjectId> structureIds, List<ObjectId> pipeIds, Surface surface) ObtainStructureInfos(Transaction ts, ObjectId oNetworkId)
+        protected override (List<ObjectId> structureIds, List<ObjectId> pipesIds, Surface targetSurface) ObtainStructureInfos(Transaction ts, ObjectId oNetworkId)
         {
             var oPressureNetwork = ts.GetObject<PressurePipeNetwork>(oNetworkId, OpenMode.ForRead);
 
@@ -697,7 +697,7 @@ namespace DALSARIO.Civil3DIntegrator
                 pressurePart.Name = source.XData[OtherSoftwareType.CAD].ToString();
                 var il = NetworkAnalysis<INode, Pipe>.MinIL(nodeConnection, source);
                 pressurePart.Position = source.NodePositionToDbUnits(il, CivilDoc);
-                SetLayer(ts, pressurePart, ThreeDLayers.LayerNames.Node.ToString());
+                SetLayer(ts, pressurePart, ThreeDLayers.LayerNames.LoopWin_Node.ToString());
 
                 // A hydrant is only reported, never swapped, because the part's type is left as it
                 // is.

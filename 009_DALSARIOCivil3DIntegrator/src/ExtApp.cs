@@ -15,7 +15,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Windows;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Ribbon;
-using Autodesk.AutoCAD.Windows.Data;
 using DALSARIO.MiTS.Data;
 using DALSARIO.Library.Mvvm.Commands;
 using DALSARIO.Library.Serialization;
@@ -26,7 +25,6 @@ using DALSARIO.Civil3DIntegrator.UI;
 using DALSARIO.Civil3DIntegrator.Extensions;
 using DALSARIO.Civil3DIntegrator.Data.VM;
 using DALSARIO.Civil3DIntegrator.Verification;
-using DALSARIO.Civil3DIntegrator.Verification.VM;
 using DALSARIO.Civil3DIntegrator.Data.Parameters;
 using DALSARIO.Civil3DIntegrator.VM.BindingDevice;
 using DALSARIO.Utilities.Logs;
@@ -34,6 +32,7 @@ using DALSARIO.Utilities.Logs;
 namespace DALSARIO.Civil3DIntegrator
 {
     using DatabaseServices = Autodesk.AutoCAD.DatabaseServices;
+    using Exception = System.Exception;
     public class ExtApp: IExtensionApplication
     {
         readonly LoupeLogger _logger;
@@ -102,7 +101,7 @@ namespace DALSARIO.Civil3DIntegrator
 
         private static void NoticeToUsers()
         {
-            if(Civil3DVersions.ExactVersion == C3DVersions.Civil3D2022)
+            if(Civil3DVersions.ExactVersion == C3DVersions.ver2022)
             {
                 System.Windows.MessageBox.Show("You are using Civil3D 2022, please consider update to 2022.1 in order to take advantage of more more robust support!");
             }

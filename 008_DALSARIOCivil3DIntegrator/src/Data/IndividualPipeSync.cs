@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Autodesk.Civil.DatabaseServices;
-using Autodesk.Civil.DataShortcuts;
 using DALSARIO.Library.Serialization;
 
 namespace DALSARIO.Civil3DIntegrator.Data

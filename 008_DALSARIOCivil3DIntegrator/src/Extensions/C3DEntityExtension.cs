@@ -25,7 +25,7 @@ namespace DALSARIO.Civil3DIntegrator.Extensions
                 Point3D pt2 = triangle.Vertex2.Location.ToMM(civilDocument);
                 Point3D pt3 = triangle.Vertex3.Location.ToMM(civilDocument);
 
-                PolygonD polygonDriangle = new PolygonD(new PointD[] { pt1, pt2, pt3 });
+                PolygonD polygonDriangle = new PolygonD(new PointD[] { (PointD)pt1, (PointD)pt2, (PointD)pt3 });
                 totalArea += polygonDriangle.Area;
             }
 

@@ -10,6 +10,7 @@ using DALSARIO.Civil3DIntegrator.Data.Parameters;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GeoEntity = Autodesk.Civil.DatabaseServices.Entity;
 
 namespace DALSARIO.Civil3DIntegrator.Extensions
 {

@@ -85,7 +85,7 @@ namespace DALSARIO.Civil3DIntegrator.Extensions
         }
     }
 
-    public static class PressurePipeExtension
+    public static partial class PressurePipeExtension
     {
         public static ObjectId GetEndStructureId(this PressurePipe pressurePipe)
         {

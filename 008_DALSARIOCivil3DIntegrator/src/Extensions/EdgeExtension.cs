@@ -10,6 +10,7 @@ using DALSARIO.SewNet.Data.Entities;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
+using INode = DALSARIO.Networks.Data.INode;
 
 namespace DALSARIO.Civil3DIntegrator.Extensions
 {
@@ -43,7 +44,7 @@ namespace DALSARIO.Civil3DIntegrator.Extensions
         public static PartsShape GetPartShape(this DrainTypes.ID drainTypeID)
         {
             // Only Circular maps to Circular. Every other drain type is treated as a box.
-            return drainTypeID == DrainTypes.ID.Circular ? PartsShape.Circular : PartsShape.Box;
+            return drainTypeID == DrainTypes.ID.PipeCulvert ? PartsShape.Circular : PartsShape.Box;
         }
 
         public static PartsShape GetPartShape<N>(this IEdge<N> edge) where N : INode

@@ -1,6 +1,5 @@
 using DALSARIO.Geometry;
 using DALSARIO.Networks.Data;
-using DALSARIO.Networks.Geometry.Services.EdgeUpdate;
 using DALSARIO.Networks.InputModes;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,7 +22,7 @@ namespace DALSARIO.Civil3DIntegrator.Extensions
         /// Nodes that are neither From nor To of any edge. Except is lazy and removes duplicates,
         /// and matching uses NODE's own Equals and GetHashCode.
         /// </summary>
-        public static IEnumerable<NODE> OrphanNodes<NODE, EDGE>(INetworkContainer<EDGE, NODE> networkContainer)
+        public static IEnumerable<NODE> OrphanNodes<NODE, EDGE>(this INetworkContainer<EDGE, NODE> networkContainer)
            where NODE : INode
            where EDGE : IEdge<NODE>
         {

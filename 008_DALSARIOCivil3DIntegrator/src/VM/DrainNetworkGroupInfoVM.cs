@@ -16,7 +16,7 @@ namespace DALSARIO.Civil3DIntegrator.VM
             var pipeMappings = MappingWrapperVM.PipeMappings;
             // Parts new to the drawing start with no project pipe type and the Other drain shape,
             // for the user to fill in.
-            PopulateFromCAD(pipeMappings, SelectedPartsList, part => new DrainPipeMapping { C3DPartFamily = part, PipeType_DALSARIO = string.Empty, DrainShape = DrainTypes.ID.Other});
+            PopulateFromCAD(pipeMappings, SelectedPartsList, part => new DrainPipeMapping { C3DPartFamily = part, PipeType_DALSARIO = string.Empty, DrainShape = DrainTypes.ID.PipeCulvert});
         }
     }
 }

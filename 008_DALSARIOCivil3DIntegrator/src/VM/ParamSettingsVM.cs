@@ -6,12 +6,10 @@ using System.Windows.Input;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.ApplicationServices;
 using DALSARIO.Civil3DIntegrator.Data;
-using DALSARIO.Civil3DIntegrator.Data.Helpers;
 using DALSARIO.Civil3DIntegrator.Data.Parameters;
 using DALSARIO.Civil3DIntegrator.VM.BindingDevice;
 using DALSARIO.Library.Mvvm.Commands;
 using DALSARIO.MiTS.Data;
-using DALSARIO.MiTS.Data.Helper;
 
 namespace DALSARIO.Civil3DIntegrator.VM
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using DALSARIO.Civil3DIntegrator.Data;
-using DALSARIO.Civil3DIntegrator.Data.Helpers;
 using DALSARIO.Civil3DIntegrator.Data.Parameters;
 using DALSARIO.Civil3DIntegrator.Extensions;
 using DALSARIO.Civil3DIntegrator.VM.BindingDevice;

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using Autodesk.AutoCAD.DatabaseServices;
 using DALSARIO.Civil3DIntegrator.Data;
-using DALSARIO.Civil3DIntegrator.Data.Helpers;
 using DALSARIO.Civil3DIntegrator.Data.Parameters;
 using DALSARIO.Civil3DIntegrator.VM.BindingDevice;
 using DALSARIO.Library.Mvvm;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using DALSARIO.Civil3DIntegrator.Data;
-using DALSARIO.Civil3DIntegrator.Data.Helpers;
 using DALSARIO.Civil3DIntegrator.Data.Parameters;
 using DALSARIO.Civil3DIntegrator.Extensions;
 using DALSARIO.Civil3DIntegrator.VM.BindingDevice;
@@ -78,7 +77,7 @@ namespace DALSARIO.Civil3DIntegrator.VM
         protected override void AddToDALSARIORunningNetwork(string name)
         {
             _project.Parameters.Input.RunningNetworks.Add(new RunningPipe(name,
-                RunningPipe.DisplayOption.On));
+                RunningPipe.DisplayOption.Prefix));
         }
 
         protected override EntityC3DInfo AddToC3DNetwork(string name, Handle partListHandle) =>

@@ -4,6 +4,7 @@ using DALSARIO.Civil3DIntegrator.Data;
 using DALSARIO.Civil3DIntegrator.Data.Parameters;
 using DALSARIO.DraNet.Data;
 using DALSARIO.Networks.Data;
+using INode = DALSARIO.DraNet.Data.INode;
 
 namespace DALSARIO.Civil3DIntegrator.Verification
 {

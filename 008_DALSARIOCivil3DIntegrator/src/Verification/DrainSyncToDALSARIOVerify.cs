@@ -8,6 +8,7 @@ using DALSARIO.Civil3DIntegrator.Extensions;
 using DALSARIO.DraNet.Data;
 using DALSARIO.Networks.Data;
 using DALSARIO.DraNet.Data.DrainTypes;
+using INode = DALSARIO.DraNet.Data.INode;
 
 namespace DALSARIO.Civil3DIntegrator.Verification
 {

@@ -11,7 +11,7 @@ namespace DALSARIO.Civil3DIntegrator.Verification
     /// <summary>
     /// Shared gating for network sync checks. Mapping errors stop the drawing from being read.
     /// </summary>
-    public abstract class NetworkSyncVerifyBase : VerifyBase
+    public abstract partial class NetworkSyncVerifyBase : VerifyBase
     {
         protected readonly IUtilityParameter UtilityParameter;
 

@@ -4,8 +4,6 @@ using Autodesk.Civil.DatabaseServices;
 using DALSARIO.Civil3DIntegrator.Data;
 using DALSARIO.Civil3DIntegrator.Data.Parameters;
 using DALSARIO.Civil3DIntegrator.Extensions;
-using DALSARIO.Civil3DIntegrator.Verification.MappingVerification;
-using TransactionManager2 = DALSARIO.Civil3DIntegrator.AcadHelper.TransactionManager2;
 
 namespace DALSARIO.Civil3DIntegrator.Verification
 {

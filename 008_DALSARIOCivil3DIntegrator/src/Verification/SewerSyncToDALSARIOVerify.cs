@@ -1,13 +1,9 @@
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
-using DALSARIO.Civil3DIntegrator.AcadHelper;
-using DALSARIO.Civil3DIntegrator.AcadHelper.Dialogs;
 using DALSARIO.Civil3DIntegrator.Data;
 using DALSARIO.Civil3DIntegrator.Data.Parameters;
 using DALSARIO.Civil3DIntegrator.Extensions;
-using DALSARIO.Civil3DIntegrator.ParameterDialog;
-using DALSARIO.Civil3DIntegrator.Selection.SelectionPolicy;
 using DALSARIO.SewNet.Data;
 using DALSARIO.SewNet.Data.Entities;
 using DALSARIO.SewNet.Data.SewerTypes;

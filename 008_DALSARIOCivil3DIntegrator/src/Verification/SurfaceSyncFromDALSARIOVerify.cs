@@ -4,20 +4,14 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
-using DALSARIO.Civil3DIntegrator.AcadHelper;
-using DALSARIO.Civil3DIntegrator.AcadHelper.Dialogs;
 using DALSARIO.Civil3DIntegrator.Data;
 using DALSARIO.Civil3DIntegrator.Data.Parameters;
-using DALSARIO.Civil3DIntegrator.Data.Style;
-using DALSARIO.Civil3DIntegrator.Entity;
 using DALSARIO.Civil3DIntegrator.Extensions;
-using DALSARIO.Civil3DIntegrator.Sync;
 using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.SewNet.Data;
 using DALSARIO.SewNet.Data.Entities;
 using DALSARIO.SewNet.Data.SewerTypes;
 using DALSARIO.Utilities.Extension;
-using TransactionManager2 = DALSARIO.Civil3DIntegrator.AcadHelper.TransactionManager2;
 
 namespace DALSARIO.Civil3DIntegrator.Verification
 {

@@ -5,6 +5,7 @@ using DALSARIO.Civil3DIntegrator.Data.Parameters;
 using DALSARIO.Civil3DIntegrator.Extensions;
 using DALSARIO.LoopWin.Data;
 using DALSARIO.LoopWin.Data.Entities;
+using Pipe = DALSARIO.LoopWin.Data.Entities.Pipe;
 
 namespace DALSARIO.Civil3DIntegrator.Verification
 {

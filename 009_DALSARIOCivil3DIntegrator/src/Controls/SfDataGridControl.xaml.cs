@@ -155,16 +155,16 @@ namespace DALSARIO.Civil3DIntegrator.Controls
                 {
                     ItemsSource = Enum.GetValues(type)
                 };
-                var converterNamespace = typeof(MiTS.Common.UI.SF.Converters.EnumDescriptionConverter).Namespace;
+                var converterNamespace = typeof(MiTS.Common.UI.SF.Converters.DefaultEnumConverter).Namespace;
                 // The converter is declared inside the template's own resources because text
                 // loaded at run time cannot see the application's resources; the assembly name has
                 // to match the assembly that holds the converter.
                 string dataTemplateRaw =
                     $@"<DataTemplate xmlns=""http://schemas.microsoft.com/winfx/2006/xaml/presentation""
                             xmlns:x=""http://schemas.microsoft.com/winfx/2006/xaml""
-                            xmlns:converters=""clr-namespace:{converterNamespace};assembly=MiTS.Common.UI.SF"" > 
+                            xmlns:converters=""clr-namespace:{converterNamespace};assembly=DALSARIO.MiTS.Common.UI.SF"" > 
                          <DataTemplate.Resources>
-                            <converters:EnumDescriptionConverter x:Key=""EnumDescriptionConverter"" />
+                            <converters:DefaultEnumConverter x:Key=""EnumDescriptionConverter"" />
                          </DataTemplate.Resources>
                          <TextBlock Text=""{{Binding Converter={{StaticResource EnumDescriptionConverter}}}}"" />
                       </DataTemplate>";

@@ -1,4 +1,4 @@
-using DALSARIO.Civil3DIntegrator.Data.VerificationOutput;
+using static DALSARIO.Civil3DIntegrator.Data.VerificationOutput;
 using System;
 using System.Globalization;
 using System.IO;
@@ -20,7 +20,7 @@ namespace DALSARIO.Civil3DIntegrator.Converters
             // The warning resource is an .ico file, but the same loader decodes it.
             if (level == Level.Warning)
                 return PngImageSource("DALSARIO.Civil3DIntegrator.Resources.warning_icon.ico");
-            if (level == Level.Information)
+            if (level == Level.Info)
                 return PngImageSource("DALSARIO.Civil3DIntegrator.Resources.Information-icon.png");
 
             return level;

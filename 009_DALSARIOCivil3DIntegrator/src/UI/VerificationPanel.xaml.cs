@@ -1,7 +1,5 @@
-using DALSARIO.Civil3DIntegrator.Data.VerificationOutput;
+using static DALSARIO.Civil3DIntegrator.Data.VerificationOutput;
 using DALSARIO.Civil3DIntegrator.Extensions;
-using DALSARIO.Civil3DIntegrator.Utility;
-using DALSARIO.Civil3DIntegrator.Utility.Comparison;
 using DALSARIO.Civil3DIntegrator.Data.VM;
 using DALSARIO.Library.Mvvm.Commands;
 using DALSARIO.Utilities.SortAlgorithms;
@@ -138,7 +136,7 @@ namespace DALSARIO.Civil3DIntegrator.UI
             // The Type column is left out of the height calculation, so only the other columns
             // decide how tall a row is.
             if (VerificationGrid.GridColumnSizer.GetAutoRowHeight(e.RowIndex,
-                    new GridRowSizingOptions() { ExcludeColumns = new System.Collections.Generic.List<string>() { nameof(CivilModelVerificationOutput.Type) } }, out var height))
+                    new GridRowSizingOptions() { ExcludeColumns = new System.Collections.Generic.List<string>() { nameof(Data.VerificationOutput.Type) } }, out var height))
             {
                 e.Height = height;
                 e.Handled = true;

@@ -6,8 +6,9 @@ namespace DALSARIO.MiTS.Common.Data.Entities;
 public enum OtherSoftwareType
 {
     CAD,
-    AutoCAD,
-    Civil3D,
+    // The Civil 3D plug-in (008) keeps the drawing handle under all three names: one key.
+    AutoCAD = CAD,
+    Civil3D = CAD,
     EMiTS
 }
 

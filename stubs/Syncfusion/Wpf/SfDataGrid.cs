@@ -59,7 +59,7 @@ namespace Syncfusion.UI.Xaml.ScrollAxis
 
 namespace Syncfusion.UI.Xaml.Grid
 {
-    public class GridColumn : DependencyObject
+    public partial class GridColumn : DependencyObject
     {
         public string MappingName { get; set; }
         public string HeaderText { get; set; }
@@ -152,11 +152,11 @@ namespace Syncfusion.UI.Xaml.Grid
     {
     }
 
-    public class SfDataGrid : Control
+    public partial class SfDataGrid : Control
     {
         public static readonly DependencyProperty ItemsSourceProperty =
             DependencyProperty.Register(nameof(ItemsSource), typeof(IEnumerable), typeof(SfDataGrid),
-                new PropertyMetadata(null, (d, e) => ((SfDataGrid)d).View = e.NewValue == null ? null : new CollectionViewAdv(e.NewValue)));
+                new PropertyMetadata(null, (d, e) => ((SfDataGrid)d).OnItemsSourceChanged(e)));
 
         public static readonly DependencyProperty SelectedItemProperty =
             DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(SfDataGrid));

@@ -6,7 +6,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using DALSARIO.EW3D.Data.Parameters.Layers;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Serialization;
-using DALSARIO.MiTS.Data.Parameters.ThreeDLayers;
+using static DALSARIO.MiTS.Data.Parameters.ThreeDLayers;
 using DALSARIO.Utilities.Utils;
 
 namespace DALSARIO.Civil3DIntegrator.Data.Parameters

@@ -5,6 +5,7 @@ using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
 using DALSARIO.Civil3DIntegrator.VM.BindingDevice;
 using Ookii.Dialogs.Wpf;
+using DBObject = Autodesk.AutoCAD.DatabaseServices.DBObject;
 
 namespace DALSARIO.Civil3DIntegrator.Data.Parameters
 {

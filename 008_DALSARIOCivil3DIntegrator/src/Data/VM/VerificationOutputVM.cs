@@ -1,5 +1,4 @@
 using Autodesk.AutoCAD.DatabaseServices;
-using DALSARIO.MathHelper.Geo;
 
 namespace DALSARIO.Civil3DIntegrator.Data.VM
 {

@@ -212,7 +212,7 @@ namespace DALSARIO.Civil3DIntegrator.VM.DataGrid
             RaisePropertyChanged(nameof(ItemSource));
         }
 
-        protected abstract Func<M, VM> VMCreator { get; }
+        protected abstract override Func<M, VM> VMCreator { get; }
 
         protected override void OnMyPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs args)
         {
