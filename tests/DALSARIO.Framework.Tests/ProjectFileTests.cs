@@ -62,7 +62,8 @@ namespace DALSARIO.Framework.Tests
             var project = Path.Combine(dir, "Proj");
             var backups = project + "\\Backup";
             Directory.CreateDirectory(backups);
-            for (var s = 0; s < 3; s++)
+            // Ten seconds of names, so that a slow machine still backs up within one of them.
+            for (var s = 0; s < 10; s++)
                 File.WriteAllText(Path.Combine(backups, $"Proj-backup-1-{DateTime.Now.AddSeconds(s):ddMMyyHHmmss}(Auto).zip"), "");
 
             AutoBackupHelper.CreateBackup(project, "1", 10);
