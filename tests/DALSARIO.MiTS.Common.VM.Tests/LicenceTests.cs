@@ -36,6 +36,14 @@ namespace DALSARIO.MiTS.Common.VM.Tests
         }
 
         [Fact]
+        public void FreshBuildPassesTheThreeYearFreshnessCheck()
+        {
+            // The build writes its own date into the BuildDate resource.
+            using (var check = new FreshnessCheck())
+                Assert.True(check.CheckFresh());
+        }
+
+        [Fact]
         public void IntelliLockWithoutLicenceGrantsNothingEvenThoughItsMissingModulesTextNamesAModule()
         {
             var connection = new IntellilockConnection(new IntellilockTrialLicenseInfo());
