@@ -3,6 +3,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
+using DALSARIO.EW3D.Data.ChangeMonitors;
 using DALSARIO.EW3D.Data.Entities;
 using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.MiTS.Common.Data;
@@ -13,7 +14,8 @@ namespace DALSARIO.MiTS.Data
 {
     /// <summary>
     /// Keeps the pond-platform bridge in step with the marching-grid earthwork platforms and with
-    /// the pond sub-modules.
+    /// the pond sub-modules, and holds the six modules' monitors, which report each edit to the
+    /// project's monitor data.
     /// </summary>
     public class ChangeMonitor : IProjectChangedMonitor
     {
@@ -21,10 +23,24 @@ namespace DALSARIO.MiTS.Data
         private readonly PlatformCollection _platforms;
         private readonly ObservableCollectionEx<IPMProject> _ponds;
         private readonly ObservableCollectionEx<PondPlatform> _pondPlatformBridge;
+        private readonly IProjectChangedMonitor[] _modules;
         #endregion
 
-        public ChangeMonitor(Project project, IProjectMonitorData data)
+        public ChangeMonitor(Project project, IProjectMonitorData data, IActionMonitor actionMonitor)
         {
+            // Kept in a field, so they live as long as this monitor, which the project's events hold.
+            _modules = new IProjectChangedMonitor[]
+            {
+                new EW3D.Data.ChangeMonitors.ProjectChangedMonitor(project.EarthWorks, data,
+                    (p, r, d) => new EffectivePlatformsChangedMonitor(p, r, d, actionMonitor),
+                    (p, r, d) => new PlatformsChangedMonitor(p, r, d, actionMonitor),
+                    (p, r, d) => new BoundariesChangedMonitor(p, r, d, actionMonitor)),
+                new Road.Data.ProjectChangedMonitor(project.Road, data),
+                new DraNet.Data.ProjectChangedMonitor(project.Drainage, data),
+                new LoopWin.Data.ProjectChangedMonitor(project.LoopWin, data),
+                new SewNet.Data.ProjectChangedMonitor(project.SewNet, data),
+                new PondCAD.Data.ProjectChangedMonitor(project.Pond, data),
+            };
             _platforms = project.EarthWorks.Platforms;
             _ponds = project.Pond.SubModules;
             _pondPlatformBridge = project.PondPlatforms;

@@ -65,6 +65,17 @@ namespace DALSARIO.MiTS.Data.Tests
     }
 
     /// <summary>
+    /// A fact on the MiTS project itself, whose WPF colours Mono can't load: skipped under Mono.
+    /// </summary>
+    internal sealed class WindowsFactAttribute : Xunit.FactAttribute
+    {
+        public WindowsFactAttribute()
+        {
+            if (System.Type.GetType("Mono.Runtime") != null) Skip = "needs WPF (the MiTS project's colours), which Mono lacks";
+        }
+    }
+
+    /// <summary>
     /// A sewer manhole as the clash analysis sees it (the sewerage module's own node and sizes
     /// need its pipe types, which hold WPF colours and don't load under Mono).
     /// </summary>

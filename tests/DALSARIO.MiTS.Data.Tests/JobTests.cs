@@ -135,6 +135,27 @@ namespace DALSARIO.MiTS.Data.Tests
             Assert.True(tracker.IsChanged);
         }
 
+        /// <summary>
+        /// The project's change monitor, as MiTSProjectFactory makes it for an opened or new project,
+        /// with the program's monitor data and action monitor.
+        /// </summary>
+        [WindowsFact]
+        public void EditingAModuleEntityMarksTheProjectChangedUntilItIsSaved()
+        {
+            var project = new Project();
+            var node = Net.Node("N1", 0, 0);
+            project.Drainage.Nodes.Add(node);
+            var data = new Common.VM.Various.ProjectMonitorData();
+            new ChangeMonitor(project, data, new Common.VM.Actions.ActionMonitor(new Library.ActionsManager.ActionManager()));
+            Assert.False(data.IsDirty);
+
+            node.GroundLevel = 21;
+            Assert.True(data.IsDirty);
+            // What Save and Save As do once the file is written.
+            data.OnSaved();
+            Assert.False(data.IsDirty);
+        }
+
         private static double Round(double value) => System.Math.Round(value, 6);
     }
 }
