@@ -6,6 +6,11 @@ using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.UI.SF;
 using DALSARIO.MiTS.Common.VM;
 using DALSARIO.MiTS.Common.VM.Menu.Commands.FileCommands;
+using DALSARIO.MiTS.Common.Data.BIM;
+using DALSARIO.MiTS.Common.VM.Dialogs;
+using DALSARIO.MiTS.Common.VM.InputModes;
+using DALSARIO.MiTS.Common.VM.Menu.Groups;
+using DALSARIO.MiTS.Common.VM.Parameters;
 using DALSARIO.MiTS.Data;
 using DALSARIO.MiTS.Data.UserSettings;
 using DALSARIO.Networks.Data;
@@ -62,6 +67,16 @@ namespace DALSARIO.MiTS
 
             builder.RegisterType<MiTSProjectFactory>().As<IProjectFactory>().AsSelf();
             builder.RegisterType<MiTSOpen>().As<Open>();
+
+            // The menu, the contents of the options dialogs and the BIM export.
+            builder.RegisterType<MiTSMenuVM>().As<IMenuVM>();
+            builder.RegisterType<MiTSInputTab>();
+            builder.RegisterType<MiTSBatchMoveGroup>().As<BatchMoveGroup>();
+            builder.RegisterType<MoveEntitiesVM<Project>>();
+            builder.RegisterType<MiTSParametersContentVMFactory>().As<IParametersContentVMFactory>();
+            builder.RegisterType<MiTSUserSettingsContentVMFactory>().As<IUserSettingsContentVMFactory>();
+            builder.RegisterType<MiTSIfcConverter>().As<IfcConverter>();
+            builder.RegisterType<MiTSBIMExportables>().As<IBIMExportablesProvider>();
         }
     }
 }

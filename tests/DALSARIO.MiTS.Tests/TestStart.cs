@@ -52,6 +52,10 @@ namespace DALSARIO.MiTS.Tests
             {
                 base.RegisterInstances(builder);
                 builder.RegisterType<ProgramSettings>().As<Common.Data.UserSettings.UserSettings>();
+                // The menu's commands raise CanExecuteChanged through WPF's Application (021) and Undo
+                // and Redo follow WPF weak events, so the menu is built only on Windows: the main
+                // window is given none.
+                builder.RegisterType<MainWindowVM.MainWindowVMParams>().PropertiesAutowired((p, _) => p.PropertyType != typeof(IMenuVM));
             }
         }
 
@@ -70,6 +74,7 @@ namespace DALSARIO.MiTS.Tests
                         typeof(ManualCommand), typeof(AboutCommand), typeof(Save), typeof(SaveAs), typeof(SaveAs.SaveParams), typeof(Close),
                         typeof(Open.OpenParams), typeof(MessageBoxService), typeof(Progress), typeof(ProjectInstanceParams), typeof(Data.ChangeMonitor))
                     .AsSelf().AsImplementedInterfaces();
+                MenuTypes.Register(builder);
                 // Dialog models are WPF window types: a test that shows one fails.
                 builder.RegisterInstance<Func<MissingHardlockDialogVM>>(() => throw new InvalidOperationException("hardlock dialog"));
                 builder.RegisterInstance<Func<MessageBoxVM>>(() => throw new InvalidOperationException("message box"));
