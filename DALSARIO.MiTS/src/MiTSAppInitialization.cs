@@ -7,7 +7,7 @@ namespace DALSARIO.MiTS
     /// The program's initializers: the common one, then the MiTS project's, whose registrations
     /// come later and so win.
     /// </summary>
-    public class MiTSAppInitialization : AppInitializationBase<MainWindowVM>
+    public class MiTSAppInitialization : AppInitializationBase<MiTSMainWindowVM>
     {
         public MiTSAppInitialization(CommonInitialization common) : base(common)
         {

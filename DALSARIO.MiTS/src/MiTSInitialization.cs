@@ -5,6 +5,7 @@ using Autofac;
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.UI.SF;
 using DALSARIO.MiTS.Common.VM;
+using DALSARIO.MiTS.Common.VM.Menu.Commands;
 using DALSARIO.MiTS.Common.VM.Menu.Commands.FileCommands;
 using DALSARIO.MiTS.Common.Data.BIM;
 using DALSARIO.MiTS.Common.VM.Dialogs;
@@ -77,6 +78,11 @@ namespace DALSARIO.MiTS
             builder.RegisterType<MiTSUserSettingsContentVMFactory>().As<IUserSettingsContentVMFactory>();
             builder.RegisterType<MiTSIfcConverter>().As<IfcConverter>();
             builder.RegisterType<MiTSBIMExportables>().As<IBIMExportablesProvider>();
+
+            // The main window with the open project's verifiers, and the analysis.
+            builder.RegisterType<MiTSMainWindowVM>();
+            builder.RegisterType<MiTSVerifiers>();
+            builder.RegisterType<MiTSAnalysisVM>().As<IAnalysisVM>();
         }
     }
 }

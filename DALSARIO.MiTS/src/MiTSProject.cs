@@ -1,4 +1,6 @@
 using System;
+using DALSARIO.EW3D.Engine;
+using DALSARIO.EW3D.Engine.Inquiry;
 using DALSARIO.Library.Serialization;
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.Data.Async;
@@ -8,37 +10,51 @@ using DALSARIO.MiTS.Common.VM.Menu.Commands.FileCommands;
 using DALSARIO.MiTS.Common.VM.Various;
 using DALSARIO.MiTS.Data;
 using DALSARIO.MiTS.Data.Compatibility;
+using DALSARIO.Road.Engine.EntityEngines;
 
 namespace DALSARIO.MiTS
 {
     /// <summary>
-    /// An open MiTS project with its background tasks and change monitor.
+    /// An open MiTS project with its background tasks and change monitor, the earthworks' terrain
+    /// meshes, the road's engine and the project's verifiers.
     /// </summary>
     public class MiTSProjectInstance : IProjectInstance
     {
-        public MiTSProjectInstance(Project project, ProjectInstanceParams param)
+        public MiTSProjectInstance(Project project, ProjectInstanceParams param, Func<MiTSProjectInstance, MiTSVerifiers> verifiers)
         {
             Data = project;
             TaskManager = param.TaskManager;
             ChangeMonitor = param.ChangeMonitor;
+            var earthworks = project.EarthWorks;
+            TerrainMeshes = new EW3D.Data.TerrainMeshPool(earthworks.SurveyPoints, earthworks.Parameters.Terrain, new Mesher(), new EW3D.Data.TerrainMeshFactory(TaskManager));
+            Terrain = new CurrentTerrainMeshContainer(earthworks.SurveyPoints, TerrainMeshes, mesh => new ZValuesFinderContainer(mesh, TaskManager));
+            RoadEngine = new ProjectEngine(project.Road, project.Parameters, new RoadGroundLevelsFactory(Terrain, earthworks.Parameters.Model));
+            Verifiers = verifiers(this);
         }
 
         public IProject Data { get; }
         public BackgroundTasksManager TaskManager { get; }
         public IProjectMonitorData ChangeMonitor { get; }
-        public Verifiers Verifiers => null;
+        public Verifiers Verifiers { get; }
+        public EW3D.Data.TerrainMeshPool TerrainMeshes { get; }
+        public CurrentTerrainMeshContainer Terrain { get; }
+        public ProjectEngine RoadEngine { get; }
     }
 
     public class MiTSProjectFactory : ProjectFactory<Project, MiTSProjectInstance>
     {
-        public MiTSProjectFactory(Func<Project, IProjectMonitorData, IProjectChangedMonitor> monitorFactory, Func<ProjectInstanceParams> instanceParamsFac, UserSettingsManager userSettingManager)
+        private readonly Func<MiTSProjectInstance, MiTSVerifiers> _verifiers;
+
+        public MiTSProjectFactory(Func<Project, IProjectMonitorData, IProjectChangedMonitor> monitorFactory, Func<ProjectInstanceParams> instanceParamsFac, UserSettingsManager userSettingManager,
+            Func<MiTSProjectInstance, MiTSVerifiers> verifiers)
             : base(monitorFactory, instanceParamsFac, userSettingManager)
         {
+            _verifiers = verifiers;
         }
 
         protected override MiTSProjectInstance InstanceFactory(Project project, ProjectInstanceParams instanceParams)
         {
-            return new MiTSProjectInstance(project, instanceParams);
+            return new MiTSProjectInstance(project, instanceParams, _verifiers);
         }
     }
 

@@ -29,6 +29,9 @@ namespace DALSARIO.MiTS.Tests
             {
                 Assert.Same(container.Resolve<Protection.Protection>(), result.Protection);
                 Assert.NotNull(result.MainWindowVM.StatusBarVM);
+                // The program's own window and analysis behind the Analyse button.
+                Assert.IsType<MiTSMainWindowVM>(result.MainWindowVM);
+                Assert.IsType<MiTSAnalysisVM>(container.Resolve<Common.VM.Menu.Commands.IAnalysisVM>());
                 Assert.Contains(container.ComponentRegistry.RegistrationsFor(new TypedService(typeof(UserSettings))),
                     r => r.Activator.LimitType == typeof(MiTSUserSettings));
 
