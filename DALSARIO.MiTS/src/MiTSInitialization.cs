@@ -74,6 +74,7 @@ namespace DALSARIO.MiTS
             builder.RegisterType<MiTSInputTab>();
             builder.RegisterType<MiTSBatchMoveGroup>().As<BatchMoveGroup>();
             builder.RegisterType<MoveEntitiesVM<Project>>();
+            builder.RegisterType<MiTSMoveEntities>().As<IMoveEntitiesFactory>();
             builder.RegisterType<MiTSParametersContentVMFactory>().As<IParametersContentVMFactory>();
             builder.RegisterType<MiTSUserSettingsContentVMFactory>().As<IUserSettingsContentVMFactory>();
             builder.RegisterType<MiTSIfcConverter>().As<IfcConverter>();

@@ -36,6 +36,7 @@ namespace DALSARIO.MiTS.Tests
                 // The menu itself is built only on Windows (see TestStart).
                 Assert.Equal(typeof(MiTSMenuVM), Registered<IMenuVM>(container));
                 Assert.Equal(typeof(MiTSBatchMoveGroup), Registered<BatchMoveGroup>(container));
+                Assert.IsType<MiTSMoveEntities>(container.Resolve<Common.VM.InputModes.IMoveEntitiesFactory>());
                 Assert.IsType<MiTSParametersContentVMFactory>(container.Resolve<IParametersContentVMFactory>());
                 Assert.IsType<MiTSUserSettingsContentVMFactory>(container.Resolve<IUserSettingsContentVMFactory>());
                 Assert.IsType<MiTSIfcConverter>(container.Resolve<IfcConverter>());
