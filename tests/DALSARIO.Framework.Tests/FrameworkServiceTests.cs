@@ -60,8 +60,16 @@ namespace DALSARIO.Framework.Tests
         [Fact]
         public void AWeakMessageStopsReachingACollectedListener()
         {
-            var reference = RegisterThrowawayListener();
-            Mediator.Instance.NotifyColleagues("fw-test.Collected", true);
+            // On a thread of its own, so that no stale slot of this thread's stack keeps the
+            // listener alive (Mono scans stacks conservatively).
+            WeakReference reference = null;
+            var thread = new Thread(() =>
+            {
+                reference = RegisterThrowawayListener();
+                Mediator.Instance.NotifyColleagues("fw-test.Collected", true);
+            });
+            thread.Start();
+            thread.Join();
             Assert.Equal(1, CountingListener.Calls);
 
             GC.Collect();
