@@ -130,7 +130,7 @@ namespace DALSARIO.MiTS.Tests
         }
 
         /// <summary>A drainage project on the same ground, opened as MiTSProjectFactory opens it.</summary>
-        private static (DrainNode free, DrainNode userDefined) Opened()
+        private static (Data.Project project, DrainNode free, DrainNode userDefined) Opened()
         {
             var project = new Data.Project();
             project.EarthWorks.SurveyPoints.Add("Survey", new SurveyPointCollection(Survey.Select(p => new SurveyPoint(p))));
@@ -139,22 +139,25 @@ namespace DALSARIO.MiTS.Tests
             project.Drainage.Nodes.AddRange(new[] { free, userDefined });
             new MiTSProjectInstance(project, new ProjectInstanceParams(new BackgroundTasksManager(), new ProjectMonitorData()), instance => null);
             Assert.True(SpinWait.SpinUntil(() => Math.Abs(free.GroundLevel - 8) < 1e-6, TimeSpan.FromSeconds(30)));
-            return (free, userDefined);
+            return (project, free, userDefined);
         }
 
         [WindowsFact]
         public void ANodeOfAnOpenedProjectTakesItsLevelFromTheGroundUnlessUserDefined()
         {
-            var (free, userDefined) = Opened();
+            var (project, free, userDefined) = Opened();
             Assert.Equal(20, userDefined.GroundLevel);
             free.Position = OffPlatform + new PointD(10000, 0);
             Assert.Equal(9, free.GroundLevel, 6);
+            var added = new DrainNode { Mark = "N3", Position = OffPlatform };
+            project.Drainage.Nodes.Add(added);
+            Assert.Equal(8, added.GroundLevel, 6);
         }
 
         [WindowsFact]
         public void AUserDefinedNodeLevelAboveTheGroundIsWarnedOfAndOneBelowItPasses()
         {
-            var (_, node) = Opened();
+            var (_, _, node) = Opened();
             // The check that the program's verifier set gives each drainage node of the project.
             var check = new Data.Verification.NodeVerification(node, new SelectionDisplayFactory<INode>(new ObjectSelection()), new ActionMonitor(new Library.ActionsManager.ActionManager()));
             Assert.Equal("The defined drain level should be lower than actual PL/OGL level", check.Outputs.Single().Message);
