@@ -12,9 +12,17 @@ using DALSARIO.MiTS.Common.Data.Verification;
 using DALSARIO.MiTS.Common.VM;
 using DALSARIO.MiTS.Common.VM.Various;
 using DALSARIO.MiTS.Data;
+using DALSARIO.Networks.Data;
+using DALSARIO.Networks.Helper;
+using DALSARIO.Networks.Verification;
+using DALSARIO.Road.Data.Entities.Horizontal;
 using DALSARIO.Road.Data.Entities.Junctions;
+using DALSARIO.Road.Data.Entities.RoadWidth;
+using DALSARIO.Road.Data.Entities.Vertical;
 using DALSARIO.Road.Engine;
 using DALSARIO.Road.Engine.EntityEngines;
+using DALSARIO.Road.Engine.EntityEngines.Horizontal;
+using DALSARIO.Road.Engine.EntityEngines.Vertical;
 using DALSARIO.Road.Engine.Verification;
 using DR = DALSARIO.DraNet.Data;
 using LW = DALSARIO.LoopWin.Data;
@@ -25,7 +33,8 @@ namespace DALSARIO.MiTS
     /// <summary>
     /// The open project's checks, made with its instance: the water, drainage, sewerage, earthworks
     /// and road modules' verifications, one per entity where a module checks its entities one by
-    /// one. The main window lists their outputs and the analysis stops on their errors.
+    /// one, and the networks' checks on the drains and sewers. The main window lists their outputs
+    /// and the analysis stops on their errors.
     /// </summary>
     public class MiTSVerifiers : Verifiers
     {
@@ -41,8 +50,8 @@ namespace DALSARIO.MiTS
             _actionMonitor = actionMonitor;
             var project = (Project)instance.Data;
             _verifications = Water(project, instance.TaskManager)
-                .Concat(Drainage(project))
-                .Concat(Sewerage(project.SewNet))
+                .Concat(Drainage(project, instance.TaskManager))
+                .Concat(Sewerage(project.SewNet, instance.TaskManager))
                 .Concat(Earthworks(project.EarthWorks, instance))
                 .Concat(Roads(project.Road, instance.RoadEngine, instance.TaskManager))
                 .ToList();
@@ -54,6 +63,24 @@ namespace DALSARIO.MiTS
 
         private IVerification Each<T>(IObservableList<T> entities, Func<T, IVerification> verification) =>
             new EntitiesVerification<T>(entities, verification, _dispatcher);
+
+        /// <summary>
+        /// The checks of a drain or sewer network on its monitors, input limits and edges' name.
+        /// </summary>
+        public static IEnumerable<IVerification> Network<E, N>(NetworkMonitor<E, N> edges, NodeMonitor<N> nodes, IInputLimit limit, string edgeName, ObjectSelection selection, BackgroundTasksManager tasks)
+            where E : class, IEdge<N>
+            where N : class, INode
+        {
+            var edgeDisplay = new SelectionDisplayFactory<E>(selection);
+            var nodeDisplay = new SelectionDisplayFactory<N>(selection);
+            yield return new OrphanNodeVerification<E, N>(nodes, edges.AllEntities, nodes.AllEntities, nodeDisplay, edgeName, tasks);
+            yield return new IntersectionVerification<E, N>(edges, edgeDisplay, edgeName, tasks);
+            yield return new DuplicatedEdgeVerification<E, N>(edges, edgeDisplay, edgeName);
+            yield return new MultipleOutflowVerification<E, N>(edges.AllEntities, nodes.AllEntities, nodeDisplay, edgeName + "s");
+            yield return new NodesVerification<N>(nodes, limit, nodeDisplay);
+            yield return new StartNodeVerification<E, N>(edges.AllEntities, edgeDisplay);
+            yield return new StartNodeNoUniquePipeVerification<E, N>(edges.AllEntities, nodes.AllEntities, nodeDisplay);
+        }
 
         private IEnumerable<IVerification> Water(Project project, BackgroundTasksManager tasks)
         {
@@ -76,26 +103,39 @@ namespace DALSARIO.MiTS
         /// <summary>
         /// Nodes of the MiTS project (DrainNode) are also checked against the ground they follow.
         /// </summary>
-        private IEnumerable<IVerification> Drainage(Project project)
+        private IEnumerable<IVerification> Drainage(Project project, BackgroundTasksManager tasks)
         {
             var drainage = project.Drainage;
             var parameters = drainage.Parameters;
             var drains = Display<DR.Drain>();
             var nodes = Display<DR.INode>();
+            var catchments = Display<DR.Catchment>();
             yield return Each(drainage.Drains, d => new DR.Verification.Drain.DrainVerification(d, project.Parameters, parameters.Input.InputLimit, parameters, drains, drainage));
             yield return Each(drainage.Nodes, n => n is DrainNode node
                 ? new CompositeVerification(new DR.Verification.NodeVerification(n, nodes), new Data.Verification.NodeVerification(node, nodes, _actionMonitor))
                 : new DR.Verification.NodeVerification(n, nodes));
             yield return new DR.Verification.ParametersVerification(parameters);
+            yield return Each(drainage.Catchments, c => new DR.Verification.Drain.CatchmentVerification(c, catchments));
+            yield return new DR.Verification.CatchmentAssignmentsVerification(drainage.Drains, drainage.Catchments);
+            yield return new DR.Verification.CatchmentOverlapVerification(drainage.CatchmentMonitor, tasks, catchments);
+            yield return new DR.Verification.Drain.DrainLoopVerification(drainage, nodes, tasks);
+            yield return new DR.Verification.Drain.PreFlowRateVerification(drainage.NetworkMonitor, drainage.Drains, drainage.Nodes, drains);
+            foreach (var check in Network(drainage.NetworkMonitor, drainage.NodeMonitor, parameters.Input.InputLimit, "drain", _selection, tasks))
+                yield return check;
+            yield return Each(drainage.Nodes, n => new InletOutletVerification<DR.Drain, DR.INode>(n, drainage.NetworkMonitor, parameters.Input.InputLimit, nodes, "drains"));
         }
 
-        private IEnumerable<IVerification> Sewerage(SW.Project sewerage)
+        private IEnumerable<IVerification> Sewerage(SW.Project sewerage, BackgroundTasksManager tasks)
         {
             var parameters = sewerage.Parameters;
             var sewers = Display<SW.Entities.Sewer>();
             yield return Each(sewerage.Sewers, s => new SW.Verification.SewerVerification(s, parameters.Input.InputLimit, parameters.Design, sewers));
             yield return Each(sewerage.Nodes, n => new SW.Verification.NodeVerification(n, Display<SW.Entities.Node>()));
             yield return new SW.Verification.ParametersVerification(parameters);
+            yield return new SW.Verification.DiameterVerification(sewerage.NetworkMonitor, sewers);
+            yield return new SW.Verification.PEAssignmentsVerification(sewerage.Sewers);
+            foreach (var check in Network(sewerage.NetworkMonitor, sewerage.NodeMonitor, parameters.Input.InputLimit, "sewer", _selection, tasks))
+                yield return check;
         }
 
         /// <summary>
@@ -122,6 +162,8 @@ namespace DALSARIO.MiTS
             yield return new PlatformBoundaryIntersectionVerification(surfaces, earthworks.Platforms, snap, earthworks.Boundaries, platforms, tasks);
             yield return new MultipleEffectivePlatformVerification(surfaces, earthworks.Platforms, snap, platforms, tasks);
             yield return new EffectivePlatformContainmentVerification(surfaces, snap, Display<EffectivePlatform>(), tasks);
+            yield return Each(earthworks.SurveyPoints.Wrap(), g => new SurveyPointsVerification(g.Value, g.Key));
+            yield return Each(earthworks.SoilInfo.BoreHoleInfos, b => new BoreHoleVerification(b, Display<BoreHoleInfo>()));
         }
 
         private IEnumerable<IVerification> Roads(Road.Data.Project road, ProjectEngine engine, BackgroundTasksManager tasks)
@@ -138,6 +180,35 @@ namespace DALSARIO.MiTS
             yield return new JunctionsOverlapVerification(engine.Junctions, Display<JunctionT>());
             yield return Each(engine.Junctions.Wrap(), j => new IndividualJunctionVerification(j, engine, detection, factories, tasks));
             yield return Each(engine.RoadStrings.Wrap(), r => new SelfIntersectionVerification(r, tasks));
+            yield return Each(engine.RoadStrings.Wrap(), r => new CompositeVerification(Road(r, road.Parameters.Kernel)));
+        }
+
+        /// <summary>
+        /// A road string's alignments, cross sections and widths, on the design parameters that its
+        /// engine computes with.
+        /// </summary>
+        private IEnumerable<IVerification> Road(RoadStringEngine engine, Road.Data.Parameters.Kernel kernel)
+        {
+            var road = engine.Road;
+            var design = engine.DesignParams;
+            var superelevation = new SuperelevationDisplayFactory();
+            var curves = Display<HorzCurveEngine>();
+            var verticalCurves = Display<VerticalCurveEngine>();
+            var grades = new GradeLimits(design.Vertical, road);
+            var offsets = Display<RoadOffsetItem>();
+            yield return new AlignmentSanityVerification<HorizontalPoint, HorizontalLine, HorizontalCurve>(road.HorizontalAlignment);
+            yield return new AlignmentSanityVerification<VerticalPoint, VerticalLine, VerticalCurve>(road.VerticalAlignment);
+            yield return Each(engine.HorizontalAlignment.Curves.Wrap(), c => new HorizontalCurveVerification(engine, c, design.Superelevation, design.Horizontal, curves, superelevation, curves));
+            yield return Each(road.HorizontalAlignment.Lines, l => new HorizontalLineVerification(engine, l, Display<HorizontalPoint>(), Display<HorizontalLine>(), superelevation));
+            yield return Each(engine.VerticalAlignment.Curves.Wrap(), c => new VerticalCurveVerification(engine, c, VerificationOutput.Level.Error, verticalCurves, verticalCurves));
+            yield return Each(engine.VerticalAlignment.Lines.Wrap(), l => new VerticalLineVerification(l.Data, grades, Display<VerticalPoint>(), l));
+            yield return new VerticalPointsVerification(road.VerticalAlignment.Points.Wrap(), engine, Display<VerticalPoint>(), Display<VerticalLine>());
+            yield return Each(road.CrossSections, c => new CrossSectionVerification(engine, c));
+            yield return new OffsetRegionsVerification(engine, road.RoadOffsets.Left, offsets, kernel);
+            yield return new OffsetRegionsVerification(engine, road.RoadOffsets.Right, offsets, kernel);
+            yield return new RoadDuplicatedMarkVerification<HorizontalPoint, HorizontalLine, HorizontalCurve>(road.HorizontalAlignment, road.HorizontalAlignment.Points.Wrap(), "IP points", Display<HorizontalPoint>());
+            yield return new RoadDuplicatedMarkVerification<VerticalPoint, VerticalLine, VerticalCurve>(road.VerticalAlignment, road.VerticalAlignment.Points.Wrap(), "VIP points", Display<VerticalPoint>());
+            yield return new RoadWidthVerification(road, road.RoadOffsets, _ => Display<Road.Data.Entities.RoadString>().Create(road));
         }
     }
 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DALSARIO.MiTS.Common.Data.Verification;
 using DALSARIO.MiTS.Common.VM.Various;
+using DALSARIO.Road.Engine.Verification;
 
 namespace DALSARIO.MiTS
 {
@@ -35,5 +36,14 @@ namespace DALSARIO.MiTS
 
             void IEntityDisplay.Display(object parameter) => _selection.SelectionSource = _items;
         }
+    }
+
+    /// <summary>
+    /// Shows a curve's or line's superelevation with the curve or line itself, whose display makes
+    /// it the selection.
+    /// </summary>
+    public class SuperelevationDisplayFactory : ISuperelevationDisplayFactory
+    {
+        public IEntityDisplay Create(IEntityDisplay curve) => curve;
     }
 }

@@ -1,17 +1,24 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using DALSARIO.DraNet.Data.DrainDimensions;
 using DALSARIO.Geometry;
+using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.MiTS.Common.Data;
 using DALSARIO.MiTS.Common.VM.Various;
 using DALSARIO.MiTS.Data.Engine.ClashAnalysis;
 using DALSARIO.MiTS.Data.Engine.ClashAnalysis.CollisionDetection;
+using DALSARIO.Networks.Data;
+using DALSARIO.Networks.Helper;
 using DALSARIO.Networks.Verification;
 using DALSARIO.SewNet.Data.SewerTypes;
 using Xunit;
 using Drain = DALSARIO.DraNet.Data.Drain;
 using DrainInputLimit = DALSARIO.DraNet.Data.Parameters.InputLimit;
+using DrainNode = DALSARIO.DraNet.Data.INode;
 using Manhole = DALSARIO.SewNet.Data.Entities.Node;
 using Sewer = DALSARIO.SewNet.Data.Entities.Sewer;
+using SewerInputLimit = DALSARIO.SewNet.Data.Parameters.InputLimit;
 using Sump = DALSARIO.DraNet.Data.Node;
 
 namespace DALSARIO.MiTS.Tests
@@ -96,6 +103,50 @@ namespace DALSARIO.MiTS.Tests
 
             end.Position = new PointD(50000, 0);
             Assert.Empty(check.Outputs);
+        }
+
+        /// <summary>
+        /// The drain or sewer network checks as the set builds them (with the program's task manager,
+        /// here none): their messages on a clean line, then once a line crossing it and an orphan node
+        /// are added. The crossing line's nodes come after it, as the orphan check runs again on node
+        /// changes.
+        /// </summary>
+        private static (List<string> clean, List<string> faulty) NetworkChecks<E, N>(E line, E crossing, N orphan, IInputLimit limit, string edgeName)
+            where E : class, IEdge<N>
+            where N : class, Networks.Data.INode
+        {
+            var edges = new ObservableCollectionEx<E> { line };
+            var nodes = new ObservableCollectionEx<N>(new[] { line.From, line.To });
+            var checks = MiTSVerifiers.Network(new NetworkMonitor<E, N>(edges), new NodeMonitor<N>(nodes), limit, edgeName, new ObjectSelection(), null).ToList();
+            List<string> Messages()
+            {
+                SpinWait.SpinUntil(() => !checks.Any(c => c.IsComputing), 10000);
+                return checks.SelectMany(c => c.Outputs).Select(o => o.Message).OrderBy(m => m).ToList();
+            }
+
+            var clean = Messages();
+            edges.Add(crossing);
+            nodes.AddRange(new[] { crossing.From, crossing.To, orphan });
+            SpinWait.SpinUntil(() => Messages().Count == 2, 10000);
+            return (clean, Messages());
+        }
+
+        [Fact]
+        public void TheDrainChecksPassACleanLineThenReportAnOrphanSumpAndTwoCrossingDrains()
+        {
+            var (clean, faulty) = NetworkChecks<Drain, DrainNode>(new Drain { Mark = "D1", From = Sump("S1", 0, 0), To = Sump("S2", 20000, 0) },
+                new Drain { Mark = "D2", From = Sump("S3", 10000, -10000), To = Sump("S4", 10000, 10000) }, Sump("S5", 50000, 50000), new DrainInputLimit(), "drain");
+            Assert.Empty(clean);
+            Assert.Equal(new[] { "Drains D1 and D2 intersect.", "Node S5 is not connected to any drain." }, faulty);
+        }
+
+        [Fact]
+        public void TheSewerChecksPassACleanLineThenReportAnOrphanManholeAndTwoCrossingSewers()
+        {
+            var (clean, faulty) = NetworkChecks(new Sewer { Mark = "P1", From = Manhole("M1", 0, 0), To = Manhole("M2", 20000, 0) },
+                new Sewer { Mark = "P2", From = Manhole("M3", 10000, -10000), To = Manhole("M4", 10000, 10000) }, Manhole("M5", 50000, 50000), new SewerInputLimit(), "sewer");
+            Assert.Empty(clean);
+            Assert.Equal(new[] { "Node M5 is not connected to any sewer.", "Sewers P1 and P2 intersect." }, faulty);
         }
     }
 }
