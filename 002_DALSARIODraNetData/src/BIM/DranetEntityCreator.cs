@@ -124,7 +124,7 @@ namespace DALSARIO.DraNet.Data.BIM
 
         #region Private Static methods
         /// <summary>
-        /// The inner channel spans x = -Width to +Width, so Width acts as a half-width here. The
+        /// The inner channel spans x = -Width/2 to +Width/2, so Width is the full inner width. The
         /// outline runs along the inner walls and floor, then back along the outer faces offset by
         /// thickness; the top stays open.
         /// </summary>
@@ -134,14 +134,14 @@ namespace DALSARIO.DraNet.Data.BIM
             // is used instead.
             double thickness = box.MaterialThickness != 0 ? box.MaterialThickness : MinThickness;
             var polygon = new PolygonD();
-            polygon.Add(new PointD(-box.Width, -box.Height / 2));
-            polygon.Add(new PointD(+box.Width, -box.Height / 2));
-            polygon.Add(new PointD(+box.Width, +box.Height / 2));
-            polygon.Add(new PointD(+box.Width + thickness, +box.Height / 2));
-            polygon.Add(new PointD(+box.Width + thickness, -box.Height / 2 - thickness));
-            polygon.Add(new PointD(-box.Width - thickness, -box.Height / 2 - thickness));
-            polygon.Add(new PointD(-box.Width - thickness, +box.Height / 2));
-            polygon.Add(new PointD(-box.Width, +box.Height / 2));
+            polygon.Add(new PointD(-box.Width / 2, -box.Height / 2));
+            polygon.Add(new PointD(+box.Width / 2, -box.Height / 2));
+            polygon.Add(new PointD(+box.Width / 2, +box.Height / 2));
+            polygon.Add(new PointD(+box.Width / 2 + thickness, +box.Height / 2));
+            polygon.Add(new PointD(+box.Width / 2 + thickness, -box.Height / 2 - thickness));
+            polygon.Add(new PointD(-box.Width / 2 - thickness, -box.Height / 2 - thickness));
+            polygon.Add(new PointD(-box.Width / 2 - thickness, +box.Height / 2));
+            polygon.Add(new PointD(-box.Width / 2, +box.Height / 2));
             // The outline is built centred on y = 0 and shifted up by Height/2, so the inner floor
             // sits at y = 0. For example, Height 600 and thickness 100 give a floor at 0, a rim at
             // 600 and an outer base at -100.
