@@ -130,7 +130,7 @@ namespace DALSARIO.DraNet.Data
             {
                 // The design minimum puts a floor on the result, but RawValue, which is the value
                 // passed downstream, stays unclamped.
-                return Math.Max(RawValue, DesignParams.MinTC);
+                return DesignParams == null ? double.NaN : Math.Max(RawValue, DesignParams.MinTC);
             }
         }
     }
