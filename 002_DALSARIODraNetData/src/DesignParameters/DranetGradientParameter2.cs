@@ -37,17 +37,18 @@ namespace DALSARIO.DraNet.Data.DesignParameters
         {
             DesignParamHelpers<Sump, Drain>.UpdateValues(BranchList, sw => sw.FixGradient || sw.FixGradientByFixInvertLevel, sewer =>
             {
-                sewer.Gradient = 1 / (1 / sewer.Gradient);
+                sewer.Gradient = 1 / (1 / sewer.Gradient - 1);
             });
         }
 
         public bool CanContinue()
         {
             // Drains with a fixed gradient, or a gradient fixed by invert level, are left out of
-            // this check.
+            // this check. A drain is done once the next step of 1 would take its inverse below
+            // MaxGradient (held as 1 in N), with half a step of slack.
             return DesignParamHelpers<Sump, Drain>.CanContinueCondition(BranchList,
                 s => s.FixGradient || s.FixGradientByFixInvertLevel,
-                (drain) => 1 / drain.Gradient < 1 / drain.DrainConfig.MaxGradient);
+                (drain) => 1 / drain.Gradient - 1 < drain.DrainConfig.MaxGradient - 0.5);
         }
 
         public void ResetToOriginal()
