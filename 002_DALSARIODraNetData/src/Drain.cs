@@ -61,7 +61,7 @@ namespace DALSARIO.DraNet.Data
             To = tempNode;
             StartInvertLevel = EndInvertLevel;
             EndInvertLevel = tempIL;
-            IntermediatePoints = IntermediatePoints.Reverse().ToArray();
+            IntermediatePoints = IntermediatePoints?.Reverse().ToArray();
             ReverseLabeling = !ReverseLabeling;
             var iterOne = IterateEndIL;
             var iterTwo = IterateStartIL;
