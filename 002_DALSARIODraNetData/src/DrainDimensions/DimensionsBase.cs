@@ -42,9 +42,8 @@ namespace DALSARIO.DraNet.Data.DrainDimensions
             // A parent's freeboard overrides the locally stored value. When there is no parent,
             // the stored value is used.
             get => Parent?.Freeboard ?? Get<double>();
-            // Setting a value detaches the parent so the local value takes effect. Deserializing a
-            // version 1 stream also clears the Parent it just read, because it writes FreeBoard
-            // afterwards.
+            // Setting a value detaches the parent so the local value takes effect. Deserializing
+            // restores the Parent it read after writing FreeBoard.
             set
             {
                 Set(value);
@@ -64,8 +63,9 @@ namespace DALSARIO.DraNet.Data.DrainDimensions
         }
         private void DeserializeVer1(IMESDeserializer reader) 
         {
-            Parent = reader.ReadObject<DrainType>();
+            var parent = reader.ReadObject<DrainType>();
             FreeBoard = reader.ReadDouble();
+            Parent = parent;
         }
         private void DeserializeVer2(IMESDeserializer reader) 
         {
