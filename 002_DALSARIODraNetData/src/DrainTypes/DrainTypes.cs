@@ -230,14 +230,16 @@ namespace DALSARIO.DraNet.Data.DrainTypes
         void DeserializeVerLessEqualFour(
             DALSARIO.Library.Serialization.IMESDeserializer reader, uint version)
         {
-            // Versions 1 and 2 store a flat list matched to the dictionary's sorted key order, so
-            // the list must hold at least as many items as there are keys.
+            // Versions 1 and 2 store a flat list matched to the dictionary's sorted key order;
+            // keys beyond the end of the list keep their defaults.
             if (version < 3)
             {
                 var list = reader.ReadList<DrainType>();
                 int i = 0;
                 foreach (var id in Dictionary.Keys)
                 {
+                    if (i >= list.Count)
+                        break;
                     Dictionary[id].First().CopyFrom(list[i++]);
                 }
             }
