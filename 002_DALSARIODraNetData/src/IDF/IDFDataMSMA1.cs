@@ -61,7 +61,7 @@ namespace DALSARIO.DraNet.Data.IDF
             // Changing the location or the custom flag reloads 2P24h and the coefficients from the
             // table, which overwrites any edited values.
             if (args.PropertyName == nameof(LocationIndex) ||
-                args.PropertyName == nameof(UseCustomCoefficient))
+                (args.PropertyName == nameof(UseCustomCoefficient) && !_isDeserializing))
             {
                 UpdateIDFCoefficients();
             }
