@@ -123,6 +123,7 @@ namespace DALSARIO.DraNet.Data.Verification.Drain
             protected override IEnumerable<List<INode>> Calculate(CalculationContext context)
             {
                 var resConversion = ComputeNodeEdgeDict();
+                var result = new List<List<INode>>();
                 // Edges are split into connected groups and cycles are searched per group, each
                 // group yielding its own cycle basis.
                 List<List<Edge>> edgeBatches = Adaptors<Vertex, Edge>.GroupEdges(resConversion.Item2);
@@ -138,9 +139,11 @@ namespace DALSARIO.DraNet.Data.Verification.Drain
                         // Vertices are mapped back to project nodes so the output can highlight
                         // the loop's nodes.
                         var nodes = cycle.NodeList.Select(node => resConversion.Item1.GetBySecond(node)).ToList();
-                        yield return nodes;
+                        result.Add(nodes);
                     }
                 }
+
+                return result;
             }
         }
     }
