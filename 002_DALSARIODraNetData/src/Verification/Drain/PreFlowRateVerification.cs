@@ -9,7 +9,7 @@ namespace DALSARIO.DraNet.Data.Verification.Drain
 {
     /// <summary>
     /// Network-wide check that, for every node with outgoing drains, their PrevFlowRatio values sum
-    /// to exactly 1.
+    /// to 1.
     /// </summary>
     public class PreFlowRateVerification : VerificationBase
     {
@@ -87,10 +87,10 @@ namespace DALSARIO.DraNet.Data.Verification.Drain
                         // skipped.
                         if (group.Count() == 0) continue;
                         _summation = group.Sum(dr => dr.PrevFlowRatio);
-                        // Exact comparison: ratios like 0.1+0.2+0.7 may sum to 0.9999999999999999
-                        // in double and be reported. The yielded group is all drains touching the
-                        // node, not only the outgoing ones.
-                        if (_summation != 1)
+                        // Compared within 1e-9, so ratios like 0.7+0.2+0.1 or six times 1/6 count as
+                        // 1. The yielded group is all drains touching the node, not only the outgoing
+                        // ones.
+                        if (Math.Abs(_summation - 1) > 1e-9)
                             yield return map[node];
                     }
                 }
