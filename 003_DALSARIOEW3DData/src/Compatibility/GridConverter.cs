@@ -27,8 +27,8 @@ namespace DALSARIO.EW3D.Data.Compatibility
                 decimal gridInterval = decimal.One;
                 // Halves from 1 until the edge-to-interval ratio matches within 0.1%, e.g. ratio
                 // 0.25 stops after two halvings. A ratio that is not a power-of-two fraction never
-                // matches and keeps halving toward zero.
-                while (Math.Abs(ratio - gridInterval) >= gridInterval * 0.001m)
+                // matches and stops at the first halving that is not above the ratio.
+                while (ratio < gridInterval && Math.Abs(ratio - gridInterval) >= gridInterval * 0.001m)
                 {
                     gridInterval /= 2;
                 }
