@@ -110,7 +110,7 @@ namespace DALSARIO.EW3D.Data.Entities
             double curCutLength = 0;
             foreach (var l1 in MasterLines)
             {
-                while (l1Len < l1.Length)
+                while (CutSectionInterval > 0 && l1Len < l1.Length)
                 {
                     // Left points use a negative offset so both sides are measured from the
                     // alignment.
@@ -121,7 +121,7 @@ namespace DALSARIO.EW3D.Data.Entities
                         DisplayProperties = { ShowFull = DisplayProperties.ShowFull, ShowMark = DisplayProperties.ShowMark }
                     };
                     CutLines.Add(cutLine);
-                    // A zero or negative interval never ends this loop.
+                    // A zero or negative interval skips this loop.
                     l1Len += CutSectionInterval;
                     curCutLength += CutSectionInterval;
                 }
@@ -134,8 +134,8 @@ namespace DALSARIO.EW3D.Data.Entities
             // falls there.
             curCutLength = MasterLines.Sum(line => line.Length);
             var l1Last = MasterLines.Last();
-            var cutSectLeft = l1Last.PerpendicularLine(curCutLength, -LeftOffset).EndPoint;
-            var cutSectRight = MasterLines.Last().PerpendicularLine(curCutLength, RightOffset).EndPoint;
+            var cutSectLeft = l1Last.PerpendicularLine(l1Last.Length, -LeftOffset).EndPoint;
+            var cutSectRight = MasterLines.Last().PerpendicularLine(l1Last.Length, RightOffset).EndPoint;
             var lastCutSectLine = new CutLine(new LineD(cutSectLeft, cutSectRight), GenCutLineMark(curCutLength), new CutSectPlotterSettings(PlotterSettings), true, LeftOffset)
             {
                 DisplayProperties = { ShowFull = DisplayProperties.ShowFull, ShowMark = DisplayProperties.ShowMark }
