@@ -21,6 +21,15 @@ namespace DALSARIO.EW3D.Data.Entities
 			this.CollectionChanged += new NotifyCollectionChangedEventHandler(OnCollectionChanged);
 		}
 
+		protected override void ClearItems()
+		{
+			foreach (Platform p in this)
+			{
+				p.PlatformPropertyChanged -= OnPlatformChanged;
+			}
+			base.ClearItems();
+		}
+
 		public bool ShadowSlope
 		{
 			get { return _shadowSlope; }
