@@ -128,9 +128,8 @@ namespace DALSARIO.EW3D.Data.Entities
         }
 
         /// <summary>
-        /// Both events fire once after all points move. GPSRefChanged fires even when the subset
-        /// moved is only part of the collection, as in ChangeElevation, and even when nothing
-        /// moved.
+        /// Both events fire once after all points move. GPSRefChanged fires only when the whole
+        /// collection is moved, not for a subset as in ChangeElevation.
         /// </summary>
         private void BatchMove(IEnumerable<SurveyPoint> surveyPoints, Point3D singleOffset)
         {
@@ -145,7 +144,10 @@ namespace DALSARIO.EW3D.Data.Entities
             }
 
             PointsChanged?.Invoke(this, new PointsChangedEventArgs(changedSurveyPoint));
-            GPSRefChanged?.Invoke(this, new GPSRefChangedEventArgs(singleOffset));
+            if (ReferenceEquals(surveyPoints, _collection))
+            {
+                GPSRefChanged?.Invoke(this, new GPSRefChangedEventArgs(singleOffset));
+            }
         }
 
         public Color Color
