@@ -34,7 +34,7 @@ namespace DALSARIO.EW3D.Data.Import.SurveyPoint.CombinedText
             foreach (var group in groups)
             {
                 Point3D pt;
-                if (group.ShouldHandle(_distance))
+                if (!taken[iCur] && group.ShouldHandle(_distance))
                 {
                     if (!CanCombine(group))
                     {
