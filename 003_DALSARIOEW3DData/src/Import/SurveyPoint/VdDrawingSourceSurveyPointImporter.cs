@@ -135,11 +135,11 @@ namespace DALSARIO.EW3D.Data.Import.SurveyPoint
         /// <summary>
         /// Z must lie on the grid ZLevelBase + k·ZLevelInterval within 1e-6 and inside [MinZ,
         /// MaxZ], both ends inclusive. Example: with base 0 and interval 0.5, 12.5 passes and 12.3
-        /// fails. An interval of 0 makes % return NaN, so that check passes too.
+        /// fails. An interval of 0 makes the remainder NaN, so that check passes too.
         /// </summary>
         private bool IsValidPoint(Point3D point, SurveyPointImportOptions options)
         {
-            if (!double.IsNaN(options.ZLevelInterval) && Math.Abs((point.Z - options.ZLevelBase) % options.ZLevelInterval) > 0.000001)
+            if (!double.IsNaN(options.ZLevelInterval) && Math.Abs(Math.IEEERemainder(point.Z - options.ZLevelBase, options.ZLevelInterval)) > 0.000001)
                 return false;
             return point.Z >= options.MinZ && point.Z <= options.MaxZ;
         }
