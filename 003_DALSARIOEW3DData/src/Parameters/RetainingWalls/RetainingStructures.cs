@@ -62,10 +62,15 @@ namespace DALSARIO.EW3D.Data.Parameters.RetainingWalls
                 {
                     HeightToIndex = i;
                 }
+
+                if (structure.Height.InRange(Design.Height.Item1, true, false, 3))
+                {
+                    HeightFromIndex = i;
+                }
             }
 
-            // The structure is added only when neither end falls inside an existing band; a new
-            // range that fully encloses a band has both ends outside it and is still added.
+            // The structure is added only when neither end falls inside an existing band and no
+            // existing band starts inside the new range.
             if ((HeightFromIndex == -1) && (HeightToIndex == -1))
             {
                 // Appended at the end without sorting, so the list order is insertion order rather
