@@ -99,7 +99,7 @@ namespace DALSARIO.EW3D.Data.Volume
                     var subX = col - (int)col;
                     var subY = row - (int)row;
 
-                    rowSet[(int)col].RemoveElement(subX, subY);
+                    rowSet[(int)col]?.RemoveElement(subX, subY);
                 }
             }
         }
@@ -116,7 +116,7 @@ namespace DALSARIO.EW3D.Data.Volume
                     var subX = col - (int)col;
                     var subY = row - (int)row;
 
-                    rowSet[(int)col].GetContainer(subX, subY, size).Split(elements);
+                    rowSet[(int)col]?.GetContainer(subX, subY, size).Split(elements);
                 }
             }
         }
@@ -246,7 +246,7 @@ namespace DALSARIO.EW3D.Data.Volume
             
             foreach (var set in lookup.Values)
             {
-                set.OrderBy(i => i.Index).ThenBy(i => i.Length);
+                set.Sort((a, b) => a.Index != b.Index ? a.Index.CompareTo(b.Index) : a.Length.CompareTo(b.Length));
 
                 var startIndex = set.First().Index;
                 var endIndex = startIndex + set.First().Length;
@@ -262,7 +262,7 @@ namespace DALSARIO.EW3D.Data.Volume
                         startIndex = next.Index;
                     }
 
-                    endIndex = next.Index + next.Length;
+                    endIndex = Math.Max(endIndex, next.Index + next.Length);
                 }
 
                 yield return new AreaElementIndex(startIndex, endIndex - startIndex);
@@ -301,8 +301,8 @@ namespace DALSARIO.EW3D.Data.Volume
             }
             else
             {
-                // The row and column dictionaries are read as separate lists, so after loading the
-                // two lookups can hold distinct container instances for the same cell.
+                // The serializer keeps shared instances shared, so both lookups get the same
+                // containers back.
                 var rowLookup = reader.ReadDictionary<int,List<ElementsContainer>>();
                 foreach (var curr in rowLookup)
                 {
