@@ -249,9 +249,9 @@ namespace DALSARIO.EW3D.Data.Volume
             // Without this reset, Contains would keep testing the old position.
             _bound = null;
 
-            // Passing null as the event args reports that the change is not tied to one named
+            // An empty property name reports that the change is not tied to one named
             // property.
-            PropertyChanged?.Invoke(this, null);
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(string.Empty));
         }
 
         private class DoubleComparer : IComparer<double>
@@ -378,7 +378,7 @@ namespace DALSARIO.EW3D.Data.Volume
 
         /// <summary>
         /// Adds a cell at the point, halving the size while the candidate would lie inside an
-        /// existing cell. Returns null when the point is outside the grid.
+        /// existing cell. Returns null when the point is outside the grid or already inside a cell.
         /// </summary>
         public AreaElement AddAreaElement(PointD pt, decimal size = 1)
         {
@@ -388,6 +388,9 @@ namespace DALSARIO.EW3D.Data.Volume
             var indices = GetIndices(pt, size);
             // The lookup takes row (Y) first, then column (X).
             var overlapping = IndicesLookup.GetElementsAt((int)indices.Item2, (int)indices.Item1);
+
+            if (overlapping.Any(existing => GetBounds(existing).Contains(pt)))
+                return null;
 
             // Each pass halves the size, so the loop ends only once no candidate square lies
             // inside an existing cell.
