@@ -97,8 +97,9 @@ namespace DALSARIO.EW3D.Data.Volume
             AdjustedVolumes = new List<CutLineAreas>();
             AdjustedVolumes.Add(topOffZoneVolume);
 
-            // Version 1 has no curve-corrected volume, so CurveCorrectedVolumes is left unassigned
+            // Version 1 has no curve-corrected volume, so CurveCorrectedVolumes is left empty
             // on this path.
+            CurveCorrectedVolumes = new List<CutLineAreas>();
             if (version == 1)
                 return;
             var correctedVolume = reader.ReadObject<CutLineAreas>();
