@@ -106,9 +106,9 @@ namespace DALSARIO.EW3D.Engine
                 }
                 else
                 {
-                    // Clears and notifies only when both sets hold lines, so an unavailable value
-                    // while either set is empty raises no event.
-                    if (Minor.Any() && Major.Any())
+                    // Clears and notifies only when either set holds lines, so an unavailable value
+                    // while both sets are empty raises no event.
+                    if (Minor.Any() || Major.Any())
                     {
                         Major = Minor = Enumerable.Empty<ContourLines>();
                         Changed?.Invoke(this, EventArgs.Empty);
