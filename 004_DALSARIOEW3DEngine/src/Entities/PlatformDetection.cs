@@ -26,7 +26,7 @@ public class PlatformDetection : EntityDetection<Platform, PlatformDetection.Pla
     {
         if (e.PropertyName == nameof(Platform.Points) && e.RootSource is Platform p)
         {
-            if (p.EdgeCount != 0)
+            if (p.PointCount != 0)
             {
                 this.Update(new PlatformQuadObject(p));
             }
