@@ -54,12 +54,12 @@ namespace DALSARIO.EW3D.Engine.Entities
 		private void OnEffPlatformChanged(object sender, PropertyChangedEventArgs e)
 		{
 			if (e.PropertyName == nameof(Data.Entities.EffectivePlatform.Shape))
-				UpdateValueAsync();
+				ClearAndUpdate();
 		}
 
 		private void OnCollectionChanged(object sender, EventArgs e)
 		{
-			UpdateValueAsync();
+			ClearAndUpdate();
 		}
 
 		private void OnParamChanged(object sender, PropertyChangedEventArgs e)
