@@ -420,9 +420,9 @@ namespace DALSARIO.EW3D.Engine.Inquiry
 
                 public int GetHashCode(BoreHoleInfo obj)
                 {
-                    // Hashing exact positions can put points that are equal within Epsilon into
-                    // different buckets, so only exact duplicates are certain to merge.
-                    return obj.Position.GetHashCode();
+                    // A constant hash puts every point into one bucket, so points that are equal
+                    // within Epsilon are always compared and merged.
+                    return 0;
                 }
             }
 
