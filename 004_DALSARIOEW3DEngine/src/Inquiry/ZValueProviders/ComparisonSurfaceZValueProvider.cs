@@ -44,6 +44,7 @@ namespace DALSARIO.EW3D.Engine.Inquiry.ZValueProviders
                 _zValueFinder = IsAvailable
                 ? new ElementCoordZValueFinder(ComparisonMesh.GetValue().Mesh)
                 : null;
+                UpdateRequested?.Invoke(this, EventArgs.Empty);
             }
             base.OnMyPropertyChanged(sender, args);
         }
