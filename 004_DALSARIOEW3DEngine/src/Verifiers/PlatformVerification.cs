@@ -175,8 +175,8 @@ namespace DALSARIO.EW3D.Engine.Verifiers
                 ClearOutputs();
                 return;
             }
-            UpdatePlatformProperties();
             UpdatePointsOutputs();
+            UpdatePlatformProperties();
         }
 
         private void OnPlatformsChanged(object sender, PlatformChangedEventArgs e)
@@ -188,6 +188,7 @@ namespace DALSARIO.EW3D.Engine.Verifiers
                 if (e.PropertyName == nameof(Platform.Points))
                 {
                     UpdatePointsOutputs();
+                    UpdatePlatformProperties();
                 }
             }
         }
@@ -296,7 +297,7 @@ namespace DALSARIO.EW3D.Engine.Verifiers
         }
 
         private double PlatformAngle =>
-            XMath.Rad2Deg(new Polygon3D(Platform.Points.ToList()).Plane().Angle);
+            Math.Tan(new Polygon3D(Platform.Points.ToList()).Plane().Angle) * 100;
 
         /// <summary>
         /// Road platforms are exempt. Invalid or undefined planes return false before PlatformAngle
