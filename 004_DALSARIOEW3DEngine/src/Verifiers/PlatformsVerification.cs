@@ -45,7 +45,7 @@ public class PlatformsVerification : VerificationBase
     private void Update()
     {
         // Until snap rounding results exist, the earlier outputs are left as they are.
-        if (!_results.SnapRounded.IsAvailable)
+        if (!_results.SnapRounded.IsAvailable || !IsRelevant)
             return;
         ClearOutputs();
         // Snap rounded polygons are matched to _platforms by index, so both must have the same
