@@ -167,11 +167,12 @@ namespace DALSARIO.LoopWin.Data.Compatibility
 			target.MaximumResidualPressure = source.MaximumResidualPressure;
 			target.MaxUnbalance = source.MaxUnbalance;
 			target.TankSupplyLevel = source.TankSupplyLevel;
+			target.HeadlossFormula = (DALSARIO.LoopWin.Data.Parameters.HeadlossFormula)source.HeadlossFormula;
 		}
 
 		/// <summary>
-		/// This is the reverse mapping. It also copies HeadlossFormula, which the forward mapping
-		/// does not set.
+		/// This is the reverse mapping. It also copies HeadlossFormula, as the forward mapping
+		/// does.
 		/// </summary>
 		public static void Convert(DALSARIO.LoopWin.Data.Parameters.Analysis source, DALSARIO.Parameters.LoopWin.Analysis target)
 		{
