@@ -44,9 +44,9 @@ namespace DALSARIO.LoopWin.Data.Entities
 			StartInvertLevel = EndInvertLevel;
 			EndInvertLevel = oldStartIL;
 
-			// Reverse() throws if IntermediatePoints is null; Serialize replaces null with an
+			// A null IntermediatePoints is treated as empty here; Serialize replaces null with an
 			// empty list.
-			IntermediatePoints = IntermediatePoints.Reverse().ToArray();
+			IntermediatePoints = (IntermediatePoints ?? Enumerable.Empty<PointD>()).Reverse().ToArray();
 
 			ReverseLabeling = !ReverseLabeling;
 
