@@ -45,8 +45,12 @@ namespace DALSARIO.LoopWin.Data
         {
             this.Pipes = reader.ReadList<PipeResult>();
             this.Nodes = reader.ReadList<NodeResult>();
-            if (version == 1) return;
-            // Files saved at version 1 have no loops, so Loops stays null for them.
+            if (version == 1)
+            {
+                this.Loops = new List<IReadOnlyList<PipeResult>>();
+                return;
+            }
+            // Files saved at version 1 have no loops, so Loops is empty for them.
             this.Loops = reader.ReadList<List<PipeResult>>();
         }
 
