@@ -51,7 +51,7 @@ namespace DALSARIO.LoopWin.Data.Parameters
 
         /// <summary>
         /// Rates are litres per unit and seconds per unit. For example, 1 L/s to US gal/min gives 1
-        /// * (3.78541/1) / (60/1) ≈ 0.0631.
+        /// * (1/3.78541) / (1/60) ≈ 15.85.
         /// </summary>
         public static double Convert(double value, WaterDemandUnits from, WaterDemandUnits to)
         {
@@ -60,7 +60,7 @@ namespace DALSARIO.LoopWin.Data.Parameters
             var timeFrom = GetConversionRate(from.Time);
             var timeTo = GetConversionRate(to.Time);
 
-            return value * (volTo / volFrom) / (timeTo / timeFrom);
+            return value * (volFrom / volTo) / (timeFrom / timeTo);
         }
 
         /// <summary>
