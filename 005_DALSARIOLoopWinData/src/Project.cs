@@ -274,11 +274,11 @@ namespace DALSARIO.LoopWin.Data
         {
             foreach (Pipe pipe in Pipes)
             {
-                PipeType pType = Parameters.PipeTypes.FirstOrDefault(type => pipe.PipeType.Type == type.Type);
+                PipeType pType = Parameters.PipeTypes.FirstOrDefault(type => pipe.PipeType.Type == type.Type) ?? pipe.PipeType;
                 pipe.PipeType = pType;
                 if (pipe.Diameter == null)
                 {
-                    // pType is null when no type matches, and this line then throws.
+                    // pType is the stored type when no project type matches.
                     pipe.Diameter = pType.Diameters.FirstOrDefault();
                 }
             }
@@ -391,6 +391,11 @@ namespace DALSARIO.LoopWin.Data
 
                 Nodes.CollectionChanged += OnNodesChanged;
                 Pipes.CollectionChanged += OnPipesChanged;
+                foreach (INode node in Nodes)
+                {
+                    node.PropertyChanged -= OnNodeChanged;
+                    node.PropertyChanged += OnNodeChanged;
+                }
                 IsDeserializing = false;
             }
         }
