@@ -141,10 +141,9 @@ namespace DALSARIO.LoopWin.Data.Verification
                 var groups = Adaptors<INode, Pipe>.GroupEdges(_project.Pipes.ToList());
                 foreach (var g in groups)
                 {
-                    // A node shared by two pipes appears twice in this list, so a fixed head on a
-                    // node joined to two pipes counts twice; for example one fixed-head node with
-                    // three pipes gives a count of 3 and the multiple fixed-head warning.
-                    var network = g.SelectMany(p => new[] { p.StartNode, p.EndNode }).ToList();
+                    // A node shared by two pipes appears once in this list, so a fixed head on a
+                    // node joined to several pipes counts once.
+                    var network = g.SelectMany(p => new[] { p.StartNode, p.EndNode }).Distinct().ToList();
                     var pCount = network.Count(p => p.IsFixHead);
                     // Any nonzero demand counts, whether positive or negative.
                     var hasWD = network.Any(p => Math.Abs(p.WaterDemand) > 0);
