@@ -49,6 +49,7 @@ namespace DALSARIO.LoopWin.Data.Verification
             // its changes pass through with this object as sender.
             if (Inner != null)
                 Inner.OutputsChanged += OnOutputsChanged;
+            OutputsChanged?.Invoke(this, EventArgs.Empty);
         }
 
         private void OnOutputsChanged(object sender, EventArgs e)
