@@ -79,8 +79,7 @@ namespace DALSARIO.BaseFramework.UI.WinFormHelper
         /// </summary>
         private MemoryStream CreatePDFOnMemory(DocToPDFConverter converter)
         {
-            if (ProgressBar != null)
-                ProgressBar.Visible = true;
+            ProgressBar?.Invoke((MethodInvoker)(() => { ProgressBar.Visible = true; }));
             // Stored so that Export can later save to .doc or .docx. It stays null until the first
             // generation has finished.
             _wordDoc = GenerateContent();
