@@ -47,7 +47,7 @@ namespace DALSARIO.CGAPINet
             {
                 var doubleCgList = (DoubleCgList)Marshal.PtrToStructure(temp, typeof(DoubleCgList));
 
-                NativeFree(ref doubleCgList);
+                Marshal.FreeCoTaskMem(doubleCgList.doubles);
 
                 temp += Marshal.SizeOf(doubleCgList);
             }

@@ -22,8 +22,8 @@ namespace DALSARIO.CGAPINet
             [MarshalAs(UnmanagedType.I4)]
             internal int num_double;
             /// <summary>
-            /// Native-produced lists go through FreeDoubleList; managed-built lists are also
-            /// released through it here.
+            /// Native-produced lists go through FreeDoubleList; managed-built lists through
+            /// Marshal.FreeCoTaskMem.
             /// </summary>
             internal IntPtr doubles;  // Must Free, Must Call NativeFree
         }
