@@ -961,7 +961,8 @@ namespace DALSARIO.CGAPINet
 
             var output = KeyValuePairConvertor(result);
 
-            // Only the native result is freed here; polylineCgList stays allocated.
+            // Both the marshalled input and the native result are freed here.
+            Free(polylineCgList);
             NativeFree(ref result);
 
             return output;
