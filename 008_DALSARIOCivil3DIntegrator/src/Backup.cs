@@ -80,7 +80,10 @@ namespace DALSARIO.Civil3DIntegrator
             {
                 string tmpAcadFile = Path.Combine(dir, dwgFileName);
                 // SaveAs writes a copy into the temp folder, and the lock is needed for it.
-                Application.DocumentManager.MdiActiveDocument.Database.SaveAs(tmpAcadFile, DwgVersion.Newest);
+                using (Database copy = Application.DocumentManager.MdiActiveDocument.Database.Wblock())
+                {
+                    copy.SaveAs(tmpAcadFile, DwgVersion.Newest);
+                }
             }
         }
 

@@ -206,6 +206,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
             Filename = fileName;
         }
 
+        /// <summary>A new database holding this one's objects, as a WBLOCK of the whole drawing.</summary>
+        public Database Wblock()
+        {
+            var copy = new Database(false, true);
+            copy._objects.Clear();
+            foreach (var pair in _objects) copy._objects[pair.Key] = pair.Value;
+            return copy;
+        }
+
         /// <summary>Drawings that the host has "on disk", by path, for ReadDwgFile.</summary>
         public static Dictionary<string, Database> Files { get; } = new Dictionary<string, Database>();
 
