@@ -395,7 +395,7 @@ namespace DALSARIO.Civil3DIntegrator
             var partFamilyId = id1;
             var partSizeId = id2;
 
-            if (partFamilyId != ObjectId.Null)
+            if (partFamilyId != ObjectId.Null && partSizeId != ObjectId.Null)
             {
                 target.SwapPartFamilyAndSize(partFamilyId, partSizeId);
             }
