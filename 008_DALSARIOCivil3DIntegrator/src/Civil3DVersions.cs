@@ -235,11 +235,11 @@ namespace DALSARIO.Civil3DIntegrator
                                         // One SPList is shared across all products of a release,
                                         // so every product entry sees the names collected for all
                                         // of them. A second product with the same ProductNameShort
-                                        // makes Add throw.
+                                        // overwrites the entry of the first.
                                         if (ProductNameShort != null)
                                         {
 
-                                            sp.AcadNum.Add(ProductNameShort, SPList);
+                                            sp.AcadNum[ProductNameShort] = SPList;
                                         }
 
 
