@@ -26,6 +26,11 @@ namespace DALSARIO.Civil3DIntegrator.Data.Parameters
             if (!File.Exists(templatePath))
             {
                 var defaultSettings = LoadFromPCSettings(messageBoxService);
+                string dirPath = Path.GetDirectoryName(templatePath);
+                if (!Directory.Exists(dirPath) && !string.IsNullOrEmpty(dirPath))
+                {
+                    Directory.CreateDirectory(dirPath);
+                }
                 defaultSettings.Save(templatePath);
             }
             var settingsToBeReturned = Load(templatePath,messageBoxService);
