@@ -82,9 +82,9 @@ namespace DALSARIO.Civil3DIntegrator
             // it is.
             List<PartSize> partSizes = source != null ? source.GetPartSizes().ToList() : null;
 
-            if (networkGroupInfo.SyncMaterialCoefficient)
+            if (networkGroupInfo.SyncMaterialCoefficient && source != null)
             {
-                // Relies on source being non-null whenever material coefficient sync is enabled.
+                // Material coefficients are only taken when a family is given.
                 var materialProperties = source.GetMaterialProperties();
                 DrainTypesDefault.SetManningCoefficients(drainType, materialProperties.Manning);
             }
