@@ -149,7 +149,7 @@ namespace DALSARIO.Civil3DIntegrator.Extensions
                 case PipeMapping pipeMapping1:
                     Sewer sewer = (object)edge as Sewer;
 
-                    return pipeMapping1.PipeType_DALSARIO == sewer.PartFamilyName;
+                    return pipeMapping1.PipeType_DALSARIO == (sewer != null ? sewer.PartFamilyName : ((object)edge as LoopWin.Data.Entities.Pipe).PartFamilyName);
                 default:
                     throw new NotImplementedException("Conversion for " + edge.Mark + " type is not yet fully done");
             }
