@@ -52,8 +52,12 @@ namespace DALSARIO.Civil3DIntegrator.Extensions
 
         public static T GetObject<T>(this Transaction ts, Database db, EntityC3DInfo entityC3DInfo, OpenMode openMode = OpenMode.ForRead) where T : DBObject
         {
-            // Unlike the Handle overload, a Null id is passed straight to the transaction here.
+            // As with the Handle overload, a Null id gives null without opening anything.
             ObjectId objectId = db.GetObjectId(entityC3DInfo);
+            if (objectId == ObjectId.Null)
+            {
+                return null;
+            }
             return ts.GetObject<T>(objectId, openMode);
         }
 
