@@ -131,6 +131,10 @@ namespace DALSARIO.Civil3DIntegrator
         void SyncFrom(Transaction ts, ObjectId surfaceSource, string surfaceDALSARIOTarget)
         {
             var tinSurface = ts.GetObject<TinSurface>(surfaceSource, OpenMode.ForRead);
+            if (tinSurface == null)
+            {
+                return;
+            }
             var sourcePoints = new SurveyPointCollection();
             foreach (TinSurfaceVertex vertex in tinSurface.Vertices)
             {
