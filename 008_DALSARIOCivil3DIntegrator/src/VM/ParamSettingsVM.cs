@@ -20,13 +20,19 @@ namespace DALSARIO.Civil3DIntegrator.VM
     public class ParamSettingsVM : INotifyPropertyChanged, IDialogWindowVM
     {
         public ParamSettings ParameterSettings { get; }
-        public DrainParameterVM DrainSettings { get; }
-        public SewerParameterVM SewerSettings { get; }
-        public WaterParameterVM WaterSettings { get; }
+        public DrainParameterVM DrainSettings { get; private set; }
+        public SewerParameterVM SewerSettings { get; private set; }
+        public WaterParameterVM WaterSettings { get; private set; }
         public LimitsVM Limits { get; }
         public PlatformMappingVM PlatformMapping { get; }
         public CADSettingsVM CADSettingsVM { get; }
-        public SurfaceSyncSettingVM SurfaceSync { get; }
+        public SurfaceSyncSettingVM SurfaceSync { get; private set; }
+
+        private readonly NetworkFinder _networkFinder;
+        private readonly Database _database;
+        private readonly CivilDocument _civilDocument;
+        private readonly IMessageBoxService _messageBoxService;
+        private readonly IDialogService _dialogService;
         
 #pragma warning disable CS8618 // Non-nullable field must contain a non-null value when exiting constructor. Consider declaring as nullable.
         public ParamSettingsVM(ParamSettings parameterSettings, NetworkFinder networkFinder,
@@ -34,6 +40,11 @@ namespace DALSARIO.Civil3DIntegrator.VM
             IMessageBoxService messageBoxService, IDialogService dialogService)
         {
             ParameterSettings = parameterSettings;
+            _networkFinder = networkFinder;
+            _database = database;
+            _civilDocument = civilDocument;
+            _messageBoxService = messageBoxService;
+            _dialogService = dialogService;
             // The project is loaded before the sections are built because drainage, sewer, water
             // and surface sections all read from it.
             Project = ProjectHelper.Load(ParameterSettings.MiTSProjectPath);
@@ -127,11 +138,18 @@ namespace DALSARIO.Civil3DIntegrator.VM
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
-            // Changing the path reloads the project, but the sections built in the constructor
-            // keep the project they were given.
+            // Changing the path reloads the project and rebuilds the sections that read from it.
             if (propertyName == nameof(MiTSProjectPath))
             {
                 Project = ProjectHelper.Load(MiTSProjectPath);
+                DrainSettings = new(Project.Drainage, ParameterSettings.DrainageNetworks, _networkFinder, _messageBoxService, _dialogService);
+                SewerSettings = new(Project.SewNet, ParameterSettings.SewageNetworks, _networkFinder, _messageBoxService, _dialogService);
+                WaterSettings = new(Project.LoopWin, ParameterSettings.WaterNetworks, _networkFinder, _messageBoxService, _dialogService);
+                SurfaceSync = new(Project, ParameterSettings.SurfaceSync, _database, _civilDocument, _messageBoxService, _dialogService);
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(DrainSettings)));
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SewerSettings)));
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(WaterSettings)));
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SurfaceSync)));
             }
         }
 
