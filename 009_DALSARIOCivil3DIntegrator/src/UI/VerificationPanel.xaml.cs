@@ -21,6 +21,7 @@ namespace DALSARIO.Civil3DIntegrator.UI
     {
         private ObservableCollection<VerificationOutputVM> _outputs;
         private Entity _highlightedEntity;
+        private ObjectId _highlightedEntityId;
 
         public VerificationPanel()
         {
@@ -115,8 +116,9 @@ namespace DALSARIO.Civil3DIntegrator.UI
                     // Only one entity stays highlighted at a time, so the previous one is cleared
                     // before the new one is opened.
                     if (_highlightedEntity != null)
-                        _highlightedEntity.Unhighlight();
+                        transaction.GetObject<Entity>(_highlightedEntityId).Unhighlight();
                     _highlightedEntity = transaction.GetObject<Entity>(selectedItem.HighlightedEntity);
+                    _highlightedEntityId = selectedItem.HighlightedEntity;
                     _highlightedEntity.Highlight();
                     // Also puts the object in the pickfirst selection, so the next editor command
                     // acts on it.
