@@ -178,7 +178,7 @@ namespace DALSARIO.DataSharing.InfraDesign.Pump
         /// <returns>Computed discharge rate in 'l\s'.</returns>
         public double ComputeDischarge(double y)
         {
-            if (!IsValid)
+            if (!IsValid || IsEmpty)
                 throw new InvalidOperationException();
             if (IsInterpolated)
             {
