@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -275,9 +276,9 @@ namespace DALSARIO.DataSharing
 
                     foreach (XElement pt in polygon.Elements("point"))
                     {
-                        double x = Convert.ToDouble(pt.Attribute("x").Value); 
-                        double y = Convert.ToDouble(pt.Attribute("y").Value);
-                        double z = Convert.ToDouble(pt.Attribute("z").Value);
+                        double x = Convert.ToDouble(pt.Attribute("x").Value, CultureInfo.InvariantCulture); 
+                        double y = Convert.ToDouble(pt.Attribute("y").Value, CultureInfo.InvariantCulture);
+                        double z = Convert.ToDouble(pt.Attribute("z").Value, CultureInfo.InvariantCulture);
                         gpt.PtList.Add(new Point3D(x, y, z));
 
                     }
@@ -350,9 +351,9 @@ namespace DALSARIO.DataSharing
 
                         foreach (XElement pt in polygon.Elements("point"))
                         {
-                            double x = Convert.ToDouble(pt.Attribute("x").Value);
-                            double y = Convert.ToDouble(pt.Attribute("y").Value);
-                            double z = Convert.ToDouble(pt.Attribute("z").Value);
+                            double x = Convert.ToDouble(pt.Attribute("x").Value, CultureInfo.InvariantCulture);
+                            double y = Convert.ToDouble(pt.Attribute("y").Value, CultureInfo.InvariantCulture);
+                            double z = Convert.ToDouble(pt.Attribute("z").Value, CultureInfo.InvariantCulture);
                             gpt.PtList.Add(new Point3D(x, y, z));
 
                         }
@@ -387,9 +388,9 @@ namespace DALSARIO.DataSharing
                 surveyorPts = new System.Collections.Generic.List<Geometry.Point3D>();
                 foreach (XElement pt in surveyEle.Elements("point"))
                 {
-                    double x = Convert.ToDouble(pt.Attribute("x").Value);
-                    double y = Convert.ToDouble(pt.Attribute("y").Value);
-                    double z = Convert.ToDouble(pt.Attribute("z").Value);
+                    double x = Convert.ToDouble(pt.Attribute("x").Value, CultureInfo.InvariantCulture);
+                    double y = Convert.ToDouble(pt.Attribute("y").Value, CultureInfo.InvariantCulture);
+                    double z = Convert.ToDouble(pt.Attribute("z").Value, CultureInfo.InvariantCulture);
                     surveyorPts.Add(new Geometry.Point3D(x, y, z));
 
                 }
