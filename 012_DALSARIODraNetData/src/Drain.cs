@@ -594,9 +594,9 @@ namespace DALSARIO.Dranet.Data
 				{
 					cumu += pt0.Distance(pt);
 					// Elevation is interpolated by chainage from the start. At cumu = 0 it gives
-					// the end level and at cumu = Length the start level, so it runs opposite to
-					// the end points added around it. A zero Length divides by zero.
-					elev = cumu / Length * (StartInvertLevel * 1000 - EndInvertLevel * 1000) + EndInvertLevel * 1000;
+					// the start level and at cumu = Length the end level, matching the end points
+					// added around it. A zero Length divides by zero.
+					elev = cumu / Length * (EndInvertLevel * 1000 - StartInvertLevel * 1000) + StartInvertLevel * 1000;
 					points.Add(new Point3D(pt, elev));
 					pt0 = pt;
 				}
@@ -1815,7 +1815,7 @@ namespace DALSARIO.Dranet.Data
 					Node newNode = ProjectRef.Nodes.Add(pt, fromNodeOfThis.GroundLevel, fromNodeOfThis.DepthBelowInvert);
 					Drain drainOfNode = drains[0];
 					Drain newDrain = ProjectRef.Drains.Add(node.Mark, newNode.Mark, drainOfNode.StartInvertLevel, drainOfNode.IterateStartIL,
-						drainOfNode.EndInvertLevel, drainOfNode.IterateEndIL, drainOfNode.IntermediatePoints,
+						drainOfNode.EndInvertLevel, drainOfNode.IterateEndIL, new List<PointD>(),
 						drainOfNode.DrainType, drainOfNode.IterateDimension, drainOfNode.InverseGradient, drainOfNode.IterateInverseGradient,
 						drainOfNode.OverlandTime, drainOfNode.ARI, drainOfNode.UserDefinedRI, drainOfNode.RainfallIntensity, drainOfNode.ReverseLabeling, double.NaN);
 
