@@ -499,10 +499,9 @@ namespace DALSARIO.Dranet.Data
                 }
                 else
                 {
-                    // In this branch D5 is not copied, so it keeps the value the constructor took
-                    // from the project defaults (half of the default W2), or zero when there is no
-                    // project.
-                    return new DrainDimensions(drain) { D1 = _d1, D2 = _d2, D3 = _d3, D4 = D4 };
+                    // In this branch D4 and D5 are copied from this instance, so H2 stays matched
+                    // to W2.
+                    return new DrainDimensions(drain) { D1 = _d1, D2 = _d2, D3 = _d3, D4 = D4, D5 = D5 };
                 }
             }
             else if (drain.DrainType == DrainType.Box && sa.Length == 3)
