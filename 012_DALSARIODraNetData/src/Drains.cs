@@ -121,7 +121,7 @@ namespace DALSARIO.Dranet.Data
 
             var d = proj.Drains.Add(newNode1.Mark, newNode2.Mark, referenceDrain.StartInvertLevel,
                 referenceDrain.IterateStartIL, referenceDrain.EndInvertLevel, referenceDrain.IterateEndIL,
-                referenceDrain.IntermediatePoints, referenceDrain.DrainType, referenceDrain.IterateDimension,
+                new List<PointD>(), referenceDrain.DrainType, referenceDrain.IterateDimension,
                 referenceDrain.InverseGradient, referenceDrain.IterateInverseGradient, referenceDrain.OverlandTime,
                 referenceDrain.ARI, referenceDrain.UserDefinedRI, referenceDrain.RainfallIntensity, referenceDrain.ReverseLabeling, double.NaN);
 
@@ -359,7 +359,7 @@ namespace DALSARIO.Dranet.Data
             drainKeep.UpdateToNode(drainDelete.ToNode);
             Record.Remove(drainDelete);
 
-            var rainfallCatchments = proj.Catchments.Record.FindAll(c => c.Drain == drainKeep.Mark);
+            var rainfallCatchments = proj.Catchments.Record.FindAll(c => c.Drain == drainKeep.Mark || c.Drain == drainDelete.Mark);
             for (int i = 0; i < rainfallCatchments.Count; i++)
                 rainfallCatchments[i].UpdateDrain(drainKeep.Mark);
 
