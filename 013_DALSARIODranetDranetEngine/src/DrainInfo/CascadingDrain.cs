@@ -78,9 +78,11 @@ namespace DALSARIO.Dranet.DranetEngine.DrainInfo
         }
 
         /// <summary>
-        /// With no steps StepLength is infinite, and infinity times zero gives NaN here.
+        /// With no steps StepLength is infinite, so the whole length is taken as one slope.
         /// </summary>
-        public double AccumulateSlopeLength => UnitSlopeLength * StepNumber;
+        public double AccumulateSlopeLength => StepNumber == 0
+            ? Math.Sqrt(Length * Length + (Length * Gradient) * (Length * Gradient))
+            : UnitSlopeLength * StepNumber;
 
         /// <summary>
         /// Slope length (hypotenuse)
