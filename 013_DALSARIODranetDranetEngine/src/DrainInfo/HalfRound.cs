@@ -69,7 +69,7 @@ namespace DALSARIO.Dranet.DranetEngine.DrainInfo
         public double H1Ratio { get; set; }
 
         public override double HeightDimension => EndNodeDepth;
-        public override double Width => W2;
+        public override double Width => W1;
 
         public override double MinHDueToConstraint(double gradient, double targetV)
         {
