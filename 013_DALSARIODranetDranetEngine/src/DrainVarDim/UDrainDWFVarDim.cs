@@ -35,15 +35,14 @@ namespace DALSARIO.Dranet.DranetEngine.DrainVarDim
 
         private double circleSegmentArea
         {
-            // This computes R²(θ - sinθ)/2, using sinθ = C/(2R). Note that θ is the half angle,
-            // not the full angle.
-            get { return R * R * (theta - C / (2 * R)) / 2; }
+            // This computes R²(2θ - sin2θ)/2, where 2θ is the full arc angle.
+            get { return R * R * (2 * theta - Math.Sin(2 * theta)) / 2; }
         }
 
         public override Double Perimeter()
         {
-            // The flat chord C of the floor is replaced by R·θ for the invert arc.
-            return 2 * (H - this.FreeBoard - Td) + (W - 2 * Td - C + R * theta) + 2 * Math.Sqrt(2) * Td;
+            // The flat chord C of the floor is replaced by 2R·θ for the invert arc.
+            return 2 * (H - this.FreeBoard - Td) + (W - 2 * Td - C + 2 * R * theta) + 2 * Math.Sqrt(2) * Td;
         }
 
         public override double Area()
