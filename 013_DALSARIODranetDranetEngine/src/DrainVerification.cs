@@ -71,9 +71,9 @@ namespace DALSARIO.Dranet.DranetEngine
                 // fixed-size drains, MinH. For example, a ground level of 10.0, MinDepth 0.6 and
                 // MinH 0.9 give a highest allowed invert of 9.1.
                 var startIlSize = Math.Max(Constraint[dr.Mark].MinDepth, dr.FixBranchSize ? dr.MinH: 0);
-                // Both the start and the end invert are compared against this level, which is
-                // taken from the start node's ground.
+                // Each invert is compared against the level taken from its own node's ground.
                 var maxLevel = dr.StartNode.GroundLevel - startIlSize;
+                var endMaxLevel = dr.EndNode.GroundLevel - startIlSize;
                 // Only fixed ILs (Iterate false) are checked, because iterated ILs are set later
                 // by the design. A drain is reported once even if both ends fail.
                 if (!dr.StartNodeIL.Iterate && dr.StartNodeIL.InvertLevel > maxLevel + Tolerance)
@@ -82,7 +82,7 @@ namespace DALSARIO.Dranet.DranetEngine
                     continue;
                 }
 
-                if (!dr.EndNodeIL.Iterate && dr.EndNodeIL.InvertLevel > maxLevel + Tolerance)
+                if (!dr.EndNodeIL.Iterate && dr.EndNodeIL.InvertLevel > endMaxLevel + Tolerance)
                 {
                     errors.Add(dr);
                 }
@@ -218,7 +218,7 @@ namespace DALSARIO.Dranet.DranetEngine
             }
 
             //Check Fix gradient, report error if gradient is out of range
-            var fixGradient = DrainList.FindAll(dr => dr.FixGradient && (dr.Gradient > 1 / (GetMaxGradient(dr) + Tolerance)
+            var fixGradient = DrainList.FindAll(dr => dr.FixGradient && (dr.Gradient > 1 / GetMaxGradient(dr) + Tolerance
                                                                       || dr.Gradient < 1 / GetMinGradient(dr) - Tolerance));
             if (fixGradient.Count > 0)
             {
