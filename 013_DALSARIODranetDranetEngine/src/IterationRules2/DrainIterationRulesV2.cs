@@ -116,7 +116,7 @@ namespace DALSARIO.Dranet.DranetEngine.IterationRules2
                 {
                     // The smallest row that carries the flow is already too deep, so the depth
                     // limit is dropped and every larger row is allowed.
-                    if (ii > index0)
+                    if (ii >= index0)
                     {
                         //forcing the found dimension to respect the drain configure
                         return new IntIterationRange(DiscreteDim.Count, ii, Size);
@@ -125,7 +125,7 @@ namespace DALSARIO.Dranet.DranetEngine.IterationRules2
                 }
             }
             // When no row passes, only the last and largest row is offered.
-            return new IntIterationRange(DiscreteDim.Count - 1, DiscreteDim.Count - 1, Size);
+            return new IntIterationRange(DiscreteDim.Count, DiscreteDim.Count - 1, Size);
         }
 
         private bool IsDimensionOK(T dimension, bool checkSecondaryConstraint)
