@@ -17,9 +17,10 @@ namespace DALSARIO.Dranet.DranetEngine
 
 		public override bool Equals(object obj)
 		{
-			// Equality casts directly to Sump, so comparing with an object of another type throws
-			// instead of returning false.
-			var b = (Sump)obj;
+			// Comparing with null or an object of another type returns false.
+			var b = obj as Sump;
+			if (b == null)
+				return false;
 			return Mark == b.Mark;
 		}
 
