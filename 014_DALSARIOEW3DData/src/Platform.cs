@@ -774,7 +774,7 @@ namespace DALSARIO.EW3D.Data
                 PtList = Points3D.Select(pt => new Point3D(pt.X, pt.Y, pt.Z * 1000)).ToList(),
                 CutFillRatios = GenCutFillRatios(CutSlopeRatios, FillSlopeRatios, SlopeInRatios, AutoSlopes, Directions),
                 PlatformType = this.platformType,
-                SlopeDesigns = this.slopeDesigns.ToList(),
+                SlopeDesigns = this.SlopeDesign.ToList(),
                 FixHeight = this.fixHeight,
                 WallHeight = WallHeights,
             };
@@ -1223,13 +1223,13 @@ namespace DALSARIO.EW3D.Data
                         // For example, on an edge 10 m long from Z 10 to Z 12, a point 4 m from
                         // the start gets 10 + 2/10×4 = 10.8.
                         double height = (Points3D[(i + 1) % Points3D.Count].Z - Points3D[i].Z) / edge.Length * pt.Distance(edge.StartPoint) + Points3D[i].Z;
+                        HasRetainingStructures.Insert(i + 1, HasRetainingStructures[i]);
                         Points3D.Insert(i + 1, new Point3D(pt.X, pt.Y, height));
                         AutoSlopes.Insert(i + 1, AutoSlopes[i]);
                         Directions.Insert(i + 1, Directions[i]);
                         CutSlopeRatios.Insert(i + 1, CutSlopeRatios[i]);
                         FillSlopeRatios.Insert(i + 1, FillSlopeRatios[i]);
                         SlopeInRatios.Insert(i + 1, SlopeInRatios[i]);
-                        hasRetainingStructures.Insert(i + 1, hasRetainingStructures[i]);
                         slopeDesigns.Insert(i + 1, slopeDesigns[i]);
                         WallHeights.Insert(i + 1, WallHeights[i]);
                         if (ProjectRef != null)
