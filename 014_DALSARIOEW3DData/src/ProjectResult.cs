@@ -38,9 +38,9 @@ namespace DALSARIO.EW3D.Data
             if (resType == ResultType.Invalid)
                 throw new ArgumentException("Unsupported result type", nameof(result));
 
-            // OpenOrCreate does not truncate, so a shorter result leaves bytes of the older file
+            // Create truncates, so a shorter result leaves no bytes of the older file
             // after the new data.
-            using (var fs = new FileStream(projectResultPath, FileMode.OpenOrCreate))
+            using (var fs = new FileStream(projectResultPath, FileMode.Create))
             {
                 using (var writer = new BinaryWriter(fs))
                 {
