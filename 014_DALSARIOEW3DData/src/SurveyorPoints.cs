@@ -52,10 +52,6 @@ namespace DALSARIO.EW3D.Data
                 List.Add(new SurveyorPoint(proj, sPt.X, sPt.Y, sPt.Z));
             }
 
-            // This replaces the list with the caller's own list, so the copies added above are
-            // dropped and later changes to either list affect both.
-            List = sPoints;
-
             proj?.SetUndoPoint("Update surveyor points");
         }
 

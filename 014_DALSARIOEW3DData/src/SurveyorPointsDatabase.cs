@@ -125,8 +125,7 @@ namespace DALSARIO.EW3D.Data
             }
             else
             {
-                // This path appends copies of the points, but ImportSurveyorPoints then swaps in
-                // the caller's list, so the group shares that list.
+                // This path appends copies of the points to a new group.
                 if (Database.ContainsKey(name) == false)
                     Database[name] = new SurveyorPoints(project);
                 Database[name].ImportSurveyorPoints(points.List, overwrite);
