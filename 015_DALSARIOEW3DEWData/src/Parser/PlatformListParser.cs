@@ -2,6 +2,7 @@ using LumenWorks.Framework.IO.Csv;
 using DALSARIO.Geometry;
 using DALSARIO.Utilities.Interface;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 
 namespace DALSARIO.EW3D.EWData.Parser {
@@ -15,9 +16,9 @@ namespace DALSARIO.EW3D.EWData.Parser {
 			var platformList = new List<Platform>();
 			for (int i = 0; i < data.Count; i++) {
 				var curRow = data[i];
-				// double.Parse uses the current culture, so a comma decimal separator clashes with
-				// the comma delimiter.
-				var pt = new Point3D(double.Parse(curRow[1]), double.Parse(curRow[2]), double.Parse(curRow[3]));
+				// Coordinates are parsed with the invariant culture, so the decimal separator never
+				// clashes with the comma delimiter.
+				var pt = new Point3D(double.Parse(curRow[1], CultureInfo.InvariantCulture), double.Parse(curRow[2], CultureInfo.InvariantCulture), double.Parse(curRow[3], CultureInfo.InvariantCulture));
 				var platformIndex = double.Parse(curRow[0]);
 				// Rows whose index is not 1 are appended to the last platform, so the file must
 				// begin with index 1 or the lookup throws.
@@ -69,13 +70,13 @@ namespace DALSARIO.EW3D.EWData.Parser {
 					// each platform begins.
 					textWriter.Write(i + 1);
 					textWriter.Write(this.Delimiter);
-					textWriter.Write(pl.PtList[i].X);
+					textWriter.Write(string.Format(CultureInfo.InvariantCulture, "{0}", pl.PtList[i].X));
 					textWriter.Write(this.Delimiter);
-					textWriter.Write(pl.PtList[i].Y);
+					textWriter.Write(string.Format(CultureInfo.InvariantCulture, "{0}", pl.PtList[i].Y));
 					textWriter.Write(this.Delimiter);
-					textWriter.Write(pl.PtList[i].Z);
+					textWriter.Write(string.Format(CultureInfo.InvariantCulture, "{0}", pl.PtList[i].Z));
 					textWriter.Write(this.Delimiter);
-					textWriter.Write(pl.Name);
+					textWriter.Write("\"" + (pl.Name ?? string.Empty).Replace("\"", "\"\"") + "\"");
 					textWriter.WriteLine();
 				}
 				// The blank line between platforms is skipped by the CSV reader on load.
