@@ -46,6 +46,7 @@ namespace DALSARIO.EW3D.EWData
 		{
 			for (int i = 0; i < PtList.Count; i++) PtList[i] += offset;
 			PlatformEdge = new Line3D(PlatformEdge.StartPoint + offset, PlatformEdge.EndPoint + offset);
+			SlopeStartEdge = new Line3D(SlopeStartEdge.StartPoint + offset, SlopeStartEdge.EndPoint + offset);
 		}
 
 		/// <summary>
