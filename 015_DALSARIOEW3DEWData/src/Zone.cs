@@ -163,8 +163,9 @@ namespace DALSARIO.EW3D.EWData {
 
 		private void deserialize1(BinaryReader reader) {
 			this.ScatteredPoints = SerializeHelper.DeserializeListWithTypes<Point3D>(reader);
-			// The validPlatforms cache is not reset here.
+			// The validPlatforms cache is reset here.
 			this.AllPlatforms = SerializeHelper.DeserializeListWithTypes<Platform>(reader);
+			this.validPlatforms = null;
 		}
 		#endregion
 
