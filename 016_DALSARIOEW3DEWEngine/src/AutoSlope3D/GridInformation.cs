@@ -69,10 +69,10 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3D
         public DALSARIO.Geometry.Point3D? FindIntersectPoints(DALSARIO.Geometry.Point3D pt1, DALSARIO.Geometry.Point3D pt2)
         {
             Segment3D segment3D = new Segment3D(pt1.X, pt1.Y, pt1.Z, pt2.X, pt2.Y, pt2.Z);
-            // Cell indices come from rounding, so this is the nearest node, and +1 neighbours
-            // below reach one past the last node when the midpoint rounds to the top or right
-            // edge.
+            // Cell indices come from rounding, so this is the nearest node; it is held below the
+            // last node so the +1 neighbours below stay inside the grid.
             Point currCell = FindCurrCell((PointD)(pt1 + pt2) / 2);
+            currCell = new Point(Math.Min(currCell.X, this.ZValues.GetLength(0) - 2), Math.Min(currCell.Y, this.ZValues.GetLength(1) - 2));
 
             devDept.Geometry.Point3D p0 = this.GetPoint3D(currCell);
             devDept.Geometry.Point3D p1 = this.GetPoint3D(currCell.X + 1, currCell.Y); // 右点
