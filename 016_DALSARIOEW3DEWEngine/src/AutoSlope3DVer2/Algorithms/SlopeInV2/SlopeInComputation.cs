@@ -685,7 +685,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
                 ranges, platform.EdgeSlopeDesign[line], new PlatformZValueFinder(other));
             Dictionary<LineD, ILineZValueProvider> platformZValueFinder = new()
             {
-                { midLine, new PlatformZFinder(platform, line.Reverse()) }
+                { midLine, new PlatformZFinder(platform, line) }
             };
             Dictionary<LineD, IZValueFinder> groundZValueFinder = new()
             {
