@@ -93,13 +93,13 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
         }
         /// <summary>
         /// Parameter of a point along the line: 0 at StartPoint and 1 at EndPoint. For a vertical
-        /// line, Y distance over length is used, so the value is never negative there.
+        /// line, the signed Y offset over the Y span is used, so points behind the start are negative.
         /// </summary>
         private double GetT(PointD point, LineD line)
         {
             if (line.StartPoint.X == line.EndPoint.X)
             {
-                return Math.Abs(point.Y - line.StartPoint.Y) / line.Length;
+                return (point.Y - line.StartPoint.Y) / (line.EndPoint.Y - line.StartPoint.Y);
             }
             else
             {
