@@ -59,11 +59,11 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
 
         if (startFit.Index < endFit.Index)
         {
-          // Skip(start+2) leaves out the hull vertex right after startFit. With start 1 and end 4,
-          // it takes hull[3] and hull[4] and then appends endFit again.
+          // Skip(start+1) takes the hull vertices strictly between startFit and endFit. With start 1
+          // and end 4, it takes hull[2] and hull[3] and then appends endFit.
           effectivePoints = startFit.Point
                               .Yield()
-                              .Concat(hull.Skip(startFit.Index + 2)
+                              .Concat(hull.Skip(startFit.Index + 1)
                                           .Take(endFit.Index   - startFit.Index - 1))
                               .Append(endFit.Point);
         }
@@ -72,8 +72,8 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
           // The hull run wraps past the end of the list, so it takes the tail from startFit onward
           // and then the head up to endFit.
           effectivePoints = startFit.Point.Yield()
-                              .Concat(hull.Skip(startFit.Index + 2))
-                              .Concat(hull.Take(endFit.Index - 1))
+                              .Concat(hull.Skip(startFit.Index + 1))
+                              .Concat(hull.Take(endFit.Index))
                               .Append(endFit.Point);
         }
       }
