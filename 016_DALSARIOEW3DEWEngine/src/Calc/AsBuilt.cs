@@ -37,6 +37,8 @@ namespace DALSARIO.EW3D.EWEngine.Calc
 		[Obsolete("Default constructor for serialization purposes")]
 		public AsBuilt()
 		{
+			Volume = new AsBuiltConstructionComputation.Result();
+			Grid = new List<AreaOglpl>();
 		}
 
 		/// <summary>
@@ -92,14 +94,14 @@ namespace DALSARIO.EW3D.EWEngine.Calc
 		public void SetSurface(ElementCoordinate3D comparisonSurface, ElementCoordinate3D baseSurface,
 			List<AsBuiltConstructionComputation.BoundaryTopSoil> boundaryTopSoils)
 		{
-			// Throws unless the new surfaces match the ones the current computation holds,
-			// compared crosswise: the new comparison surface against its base mesh and the new
-			// base surface against its comparison mesh.
+			// Throws unless the new surfaces match the ones the current computation holds:
+			// the new comparison surface against its comparison mesh and the new base surface
+			// against its base mesh.
 			if (Volume == null ||
 				Grid == null ||
 				(_volumeCompute != null &&
-					(!_volumeCompute.BaseSurfaceMesh.Equals(comparisonSurface) ||
-						!_volumeCompute.ComparisonSurfaceMesh.Equals(baseSurface))))
+					(!_volumeCompute.ComparisonSurfaceMesh.Equals(comparisonSurface) ||
+						!_volumeCompute.BaseSurfaceMesh.Equals(baseSurface))))
 			{
 				throw new InvalidOperationException("Create another AsBuilt instance for different surface");
 			}
