@@ -205,7 +205,7 @@ public class CutFill
         {
 
             // Only overlay faces that hit the terrain (key 0) and at least one platform are used.
-            if (overlaps[i].FaceIndexInfo.Count >= 2)
+            if (overlaps[i].FaceIndexInfo.Count >= 2 && overlaps[i].FaceIndexInfo.ContainsKey(0))
             {
                 var ptmap = overlaps[i].FaceIndexInfo.Keys.Where(p => p != 0).ToList();
                 var overlapPoly = overlaps[i].Poly;
