@@ -2,6 +2,7 @@ using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine.AutoSlope3D;
 using DALSARIO.EW3D.EWEngine.Interpolation;
 using DALSARIO.Geometry;
+using System;
 using System.Collections.Generic;
 
 namespace DALSARIO.EW3D.EWEngine.Calc
@@ -37,10 +38,9 @@ namespace DALSARIO.EW3D.EWEngine.Calc
             rectangle.Inflate(0.1 * oldWidth, 0.1 * oldHeight);
             // Cell counts are truncated toward zero, so the inflated rectangle is cut into whole
             // cells of at least the nominal size, e.g. a width of 25000 gives 2 cells of 12500.
-            int gridXStep = (int)(rectangle.Width / GridXSize);
-            int gridYStep = (int)(rectangle.Height / GridYSize);
-            // A side shorter than the nominal size gives a step of 0, and the division then yields
-            // infinity rather than throwing.
+            int gridXStep = Math.Max(1, (int)(rectangle.Width / GridXSize));
+            int gridYStep = Math.Max(1, (int)(rectangle.Height / GridYSize));
+            // A side shorter than the nominal size still gets one cell spanning the whole side.
             double gridXSize = rectangle.Width / gridXStep;
             double gridYSize = rectangle.Height / gridYStep;
             var zValues = GetZValues(SurveyorPoints, rectangle, gridXStep, gridYStep, gridXSize, gridYSize, InterpolationTech);
