@@ -37,13 +37,14 @@ namespace DALSARIO.EW3D.EWEngine.CutSection2
         {
             // Both meshes are intersected with the same line list, so every line is a key in both
             // dictionaries.
+            var distinctCutLines = cutLines.Distinct().ToList();
             var TerrainIntersect1 = ZoneIntersectionHelper.ComputeForTerrain(TerrainElements1, terrainZvalFinder1,
-                cutLines);
+                distinctCutLines);
             var TerrainIntersect2 = ZoneIntersectionHelper.ComputeForTerrain(TerrainElements2, terrainZvalFinder2,
-                cutLines);
+                distinctCutLines);
             List<CutSectionResult> res = new List<CutSectionResult>();
-            // Duplicate lines are not removed here, and ComputeForTerrain adds each line as a
-            // dictionary key, so a repeated line throws there.
+            // ComputeForTerrain adds each line as a dictionary key, so it receives each line once;
+            // a repeated line still gets its own result here.
             foreach (var lineD in cutLines)
             {
                 var line1Terrain1 = TerrainIntersect1[lineD];
