@@ -60,8 +60,9 @@ namespace DALSARIO.EW3D.EWEngine.CutSection2
         {
             // Lines is cleared and refilled, not replaced, so a list passed to the constructor is
             // changed by this call.
+            var newLines = lines.ToList();
             Lines.Clear();
-            Lines.AddRange(lines);
+            Lines.AddRange(newLines);
             var allCutPlaneObjects = ComputeAAbb(Lines);
             var ptsWithFaceIndex = ComputeIntersectingPtsWithFaceIndex(aabbTree, allCutPlaneObjects);
             PointsWithFaceIndex = GroupPtsList(ptsWithFaceIndex);
