@@ -27,7 +27,8 @@ namespace DALSARIO.EW3D.EWEngine.CutSection2
         /// </summary>
         public override bool Equals(object obj)
         {
-            return FaceIndex.Equals(obj);
+            var other = obj as FaceIndexList;
+            return other != null && FaceIndex.Equals(other.FaceIndex);
         }
 
         public override int GetHashCode()
