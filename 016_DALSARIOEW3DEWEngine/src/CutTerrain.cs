@@ -76,7 +76,8 @@ namespace DALSARIO.EW3D.EWEngine
                 var elev1 = faceIndexZFinder[commonIndex].Invoke(point1);
                 var point1With3D = new Point3D(point1, elev1);
                 toReturn.Add(new Tuple<double, Point3D>(l1, point1With3D));
-                if (i == locationsToFindElev.Count - 2)
+                if (i == locationsToFindElev.Count - 2
+                    || !fil2.Intersect(pointsWithFaceIndex[locationsToFindElev[i + 2]]).Any())
                 {
                     var point2 = line.Interpolate(l2); 
                     var elev2 = faceIndexZFinder[commonIndex].Invoke(point2);
