@@ -79,9 +79,8 @@ namespace DALSARIO.EW3D.EWEngine.MeshManipulator
                 {
                     // An open line of n points gives n - 1 segments.
                     var cleanPts = ConstructLines(line);
-                    // The range end is advanced by line.Count, which is one more than the number
-                    // of segments the line adds.
-                    var end = sumPts + line.Count;
+                    // The range end is advanced by the number of segments the line adds.
+                    var end = sumPts + cleanPts.Count;
                     result.AllSegments.Add(cleanPts);
                     result.LineIndexes.Add(new SegmentIndex(sumPts, end));
                     sumPts = end;
@@ -186,7 +185,7 @@ namespace DALSARIO.EW3D.EWEngine.MeshManipulator
             SnappedExtraPts = GetSnappedLines(_extraLines, currCount, roundSegments);
             
             //inner
-            currCount = _platformUIPoly.Sum(pol => pol.Count()) + _boundaryPoly.Sum(pol => pol.Count()) + SnappedExtraPts.Sum(pol => pol.Count());
+            currCount = _platformUIPoly.Sum(pol => pol.Count()) + _boundaryPoly.Sum(pol => pol.Count()) + _extraLines.Sum(pol => ConstructLines(pol).Count);
             var snappedInnerPlatFormPoly = GetSnappedPolies(_innerPlatformPoly, currCount, roundSegments);
             var snapInnerMaps = GetSnapEdgeToRealEdgeMap(roundSegments, sgs.InnerPlatformIndexes);
             SnappedInnerPlatforms = new SortedDictionary<int, List<PolygonD>>();
