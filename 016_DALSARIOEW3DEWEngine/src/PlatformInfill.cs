@@ -62,10 +62,9 @@ namespace DALSARIO.EW3D.EWEngine
 
             platformBoundaries.Add(platformBoundary);
 
-            // This passes Count (one past the new item's list index), while the batch overload and
-            // BuildPolygonTree pass list positions, so indices are not comparable across the
-            // three.
-            PointData pointData = GetPointData(platformBoundary, platformBoundaries.Count);
+            // The index is the platform's position in PlatformBoundaries, as in the batch overload
+            // and BuildPolygonTree.
+            PointData pointData = GetPointData(platformBoundary, platformBoundaries.Count - 1);
             InsertIntoEdgeTree(platformBoundary, pointData);
 
             FindPossibleInfill(snappedPolies);
@@ -81,9 +80,9 @@ namespace DALSARIO.EW3D.EWEngine
 
             for (var i = 0; i < polyMeshes.Count; i++)
             {
-                // i is the position inside this batch, not in PlatformBoundaries, so a batch
-                // reuses indices 0..n-1 already taken by earlier platforms.
-                PointData data = GetPointData(polyMeshes[i], i);
+                // The index is the platform's position in PlatformBoundaries, so a batch does not
+                // reuse indices already taken by earlier platforms.
+                PointData data = GetPointData(polyMeshes[i], platformBoundaries.Count - polyMeshes.Count + i);
                 InsertIntoEdgeTree(polyMeshes[i], data);
             }
 
@@ -116,14 +115,13 @@ namespace DALSARIO.EW3D.EWEngine
         }
 
         /// <summary>
-        /// Closest distance between two segments by clamped parametric minimisation. u, v and w are
-        /// taken across the two segments rather than along each one, so the result depends on the
-        /// order of each segment's endpoints.
+        /// Closest distance between two segments by clamped parametric minimisation. u and v run
+        /// along each segment and w joins their start points.
         /// </summary>
         public static double SegmentsDistance(LineD edge1, LineD edge2)
         {
-            var u = edge1.EndPoint - edge2.StartPoint;
-            var v = edge2.EndPoint - edge1.StartPoint;
+            var u = edge1.EndPoint - edge1.StartPoint;
+            var v = edge2.EndPoint - edge2.StartPoint;
             var w = edge1.StartPoint - edge2.StartPoint;
 
             var a = PointD.Dot(u, u);
@@ -185,6 +183,7 @@ namespace DALSARIO.EW3D.EWEngine
                 else
                 {
                     sN = -d;
+                    sc = a;
                 }
             }
             else if (tN > tc)
