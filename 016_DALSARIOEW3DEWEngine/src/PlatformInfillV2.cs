@@ -301,7 +301,7 @@ namespace DALSARIO.EW3D.EWEngine
                 {
                     var interpPt = intersectPt.Round(DecimalPlaceLookup.RoundNumber);
                     // Skips corners that round to the same point as the previous one.
-                    if (newPoly.Any() && interpPt == newPoly.PtList.Last().ToPointD())
+                    if (newPoly.Any() && interpPt == newPoly.PtList.Last().ToPointD().Round(DecimalPlaceLookup.RoundNumber))
                     {
                         last = cur;
                         continue;
