@@ -80,11 +80,13 @@ namespace DALSARIO.EW3D.EWEngine
             // Callers with precomputed remaining faces can use this overload directly instead of
             // the parameterless Preprocess.
             SubPlatform2S = remainingPolies;
-            AllPoliesIn3D = GetAllPolies(SubPlatform2S, PlatformsSubPlatforms);
-
             // Empty outlines are filtered again, because sub-pad outlines are not checked in
-            // GetAllPolies. Everything is made counter-clockwise before merging.
-            var allPolies = AllPoliesIn3D.Where(poly3D => poly3D.EffectivePolygon3D.PtList.Count != 0)
+            // GetAllPolies. AllPoliesIn3D keeps only the merged polygons, so the mesh's
+            // PolygonIndex refers to its positions. Everything is made counter-clockwise before
+            // merging.
+            AllPoliesIn3D = GetAllPolies(SubPlatform2S, PlatformsSubPlatforms)
+                .Where(poly3D => poly3D.EffectivePolygon3D.PtList.Count != 0).ToList();
+            var allPolies = AllPoliesIn3D
                  .Select(poly3D => ((PolygonD)poly3D.EffectivePolygon3D).ReturnCounterClockWise()).ToList();
             PlatformTopoInformation = new MergePolyIntoMesh(allPolies);
             PlatformTopoInformation.Compute();

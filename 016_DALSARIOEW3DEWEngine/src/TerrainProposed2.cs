@@ -206,9 +206,9 @@ namespace DALSARIO.EW3D.EWEngine
             // The segment must also be an actual mesh edge, not just join two mesh vertices.
             if (!platformTopo.EdgePropReference.ContainsKey(edge))
                 return null;
-            // PolygonIndex refers to the position in AllPoliesIn3D, which is why the unfiltered
-            // list is passed in here. An edge shared by two polygons yields the step between
-            // neighbouring sub-platforms.
+            // PolygonIndex refers to the position in AllPoliesIn3D, the list the mesh was built
+            // from, which is why that list is passed in here. An edge shared by two polygons
+            // yields the step between neighbouring sub-platforms.
             var indices = platformTopo.EdgePropReference[edge].Select(edgeProp => edgeProp.PolygonIndex).ToList();
             var edgePoly = indices.Select(index => originalPolys[index]).ToList();
             var subEdgeInfo = new SubPlatformSubEdgeInfo
@@ -230,13 +230,10 @@ namespace DALSARIO.EW3D.EWEngine
                 subPlatformDataPreprocessers.AllPoliesIn3D);
             var auxMethod = new MeshAuxilaryMethod(subPlatformDataPreprocessers.PlatformTopoInformation.MeshNetwork);
             var innerEdgeIndices = auxMethod.FindInnerEdgeIndex();
-            // Platforms whose effective polygon has no points cannot hold an edge, so they are
-            // dropped before edge lines are looked up.
-            var mergerPolyIntoMeshPlatformRelatedPolys = subPlatformDataPreprocessers.AllPoliesIn3D
-                .Where(poly3D => poly3D.EffectivePolygon3D.PtList.Count != 0)
-                .ToList();
+            // AllPoliesIn3D holds only the polygons the mesh was built from, so PolygonIndex
+            // refers to its positions.
             var lineOnPlatform = FindLineOnPlatform(subPlatformDataPreprocessers.PlatformTopoInformation,
-                mergerPolyIntoMeshPlatformRelatedPolys, innerEdgeIndices);
+                subPlatformDataPreprocessers.AllPoliesIn3D, innerEdgeIndices);
             WallRegion.AddRange(FormWalls(lineOnPlatform));
             StepPlatform = ComputeStepPlatform(subPlatformDataPreprocessers.PlatformTopoInformation, valleyLines,
                 subPlatformDataPreprocessers.AllPoliesIn3D);
