@@ -63,8 +63,8 @@ namespace DALSARIO.EW3D.EWReport.CutSection
 			}
 
 			IPlatform? platform = PlatformNext.PlatformData.First();
-			// Takes the last non-null entry, so this throws if every entry is null.
-			IPlatform? platform2 = PlatformData.Last(node => node != null);
+			// Takes the last non-null entry, or null if every entry is null.
+			IPlatform? platform2 = PlatformData.LastOrDefault(node => node != null);
 			if (platform != null && platform2 != null)
             {
                 string name = platform.Name;
