@@ -92,11 +92,11 @@ public class PlatformTerrainSection : IMESSerialize
 	}
 
 	/// <summary>
-	/// Compares the platform end Z with the terrain start Z; a tie returns the platform line.
+	/// Compares start points only; a tie returns the platform line.
 	/// </summary>
 	public Line3D GetHigherLine(int lineIndex)
 	{
-		if (!(PlatformLines[lineIndex].EndPoint.Z < TerrainLines[lineIndex].StartPoint.Z))
+		if (!(PlatformLines[lineIndex].StartPoint.Z < TerrainLines[lineIndex].StartPoint.Z))
 		{
             return PlatformLines[lineIndex];
 		}
