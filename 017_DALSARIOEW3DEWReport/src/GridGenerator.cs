@@ -57,8 +57,7 @@ namespace DALSARIO.EW3D.EWReport
         public IGridDrawing<double, List<LineD>> GridDrawing { get; }
 
         /// <summary>
-        /// Configures the drawer that is passed in, but then clears and draws through GridDrawing;
-        /// the two only match when the same instance is passed.
+        /// Configures the drawer that is passed in, then clears and draws through that drawer.
         /// </summary>
         public void Draw(IGridDrawing<double, List<LineD>> drawer, vdDocument document, Grid grid)
         {
@@ -67,8 +66,8 @@ namespace DALSARIO.EW3D.EWReport
 
             drawingLine.AddRange(grid.XLine);
             drawingLine.AddRange(grid.YLine);
-            GridDrawing.Clear();
-            GridDrawing.DrawGrid(drawingLine);
+            drawer.Clear();
+            drawer.DrawGrid(drawingLine);
             // NaN nodes lie outside a surface and get no label.
             foreach (var item in grid.Value)
             {
@@ -79,7 +78,7 @@ namespace DALSARIO.EW3D.EWReport
                     continue;
                 }
 
-                GridDrawing.DrawValue(item.Key, value);
+                drawer.DrawValue(item.Key, value);
             }
         }
 
