@@ -467,7 +467,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
             // indices 1, 21 and 41, and a 1-vertex line gets none.
             if (skip % 20 == 1)
             {
-              var text = DrawContourElevation(zLevel, new PointD(pointDs[p.Index].X, pointDs[p.Index].Y), labelColor, Document);
+              var text = DrawContourElevation(zLevel, new PointD(pointDs[p.Index].X, pointDs[p.Index].Y), labelColor, document);
               document.Model.Entities.AddItem(text);
             }
             skip++;
@@ -500,7 +500,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
 
             if (skip % 20 == 1)
             {
-              var text = DrawContourElevation(zLevel, new PointD(pointDs[p.Index].X, pointDs[p.Index].Y), labelColor, Document);
+              var text = DrawContourElevation(zLevel, new PointD(pointDs[p.Index].X, pointDs[p.Index].Y), labelColor, document);
               document.Model.Entities.AddItem(text);
             }
             skip++;
@@ -564,7 +564,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
       vdText.setDocumentDefaults();
       vdText.TextString = zLevel;
       vdText.PenColor = new vdColor(colorTextLayer.Colour);
-      vdText.Layer = Document.Layers.FindName(colorTextLayer.Name);
+      vdText.Layer = document.Layers.FindName(colorTextLayer.Name);
       vdText.InsertionPoint = GeometryConvert.ToGPoint(txtPosition);
       vdText.Height = colorTextLayer.TextHeight;
       return vdText;
