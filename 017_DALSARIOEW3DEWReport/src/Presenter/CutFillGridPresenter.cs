@@ -179,7 +179,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
 
         public void Remove()
         {
-            this.drawer.RemoveFeature();
+            this.drawer?.RemoveFeature();
         }
 
         #endregion
