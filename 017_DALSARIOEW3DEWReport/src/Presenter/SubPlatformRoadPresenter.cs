@@ -42,10 +42,18 @@ namespace DALSARIO.EW3D.EWReport.Presenter
         private LineD PerpLineToBaseLine(PointD perpUV,PointD ptOnBaseLine,List<LineD> topLine)
         {
             PointD a = perpUV;
-            // The probe is one unit of perpUV long; intersection treats it as a segment first,
-            // then as an infinite line in the fallback.
-            PointD b = GetIntersectedPoint(new LineD(ptOnBaseLine, ptOnBaseLine + a), topLine);
+            // The probe spans both sides of the foot far enough to reach the top outline; intersection
+            // treats it as a segment first, then as an infinite line in the fallback.
+            PointD b = GetIntersectedPoint(LongProbe(ptOnBaseLine, a, topLine), topLine);
             return new LineD(ptOnBaseLine, b);
+        }
+
+        private static LineD LongProbe(PointD pt, PointD unitVector, List<LineD> lines)
+        {
+            double reach = lines.SelectMany(l => new[] { l.StartPoint, l.EndPoint }).Max(p => new LineD(pt, p).Length);
+            var forward = new LineD(pt, pt + unitVector).Interpolate_Abs(2 * reach);
+            var backward = new LineD(pt + unitVector, pt).Interpolate_Abs(2 * reach + 1);
+            return new LineD(backward, forward);
         }
 
         private static PointD GetIntersectedPoint(LineD perpLine, List<LineD> topLines)
@@ -93,9 +101,11 @@ namespace DALSARIO.EW3D.EWReport.Presenter
             // with 1000 and 5000 on a 12000 chord, sticks fall at 1000, 6000 and 11000.
             while (interval < baseLineRough.Length && currCount != -1)
             {
-                // On a miss this returns PointD.Empty and the index becomes -1, yet that stick is
-                // still built and added before the loop stops.
+                // On a miss this returns PointD.Empty and the index becomes -1, and the loop stops
+                // without adding a stick.
                 var ptDisectionOnBaseLine = GetCurrBaseLineAndPt(baseLines, interval, baseLineRough,ref currCount);
+                if (currCount == -1)
+                    break;
                 var redLine = PerpLineToBaseLine(perpUV,ptDisectionOnBaseLine,topLine);
                 redLines.Add(redLine);
                 interval += DimondStickLength;
@@ -108,7 +118,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
             var ptOnBaseLineRough = baseLineRough.Interpolate_Abs(currPos);
             // The probe is perpendicular to the chord, not to the individual base segment it hits.
             var perpUnitVector = baseLineRough.PerpendicularUnitVector();
-            var perpLine = new LineD(ptOnBaseLineRough, ptOnBaseLineRough + perpUnitVector);
+            var perpLine = LongProbe(ptOnBaseLineRough, perpUnitVector, baseLines);
             var ptOnBaseLine = HitWhichLine(perpLine, baseLines, ref currCount);
             return ptOnBaseLine;
         }
