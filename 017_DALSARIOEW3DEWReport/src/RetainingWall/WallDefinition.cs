@@ -139,10 +139,10 @@ namespace DALSARIO.EW3D.EWReport.RetainingWall
 				var startHeight = currentWall.Height.Item1 * 1000;
 				var endHeight = currentWall.Height.Item2 * 1000;
 				double s = 0;
-				if (currentHeight < startHeight)
+				if (Math.Sign(lineDirection.Y) == 1 ? currentHeight < startHeight : currentHeight > endHeight)
 				{
-					// Only when the current height lies below this range is the panel start moved
-					// forward to where the profile enters the range.
+					// Only when the current height has not yet reached this range is the panel start
+					// moved forward to where the profile enters the range.
 					s = ((Math.Sign(lineDirection.Y) == 1 ? Math.Max(startHeight, minDifference * 1000) : Math.Min(endHeight, maxDifference * 1000)) - line.StartPoint.Y) / lineDirection.Y;
 					var lmxp = line.StartPoint + lineDirection * s;
 					var lPos = line.MapPointToLinePos(lmxp);
