@@ -102,7 +102,7 @@ namespace DALSARIO.EW3D.EWReport.VDrawCompositeObject
 
                 foreach (DALSARIO.Geometry.Point3D pt in arcHatch.SingleLayer.SlopeArea)
                 {
-                    element.Add(pt.ToGPoint());
+                    element.Add((pt * _scaleFactor).ToGPoint());
                 }
 
                 var pline = new grPLine(element); // defaults to closed
@@ -115,8 +115,8 @@ namespace DALSARIO.EW3D.EWReport.VDrawCompositeObject
                 // Add arcs as "holes"/subtractions from polyhatch.
                 foreach (var arc in arcHatch.SingleLayer.Arcs)
 				{
-					var grArc = new grArc(arc.CenterPoint.ToGPoint(), 
-						                arc.Radius, 
+					var grArc = new grArc((arc.CenterPoint * _scaleFactor).ToGPoint(), 
+						                arc.Radius * _scaleFactor, 
 						                arc.RadStart, 
                                         arc.RadEnd
                                     );
@@ -206,7 +206,7 @@ namespace DALSARIO.EW3D.EWReport.VDrawCompositeObject
 
 					foreach (ArcSingleLayerObject layer in this.SlopeLayers)
 					{
-						// Box is scaled by _scaleFactor, while FineDrawing draws unscaled
+						// Box is scaled by _scaleFactor, as FineDrawing draws scaled
 						// coordinates.
 						this.mBoundBox.AddBox(new Box((layer.BoundingBoxRect.BotLeft * _scaleFactor).ToGPoint(), 
                             (layer.BoundingBoxRect.TopRight * _scaleFactor).ToGPoint()));
@@ -469,7 +469,8 @@ namespace DALSARIO.EW3D.EWReport.VDrawCompositeObject
 					}
 				}
 
-				// SlopeLayers is replaced but the quad tree is not rebuilt here.
+				// SlopeLayers is replaced, so the quad tree is rebuilt here.
+				Init(this.SlopeLayers);
 				return true;
 			}
 			return false;
