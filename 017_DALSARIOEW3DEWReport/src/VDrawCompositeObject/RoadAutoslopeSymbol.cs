@@ -82,14 +82,20 @@ namespace DALSARIO.EW3D.EWReport.VDrawCompositeObject
 			// the if condition below will be the one even though if initializing the diamond
 			// block with a new unique name through this method... so DO NOT use the block returned from here!
 
-			// Check if block exists, no need to remake it
-			var diamondBlock = VdControl.BaseControl.ActiveDocument.Blocks.FindName($"{DiamondBlockName} {CurrCount++}");
+			// Skip names already taken, e.g. by blocks loaded from a drawing, so a new block is made
+			string blockName = $"{DiamondBlockName} {CurrCount++}";
+			var diamondBlock = VdControl.BaseControl.ActiveDocument.Blocks.FindName(blockName);
+			while (diamondBlock != null)
+			{
+				blockName = $"{DiamondBlockName} {CurrCount++}";
+				diamondBlock = VdControl.BaseControl.ActiveDocument.Blocks.FindName(blockName);
+			}
 
             if (diamondBlock != null)
                 return diamondBlock;
 
             // Add diamond block
-            diamondBlock = VdControl.BaseControl.ActiveDocument.Blocks.Add($"{DiamondBlockName} {CurrCount++}");
+            diamondBlock = VdControl.BaseControl.ActiveDocument.Blocks.Add(blockName);
 
 			// Four edges form a diamond of half-width diamondDimension centred at (0, height).
 			diamondBlock.Entities.AddItem(CreateLine(0, diamondDimension + height, diamondDimension, height));
