@@ -46,9 +46,9 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
                 // X is laid out by platform length: each pair starts at currX plus the lengths of
                 // all earlier platform lines, so skipped pairs still advance the position.
                 double curPlatformLength = currX + SumLineLength(platformTerrainSection.PlatformLines, i);
-                // The hatch end X uses the terrain length, so where terrain and platform lengths
-                // differ the hatch can run past the next pair's start.
-                double terrainLineEndX = curPlatformLength + terrainLine.Length;
+                // The hatch end X uses the platform length, so each hatch ends where the next
+                // pair's start is laid out.
+                double terrainLineEndX = curPlatformLength + ((LineD)platformLine).Length;
 
                 // Zero-length platform lines and segments marked -1 get no hatch and add nothing
                 // to either total.
