@@ -85,11 +85,11 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
                     LineD platformLine = new LineD(start, platformSegmentInfo.PlatformStart.Z, start + segmentWidth, platformSegmentInfo.PlatformEnd.Z);
                     if (platformSegmentInfo.Type == SegmentType.Slope)
                     {
-                        // Outward or inward slopes use the cut or fill ratio by condition; any
+                        // Outward and boundary slopes use the cut or fill ratio by condition; any
                         // other direction uses SlopeInRatio.
                         if(platformSegmentInfo.PlatformData is SubPlatformWithParent cutSubPlatform)
                         {
-                            if(cutSubPlatform.SlopeOutOrIn == Direction.Out || cutSubPlatform.SlopeOutOrIn == Direction.In)
+                            if(cutSubPlatform.SlopeOutOrIn == Direction.Out || cutSubPlatform.SlopeOutOrIn == Direction.Boundary)
                             {
                                 ratio = cutSubPlatform.PlatformCondition == PlatFormCondition.CutType ? cutSubPlatform.CutFillOption.CutRatio : cutSubPlatform.CutFillOption.FillRatio;
                             }
