@@ -61,11 +61,14 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers
                 geometries.Add(d);
                 //Draw back Line
                 var i = platformTerrainSections.Count - 1;
-                x1 = GetCurrPlatformLength(platformTerrainSections, i) + left;
-                y2 = platformTerrainSections[i].GetHigherLine(platformTerrainSections[i].PlatformLines.Count - 1).EndPoint.Z;
-                dotBoundaryLine = new LineD(x1, startHeight, x1, y2);
-                var d1 = canvas.CreateLine(dotBoundaryLine, LineLayerEnum.CutSectionFillAreaBound);
-                geometries.Add(d1);
+                if (platformTerrainSections[i].PlatformLines.Any())
+                {
+                    x1 = GetCurrPlatformLength(platformTerrainSections, i) + left;
+                    y2 = platformTerrainSections[i].GetHigherLine(platformTerrainSections[i].PlatformLines.Count - 1).EndPoint.Z;
+                    dotBoundaryLine = new LineD(x1, startHeight, x1, y2);
+                    var d1 = canvas.CreateLine(dotBoundaryLine, LineLayerEnum.CutSectionFillAreaBound);
+                    geometries.Add(d1);
+                }
             }
             return geometries;
         }
