@@ -98,6 +98,13 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2.Drawers.Normal
                             // Lines shared with the terrain are left out of the platform outline.
                             if (!cutSect.TerrainLines.Contains(line))
                             {
+                                // if platformPoints already defined and this line is not connecting to last
+                                if (platformPoints.Count != 0 && Math.Abs(platformPoints.Last().X - tempCurrLine.StartPoint.X) > Epsilon.Value)
+                                {
+                                    platformPointGroup.Add(new List<PointD>());
+                                    platformPoints = platformPointGroup.Last();
+                                }
+
                                 // Initialize platformpoint
                                 if (platformPoints.Count == 0)
                                 {
