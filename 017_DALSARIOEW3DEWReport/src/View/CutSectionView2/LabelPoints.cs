@@ -188,13 +188,18 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2
             }
 
             var yy = 0.0;
-            // Rows with Index -1 sort first, are given height tableRowHeight and so move later
-            // rows down, but have no text and are left out of h.
+            // Rows with Index -1 sort first and are given height tableRowHeight, but have no text,
+            // do not move later rows down and are left out of h.
             foreach (var validLabel in textObjMapper.OrderBy(kv => labelTable[kv.Key].Index))
             {
                 // Each row starts at the standard height and grows to 110% of its tallest text if
                 // that is larger; yy is the running bottom edge.
                 labelTable[validLabel.Key].Height = tableRowHeight;
+                if (labelTable[validLabel.Key].Index == -1)
+                {
+                    continue;
+                }
+
                 yy += labelTable[validLabel.Key].Height;
                 var textEntities = validLabel.Value;
                 if (!textEntities.Any())
