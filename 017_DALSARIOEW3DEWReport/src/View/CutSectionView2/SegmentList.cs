@@ -40,8 +40,8 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2
                 return; // ignore small segment
             }
 
-            // A second segment with the same start key reuses the first one's end key and does not
-            // widen the range.
+            // A second segment with the same start key widens the range when it ends further out,
+            // otherwise it reuses the existing end key.
             if (!this._segments.ContainsKey(startX))
             {
                 this._segments[startX] = endX;
@@ -50,6 +50,14 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2
                     this._segmentInfo[startX] = new HashSet<Tuple<SegmentType, int, LineD>>();
                 }
 
+                if (!this._segmentInfo.ContainsKey(endX))
+                {
+                    this._segmentInfo[endX] = new HashSet<Tuple<SegmentType, int, LineD>>();
+                }
+            }
+            else if (endX > this._segments[startX])
+            {
+                this._segments[startX] = endX;
                 if (!this._segmentInfo.ContainsKey(endX))
                 {
                     this._segmentInfo[endX] = new HashSet<Tuple<SegmentType, int, LineD>>();
