@@ -281,9 +281,9 @@ namespace DALSARIO.EW3D.EWReport.View
                 return;
             }
 
-            // First throws if there is no cut-line feature drawing, so the null check below covers
-            // only a drawing of another type under that name.
-            var cutLine = featureDrawings.First(p => p.Name == FeatureDrawingNames.CutLine) as CutLineFeatureDrawing;
+            // FirstOrDefault gives null if there is no cut-line feature drawing, so the null check
+            // below covers that case and a drawing of another type under that name.
+            var cutLine = featureDrawings.FirstOrDefault(p => p.Name == FeatureDrawingNames.CutLine) as CutLineFeatureDrawing;
 
             if (cutLine != null)
             {
