@@ -44,6 +44,7 @@ namespace DALSARIO.EW3D.EWReport.View
 
         protected override void DoWork(BackgroundWorker worker, DoWorkEventArgs doWorkEventArgs)
         {
+            RenderedPlatforms.Clear();
             var pondTypes = _platformWithSubPlatforms.Where(p => p.Key.PlatformType == PlatformType.Pond).ToList();
             int progress = 0;
             if (!pondTypes.Any())
@@ -56,7 +57,7 @@ namespace DALSARIO.EW3D.EWReport.View
             if (_pondPlatformChecker == null)
             {
                 // Built once; a second run reuses the checker and the computed pond levels.
-                _pondPlatformChecker = new PondPlatforms(_terrain.ElementMesh, _platformWithSubPlatforms as Dictionary<Platform, List<SubPlatform2>>);
+                _pondPlatformChecker = new PondPlatforms(_terrain.ElementMesh, _platformWithSubPlatforms.ToDictionary(p => (Platform)p.Key, p => p.Value.Cast<SubPlatform2>().ToList()));
                 _pondInfos = Identify(_platformWithSubPlatforms.Keys);
 
                 progress += 10;
