@@ -78,7 +78,7 @@ namespace DALSARIO.EW3D.EWReport.View
         }
 
         private readonly List<string> layerNames = new List<string>();
-        private List<int> tableEntities;
+        private List<int> tableEntities = new List<int>();
 
         public override void Draw()
         {
@@ -141,8 +141,8 @@ namespace DALSARIO.EW3D.EWReport.View
                 text.Height = 10000;
                 Document.Model.Entities.AddItem(text);
 
-                // The list stays null until either branch runs, and ShowFeature and RemoveFeature
-                // loop over it, so the notice branch has to create it here.
+                // ShowFeature and RemoveFeature loop over the list, so the notice branch makes
+                // sure it exists here.
                 if (tableEntities == null)
                 {
                     tableEntities = new List<int>();
