@@ -106,7 +106,8 @@ namespace DALSARIO.GraphAlgorithm
                         }
                         else
                         {
-                            return false;
+                            visitedStack.Pop();
+                            continue;
                         }
 
 
@@ -179,7 +180,12 @@ namespace DALSARIO.GraphAlgorithm
                     {
                         if (criticalPathVisited)
                         {
-                            return false;
+                            visitedStack.Pop();
+                            if (edge == mustVisitedPath)
+                            {
+                                criticalPathVisited = false;
+                            }
+                            continue;
                         }
                         else
                         {
@@ -194,7 +200,8 @@ namespace DALSARIO.GraphAlgorithm
                         {
                             criticalPathVisited = false;
                         }
-                        return false;
+                        visitedStack.Pop();
+                        continue;
                     }
                     if (MustNotVisitPathBFD(vertexDic, mustVisitedPath, edge, ref criticalPathVisited, startVertex, retrun, v2, queus, visitedStack) == true)
                     {
