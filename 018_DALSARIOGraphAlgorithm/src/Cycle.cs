@@ -90,6 +90,10 @@ namespace DALSARIO.GraphAlgorithm
                 return CommonToBoth(cycle1, cycle2, edge);
             }).ToList();
 
+            if (edgeList.Count == 0)
+            {
+                return new List<Cycle>();
+            }
             return FormCycle(edgeList);
 
         }
