@@ -172,9 +172,8 @@ namespace DALSARIO.GraphAlgorithm.CycleCombine
         }
 
         /// <summary>
-        /// A start vertex of degree 2 lies inside a chain, so the chain is seeded with both
-        /// neighbours and extended from v2. The walk then reaches v1's side again through the
-        /// chain's far end.
+        /// A start vertex of degree 2 lies inside a chain, so the walk restarts at the chain's end
+        /// when it has one. Only a closed ring is seeded with both neighbours and extended from v2.
         /// </summary>
         private void InitContinousEdges(Vertex currVert, List<Edge> alreadyConsidered, List<ContinuousEdge> continuousEdges)
         {
@@ -183,6 +182,13 @@ namespace DALSARIO.GraphAlgorithm.CycleCombine
             {
                 var v1 = edges[0].GetNextNode(currVert);
                 var v2 = edges[1].GetNextNode(currVert);
+
+                var chainEnd = FindChainEnd(currVert);
+                if (!Equals(chainEnd, currVert))
+                {
+                    InitContinousEdges(chainEnd, alreadyConsidered, continuousEdges);
+                    return;
+                }
 
                 var contEdge = new ContinuousEdge(v1, currVert, v2);
                 alreadyConsidered.Add(edges[0]);
@@ -207,6 +213,23 @@ namespace DALSARIO.GraphAlgorithm.CycleCombine
                 }
             }
 
+        }
+
+        /// <summary>
+        /// Walks from a degree-2 vertex through degree-2 vertices and returns the first vertex of
+        /// another degree, or the start itself for a closed ring.
+        /// </summary>
+        private Vertex FindChainEnd(Vertex start)
+        {
+            var prevEdge = VertEdgeDict[start][0];
+            var curr = prevEdge.GetNextNode(start);
+            while (!Equals(curr, start) && VertEdgeDict[curr].Count == 2)
+            {
+                var currEdges = VertEdgeDict[curr];
+                prevEdge = Equals(currEdges[0], prevEdge) ? currEdges[1] : currEdges[0];
+                curr = prevEdge.GetNextNode(curr);
+            }
+            return curr;
         }
     }
 }
