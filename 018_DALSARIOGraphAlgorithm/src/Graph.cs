@@ -194,7 +194,8 @@ namespace DALSARIO.GraphAlgorithm
             foreach (Edge e1 in edges)
             {
                 //중복 에지에 대한 예외 처리
-                if (e1.StartNode.Index == edge.StartNode.Index && e1.EndNode.Index == edge.EndNode.Index)
+                if ((e1.StartNode.Index == edge.StartNode.Index && e1.EndNode.Index == edge.EndNode.Index)
+                    || (e1.StartNode.Index == edge.EndNode.Index && e1.EndNode.Index == edge.StartNode.Index))
                 {
                     throw new ArgumentException("not a valid edge");
                 }
