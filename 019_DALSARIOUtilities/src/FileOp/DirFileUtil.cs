@@ -166,6 +166,7 @@ namespace DALSARIO.Utilities.FileOp
             }
             catch (IOException)
             {
+                filesFailedToCopy.Add(source.FullName);
             }
 
             return filesFailedToCopy;
