@@ -142,6 +142,15 @@ namespace DALSARIO.Utilities.Property_Grid
 
         }
 
+        private static object ResolveOwner(object owner, PropertyDescriptor pd)
+        {
+            if (owner is ICustomTypeDescriptor c)
+            {
+                return c.GetPropertyOwner(pd);
+            }
+            return owner;
+        }
+
 
         public PropertyDescriptorCollection GetProperties()
         {
@@ -191,11 +200,11 @@ namespace DALSARIO.Utilities.Property_Grid
             // calls; anything not found falls back to the main object.
             if (pd == null) return null;
 
-            if (this.mainObjectProperties != null && this.mainObjectProperties.Contains(pd)) return this.mainObject;
-            if (this.mainObjectAttributedProperties != null && this.mainObjectAttributedProperties.Contains(pd)) return this.mainObject;
+            if (this.mainObjectProperties != null && this.mainObjectProperties.Contains(pd)) return ResolveOwner(this.mainObject, pd);
+            if (this.mainObjectAttributedProperties != null && this.mainObjectAttributedProperties.Contains(pd)) return ResolveOwner(this.mainObject, pd);
 
-            if (this.secondaryObjectProperties != null && this.secondaryObjectProperties.Contains(pd)) return this.secondaryObject;
-            if (this.secondaryObjectAttributedProperties != null && this.secondaryObjectAttributedProperties.Contains(pd)) return this.secondaryObject;
+            if (this.secondaryObjectProperties != null && this.secondaryObjectProperties.Contains(pd)) return ResolveOwner(this.secondaryObject, pd);
+            if (this.secondaryObjectAttributedProperties != null && this.secondaryObjectAttributedProperties.Contains(pd)) return ResolveOwner(this.secondaryObject, pd);
 
             return this.mainObject;
         }
