@@ -84,14 +84,13 @@ namespace DALSARIO.Utilities.SortAlgorithms
 
                 if (char.IsDigit(space1[0]) && char.IsDigit(space2[0]))
                 {
-                    // Digit runs longer than Int64 allows throw OverflowException. Leading zeros
+                    // Digit runs are compared by value without conversion, so any length works. Leading zeros
                     // make "007" equal to "7", so the scan moves on to the next chunk.
-                    var thisNumericChunk = Convert.ToInt64(str1);
-                    var thatNumericChunk = Convert.ToInt64(str2);
+                    var thisNumericChunk = str1.TrimStart('0');
+                    var thatNumericChunk = str2.TrimStart('0');
 
-                    result = 0;
-                    if (thisNumericChunk < thatNumericChunk) { result = -1; }
-                    if (thisNumericChunk > thatNumericChunk) { result = 1; }
+                    result = thisNumericChunk.Length.CompareTo(thatNumericChunk.Length);
+                    if (result == 0) { result = Math.Sign(string.CompareOrdinal(thisNumericChunk, thatNumericChunk)); }
 
                 }
                 else
