@@ -48,7 +48,8 @@ namespace DALSARIO.Library.Mvvm.Bindings
 		{
 			// RemoveListener returns early once disposed, so repeated Dispose unsubscribes only
 			// once.
-			this.RemoveListener();
+			if (disposing)
+				this.RemoveListener();
 			base.Dispose(disposing);
 		}
 
