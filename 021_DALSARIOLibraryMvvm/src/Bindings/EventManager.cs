@@ -162,7 +162,10 @@ namespace DALSARIO.Library.Mvvm.Bindings
                     if (!table.ContainsKey(isHandlerRelevent))
                     {
                         removeListener();
-                        _objectHandlers.Remove(binding.Source);
+                        if (!table.ContainsKey(p => true))
+                        {
+                            _objectHandlers.Remove(binding.Source);
+                        }
                     }
                 }
 
@@ -183,7 +186,7 @@ namespace DALSARIO.Library.Mvvm.Bindings
         private void HandleEvent(object sender,  EventArgs e)
         {
             EventTrees events;
-            lock (this)
+            lock (_objectHandlers)
             {
                 if (!_objectHandlers.TryGetValue(sender, out var table))
                 {
