@@ -263,12 +263,12 @@ namespace DALSARIO.Library.Mvvm.DataStructures
                     Position = pos
                 });
 
-                removed.Add(toRemove);
+                removed.Insert(0, toRemove);
                 RemoveInner(pos);
             }
 
             // The Remove event is reported at the lowest index of the run, with the items in
-            // descending order.
+            // list order.
             RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, removed, prev));
 
             return removed;
