@@ -255,7 +255,11 @@ namespace DALSARIO.Library.Mvvm
         {
             // The setter runs by reflection under the silencer, so its own notice is muted and
             // only raiseProperty is announced afterwards.
-            Set(raiseProperty, () => Utilities.GetProperty(GetType(), setProperty).SetValue(this, value, null));
+            Set(raiseProperty, () =>
+            {
+                using (SilencePropertyNotifications(setProperty))
+                    Utilities.GetProperty(GetType(), setProperty).SetValue(this, value, null);
+            });
         }
 
         protected void Set(string propertyName, Action silentAction)
