@@ -15,9 +15,8 @@ namespace DALSARIO.Library.Serialization
                 {
                     cs.Write(obj);
 
-                    // GetBuffer hands back the stream's whole internal buffer, which can be longer
-                    // than the bytes actually written.
-                    return stream.GetBuffer();
+                    // ToArray copies only the bytes actually written, not the whole internal buffer.
+                    return stream.ToArray();
                 }
             }
         }
@@ -28,7 +27,7 @@ namespace DALSARIO.Library.Serialization
                 using (var cs = new CompactWriter(stream))
                 {
                     cs.Write(objList);
-                    return stream.GetBuffer();
+                    return stream.ToArray();
                 }
             }
         }
