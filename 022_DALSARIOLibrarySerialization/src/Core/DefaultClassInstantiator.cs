@@ -13,8 +13,7 @@ namespace DALSARIO.Library.Serialization.Core
     public class DefaultClassInstantiator : IClassInstantiator
     {
         /// <summary>
-        /// Shared across instances and not synchronised, so concurrent use can corrupt it or make
-        /// Add throw.
+        /// Shared across instances; every access takes a lock on the dictionary itself.
         /// </summary>
         private static Dictionary<TypeMapKey, Type> _typeMap = new Dictionary<TypeMapKey, Type>();
         /// <summary>
@@ -47,12 +46,16 @@ namespace DALSARIO.Library.Serialization.Core
                 TypeMapKey key = new TypeMapKey() { Definition = typeName, Target = targetType };
                 // Failed lookups are not cached, so a missing type is searched for again on every
                 // call.
-                if ( !_typeMap.TryGetValue(key, out Type type) )
+                Type type;
+                lock (_typeMap)
                 {
-                    type = GetType(typeName, targetType);
-                    if (type != null)
+                    if ( !_typeMap.TryGetValue(key, out type) )
                     {
-                        _typeMap.Add(key, type);
+                        type = GetType(typeName, targetType);
+                        if (type != null)
+                        {
+                            _typeMap.Add(key, type);
+                        }
                     }
                 }
 
