@@ -14,6 +14,10 @@ namespace DALSARIO.Library.Serialization
 
         private static IClassInstantiator _instantiator = new DefaultClassInstantiator();
 
+        // Targets currently being copied on this thread, so cyclic references are not followed again.
+        [ThreadStatic]
+        private static List<object> _copying;
+
         public static IClassInstantiator Instantiator
         {
             get { return _instantiator; }
@@ -38,8 +42,18 @@ namespace DALSARIO.Library.Serialization
 
         public static void ShallowCopyFrom<T>(this T target, T source)
         {
+            if (_copying == null)
+                _copying = new List<object>();
+            if (_copying.Any(o => ReferenceEquals(o, target)))
+                return;
+            _copying.Add(target);
+            try
+            {
             foreach (var prop in target.GetType().GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static))
             {
+                if (prop.GetIndexParameters().Length > 0)
+                    continue;
+
                 if (prop.PropertyType.IsValueType ||
                         prop.PropertyType == typeof(string) ||
                         prop.PropertyType == typeof(double))
@@ -55,12 +69,17 @@ namespace DALSARIO.Library.Serialization
                         {
                             dynamic sourceList = prop.GetValue(source);
                             dynamic targetList = prop.GetValue(target);
+                            if (sourceList == null || targetList == null)
+                                continue;
 
                             // Entries present in both lists are updated in place rather than
-                            // replaced, so existing item instances keep their identity.
+                            // replaced, so existing item instances keep their identity; value and
+                            // string entries are assigned.
                             for (int i = 0; i < targetList.Count; i++)
                             {
-                                if (i < sourceList.Count)
+                                if (i < sourceList.Count && (sourceList[i] is ValueType || sourceList[i] is string))
+                                    targetList[i] = sourceList[i];
+                                else if (i < sourceList.Count)
                                     ShallowCopyFrom(targetList[i], sourceList[i]);
                             }
 
@@ -92,6 +111,11 @@ namespace DALSARIO.Library.Serialization
                             ShallowCopyFrom(targetObj, sourceObj);
                     }
                 }
+            }
+            }
+            finally
+            {
+                _copying.RemoveAt(_copying.Count - 1);
             }
         }
 
