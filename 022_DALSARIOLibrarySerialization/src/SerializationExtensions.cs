@@ -107,6 +107,8 @@ namespace DALSARIO.Library.Serialization {
                                         (m.GetGenericArguments().Length == t.GetGenericArguments().Length) &&
                                         (m.GetParameters().Length == 1)))
                             .MakeGenericMethod(t.GetGenericArguments()));
+                    } else {
+                        throw new ArgumentException("Cannot deserialize type " + t);
                     }
                 } else {
                     // The first IMESDeserializer method whose return type equals t wins. The order
