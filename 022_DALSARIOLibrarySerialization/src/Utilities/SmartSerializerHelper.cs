@@ -7,7 +7,7 @@ namespace DALSARIO.Library.Serialization.Utilities
     public static class SmartSerializerHelper
     {
         /// <summary>
-        /// Not synchronised, so concurrent first lookups of one type can make Add throw.
+        /// Accessed only while holding a lock on the dictionary itself.
         /// </summary>
         private static readonly IDictionary<Type, TypeInfo> _cache = new Dictionary<Type, TypeInfo>();
 
@@ -29,9 +29,12 @@ namespace DALSARIO.Library.Serialization.Utilities
         private static TypeInfo GetTypeInfo(Type type)
         {
             TypeInfo info;
-            if (!_cache.TryGetValue(type, out info))
+            lock (_cache)
             {
-                _cache.Add(type, info = new TypeInfo(type));
+                if (!_cache.TryGetValue(type, out info))
+                {
+                    _cache.Add(type, info = new TypeInfo(type));
+                }
             }
 
             return info;
