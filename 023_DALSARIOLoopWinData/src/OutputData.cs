@@ -453,8 +453,8 @@ namespace DALSARIO.LoopWin.Data
         }
 
         /// <summary>
-        /// The version 6 layout omits AdditionalHead and the two padding doubles. After a version 6
-        /// round trip, AdditionalHead therefore reads back as 0.
+        /// The version 6 layout omits AdditionalHead and the two padding doubles. After loading,
+        /// ProjectOutput takes AdditionalHead again from the project's nodes.
         /// </summary>
         private void SerializeVer6(BinaryWriter writer)
         {

@@ -169,6 +169,15 @@ namespace DALSARIO.LoopWin.Data
 				default:
 					return;
             }
+
+            // Node results of version 6 keep no additional head, so it is taken again from the
+            // nodes, as the analysis sets it.
+            foreach (NodeOutput no in ResultOutput.SelectMany(g => new[] { g.PeakOutput, g.AverageOutput, g.FireOutput }).SelectMany(o => o.NodeOutputs.Nodes))
+            {
+                NodeProperty np = proj.Nodes.Record.Find(n => n.Mark == no.NodeNo);
+                if (np != null)
+                    no.AdditionalHead = np.HasAdditionalNodeHead ? np.AdditionalNodeHead : 0;
+            }
         }
 
 		private void Deserialize5(BinaryReader binaryReader)
