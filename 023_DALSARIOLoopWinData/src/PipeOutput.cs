@@ -90,7 +90,7 @@ namespace DALSARIO.LoopWin.Data
         }
         /// <summary>
         /// Hazen–Williams head loss in metres, with Q in m³/s, L and D in m, and C unitless. The
-        /// caller here passes Q in l/s.
+        /// caller here converts Q from l/s to m³/s.
         /// </summary>
         public static double Computehf(double Q, double C, double L, double D)
         {
@@ -112,7 +112,7 @@ namespace DALSARIO.LoopWin.Data
             {
                 // The magnitude comes from the absolute flow, and the sign comes from which end
                 // toNode is.
-                hf = Math.Sign(GetFlowls(toNode)) * Computehf(Math.Abs(FLOWls), HazenWilliamConstant, LengthinM, DiamaterInM);
+                hf = Math.Sign(GetFlowls(toNode)) * Computehf(Math.Abs(FlowInMS), HazenWilliamConstant, LengthinM, DiamaterInM);
 
                 hfPerQ = Math.Abs(hf / FLOWls);
             }
