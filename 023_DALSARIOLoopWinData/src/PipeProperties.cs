@@ -181,7 +181,7 @@ namespace DALSARIO.LoopWin.Data
         /// </summary>
         public PipeProperty Add(PipeProperty referencePipe, PointD pos)
         {
-            // Batch mode is on for the whole copy; the early returns below leave it on.
+            // Batch mode is on for the whole copy and is turned off again on every return.
             proj.BatchUpdate = true;
 
             NodeProperty origFromNode = proj.Nodes.Record.Find(n => n.Mark == referencePipe.FromNode);
@@ -204,6 +204,7 @@ namespace DALSARIO.LoopWin.Data
 
             if (fromNode == null)
             {
+                proj.BatchUpdate = false;
                 return null;
             }
 
@@ -222,6 +223,7 @@ namespace DALSARIO.LoopWin.Data
             {
                 // Removes the node already created, so a failed copy leaves no stray nodes.
                 proj.Nodes.Remove(fromNode);
+                proj.BatchUpdate = false;
                 return null;
             }
 
@@ -240,6 +242,7 @@ namespace DALSARIO.LoopWin.Data
             {
                 proj.Nodes.Remove(toNode);
                 proj.Nodes.Remove(fromNode);
+                proj.BatchUpdate = false;
                 return null;
             }
 
@@ -447,8 +450,8 @@ namespace DALSARIO.LoopWin.Data
             }
 
             NodeProperty mergingNode = proj.Nodes.Record.Find(n => n.Mark == keep.ToNode);
-            LineD leftLastLine = new LineD(keep.Lines.First().StartPoint, mergingNode.Position);
-            LineD rightFirstLine = new LineD(mergingNode.Position, gets_removed.Lines.Last().EndPoint);
+            LineD leftLastLine = new LineD(keep.Lines.Last().StartPoint, mergingNode.Position);
+            LineD rightFirstLine = new LineD(mergingNode.Position, gets_removed.Lines.First().EndPoint);
             // The shared node becomes a bend point only when the straight lines through it are not
             // parallel; a straight run needs no extra point.
             if (!leftLastLine.IsLineParallel(rightFirstLine))
