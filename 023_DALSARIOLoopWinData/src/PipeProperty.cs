@@ -125,10 +125,10 @@ namespace DALSARIO.LoopWin.Data
                 double offset = 0;
                 foreach (PointD p in AllPoints)
                 {
-                    // Elevation is interpolated in mm, from the end invert level at offset 0
-                    // towards the start invert level. The offset is never advanced in the loop, so
-                    // every point gets the end level times 1000. A zero Length gives 0/0 here.
-                    double elev = offset / Length * ((StartInvertLevel * 1000) - (EndInvertLevel * 1000)) + (EndInvertLevel * 1000);
+                    // Elevation is interpolated in mm, from the start invert level at offset 0
+                    // towards the end invert level. A zero Length gives 0/0 here.
+                    if (ret.Count > 0) offset += ret[ret.Count - 1].ToPointD().Distance(p);
+                    double elev = offset / Length * ((EndInvertLevel * 1000) - (StartInvertLevel * 1000)) + (StartInvertLevel * 1000);
                     ret.Add(new Point3D(p, elev));
                 }
                 return ret;
@@ -911,9 +911,9 @@ namespace DALSARIO.LoopWin.Data
                     var resP = proj.Pipes.Add(node.Mark, n2.Mark, ppt.IntermediatePoints, ppt.PipeType, ppt.Diameter, ppt.Iterate, ppt.ReverseLabeling);
                     if (resP == null)
                     {
-                        // On failure, the new node is removed, but BatchUpdate stays true on this
-                        // path.
+                        // On failure, the new node is removed and BatchUpdate is cleared.
                         proj.Nodes.Remove(n2);
+                        proj.BatchUpdate = false;
                         return false;
                     }
                     proj.BatchUpdate = false;
@@ -946,7 +946,13 @@ namespace DALSARIO.LoopWin.Data
                 var n1 = proj.Nodes.Record.Find(np => np.Mark == fromNode);
                 proj.BatchUpdate = true;
                 var n2 = proj.Nodes.Add(p, n1.Fix, 0, n1.GroundLevel, n1.TankWaterLevel, n1.IsFixHead, n1.NodeHead, n1.HasAdditionalNodeHead, n1.AdditionalNodeHead, n1.Hydrant);
-                proj.Pipes.Add(node.Mark, n2.Mark, IntermediatePoints, PipeType, Diameter, Iterate, ReverseLabeling);
+                var resP = proj.Pipes.Add(node.Mark, n2.Mark, IntermediatePoints, PipeType, Diameter, Iterate, ReverseLabeling);
+                if (resP == null)
+                {
+                    proj.Nodes.Remove(n2);
+                    proj.BatchUpdate = false;
+                    return false;
+                }
                 proj.BatchUpdate = false;
                 return true;
             }
