@@ -188,6 +188,10 @@ namespace DALSARIO.LoopWin.Data
 		{
 			foreach (PipeProperty pipe in this.Pipes.Record)
 			{
+				if (pipe.FromNodeProperty == null || pipe.ToNodeProperty == null)
+				{
+					continue;
+				}
 				pipe.StartInvertLevel	= pipe.FromNodeProperty.InvertLevelLegacy;
 				pipe.EndInvertLevel		= pipe.ToNodeProperty.InvertLevelLegacy;
 			}
@@ -480,9 +484,8 @@ namespace DALSARIO.LoopWin.Data
 				// data about fixed heads
 				foreach (FixedHead fh in this.FixedHeads.Record)
 				{
-					// Write, not WriteLine, so several fixed heads run together on one line with
-					// no separator.
-					writer.Write(string.Format("{0},{1}", fh.NodeMark, fh.NodeHead));
+					// One fixed head per line.
+					writer.WriteLine(string.Format("{0},{1}", fh.NodeMark, fh.NodeHead));
 				}
 			}
 		}
@@ -634,8 +637,8 @@ namespace DALSARIO.LoopWin.Data
 
 			foreach (PipeProperty pipe in Pipes.Record)
 			{
-				PipeOutput fire = fireOutput.FirstOrDefault(pipe1 => pipe1.PipeNo == pipe.Mark);
-				PipeOutput peak = peakOutput.FirstOrDefault(pipe1 => pipe1.PipeNo == pipe.Mark);
+				PipeOutput fire = fireOutput.Where(pipe1 => pipe1.PipeNo == pipe.Mark).OrderByDescending(pipe1 => pipe1.DiameterMM).FirstOrDefault();
+				PipeOutput peak = peakOutput.Where(pipe1 => pipe1.PipeNo == pipe.Mark).OrderByDescending(pipe1 => pipe1.DiameterMM).FirstOrDefault();
 
 				pipe.SetDiameter(Math.Max(fire == null ? 0 : fire.DiameterMM,
 										  peak == null ? 0 : peak.DiameterMM));
