@@ -82,18 +82,17 @@ namespace DALSARIO.LoopWin.Data
 			General.Serialize(writer);
 			SerializeHelper.SerializeWithTypes(ResultOutput, writer);
 
-			// Writes the owner's Output, not this instance's field, so it is correct only when
-			// this object is proj.Output.
-			bool hasLowestResiduePressues = proj.Output.LowestResiduePressure != null;
+			// Writes this instance's own lowest residue pressures.
+			bool hasLowestResiduePressues = LowestResiduePressure != null;
 			writer.Write(hasLowestResiduePressues);
 			if (hasLowestResiduePressues)
 			{
-				int count = proj.Output.LowestResiduePressure.Length;
+				int count = LowestResiduePressure.Length;
 				writer.Write(count);
 				for (int i = 0; i < count; i++)
 				{
-					writer.Write(proj.Output.LowestResiduePressure[i].Key);
-                    writer.Write(proj.Output.LowestResiduePressure[i].Value);
+					writer.Write(LowestResiduePressure[i].Key);
+                    writer.Write(LowestResiduePressure[i].Value);
 				}
 			}
         }
@@ -164,10 +163,9 @@ namespace DALSARIO.LoopWin.Data
 				case 5:
 					Deserialize5(reader);
 					break;
-				// An unknown version reads nothing further, so later project fields would be read
-				// from the wrong position.
+				// An unknown version cannot be read, so loading stops here.
 				default:
-					return;
+					throw new InvalidDataException("Unknown output version.");
             }
 
             // Node results of version 6 keep no additional head, so it is taken again from the
@@ -198,13 +196,12 @@ namespace DALSARIO.LoopWin.Data
 				{
 					throw new InvalidDataException("Invalid lowest residue pressure count.");
 				}
-				// Fills the owner's Output, so a standalone instance would leave its own array
-				// null.
-				proj.Output.LowestResiduePressure = new KeyValuePair<string, double>[count];
+				// Fills this instance's own array.
+				LowestResiduePressure = new KeyValuePair<string, double>[count];
 				for(int i = 0; i < count; i ++)
 				{
 					var lowestResiduePressue = new KeyValuePair<string, double>(binaryReader.ReadString(), binaryReader.ReadDouble());
-					proj.Output.LowestResiduePressure[i] = lowestResiduePressue;
+					LowestResiduePressure[i] = lowestResiduePressue;
 				}
 			}
 		}
@@ -339,7 +336,7 @@ namespace DALSARIO.LoopWin.Data
 					no.AvailableHead = Convert.ToDouble(TextProcess.Trim(items[4]));
 					nodeofv.Add(no);
 				}
-				this.ResultOutput[0].PeakOutput = new NodePipeOutput(nodeofv, popv);
+				this.ResultOutput[this.ResultOutput.Count - 1].PeakOutput = new NodePipeOutput(nodeofv, popv);
 
 			}
 		}
