@@ -199,11 +199,11 @@ namespace DALSARIO.LoopWin.Data
             }
             else
             {
-                foreach(var graph in graphsWithoutHead)
+                foreach(var graph in new ConstructNodePipeGroup(proj.Pipes.Record, proj.Nodes.Record).ConstructGroups().Select(grp => grp.NodeProperties))
                 {
                     foreach(var node in graph)
                     {
-                        if (node.WaterDemand != 0.0)
+                        if (node.IsFixHead && node.WaterDemand != 0.0)
                         {
                             errMsg += " -Water demand for fix head node must be 0.\n";
                         }
