@@ -13,6 +13,8 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Globalization;
+using System.Threading;
 
 namespace DALSARIO.LoopWin.Engine.EpaNet
 {
@@ -141,7 +143,16 @@ namespace DALSARIO.LoopWin.Engine.EpaNet
                 {
                     using (StreamWriter writer = new StreamWriter(stream))
                     {
-                        WriteInputFile(writer);
+                        CultureInfo previousCulture = Thread.CurrentThread.CurrentCulture;
+                        Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+                        try
+                        {
+                            WriteInputFile(writer);
+                        }
+                        finally
+                        {
+                            Thread.CurrentThread.CurrentCulture = previousCulture;
+                        }
                     }
                 }
 
