@@ -36,8 +36,8 @@ namespace DALSARIO.LoopWin.Engine.FlowConservation
             var edgeSource = new Dictionary<DirectionEdge, double>();
             // edgeSource is still empty here, so remainingCount equals the number of unassigned
             // pipes at the start node. Each pipe gets an equal share, for example 30 split over 3
-            // pipes gives 10 each. The divisor stays fixed even after the chain walk has filled in
-            // some of these pipes.
+            // pipes gives 10 each. Pipes already filled in by the chain walk are taken out of both
+            // the total and the divisor.
             AverageDistribution(totalAvailableSource, relevantEdges, edgeSource, relevantEdges.Count - edgeSource.Count, startNode);
             return edgeSource;
         }
@@ -122,9 +122,11 @@ namespace DALSARIO.LoopWin.Engine.FlowConservation
         {
             foreach (var edge in relevantEdges)
             {
-                // The share is worked out again for every pipe but always from the same total and
-                // count, so every averaged pipe gets the same value.
-                var edgeSourceVal = totalAvailableSource / remainingCount;
+                // The share is worked out again for every pipe from what is still left at the start
+                // node and the number of pipes there that are still unset.
+                var edgeSourceVal = (totalAvailableSource + edgeSource.Where(pair => pair.Key.Contains(startNode))
+                    .Sum(pair => pair.Key.SecondVertex == startNode ? pair.Value : -pair.Value))
+                    / (remainingCount - relevantEdges.Count(e => edgeSource.ContainsEdge(e)));
                 // A pipe already set by an earlier chain walk keeps that value and gets no average
                 // share.
                 if (!edgeSource.ContainsEdge(edge))
