@@ -67,16 +67,16 @@ namespace DALSARIO.Geometry.AdvancedMethod
             double thetaUnit = thetaLength / unit;
             // Despite the names, outPt1 lies on radius rad - t0 and inPt1 on radius rad. The ring
             // is traced from these two start points.
-            PointD outPt1 = XMath.PolarToXY(rad - t0, theta);
-            PointD inPt1 = XMath.PolarToXY(rad, theta);
+            PointD outPt1 = XMath.PolarToXY(rad - t0, theta) + centerPt;
+            PointD inPt1 = XMath.PolarToXY(rad, theta) + centerPt;
 
             // End points of the opening on both radii, at angle theta + thetaLength.
-            PointD inPtEnd = XMath.PolarToXY(rad - t0, theta + thetaLength);
-            PointD outPtEnd = XMath.PolarToXY(rad, theta + thetaLength);
+            PointD inPtEnd = XMath.PolarToXY(rad - t0, theta + thetaLength) + centerPt;
+            PointD outPtEnd = XMath.PolarToXY(rad, theta + thetaLength) + centerPt;
 
             // Rotating this line by growing angles yields the intermediate points on the
-            // radius-rad side. centerPt is not added to the polar points, so the shape is built
-            // about the origin.
+            // radius-rad side. centerPt is added to the polar points, so the shape is built
+            // about centerPt.
             LineD lineD = new LineD(centerPt, inPt1);
             // unit - 1 intermediate points, because the two ends are added separately. A unit of 0
             // gives a negative array size and throws.
