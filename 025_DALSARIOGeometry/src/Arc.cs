@@ -107,7 +107,7 @@ namespace DALSARIO.Geometry
 			var radius = from.Distance(center);
 			var radFrom = GetRadian(center, from);
 			var radTo = GetRadian(center, to);
-			if (radTo > radFrom && clockwise || !clockwise) return new Arc(radFrom, radTo, center, radius);
+			if (!clockwise) return new Arc(radFrom, radTo, center, radius);
 			else return new Arc(radTo, radFrom, center, radius);
 		}
 
@@ -234,7 +234,7 @@ namespace DALSARIO.Geometry
 
 		public List<PointD> arcIntersection(Arc other)
 		{
-			return circleCircleIntersect(other.CenterPoint, other.Radius).Where(p => this.IsPointOnArc(p)).ToList();
+			return circleCircleIntersect(other.CenterPoint, other.Radius).Where(p => this.IsPointOnArc(p) && other.IsPointOnArc(p)).ToList();
 		}
 
 		public PointD PointOnCircle(double thetaRad)
@@ -320,7 +320,7 @@ namespace DALSARIO.Geometry
 			if (other == null) return false;
 			if (ReferenceEquals(this, other)) return true;
 			// Equality compares end points and centre, not stored angles, so angles that differ by
-			// 2pi compare equal. The hash still uses the raw angles and the base hash.
+			// 2pi compare equal. The hash uses the same three points.
 			if (StartPoint != other.StartPoint) return false;
 			if (EndPoint != other.EndPoint) return false;
 			
@@ -330,9 +330,9 @@ namespace DALSARIO.Geometry
 
 		public override int GetHashCode()
 		{
-			var hashCode = base.GetHashCode();
-			hashCode = (hashCode * 397) ^ RadStart.GetHashCode();
-			hashCode = (hashCode * 397) ^ RadEnd.GetHashCode();
+			var hashCode = CenterPoint.GetHashCode();
+			hashCode = (hashCode * 397) ^ StartPoint.GetHashCode();
+			hashCode = (hashCode * 397) ^ EndPoint.GetHashCode();
 			return hashCode;
 		}
 		public static bool operator ==(Arc left, Arc right)
