@@ -71,7 +71,7 @@ namespace DALSARIO.Geometry
             // so a Z offset makes it larger.
             var radFrom = Arc.GetRadian((PointD)center, (PointD)from);
             var radTo = Arc.GetRadian((PointD)center, (PointD)to);
-            if (radTo > radFrom && clockwise || !clockwise) return new Arc3D(radFrom, from.Z, radTo, to.Z, center, radius);
+            if (!clockwise) return new Arc3D(radFrom, from.Z, radTo, to.Z, center, radius);
             else return new Arc3D(radTo, to.Z, radFrom, from.Z, center, radius);
         }
 
