@@ -64,8 +64,8 @@ namespace DALSARIO.Geometry
         #region Equality
 
         /// <summary>
-        /// Radii are compared after rounding to 2 decimals, while Equals(Circle) and GetHashCode
-        /// use exact values. Equal circles may therefore hash differently.
+        /// Radii are compared after rounding to 2 decimals; Equals(Circle) and GetHashCode
+        /// use the same rounded values, so equal circles hash alike.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -80,12 +80,12 @@ namespace DALSARIO.Geometry
         {
             if (other == null) return false;
             if (ReferenceEquals(this, other)) return true;
-            return other.CenterPoint.Equals(CenterPoint) && other.Radius.Equals(Radius);
+            return other.CenterPoint.Equals(CenterPoint) && Math.Round(other.Radius, 2) == Math.Round(Radius, 2);
         }
 
         public override int GetHashCode()
         {
-            return (CenterPoint.GetHashCode() * 397) ^ Radius.GetHashCode();
+            return (CenterPoint.GetHashCode() * 397) ^ Math.Round(Radius, 2).GetHashCode();
         }
 
         public static bool operator ==(Circle left, Circle right)
