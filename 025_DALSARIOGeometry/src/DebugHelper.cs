@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -9,7 +10,7 @@ namespace DALSARIO.Geometry
         {
             // "R" round-trips the double, so the generated test case rebuilds exactly the same
             // value.
-            return d.ToString("r");
+            return d.ToString("r", CultureInfo.InvariantCulture);
         }
 
         public static string ToTestCase(this PointD point)
