@@ -28,6 +28,10 @@ namespace DALSARIO.Geometry.EquationSolver
         {
             var xn = initX;
             var yn = Function(xn);
+            if (double.IsNaN(yn))
+            {
+                return new KeyValuePair<double, SolutionCondition>(xn, SolutionCondition.Diverge);
+            }
             var retry = 0;
             // If initX already meets the tolerance, it is returned as converged with no steps
             // taken.
