@@ -18,9 +18,14 @@ namespace DALSARIO.Geometry.Interpolation
     private void ComputeSecondDerivatives()
     {
       // Tridiagonal solve: the forward sweep keeps factors in coefficients and u, and back
-      // substitution leaves the second derivatives in coefficients. At least two points are
-      // needed.
+      // substitution leaves the second derivatives in coefficients. Fewer than two points
+      // leave them all zero.
       int n = points.Count;
+      if (n < 2)
+      {
+        coefficients = new double[n];
+        return;
+      }
       
       double p, qn, un;
       double[] u = new double[n-1];
@@ -77,6 +82,8 @@ namespace DALSARIO.Geometry.Interpolation
         int k = (i + j) / 2;
         if (points[k].X > x) j = k; else i = k;
       }
+      if (i == j)
+        return points[i].Y;
       double numerator=points[j].X-points[i].X;
       double a = (points[j].X-x)/numerator;
       double b = (x-points[i].X)/numerator;
