@@ -120,9 +120,9 @@ namespace DALSARIO.Geometry
         public static bool Intersection(Line3D l1, Line3D l2, out double outpos1, out double outpos2)
         {
             outpos1 = outpos2 = 0d;
-            // Parallel here means normalised directions are equal. Opposite directions are not
-            // treated as parallel, so anti-parallel lines continue into the division below.
-            if (l1.IsLineParallel(l2))
+            // Parallel here means normalised directions are equal. The reversed second line is
+            // also tested, so opposite directions are treated as parallel too.
+            if (l1.IsLineParallel(l2) || l1.IsLineParallel(l2.Reverse()))
                 return false; //Parallel and collinear lines don't intersect
             // This does not check that the lines actually meet. Skew lines still return true with
             // the closest-fit parameters.
@@ -592,8 +592,8 @@ namespace DALSARIO.Geometry
         public static double Angle(Line3D Line1, Line3D Line2)
         {
             // The vectors are already unit length. Normalising again keeps the dot product near
-            // [-1, 1], but rounding can still push it past 1 and give NaN from Acos.
-            double val = Math.Acos(Point3D.Dot(Line1.UnitVector().Normalize(), Line2.UnitVector().Normalize()));
+            // [-1, 1], and it is clamped to that range before Acos.
+            double val = Math.Acos(Math.Max(-1.0, Math.Min(1.0, Point3D.Dot(Line1.UnitVector().Normalize(), Line2.UnitVector().Normalize()))));
             return XMath.Rad2Deg(val);
         }
 
