@@ -25,8 +25,8 @@ namespace DALSARIO.Geometry
 
         public double GetXGivenY(double y)
         {
-            // Slope-intercept solve for x. A vertical line has no single x for arbitrary y, so it
-            // answers only when y matches an endpoint's Y, and otherwise gives NaN.
+            // Slope-intercept solve for x. A vertical line answers its x when y lies within its
+            // endpoints' Y range, and otherwise gives NaN.
             double a, b, c, d;
 
             a = pt2.X - pt1.X;
@@ -37,8 +37,8 @@ namespace DALSARIO.Geometry
             if (Math.Abs(a) < double.Epsilon)
             {
                 // is it on the line?
-                if (Math.Abs(y - pt1.Y) < double.Epsilon ||
-                    Math.Abs(y - pt2.Y) < double.Epsilon)
+                if (y >= Math.Min(pt1.Y, pt2.Y) - double.Epsilon &&
+                    y <= Math.Max(pt1.Y, pt2.Y) + double.Epsilon)
                 {
                     return pt1.X;
                 }
