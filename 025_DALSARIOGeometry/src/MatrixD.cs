@@ -332,17 +332,15 @@ namespace DALSARIO.Geometry
             {
                 case MatrixOrder.Append:
                     
-                    // Every new element is rounded to 2 decimal places, so repeated rotations
-                    // collect rounding error and small scales lose precision. For example, 0.004
-                    // becomes 0.0.
-                    num = Math.Round(this.Melem[0, 0] * cosAngle + this.Melem[0, 1] * sinAngle, 2);
-                    num1 = Math.Round(-(this.Melem[0, 0]) * (sinAngle) + this.Melem[0, 1] * cosAngle, 2);
-                    num2 = Math.Round(this.Melem[1, 0] * cosAngle + this.Melem[1, 1] * sinAngle, 2);
-                    num3 = Math.Round(-this.Melem[1, 0] * sinAngle + this.Melem[1, 1] * cosAngle,2);
+                    // Every new element keeps full double precision.
+                    num = this.Melem[0, 0] * cosAngle + this.Melem[0, 1] * sinAngle;
+                    num1 = -(this.Melem[0, 0]) * (sinAngle) + this.Melem[0, 1] * cosAngle;
+                    num2 = this.Melem[1, 0] * cosAngle + this.Melem[1, 1] * sinAngle;
+                    num3 = -this.Melem[1, 0] * sinAngle + this.Melem[1, 1] * cosAngle;
                     // Append also rotates the translation row, so the rotation acts on the result
                     // of the existing transform.
-                    double num4 = Math.Round(this.Melem[2, 0] * cosAngle + this.Melem[2, 1] * sinAngle, 2);
-                    double num5 = Math.Round(-this.Melem[2, 0] * sinAngle + this.Melem[2, 1] * cosAngle, 2);
+                    double num4 = this.Melem[2, 0] * cosAngle + this.Melem[2, 1] * sinAngle;
+                    double num5 = -this.Melem[2, 0] * sinAngle + this.Melem[2, 1] * cosAngle;
                     this.Melem[0, 0] = num;
                     this.Melem[0, 1] = num1;
                     this.Melem[1, 0] = num2;
@@ -353,10 +351,10 @@ namespace DALSARIO.Geometry
                 case MatrixOrder.Prepend:
                     // Prepend mixes only rows 0 and 1. The translation row is untouched, so the
                     // rotation is applied before the existing transform.
-                    num = Math.Round(this.Melem[0, 0] * cosAngle - this.Melem[1, 0] * sinAngle, 2);
-                    num1 = Math.Round(this.Melem[0, 1] * cosAngle - this.Melem[1, 1] * sinAngle, 2);
-                    num2 = Math.Round(this.Melem[0, 0] * sinAngle + this.Melem[1, 0] * cosAngle, 2);
-                    num3 = Math.Round(this.Melem[0, 1] * sinAngle + this.Melem[1, 1] * cosAngle, 2);
+                    num = this.Melem[0, 0] * cosAngle - this.Melem[1, 0] * sinAngle;
+                    num1 = this.Melem[0, 1] * cosAngle - this.Melem[1, 1] * sinAngle;
+                    num2 = this.Melem[0, 0] * sinAngle + this.Melem[1, 0] * cosAngle;
+                    num3 = this.Melem[0, 1] * sinAngle + this.Melem[1, 1] * cosAngle;
                     this.Melem[0, 0] = num;
                     this.Melem[0, 1] = num1;
                     this.Melem[1, 0] = num2;
@@ -387,10 +385,9 @@ namespace DALSARIO.Geometry
         {
             double cos = Math.Cos(XMath.Deg2Rad(angle));
             double sin = Math.Sin(XMath.Deg2Rad(angle));
-            // The translation row makes the rotation leave point fixed. Both offsets are rounded
-            // to 2 decimal places. Example: with angle 90 and point (1, 0), dx = 1*(0-1) - 1*0 =
-            // -1 and dy = 0 - 1*1 = -1.
-            var temp = new MatrixD(cos, -sin, sin, cos, Math.Round(point.X * (cos - 1.0) - sin * point.Y, 2), Math.Round(point.Y * (cos - 1.0) - sin * point.X, 2));
+            // The translation row makes the rotation leave point fixed. Example: with angle 90
+            // and point (1, 0), dx = 1*(1-0) - 1*0 = 1 and dy = 0 + 1*1 = 1.
+            var temp = new MatrixD(cos, -sin, sin, cos, point.X * (1.0 - cos) - sin * point.Y, point.Y * (1.0 - cos) + sin * point.X);
             this.Multiply(temp, order);
         }
         /// <summary>
