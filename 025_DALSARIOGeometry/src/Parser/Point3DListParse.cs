@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using LumenWorks.Framework.IO.Csv;
 using DALSARIO.Utilities.Interface;
@@ -31,6 +32,7 @@ namespace DALSARIO.Geometry.Parser
         public List<Point3D> Parse(StreamReader sr)
         {
             List<Point3D> lists = new List<Point3D>();
+            IFormatProvider provider = this.NumberFormat();
             // A negative Peek means the end of the stream, so every remaining line is read.
             while (sr.Peek() >= 0)
             {
@@ -40,8 +42,8 @@ namespace DALSARIO.Geometry.Parser
                 // throws.
                 if(strs.Length!=3)
                     throw new ArgumentException();
-                // Numbers are parsed with the current culture.
-                lists.Add(new Point3D(double.Parse(strs[0]), double.Parse(strs[1]), double.Parse(strs[2])));
+                // Numbers are parsed with the current culture, unless its decimal separator is the delimiter.
+                lists.Add(new Point3D(double.Parse(strs[0], provider), double.Parse(strs[1], provider), double.Parse(strs[2], provider)));
             }
 
             return lists;
@@ -61,15 +63,23 @@ namespace DALSARIO.Geometry.Parser
         /// </summary>
         public void Save(StreamWriter textWriter, List<Point3D> list)
         {
+            IFormatProvider provider = this.NumberFormat();
             foreach (var pt in list)
             {
-                textWriter.Write(pt.X);
+                textWriter.Write(pt.X.ToString(provider));
                 textWriter.Write(this.Delimiter);
-                textWriter.Write(pt.Y);
+                textWriter.Write(pt.Y.ToString(provider));
                 textWriter.Write(this.Delimiter);
-                textWriter.Write(pt.Z);
+                textWriter.Write(pt.Z.ToString(provider));
                 textWriter.WriteLine();
             }
+        }
+
+        private IFormatProvider NumberFormat()
+        {
+            return CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator == this.Delimiter.ToString()
+                ? CultureInfo.InvariantCulture
+                : CultureInfo.CurrentCulture;
         }
     }
 }
