@@ -44,7 +44,7 @@ namespace DALSARIO.Geometry.Parser
             {
                 // Passing true makes the first record the header row, so it never appears in the
                 // data.
-                using (CsvReader csv = new CsvReader(new StreamReader(stream), true))
+                using (CsvReader csv = new CsvReader(new StreamReader(stream), true, this.Delimiter))
                 {
                     int fieldCount = csv.FieldCount;//Number of column of the csv file.
 
