@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using LumenWorks.Framework.IO.Csv;
@@ -28,7 +29,7 @@ namespace DALSARIO.Geometry.Parser
         public List<Polygon3D> Parse(string filePath)
         {
             // Passing true skips the header row.
-            using (CsvReader csv = new CsvReader(new StreamReader(filePath), true))
+            using (CsvReader csv = new CsvReader(new StreamReader(filePath), true, this.Delimiter))
             {
                 int fieldCount = csv.FieldCount;//Number of column of the csv file.
 
@@ -60,7 +61,7 @@ namespace DALSARIO.Geometry.Parser
 
                 // Columns 1 to 3 hold X, Y and Z. Column 0 only marks where a polygon starts, and
                 // other index values are not checked for sequence.
-                Point3D pt = new Point3D(double.Parse(strs[1]), double.Parse(strs[2]), double.Parse(strs[3]));
+                Point3D pt = new Point3D(double.Parse(strs[1], CultureInfo.InvariantCulture), double.Parse(strs[2], CultureInfo.InvariantCulture), double.Parse(strs[3], CultureInfo.InvariantCulture));
 
                 // An index of 1 starts a new polygon, and any other index adds to the last one. If
                 // the first data row is not 1, the list is empty and the next line throws.
@@ -106,11 +107,11 @@ namespace DALSARIO.Geometry.Parser
                     // Two triangles give the indexes 1, 2, 3, 1, 2, 3.
                     streamWriter.Write(i + 1);
                     streamWriter.Write(this.Delimiter);
-                    streamWriter.Write(plg.PtList[i].X);
+                    streamWriter.Write(plg.PtList[i].X.ToString(CultureInfo.InvariantCulture));
                     streamWriter.Write(this.Delimiter);
-                    streamWriter.Write(plg.PtList[i].Y);
+                    streamWriter.Write(plg.PtList[i].Y.ToString(CultureInfo.InvariantCulture));
                     streamWriter.Write(this.Delimiter);
-                    streamWriter.Write(plg.PtList[i].Z);
+                    streamWriter.Write(plg.PtList[i].Z.ToString(CultureInfo.InvariantCulture));
                     streamWriter.WriteLine();
                 }
                 // Parse splits polygons by Index, not by this blank line. A polygon with no points
