@@ -1852,7 +1852,7 @@ namespace DALSARIO.Dranet.Data
 
 				ProjectRef.BatchUpdate = true;
 				Node newNode = ProjectRef.Nodes.Add(pt, fromNodeOfThis.GroundLevel, fromNodeOfThis.DepthBelowInvert);
-				ProjectRef.Drains.Add(node.Mark, newNode.Mark, StartInvertLevel, IterateStartIL, EndInvertLevel, IterateEndIL, IntermediatePoints, DrainType, IterateDimension,
+				ProjectRef.Drains.Add(node.Mark, newNode.Mark, StartInvertLevel, IterateStartIL, EndInvertLevel, IterateEndIL, new List<PointD>(), DrainType, IterateDimension,
 					InverseGradient, IterateInverseGradient, OverlandTime, ARI, UserDefinedRI, RainfallIntensity, ReverseLabeling, double.NaN)
 					.drainDimensions = this.DrainDimensions;
 				ProjectRef.BatchUpdate = false;
