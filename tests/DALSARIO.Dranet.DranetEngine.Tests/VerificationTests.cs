@@ -51,8 +51,8 @@ namespace DALSARIO.Dranet.DranetEngine.Tests
             Assert.StartsWith("Layout contains a network without start node", Verify((s, d) => d.Add(Box("CA", End(s[2]), End(s[0]), 0))));
             Assert.Equal("Sump mark D do not have any drain connected to it", Verify((s, d) => s.Add(Sump("D", 0, 0))));
             Assert.StartsWith("Sump mark (A,B)", Verify((s, d) => SetFixed(d[0], 99000, 99100)));
-            // A fixed 900 mm box whose fixed end is only 750 mm down.
-            Assert.Equal("Drain AB has a bigger size than the preset depth", Verify((s, d) =>
+            // A fixed 900 mm box whose fixed end is only 750 mm below its own node's ground.
+            Assert.Equal("Some drain ILs are set higher than permissible level in relative to the ground; please review the ILs for drain AB", Verify((s, d) =>
             {
                 ((Box)d[0]).H = 900;
                 d[0].FixBranchSize = true;
