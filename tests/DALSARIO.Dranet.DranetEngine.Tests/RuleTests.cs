@@ -70,7 +70,7 @@ namespace DALSARIO.Dranet.DranetEngine.Tests
             var drain = Drain();
             var slowRules = new BoxDrainRules(Table(), new DrainRuleParams(false, 1.4, 0.6));
             slowRules.Initialize(drain, true);
-            Assert.Equal((3, 3), (slowRules.AdmissibleIndexes.Min, slowRules.AdmissibleIndexes.Max));
+            Assert.Equal((3, 4), (slowRules.AdmissibleIndexes.Min, slowRules.AdmissibleIndexes.Max));
             Assert.Equal(750, drain.W);
             Assert.False(slowRules.CanContinue(drain));
         }
