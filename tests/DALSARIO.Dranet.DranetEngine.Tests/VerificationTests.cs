@@ -34,6 +34,8 @@ namespace DALSARIO.Dranet.DranetEngine.Tests
             Assert.Null(Verify((s, d) => { }));
             Assert.Equal("Nodes mark (B) have an invalid ground level value.", Verify((s, d) => s[1].GroundLevel = double.NaN));
             Assert.Equal("The fixed gradients of drains mark (AB) are out of range.", Verify((s, d) => { d[0].FixGradient = true; d[0].Gradient = 0.001; }));
+            // The steepest gradient allowed, 1 in 50, is in range.
+            Assert.Null(Verify((s, d) => { d[0].FixGradient = true; d[0].Gradient = 1 / 50.0; }));
             Assert.Equal("Some drains has repeated nodes; Drain CC has repeated node mark", Verify((s, d) => d.Add(Box("CC", End(s[2]), End(s[2]), 0))));
             // A fixed start 500 mm down, less than the 600 mm minimum depth.
             Assert.StartsWith("Some drain ILs are set higher than permissible level", Verify((s, d) =>
