@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using DALSARIO.DraNet.Data.IDF;
 using DALSARIO.DraNet.Data.Verification.Drain;
 using DALSARIO.Geometry;
+using DALSARIO.MiTS.Common.Data.Verification;
 using DALSARIO.Parameters.PondCAD;
 using DALSARIO.PondCAD.Engine;
 using Xunit;
@@ -86,6 +88,26 @@ namespace DALSARIO.DraNet.Data.Tests
         }
 
         [Fact]
+        public void OutflowRatiosOfANodeMustAddUpToOne()
+        {
+            var network = new Network();
+            var check = new PreFlowRateVerification(network.NetworkMonitor, network.Drains, network.Nodes, new NoDisplays());
+            var inlet = Setup.Node("N0", 0, 0);
+            var drains = new[] { 0.7, 0.2, 0.05 }.Select((ratio, i) =>
+                new Drain { Mark = "D" + i, From = inlet, To = Setup.Node("N" + (i + 1), 50000, i * 10000), PrevFlowRatio = ratio }).ToList();
+            network.NetworkMonitor.BatchUpdate(() =>
+            {
+                network.Nodes.Add(inlet);
+                drains.ForEach(d => { network.Nodes.Add(d.To); network.Drains.Add(d); });
+            });
+            Assert.Single(check.Outputs);
+
+            // 0.7 + 0.2 + 0.1 is 0.9999999999999999 in double, which counts as one.
+            drains[2].PrevFlowRatio = 0.1;
+            Assert.Empty(check.Outputs);
+        }
+
+        [Fact]
         public void NodesAndCatchmentsAreSavedAndLoadedBack()
         {
             var node = Setup.Node("N7", 1500, 2500, 12.345);
@@ -100,6 +122,25 @@ namespace DALSARIO.DraNet.Data.Tests
             Assert.Equal(("N7", 1500d, 2500d, 12.345, 0.3), (nodeBack.Mark, nodeBack.X, nodeBack.Y, nodeBack.GroundLevel, nodeBack.DepthBelowInvert));
             Assert.Equal(("C1", 1234d, 0.8, 4.815), (catchmentBack.Mark, catchmentBack.Area, catchmentBack.RunoffCoefficient, Math.Round(catchmentBack.OverlandFlow.Time, 9)));
             Assert.Equal(catchment.Boundary.PointList, catchmentBack.Boundary.PointList);
+        }
+
+        [Fact]
+        public void CustomRainfallCoefficientsAreSavedAndLoadedBack()
+        {
+            var idf = new IDFDataMSMA1();
+            idf.AddARIEvents("10-year", ARIValues.TenYears);
+            idf.UseCustomCoefficient = true;
+            idf.TwoP24h = 120;
+            idf.FittingCoefficients[0].FittingCoefficient.a = 6;
+
+            var idfBack = RoundTrip(idf);
+
+            Assert.Equal((120d, 6d), (idfBack.TwoP24h, idfBack.FittingCoefficients[0].FittingCoefficient.a));
+        }
+
+        private class NoDisplays : IEntityDisplayFactory<IEnumerable<Drain>>
+        {
+            public IEntityDisplay Create(IEnumerable<Drain> drains) => null;
         }
 
         internal static Catchment Catchment(string mark, double width, double height, double c) => new Catchment
