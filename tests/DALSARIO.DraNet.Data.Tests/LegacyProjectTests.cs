@@ -47,6 +47,35 @@ namespace DALSARIO.DraNet.Data.Tests
         }
 
         [Fact]
+        public void BendsTakeTheirLevelsFromTheStartTowardsTheEnd()
+        {
+            var project = Network();
+            var marks = project.Nodes.Record.Select(n => n.Mark).ToList();
+            project.Drains.Remove(project.Drains.Record[0]);
+            // 40 m east, then 30 m north: the bend is 4/7 of the way down from 9 m to 8 m.
+            var drain = project.Drains.Add(marks[0], marks[1], 9, true, 8, true, new List<PointD> { new PointD(40000, 0) }, DrainType.UDrainStandard,
+                true, 200, true, 5, ARIValues.TenYears, false, 0, false, 0);
+
+            Assert.Equal(9000 - 1000 * 4 / 7.0, drain.AllPoints3D[1].Z, 6);
+        }
+
+        [Fact]
+        public void MergedDrainTakesOverTheCatchmentsOfTheDrainItReplaces()
+        {
+            var project = Network();
+            project.Nodes.Add(new PointD(80000, 0), 8, false, 0);
+            var marks = project.Nodes.Record.Select(n => n.Mark).ToList();
+            var upstream = project.Drains.Record[0];
+            var downstream = project.Drains.Add(marks[1], marks[2], 8, true, 7, true, new List<PointD>(), DrainType.UDrainStandard,
+                true, 200, true, 5, ARIValues.TenYears, false, 0, false, 0);
+            project.Catchments.Add(downstream.Mark, new List<PointD> { new PointD(40000, 30000), new PointD(80000, 0), new PointD(80000, 30000) });
+
+            Assert.True(project.Drains.MergeDrains(upstream, downstream));
+
+            Assert.Equal(new[] { upstream.Mark, upstream.Mark }, project.Catchments.Record.Select(c => c.Drain));
+        }
+
+        [Fact]
         public void UndoTakesBackTheLastEditAndRedoRestoresIt()
         {
             var project = Network();
