@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using DALSARIO.Dranet.DranetEngine.DesignParameters;
@@ -84,6 +85,12 @@ namespace DALSARIO.Dranet.DranetEngine.Tests
             // Half rounds: W1 = 1.5 x W2, wall MaxH1 = 0.5 x W1, invert depth W2 / 2.
             var halfRound = (HalfRoundVarDim)new HalfRoundDimTable(50, 0.5, 1.5, new List<Params.Drain.HalfRoundDrainDimension> { new Params.Drain.HalfRoundDrainDimension(400) }).GenerateTable().Single();
             Assert.Equal((600.0, 300.0, 200.0, 250.0), (halfRound.W1, halfRound.MaxH1, halfRound.H2, halfRound.MinH));
+            // Dry-weather-flow U drain, chord 400 and rise 50: radius 425 and half angle asin(400 / 850);
+            // the invert adds the segment under the chord, and its arc 2 x 425 x half replaces the chord.
+            var dwf = (UDrainDWFVarDim)new UDrainDWFDimTable(new List<Params.Drain.UDrainDWFDimension> { new Params.Drain.UDrainDWFDimension(600, 600, 0, 400, 50) }, 50).GenerateTable().Single();
+            var half = Math.Asin(400 / 850.0);
+            Assert.Equal(550 * 600 + 425 * 425 * half - 400 * 375 / 2.0, dwf.Area(), 6);
+            Assert.Equal(2 * 550 + 600 - 400 + 2 * 425 * half, dwf.Perimeter(), 6);
         }
 
         [Fact]
