@@ -1,12 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
+using DALSARIO.CGAPINet;
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms;
+using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2;
 using DALSARIO.EW3D.EWEngine.Calc;
 using DALSARIO.EW3D.EWEngine.Contours;
 using DALSARIO.EW3D.EWEngine.Convertor;
+using DALSARIO.EW3D.EWEngine.PolyHedronCompute;
 using DALSARIO.Geometry;
 using Xunit;
 
@@ -56,12 +60,40 @@ namespace DALSARIO.EW3D.EWEngine.Tests
         }
 
         [Fact]
+        public void AnAsBuiltResultIsReadBackAsTheResultFileReaderDoes()
+        {
+            // The ground z = 0.1 x built up from a level site at 0: 100 * 500 = 50000 of fill.
+            var saved = new AsBuilt(Site.SlopingTerrain(), Site.SlopingTerrain(0), new List<AsBuiltConstructionComputation.BoundaryTopSoil>());
+            saved.ComputeVolume();
+            var file = new MemoryStream();
+            saved.Serialize(new BinaryWriter(file));
+            file.Position = 0;
+#pragma warning disable CS0618 // the result file reader makes the instance with this constructor
+            var loaded = new AsBuilt();
+#pragma warning restore CS0618
+            loaded.Deserialize(new BinaryReader(file));
+            Assert.Equal(50000, Math.Abs(loaded.Volume.Total.PolyHedrons.Sum(p => p.Volume())), 3);
+        }
+
+        [Fact]
         public void CutSectionStopsAtTheEdgeOfTheTerrain()
         {
             var section = new CutTerrain(Site.SlopingTerrain()).Cut(new LineD(new PointD(-20, 30), new PointD(50, 30)));
             Assert.Equal(0, section.First().Item2.X, 6);
             Assert.Equal(50, section.Last().Item2.X, 6);
             Assert.All(section, p => Assert.Equal(0.1 * p.Item2.X, p.Item2.Z, 6));
+        }
+
+        [Fact]
+        public void CutSectionKeepsWhereItLeavesTheTerrainBeforeAGap()
+        {
+            // Two 10 x 10 squares of ground, x 0..10 and 20..30, each halved along its diagonal.
+            Plane3D Face(double x0, double y0, double x1, double y1, double x2, double y2) =>
+                new Plane3D(new Point3D(x0, y0, 0.1 * x0), new Point3D(x1, y1, 0.1 * x1), new Point3D(x2, y2, 0.1 * x2));
+            var ground = ElementCoordinate3D.ConvertToElemCoord(Face(0, 0, 10, 0, 10, 10), Face(0, 0, 10, 10, 0, 10),
+                Face(20, 0, 30, 0, 30, 10), Face(20, 0, 30, 10, 20, 10));
+            var section = new CutTerrain(ground).Cut(new LineD(new PointD(2, 5), new PointD(28, 5)));
+            Assert.Equal(new[] { 2.0, 5, 10, 20, 25, 28 }, section.Select(p => Math.Round(p.Item2.X, 9)));
         }
 
         [Fact]
@@ -98,6 +130,17 @@ namespace DALSARIO.EW3D.EWEngine.Tests
             Assert.All(parts, s => Assert.Equal(PlatFormCondition.CutType, s.PlatformCondition));
             Assert.Equal(16000, parts.SelectMany(s => s.PtList).Max(p => Math.Max(Math.Abs(p.X - 50000), Math.Abs(p.Y - 50000))), 0);
             Assert.Equal(0, parts.SelectMany(s => s.PtList).Max(p => p.Z), 6);
+        }
+
+        [Fact]
+        public void ExtrudingAPolygonRunsOnceThroughEachHullCornerBetweenTheOffsetEnds()
+        {
+            // The end corners (0,0) and (10,0) moved 10 down lie on the hull with the corner
+            // (5,-20) between them.
+            var poly = new PolygonD(new PointD(0, 0), new PointD(5, -20), new PointD(10, 0), new PointD(5, 5));
+            var extruded = new PolygonExtrude(poly, new LineD(new PointD(0, 0), new PointD(10, 0)), new PointD(0, -10)).Compute();
+            Assert.Equal(new[] { new PointD(0, 0), new PointD(0, -10), new PointD(5, -20), new PointD(10, -10), new PointD(10, 0), new PointD(5, 5) },
+                extruded.PointList);
         }
 
         [Fact]
