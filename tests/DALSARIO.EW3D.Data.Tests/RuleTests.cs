@@ -7,6 +7,8 @@ using DALSARIO.EW3D.Data.Import.SurveyPoint;
 using DALSARIO.Geometry;
 using DALSARIO.Parameters.EW3D;
 using DALSARIO.Utilities.Measurements;
+using VectorDraw.Geometry;
+using VectorDraw.Professional.vdObjects;
 using Xunit;
 
 namespace DALSARIO.EW3D.Data.Tests
@@ -46,6 +48,28 @@ namespace DALSARIO.EW3D.Data.Tests
 
             Assert.Empty(Import("E,N,Z\nnone,yet,here\n", out _));
             Assert.Throws<FormatException>(() => Import("1,2,3\n4,5,x\n", out _));
+        }
+
+        [Fact]
+        public void DrawingImportKeepsPointsOnTheLevelInterval()
+        {
+            var doc = new vdDocument();
+            var layer = doc.Layers.Add("SP");
+            foreach (var z in new[] { 0.3, 0.35 })
+                doc.Model.Entities.AddItem(new VectorDraw.Professional.vdFigures.vdPoint { InsertionPoint = new gPoint(1, 2, z), Layer = layer });
+            var options = new SurveyPointImportOptions(new[] { "SP" }) { SpType = SurveyorPointType.PointOnly, MinZ = double.MinValue, MaxZ = double.MaxValue, ZLevelInterval = 0.1 };
+
+            Assert.Equal(new[] { 0.3 }, new VdDrawingSourceSurveyPointImporter().Import(doc, options).Select(p => p.Z));
+        }
+
+        [Fact]
+        public void AreaElementIsNotAddedAgainInsideAnExistingOne()
+        {
+            var grid = new Volume.GridSystem(0, 10, 0, 0, new[] { new Entities.SurveyPoint(0, 0, 0), new Entities.SurveyPoint(100, 100, 0) });
+            grid.AddAreaElement(new PointD(25, 25));
+
+            Assert.Null(grid.AddAreaElement(new PointD(26, 26)));
+            Assert.Single(grid.AreaElements);
         }
 
         [Fact]
