@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using DALSARIO.EW3D.EWData.Parser;
@@ -45,6 +46,31 @@ namespace DALSARIO.EW3D.EWData.Tests
             }
             finally
             {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void PlatformsSavedUnderACommaDecimalCultureParseBack()
+        {
+            var path = Path.GetTempFileName();
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                var parser = new PlatformListParser();
+                var platform = Shapes.Square(2.5);
+                platform.Name = "P1, east";
+                parser.Save(path, new[] { platform }.ToList());
+
+                var parsed = parser.Parse(path).Single();
+
+                Assert.Equal("P1, east", parsed.Name);
+                Assert.Equal(platform.PtList, parsed.PtList);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
                 File.Delete(path);
             }
         }
