@@ -43,6 +43,19 @@ namespace DALSARIO.EW3D.EWData.Tests
         }
 
         [Fact]
+        public void ZoneLoadedOverAnotherOffersTheLoadedPlatforms()
+        {
+            var zone = Build();
+            Assert.Equal(2, zone.Platforms.Count);
+            var other = Shapes.Square();
+            other.Name = "Q1";
+
+            Shapes.RoundTrip(new Zone(new List<Point3D>(), new List<Platform> { other }, new List<PolygonD>(), new List<string>()), zone);
+
+            Assert.Equal(new[] { "Q1" }, zone.Platforms.Select(p => p.Name));
+        }
+
+        [Fact]
         public void ZoneComesBackWithPointsPlatformsAndBoundaries()
         {
             var copy = Shapes.RoundTrip(Build(), new Zone());
