@@ -68,6 +68,16 @@ namespace DALSARIO.EW3D.EWData.Tests
             Assert.Empty(Band(1, 0, PlatFormCondition.CutType).GenerateArc());
         }
 
+        [Fact]
+        public void MovedBandDrawsItsArcsAtItsNewPlace()
+        {
+            var band = Band(0, 0, PlatFormCondition.CutType);
+
+            band.Move(new Point3D(10, 5, 0));
+
+            Assert.Equal(new PointD(16, 5), band.GenerateArc()[1].CenterPoint);
+        }
+
 #pragma warning disable CS0618 // the old sub-platform still loads from older files
         [Fact]
         public void OldSubPlatformTellsCutFromFillByItsLinesAboveTheEdge()
