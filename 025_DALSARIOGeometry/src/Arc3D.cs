@@ -191,7 +191,7 @@ namespace DALSARIO.Geometry
 
 		public List<Point3D> arcIntersection(Arc3D other)
 		{
-			return circleCircleIntersect(other.CenterPoint, other.Radius).Where(p => this.IsPointOnArc(p)).ToList();
+			return circleCircleIntersect(other.CenterPoint, other.Radius).Where(p => this.IsPointOnArc(p) && other.IsPointOnArc(p)).ToList();
 		}
 
 		public Point3D PointOnCircle(double thetaRad)
