@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using LumenWorks.Framework.IO.Csv;
@@ -29,7 +30,7 @@ namespace DALSARIO.Geometry.Parser
         {
 
             // Passing true treats the first record as the header row and skips it.
-            using (CsvReader csv = new CsvReader(new StreamReader(filePath), true))
+            using (CsvReader csv = new CsvReader(new StreamReader(filePath), true, this.Delimiter))
             {
                 int fieldCount = csv.FieldCount;//Number of column of the csv file.
 
@@ -60,7 +61,7 @@ namespace DALSARIO.Geometry.Parser
                 string[] strs = data[i];
 
                 // Columns 1 and 2 are X and Y. Column 0 only marks polygon starts.
-                PointD pt = new PointD(double.Parse(strs[1]), double.Parse(strs[2]));
+                PointD pt = new PointD(double.Parse(strs[1], CultureInfo.InvariantCulture), double.Parse(strs[2], CultureInfo.InvariantCulture));
 
                 // An index of 1 opens a new polygon, and other values add to the last one. The
                 // first data row must have index 1, otherwise plgs is empty here.
@@ -105,9 +106,9 @@ namespace DALSARIO.Geometry.Parser
                     // polygon with no points leaves only a blank line and is lost on reading.
                     streamWriter.Write(i + 1);
                     streamWriter.Write(this.Delimiter);
-                    streamWriter.Write(plg.PointList[i].X);
+                    streamWriter.Write(plg.PointList[i].X.ToString(CultureInfo.InvariantCulture));
                     streamWriter.Write(this.Delimiter);
-                    streamWriter.Write(plg.PointList[i].Y);
+                    streamWriter.Write(plg.PointList[i].Y.ToString(CultureInfo.InvariantCulture));
                     streamWriter.WriteLine();
                 }
                 streamWriter.WriteLine();
