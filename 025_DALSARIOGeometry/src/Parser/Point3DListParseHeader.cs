@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using LumenWorks.Framework.IO.Csv;
@@ -75,9 +76,9 @@ namespace DALSARIO.Geometry.Parser
             for (int i = 0; i < data.Count; i++)
             {
                 string[] strs = data[i];
-                // Only the first three columns are read, using the current culture. Extra columns
+                // Only the first three columns are read, in the invariant culture. Extra columns
                 // are ignored, and a header with fewer than three fields makes this index fail.
-                pts.Add(new Point3D(double.Parse(strs[0]), double.Parse(strs[1]), double.Parse(strs[2])));
+                pts.Add(new Point3D(double.Parse(strs[0], CultureInfo.InvariantCulture), double.Parse(strs[1], CultureInfo.InvariantCulture), double.Parse(strs[2], CultureInfo.InvariantCulture)));
             }
             return pts;
         }
@@ -123,11 +124,11 @@ namespace DALSARIO.Geometry.Parser
             foreach (var pt in list)
             {
                 // Each row always has exactly three values, whatever the number of Headers.
-                streamWriter.Write(pt.X);
+                streamWriter.Write(pt.X.ToString(CultureInfo.InvariantCulture));
                 streamWriter.Write(this.Delimiter);
-                streamWriter.Write(pt.Y);
+                streamWriter.Write(pt.Y.ToString(CultureInfo.InvariantCulture));
                 streamWriter.Write(this.Delimiter);
-                streamWriter.Write(pt.Z);
+                streamWriter.Write(pt.Z.ToString(CultureInfo.InvariantCulture));
                 streamWriter.WriteLine();
             }
         }
