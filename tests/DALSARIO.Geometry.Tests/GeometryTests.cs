@@ -22,6 +22,15 @@ namespace DALSARIO.Geometry.Tests
         }
 
         [Fact]
+        public void LinesRunningOppositeWaysDoNotCross()
+        {
+            // y = 0 eastward and y = 1 westward are parallel, so they have no crossing.
+            var east = new Line3D(new Point3D(0, 0, 0), new Point3D(1, 0, 0));
+
+            Assert.False(Line3D.Intersection(east, new Line3D(new Point3D(1, 1, 0), new Point3D(0, 1, 0)), out _, out _));
+        }
+
+        [Fact]
         public void PaddingMovesEveryEdgeOutward()
         {
             // A clockwise 10 by 10 square padded by 1 becomes the counter-clockwise 12 by 12
@@ -48,6 +57,18 @@ namespace DALSARIO.Geometry.Tests
         }
 
         [Fact]
+        public void RotationAboutAPointLeavesThatPointInPlace()
+        {
+            var matrix = new MatrixD();
+            matrix.RotateAt(30, new PointD(1, 0));
+
+            PointD pivot = matrix.TransformPoint(new PointD(1, 0));
+
+            Assert.Equal(1, pivot.X, 9);
+            Assert.Equal(0, pivot.Y, 9);
+        }
+
+        [Fact]
         public void ArcSwapReversesItsDirection()
         {
             var arc = new Arc(0, Math.PI / 2, 0, 0, 1);
@@ -57,6 +78,27 @@ namespace DALSARIO.Geometry.Tests
             Assert.Equal(0, arc.StartPoint.X, 9);
             Assert.Equal(1, arc.StartPoint.Y, 9);
             Assert.Equal(1, arc.EndPoint.X, 9);
+        }
+
+        [Fact]
+        public void ClockwiseArcGoesTheLongWayFromAQuarterTurnAhead()
+        {
+            // Clockwise from (1, 0) to (0, 1) is the three-quarter arc through (-1, -1)/sqrt(2).
+            var arc = Arc.CreateArc(new PointD(1, 0), new PointD(0, 1), new PointD(0, 0), true);
+
+            Assert.Equal(-Math.Sqrt(0.5), arc.MidPoint.X, 9);
+            Assert.Equal(-Math.Sqrt(0.5), arc.MidPoint.Y, 9);
+        }
+
+        [Fact]
+        public void ArcsMeetOnlyWhereBothOfThemRun()
+        {
+            // The unit circles about (0, 0) and (1, 0) meet at (0.5, 0.866) and (0.5, -0.866). The
+            // upper half of the first holds (0.5, 0.866), at 120 degrees about (1, 0).
+            var upperHalf = new Arc(0, Math.PI, 0, 0, 1);
+
+            Assert.Empty(upperHalf.arcIntersection(new Arc(0, Math.PI / 2, 1, 0, 1)));
+            Assert.Single(upperHalf.arcIntersection(new Arc(Math.PI / 2, Math.PI, 1, 0, 1)));
         }
 
         [Fact]
