@@ -41,6 +41,18 @@ namespace DALSARIO.Geometry.Tests
         }
 
         [Fact]
+        public void RepeatedXValuesSplitIntoSplinesThatAnswerEvenForASinglePoint()
+        {
+            // X 0,0,1,1,1,2,3,3 splits into runs [0], [0,1], [1], [1,2,3], [3]; x = 0 falls in the
+            // single point (0, 2), and x = 2 in the spline through (1, 8), (2, 3), (3, -1).
+            var spline = new SplineRepeatedValueInterpolators(new List<PointD> { new PointD(0, 2), new PointD(0, 4), new PointD(1, 2),
+                new PointD(1, 4), new PointD(1, 8), new PointD(2, 3), new PointD(3, -1), new PointD(3, 2) });
+
+            Assert.Equal(2, spline.Value(0), 9);
+            Assert.Equal(3, spline.Value(2), 9);
+        }
+
+        [Fact]
         public void TableLookupInterpolatesRoundsAndClamps()
         {
             var table = new List<Tuple<double, double>> { Tuple.Create(0.0, 10.0), Tuple.Create(2.0, 20.0), Tuple.Create(4.0, 40.0) };
