@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using DALSARIO.Geometry.Parser;
 using Xunit;
@@ -69,6 +70,24 @@ namespace DALSARIO.Geometry.Tests
 
             File.WriteAllText(file, "1;2;3" + Environment.NewLine + "4;5" + Environment.NewLine);
             Assert.Throws<ArgumentException>(() => new Point3DListParse(';').Parse(file));
+        }
+
+        [Fact]
+        public void PointsSavedUnderADecimalCommaCultureReadBack()
+        {
+            var points = new List<Point3D> { new Point3D(1.5, 2, 3.25) };
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                new Point3DListParse().Save(file, points);
+
+                Assert.Equal(points, new Point3DListParse().Parse(file));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }
