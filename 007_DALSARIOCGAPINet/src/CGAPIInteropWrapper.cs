@@ -807,15 +807,14 @@ namespace DALSARIO.CGAPINet
             // The solution vector came from native code, so it goes through the native free; the
             // inputs below were allocated with CoTaskMem.
             NativeFree(ref linearProgramResult.values);
-            // fCg and the other vectors were allocated here with AllocCoTaskMem but are released
-            // through the native FreeDoubleList, so the two allocators must agree.
-            NativeFree(ref fCg);
+            // fCg and the other vectors were allocated here with AllocCoTaskMem and go back to it.
+            Marshal.FreeCoTaskMem(fCg.doubles);
             Free(eqCg);
-            NativeFree(ref eqvCg);
+            Marshal.FreeCoTaskMem(eqvCg.doubles);
             Free(ineqCg);
-            NativeFree(ref ineqvCg);
-            NativeFree(ref lCg);
-            NativeFree(ref uCg);
+            Marshal.FreeCoTaskMem(ineqvCg.doubles);
+            Marshal.FreeCoTaskMem(lCg.doubles);
+            Marshal.FreeCoTaskMem(uCg.doubles);
 
             return output;
         }
