@@ -78,7 +78,7 @@ namespace DALSARIO.Civil3DIntegrator
 
         /// <summary>
         /// Adds a drawing pipe for a project edge, in the mapped part family and a matching size;
-        /// an edge whose type has no mapping is not created.
+        /// an edge whose type has no mapping or no matching size is not created.
         /// </summary>
         private ObjectId CreateEdgeFunc(Transaction ts, NetworkGroupInfo<PM> networkGroupInfo, Autodesk.Civil.DatabaseServices.Network network, E source)
         {
@@ -88,7 +88,7 @@ namespace DALSARIO.Civil3DIntegrator
 
             var familySize = GetPartSizeId(ts, partFamilyC3D, source, null);
             ObjectId familyId = familySize.Item1, sizeId = familySize.Item2;
-            if (familyId == ObjectId.Null)
+            if (familyId == ObjectId.Null || sizeId == ObjectId.Null)
                 return ObjectId.Null;
 
             var pipeId = ObjectId.Null;
