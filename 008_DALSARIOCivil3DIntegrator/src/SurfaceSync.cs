@@ -47,7 +47,7 @@ namespace DALSARIO.Civil3DIntegrator
                             surface = _surfaceCreator.CreateTinSurface(surfaceMapping.DALSARIOSurface);
                         }
                         // The target is reopened as a TIN surface, so a mapped surface of another
-                        // type cannot be synced here.
+                        // type is skipped.
                         SyncTo(ts, _proj.SurveyPoints[surfaceMapping.DALSARIOSurface], surface.ObjectId);
                     }
                 }
@@ -63,6 +63,10 @@ namespace DALSARIO.Civil3DIntegrator
         void SyncTo(Transaction ts, SurveyPointCollection sourceSurveyPoint, ObjectId targetSurface)
         {
             var tinSurface = ts.GetObject<TinSurface>(targetSurface, OpenMode.ForWrite);
+            if (tinSurface == null)
+            {
+                return;
+            }
 
             var vts = tinSurface.Vertices;
 
