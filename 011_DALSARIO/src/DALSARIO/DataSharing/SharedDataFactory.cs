@@ -265,7 +265,7 @@ namespace DALSARIO.DataSharing
                 // fails. mark and thickness are optional.
                 string id = platform.Attribute("id").Value;
                 string mark = platform.Attribute("mark") != null ? platform.Attribute("mark").Value : string.Empty;
-                double thickness = platform.Attribute("thickness") != null ? Convert.ToDouble(platform.Attribute("thickness").Value) : -1;
+                double thickness = platform.Attribute("thickness") != null ? Convert.ToDouble(platform.Attribute("thickness").Value, CultureInfo.InvariantCulture) : -1;
 
 
                 List<Polygon3D> polys = new List<Polygon3D>();
@@ -341,7 +341,7 @@ namespace DALSARIO.DataSharing
                     // Unlike the other loader, this one divides the stored thickness by 1000, so
                     // 250 in the file yields 0.25. A missing attribute still gives -1, not
                     // divided.
-                    double thickness = platform.Attribute("thickness") != null ? Convert.ToDouble(platform.Attribute("thickness").Value) / 1000 : -1;
+                    double thickness = platform.Attribute("thickness") != null ? Convert.ToDouble(platform.Attribute("thickness").Value, CultureInfo.InvariantCulture) / 1000 : -1;
 
                     List<Polygon3D> polys = new List<Polygon3D>();
 
