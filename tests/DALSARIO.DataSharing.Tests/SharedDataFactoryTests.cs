@@ -44,6 +44,24 @@ namespace DALSARIO.DataSharing.Tests
         }
 
         [Fact]
+        public void RoadPlatformsAreReadBackOnAMachineWithADecimalComma()
+        {
+            factory.Save3DPlatform(new[] { Platform() }, File("road.xml"));
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var read = factory.Load3DPlatform(File("road.xml")).Single();
+
+                Assert.Equal(new[] { 1, 1.5, 2 }, read.Definition.Single().PtList.Select(p => p.Z));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void ExportWithSurveyorPointsIsReadOnlyByItsOwnLoaderWhichTakesThicknessInMillimetres()
         {
             factory.Save3DPlatform(new[] { Platform() }, new List<Point3D> { new Point3D(1, 2, 3) }, File("export.xml"));
