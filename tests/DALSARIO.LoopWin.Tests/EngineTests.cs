@@ -2,7 +2,9 @@ extern alias Engine;
 
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using DALSARIO.GraphAlgorithm;
 using Engine::DALSARIO.LoopWin.Engine;
 using Engine::DALSARIO.LoopWin.Engine.BasicCal;
@@ -81,6 +83,27 @@ namespace DALSARIO.LoopWin.Tests
                 Assert.Equal(demand, Networks.Inflow(peak.BranchResult, node), 3);
             // The loop found by the connection analysis lists the three loop pipes.
             Assert.Equal(new[] { "P2", "P3", "P4" }, peak.LoopList.Single().OrderBy(m => m));
+        }
+
+        [Fact]
+        public void EpanetPathSolvesUnderACommaDecimalLocale()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                var proj = Networks.Looped();
+                var peak = new PeakFlowComputation(proj.Pipes.Record, proj.Nodes.Record, Networks.Factors(proj, 1), Networks.Params(proj));
+                // The solver reads the 707.1 m pipe length and the accuracy only with a decimal point.
+                peak.Compute();
+
+                Assert.Equal(ComputedStatus.Success, peak.Status);
+                Assert.Equal(30, peak.BranchResult.Single(p => p.PipeNo == "P1").FLOWls, 2);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
