@@ -30,6 +30,23 @@ namespace DALSARIO.LoopWin.Tests
             var pump = Assert.IsType<Legacy.Pipes.Pump>(loaded.Pipes.Record[0].Category);
             Assert.Equal(7.5, pump.Power);
         }
+
+        [Fact]
+        public void OlderFileWithAPipeToAMissingNodeLoadsWithoutThatPipe()
+        {
+            var proj = Networks.Looped();
+            Networks.AddPipe(proj, "P5", "C", "X", 200, false);
+            var stream = new MemoryStream();
+            proj.Serialize(new BinaryWriter(stream));
+
+            // Version 9 has the layout of version 10; its pipes take their invert levels from the nodes.
+            var bytes = stream.ToArray();
+            bytes[0] = 9;
+            var loaded = new Legacy.Project();
+            loaded.Deserialize(new BinaryReader(new MemoryStream(bytes)));
+
+            Assert.Equal(new[] { "P1", "P2", "P3", "P4" }, loaded.Pipes.Record.Select(p => p.Mark));
+        }
     }
 
     public class RuleTests
