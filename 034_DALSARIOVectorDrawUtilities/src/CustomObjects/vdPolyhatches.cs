@@ -134,8 +134,7 @@ namespace DALSARIO.VectorDrawUtilities.CustomObjects
 			var ret = base.Draw(render);
 			if( ret == vdRender.DrawStatus.Successed )
 			{
-				// Drawing uses the unscaled points, unlike BoundingBox and Explode which apply the
-				// scale factor.
+				// Drawing applies the scale factor, as BoundingBox and Explode do.
 				foreach( var element in _elementTree.GetAllNodes().SelectMany(n => n.Objects).Select(w => w.PointIndices) )
 				{
 					var hatch = new VectorDraw.DrawElements.grHatch();
@@ -145,7 +144,7 @@ namespace DALSARIO.VectorDrawUtilities.CustomObjects
 						var lPtL = new VectorDraw.Geometry.gPoints();
 						foreach( var lPt in linePts )
 						{
-							lPtL.Add(_points[lPt].ToGPoint());
+							lPtL.Add((_points[lPt] * _scaleFactor).ToGPoint());
 						}
 						var gLine = new VectorDraw.DrawElements.grPLine(lPtL);
 
