@@ -93,6 +93,8 @@ namespace DALSARIO.EW3D.Data.Tests
             var cut = figures.OfType<vdText>().Single(t => t.TextString.StartsWith("Cut Area=")).TextString.Substring(9);
             var fill = figures.OfType<vdText>().Single(t => t.TextString.StartsWith("Fill Area=")).TextString.Substring(10);
             Assert.Equal(cut, fill);
+            // Half of the 80 m line is cut, rising to 4 m: 80 m2, laid out on the plan length.
+            Assert.Equal("80.00m\u00b2", cut);
             Assert.Single(figures.OfType<vdPolyhatch>(), h => h.Layer.Name == "Solid_LocalHatchFill1");
             Assert.Single(figures.OfType<vdPolyhatch>(), h => h.Layer.Name == "Solid_LocalHatchFill2");
         }
