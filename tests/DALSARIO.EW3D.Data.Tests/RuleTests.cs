@@ -4,6 +4,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using DALSARIO.EW3D.Data.Import.SurveyPoint;
+using DALSARIO.EW3D.EWReport.RetainingWall;
 using DALSARIO.Geometry;
 using DALSARIO.Parameters.EW3D;
 using DALSARIO.Utilities.Measurements;
@@ -127,6 +128,20 @@ namespace DALSARIO.EW3D.Data.Tests
             Assert.Equal(clockwise.OrderBy(p => p.X).ThenBy(p => p.Y), platform.Points.OrderBy(p => p.X).ThenBy(p => p.Y));
             // The corners lie on the plane z = 1 + 0.1 x + 0.2 y.
             Assert.Equal(2.5, platform.GetZ(new PointD(5, 5)), 9);
+        }
+
+        [Fact]
+        public void AFallingWallsPanelStartsWhereItsHeightEntersTheWallTypesRange()
+        {
+            // The wall falls from 32 m to 25 m; the highest default type ends at 30.001 m, so its
+            // panel starts where the wall has come down to that height.
+            var wall = new WallDefinition();
+            wall.AddSegment(new Line3D(new Point3D(0, 0, 32000), new Point3D(7000, 0, 25000)), new Line3D(new Point3D(0, 0, 0), new Point3D(7000, 0, 0)));
+
+            var panel = wall.Apply(new RetainingStructures()).Single();
+
+            Assert.Equal("Reinforced Earth Wall", panel.Item2.Name);
+            Assert.Equal(30001, panel.Item1.PtList.Max(p => p.Z), 3);
         }
     }
 }
