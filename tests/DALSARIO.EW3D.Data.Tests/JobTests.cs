@@ -97,6 +97,9 @@ namespace DALSARIO.EW3D.Data.Tests
             Assert.Equal("80.00m\u00b2", cut);
             Assert.Single(figures.OfType<vdPolyhatch>(), h => h.Layer.Name == "Solid_LocalHatchFill1");
             Assert.Single(figures.OfType<vdPolyhatch>(), h => h.Layer.Name == "Solid_LocalHatchFill2");
+            // The table's values stand on their own rows: the ground levels on the EXISTING LEVEL row.
+            var row = figures.OfType<vdText>().Single(t => t.TextString == "EXISTING LEVEL").InsertionPoint.y;
+            Assert.Equal(new[] { "1.00", "9.00" }, figures.OfType<vdText>().Where(t => t.Layer.Name == "Text_Text" && Math.Abs(t.InsertionPoint.y - row) < 1).Select(t => t.TextString));
         }
     }
 }
