@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using DALSARIO.EW3D.Data.Import.SurveyPoint;
 using DALSARIO.EW3D.EWReport.RetainingWall;
+using DALSARIO.EW3D.EWReport.View;
 using DALSARIO.Geometry;
 using DALSARIO.Parameters.EW3D;
 using DALSARIO.Utilities.Measurements;
@@ -142,6 +143,17 @@ namespace DALSARIO.EW3D.Data.Tests
 
             Assert.Equal("Reinforced Earth Wall", panel.Item2.Name);
             Assert.Equal(30001, panel.Item1.PtList.Max(p => p.Z), 3);
+        }
+
+        [Fact]
+        public void RetainingWallsCanBeShownOrRemovedBeforeTheyAreDrawn()
+        {
+            var walls = new RetainingStructureFeatureDrawing(new VectorDraw.Professional.vdObjects.vdDocument());
+
+            walls.ShowFeature(true);
+            walls.RemoveFeature();
+
+            Assert.True(walls.IsShown);
         }
     }
 }
