@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -10,17 +11,17 @@ using Action = System.Action;
 namespace DALSARIO.Library.Serialization {
     /// <summary>
     /// Static registry that maps CLR types to serialization and deserialization strategies. Lookups
-    /// are built once per type and cached, and the dictionaries are plain Dictionary instances with
-    /// no locking.
+    /// are built once per type and cached in concurrent dictionaries, so threads can look them up
+    /// at the same time.
     /// </summary>
     public static class SerializationExtensions {
-        private static readonly Dictionary<Type, ISerializationMethod> SerializationMethods = new Dictionary<Type, ISerializationMethod>();
-        private static readonly Dictionary<Type, IDeserializationMethod> DeserializationMethods = new Dictionary<Type, IDeserializationMethod>();
+        private static readonly ConcurrentDictionary<Type, ISerializationMethod> SerializationMethods = new ConcurrentDictionary<Type, ISerializationMethod>();
+        private static readonly ConcurrentDictionary<Type, IDeserializationMethod> DeserializationMethods = new ConcurrentDictionary<Type, IDeserializationMethod>();
         /// <summary>
         /// Per target type, the closed generic ReadObject&lt;T&gt; methods already built, one per
         /// deserializer class, so reflection runs only once per pair.
         /// </summary>
-        private static readonly IDictionary<Type, List<MethodInfo>> ObjectDeserializationMethods = new Dictionary<Type, List<MethodInfo>>();
+        private static readonly IDictionary<Type, ConcurrentBag<MethodInfo>> ObjectDeserializationMethods = new ConcurrentDictionary<Type, ConcurrentBag<MethodInfo>>();
 
         private static ISerializationMethod GetSerializationMethod<T>() {
             return GetSerializationMethod<T>(typeof(T));
@@ -69,7 +70,7 @@ namespace DALSARIO.Library.Serialization {
                     }
                 }
 
-                SerializationMethods.Add(t, method);
+                SerializationMethods[t] = method;
             }
             return method;
         }
@@ -134,7 +135,7 @@ namespace DALSARIO.Library.Serialization {
                         }
                     }
                 }
-                DeserializationMethods.Add(t, method);
+                DeserializationMethods[t] = method;
             }
             return method;
         }
@@ -153,7 +154,7 @@ namespace DALSARIO.Library.Serialization {
                     return (T) readSerializableObjectMethod.Invoke(serializer, null);
                 }
             } else {
-                ObjectDeserializationMethods[typeof(T)] = new List<MethodInfo>();
+                ObjectDeserializationMethods[typeof(T)] = new ConcurrentBag<MethodInfo>();
             }
 
             var method = MakeMethod<T>(serializer);
