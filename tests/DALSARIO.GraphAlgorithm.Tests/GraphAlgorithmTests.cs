@@ -51,6 +51,14 @@ namespace DALSARIO.GraphAlgorithm.Tests
         }
 
         [Fact]
+        public void PathSearchGoesOnWhenABranchReachesTheEndOnTheWrongTerms()
+        {
+            // From 1 the edge 1-2 reaches the end first; the path through 4 is the one asked for.
+            Assert.Equal(new[] { new Edge(0, 1), new Edge(1, 4), new Edge(4, 2) }, new BFS().FindPathMustVisited(TwoLoops().Edges, new Edge(4, 2), new Edge(0, 2)));
+            Assert.Equal(new[] { new Edge(0, 1), new Edge(1, 4), new Edge(4, 2) }, new BFS().FindPathMustNotVisit(TwoLoops().Edges, new Edge(1, 2), new Edge(0, 2)));
+        }
+
+        [Fact]
         public void PlanarFacesOfTheGraphComeFromTheNativeLibrary()
         {
             var grouped = new GroupedBranchWithLoop<Vertex, Edge, Cycle>(TwoLoops().Edges);
