@@ -15,6 +15,8 @@ namespace DALSARIO.Utilities.Tests
             var names = new List<string> { "MH10", "MH2", "MH1a", "A", "MH1" };
             names.Sort(new AlphanumComparator());
             Assert.Equal(new[] { "A", "MH1", "MH1a", "MH2", "MH10" }, names);
+            // Digit runs longer than a 64-bit number still compare by value.
+            Assert.True(new AlphanumComparator().Compare("P123456789012345678901", "P99") > 0);
         }
 
         [Fact]
