@@ -55,6 +55,7 @@ namespace DALSARIO.Library.Mvvm.Tests
             Assert.Equal(new[] { 0, 4 }, list);
             Assert.Single(events);
             Assert.Equal(1, events[0].OldStartingIndex);
+            Assert.Equal(new[] { 1, 2, 3 }, events[0].OldItems.Cast<int>());
         }
 
         [Fact]
