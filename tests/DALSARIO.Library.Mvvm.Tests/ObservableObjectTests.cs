@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Mvvm.Bindings;
@@ -132,6 +133,24 @@ namespace DALSARIO.Library.Mvvm.Tests
             calls = 0;
             node.Child.Value = 2;
             Assert.Equal(0, calls);
+        }
+
+        private class Holder : ObservableObject
+        {
+            public ObservableCollection<Leaf> List { get; } = new ObservableCollection<Leaf>();
+        }
+
+        [Fact]
+        public void CollectionListenerStaysWhenAPropertyListenerOnTheSameCollectionIsDisposed()
+        {
+            var holder = new Holder();
+            var calls = 0;
+            using (holder.AddListener((s, e) => calls++, nameof(Holder.List), Binding.CollectionItems))
+            {
+                holder.AddListener((s, e) => { }, nameof(Holder.List), nameof(Holder.List.Count)).Dispose();
+                holder.List.Add(new Leaf());
+                Assert.True(calls > 0);
+            }
         }
 
         [Fact]
