@@ -689,8 +689,10 @@ namespace DALSARIO.Geometry
                                     // Dead entries are purged during lookup. This requires
                                     // upgrading the lock temporarily because Remove writes to the
                                     // bitmap and Count.
+                                    var dead = _data[i].reference;
                                     var lq = _lock.UpgradeToWriterLock(int.MaxValue);
-                                    Remove(i);
+                                    if (dead != null && _data[i].reference == dead)
+                                        Remove(i);
                                     _lock.DowngradeFromWriterLock(ref lq);
                                 }
                                 else if (tar.Equals(obj))
