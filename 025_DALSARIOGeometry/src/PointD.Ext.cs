@@ -296,8 +296,9 @@ namespace DALSARIO.Geometry
 
         /// <summary>
         /// Projects the point onto each segment whose foot falls within it, then picks the smallest
-        /// perpendicular distance. If no foot falls within any segment, it uses the first or last
-        /// segment, whichever end point is nearer. The result is a chainage along the polyline. In
+        /// perpendicular distance. If no foot falls within any segment, it returns the chainage of
+        /// the nearest vertex when that vertex is an interior one, and otherwise uses the first or
+        /// last segment, whichever end point is nearer. The result is a chainage along the polyline. In
         /// the end-segment fallback it can be below zero or past the total length.
         /// </summary>
         public static double MapPointToLinePos(this IList<PointD> poly, PointD point)
@@ -323,6 +324,12 @@ namespace DALSARIO.Geometry
             }
             if (possibleIdxDistAndPts.Count == 0)
             {
+                int nearIdx = 0;
+                for (int k = 1; k < poly.Count; k++)
+                    if (point.Distance(poly[k]) < point.Distance(poly[nearIdx]))
+                        nearIdx = k;
+                if (nearIdx > 0 && nearIdx < poly.Count - 1)
+                    return poly.GetLength(nearIdx);
                 if (point.Distance(poly[0]) < point.Distance(poly.Last()))
                 {
                     var line = new LineD(poly[0], poly[1]);
@@ -459,17 +466,16 @@ namespace DALSARIO.Geometry
             
         }
         /// <summary>
-        /// Collects every crossing between segments of the two polylines. The HashSets remove
-        /// duplicates separately for each list, so after duplicates are removed the three results
-        /// no longer pair up by index.
+        /// Collects every crossing between segments of the two polylines. Duplicate points are
+        /// removed together with their positions, so the three results pair up by index.
         /// </summary>
         public static IList<PointD> SpatialIntersect(this IList<PointD> poly, IList<PointD> aPoly, out IList<double> ipos1, out IList<double> ipos2)
         {
             PointD iPt;
             double u1, u2;
             var iPts = new HashSet<PointD>();
-            var iPos1 = new HashSet<double>();
-            var iPos2 = new HashSet<double>();
+            var iPos1 = new List<double>();
+            var iPos2 = new List<double>();
             double numLength = 0.0;
             double otherNumLength = 0.0;
             for (int i = 0; i < poly.Count - 1; i++)
@@ -482,9 +488,11 @@ namespace DALSARIO.Geometry
                     
                     if (ln.IsIntersectOnLine(oLn, out iPt, Epsilon.DefaultValue, out u1, out u2))
                     {
-                        iPts.Add(iPt);
-                        iPos1.Add(numLength + u1 * ln.Length);
-                        iPos2.Add(otherNumLength + u2 * oLn.Length);
+                        if (iPts.Add(iPt))
+                        {
+                            iPos1.Add(numLength + u1 * ln.Length);
+                            iPos2.Add(otherNumLength + u2 * oLn.Length);
+                        }
                     }
                     otherNumLength += oLn.Length;
                 }
