@@ -22,9 +22,8 @@ namespace DALSARIO.Geometry
         public PolyHoles(PolyHoles py)
         {
             this.exterior = new PolygonD(py.exterior.PointList);
-            // Only the list is new; the hole polygons are shared with the source, so changing a
-            // hole in place affects both shapes.
-            this.interiors = new List<PolygonD>(py.interiors);
+            // Each hole polygon is copied, so changing a hole in place affects only this shape.
+            this.interiors = py.interiors.Select(p => new PolygonD(p.PointList)).ToList();
         }
 
         public PolyHoles() : this(new PolygonD(), Array.Empty<PolygonD>())
@@ -54,11 +53,11 @@ namespace DALSARIO.Geometry
             {
                 return interiors;
             }
-            // The setter appends to the current list instead of replacing it, so assigned holes
-            // are added to any holes already present.
+            // The setter replaces the current list with the assigned holes.
             set
             {
                 List<PolygonD> holes = value;
+                interiors = new List<PolygonD>();
                 foreach (PolygonD pol in holes)
                 {
                     //Create a new polygon in a reversed direction if it is counter clockwise.
@@ -124,10 +123,9 @@ namespace DALSARIO.Geometry
         {
             get
             {
-                // Area-weighted centroid: holes are taken out by subtracting their signed area
-                // times their centroid. Because holes are clockwise their Area is negative here,
-                // so the subtraction relies on that sign; with no holes this reduces to the
-                // exterior centroid.
+                // Area-weighted centroid: holes are taken out by subtracting their area times
+                // their centroid. Area is never negative, whatever the winding; with no holes this
+                // reduces to the exterior centroid.
                 PointD pd = exterior.Centroid * exterior.Area;
                 double area = exterior.Area;
                 foreach (PolygonD int_ in interiors)
@@ -387,8 +385,8 @@ namespace DALSARIO.Geometry
                 trimmedInteriors.Add(item);
             }
 
-            // Every hole is added to trimmedInteriors, so this RemoveAll removes all interiors.
-            this.Interiors.RemoveAll(trimmedInteriors.Contains);
+            // The trimmed holes form the interior list.
+            this.interiors = trimmedInteriors;
         }
 
         #region Geometry Operation
@@ -614,9 +612,8 @@ namespace DALSARIO.Geometry
 
             foreach (var interioriPolyVertex in interioriPolyVertexes)
             {
-                // SingleOrDefault throws if two exteriors both contain the hole, so the clipper
-                // output must not nest exteriors around one hole.
-                var exteriorMapping = exteriorPolyVertexes.SingleOrDefault(vert =>
+                // When several exteriors contain the hole, the smallest one, the innermost, owns it.
+                var exteriorMapping = exteriorPolyVertexes.Where(vert =>
                 {
                     Polygon exteriorPoly = CreateGpcPoly(vert);
                     Polygon interiorPoly = CreateGpcPoly(interioriPolyVertex);
@@ -625,7 +622,7 @@ namespace DALSARIO.Geometry
                     // touching edges still count as contained.
                     Polygon residual = interiorPoly.Clip(GpcOperation.Difference, exteriorPoly, 100 * Epsilon.Value);
                     return residual.NofContours == 0;
-                });
+                }).OrderBy(vert => Math.Abs(CreatePolyD(vert).Area)).FirstOrDefault();
                 // A hole that no exterior contains is dropped silently rather than failing.
                 if (exteriorMapping == null)
                 {
