@@ -57,7 +57,7 @@ namespace DALSARIO.Geometry
                 }
 
                 // Interpolate points at the boundaries if necessary
-                if (pt1.X < startX && pt2.X >= startX)
+                if (pt1.X < startX && pt2.X > startX)
                 {
                     double newY = InterpolateY(pt1, pt2, startX);
                     truncatedPoints.Add(new PointD(startX, newY));
@@ -66,7 +66,7 @@ namespace DALSARIO.Geometry
                 {
                     truncatedPoints.Add(pt1);
                 }
-                if (pt1.X <= endX && pt2.X > endX)
+                if (pt1.X < endX && pt2.X > endX)
                 {
                     double newY = InterpolateY(pt1, pt2, endX);
                     truncatedPoints.Add(new PointD(endX, newY));
