@@ -42,17 +42,18 @@ namespace DALSARIO.Geometry
         {
             get
             {
-                // Checks each run of three vertices a, b, c in turn; one c on the right of line
-                // a-b is enough to return true. This makes the result depend on winding: a convex
-                // polygon listed clockwise has every c on the right, so it reports true as well.
+                // Checks each run of three vertices a, b, c in turn on a counterclockwise copy;
+                // one c on the right of line a-b is enough to return true. Working on the
+                // counterclockwise copy keeps the result independent of the original winding.
+                PolygonD poly = ReturnCounterClockWise();
                 for (int i = 0; i < PCount; i++)
                 {
-                    PointD a = this[i];
+                    PointD a = poly[i];
                     // The modulo wraps around, so the last two runs close the loop through vertex
                     // 0 and vertex 1. Fewer than three points gives an index that repeats or, for
                     // zero points, a divide by zero.
-                    PointD b = this[(i + 1) % PCount];
-                    PointD c = this[(i + 2) % PCount];
+                    PointD b = poly[(i + 1) % PCount];
+                    PointD c = poly[(i + 2) % PCount];
                     LineD l1 = new LineD(a, b);
                     if (l1.IsPtOnRightSide(c))
                     {
@@ -1681,8 +1682,8 @@ namespace DALSARIO.Geometry
                     pt = EntryPoints2[0];
                     clip.Add(pt);
                     int count = 0;
-                    // A trace that fails (more than 50 steps) stops all further clipping. Pieces
-                    // already found are still returned.
+                    // A trace that fails (more steps than both point lists hold) stops all further
+                    // clipping. Pieces already found are still returned.
                     if (!GetClip(pt, pt, EntryPoints, pts2, EntryPoints2, ExitPoints2, clip, ref count))
                         break;
 
@@ -1822,13 +1823,13 @@ namespace DALSARIO.Geometry
 
         /// <summary>
         /// Like GetSubtract, but only forward. Hitting an exit swaps lists and roles. The counter
-        /// stops the recursion after 50 steps to prevent endless loops on inputs that don't match
-        /// up.
+        /// stops the recursion once it passes the total point count of both lists, to prevent
+        /// endless loops on inputs that don't match up.
         /// </summary>
         private bool GetClip(PointD start, PointD present, List<PointD> pts1, List<PointD> pts2, List<PointD> Entries, List<PointD> Exits, PolygonD clip, ref int count)
         {
             count++;
-            if (count > 50) return false;
+            if (count > pts1.Count + pts2.Count) return false;
             int i = pts1.IndexOf(present);
             PointD next = pts1.GetNextPoint(present);
             if (next.Equals(start)) return true;
