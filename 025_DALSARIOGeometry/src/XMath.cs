@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace DALSARIO.Geometry
@@ -516,14 +517,15 @@ namespace DALSARIO.Geometry
             int deg = 0, min = 0;
             double degree = angle * 60 * 60;
 
-            degree = XMath.Round(degree,0) / 3600;
+            degree = XMath.Round(degree,0);
+            string sign = degree < 0 ? "-" : "";
+            long secs = (long)Math.Abs(degree);
 
-            deg = (int)degree;
-            degree = degree - deg;
-            degree = Math.Abs(degree) * 60;
-            min = (int)Math.Abs(((int)degree - degree) * 60);
+            deg = (int)(secs / 3600);
+            degree = (secs % 3600) / 60;
+            min = (int)(secs % 60);
 
-            return (deg.ToString() + "°" + ((int)degree).ToString() + "'" + ((int)min).ToString() + "\"");
+            return (sign + deg.ToString() + "°" + ((int)degree).ToString() + "'" + ((int)min).ToString() + "\"");
         }
 
 
@@ -837,16 +839,16 @@ namespace DALSARIO.Geometry
         {
             //相乘小数位置相加
             int c = 0;
-            if (a.ToString().IndexOf(".") != -1)
+            if (a.ToString("0.###############", CultureInfo.InvariantCulture).IndexOf(".") != -1)
             {
-                c = a.ToString().Split('.')[1].Length;
+                c = a.ToString("0.###############", CultureInfo.InvariantCulture).Split('.')[1].Length;
             }
             int d = 0;
-            if (b.ToString().IndexOf(".") != -1)
+            if (b.ToString("0.###############", CultureInfo.InvariantCulture).IndexOf(".") != -1)
             {
-                d = b.ToString().Split('.')[1].Length;
+                d = b.ToString("0.###############", CultureInfo.InvariantCulture).Split('.')[1].Length;
             }
-            return Math.Round(a * b, c + d);
+            return Math.Round(a * b, Math.Min(c + d, 15));
         }
 
         /// <summary>
@@ -878,13 +880,19 @@ namespace DALSARIO.Geometry
             // Chord 8 with altitude 2 gives r 5, apo 3 and an included angle of 2·atan(4/3) ≈
             // 1.855. Chord 2 with altitude 1 gives r 1 and apo 0, a semicircle.
             Radius = ((((Chord * 0.5) * (Chord * 0.5)) + (Altitude * Altitude)) / (2.0 * Math.Abs(Altitude)));
-            // apo is the centre's distance from the chord, equal to |r − h|. The Atan form keeps
-            // the included angle within (0, π].
+            // apo is the centre's distance from the chord, equal to |r − h|. The Atan form gives
+            // the included angle up to a semicircle; larger arcs take the reflex angle and the
+            // centre moves to the other side of the chord.
             double apo = Math.Sqrt(Radius * Radius - (Chord * 0.5) * (Chord * 0.5));
             if (Epsilon.IsValueZero(apo))
                 IncludedAngle = Math.PI;
             else
                 IncludedAngle = System.Math.Atan((Chord * 0.5) / apo) * 2;
+            if (Math.Abs(Altitude) > Radius)
+            {
+                IncludedAngle = 2.0 * Math.PI - IncludedAngle;
+                apo = -apo;
+            }
 
             if (IsBulgeLeft)
                 return ld.GetPerpPoint(apo, 0.5);
@@ -1040,9 +1048,10 @@ namespace DALSARIO.Geometry
         public static Point3D InverseCrossProduct(Point3D product, Point3D v2)
         {
             double[,] tempMat = new double[3, 3];
-            tempMat[0, 0] = 0; tempMat[0, 1] = v2.Z;  tempMat[0, 2] = -v2.Y;
-            tempMat[1, 0] = -v2.Z; tempMat[1, 1] = 0; tempMat[1, 2] = v2.X;
-            tempMat[2, 0] = v2.Y; tempMat[2, 1] = -v2.X; tempMat[2, 2] = 0;
+            // The cross-product matrix plus v2·v2ᵀ is invertible and gives the solution perpendicular to v2.
+            tempMat[0, 0] = v2.X * v2.X; tempMat[0, 1] = v2.Z + v2.X * v2.Y;  tempMat[0, 2] = -v2.Y + v2.X * v2.Z;
+            tempMat[1, 0] = -v2.Z + v2.Y * v2.X; tempMat[1, 1] = v2.Y * v2.Y; tempMat[1, 2] = v2.X + v2.Y * v2.Z;
+            tempMat[2, 0] = v2.Y + v2.Z * v2.X; tempMat[2, 1] = -v2.X + v2.Z * v2.Y; tempMat[2, 2] = v2.Z * v2.Z;
             MatrixD invMat = new MatrixD(tempMat);
             invMat.Invert();
             double temp1 = invMat.Melem[0, 0] * product.X + invMat.Melem[0, 1] * product.Y + invMat.Melem[0, 2] * product.Z;
