@@ -129,7 +129,7 @@ namespace DALSARIO.NodeBranchCompute.Algorithm
         private void ClipSideHanging(List<(DummyEdge, int)> allEdges)
         {
             // continuous clipping
-            for (var i = 0; i < allEdges.Count; i++)
+            while (allEdges.Count > 1)
             {
                 // for end pair exist the same route, delete its first encounter
                 if (allEdges.First().Item1.Equal(allEdges.Last().Item1))
