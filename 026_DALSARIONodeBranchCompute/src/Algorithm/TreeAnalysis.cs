@@ -26,6 +26,7 @@ namespace DALSARIO.NodeBranchCompute.Algorithm
 
         private IEnumerable<List<T>> GetGroupConnectedBranches2()
         {
+            this.alreadyIncluded = new List<U>();
             Dictionary<U, List<T>> nodeTreeLinks = NodeAnalysis<U, T>.ComputeConnection(TreeList, NodeEqualityComparer);
             // A start is a node touched by exactly one branch that starts there, so it is an
             // upstream head with no inflow.
