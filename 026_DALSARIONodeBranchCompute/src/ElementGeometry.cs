@@ -131,9 +131,8 @@ namespace DALSARIO.NodeBranchCompute
                 distanceList[i + 1] = distanceList[i] + PointD.Distance(AllPoints[i], AllPoints[i + 1]);
             }
             totalDist = distanceList[distanceList.Length - 1];
-            // Returns only the change from the start value, not the absolute level: with start 10,
-            // end 8 and the point halfway, it gives -1, not 9.
-            var levels = (endPtGround - startPtGround) * distanceList[ptIndex] / totalDist;
+            // Returns the absolute level: with start 10, end 8 and the point halfway, it gives 9.
+            var levels = startPtGround + (endPtGround - startPtGround) * distanceList[ptIndex] / totalDist;
             return levels;
         }
         /// <summary>
@@ -181,9 +180,8 @@ namespace DALSARIO.NodeBranchCompute
             writer.Write(D4);
             writer.Write(D5);
             writer.Write(D6);
-            // BinaryWriter.Write(string) throws on null, so DrainType must be set before
-            // serializing.
-            writer.Write(DrainType);
+            // BinaryWriter.Write(string) throws on null, so a null DrainType is written as empty.
+            writer.Write(DrainType ?? "");
         }
 
         private void SerializeVer2(BinaryWriter writer)

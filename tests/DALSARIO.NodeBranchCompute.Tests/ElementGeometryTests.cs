@@ -38,13 +38,13 @@ namespace DALSARIO.NodeBranchCompute.Tests
         }
 
         [Fact]
-        public void LevelsAlongAnElementAreChangesFromTheStartByDistance()
+        public void LevelsAlongAnElementAreInterpolatedByDistance()
         {
             var element = Element("d", new PointD(0, 0), new PointD(30, 0), new PointD(30, 10));
 
-            // 30 of 40 along, the ground has fallen 0.75 of its 2.0 and the invert 0.75 of 2.0.
-            Assert.Equal(-1.5, element.GetGroundLevels(1), 9);
-            Assert.Equal(-1.5, element.GetInvertLevels(1), 9);
+            // 30 of 40 along, the ground has fallen 0.75 of its 2.0 from 10 and the invert 0.75 of 2.0 from 9.
+            Assert.Equal(8.5, element.GetGroundLevels(1), 9);
+            Assert.Equal(7.5, element.GetInvertLevels(1), 9);
         }
 
         [Fact]
