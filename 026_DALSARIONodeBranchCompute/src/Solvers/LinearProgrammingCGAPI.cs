@@ -50,9 +50,10 @@ namespace DALSARIO.NodeBranchCompute.Solvers
                 case LinearProgrammingOutput.State.Optimal:
                     this.Condition = SolveCondition.Converged;
                     break;
-                // For any other solver state, Condition keeps its previous value, which is the
-                // default on the first call.
+                // For any other solver state, Condition is reset to its default value, as on
+                // the first call.
                 default:
+                    this.Condition = default(SolveCondition);
                     break;
             }
             // Solution is assigned whatever the solver returned, even when the problem is not
