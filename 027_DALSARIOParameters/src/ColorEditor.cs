@@ -21,6 +21,8 @@ namespace DALSARIO.Parameters
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
             ColorDialog cd = new ColorDialog();
+            if (value is Color)
+                cd.Color = (Color)value;
             // Uses the first public property of type CustomColors; others are ignored.
             var propertyInfo = context.Instance.GetType().GetProperties().FirstOrDefault(p => p.PropertyType == typeof(CustomColors));
             List<Color> palette = null;
