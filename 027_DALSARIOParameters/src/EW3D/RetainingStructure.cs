@@ -52,7 +52,7 @@ namespace DALSARIO.Parameters.EW3D
         }
 
         /// <summary>
-        /// HatchScale is not set here, so it stays 0 and not the default 10 used by the other
+        /// HatchScale is set to the default 10 used by the other
         /// constructors.
         /// </summary>
         public RetainingStructure(string name, double heightFrom, double heightTo, Color color, LineEnum.ConstLineWeight lineWeight, string wallShape, SolidEnum.HatchPattern wallHatchPattern)
@@ -64,6 +64,7 @@ namespace DALSARIO.Parameters.EW3D
             Visible = true;
             WallShape = wallShape;
             HatchPattern = wallHatchPattern;
+            HatchScale = 10;
         }
 
         #endregion
