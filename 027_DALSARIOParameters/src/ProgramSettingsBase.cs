@@ -118,10 +118,24 @@ namespace DALSARIO.Parameters
         /// </summary>
         public void Serialize()
         {
-            // Each save writes a new document with only this identifier's node, so nodes of other
-            // identifiers in the same file are lost.
-            var settings = new XDocument(new XDeclaration("1.0", "utf-8", "yes"),
-                new XElement("ProgramSetting", new XElement(identifier, DoSerialize())));
+            // Each save replaces only this identifier's node, so nodes of other identifiers in the
+            // same file are kept.
+            XDocument settings = null;
+            if (File.Exists(FilePath))
+            {
+                try { settings = XDocument.Load(FilePath); }
+                catch (System.Xml.XmlException) { }
+            }
+            if (settings == null || settings.Root == null || settings.Root.Name != "ProgramSetting")
+            {
+                settings = new XDocument(new XDeclaration("1.0", "utf-8", "yes"), new XElement("ProgramSetting"));
+            }
+            var node = new XElement(identifier, DoSerialize());
+            var existing = settings.Root.Element(identifier);
+            if (existing != null)
+                existing.ReplaceWith(node);
+            else
+                settings.Root.Add(node);
             var directory = Path.GetDirectoryName(FilePath);
             // Creates missing folders so the first save on a new machine does not fail.
             if (!string.IsNullOrWhiteSpace(directory) && !Directory.Exists(directory))
