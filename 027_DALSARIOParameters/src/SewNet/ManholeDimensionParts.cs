@@ -80,7 +80,9 @@ namespace DALSARIO.Parameters.SewNet
             ////     |___|____|
             if (!ignoreRule)
             {
-                validate = Validate(part, value);
+                validate = (part == 'D' || part == 'N')
+                    ? Validate('A', value) && Validate('D', value) && Validate('N', value)
+                    : Validate(part, value);
             }
 
             if (validate)
