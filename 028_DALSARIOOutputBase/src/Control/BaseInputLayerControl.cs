@@ -130,7 +130,7 @@ namespace DALSARIO.OutputBase.Control
             // the row is converted first.
             var index = DataGridIndexResolver.ResolveToRecordIndex(sfLayer.TableControl, e.DataRow.Index);
 
-            if (e.DataColumn.GridColumn.MappingName == Hdr.Color)
+            if (index >= 0 && e.DataColumn.GridColumn.MappingName == Hdr.Color)
             {
                 var dialog = new ColorDialog();
                 dialog.Color = colorDict[index];
