@@ -251,7 +251,7 @@ namespace DALSARIO.OutputBase.Control
         private void SfTextStyle_CellDoubleClick(object sender, CellClickEventArgs e)
         {
             int index = DataGridIndexResolver.ResolveToRecordIndex(sfTextStyle.TableControl, e.DataRow.Index);
-            if (e.DataColumn.GridColumn.MappingName == "Color")
+            if (e.DataColumn.GridColumn.MappingName == "Color" && e.DataRow.RowType == RowType.DefaultRow)
             {
                 ColorDialog dialog = new ColorDialog();
                 if (dialog.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
