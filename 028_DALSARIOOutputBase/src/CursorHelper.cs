@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -7,10 +8,11 @@ namespace DALSARIO.OutputBase
     public class CursorHelper<T> where T : struct
     {
         /// <summary>
-        /// Shared by every instance with the same T and keyed by form Name, so two forms with the
-        /// same Name share one remembered cursor.
+        /// Shared by every instance with the same T and keyed per form instance, so each form
+        /// remembers its own cursor.
         /// </summary>
         private static IDictionary<string, T> activeCursors = new Dictionary<string, T>();
+        private static readonly ConditionalWeakTable<Form, string> formKeys = new ConditionalWeakTable<Form, string>();
         private Dictionary<T, object> allCursors;
         private readonly T defaultCur;
 
@@ -33,7 +35,7 @@ namespace DALSARIO.OutputBase
                 return;
             }
 
-            string ownerName = owner.Name;
+            string ownerName = formKeys.GetValue(owner, f => f.Name + "#" + System.Guid.NewGuid().ToString("N"));
 
             // A form not seen before counts as showing the default, so asking for the default
             // there does nothing.
@@ -54,6 +56,7 @@ namespace DALSARIO.OutputBase
             else
             {
                 activeCursors.Add(ownerName, cur);
+                owner.Disposed += (s, e) => activeCursors.Remove(ownerName);
             }
 
             if (previousCur.Equals(cur))
