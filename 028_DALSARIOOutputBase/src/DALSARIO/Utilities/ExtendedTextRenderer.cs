@@ -98,7 +98,7 @@ namespace DALSARIO.Utilities
         {
             float _x = 0;
 
-            RectangleF rectF = new RectangleF(0, 0, 100, 100);
+            RectangleF rectF = new RectangleF(new PointF(0, 0), graphics.MeasureString(text, font));
 
             using (StringFormat sf = new StringFormat())
             {
