@@ -84,9 +84,9 @@ namespace DALSARIO.OutputBase.Detailing
                 // not leave them with a shifted alignment point.
                 HashSet<int> textVerJustifyToBottomIDList = new() { };
                 selection.OfType<vdText>().Where(t => 
-                t.AlignmentPoint.x < Epsilon.Value
-                && t.AlignmentPoint.y < Epsilon.Value
-                && t.AlignmentPoint.z < Epsilon.Value).ToList().ForEach(t => textVerJustifyToBottomIDList.Add(t.Id));
+                System.Math.Abs(t.AlignmentPoint.x) < Epsilon.Value
+                && System.Math.Abs(t.AlignmentPoint.y) < Epsilon.Value
+                && System.Math.Abs(t.AlignmentPoint.z) < Epsilon.Value).ToList().ForEach(t => textVerJustifyToBottomIDList.Add(t.Id));
                 Matrix translationMatrix = new Matrix();
                 translationMatrix.TranslateMatrix(0, -translateOffset, 0);
                 selection.Transformby(translationMatrix);
