@@ -65,8 +65,10 @@ namespace DALSARIO.OutputBase.Export
             {
                 string fileExt = System.IO.Path.GetExtension(saveFileDialog1.FileName);
                  // The leading dot is dropped so the rest can be matched to an ImageFormat
-                 // property name, ignoring case.
+                 // property name, ignoring case; otherwise the format of the selected filter is used.
                  fileExt = fileExt.Remove(0, 1);
+                 if (!ExtensionTypes().Contains(fileExt, StringComparer.OrdinalIgnoreCase))
+                     fileExt = ExtensionTypes()[saveFileDialog1.FilterIndex - 1];
                 ViewPort.WriteToFileRaster(1, saveFileDialog1.FileName, GetImageFormat(fileExt), true, true);
             }
         } 
