@@ -35,9 +35,8 @@ namespace DALSARIO.OutputBase.Export
         public string tempPath { get; set; }
         public void Export()
         {
-            // An empty path shows a message and aborts; a null path gets past this check and fails
-            // later when the file is opened.
-            if (tempPath != string.Empty && tempPath != "")
+            // A null or empty path shows a message and aborts.
+            if (!string.IsNullOrEmpty(tempPath))
             {
                 SaveFileDialog saveFileDialog2 = new SaveFileDialog { InitialDirectory = DefaultDirectory, FileName = DefaultFileName };
                 saveFileDialog2.Filter = FilterExt;
