@@ -362,7 +362,7 @@ namespace DALSARIO.OutputBase.ParameterUI
 
                         //there could have been changes to the structure of the tree:
                         categoryTree.SelectedNode = categoryTree.Nodes[0];
-                        ChangeControl(currPresenter);
+                        if (currPresenter != null) ChangeControl(currPresenter);
                         TreeSelectedNodeChanged(null, null);
                     }
                     catch
