@@ -52,6 +52,7 @@ namespace DALSARIO.OutputBase
         private static void BlinkPolygon()
         {
             // The polyline is never added to the document; it is only drawn through OnDrawAfter.
+            IThreadSafeRedrawable form = _form;
             vdPolyline polyline = new vdPolyline();
             polyline.SetUnRegisterDocument(_form.Document);
             polyline.setDocumentDefaults();
@@ -72,18 +73,18 @@ namespace DALSARIO.OutputBase
             {
                 try
                 {
-                    _form.Document.OnDrawAfter += new vdDocument.DrawAfterEventHandler(DrawAfter);
-                    _form.Redraw();
+                    form.Document.OnDrawAfter += new vdDocument.DrawAfterEventHandler(DrawAfter);
+                    form.Redraw();
                     Thread.Sleep(300);
-                    _form.Document.OnDrawAfter -= new vdDocument.DrawAfterEventHandler(DrawAfter);
-                    _form.Redraw();
+                    form.Document.OnDrawAfter -= new vdDocument.DrawAfterEventHandler(DrawAfter);
+                    form.Redraw();
                     Thread.Sleep(300);
                 }
                 catch
                 {
                     // Removes the handler if a cycle fails, including on Abort, so the outline
                     // does not stay drawn.
-                    _form.Document.OnDrawAfter -= new vdDocument.DrawAfterEventHandler(DrawAfter);
+                    form.Document.OnDrawAfter -= new vdDocument.DrawAfterEventHandler(DrawAfter);
                 }
             }
         }
