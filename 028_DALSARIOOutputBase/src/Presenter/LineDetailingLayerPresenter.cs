@@ -34,9 +34,9 @@ namespace DALSARIO.OutputBase.Presenter
                         // Converts the visual row to a record index, so with an empty layers
                         // dictionary no data rows reach here.
                         var index = DataGridIndexResolver.ResolveToRecordIndex(Spread_sf.TableControl, e.RowIndex);
-                        // Reads from the constructor's layers, not Layers, so a later Load with
-                        // another dictionary is not reflected here.
-                        e.Style.BackColor = layers.ElementAt(index).Value.PenSystemColor;
+                        // Reads from Layers, so a later Load with another dictionary is
+                        // reflected here.
+                        e.Style.BackColor = Layers.ElementAt(index).Value.PenSystemColor;
                     }
             };
         }
