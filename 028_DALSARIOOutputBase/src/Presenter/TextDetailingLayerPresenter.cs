@@ -30,9 +30,9 @@ namespace DALSARIO.OutputBase.Presenter
                     if (e.RowIndex > 0)
                     {
                         var index = DataGridIndexResolver.ResolveToRecordIndex(Spread_sf.TableControl, e.RowIndex);
-                        // Uses the constructor's layers, not Layers, so a later Load with a
-                        // different dictionary is not reflected in colours.
-                        e.Style.BackColor = layers.ElementAt(index).Value.PenSystemColor;
+                        // Uses Layers, so a later Load with a different dictionary is
+                        // reflected in colours.
+                        e.Style.BackColor = Layers.ElementAt(index).Value.PenSystemColor;
                     }
             };
         }
