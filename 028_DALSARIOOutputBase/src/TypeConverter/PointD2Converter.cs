@@ -66,10 +66,10 @@ namespace DALSARIO.OutputBase.TypeConverter
                 {
                     double x;
                     double y;
-                    // Parsing uses the current thread culture, not the culture argument, so a
-                    // culture with a comma decimal separator can split "1,5,2" at the wrong comma.
-                    if (double.TryParse(strValue.Substring(0, index), out x) &&
-                        double.TryParse(strValue.Substring(index + 1, strValue.Length - index - 1), out y))
+                    // Parsing uses the invariant culture, so the comma always separates X from Y
+                    // and the decimal separator is always a period.
+                    if (double.TryParse(strValue.Substring(0, index), NumberStyles.Float, CultureInfo.InvariantCulture, out x) &&
+                        double.TryParse(strValue.Substring(index + 1, strValue.Length - index - 1), NumberStyles.Float, CultureInfo.InvariantCulture, out y))
                     {
                         return new PointD(x, y);
                     }
