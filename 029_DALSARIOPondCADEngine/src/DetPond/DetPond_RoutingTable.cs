@@ -362,24 +362,24 @@ namespace DALSARIO.PondCAD.Engine.DetPond
                         return;
                     }
 
-                    Time = readArray(reader);
-                    Inflow = readArray(reader); ;
-                    InflowCumulated = readArray(reader); ;
-                    N = readArray(reader); ;
-                    P = readArray(reader); ;
-                    Outflow = readArray(reader); ;
-                    WaterLevel = readArray(reader); ;
-                    Stage = readArray(reader); ;
-                    Depth = readArray(reader); ;
-                    Discharge = readArray(reader); ;
-                    Storage = readArray(reader); ;
-                    K = readArray(reader); ;
-                    S_range = readArray(reader); ;
-                    T_range = readArray(reader); ;
-                    U_range = readArray(reader); ;
-                    V_range = readArray(reader); ;
-                    W_range = readArray(reader); ;
-                    Y_range = readArray(reader); ;
+                    Time = readArrayOld(reader).ToList();
+                    Inflow = readArrayOld(reader).ToList(); ;
+                    InflowCumulated = readArrayOld(reader).ToList(); ;
+                    N = readArrayOld(reader).ToList(); ;
+                    P = readArrayOld(reader).ToList(); ;
+                    Outflow = readArrayOld(reader).ToList(); ;
+                    WaterLevel = readArrayOld(reader).ToList(); ;
+                    Stage = readArrayOld(reader).ToList(); ;
+                    Depth = readArrayOld(reader).ToList(); ;
+                    Discharge = readArrayOld(reader).ToList(); ;
+                    Storage = readArrayOld(reader).ToList(); ;
+                    K = readArrayOld(reader).ToList(); ;
+                    S_range = readArrayOld(reader).ToList(); ;
+                    T_range = readArrayOld(reader).ToList(); ;
+                    U_range = readArrayOld(reader).ToList(); ;
+                    V_range = readArrayOld(reader).ToList(); ;
+                    W_range = readArrayOld(reader).ToList(); ;
+                    Y_range = readArrayOld(reader).ToList(); ;
                     this.buildArrays(0);
                     break;
 
@@ -395,24 +395,24 @@ namespace DALSARIO.PondCAD.Engine.DetPond
                         return;
                     }
 
-                    Time = readArray(reader);
-                    Inflow = readArray(reader); ;
-                    InflowCumulated = readArray(reader); ;
-                    N = readArray(reader); ;
-                    P = readArray(reader); ;
-                    Outflow = readArray(reader); ;
-                    WaterLevel = readArray(reader); ;
-                    Stage = readArray(reader); ;
-                    Depth = readArray(reader); ;
-                    Discharge = readArray(reader); ;
-                    Storage = readArray(reader); ;
-                    K = readArray(reader); ;
-                    S_range = readArray(reader); ;
-                    T_range = readArray(reader); ;
-                    U_range = readArray(reader); ;
-                    V_range = readArray(reader); ;
-                    W_range = readArray(reader); ;
-                    Y_range = readArray(reader); ;
+                    Time = readArrayOld(reader).ToList();
+                    Inflow = readArrayOld(reader).ToList(); ;
+                    InflowCumulated = readArrayOld(reader).ToList(); ;
+                    N = readArrayOld(reader).ToList(); ;
+                    P = readArrayOld(reader).ToList(); ;
+                    Outflow = readArrayOld(reader).ToList(); ;
+                    WaterLevel = readArrayOld(reader).ToList(); ;
+                    Stage = readArrayOld(reader).ToList(); ;
+                    Depth = readArrayOld(reader).ToList(); ;
+                    Discharge = readArrayOld(reader).ToList(); ;
+                    Storage = readArrayOld(reader).ToList(); ;
+                    K = readArrayOld(reader).ToList(); ;
+                    S_range = readArrayOld(reader).ToList(); ;
+                    T_range = readArrayOld(reader).ToList(); ;
+                    U_range = readArrayOld(reader).ToList(); ;
+                    V_range = readArrayOld(reader).ToList(); ;
+                    W_range = readArrayOld(reader).ToList(); ;
+                    Y_range = readArrayOld(reader).ToList(); ;
                     this.buildArrays(0);
                     break;
                 // Version 3 has no MaxCount field. Each array carries its own count.
