@@ -118,6 +118,7 @@ namespace DALSARIO.PondCAD.Engine.DetPond
         #region Events
 
         private ManualResetEvent evt;
+        private Exception _calcError;
 
         #endregion
 
@@ -220,7 +221,7 @@ namespace DALSARIO.PondCAD.Engine.DetPond
         ///  return null if the chosen storm duration does not cab be found in storm duration collection
         ///  after hydrograph calculation
         /// </summary>
-        public TcInflowsMap? this[double duration] { get { return _totalInflowMap?[duration]; } } 
+        public TcInflowsMap? this[double duration] { get { return _totalInflowMap != null && _totalInflowMap.ContainsKey(duration) ? _totalInflowMap[duration] : (TcInflowsMap?)null; } } 
 
         public MaxTcInflowMap CriticalInflowResult { get; set; } 
 
@@ -703,9 +704,19 @@ namespace DALSARIO.PondCAD.Engine.DetPond
             evt = new ManualResetEvent(false);
             ThreadPool.QueueUserWorkItem(state =>
             {
-                evt.Reset();
-                Calculate();
-                evt.Set();
+                try
+                {
+                    evt.Reset();
+                    Calculate();
+                }
+                catch (Exception ex)
+                {
+                    _calcError = ex;
+                }
+                finally
+                {
+                    evt.Set();
+                }
             });
         }
 
@@ -718,6 +729,10 @@ namespace DALSARIO.PondCAD.Engine.DetPond
             evt.WaitOne();
             evt.Close();
             evt = null;
+            Exception err = _calcError;
+            _calcError = null;
+            if (err != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(err).Throw();
         }
 
         //For bug checking
@@ -888,14 +903,14 @@ namespace DALSARIO.PondCAD.Engine.DetPond
 
             List<MaxTcInflowMap> criticalItems = mapTcCritInflow.Values.ToList();
 
-            // Every duration whose peak equals the overall maximum is selected. SingleOrDefault
-            // throws if two durations tie exactly, and returns a default struct if none remain.
+            // Every duration whose peak equals the overall maximum is selected. The first one is
+            // taken if two durations tie exactly, and a default struct is returned if none remain.
             var criticalFromItems = from c in criticalItems
                                     where c.Inflow == criticalItems.Max(o => o.Inflow)
                                     select c;
 
 
-            criticalItem = criticalFromItems.SingleOrDefault();
+            criticalItem = criticalFromItems.FirstOrDefault();
 
 
 
