@@ -151,9 +151,11 @@ namespace DALSARIO.PondCAD.Engine.DetPond
             foreach (var item in table)
             {
                 var catchArea = item.Value.Sum();
-                // Exact floating-point comparison: slices edited by hand can fail this by a tiny
-                // rounding amount.
-                if (catchArea != CatchmentArea)
+                // Allow for the rounding that entering and summing the slices can introduce,
+                // bounded by the slice count and the double precision unit round-off.
+                var tolerance = (item.Value.Length + 1) * Math.Pow(2, -52) *
+                                (item.Value.Sum(v => Math.Abs(v)) + Math.Abs(CatchmentArea));
+                if (!(Math.Abs(catchArea - CatchmentArea) <= tolerance))
                 {
                     list.Add(new IsochroneErrorReason("Area {" + catchArea.ToString("N2") + ") does not tally with Total Catchment Area.",
                                                       item.Key,
