@@ -217,8 +217,8 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
 
         /// <summary>
         /// Version 1 stored no discharge relation type, so the relation kind comes from the type
-        /// already on this instance. It also writes into the existing hydrograph and lists instead
-        /// of new ones, so they must already exist.
+        /// already on this instance. It also writes into the existing hydrograph and lists, and
+        /// creates them first when they are missing.
         /// </summary>
         private void deserialize1(BinaryReader reader)
         {
@@ -230,11 +230,13 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
             this.CurrStormDuration = reader.ReadDouble();
             if (reader.ReadBoolean())
             {
+                this.HydroTable = this.HydroTable ?? new InflowHydrograph();
                 this.HydroTable.Deserialize(reader);
             }
 
             if (reader.ReadBoolean())
             {
+                this.StorageRelations = this.StorageRelations ?? new List<StorageRelation>();
                 this.StorageRelations.Clear();
                 int c1 = reader.ReadInt32();
                 for (int i = 0; i < c1; i++)
@@ -248,6 +250,7 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
             //discharge
             if (reader.ReadBoolean())
             {
+                this.DischargeRelations = this.DischargeRelations ?? new List<IDischargeRelation>();
                 this.DischargeRelations.Clear();
                 int c2 = reader.ReadInt32();
                 for (int i = 0; i < c2; i++)
@@ -272,6 +275,7 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
             //outflow
             if (reader.ReadBoolean())
             {
+                this.Outflows = this.Outflows ?? new List<StorageOutflow>();
                 this.Outflows.Clear();
                 int c3 = reader.ReadInt32();
                 for (int i = 0; i < c3; i++)
