@@ -27,7 +27,7 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2.DischargeComputation
                 if (outletEqSettings.UseBCWeirOrificePartialOpening
                     && stage < pondInvLevel + orificeHeight + orificeDepth)
                 {
-                    dr = DischargeRelationBCWeirGenerator.CalculateBCWeirRelation(stage, orificeWidth, pondInvLevel + orificeHeight, outletEqSettings);
+                    dr = DischargeRelationBCWeirGenerator.CalculateBCWeirRelation(stage, orificeWidth * numberOfOrifice, pondInvLevel + orificeHeight, outletEqSettings);
                 }
                 else
                 {
