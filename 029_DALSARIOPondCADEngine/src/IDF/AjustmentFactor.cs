@@ -133,7 +133,7 @@ namespace DALSARIO.PondCAD.Engine.IDF
                if (StormDuration <= durationList[i])
                {
                    i2 = i1 = i;
-                   if (StormDuration != durationList[i])
+                   if (StormDuration != durationList[i] && i > 0)
                        i1 = i - 1;
                    return;
                }
