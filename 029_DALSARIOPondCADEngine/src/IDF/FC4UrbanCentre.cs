@@ -108,7 +108,7 @@ namespace DALSARIO.PondCAD.Engine.IDF
             requiredNumberFormat.NumberDecimalSeparator = ".";
             requiredNumberFormat.NumberGroupSeparator = ",";
             requiredNumberFormat.NumberGroupSizes = new[]{3};
-            // The query is lazy; parsing happens during AddRange, and any missing element or
+            // The query is lazy; parsing happens during ToList, and any missing element or
             // attribute throws from there.
             var listOfFCDetails = from mdetail in xdoc.Root.Elements("FCDetail")
                                   select new FCDetail
@@ -130,9 +130,10 @@ namespace DALSARIO.PondCAD.Engine.IDF
             // Always true, since a LINQ query is never null.
             if (listOfFCDetails != null)
             {
-                // Clearing before AddRange means a parse error part way leaves the table empty.
+                // Parsing completes before clearing, so a parse error leaves the table as it was.
+                var parsedDetails = listOfFCDetails.ToList();
                 _table.Clear();
-                _table.AddRange(listOfFCDetails);
+                _table.AddRange(parsedDetails);
             }
         }
 
