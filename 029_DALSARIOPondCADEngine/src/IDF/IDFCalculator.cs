@@ -125,9 +125,9 @@ namespace DALSARIO.PondCAD.Engine.IDF {
                     output.D = fc.Coefficients[ARI].d;
                 }
                 else {
-                    // An ARI missing from the location table leaves all four coefficients at 0, so
-                    // ln I = 0 and the intensity comes out as 1, not as an error.
-                    output.A = output.B = output.C = output.D = 0;
+                    // An ARI missing from the location table leaves the coefficients NaN, so the
+                    // intensity comes out as NaN unless the caller puts in its own coefficients.
+                    output.A = output.B = output.C = output.D = double.NaN;
                 }
             }
 
