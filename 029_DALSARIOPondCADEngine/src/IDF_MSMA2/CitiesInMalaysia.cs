@@ -66,10 +66,10 @@ namespace DALSARIO.PondCAD.Engine.IDF_MSMA2
         public static readonly string KgSungaiTua = "Kg. Sungai Tua";
         public static readonly string SKJenisKebKepong = "SK Jenis Keb. Kepong";
         /// <summary>
-        /// IbuBekKM16Gombak and IbuBekKM11Gombak hold identical text. The two fields therefore
-        /// always match the same input, and a lookup cannot tell them apart.
+        /// IbuBekKM16Gombak and IbuBekKM11Gombak hold distinct text. The two fields therefore
+        /// match different input, and a lookup can tell them apart.
         /// </summary>
-        public static readonly string IbuBekKM16Gombak = "Ibu Bek. KM11, Gombak";
+        public static readonly string IbuBekKM16Gombak = "Ibu Bek. KM16, Gombak";
         public static readonly string EmpGentingKelang = "Emp. Genting Kelang";
         public static readonly string IbuBekKM11Gombak = "Ibu Bek. KM11, Gombak";
         public static readonly string KgKualaSelehHKlg = "Kg. Kuala Seleh, H. Klg";
