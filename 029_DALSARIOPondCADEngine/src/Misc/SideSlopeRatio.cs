@@ -24,7 +24,7 @@ namespace DALSARIO.PondCAD.Engine.Misc
 
         public double InverseRatio
         {
-            // For a vertical wall this is 0, which ToString uses to tell a vertical wall apart.
+            // For a vertical wall this is 0, or NaN when Numerator is also 0.
             get { return Denominator/Numerator; }
         }
 
@@ -35,7 +35,7 @@ namespace DALSARIO.PondCAD.Engine.Misc
         public override string ToString()
         {
             // Side slope at VerticalWall
-            return InverseRatio != 0 ? Numerator + ":" + Denominator : "vertical wall";
+            return Denominator != 0 ? Numerator + ":" + Denominator : "vertical wall";
         }
 
         /// <summary>
