@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Xml.Linq;
+using System.Globalization;
 using DALSARIO.Geometry;
 using DALSARIO.Geometry.Interpolation;
 
@@ -154,13 +155,13 @@ namespace DALSARIO.PondCAD.Engine.OSD
 							double maxvalue;
 							// An unparsable Max is stored as 0, which then caps every interpolated
 							// value above 0 down to 0.
-							double.TryParse(attrib.Value, out maxvalue);
+							double.TryParse(attrib.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out maxvalue);
 							this.funcMapMaxValue.Add(name, maxvalue);
 						}
 					}
 					var xpoints = data
 						.Elements()
-						.Select(m => new PointD(Convert.ToDouble(m.Attribute("X").Value), Convert.ToDouble(m.Attribute("Value").Value)));
+						.Select(m => new PointD(Convert.ToDouble(m.Attribute("X").Value, CultureInfo.InvariantCulture), Convert.ToDouble(m.Attribute("Value").Value, CultureInfo.InvariantCulture)));
 
 					this.funcMap.Add(name, new SplineInterpolator(xpoints.ToList()));
 				}
@@ -181,13 +182,13 @@ namespace DALSARIO.PondCAD.Engine.OSD
 						if(attrib != null)
 						{
 							double maxvalue;
-							double.TryParse(attrib.Value, out maxvalue);
+							double.TryParse(attrib.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out maxvalue);
 							this.funcMapMaxValue.Add(name, maxvalue);
 						}
 					}
 					var xpoints = data
 						.Elements()
-						.Select(m => new PointD(Convert.ToDouble(m.Attribute("X").Value), Convert.ToDouble(m.Attribute("Value").Value)));
+						.Select(m => new PointD(Convert.ToDouble(m.Attribute("X").Value, CultureInfo.InvariantCulture), Convert.ToDouble(m.Attribute("Value").Value, CultureInfo.InvariantCulture)));
 
 					this.funcMap.Add(name, new SplineInterpolator(xpoints.ToList()));
 				}
