@@ -253,14 +253,14 @@ namespace DALSARIO.PondCAD.Engine.OSD
 
             int counter = 0;
             double totalA = 0;
-            // Sums slice storage from the last row backwards. requiredSsr must not exceed the
-            // total storage, or the index runs below zero.
+            // Sums slice storage from the first row forwards. requiredSsr must not exceed the
+            // total storage, or the index runs past the last row.
             while (totalA < requiredSsr)
             {
                 counter++;
-                totalA += storageRelations[storageRelations.Count() - counter].Storage;
+                totalA += storageRelations[counter].Storage;
             }
-            return storageRelations[counter + 1].Depth + (storageRelations[counter].Deltad * (totalA - requiredSsr) / storageRelations[counter].Storage);
+            return storageRelations[counter].Depth - (storageRelations[counter].Deltad * (totalA - requiredSsr) / storageRelations[counter].Storage);
         }
 
         public double[] Inputs => _param;
