@@ -44,7 +44,7 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
 			List.Add(new table5A3Item(0.6, 25, 138, 276, 124, 0.0598, false));
 			List.Add(new table5A3Item(0.6, 35, 160, 294, 126, 0.0679, false));
 			List.Add(new table5A3Item(0.6, 40, 171, 303, 127, 0.0721, false));
-			List.Add(new table5A3Item(0.6, 50, 201, 340, 127, 0.0077, false));
+			List.Add(new table5A3Item(0.6, 50, 201, 340, 127, 0.0906, false));
 			List.Add(new table5A3Item(0.6, 75, 288, 391, 127, 0.1201, false));
 			List.Add(new table5A3Item(0.6, 90, 327, 360, 127, 0.1018, false));
 			List.Add(new table5A3Item(0.8, 25, 184, 319, 143, 0.0799, false));
@@ -84,7 +84,7 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
 			List.Add(new table5A3Item(5, 75, 2750, 837, 366, 0.5503, false));
 			// The last row is area 5 at 90 percent. There is no row beyond it, so an area above 5
 			// or a percentage above 90 cannot be matched directly.
-			List.Add(new table5A3Item(5, 90, 3225, 874, 415, 0.6000, false));
+			List.Add(new table5A3Item(5, 90, 3225, 874, 366, 0.6000, false));
 		}
 	}
 }
