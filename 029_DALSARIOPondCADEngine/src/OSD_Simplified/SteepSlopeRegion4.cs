@@ -42,7 +42,7 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
             List.Add(new table5A3Item(0.4, 50, 116, 286, 117, 0.0643, false));
             List.Add(new table5A3Item(0.4, 75, 162, 311, 117, 0.076, false));
             List.Add(new table5A3Item(0.4, 90, 194, 327, 117, 0.084, false));
-            List.Add(new table5A3Item(0.6, 25, 123, 360, 168, 0.1018, false));
+            List.Add(new table5A3Item(0.6, 25, 123, 315, 144, 0.0779, false));
             List.Add(new table5A3Item(0.6, 35, 143, 331, 144, 0.0861, false));
             List.Add(new table5A3Item(0.6, 40, 153, 339, 144, 0.0903, false));
             List.Add(new table5A3Item(0.6, 50, 174, 350, 144, 0.0962, false));
