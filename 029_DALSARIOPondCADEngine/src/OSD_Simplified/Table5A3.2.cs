@@ -55,7 +55,7 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
             List.Add(new table5A3Item(0.6, 25, 189, 325, 149, 0.083, false));
             List.Add(new table5A3Item(0.6, 35, 209, 339, 150, 0.0903, false));
             List.Add(new table5A3Item(0.6, 40, 219, 346, 151, 0.094, false));
-            List.Add(new table5A3Item(0.6, 50, 240, 355, 151, 0.0133, false));
+            List.Add(new table5A3Item(0.6, 50, 240, 355, 151, 0.0990, false));
             List.Add(new table5A3Item(0.6, 75, 288, 391, 151, 0.1201, false));
             List.Add(new table5A3Item(0.6, 90, 345, 411, 151, 0.1327, false));
             // Table 5.A.3(V)
@@ -422,12 +422,12 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
             List.Add(new table5A3Item(0.8, 90, 420, 495, 186, 0.1925, false));
 
             // Depth = 1.0 m
-            List.Add(new table5A3Item(1.0, 25, 260, 437, 205, 0.1500, false));
-            List.Add(new table5A3Item(1.0, 35, 303, 465, 205, 0.1698, false));
-            List.Add(new table5A3Item(1.0, 40, 325, 479, 205, 0.1802, false));
-            List.Add(new table5A3Item(1.0, 50, 375, 492, 205, 0.1901, false));
-            List.Add(new table5A3Item(1.0, 75, 545, 529, 205, 0.2198, false));
-            List.Add(new table5A3Item(1.0, 90, 680, 553, 208, 0.2402, false));
+            List.Add(new table5A3Item(1.0, 25, 300, 437, 205, 0.1500, false));
+            List.Add(new table5A3Item(1.0, 35, 320, 465, 205, 0.1698, false));
+            List.Add(new table5A3Item(1.0, 40, 330, 479, 205, 0.1802, false));
+            List.Add(new table5A3Item(1.0, 50, 360, 492, 205, 0.1901, false));
+            List.Add(new table5A3Item(1.0, 75, 455, 529, 205, 0.2198, false));
+            List.Add(new table5A3Item(1.0, 90, 525, 553, 208, 0.2402, false));
 
             // Depth = 2.0 m
             List.Add(new table5A3Item(2.0, 25, 710, 451, 290, 0.1598, false));
