@@ -49,7 +49,7 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
 			List.Add(new table5A3Item(0.6, 35, 210, 331, 151, 0.0861, false));
 			List.Add(new table5A3Item(0.6, 40, 218, 339, 151, 0.0903, false));
 			List.Add(new table5A3Item(0.6, 50, 236, 350, 151, 0.0133, false));
-			List.Add(new table5A3Item(0.6, 75, 288, 391, 151, 0.0799, false));
+			List.Add(new table5A3Item(0.6, 75, 288, 391, 151, 0.1201, false));
 			List.Add(new table5A3Item(0.6, 90, 324, 410, 151, 0.1320, false));
 			List.Add(new table5A3Item(0.8, 25, 258, 364, 175, 0.1041, false));
 			List.Add(new table5A3Item(0.8, 35, 279, 382, 175, 0.1146, false));
@@ -57,11 +57,11 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
 			List.Add(new table5A3Item(0.8, 50, 315, 416, 175, 0.1359, false));
 			List.Add(new table5A3Item(0.8, 75, 384, 451, 175, 0.1598, false));
 			List.Add(new table5A3Item(0.8, 90, 432, 474, 175, 0.1765, false));
-			List.Add(new table5A3Item(1, 25, 322, 407, 129, 0.1301, false));
-			List.Add(new table5A3Item(1, 35, 349, 427, 173, 0.1432, false));
+			List.Add(new table5A3Item(1, 25, 322, 407, 195, 0.1301, false));
+			List.Add(new table5A3Item(1, 35, 349, 427, 195, 0.1432, false));
 			List.Add(new table5A3Item(1, 40, 363, 437, 195, 0.1500, false));
 			List.Add(new table5A3Item(1, 50, 394, 465, 195, 0.1698, false));
-			List.Add(new table5A3Item(1, 75, 480, 500, 195, 0.0000, false));
+			List.Add(new table5A3Item(1, 75, 480, 500, 195, 0.1963, false));
 			List.Add(new table5A3Item(1, 90, 540, 529, 195, 0.2198, false));
 			// The area step widens from 0.2 to 1 here. An area between 1 and 2 has no row of its
 			// own, so it needs interpolation or rounding to a neighbouring row.
