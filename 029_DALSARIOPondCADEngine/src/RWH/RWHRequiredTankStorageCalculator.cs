@@ -215,6 +215,7 @@ namespace DALSARIO.PondCAD.Engine.RWH
             while (true)
             {
                 sum = 0;
+                var capped = false;
                 for (int i = month + 1; i < 12; i++)
                 {
                     sum += rainfallDiff[i];
@@ -223,6 +224,7 @@ namespace DALSARIO.PondCAD.Engine.RWH
                     if (sum > tankStorage)
                     {
                         sum = tankStorage;
+                        capped = true;
                     }
 
                     storageArray[i] = sum;
@@ -236,6 +238,7 @@ namespace DALSARIO.PondCAD.Engine.RWH
                     if (sum > tankStorage)
                     {
                         sum = tankStorage;
+                        capped = true;
                     }
 
                     storageArray[i] = sum;
@@ -276,13 +279,14 @@ namespace DALSARIO.PondCAD.Engine.RWH
                     }
                 }
 
-                if (allnonzero)
+                if (allnonzero || !capped)
                 {
                     break;
                 }
                 else
                 {
-                    // No upper bound is set, so the loop stops only once the check passes. The
+                    // No upper bound is set; the loop stops once the check passes or no month was
+                    // held at capacity, since more storage would then change nothing. The
                     // answer is rounded up to a multiple of increment above the starting value.
                     tankStorage += increment;
                 }
@@ -312,13 +316,13 @@ namespace DALSARIO.PondCAD.Engine.RWH
                 }
             }
 
-            writer.Write(this.tankStorageArray != null);
+            var hasRows = this.tankStorageArray != null && this.tankStorageArray.All(r => r != null);
+            writer.Write(hasRows);
 
-            if (this.tankStorageArray != null)
+            if (hasRows)
             {
                 // Every row is assumed to hold 12 elements, because reading back expects exactly
-                // 144 values. A row that was never calculated is null, and this loop would throw
-                // on it.
+                // 144 values. If any row was never calculated, the flag is written as false.
                 foreach (var item in this.tankStorageArray)
                 {
                     foreach (var it in item)
