@@ -133,7 +133,7 @@ namespace DALSARIO.PondCAD.Engine.sedBasin
                     // At the middle of a bracket this gives the average of the two Csp values. For
                     // example, chart Csp values 1.38006 and 1.37371 at B halfway between give
                     // about 1.37689.
-                    cspLowValue = (CspGraph25[1][lowCoord] - CspGraph25[1][highCoord]) * (lowInterval / highInterval) + CspGraph25[1][highCoord];
+                    cspLowValue = (CspGraph25[1][highCoord] - CspGraph25[1][lowCoord]) * (lowInterval / highInterval) + CspGraph25[1][lowCoord];
                 }
                 // This is the same lookup on the next chart up. Its results go into the "2"
                 // indices and cspHighValue, so cspLowValue stays as it was.
@@ -172,7 +172,7 @@ namespace DALSARIO.PondCAD.Engine.sedBasin
                             lowInterval = 0;
                         }
                     }
-                    cspHighValue = (CspGraph30[1][lowCoord2] - CspGraph30[1][highCoord2]) * (lowInterval / highInterval) + CspGraph30[1][highCoord2];
+                    cspHighValue = (CspGraph30[1][highCoord2] - CspGraph30[1][lowCoord2]) * (lowInterval / highInterval) + CspGraph30[1][lowCoord2];
                 }
 
                 // Linear blend between the two charts by head. At H = 0.275 the result is the mean
@@ -218,7 +218,7 @@ namespace DALSARIO.PondCAD.Engine.sedBasin
                             lowInterval = 0;
                         }
                     }
-                    cspLowValue = (CspGraph30[1][lowCoord] - CspGraph30[1][highCoord]) * (lowInterval / highInterval) + CspGraph30[1][highCoord];
+                    cspLowValue = (CspGraph30[1][highCoord] - CspGraph30[1][lowCoord]) * (lowInterval / highInterval) + CspGraph30[1][lowCoord];
                 }
                 if (CspGraph35[0][0] >= B)
                 {
@@ -255,7 +255,7 @@ namespace DALSARIO.PondCAD.Engine.sedBasin
                             lowInterval = 0;
                         }
                     }
-                    cspHighValue = (CspGraph35[1][lowCoord2] - CspGraph35[1][highCoord2]) * (lowInterval / highInterval) + CspGraph35[1][highCoord2];
+                    cspHighValue = (CspGraph35[1][highCoord2] - CspGraph35[1][lowCoord2]) * (lowInterval / highInterval) + CspGraph35[1][lowCoord2];
                 }
 
                 // Same blend, for the band from 0.3 to 0.35.
@@ -300,7 +300,7 @@ namespace DALSARIO.PondCAD.Engine.sedBasin
                             lowInterval = 0;
                         }
                     }
-                    cspLowValue = (CspGraph35[1][lowCoord] - CspGraph35[1][highCoord]) * (lowInterval / highInterval) + CspGraph35[1][highCoord];
+                    cspLowValue = (CspGraph35[1][highCoord] - CspGraph35[1][lowCoord]) * (lowInterval / highInterval) + CspGraph35[1][lowCoord];
                 }
                 if (CspGraph40[0][0] >= B)
                 {
@@ -337,7 +337,7 @@ namespace DALSARIO.PondCAD.Engine.sedBasin
                             lowInterval = 0;
                         }
                     }
-                    cspHighValue = (CspGraph40[1][lowCoord2] - CspGraph40[1][highCoord2]) * (lowInterval / highInterval) + CspGraph40[1][highCoord2];
+                    cspHighValue = (CspGraph40[1][highCoord2] - CspGraph40[1][lowCoord2]) * (lowInterval / highInterval) + CspGraph40[1][lowCoord2];
                 }
 
                 // Same blend, for the band from 0.35 to 0.4.
@@ -382,7 +382,7 @@ namespace DALSARIO.PondCAD.Engine.sedBasin
                             lowInterval = 0;
                         }
                     }
-                    cspLowValue = (CspGraph40[1][lowCoord] - CspGraph40[1][highCoord]) * (lowInterval / highInterval) + CspGraph40[1][highCoord];
+                    cspLowValue = (CspGraph40[1][highCoord] - CspGraph40[1][lowCoord]) * (lowInterval / highInterval) + CspGraph40[1][lowCoord];
                 }
                 if (CspGraph45[0][0] >= B)
                 {
@@ -419,7 +419,7 @@ namespace DALSARIO.PondCAD.Engine.sedBasin
                             lowInterval = 0;
                         }
                     }
-                    cspHighValue = (CspGraph45[1][lowCoord2] - CspGraph45[1][highCoord2]) * (lowInterval / highInterval) + CspGraph45[1][highCoord2];
+                    cspHighValue = (CspGraph45[1][highCoord2] - CspGraph45[1][lowCoord2]) * (lowInterval / highInterval) + CspGraph45[1][lowCoord2];
                 }
 
                 // Same blend, for the band from 0.4 to 0.45.
@@ -464,7 +464,7 @@ namespace DALSARIO.PondCAD.Engine.sedBasin
                             lowInterval = 0;
                         }
                     }
-                    cspLowValue = (CspGraph45[1][lowCoord] - CspGraph45[1][highCoord]) * (lowInterval / highInterval) + CspGraph45[1][highCoord];
+                    cspLowValue = (CspGraph45[1][highCoord] - CspGraph45[1][lowCoord]) * (lowInterval / highInterval) + CspGraph45[1][lowCoord];
                 }
                 if (CspGraph50[0][0] >= B)
                 {
@@ -501,7 +501,7 @@ namespace DALSARIO.PondCAD.Engine.sedBasin
                             lowInterval = 0;
                         }
                     }
-                    cspHighValue = (CspGraph50[1][lowCoord2] - CspGraph50[1][highCoord2]) * (lowInterval / highInterval) + CspGraph50[1][highCoord2];
+                    cspHighValue = (CspGraph50[1][highCoord2] - CspGraph50[1][lowCoord2]) * (lowInterval / highInterval) + CspGraph50[1][lowCoord2];
                 }
 
                 // Same blend, for the band from 0.45 to 0.5.
@@ -546,7 +546,7 @@ namespace DALSARIO.PondCAD.Engine.sedBasin
                             lowInterval = 0;
                         }
                     }
-                    cspLowValue = (CspGraph50[1][lowCoord] - CspGraph50[1][highCoord]) * (lowInterval / highInterval) + CspGraph50[1][highCoord];
+                    cspLowValue = (CspGraph50[1][highCoord] - CspGraph50[1][lowCoord]) * (lowInterval / highInterval) + CspGraph50[1][lowCoord];
                 }
                 if (CspGraph55[0][0] >= B)
                 {
@@ -583,7 +583,7 @@ namespace DALSARIO.PondCAD.Engine.sedBasin
                             lowInterval = 0;
                         }
                     }
-                    cspHighValue = (CspGraph55[1][lowCoord2] - CspGraph55[1][highCoord2]) * (lowInterval / highInterval) + CspGraph55[1][highCoord2];
+                    cspHighValue = (CspGraph55[1][highCoord2] - CspGraph55[1][lowCoord2]) * (lowInterval / highInterval) + CspGraph55[1][lowCoord2];
                 }
 
                 // Same blend, for the band from 0.5 to 0.55.
@@ -628,7 +628,7 @@ namespace DALSARIO.PondCAD.Engine.sedBasin
                             lowInterval = 0;
                         }
                     }
-                    cspLowValue = (CspGraph55[1][lowCoord] - CspGraph55[1][highCoord]) * (lowInterval / highInterval) + CspGraph55[1][highCoord];
+                    cspLowValue = (CspGraph55[1][highCoord] - CspGraph55[1][lowCoord]) * (lowInterval / highInterval) + CspGraph55[1][lowCoord];
                 }
                 if (CspGraph60[0][0] >= B)
                 {
@@ -665,7 +665,7 @@ namespace DALSARIO.PondCAD.Engine.sedBasin
                             lowInterval = 0;
                         }
                     }
-                    cspHighValue = (CspGraph60[1][lowCoord2] - CspGraph60[1][highCoord2]) * (lowInterval / highInterval) + CspGraph60[1][highCoord2];
+                    cspHighValue = (CspGraph60[1][highCoord2] - CspGraph60[1][lowCoord2]) * (lowInterval / highInterval) + CspGraph60[1][lowCoord2];
                 }
 
                 // At or above 0.6, (H - 0.55) / 0.05 goes past 1, so the result keeps the slope
