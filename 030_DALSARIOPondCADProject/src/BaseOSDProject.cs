@@ -243,8 +243,8 @@ namespace DALSARIO.PondCAD.Project
         }
 
         /// <summary>
-        /// Version 3 is the version 2 layout followed by the project-level fields. SetLocation runs
-        /// last, after everything is loaded.
+        /// Version 3 is the version 2 layout followed by the project-level fields. The location is
+        /// applied last, after everything is loaded.
         /// </summary>
         void DeserializeVer3(BinaryReader reader)
         {
@@ -253,9 +253,15 @@ namespace DALSARIO.PondCAD.Project
             ProjectProgress = (ProjectStateEnum)reader.ReadInt32();
             State = reader.ReadString();
             Location = reader.ReadString();
-            CatchmentArea = reader.ReadDouble();
+            catchmentArea = reader.ReadDouble();
 
-            SetLocation(State, Location);
+            if (!string.IsNullOrEmpty(State) && !string.IsNullOrEmpty(Location))
+            {
+                FCDetail detail = FC4UrbanCentre.Instance.Find(State, Location);
+                LocationIndex = FC4UrbanCentre.Instance.GetIndex(detail);
+                idfCalc.SetLocation(State, Location);
+                PondSizing.updateIDFCalc();
+            }
         }
 
         void DeserializeVer2(BinaryReader reader)
