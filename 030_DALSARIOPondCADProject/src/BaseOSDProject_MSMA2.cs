@@ -343,7 +343,7 @@ public class BaseOSDProject_MSMA2 : IOSDProject_MSMA2, IPMProject, INotifyProper
         Type.Type = (OSDType)reader.ReadInt32();
         GraphShowPoint = reader.ReadBoolean();
         GraphShowValue = reader.ReadBoolean();
-        ProjectProgress = (ProjectStateEnum)reader.ReadInt32();
+        var projectProgress = (ProjectStateEnum)reader.ReadInt32();
         State = reader.ReadString();
         Location = reader.ReadString();
         LatitudeDeg = reader.ReadDouble();
@@ -356,6 +356,7 @@ public class BaseOSDProject_MSMA2 : IOSDProject_MSMA2, IPMProject, INotifyProper
         // Assigned through the property, which overwrites the development areas; those areas are
         // read back from their own sections afterwards, so the section order must stay as written.
         CatchmentArea = reader.ReadDouble();
+        ProjectProgress = projectProgress;
         ProceedToOrificeDesign = reader.ReadBoolean();
         PreDev.Deserialize(reader);
         PostDev.Deserialize(reader);
