@@ -315,7 +315,7 @@ namespace DALSARIO.PondCAD.Project
             var type = Type.GetType(assemblyQualifiedName);
             // A resolved type that is not a tank storage calculator yields null. The caller then
             // skips the calculator's own Deserialize call.
-            if (type != null && !typeof(RWHTankStorageCalculator).IsAssignableFrom(type))
+            if (type == null || !typeof(RWHTankStorageCalculator).IsAssignableFrom(type))
             {
                 return null;
             }
