@@ -90,8 +90,8 @@ namespace DALSARIO.PondCAD.Project
             StormDuration = ((DALSARIO.PondCAD.Engine.IDF.ITimeFlowCalc)cal).Value;
 
             // Overwrites any manual duration, so recalculating from L, S and n always discards an
-            // edited tc and stores the raw, unrounded flow time.
-            tc = StormDuration;
+            // edited tc and stores the flow time rounded up to the next multiple of 5.
+            tc = RoundToFive.RoundUp(StormDuration, 5, 1000);
             _parent.ProjectProgress = Parameters.ProjectStateEnum.Incomplete;
 
         }
@@ -147,7 +147,7 @@ namespace DALSARIO.PondCAD.Project
             RequiredTotalBasinVolumeWet = RequiredTotalBasinVolumeAreaWet * CatchmentArea;
             if(VolumeCalculationMethod == VolCalcMethod.Percentage)
             {
-                RequiredSurfaceAreaAreaWet = eval.GetWetSettlingZoneVolume(idSite, DesignStorm);
+                RequiredSurfaceAreaAreaWet = eval.GetDrySurfaceArea(idSite, TtotalBasinRequirement);
                 RequiredSurfaceAreaWet = RequiredSurfaceAreaAreaWet * CatchmentArea;
                 // Percentage is the settling share on a 0–100 scale. With 50 and a total of 300
                 // per catchment unit, settling is 150 and storage is the remaining 150.
