@@ -169,7 +169,7 @@ namespace DALSARIO.PondCAD.Project
             for (int i = 0; i < _parent.PreliminaryNumberOfTrial; ++i)
             {
                 data1.Add(
-                    CreatePrelimVolEstimation(i, _parent.ARIMinor, _parent.PreDev.EffectiveMajorRationalPeakFlow, minorCImpervious, minorCPervious)
+                    CreatePrelimVolEstimation(i, _parent.ARIMinor, _parent.PreDev.EffectiveMinorRationalPeakFlow, minorCImpervious, minorCPervious)
                     );
                 data2.Add(
                     CreatePrelimVolEstimation(i, _parent.ARIMajor, _parent.PreDev.EffectiveMajorRationalPeakFlow, majorCpreImpervious, majorCprePervious)
