@@ -534,6 +534,10 @@ namespace DALSARIO.PondCAD.Project
                                 drain1 = draProj.Drains.Record[idxDrainWithSameToNode];
                             }
                         }
+                        if (!drainlistWithPreconTime.Contains(drain1))
+                        {
+                            drainlistWithPreconTime.Add(drain1);
+                        }
                     }
 
                     double defaultRoughness = 0, defaultLength = 0, defaultSlope = 0;
@@ -697,11 +701,11 @@ namespace DALSARIO.PondCAD.Project
             criticalTc = 0.0;
             var criticalItems = this.BasinVolumeEstimates.Values.ToList();
             // The critical duration is the one with the largest storage Vs. If no estimates exist,
-            // this gives 0. If two durations share the maximum, SingleOrDefault throws.
+            // this gives 0. If two durations share the maximum, the first one is taken.
             var results = (from c in this.BasinVolumeEstimates
                            where c.Value.Vs == criticalItems.Max(o => o.Vs)
                            select c.Key);
-            criticalTc = results.SingleOrDefault();
+            criticalTc = results.FirstOrDefault();
         }
 
         /// <summary>
@@ -827,7 +831,12 @@ namespace DALSARIO.PondCAD.Project
                 // partway. Any exception from the estimate replaces the original read error.
                 if (this._graphMajor != null)
                 {
+                    var savedCriticalTime = this.CriticalTime;
                     this.EstimateDetentionBasinVolume();
+                    if (savedCriticalTime != -1)
+                    {
+                        this.CriticalTime = savedCriticalTime;
+                    }
                 }
             }
         }
