@@ -427,7 +427,13 @@ namespace DALSARIO.PondCAD.Project
             }
             finally
             {
+                var depth = rainfallDepth;
+                var fd = Fd;
+                var progress = ProjectProgress;
                 SetLocation(State, Location, false);
+                rainfallDepth = depth;
+                Fd = fd;
+                ProjectProgress = progress;
                 UpdateFC();
             }
         }
