@@ -444,7 +444,9 @@ namespace DALSARIO.PondCAD.Project
             // SetLocation recomputes coefficients and the region, but the reads below then
             // overwrite region, ARIs and coefficients with the saved values. The ARI fields are
             // assigned directly so their setters do not recompute again.
+            ProjectStateEnum savedProgress = this.ProjectProgress;
             SetLocation();
+            this.ProjectProgress = savedProgress;
 
             // The backing field is used, so PreDev.SubAreaProvider.TotalArea is not updated at
             // this point.
@@ -481,7 +483,9 @@ namespace DALSARIO.PondCAD.Project
             this.State = reader.ReadString();
             this.Location = StationCorrection.CorrectionToLocation(reader.ReadString());
 
+            ProjectStateEnum savedProgress = this.ProjectProgress;
             SetLocation();
+            this.ProjectProgress = savedProgress;
 
             this.catchmentArea = reader.ReadDouble();
 
