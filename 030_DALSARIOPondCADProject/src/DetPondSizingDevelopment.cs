@@ -130,7 +130,7 @@ namespace DALSARIO.PondCAD.Project
         {
             get
             {
-                // When major reuses the minor orifice, the limit is the predevelopment minor peak;
+                // With a separate major outlet, the limit is the predevelopment minor peak;
                 // otherwise it is the critical inflow of a fresh predevelopment hydrograph at
                 // ARIMinorBasinOutflow, recomputed on every read.
                 if (this._shouldDesignPOMajor) return this._parent.PreDev.MinorPeakFlow;
@@ -1303,6 +1303,7 @@ namespace DALSARIO.PondCAD.Project
             get
             {
                 var rt = this.RoutingTableSecondary;
+                if (rt == null) return double.NaN;
                 // Finds the time by exact match of the maximum level in the secondary table; if
                 // none matches, NaN is returned.
                 int inpos = rt.WaterLevel.IndexOf(this.MaxWaterLevel_Secondary);
