@@ -504,7 +504,7 @@ namespace DALSARIO.PondCAD.Project
             c = reader.ReadDouble();
             d = reader.ReadDouble();
 
-            RainfallIntensityEmergencySpillway = reader.ReadDouble();
+            intensity = reader.ReadDouble();
             CImperviousEmergencySpillway = reader.ReadDouble();
             CPerviousEmergencySpillway = reader.ReadDouble();
             ARIPeakFlowOutletDesign = reader.ReadDouble();
@@ -544,7 +544,7 @@ namespace DALSARIO.PondCAD.Project
             c = reader.ReadDouble();
             d = reader.ReadDouble();
 
-            RainfallIntensityEmergencySpillway = reader.ReadDouble();
+            intensity = reader.ReadDouble();
             CImperviousEmergencySpillway = reader.ReadDouble();
             CPerviousEmergencySpillway = reader.ReadDouble();
             ARIPeakFlowOutletDesign = reader.ReadDouble();
@@ -578,7 +578,7 @@ namespace DALSARIO.PondCAD.Project
             c = reader.ReadDouble();
             d = reader.ReadDouble();
 
-            RainfallIntensityEmergencySpillway = reader.ReadDouble();
+            intensity = reader.ReadDouble();
             CImperviousEmergencySpillway = reader.ReadDouble();
             CPerviousEmergencySpillway = reader.ReadDouble();
             ARIPeakFlowOutletDesign = reader.ReadDouble();
