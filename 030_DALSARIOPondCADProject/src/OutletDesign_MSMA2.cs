@@ -55,6 +55,7 @@ namespace DALSARIO.PondCAD.Project
             _parent.ProjectProgress = ProjectStateEnum.Catchment;
             RiserPipeHead_mm = sedBasinParam.RiserPipeHead;
             IDFCoefficient = new IDFCoefficient();
+            UpdateCsp();
         }
         #endregion
 
