@@ -142,7 +142,8 @@ namespace DALSARIO.PondCAD.Project
 
         /// <summary>
         /// Builds the same shape as GetVolumeCalculator, but with the freeboard passed in where the
-        /// depth goes. This gives the volume above the usable level. It returns null for every type
+        /// depth goes, and for a sloped circular pond the diameter at the usable level as its bottom.
+        /// This gives the volume above the usable level. It returns null for every type
         /// except Rectangular and Cicular.
         /// </summary>
         private IPondVolumeCalculator GetParamsEffectiveVolume(double freeboard)
@@ -165,7 +166,7 @@ namespace DALSARIO.PondCAD.Project
                     }
                     else
                     {
-                        return new AboveGroundCircularPondVolume(Dtop, Dbottom, freeboard);
+                        return new AboveGroundCircularPondVolume(Dtop, Dtop - (Dtop - Dbottom) * freeboard / Depth, freeboard);
                     }
                 default:
                     return null;
