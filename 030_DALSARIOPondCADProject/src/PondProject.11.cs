@@ -571,13 +571,13 @@ detPrj_MSMA2_TimeArea.PostDev._roundedTc = Convert.ToDouble(element.Value);
                     element = ponddes.Element("PondType");
                     if (element != null)
                     {
-                        // In the legacy single-PondType format, both models get the same provider
-                        // object, unlike the AreaProviders path.
+                        // In the legacy single-PondType format, the element is read once per model,
+                        // so each model gets its own provider object, as in the AreaProviders path.
                         var provider = readPondType_MSMA2(element);
                         detPrj_MSMA2_Rational.PondSizing.areaProviders.Clear();
                         detPrj_MSMA2_TimeArea.PondSizing.areaProviders.Clear();
                         detPrj_MSMA2_Rational.PondSizing.areaProviders.Add(provider.PondType, provider);
-                        detPrj_MSMA2_TimeArea.PondSizing.areaProviders.Add(provider.PondType, provider);
+                        detPrj_MSMA2_TimeArea.PondSizing.areaProviders.Add(provider.PondType, readPondType_MSMA2(element));
                         // An empty provider of the other shape is added, so both Rectangular and
                         // Irregular entries exist after loading a legacy file.
                         if (provider.PondType == PondDetailingType.Rectangular)
