@@ -162,7 +162,7 @@ namespace DALSARIO.PondCAD.Project
                 latitudeDeg = postDev.Element("PerviousValue");
                 if (latitudeDeg != null) this.osdPrj_MSMA2.PostDev.RunoffCoeff_Perv = Convert.ToDouble(latitudeDeg.Value);
 
-                latitudeDeg = preDev.Element("RunoffPervStatusText");
+                latitudeDeg = postDev.Element("RunoffPervStatusText");
                 if (latitudeDeg != null) this.osdPrj_MSMA2.PostDev.RunoffPervStatusText = Convert.ToString(latitudeDeg.Value);
 
                 latitudeDeg = postDev.Element("PerviousColor");
@@ -174,7 +174,7 @@ namespace DALSARIO.PondCAD.Project
                 latitudeDeg = postDev.Element("ImperviousValue");
                 if (latitudeDeg != null) this.osdPrj_MSMA2.PostDev.RunoffCoeff_Impv = Convert.ToDouble(latitudeDeg.Value);
 
-                latitudeDeg = preDev.Element("RunoffImpervStatusText");
+                latitudeDeg = postDev.Element("RunoffImpervStatusText");
                 if (latitudeDeg != null) this.osdPrj_MSMA2.PostDev.RunoffImpervStatusText = Convert.ToString(latitudeDeg.Value);
 
                 latitudeDeg = postDev.Element("ImperviousColor");
