@@ -295,7 +295,7 @@ namespace DALSARIO.PondCAD.Project
             //1. No of orifice estimation
             if (H > 0)
             {
-                double criteria = D/(PriOutlet_OrificeDia/1000d);
+                double criteria = H/(D/1000d);
                 criteria = Math.Ceiling(criteria);
                 EstimatedNumOfOrifice = (int) criteria;
             }
