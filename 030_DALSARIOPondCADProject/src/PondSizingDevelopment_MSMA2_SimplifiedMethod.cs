@@ -172,9 +172,8 @@ namespace DALSARIO.PondCAD.Project
                 this.WeirArea2 = d;
                 if (!double.IsNaN(this.InletDia2))
                 {
-                    // b is the unfloored value, so InletDia2 is never larger than it. This always
-                    // takes the else branch, and WeirArea becomes the area of the second inlet.
-                    if (this.InletDia2 > b)
+                    // WeirArea becomes the area of the smaller of the first and second inlets.
+                    if (this.InletDia2 > this.InletDia)
                         this.WeirArea = Math.PI * Math.Pow(InletDia / 2000.0, 2.0);
                     else
                         this.WeirArea = Math.PI * Math.Pow(InletDia2 / 2000.0, 2.0);
