@@ -503,8 +503,8 @@ namespace DALSARIO.SewNet.Data.Compatibility
                     }
 
                     var fNode = ProjectRef.Nodes.Record.Find(np => np.Mark == fromNode);
-                    // BatchUpdate is set while the node and sewer are added. On the failure path
-                    // below it is not reset to false.
+                    // BatchUpdate is set while the node and sewer are added and reset to false on
+                    // both paths below.
                     ProjectRef.BatchUpdate = true;
                     // The new junction node takes this sewer's start node ground level.
                     var NewNode = ProjectRef.Nodes.Add(intersectedPoint, fNode.GroundLevel);
@@ -514,6 +514,7 @@ namespace DALSARIO.SewNet.Data.Compatibility
                     if (ProjectRef.Sewers.Add(node.Mark, NewNode.Mark, tmpPipe.StartInvertLevel, tmpPipe.IterateStartIL, tmpPipe.EndInvertLevel, tmpPipe.IterateEndIL, tmpPipe.PE, tmpPipe.PEInputs, tmpPipe.PipeType, tmpPipe.Diameter, tmpPipe.IterateDiameter, tmpPipe.InverseGradient, tmpPipe.iterateInverseGradient, tmpPipe.ReverseLabeling) == null)
                     {
                         ProjectRef.Nodes.Remove(NewNode);
+                        ProjectRef.BatchUpdate = false;
                         return false;
                     }
                     ProjectRef.BatchUpdate = false;
@@ -538,9 +539,14 @@ namespace DALSARIO.SewNet.Data.Compatibility
                 var fNode = ProjectRef.Nodes.Record.Find(np => np.Mark == fromNode);
                 ProjectRef.BatchUpdate = true;
                 var NewNode = ProjectRef.Nodes.Add(intersectedPoint, fNode.GroundLevel);
-                // In this branch the new link copies this sewer's own properties, and the result
-                // of Add is not checked.
-                ProjectRef.Sewers.Add(node.Mark, NewNode.Mark, StartInvertLevel, IterateStartIL, EndInvertLevel, IterateEndIL, PE, PEInputs, PipeType, Diameter, IterateDiameter, InverseGradient, iterateInverseGradient, ReverseLabeling);
+                // In this branch the new link copies this sewer's own properties. If adding the
+                // sewer fails, the junction node is removed again.
+                if (ProjectRef.Sewers.Add(node.Mark, NewNode.Mark, StartInvertLevel, IterateStartIL, EndInvertLevel, IterateEndIL, PE, PEInputs, PipeType, Diameter, IterateDiameter, InverseGradient, iterateInverseGradient, ReverseLabeling) == null)
+                {
+                    ProjectRef.Nodes.Remove(NewNode);
+                    ProjectRef.BatchUpdate = false;
+                    return false;
+                }
                 ProjectRef.BatchUpdate = false;
                 return true;
             }
