@@ -451,11 +451,11 @@ namespace DALSARIO.SewNet.SewNetEngine
 			// The list is copied so that adding the current diameter does not alter the shared
 			// constraint.
 			var diameters = new List<double>(Diameters(s)[s.PipeType]);
-			if (!diameters.Any())
-				diameters.Add(s.DiameterInMM);
+			if (!diameters.Contains(s.DiameterInMM))
+				diameters.Insert(diameters.Count(d => d < s.DiameterInMM), s.DiameterInMM);
 			
 			// The search starts at the current diameter and only goes larger; with FixBranchSize
-			// only that size is tried. An unlisted diameter gives index -1.
+			// only that size is tried. An unlisted diameter is inserted in order first.
 			var currDiameterIndex = diameters.IndexOf(s.DiameterInMM);
 
 			var endIdx = s.FixBranchSize ? currDiameterIndex + 1 : diameters.Count;
@@ -482,6 +482,9 @@ namespace DALSARIO.SewNet.SewNetEngine
 						s.MaxGradientGiven(MaxGradient(s), MaxVelocity(s)));
 				}
 			}
+
+			if (found)
+				s.DiameterInMM = diameters[currDiameterIndex];
 		}
 
 		private bool IsInvalidVelocity(ISewer s)
@@ -501,7 +504,8 @@ namespace DALSARIO.SewNet.SewNetEngine
 			if (!s.FixGradient)
 			{
 				s.Gradient = System.Math.Min(min, max);
-				s.EndNodeIL.InvertLevel = s.StartNodeIL.InvertLevel - s.Length * s.Gradient;
+				if (s.EndNodeIL.Iterate)
+					s.EndNodeIL.InvertLevel = s.StartNodeIL.InvertLevel - s.Length * s.Gradient;
 			}
 
 			if (IsInvalidVelocity(s))
