@@ -34,7 +34,7 @@ namespace DALSARIO.SewNet.SewNetEngine.VelocityCompute
 
             double dVdT_1 = 1.09008 * Viscosity / (DiameterM * gradient * v);
 
-            double dVdT_2 = Math.Sqrt(2) * DiameterM * gradient * Math.Log10(v) / ((Math.Log(10) * t));
+            double dVdT_2 = Math.Sqrt(2) * DiameterM * GravityConstant * Math.Log10(v) / t;
 
             return dVdT_1 - dVdT_2;
         }
