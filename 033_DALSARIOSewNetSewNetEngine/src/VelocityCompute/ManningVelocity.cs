@@ -91,9 +91,9 @@ namespace DALSARIO.SewNet.SewNetEngine.VelocityCompute
         // Function To compute the derivative of the velocity with respect to the gradient of sewer
         public double ComputeDerivative(double gradient)
         {
-            // Derivative of R^(2/3) S^0.5 / n. Here it multiplies by ManningCoefficient where
-            // Compute divides.
-            return 0.5 * Math.Pow(Radius, 2.0 / 3.0) * ManningCoefficient * Math.Pow(gradient, -0.5);
+            // Derivative of R^(2/3) S^0.5 / n. Here it divides by ManningCoefficient as
+            // Compute does.
+            return 0.5 * Math.Pow(Radius, 2.0 / 3.0) / ManningCoefficient * Math.Pow(gradient, -0.5);
         }
 
         // Function To Compute the Velocity with respect to the gradient of sewer
