@@ -398,7 +398,7 @@ namespace DALSARIO.VectorDrawUtilities
             }
             if (p == Constants.PenStyleConstant.HIDDEN)
             {
-                return "HIDDEN2";
+                return "HIDDEN";
             }
             if (p == Constants.PenStyleConstant.HIDDEN2)
             {
@@ -734,6 +734,10 @@ namespace DALSARIO.VectorDrawUtilities
             // version string.
             var selectedFilterIndex = "";
             var outputFileName = vDraw.GetSaveFileNameDlg(fileName, out selectedFilterIndex);
+            if (string.IsNullOrWhiteSpace(outputFileName))
+            {
+                return;
+            }
 
             SilentExportToDWG(vDraw, outputFileName, selectedFilterIndex);
 
