@@ -523,13 +523,14 @@ namespace DALSARIO.VectorDrawUtilities.CustomObjects
         private void DrawText(vdRender render, double x, double y, double z, 
             byte red, byte green, byte blue, bool usecolor, int half_pointsize, int index)
         {
-            if (!this.ShowText) return;
+            if (!this.ShowText || this.Style == null) return;
             // The matrix is reused for every point, so it must be reset before each text is built.
             m.IdentityMatrix();
 
             string text = GetText(index);
             grTextStyle style = this.Style.GrTextStyle;
             Box txtBox = style.GetBaseTextBox(text, null);
+            this.offsets = null;
             this.offsets = this.JustificationOffsets(style, txtBox);
             double XX = this.offsets.x;
             double YY = this.offsets.y;
