@@ -31,7 +31,7 @@ namespace DALSARIO.VectorDrawUtilities.CustomObjects
         /// </summary>
         private Dictionary<gPointQuadObject,int> _duplicateCounts = new Dictionary<gPointQuadObject, int>();
         public double MinSize { get; set; }
-        public vdPointGroup() { }
+        public vdPointGroup() { SetPoints(Enumerable.Empty<gPoint>()); }
         public vdPointGroup(IEnumerable<gPoint> points)
         {
             SetPoints(points);
@@ -39,6 +39,9 @@ namespace DALSARIO.VectorDrawUtilities.CustomObjects
 
         private void SetPoints(IEnumerable<gPoint> points)
         {
+            // A fill still running, such as the empty one the parameterless constructor starts,
+            // finishes first, so it cannot clear _allPoints or replace the tree of this fill.
+            _initTask?.Wait();
             // Until the background task finishes, readers use the raw sequence, so drawing and
             // bounds work while the tree is still being built.
             _allPoints = points;
