@@ -8,6 +8,7 @@ using VectorDraw.Professional.vdPrimaries;
 using VectorDraw.Render;
 using VectorDraw.Serialize;
 
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -176,15 +177,16 @@ namespace DALSARIO.VectorDrawUtilities.CustomObjects
 		{
 			if (Entities == null) return;
 				base.Transformby(mat);
-				// Only the A00 scale factor is applied, to both axes and to the insertion point;
-				// rotation and translation parts of the matrix are not carried into these values.
-				XInterval *= mat.A00;
-				YInterval *= mat.A00;
-				Left *= mat.A00;
-				Right *= mat.A00;
-				Top *= mat.A00;
-				Bottom *= mat.A00;
-				InsertionPoint = new gPoint(InsertionPoint.x * mat.A00, InsertionPoint.y * mat.A00);
+				// The scale factor of the matrix is applied to both axes and the insertion point is
+				// transformed; the grid stays axis-aligned, so rotation is not carried into these values.
+				var scale = Math.Sqrt(mat.A00 * mat.A00 + mat.A10 * mat.A10);
+				XInterval *= scale;
+				YInterval *= scale;
+				Left *= scale;
+				Right *= scale;
+				Top *= scale;
+				Bottom *= scale;
+				InsertionPoint = mat.Transform(InsertionPoint);
 		}
 		public override vdEntities Explode() => Entities;
 		public override bool IntersectWith(vdFigure pEntity, VdConstInters intersectOption, gPoints intPoints)
