@@ -168,9 +168,9 @@ namespace DALSARIO.VectorDrawUtilities.CustomObjects
             base.MatchProperties(_from, thisdocument);
             if (_from is vdPolygons polygons)
             {
-                // Takes the same list as the source, so later changes to either entity's polygons
-                // affect both.
-                Polygons = polygons.Polygons;
+                // Takes copies of the source polygons, so later changes to either entity's polygons
+                // do not affect the other.
+                Polygons = polygons.Polygons?.Select(p => new gPolygon(p.PtList?.Clone() as gPoints)).ToList();
             }
         }
         public override void Serialize(Serializer serializer)
