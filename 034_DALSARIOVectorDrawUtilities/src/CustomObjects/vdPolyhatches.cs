@@ -123,6 +123,7 @@ namespace DALSARIO.VectorDrawUtilities.CustomObjects
 		public void Scale(double scaleFactor)
 		{
 			_scaleFactor *= scaleFactor;
+			mBoundBox = null;
 		}
 
 
@@ -257,6 +258,7 @@ namespace DALSARIO.VectorDrawUtilities.CustomObjects
 				// Rebuilds this object's tree over the source's point list, which is then shared
 				// between both objects.
 				Init(from._points, from.AllElements.ToList());
+				_scaleFactor = from._scaleFactor;
 			}
 		}
 	}
