@@ -92,6 +92,7 @@ namespace DALSARIO.VectorDrawUtilities.CustomObjects
 		public void Scale(double scaleFactor)
 		{
 			_scaleFactor *= scaleFactor;
+			mBoundBox = null;
 		}
 
 
@@ -234,6 +235,8 @@ namespace DALSARIO.VectorDrawUtilities.CustomObjects
 				// The element list is shared, not copied, between both objects.
 				this.AllElements = from.AllElements;
 				this.TextHeight = from.TextHeight;
+				this._scaleFactor = from._scaleFactor;
+				mBoundBox = null;
 			}
 		}
 	}
