@@ -130,18 +130,18 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                     // by the offset, so their own origin lands at the cell corner.
                     if (figure is vdText t)
                     {
-                        t.InsertionPoint = new gPoint(x0 + x1 + paddingLeft, y0 + y1 + paddingTop);
+                        t.InsertionPoint = new gPoint(x0 + x1 + paddingLeft, y0 + y1 + paddingBottom);
                         t.VerJustify = VdConstVerJust.VdTextVerBaseLine;
                     }
                     else if (figure is vdMText mt)
                     {
-                        mt.InsertionPoint = new gPoint(x0 + x1 + paddingLeft, y0 + y1 + paddingTop);
+                        mt.InsertionPoint = new gPoint(x0 + x1 + paddingLeft, y0 + y1 + paddingBottom);
                         mt.VerJustify = VdConstVerJust.VdTextVerBaseLine;
                     }
                     else
                     {
                         var translate = new VectorDraw.Geometry.Matrix();
-                        translate.TranslateMatrix(x0 + x1 + paddingLeft, y0 + y1 + paddingTop, 0);
+                        translate.TranslateMatrix(x0 + x1 + paddingLeft, y0 + y1 + paddingBottom, 0);
                         figure.Transformby(translate);
                     }
                     figure.Update();
