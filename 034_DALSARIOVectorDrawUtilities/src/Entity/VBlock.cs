@@ -160,7 +160,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         }
         public VAttrib AddAttrib(bool InVisibleMode, string Tag, string value, PointD InsPoint) => AddAttrib(InVisibleMode, Tag, value, InsPoint, 0);
         /// <summary>
-        /// Height 0 is passed through unchanged by the overloads without a height. The attribute is
+        /// Height 0, as passed by the overloads without a height, keeps the document's default height. The attribute is
         /// already in the block before its tag, value and position are set.
         /// </summary>
         public VAttrib AddAttrib(bool InVisibleMode, string Tag, string value, PointD InsPoint, double Height)
@@ -175,7 +175,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                 a.TagString = Tag;
                 a.ValueString = value;
                 a.InsertionPoint = GeometryConvert.ToGPoint(InsPoint);
-                a.Height = Height;
+                if (Height != 0) a.Height = Height;
                 return a == null ? null : new VAttrib(a);
             }
             catch (System.Exception) { }
@@ -194,7 +194,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                 a.TagString = Tag;
                 a.ValueString = value;
                 a.InsertionPoint = GeometryConvert.ToGPoint(InsPoint);
-                a.Height = Height;
+                if (Height != 0) a.Height = Height;
                 return a == null ? null : new VAttrib(a);
             }
             catch (System.Exception) { }
@@ -213,7 +213,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                 a.TagString = Tag;
                 a.ValueString = value;
                 a.InsertionPoint = new gPoint(X, Y, Z);
-                a.Height = Height;
+                if (Height != 0) a.Height = Height;
                 return a == null ? null : new VAttrib(a);
 
             }
@@ -1155,9 +1155,9 @@ namespace DALSARIO.VectorDrawUtilities.Entity
             }
             catch (System.Exception) { return null; }
         }
-        public VInsert AddInsert(string blockName, Point3D location) => AddInsert(blockName, location, 0, 0, 0);
+        public VInsert AddInsert(string blockName, Point3D location) => AddInsert(blockName, location, 1, 1, 0);
 
-        public VInsert AddInsert(VBlock blockName, PointD location) => AddInsert(blockName, location, 0, 0, 0);
+        public VInsert AddInsert(VBlock blockName, PointD location) => AddInsert(blockName, location, 1, 1, 0);
 
         /// <summary>
         /// Adds the wrapped figure as it is, with no document binding or defaults. Returns false if
@@ -1219,7 +1219,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         /// </summary>
         public VDimension AddDimAligned(Point3D Point1, Point3D Point2, double extrudeScale) => AddDimAligned(Point1, Point2, (Point1 + Point2) / 2, extrudeScale);
         /// <summary>
-        /// Builds a dimension of type dimRotated, even though the method is named aligned. Arrow
+        /// Builds a dimension of type dimAligned. Arrow
         /// size is a tenth of the distance between the two points, and text height copies it. For
         /// example, points 20 apart give arrows and text 2 high.
         /// </summary>
@@ -1231,7 +1231,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                 if (a == null) return null;
                 a.SetUnRegisterDocument(Me.Document);
                 a.setDocumentDefaults();
-                a.dimType = VectorDraw.Professional.Constants.VdConstDimType.dimRotated;
+                a.dimType = VectorDraw.Professional.Constants.VdConstDimType.dimAligned;
                 a.DefPoint1 = GeometryConvert.ToGPoint(Point1);
                 a.DefPoint2 = GeometryConvert.ToGPoint(Point2);
                 a.LinePosition = GeometryConvert.ToGPoint(LinePos);
