@@ -61,9 +61,10 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         /// <returns>The VLight wrapping the found light.</returns>
         public VLight FindName(string name)
         {
-            // Unlike FindName in the other wrapper collections, this always wraps, even on a miss.
-            // Check the light's members before relying on the result.
-            return new VLight(_sc.FindName(name));
+            // Like FindName in the other wrapper collections, a miss returns null.
+            vdLight found = _sc.FindName(name);
+            if (found == null) return null;
+            return new VLight(found);
         }
 
         /// <summary>
@@ -153,14 +154,13 @@ namespace DALSARIO.VectorDrawUtilities.Entity
             }
         }
         /// <summary>
-        /// Yields the raw vdLight objects, not VLight wrappers as the other collections do. Casting
-        /// the items to VLight fails at run time.
+        /// Yields VLight wrappers, as the other collections do.
         /// </summary>
         public System.Collections.IEnumerator GetEnumerator()
         {
             foreach (vdLight item in _sc)
             {
-                yield return item;
+                yield return item == null ? null : new VLight(item);
             }
         }
     }
