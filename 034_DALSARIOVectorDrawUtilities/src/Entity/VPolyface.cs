@@ -155,8 +155,8 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         {
             get
             {
-                // Each int is boxed into an object[], which is not an int[]; passing this value
-                // back to the setter throws InvalidCastException.
+                // Each int is boxed into an object[], which is not an int[]; the setter unboxes
+                // such an array back into an int[].
                 object[] o = new object[_faces.Length];
                 for (int i = 0; i < _faces.Length; i++)
                     o[i] = _faces[i];
@@ -165,7 +165,21 @@ namespace DALSARIO.VectorDrawUtilities.Entity
             }
             // The setter does not check that the length is a multiple of 5, unlike the
             // constructor.
-            set { _faces = (int[])value; }
+            set
+            {
+                object[] o = value as object[];
+                if (o == null)
+                {
+                    _faces = (int[])value;
+                    return;
+                }
+
+                int[] f = new int[o.Length];
+                for (int i = 0; i < o.Length; i++)
+                    f[i] = (int)o[i];
+
+                _faces = f;
+            }
         }
     }
 
