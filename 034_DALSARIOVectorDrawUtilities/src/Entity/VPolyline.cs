@@ -71,9 +71,9 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         private int BackColorIndex { get { return (Me.HatchProperties == null) ? 0 : Me.HatchProperties.FillBkColor.OldColorIndex; } set { if (Me.HatchProperties != null) Me.HatchProperties.FillBkColor.OldColorIndex = (short)value; } }
 
         /// <summary>
-        /// Gets or sets the hatch pattern name.
+        /// Gets or sets the hatch block name.
         /// </summary>
-        public string HatchBlock { get { return Me.HatchProperties.HatchBlock.Name; } set { if (Me.HatchProperties != null) Me.HatchProperties.HatchPattern = Me.Document.HatchPatterns.FindName(value); } }
+        public string HatchBlock { get { return Me.HatchProperties.HatchBlock.Name; } set { if (Me.HatchProperties != null) Me.HatchProperties.HatchBlock = Me.Document.Blocks.FindName(value); } }
 
         /// <summary>
         /// Gets or sets the scale of the hatch.

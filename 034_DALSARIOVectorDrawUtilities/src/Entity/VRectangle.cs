@@ -33,7 +33,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
 
         public double HatchAngle { get { return Me.HatchProperties.HatchAngle; } set { Me.HatchProperties.HatchAngle = value; } }
         /// <summary>
-        /// Unlike VPolyline, this looks the name up in the document's blocks and assigns HatchBlock
+        /// Like VPolyline, this looks the name up in the document's blocks and assigns HatchBlock
         /// directly.
         /// </summary>
         public string HatchBlock { get { return Me.HatchProperties.HatchBlock.Name; } set { Me.HatchProperties.HatchBlock = Me.Document.Blocks.FindName(value); } }
