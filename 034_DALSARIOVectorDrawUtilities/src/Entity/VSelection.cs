@@ -123,8 +123,8 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         }
 
         /// <summary>
-        /// Lets the user drag a window starting at a screen point. The engine call replaces m_vds
-        /// through its out parameter, so the current items are copied first and added back
+        /// Lets the user drag a window starting at a screen point. A successful pick replaces m_vds
+        /// with the engine's out selection, so the current items are copied first and added back
         /// afterwards, giving a selection that accumulates across calls.
         /// </summary>
         public bool StartSelectAtWindow(System.Drawing.Point pt)
@@ -132,15 +132,17 @@ namespace DALSARIO.VectorDrawUtilities.Entity
             if (Me != null)
             {
                 // The copy is taken before the call because m_vds points at a different selection
-                // once the call returns.
+                // once a pick succeeds.
                 vdSelection previous = new vdSelection();
                 for (int i = 0; i < Me.Count; i++)
                 {
                     previous.AddItem(Me[i], false, vdSelection.AddItemCheck.AllwaysAdd);
                 }
                 // If the pick does not succeed, previous is discarded and false is returned.
-                if (Me.Document.ActiveLayOut.ActionUtility.getUserStartWindowSelection(pt, out m_vds) == StatusCode.Succeeded)
+                vdSelection picked;
+                if (Me.Document.ActiveLayOut.ActionUtility.getUserStartWindowSelection(pt, out picked) == StatusCode.Succeeded)
                 {
+                    m_vds = picked;
                     // Items added back here come after the newly picked ones, and AllwaysAdd means
                     // an item picked twice can appear twice.
                     for (int j = 0; j < previous.Count; j++)
@@ -166,8 +168,10 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                 {
                     vdSelection.AddItem(Me[i], false, vdSelection.AddItemCheck.AllwaysAdd);
                 }
-                if (Me.Document.ActiveLayOut.ActionUtility.getUserStartWindowSelection(new gPoint(pt.X, pt.Y), out m_vds) == StatusCode.Succeeded)
+                VectorDraw.Professional.vdCollections.vdSelection picked;
+                if (Me.Document.ActiveLayOut.ActionUtility.getUserStartWindowSelection(new gPoint(pt.X, pt.Y), out picked) == StatusCode.Succeeded)
                 {
+                    m_vds = picked;
                     for (int j = 0; j < vdSelection.Count; j++)
                     {
                         Me.AddItem(vdSelection[j], true, vdSelection.AddItemCheck.AllwaysAdd);
