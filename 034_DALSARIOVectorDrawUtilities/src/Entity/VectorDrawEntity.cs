@@ -175,10 +175,9 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         public void AddItem(VSectionClip ts) { _sc.AddItem(ts.Me); }
         public void ChangeOrder(VSectionClip ts,bool toBack) { _sc.ChangeOrder(ts.Me,toBack); }
         /// <summary>
-        /// Unlike the int indexer this does no null check, so a name that is not found makes the
-        /// VSectionClip constructor throw ArgumentNullException instead of returning null.
+        /// Like the int indexer, this gives null when a name is not found instead of throwing.
         /// </summary>
-        public VSectionClip FindName(string name) { return new VSectionClip(_sc.FindName(name)); }
+        public VSectionClip FindName(string name) { var item = _sc.FindName(name); return (item == null) ? null : new VSectionClip(item); }
         public bool FindItem(VSectionClip item) { return _sc.FindItem(item.Me); }
         public void InsertAt(int index,VSectionClip item) { _sc.InsertAt(index,item.Me); }
         /// <summary>
