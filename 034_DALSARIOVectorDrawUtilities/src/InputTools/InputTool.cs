@@ -74,10 +74,10 @@ namespace DALSARIO.VectorDrawUtilities.InputTools
 
         /// <summary>
         /// Null when the tool was built with the parameterless constructor, or when the document
-        /// has been collected. The parameterless path leaves the field null, so reading this
-        /// property there would throw.
+        /// has been collected. The parameterless path leaves the field null, and this property
+        /// then returns null.
         /// </summary>
-        protected vdDocument Document => document.IsAlive ? document.Target as vdDocument : null;
+        protected vdDocument Document => document != null && document.IsAlive ? document.Target as vdDocument : null;
 
         /// <summary>
         /// Every capability starts switched off; subclasses turn on what they support.
