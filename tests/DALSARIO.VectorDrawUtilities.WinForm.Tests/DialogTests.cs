@@ -47,8 +47,8 @@ namespace DALSARIO.VectorDrawUtilities.WinForm.Tests
             Assert.Equal(3, PickWithEditor(7, 3, "Ok"));
             Assert.Equal(250, PickWithEditor(7, 250, "Ok"));
             Assert.Equal(7, PickWithEditor(7, 3, "Cancel"));
-            // Index 0 has no swatch: the picker keeps no choice.
-            Assert.Equal(-1, PickWithEditor(0, 0, "Ok"));
+            // Index 0 has no swatch: the picker keeps no choice, and the editor keeps the old value.
+            Assert.Equal(0, PickWithEditor(0, 0, "Ok"));
         }
 
         [Fact]

@@ -384,7 +384,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm.Dialogs
                 // The unboxing cast requires the property value to be a boxed int.
                 dlg.ColorIndex = (int) value;
 
-                if (dlg.ShowDialog() == DialogResult.OK)
+                if (dlg.ShowDialog() == DialogResult.OK && dlg.ColorIndex != -1)
                 {
                     return dlg.ColorIndex;
                 }
