@@ -462,7 +462,11 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
 
         private void BaseControl_DrawOverAll(object sender, vdRender render, ref bool cancel)
         {
-            BaseControl_Draw(null, render, ref cancel);
+            if (DrawOverAll != null)
+            {
+                using (VRender vrender = new VRender(Doc.ActiveRender, this))
+                    DrawOverAll(this, vrender, ref cancel);
+            }
         }
 
         /// <summary>
@@ -630,9 +634,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         /// <returns>True if successed</returns>
         public bool RGBToColorIndex(System.Drawing.Color RGB, short Index)
         {
-            if (Doc != null)
-                Doc.ActiveLayOut.BkColorEx = RGB;
-            return true;
+            return RGBToColorIndex(RGB.R, RGB.G, RGB.B, Index);
         }
 
         /// <summary>

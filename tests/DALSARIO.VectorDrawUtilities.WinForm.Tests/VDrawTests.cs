@@ -210,7 +210,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm.Tests
             vdraw.DrawAfter += (s, e) => after++;
 
             vdraw.Refresh();
-            Assert.Equal((2, 1, 1), (drawing, afterEntity, after));
+            Assert.Equal((1, 1, 1), (drawing, afterEntity, after));
         }
 
         [Fact]
