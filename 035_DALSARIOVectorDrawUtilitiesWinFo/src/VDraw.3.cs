@@ -85,9 +85,8 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             // reached, because this line returns first.
             if (p == PenStyleConstant.DASHED) return "DASHED";
             if (p == PenStyleConstant.Dash) return "DASHED";
-            // HIDDEN yields "HIDDEN2", not "HIDDEN". Setting HIDDEN therefore selects the HIDDEN2
-            // line type, and reading it back gives HIDDEN2.
-            if (p == PenStyleConstant.HIDDEN) return "HIDDEN2";
+            // HIDDEN yields "HIDDEN" and HIDDEN2 yields "HIDDEN2", so each reads back as itself.
+            if (p == PenStyleConstant.HIDDEN) return "HIDDEN";
             if (p == PenStyleConstant.HIDDEN2) return "HIDDEN2";
             if (p == PenStyleConstant.BORDER) return "BORDER";
             if (p == PenStyleConstant.BORDER2) return "BORDER2";

@@ -128,7 +128,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm.Tests
         [Fact]
         public void PenStylesMapToLineTypeNames()
         {
-            Assert.Equal("HIDDEN2", VDraw.GetPenStyleName(PenStyleConstant.HIDDEN));
+            Assert.Equal("HIDDEN", VDraw.GetPenStyleName(PenStyleConstant.HIDDEN));
             Assert.Equal("SOLID", VDraw.GetPenStyleName(PenStyleConstant.Solid));
             Assert.Equal("SOLID", VDraw.GetPenStyleName(PenStyleConstant.ByLayer + 1));
             Assert.Equal(PenStyleConstant.Dash, VDraw.GetPenStyle(new vdLineType { Name = "DASHED" }));
