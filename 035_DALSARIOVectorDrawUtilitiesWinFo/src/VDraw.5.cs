@@ -574,7 +574,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             VLine result = null;
             if (currentBlock != null)
             {
-                result = currentBlock.AddLine(x1, y1, x2, y2);
+                result = currentBlock.AddLine(new Point3D(x1, y1, z1), new Point3D(x2, y2, z2));
             }
             else
             {
