@@ -104,9 +104,10 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 Doc.ActiveLayOut.Entities.AddItem(d);
                 d.SetUnRegisterDocument(Doc);
                 d.setDocumentDefaults();
-                // AngleVertex is passed to currentBlock but never used on this path; only the two
-                // points and the line position are set on the vdDimension.
+                // AngleVertex is stored as the third definition point, together with the two
+                // points and the line position on the vdDimension.
                 d.dimType = VdConstDimType.dimAngular3P;
+                d.DefPoint3 = AngleVertex.ToGPoint();
                 d.DefPoint1 = Point1.ToGPoint();
                 d.DefPoint2 = Point2.ToGPoint();
                 d.LinePosition = LinePos.ToGPoint();
@@ -130,6 +131,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 d.SetUnRegisterDocument(Doc);
                 d.setDocumentDefaults();
                 d.dimType = VdConstDimType.dimAngular3P;
+                d.DefPoint3 = AngleVertex.ToGPoint();
                 d.DefPoint1 = Point1.ToGPoint();
                 d.DefPoint2 = Point2.ToGPoint();
                 d.LinePosition = LinePos.ToGPoint();
@@ -634,7 +636,6 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 else
                 {
                     vdInsert i = new vdInsert();
-                    Doc.ActiveLayOut.Entities.AddItem(i);
                     i.SetUnRegisterDocument(Doc);
                     i.setDocumentDefaults();
                     i.InsertionPoint = new gPoint(X, Y, Z);
@@ -642,10 +643,11 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                     i.Yscale = ScaleY;
                     i.Rotation = Rotation;
                     // A block name that is not found leaves Block null, and the Update call below
-                    // then throws. The catch turns that into a null return, but only after the
-                    // vdInsert has already been added to the layout.
+                    // then throws. The catch turns that into a null return, and the vdInsert is
+                    // added to the layout only once its block has been found.
                     i.Block = Doc.Blocks.FindName(Name);
                     i.Block.Update();
+                    Doc.ActiveLayOut.Entities.AddItem(i);
                     vInsert = new VInsert(i);
                 }
             }

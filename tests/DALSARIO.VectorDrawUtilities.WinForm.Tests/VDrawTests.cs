@@ -104,10 +104,10 @@ namespace DALSARIO.VectorDrawUtilities.WinForm.Tests
         }
 
         [Fact]
-        public void AnInsertOfAnUnknownBlockIsNullButStaysInTheLayout()
+        public void AnInsertOfAnUnknownBlockIsNullAndLeavesNothingInTheLayout()
         {
             Assert.Null(vdraw.AddInsert(1, 2, "missing"));
-            Assert.IsType<vdInsert>(Assert.Single(Layout));
+            Assert.Empty(Layout);
             Assert.Null(vdraw.AddInsert(new PointD(1, 2), null));
         }
 

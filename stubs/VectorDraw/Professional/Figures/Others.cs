@@ -269,6 +269,8 @@ namespace VectorDraw.Professional.vdFigures
         public VdConstDimType dimType { get; set; }
         public gPoint DefPoint1 { get; set; } = new gPoint();
         public gPoint DefPoint2 { get; set; } = new gPoint();
+        /// <summary>The angle vertex of a three-point angular dimension.</summary>
+        public gPoint DefPoint3 { get; set; } = new gPoint();
         public gPoint LinePosition { get; set; } = new gPoint();
         public gPoint TextPosition { get; set; } = new gPoint();
         public string dimText { get; set; } = string.Empty;
@@ -298,6 +300,7 @@ namespace VectorDraw.Professional.vdFigures
         {
             DefPoint1 = mat.Transform(DefPoint1);
             DefPoint2 = mat.Transform(DefPoint2);
+            DefPoint3 = mat.Transform(DefPoint3);
             LinePosition = mat.Transform(LinePosition);
             TextPosition = mat.Transform(TextPosition);
             base.Transformby(mat);
