@@ -76,10 +76,16 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                     vdInsert.Xscale = ScaleX;
                     vdInsert.Yscale = ScaleY;
                     vdInsert.Rotation = Rotation;
-                    // FindName looks the block up by name. The Update call on the next line
-                    // assumes the lookup found a block.
+                    // FindName looks the block up by name. When no block is found, the insert is
+                    // taken out of the layout again and null is returned.
                     vdInsert.Block = this.Doc.Blocks.FindName(Name);
+                    if (vdInsert.Block == null)
+                    {
+                        this.Doc.ActiveLayOut.Entities.RemoveItem((vdFigure)vdInsert);
+                        return (VInsert)null;
+                    }
                     ((vdPrimary)vdInsert.Block).Update();
+                    ((vdPrimary)vdInsert).Update();
                     vinsert = new VInsert(vdInsert);
                 }
             }
@@ -632,10 +638,10 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         {
             if (this.currentBlock == null)
                 return;
-            // When Degree is true, the angle is multiplied by 180/PI before RotateZMatrix. For
-            // example, PI/2 becomes 90.
+            // When Degree is true, the angle is multiplied by PI/180 before RotateZMatrix. For
+            // example, 90 becomes PI/2.
             if (Degree)
-                this.ActiveBlockInstance.Matrix.RotateZMatrix(Angle * 180.0 / Math.PI);
+                this.ActiveBlockInstance.Matrix.RotateZMatrix(Angle * Math.PI / 180.0);
             else
                 this.ActiveBlockInstance.Matrix.RotateZMatrix(Angle);
         }
@@ -661,8 +667,8 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
 
         public void ScaleBlock(double X, double Y)
         {
-            // The two-argument overload passes 0 as the Z scale.
-            this.ScaleBlock(X, Y, 0.0);
+            // The two-argument overload passes 1 as the Z scale.
+            this.ScaleBlock(X, Y, 1.0);
         }
 
         public void ScaleBlock(double X, double Y, double Z)
