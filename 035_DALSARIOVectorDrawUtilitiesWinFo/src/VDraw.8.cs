@@ -311,15 +311,18 @@ public partial class VDraw : UserControl, IVDraw
 	}
 
 	/// <summary>
-	/// sel is a by-value parameter, so the selection made here never reaches the caller. Only the
-	/// status code comes back.
+	/// The picked figures replace the items of sel, so the caller gets the selection made here.
 	/// </summary>
 	public UtilStatusCode utilWindowSelection(Point3D pt, VSelection sel)
 	{
 		var retVal = Doc.ActionUtility.getUserStartWindowSelection(GeometryConvert.ToGPoint(pt), out vdSelection selSet);
-		if (selSet != null)
+		if (selSet != null && sel != null)
 		{
-			sel = new VSelection(selSet);
+			sel.Me.RemoveAll();
+			foreach (vdFigure f in selSet)
+			{
+				sel.Me.AddItem(f, false, vdSelection.AddItemCheck.AllwaysAdd);
+			}
 		}
 		return (UtilStatusCode)retVal;
 	}
@@ -327,9 +330,13 @@ public partial class VDraw : UserControl, IVDraw
 	public UtilStatusCode utilWindowSelection(Point pt, VSelection sel)
 	{
 		var retVal = Doc.ActionUtility.getUserStartWindowSelection(pt, out vdSelection selSet);
-		if (selSet != null)
+		if (selSet != null && sel != null)
 		{
-			sel = new VSelection(selSet);
+			sel.Me.RemoveAll();
+			foreach (vdFigure f in selSet)
+			{
+				sel.Me.AddItem(f, false, vdSelection.AddItemCheck.AllwaysAdd);
+			}
 		}
 		return (UtilStatusCode)retVal;
 	}
