@@ -62,7 +62,7 @@ public static class DesignRadiusHelper
             }
         }
 
-        return values.Last();
+        return values.First();
     }
 
     /// <summary>
