@@ -192,7 +192,7 @@ namespace DALSARIO.RenviTra.Engine
 
         public double RateOfIncreaseOfCentripetalAcceleration
         {
-            get { return Get<double>("RateOfIncreaseOfCentripetalAcceleration"); }
+            get { return _rateCA; }
             // Clamped to the range 1 to 3.
             set
             {
@@ -200,7 +200,8 @@ namespace DALSARIO.RenviTra.Engine
                     value = 1;
                 if (value > 3)
                     value = 3;
-                Set(value, "RateOfIncreaseOfCentripetalAcceleration");
+                _rateCA = value;
+                RaisePropertyChanged("RateOfIncreaseOfCentripetalAcceleration");
             }
         }
 
