@@ -309,9 +309,9 @@ public class HorzSpiral : CachingObservableObject, IMESSerialize
         // There is no version prefix, so field order alone defines the format and must match
         // Deserialize.
         writer.Write((int)SpiralCalculationType);
-        // Writes the effective value, so a length taken from the parent is reloaded as an explicit
-        // user value.
-        writer.Write(DefinedLength);
+        // Writes the user value, or -1 when none is set, so reloading restores the fallback to the
+        // parent.
+        writer.Write(Get<double?>(DefinedLengthProperty) ?? -1d);
     }
 
     public void Deserialize(BinaryReader reader)
