@@ -286,14 +286,14 @@ namespace DALSARIO.RenviTra.Engine.Junctions
 			road.HasRoadOffsets(out hasLeftOffsets, out hasRightOffsets);
 			if (hasLeftOffsets)
 			{
-				elementLeft = func(road.RoadOffsets2.GetLeftOffsets(), MinorRoad.GetLength());
+				elementLeft = func(road.RoadOffsets2.GetLeftOffsets(), road.GetLength());
 			}
 			else
 				elementLeft = mainString(road.GetLength());
 
 			if (hasRightOffsets)
 			{
-				elementRight = func(road.RoadOffsets2.GetRightOffsets(), MinorRoad.GetLength());
+				elementRight = func(road.RoadOffsets2.GetRightOffsets(), road.GetLength());
 			}
 			else
 				elementRight = mainString(road.GetLength());
