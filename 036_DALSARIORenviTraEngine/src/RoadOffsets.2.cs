@@ -80,7 +80,11 @@ namespace DALSARIO.RenviTra.Engine
             RoadOffset rdOffset = obj as RoadOffset;
             // Offsets must not cross the centreline. Start -2 with end 3 throws, while start 0
             // with end 3 and start 0 with end -3 both pass. Anything that is not a RoadOffset
-            // gives null here.
+            // is accepted without this check.
+            if (rdOffset == null)
+            {
+                return true;
+            }
             if (System.Math.Sign(rdOffset.OffsetStart) != System.Math.Sign(rdOffset.OffsetEnd) && rdOffset.OffsetStart != 0 && rdOffset.OffsetEnd != 0)
             {
                 throw new RoadOffsetValidationError("Both offsets must be on the same side!");
@@ -181,7 +185,7 @@ namespace DALSARIO.RenviTra.Engine
         }
 
         /// <summary>
-        /// Takes Max over negative values, which picks the left strip closest to the centreline.
+        /// Takes Min over negative values, which picks the left strip furthest from the centreline.
         /// With no left strips the result stays 0.
         /// </summary>
         public void GetLHSTotalWidth(double chainage, double roadLength, out double leftWidth)
@@ -190,7 +194,7 @@ namespace DALSARIO.RenviTra.Engine
             var offsets1 = GetLeftOffsets().Cast<RoadOffset>().Select(c => c.FullOffset(chainage));
             if (offsets1.Count() > 0)
             {
-                leftWidth = offsets1.Max();
+                leftWidth = offsets1.Min();
             }
         }
 
