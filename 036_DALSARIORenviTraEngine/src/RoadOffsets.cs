@@ -366,11 +366,11 @@ namespace DALSARIO.RenviTra.Engine {
 
 
 		public void Reset( double roadLength ) {
-			// Keeps only the first start width. The rebuilt single sub row is untapered because
-			// OffsetEnd is zero unless that width is zero.
+			// Keeps only the first start width. The rebuilt single sub row is untapered, with
+			// both ends set to that width.
 			double x = offsets.First().OffsetStart;
 			offsets.Clear();
-			offsets.Add( new RoadOffsetValue { ChainageStart = 0, ChainageEnd = roadLength, OffsetStart=x } );
+			offsets.Add( new RoadOffsetValue { ChainageStart = 0, ChainageEnd = roadLength, OffsetStart=x, OffsetEnd=x } );
 		}
 
         public void UpdateRoadLength( double len )
