@@ -2069,7 +2069,7 @@ namespace DALSARIO.RenviTra.Engine
                         double dL =
                             hc.ComputeTransitionLength(hc.LineOut.CrossfallRateLeft - hc.SuperElevation.LeftSuperE);
                         double dR =
-                            hc.ComputeTransitionLength(hc.LineOut.CrossfallRateRight + hc.SuperElevation.RightSuperE);
+                            hc.ComputeTransitionLength(hc.LineOut.CrossfallRateRight - hc.SuperElevation.RightSuperE);
                         double len = Math.Max(dL, dR);
 
                         double tLen = hc.ComputeTransitionLength(se) * (1 - RoadString.RunoffLengthRatio / 100);
