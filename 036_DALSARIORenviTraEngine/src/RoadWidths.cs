@@ -54,6 +54,11 @@ namespace DALSARIO.RenviTra.Engine
 
             RoadWidth rw2 = Find(endOffset);
             if (rw2 == null) return;
+            if (rw2 == rw1)
+            {
+                Add(endOffset);
+                rw2 = FindNext(rw1);
+            }
 
             // Any stretches lying wholly between the two offsets are kept, so the list can then
             // hold overlapping ranges.
