@@ -98,7 +98,7 @@ public class EightPercentSuperelevation : ISuperelevationStandards
         {50, new SuperevelationTableItem{DesignRadius = 50, eType = SuperelevationValueType.Value,e = 0.046f, L2Lanes =  21, L4Lanes =  31}},
         {40, new SuperevelationTableItem{DesignRadius = 40, eType = SuperelevationValueType.Value,e = 0.052f, L2Lanes =  23, L4Lanes =  35}},
         {30, new SuperevelationTableItem{DesignRadius = 30, eType = SuperelevationValueType.Value,e = 0.059f, L2Lanes =  27, L4Lanes =  40}},
-        {20, new SuperevelationTableItem{DesignRadius = 20, eType = SuperelevationValueType.Value,e = 0.071f, L2Lanes =  32, L4Lanes =  41}},
+        {20, new SuperevelationTableItem{DesignRadius = 20, eType = SuperelevationValueType.Value,e = 0.071f, L2Lanes =  32, L4Lanes =  48}},
       });
 
       // At speed 30, the rows switch from NC to RC below radius 500, and to a fixed rate from 250
@@ -200,7 +200,7 @@ public class EightPercentSuperelevation : ISuperelevationStandards
         {500, new SuperevelationTableItem{DesignRadius = 500, eType = SuperelevationValueType.Value,e = 0.030f, L2Lanes =  17, L4Lanes =  25}},
         {400, new SuperevelationTableItem{DesignRadius = 400, eType = SuperelevationValueType.Value,e = 0.036f, L2Lanes =  20, L4Lanes =  30}},
         {300, new SuperevelationTableItem{DesignRadius = 300, eType = SuperelevationValueType.Value,e = 0.045f, L2Lanes =  25, L4Lanes =  37}},
-        {250, new SuperevelationTableItem{DesignRadius = 250, eType = SuperelevationValueType.Value,e = 0.051f, L2Lanes =  26, L4Lanes =  42}},
+        {250, new SuperevelationTableItem{DesignRadius = 250, eType = SuperelevationValueType.Value,e = 0.051f, L2Lanes =  28, L4Lanes =  42}},
         {200, new SuperevelationTableItem{DesignRadius = 200, eType = SuperelevationValueType.Value,e = 0.058f, L2Lanes =  32, L4Lanes =  48}},
         {175, new SuperevelationTableItem{DesignRadius = 175, eType = SuperelevationValueType.Value,e = 0.062f, L2Lanes =  34, L4Lanes =  52}},
         {150, new SuperevelationTableItem{DesignRadius = 150, eType = SuperelevationValueType.Value,e = 0.067f, L2Lanes =  37, L4Lanes =  56}},
@@ -262,8 +262,8 @@ public class EightPercentSuperelevation : ISuperelevationStandards
         {700, new SuperevelationTableItem{DesignRadius = 700, eType = SuperelevationValueType.Value,e = 0.038f, L2Lanes =  25, L4Lanes =  37}},
         {600, new SuperevelationTableItem{DesignRadius = 600, eType = SuperelevationValueType.Value,e = 0.043f, L2Lanes =  28, L4Lanes =  42}},
         {500, new SuperevelationTableItem{DesignRadius = 500, eType = SuperelevationValueType.Value,e = 0.049f, L2Lanes =  32, L4Lanes =  48}},
-        {400, new SuperevelationTableItem{DesignRadius = 400, eType = SuperelevationValueType.Value,e = 0.057f, L2Lanes =  41, L4Lanes =  56}},
-        {300, new SuperevelationTableItem{DesignRadius = 300, eType = SuperelevationValueType.Value,e = 0.067f, L2Lanes =  37, L4Lanes =  66}},
+        {400, new SuperevelationTableItem{DesignRadius = 400, eType = SuperelevationValueType.Value,e = 0.057f, L2Lanes =  37, L4Lanes =  56}},
+        {300, new SuperevelationTableItem{DesignRadius = 300, eType = SuperelevationValueType.Value,e = 0.067f, L2Lanes =  44, L4Lanes =  66}},
         {250, new SuperevelationTableItem{DesignRadius = 250, eType = SuperelevationValueType.Value,e = 0.074f, L2Lanes =  48, L4Lanes =  73}},
         {200, new SuperevelationTableItem{DesignRadius = 200, eType = SuperelevationValueType.Value,e = 0.079f, L2Lanes =  52, L4Lanes =  78}},
         {175, new SuperevelationTableItem{DesignRadius = 175, eType = SuperelevationValueType.Value,e = 0.08f, L2Lanes =  52, L4Lanes =  79}},
@@ -609,7 +609,7 @@ public class EightPercentSuperelevation : ISuperelevationStandards
             DesignRadius = 600,
             eType = SuperelevationValueType.Value,
             e = 0.069f,
-            L2Lanes = 55,
+            L2Lanes = 57,
             L4Lanes = 85,
           }
         },
@@ -1048,7 +1048,7 @@ public class EightPercentSuperelevation : ISuperelevationStandards
             DesignRadius = 1000,
             eType = SuperelevationValueType.Value,
             e = 0.074f,
-            L2Lanes = 70,
+            L2Lanes = 76,
             L4Lanes = 114,
           }
         },
