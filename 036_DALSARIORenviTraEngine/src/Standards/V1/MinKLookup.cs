@@ -49,10 +49,10 @@ namespace DALSARIO.RenviTra.Engine.Standards.V1 {
             var tab = this.lookupTable[type];
 
             if (!tab.ContainsKey(designSpeed)) {
-                // A speed not in the table, such as 120 or 45, gets the last entry enumerated.
-                // With these insert-only tables that is the 30 row, so crest gives 5 and sag gives
-                // 4. A speed above 110 therefore gets the smallest K, not the largest.
-                return tab.Last().Value;
+                // A speed not in the table, such as 120 or 45, gets the row of the next higher
+                // tabulated speed. A speed above 110 gets the 110 row, the largest K.
+                var key = tab.Keys.Where(k => k >= designSpeed).DefaultIfEmpty(tab.Keys.Max()).Min();
+                return tab[key];
             }
 
             return tab[designSpeed];
