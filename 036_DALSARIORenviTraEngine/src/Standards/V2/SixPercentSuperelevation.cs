@@ -216,8 +216,8 @@ namespace DALSARIO.RenviTra.Engine.Standards.V2
                 { 130d, new SuperevelationTableItem() { DesignRadius = 130, eType= SuperelevationValueType.Value, e=0.056f, L2Lanes=31, L4Lanes=47 } },
                 { 120d, new SuperevelationTableItem() { DesignRadius = 120, eType= SuperelevationValueType.Value, e=0.057f, L2Lanes=32, L4Lanes=47 } },
                 { 110d, new SuperevelationTableItem() { DesignRadius = 110, eType= SuperelevationValueType.Value, e=0.058f, L2Lanes=32, L4Lanes=48 } },
-                { 100d, new SuperevelationTableItem() { DesignRadius = 100, eType= SuperelevationValueType.Value, e=0.06f, L2Lanes=33, L4Lanes=20 } },
-                { 90d, new SuperevelationTableItem() { DesignRadius = 90, eType= SuperelevationValueType.Value, e=0.06f, L2Lanes=33, L4Lanes=20 } },
+                { 100d, new SuperevelationTableItem() { DesignRadius = 100, eType= SuperelevationValueType.Value, e=0.06f, L2Lanes=33, L4Lanes=50 } },
+                { 90d, new SuperevelationTableItem() { DesignRadius = 90, eType= SuperelevationValueType.Value, e=0.06f, L2Lanes=33, L4Lanes=50 } },
             });
 
 
