@@ -138,7 +138,7 @@ namespace DALSARIO.RenviTra.Engine.Standards.V2
             sortedData.Add(100, Rows(
                 NormalCrown(7000), NormalCrown(5000),
                 RemoveCrown(3000, 20f, 30f),
-                Rate(2500, 0.027f, 22f, 33f), Rate(2000, 0.038f, 29f, 43f), Rate(1500, 0.038f, 31f, 47f),
+                Rate(2500, 0.027f, 22f, 33f), Rate(2000, 0.035f, 29f, 43f), Rate(1500, 0.038f, 31f, 47f),
                 Rate(1400, 0.04f, 33f, 49f), Rate(1300, 0.043f, 35f, 53f), Rate(1200, 0.051f, 42f, 63f),
                 Rate(1000, 0.056f, 46f, 69f), Rate(900, 0.062f, 51f, 76f), Rate(800, 0.069f, 56f, 85f),
                 Rate(700, 0.078f, 61f, 95f), Rate(600, 0.089f, 73f, 109f), Rate(500, 0.098f, 80f, 120f)));
