@@ -278,11 +278,11 @@ namespace DALSARIO.RenviTra.Engine
                 sections.Add(item);
                 lastType = type;
 
-                // Reference comparison: only the list whose head was chosen is advanced, which
-                // guarantees the loop ends.
-                if (rightChainages.Any() && next == rightChainages.First())
+                // Chainage comparison: every list whose head is at the chosen chainage is advanced,
+                // which guarantees the loop ends.
+                if (rightChainages.Any() && next.Item1 == rightChainages.First().Item1)
                     rightChainages.RemoveAt(0);
-                if (leftChainages.Any() && next == leftChainages.First())
+                if (leftChainages.Any() && next.Item1 == leftChainages.First().Item1)
                     leftChainages.RemoveAt(0);
             }
             return sections;
