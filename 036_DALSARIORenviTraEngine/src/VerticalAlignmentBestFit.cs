@@ -21,7 +21,7 @@ namespace DALSARIO.RenviTra.Engine
             bool[] flag = new bool[minK.Length];
 
             for (int j = 0; j < flag.Length; j++)
-                flag[j] = false;
+                flag[j] = System.Math.Abs(finalGrade[j] - initialGrade[j]) == 0;
 
             // A flag set to true is never cleared, so the loop ends once every curve has failed to
             // grow. The interval must be positive; with a step of zero, a fitting curve never
