@@ -54,7 +54,7 @@ namespace DALSARIO.RenviTra.Engine
             int version = 1;
             writer.Write(version);
 
-            writer.Write(this.Mark);
+            writer.Write(this.Mark ?? string.Empty);
 
             this.pt.Serialize(writer);
         }
