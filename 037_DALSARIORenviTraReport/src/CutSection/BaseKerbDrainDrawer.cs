@@ -300,9 +300,8 @@ namespace DALSARIO.RenviTra.Report.CutSection
                     points.Add(new PointD(point.X - type.W2, point.Y - type.H));
                     points.Add(new PointD(point.X - type.W2 - type.W1, point.Y));
                     points.Add(point);
-                    // Unlike the other drains, the end point is placed at the offset W2 rather
-                    // than at the outer width.
-                    pointAfterDrain = new PointD(point.X - type.W2, point.Y);
+                    // As with the other drains, the end point is placed at the outer width.
+                    pointAfterDrain = new PointD(point.X - type.W2 - type.W1, point.Y);
                 }
                 else
                 {
@@ -310,7 +309,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
                     points.Add(new PointD(point.X + type.W2, point.Y - type.H));
                     points.Add(new PointD(point.X + type.W2 + type.W1, point.Y));
                     points.Add(point);
-                    pointAfterDrain = new PointD(point.X + type.W2, point.Y);
+                    pointAfterDrain = new PointD(point.X + type.W2 + type.W1, point.Y);
                 }
 
                 return canvas.CreatePolygon(points, LineLayerEnum.Drainage);
