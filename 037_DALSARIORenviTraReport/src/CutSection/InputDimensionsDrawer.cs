@@ -51,9 +51,8 @@ namespace DALSARIO.RenviTra.Report.CutSection
 				{
 					if (prev != null)
 					{
-						// A pair is drawn when it reaches into the terrain range on at least one
-						// side.
-						if (prev.Value.X < maxX || pt.X > minX)
+						// A pair is drawn when it overlaps the terrain range.
+						if (prev.Value.X < maxX && pt.X > minX)
 						{
 							// A zero-width dimension is skipped when clipping collapses both ends
 							// onto one x, though the leader line is still drawn.
