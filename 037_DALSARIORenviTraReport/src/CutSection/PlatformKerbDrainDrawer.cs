@@ -77,7 +77,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
 						geometries.AddRange(DrawLeft(left + platformLength, metadata, context.KerbDrainLayerInfo.KerbOn, kerb, drain, canvas, segments));
 						drawDrainLeft = false;
 					}
-					if (isLeft && drawDrainRight && Math.Abs(road.Distance(terrainStart) - rightx) < 0.1)
+					if (isLeft && x > 0 && drawDrainRight && Math.Abs(road.Distance(terrainStart) - rightx) < 0.1)
 					{
 						var kerb = context.GetKerb(false);
 						var drain = context.GetDrain(false);
