@@ -58,21 +58,23 @@ namespace DALSARIO.RenviTra.Report.CutSection
             var platformPts = _road.GetDimensions(_chainage).OrderBy(dr => dr.From.X).ToList();
             var filtered = new List<DimensionRange>();
             // rightOut starts true so that, when no platform range exists, the right slope is not
-            // attempted. Both flags keep only the value from the last range clipped.
+            // attempted. leftOut is taken from the leftmost range and rightOut from the last one.
             bool leftOut=false, rightOut=true;
+            var isFirstRange = true;
             foreach (var dr in platformPts)
             {
-                var dr1 = dr.Clip(_minX, _maxX, out leftOut, out rightOut);
+                var dr1 = dr.Clip(_minX, _maxX, out var rangeLeftOut, out rightOut);
+                if (isFirstRange) leftOut = rangeLeftOut;
+                isFirstRange = false;
                 if (dr1.AllPoints.Count >= 2)
                 {
                     filtered.Add(dr1);
                 }
             }
 
-            // This is tested after the clipping loop, so an empty platform returns the empty,
-            // unclipped list. If every range clips to fewer than two points, the list is empty but
-            // still reaches filtered.First() below and throws.
-            if (platformPts.Count == 0) return platformPts;
+            // This is tested after the clipping loop, so an empty platform, or one whose ranges all
+            // clip to fewer than two points, returns the empty list.
+            if (filtered.Count == 0) return filtered;
             bool isExceeded = false;
             if (!leftOut)
             {
@@ -137,6 +139,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
             if (!_terrain.Any()) yield break;
 
             var cutFillPoints = GetProfile().SelectMany(dr => dr.AllPoints).ToList();
+            if (!cutFillPoints.Any()) yield break;
 
             var terrainIndex = 0;
 
@@ -301,6 +304,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
             // with equal X divides by zero.
             foreach (var t in inputV.Pairwise())
             {
+                if (t.Item2.X < _minX || t.Item1.X > _maxX) continue;
                 var interpStartX = Math.Max(_minX, t.Item1.X);
                 var interpStartAt = (interpStartX - t.Item1.X) / (t.Item2.X - t.Item1.X);
                 var interpStartY = t.Item1.Y + interpStartAt * (t.Item2.Y - t.Item1.Y);
@@ -315,6 +319,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
             var inputRev = input.Select(item => item.Key).Reverse();
             foreach (var t in inputRev.Pairwise())
             {
+                if (t.Item1.X < _minX || t.Item2.X > _maxX) continue;
                 var interpStartX = Math.Min(_maxX, t.Item1.X);
                 var interpStartAt = (interpStartX - t.Item1.X) / (t.Item2.X - t.Item1.X);
                 var interpStartY = t.Item1.Y + interpStartAt * (t.Item2.Y - t.Item1.Y);
@@ -349,7 +354,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
                         rslt.Add(point1);
                         rslt.Add(point2);
                     }
-                    if (end.Key.X <= _maxX)
+                    if (end.Key.X >= _minX && end.Key.X <= _maxX)
                     {
                         rslt.Add(end.Value);
                         if(end.Key.X == _maxX) rslt.Add(end.Key);
