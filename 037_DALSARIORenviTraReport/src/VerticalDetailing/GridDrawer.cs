@@ -73,7 +73,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
             grid.SetUnRegisterDocument(Doc);
             grid.setDocumentDefaults();
 
-            grid.InsertionPoint = new gPoint(StartFromZero ? -Offset * Settings.VerticalScale : 0 * Settings.VerticalScale, _y);
+            grid.InsertionPoint = new gPoint(StartFromZero ? -Offset * Settings.HorizontalScale : 0 * Settings.HorizontalScale, _y);
             grid.Right = width;
             grid.Top = height;
             grid.XInterval = Settings.XInterval * Settings.HorizontalScale;
