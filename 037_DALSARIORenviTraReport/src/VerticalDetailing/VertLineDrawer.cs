@@ -51,6 +51,7 @@ public class VertLineDrawer : RendererBase
                 // 10 * 10 / 20 = 15.
                 var y = pt1.Y + (Road.Length - pt1.X) * (pt2.Y - pt1.Y) / (pt2.X + Road.Length - pt1.X);
                 var end1 = new PointD(0, y);
+                var start2 = pt1;
                 // First part: from chainage 0 at the wrap elevation to pt2.
                 var linePoints1 = LineHelper.ClippedPolyline(new List<PointD>{end1, pt2}, _startChainage, _endChainage, Road);
                 if (linePoints1.Any())
@@ -72,6 +73,7 @@ public class VertLineDrawer : RendererBase
                 }
 
                 // The second part then runs from pt1 to the road's end at the wrap elevation.
+                pt1 = start2;
                 pt2 = new PointD(Road.Length, y);
             }
 
