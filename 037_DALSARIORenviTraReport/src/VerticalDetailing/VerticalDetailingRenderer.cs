@@ -561,8 +561,9 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
 
                         // The frame is sized from the texts collected for this PVI only, so it
                         // must be built after them. With no visible labels, figureList is empty
-                        // and Max throws.
-                        figureList.Add(CreateTextTable(blk, vipTxtLyr, figureList));
+                        // and no frame is drawn.
+                        if (figureList.Count > 0)
+                            figureList.Add(CreateTextTable(blk, vipTxtLyr, figureList));
 
                         foreach (var figure in figureList)
                             yield return figure;
