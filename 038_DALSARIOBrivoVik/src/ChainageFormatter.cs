@@ -41,8 +41,9 @@ public class ChainageFormatter
     // km and metres are split from the absolute value and the sign is put in front, e.g. -1234.5
     // with one decimal gives "-1+234.5". The metre part is padded to three digits, so 1005 gives
     // "1+005".
-    int km = (int)(System.Math.Abs(chainage) / 1000);
-    double m = System.Math.Abs(chainage) % 1000;
+    double abs = System.Math.Round(System.Math.Abs(chainage), System.Math.Max(0, System.Math.Min(decimals, 15)), System.MidpointRounding.AwayFromZero);
+    int km = (int)(abs / 1000);
+    double m = abs % 1000;
     return (chainage < 0 ? "-" : "") + km.ToString() + "+" + m.ToString("000" + d);
    default:
     throw new System.NotSupportedException("Unknown format");
