@@ -106,10 +106,9 @@ namespace DALSARIO.BrivoVik
                     MessageBox.Show(broken[0].Description, "Invalid Chainage Value");
                     return;
                 }
-                // The stored absolute chainage is compared against the typed offset value, so a
-                // value that is unchanged in offset terms can still record an undo point whenever
-                // the offset is non-zero.
-                if (ClWeakRef.Chainage != value)
+                // The stored absolute chainage is converted to its offset form before it is
+                // compared against the typed offset value.
+                if (ProjWeakRef.CurrentRoadString.GetOffsetChainage(ClWeakRef.Chainage) != value)
                 {
                     // The typed value is converted back to an absolute chainage before it is
                     // stored.
