@@ -265,7 +265,7 @@ namespace DALSARIO.RenviTra.Dialogs
     int row = sfSpread1.SelectedIndex;
     // A selection in the standard or category column has a non-numeric name, so parsing fails and
     // the user is asked to pick a speed cell.
-    if (!int.TryParse(sfSpread1.CurrentCell.Column.MappingName, out int column))
+    if (sfSpread1.CurrentCell?.Column == null || !int.TryParse(sfSpread1.CurrentCell.Column.MappingName, out int column))
     {
      showError();
      return;
@@ -280,7 +280,7 @@ namespace DALSARIO.RenviTra.Dialogs
    {
     // urban
     int row = sfSpread2.SelectedIndex;
-    if (!int.TryParse(sfSpread2.CurrentCell.Column.MappingName, out int column))
+    if (sfSpread2.CurrentCell?.Column == null || !int.TryParse(sfSpread2.CurrentCell.Column.MappingName, out int column))
     {
      showError();
      return;
