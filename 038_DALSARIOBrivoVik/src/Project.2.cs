@@ -69,7 +69,16 @@ namespace DALSARIO.BrivoVik
                 // The existing line at pt1 enters the curve and the new line leaves it, so the
                 // corner at pt1 gets a curve. InsertHzCurve throws on overlap or an existing
                 // curve; a null result only means there is no road string.
-                var curve1 = InsertHzCurve(lineOut1, newline, defaultValues);  // for the line connecting to conNdx1
+                HorzCurve curve1;
+                try
+                {
+                    curve1 = InsertHzCurve(lineOut1, newline, defaultValues);  // for the line connecting to conNdx1
+                }
+                catch
+                {
+                    this.CurrentRoadString.HorzLines.Remove(newline);
+                    throw;
+                }
                 if (curve1 == null)  // revert
                 {
                     // Undo the append so that a failed add leaves HorzLines as it was.
@@ -80,7 +89,17 @@ namespace DALSARIO.BrivoVik
                 // As at line 60, the new line also touches pt2 but comes after the existing line
                 // in HorzLines.
                 var lineIn2 = conNdx2.First();
-                var curve2 = InsertHzCurve(newline, lineIn2, defaultValues);  // for the line connecting to conNdx2
+                HorzCurve curve2;
+                try
+                {
+                    curve2 = InsertHzCurve(newline, lineIn2, defaultValues);  // for the line connecting to conNdx2
+                }
+                catch
+                {
+                    this.CurrentRoadString.HorzCurves.Remove(curve1);
+                    this.CurrentRoadString.HorzLines.Remove(newline);
+                    throw;
+                }
                 if (curve2 == null)  // revert
                 {
                     // Both the first curve and the line are removed, so a half-built closing
