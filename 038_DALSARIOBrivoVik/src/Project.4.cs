@@ -185,6 +185,7 @@ namespace DALSARIO.BrivoVik
                     jT = parentJunction;
                     checkedJunctions.Add(jT);
                 }
+                if (!junctionsOrdered.Contains(jT)) junctionsOrdered.Insert(i, jT);
             }
 
             allPlatforms = new List<List<RoadPlatform>>();
