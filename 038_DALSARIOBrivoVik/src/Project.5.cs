@@ -300,21 +300,21 @@ namespace DALSARIO.BrivoVik
 
                             if (x?.Value != null)
                             {
-                                // The initial instance gives the object initializer a LocationType
-                                // to read, since designT still refers to this object while the new
-                                // one is being built.
+                                // The initial instance gives the fallback below a LocationType to
+                                // read when the saved design type cannot be built.
                                 var designT = new Engine.Standards.DesignType();
                                 try
                                 {
                                     // Any missing element, unknown enum name or bad terrain index
                                     // in these four fields sends the whole design type to the
                                     // fallback below.
+                                    var locationType = (TypeOfLocation)Enum.Parse(typeof(TypeOfLocation), curve.Element("LocationType").Value);
                                     designT = new Engine.Standards.DesignType()
                                     {
                                         Category = (RoadCategory)Enum.Parse(typeof(RoadCategory), curve.Element("Category").Value),
                                         DesignStandardID = curve.Element("DesignStandardID").Value,
-                                        LocationType = (TypeOfLocation)Enum.Parse(typeof(TypeOfLocation), curve.Element("LocationType").Value),
-                                        TerrainType = RoadProject.TerrainList.GetTerrains(designT.LocationType)[XmlConvert.ToInt32(curve.Element("TerrainType").Value)]
+                                        LocationType = locationType,
+                                        TerrainType = RoadProject.TerrainList.GetTerrains(locationType)[XmlConvert.ToInt32(curve.Element("TerrainType").Value)]
                                     };
                                 }
                                 catch
