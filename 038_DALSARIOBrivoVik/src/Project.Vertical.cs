@@ -52,6 +52,7 @@ namespace DALSARIO.BrivoVik
             if (CurrentRoadString.VertPoints.Count >= 2)
             {
                 ElevationLine newLn1 = null, newLn2 = null, existing = null;
+                VertCurve wasVc1 = null, wasVc2 = null;
                 try
                 {
                     if (insertIndex == -1)
@@ -80,12 +81,12 @@ namespace DALSARIO.BrivoVik
                         KeyValuePair<double, double> nextVcLK = new KeyValuePair<double, double>();
                         if (existing != null)
                         {
-                            var wasVc1 = CurrentRoadString.VertCurves.SingleOrDefault(c => c.PVI2 == existing.FirstPoint);
+                            wasVc1 = CurrentRoadString.VertCurves.SingleOrDefault(c => c.PVI2 == existing.FirstPoint);
                             if (wasVc1 != null)
                             {
                                 prevVcLK = new KeyValuePair<double, double>(wasVc1.VCL, wasVc1.K);
                             }
-                            var wasVc2 = CurrentRoadString.VertCurves.SingleOrDefault(c => c.PVI2 == existing.SecondPoint);
+                            wasVc2 = CurrentRoadString.VertCurves.SingleOrDefault(c => c.PVI2 == existing.SecondPoint);
                             if (wasVc2 != null)
                             {
                                 nextVcLK = new KeyValuePair<double, double>(wasVc2.VCL, wasVc2.K);
@@ -130,9 +131,23 @@ namespace DALSARIO.BrivoVik
                         RemoveVtLines(new[] { newLn2 }, false);
                     }
 
-                    if (existing != null)
+                    if (existing != null && !CurrentRoadString.VertLines.Contains(existing))
                     {
-                        AddVtLineOnly(existing.FirstPoint, existing.SecondPoint, false);
+                        var restored = AddVtLineOnly(existing.FirstPoint, existing.SecondPoint, false);
+                        var prevLn = findPreviousVtLine(restored);
+                        if (wasVc1 != null && prevLn != null)
+                        {
+                            var cv1 = AddVtCurve(prevLn, restored, false);
+                            cv1.SetK_VCL(wasVc1.K, wasVc1.VCL);
+                            UpdateVertCurve(cv1);
+                        }
+                        var nextLn = findNextVtLine(restored);
+                        if (wasVc2 != null && nextLn != null)
+                        {
+                            var cv2 = AddVtCurve(restored, nextLn, false);
+                            cv2.SetK_VCL(wasVc2.K, wasVc2.VCL);
+                            UpdateVertCurve(cv2);
+                        }
                     }
                     throw;
                 }
