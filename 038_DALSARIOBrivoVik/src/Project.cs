@@ -170,7 +170,7 @@ namespace DALSARIO.BrivoVik
                 if (ipi.Mark.Length == 0 || ipi.Mark.StartsWith("IP")) { ipi.Mark = "Start"; }
                 // With a single point, this first point is also the last one, so the last-point
                 // rule below can overwrite it.
-                if (ie.IsClosed) { ipi.Mark += "/End"; }
+                if (ie.IsClosed && !ipi.Mark.EndsWith("/End")) { ipi.Mark += "/End"; }
                 for (int j = 1; j < ie.HorzIPPoints.Count - 1; j++)
                 {
                     ipi = ie.HorzIPPoints[j];
