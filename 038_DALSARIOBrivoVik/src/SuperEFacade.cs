@@ -160,6 +160,10 @@ namespace DALSARIO.BrivoVik
             }
             set
             {
+                if (this.SuperEleObj == null)
+                {
+                    return;
+                }
                 Superelevation.SuperelevationValueType ty;
                 // This default is kept only for the "RC" and "NC" paths; TryParse overwrites it on
                 // the numeric path.
@@ -236,9 +240,9 @@ namespace DALSARIO.BrivoVik
             }
             set
             {
-                // This setter assumes a line-backed facade. On a curve-backed one CrossfallObj is
-                // null and the comparison throws.
-                if (this.CrossfallObj.CrossfallRateLeft != value)
+                // This setter applies to a line-backed facade. On a curve-backed one CrossfallObj is
+                // null and the edit is ignored.
+                if (this.CrossfallObj != null && this.CrossfallObj.CrossfallRateLeft != value)
                 {
                     this.CrossfallObj.CrossfallRateLeft = value;
                     ProjWeakRef.ResetAnalysisResult();
@@ -267,9 +271,9 @@ namespace DALSARIO.BrivoVik
             }
             set
             {
-                // This setter assumes a line-backed facade. On a curve-backed one CrossfallObj is
-                // null and the comparison throws.
-                if (this.CrossfallObj.CrossfallRateRight != value)
+                // This setter applies to a line-backed facade. On a curve-backed one CrossfallObj is
+                // null and the edit is ignored.
+                if (this.CrossfallObj != null && this.CrossfallObj.CrossfallRateRight != value)
                 {
                     this.CrossfallObj.CrossfallRateRight = value;
                     ProjWeakRef.ResetAnalysisResult();
