@@ -119,7 +119,7 @@ namespace DALSARIO.MiTS.Common.Data.Tests
             new DummyIfcConverter().Export(file, "Empty", new Dictionary<string, bool?>());
 
             var text = File.ReadAllText(file);
-            Assert.Contains("FILE_SCHEMA(('IFC2X3'));", text);
+            Assert.Contains("FILE_SCHEMA(('IFC4'));", text);
             Assert.DoesNotContain(Entities(text).Values, e => e.Name == "IFCRELCONTAINEDINSPATIALSTRUCTURE" || e.Name.EndsWith("ELEMENT"));
             Assert.Single(Entities(text).Values, e => e.Name == "IFCSITE");
         }

@@ -12,9 +12,9 @@ namespace DALSARIO.MiTS.Common.Data.BIM
     public class DummyIfcConverter : IfcConverter
     {
         /// <summary>
-        /// The schema is IFC2x3, while the base class builds its model with Ifc4 types.
+        /// The schema is IFC4, matching the Ifc4 types the base class builds its model with.
         /// </summary>
-        public override XbimSchemaVersion SchemaVersion => XbimSchemaVersion.Ifc2X3;
+        public override XbimSchemaVersion SchemaVersion => XbimSchemaVersion.Ifc4;
         protected override IEnumerable<IInfrastructureElementCreator> GetEntityCreators(IfcStore model, Dictionary<string, bool?> options)
         {
             return Enumerable.Empty<IInfrastructureElementCreator>();
