@@ -35,9 +35,9 @@ public class EntitiesVerification<T> : ObservableObject, IVerification
 
         _constructor = constructor;
         Entities = source;
-        // Subscribing through the dispatcher defers it, so changes made before it runs are not
-        // reflected.
-        _dispatcher.BeginInvoke(() => CollectionChangedEventManager.AddHandler(Entities, OnCollectionChanged));
+        // Subscribing through the dispatcher blocks until the handler is added, so later changes
+        // are reflected.
+        _dispatcher.Invoke(() => CollectionChangedEventManager.AddHandler(Entities, OnCollectionChanged));
         RaisePropertyChanged(nameof(Entities));
 
         // Existing entities are added straight away with matching indices.
@@ -143,7 +143,7 @@ public class EntitiesVerification<T> : ObservableObject, IVerification
         var original = _verifications.Keys.ToArray();
         for (int i = original.Length - 1; i >= 0; i--) RemoveItem(original[i], i);
 
-        // Invoke, unlike the add in the constructor, blocks until the handler is removed.
+        // Invoke, like the add in the constructor, blocks until the handler is removed.
         _dispatcher.Invoke(() => CollectionChangedEventManager.RemoveHandler(this.Entities, OnCollectionChanged));
     }
 }
