@@ -97,6 +97,7 @@ public abstract class MovableTableRenderer<T> : AsyncEntityRenderer<T, Entities,
         {
             PropertyChangedEventManager.RemoveHandler(properties, OnLayerChanged, string.Empty);
         }
+        MProperties.Clear();
     }
 
     protected virtual void AttachHandlers()
@@ -223,13 +224,12 @@ public abstract class MovableTableRenderer<T> : AsyncEntityRenderer<T, Entities,
     {
         double maxWidth = 0;
         double maxHeight = 0;
-        // Sizes are measured for every row, hidden ones included, so that keys[j] can follow the
-        // row order; j only advances on visible rows, so this stays aligned only while the rows
-        // before a visible row are also visible.
+        // Sizes are measured for visible rows only, so that keys[j] follows the order of the
+        // visible rows; j only advances on visible rows.
         Tuple<double, double>[] keys = Array.Empty<Tuple<double, double>>();
         InvokeIfRequired(() =>
         {
-            keys = def.Entries.Select(row => GetTextWidth(content(row), layer(row))).ToArray();
+            keys = def.Entries.Where(row => row.IsVisible).Select(row => GetTextWidth(content(row), layer(row))).ToArray();
         });
         int j = 0;
         foreach (TableRowDefinition row in def.Entries)
@@ -367,9 +367,10 @@ public abstract class MovableTableRenderer<T> : AsyncEntityRenderer<T, Entities,
                     int totLine = GetTotLine(item.GetValue(entry.Value));
                     if (totLine == 0)
                     {
-                        // An empty value sets the row to one cell height, overwriting a taller
-                        // value from an earlier column.
-                        cellHeight[i] = dimensions.CellHeight;
+                        // An empty value sets the row to one cell height unless an earlier column
+                        // already set it.
+                        if (!cellHeight.ContainsKey(i))
+                            cellHeight[i] = dimensions.CellHeight;
                     }
                     else
                     {
