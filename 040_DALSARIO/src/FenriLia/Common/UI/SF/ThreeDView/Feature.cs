@@ -95,9 +95,9 @@ namespace DALSARIO.MiTS.Common.UI.SF.ThreeDView
             // all layers that already exist in the viewport. Layers not yet added are skipped.
             if (sender is FeatureVM && param.PropertyName == "IsParamUpdating")
             {
-                // The cast to MultiColorLayer assumes every entry is one. Unlike the constructor,
-                // this loop does not skip null entries.
-                foreach (MultiColorLayer layer in _vm.Layers)
+                // The cast to MultiColorLayer assumes every entry is one. Like the constructor,
+                // this loop skips null entries.
+                foreach (MultiColorLayer layer in _vm.Layers.Where(l => l is not null))
                 {
                     if(Viewport.Layers.Any(l => l.Name == layer.Name))
                     {
@@ -192,7 +192,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.ThreeDView
                 UpdateLayerColor(layer);
                 Viewport.Invalidate();
             }
-            else if(_vm.IsRendered)
+            else if(_vm.IsRendered && WorkUnitsParent is not null)
             {
                 WorkUnitsParent.Enqueue(_workUnit);
             }
@@ -425,7 +425,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.ThreeDView
                     
                     Process(worker, doWorkEventArgs);
                 }
-                catch (Exception e) when (!Log(e))
+                catch (Exception e) when (Log(e))
                 {
                 }
             }
@@ -496,6 +496,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.ThreeDView
                         return;
 
                     _allEntities = CreateEntities(environment).ToList();
+                    _scale = 1;
 
                     SetEdgeStyle();
 
@@ -558,9 +559,9 @@ namespace DALSARIO.MiTS.Common.UI.SF.ThreeDView
 
             public override void SetEdgeStyle(string layerName, EdgeStyleType style)
             {
-                // This throws if called before the first WorkCompleted, because _allEntities is
-                // still null at that point.
-                foreach (Mesh entity in _allEntities.Where(e => e.LayerName == layerName).OfType<Mesh>())
+                // Before the first WorkCompleted, _allEntities is still null and nothing is
+                // changed.
+                foreach (Mesh entity in (_allEntities ?? new List<Entity>()).Where(e => e.LayerName == layerName).OfType<Mesh>())
                     entity.EdgeStyle = EdgeStyleConverter.Convert(style);
             }
 
