@@ -62,7 +62,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Dialogs
                     oldVM.RequestPurgedFile -= _purger.OnPurgeRequested;
                     oldVM.RequestCloseDialog -= _purger.OnClose;
 
-                    renderer.Detach();
+                    renderer?.Detach();
                     renderer = null!;
                 }
 
