@@ -64,7 +64,7 @@ public class DataGridExporter
 			return noDataWorkbook;
 		}
 
-		var workbook = _grid.ExportToExcel(_grid.View, options).Excel.Workbooks[0];
+		var workbook = _grid.ExportToExcel(view, options).Excel.Workbooks[0];
 		// Only the first worksheet is kept.
 		while (workbook.Worksheets.Count > 1)
 			workbook.Worksheets.Remove(1);
