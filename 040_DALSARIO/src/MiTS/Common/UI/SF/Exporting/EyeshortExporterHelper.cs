@@ -32,6 +32,8 @@ namespace DALSARIO.MiTS.Common.UI.SF.Exporting
         /// </summary>
         private static ImageFormat GetImageFormat(string name)
         {
+            if (name.Equals("jpg", StringComparison.OrdinalIgnoreCase)) name = "Jpeg";
+            else if (name.Equals("tif", StringComparison.OrdinalIgnoreCase)) name = "Tiff";
             try
             {
                 return (ImageFormat)typeof(ImageFormat).GetProperty(name, BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase).GetValue(null);
