@@ -28,6 +28,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Input
             set => Set(value);
         }
         protected bool _inputTypeChanged = false;
+        private bool _closeRequested = false;
 
         protected PolygonShapeInputAction(IUserInputProvider userInputProvider, IPolygonInputVM viewModel)
             : base(userInputProvider)
@@ -41,10 +42,12 @@ namespace DALSARIO.MiTS.Common.UI.SF.Input
         {
             // A shape needs at least three points; with two or fewer the close request is ignored.
             if (this.Points.Count <= 2) return;
+            var points = this.Points.ToArray();
+            this._closeRequested = true;
             // Cancel the pending pick first so the input loop stops before the entity is built
             // from the points.
             this.InputProvider.CancelCurrentAction();
-            this.AddEntity(this.Points);
+            this.AddEntity(points);
         }
 
         private void OnVMChanged(object? sender, PropertyChangedEventArgs e)
@@ -159,6 +162,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Input
 
         public override void Execute()
         {
+            this._closeRequested = false;
             this.Points = new ObservableCollectionEx<PointD>();
             this._segments = new System.Collections.ObjectModel.ObservableCollection<SegmentDefinition>();
             this._segments.CollectionChanged += OnSegmentsChanged;
@@ -225,7 +229,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Input
                                 accepted = InputProvider.GetRefPoint(p.Value) != null;
                                 // A cancelled second pick loops back to choose Pt2 again unless
                                 // the mode changed.
-                                if (accepted || this._inputTypeChanged) break;
+                                if (accepted || this._inputTypeChanged || this._closeRequested) break;
 
                                 // if not complete, loop back
                             }
@@ -244,6 +248,10 @@ namespace DALSARIO.MiTS.Common.UI.SF.Input
                             this.AddEntity(this.Points.Take(this.Points.Count - 1).ToArray());
                             break;
                         }
+                    }
+                    else if (this._closeRequested)
+                    {
+                        break;
                     }
                     else if (!this._inputTypeChanged)
                     {
