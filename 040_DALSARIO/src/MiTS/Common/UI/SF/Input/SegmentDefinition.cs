@@ -30,12 +30,12 @@ namespace DALSARIO.MiTS.Common.UI.SF.Input
         {
             get
             {
-                // If an arc through the three points can be built, it is sampled, even for Bezier
-                // curves; otherwise the code falls back to Pt2.
+                // Bezier curves are always sampled; an arc is sampled if one through the three points
+                // can be built, otherwise the code falls back to Pt2 and Pt3.
                 if (Pt3 != null)
                 {
                     Arc a = GetArc();
-                    if (a != null)
+                    if (a != null || Type == InputType.Curve)
                     {
                         PointD[] points;
                         if (Type == InputType.Curve)
@@ -64,6 +64,8 @@ namespace DALSARIO.MiTS.Common.UI.SF.Input
                 if (Pt2 != null)
                 {
                     yield return Pt2.Value;
+                    if (Pt3 != null)
+                        yield return Pt3.Value;
                     yield break;
                 }
 
