@@ -171,7 +171,7 @@ namespace DALSARIO.MiTS.Common.UI.SF
                 if (vm.Open.CanExecute(file))
                 {
                     if (isDropped) vm.Open.Execute(file);
-                    e.Effects = DragDropEffects.Move;
+                    e.Effects = DragDropEffects.Copy;
                 }
             }
 
