@@ -38,8 +38,8 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
             // The child does not manage its own draw order index; the parent keeps it.
             child.OwnsOrderIndex = false;
             child.Document = Document;
-            // Assumes Document is set when items are added; a null document throws here.
-            Document.ZoomPrevious();
+            // Skipped when no document is set yet.
+            Document?.ZoomPrevious();
             _children.Add(item, child);
         }
 
