@@ -131,11 +131,13 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
         {
             // Opens a draw pass only when the render is not already inside one, and closes only
             // the pass it opened.
+            var doc = Document;
+            if (doc == null) return;
             var startDrw = !render.Started;
             if (startDrw) render.StartDraw(false);
             foreach (var poly in _polygon)
             {
-                poly.PenWidth = Document.ActionLayout.PixelSize * 3;
+                poly.PenWidth = doc.ActionLayout.PixelSize * 3;
                 poly.Update();
                 poly.Draw(render);
             }
