@@ -202,7 +202,8 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering.MovableTable
             {
                 for (int i = 0; i < ViewModel.TableDefinition.Entries.Count(); i++)
                 {
-                    allValues.Add(ViewModel.TableDefinition.Entries.Select(row => Create<vdText>(row.TextStyle)).ToArray());
+                    var rowDef = ViewModel.TableDefinition.Entries.ElementAt(i);
+                    allValues.Add(rowDef.RowValues.Select(v => Create<vdText>(rowDef.TextStyle)).ToArray());
                 }
             });
 
@@ -223,13 +224,12 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering.MovableTable
                 var entryList = entry.RowValues.ToList();
 
 
-                for (int ii = 0; ii < allValues.Count; ii++)
                 {
-                    var aColumn = allValues[ii];
+                    var aColumn = allValues[i];
                     for (int j = 0; j < aColumn.Length; j++)
                     {
-                        // Assumes every entry has at least as many RowValues as there are entries,
-                        // or indexing fails.
+                        // Each entry has one text per RowValue, so the index stays within the
+                        // entry's values.
                         aColumn[j].TextString = entryList[j];
                         aColumn[j].InsertionPoint = new gPoint(keyX, y, z);
                         aColumn[j].VerJustify = VdConstVerJust.VdTextVerTop;
