@@ -7,6 +7,7 @@ using VectorDraw.Geometry;
 using VectorDraw.Professional.vdObjects;
 using System.Windows.Forms;
 using System.Drawing;
+using System.Globalization;
 
 namespace DALSARIO.MiTS.Common.UI.SF.Rendering {
 	/// <summary>
@@ -127,7 +128,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering {
 		private void UpdateText()
 		{
 			if (_viewModel.Value.HasValue) {
-				_textBox.Text = _viewModel.Value.ToString();
+				_textBox.Text = (_viewModel.Value.Value / 1000).ToString(CultureInfo.InvariantCulture);
 			} else {
 				_textBox.Text = string.Empty;
 			}
@@ -199,7 +200,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering {
 				ActivateSnap();
 				_grid.Hide();
 			} else {
-				if (double.TryParse(_textBox.Text, out double value)) {
+				if (double.TryParse(_textBox.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out double value)) {
 					// The typed value is scaled by 1000, so "2.5" becomes 2500.
 					var newVal = value * 1000;
 					_viewModel.Value = newVal;
