@@ -697,8 +697,10 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
             public int Compare(vdFigure x, vdFigure y)
             {
                 if (ReferenceEquals(x, y)) return 0;
-                // The null checks must stay in this order. When both figures are untagged, the
-                // result is 1, not 0.
+                // The null checks must stay in this order. When both figures are untagged, they
+                // compare equal.
+                if (x.XProperties.GetXProperty(RenderBaseString) is null &&
+                    y.XProperties.GetXProperty(RenderBaseString) is null) return 0;
                 if (y.XProperties.GetXProperty(RenderBaseString) is null) return 1;
                 if (x.XProperties.GetXProperty(RenderBaseString) is null) return -1;
                 var v1 = (RendererVMBase)x.XProperties[RenderBaseString]?.PropValue;
