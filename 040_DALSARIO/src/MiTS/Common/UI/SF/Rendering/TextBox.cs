@@ -143,9 +143,8 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
 			_viewModel.PropertyChanged -= OnVMChanged;
 			_viewModel.DoHide();
 			_viewModel.Text = null;
-			// The control and handlers stay on the old document because the field is cleared
-			// directly and the setter is bypassed.
-			_doc = null;
+			// The setter removes the control and handlers from the old document.
+			Document = null;
 		}
 	}
 }
