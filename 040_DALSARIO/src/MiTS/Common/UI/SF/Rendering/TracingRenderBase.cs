@@ -541,7 +541,8 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
                 tmpDoc.Openflags = vdDocument.OpenFlagsEnum.ShowProgress |
                                     vdDocument.OpenFlagsEnum.ShowMessage |
                                     vdDocument.OpenFlagsEnum.ShowChanges;
-                tmpDoc.OnProgress += (s, p, d) => progress.Update(d, (int)p);
+                ProgressEventHandler onProgress = (s, p, d) => progress.Update(d, (int)p);
+                tmpDoc.OnProgress += onProgress;
                 tmpDoc.GenericError += OnGenericError;
                 tmpDoc.OnAfterOpenDocument += new vdDocument.AfterOpenDocument(OnAfterOpenVDDoc);
 
@@ -563,6 +564,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
                     {
                         ShowMissingExternalFiles(tmpDoc);
                     }
+                    tmpDoc.OnProgress -= onProgress;
                     tmpDoc.GenericError -= OnGenericError;
                     tmpDoc.OnAfterOpenDocument -= new vdDocument.AfterOpenDocument(OnAfterOpenVDDoc);
                     // Event handlers are detached before this check, so a failed open leaves no
