@@ -3,6 +3,7 @@ using DALSARIO.MiTS.Common.VM.Renderers;
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using VectorDraw.Geometry;
@@ -184,7 +185,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
         }
 
         /// <summary>
-        /// Accepts exactly "x,y"; both parts are parsed with the current culture.
+        /// Accepts exactly "x,y"; both parts are parsed with the invariant culture.
         /// </summary>
         private bool PointDTryParse(string txtVal, out PointD val)
         {
@@ -195,8 +196,8 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
 
             double x = 0;
             double y = 0;
-            var bx = double.TryParse(vals[0], out x);
-            var by = double.TryParse(vals[1], out y);
+            var bx = double.TryParse(vals[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x);
+            var by = double.TryParse(vals[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
             if (!bx || !by)
                 return false;
 
