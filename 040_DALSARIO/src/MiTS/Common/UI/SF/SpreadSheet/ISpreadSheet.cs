@@ -30,14 +30,22 @@ namespace DALSARIO.MiTS.Common.UI.SF.SpreadSheet {
             if (valueOption == null)
                 return false;
 
-            return DecimalPlaces == valueOption.DecimalPlaces && Color.Equals(valueOption.Color);
+            return DecimalPlaces == valueOption.DecimalPlaces && Color.Equals(valueOption.Color)
+                && HorizontalAlignment == valueOption.HorizontalAlignment
+                && VerticalAlignment == valueOption.VerticalAlignment
+                && WrapText == valueOption.WrapText
+                && Rotation == valueOption.Rotation;
         }
 
         public override int GetHashCode()
         {
             return
                 DecimalPlaces.GetHashCode() ^
-                Color.GetHashCode() * 31;
+                Color.GetHashCode() * 31 ^
+                17 * HorizontalAlignment.GetHashCode() ^
+                13 * VerticalAlignment.GetHashCode() ^
+                7 * Rotation.GetHashCode() ^
+                3 * WrapText.GetHashCode();
         }
     }
 
@@ -45,11 +53,11 @@ namespace DALSARIO.MiTS.Common.UI.SF.SpreadSheet {
     {
         [Flags]
         public enum TextStyle {
-            Bold = 0,
-            Italic = 1,
-            Strikethrough = 2,
-            Subscript = 3,
-            Superscript = 4
+            Bold = 1,
+            Italic = 2,
+            Strikethrough = 4,
+            Subscript = 8,
+            Superscript = 16
         }
 
         public static readonly TextOption Default = new TextOption();
@@ -101,7 +109,11 @@ namespace DALSARIO.MiTS.Common.UI.SF.SpreadSheet {
             if (textOption == null)
                 return false;
 
-            return Style == textOption.Style && Size == textOption.Size && Color.Equals(textOption.Color);
+            return Style == textOption.Style && Size == textOption.Size && Color.Equals(textOption.Color)
+                && HorizontalAlignment == textOption.HorizontalAlignment
+                && VerticalAlignment == textOption.VerticalAlignment
+                && Rotation == textOption.Rotation
+                && WrapText == textOption.WrapText;
         }
 
         public override int GetHashCode()
@@ -109,7 +121,11 @@ namespace DALSARIO.MiTS.Common.UI.SF.SpreadSheet {
             return 
                 Style.GetHashCode() ^
                 31 * Color.GetHashCode() ^
-                17 * Size.GetHashCode();
+                17 * Size.GetHashCode() ^
+                13 * HorizontalAlignment.GetHashCode() ^
+                7 * VerticalAlignment.GetHashCode() ^
+                5 * Rotation.GetHashCode() ^
+                3 * WrapText.GetHashCode();
         }
     }
 
@@ -264,9 +280,9 @@ namespace DALSARIO.MiTS.Common.UI.SF.SpreadSheet {
 
         ISpreadSheetTable ISpreadSheetTable.AddValue(DateTime value, ValueOption valueOption)
         {
-            // No public AddValue(DateTime, ...) exists, so this resolves to the object overload
-            // (Value2 plus the value style). It does not use the report version below.
-            AddValue(value, valueOption);
+            // No public AddValue(DateTime, ...) exists, so this forwards to the report version
+            // below, which writes the cell as a date.
+            ((ISpreadSheetReport)this).AddValue(value, valueOption);
             return this;
         }
 
@@ -421,7 +437,9 @@ namespace DALSARIO.MiTS.Common.UI.SF.SpreadSheet {
             using (var memStream = new MemoryStream()) {
                 encoder.Save(memStream);
                 memStream.Flush();
-                return new Bitmap(memStream);
+                using (var streamBitmap = new Bitmap(memStream)) {
+                    return new Bitmap(streamBitmap);
+                }
             }
         }
 
@@ -456,7 +474,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.SpreadSheet {
                 IStyle cellStyle;
                 // Equal options share one workbook style, created once per option value.
                 if (!_textCellStyles.TryGetValue(textOption, out cellStyle)) {
-                    cellStyle = Workbook.Styles.Add("textStyle" + textOption.GetHashCode());
+                    cellStyle = Workbook.Styles.Add("textStyle" + _textCellStyles.Count);
                     cellStyle.BeginUpdate();
                     if (textOption.Style.HasFlag(TextOption.TextStyle.Bold))
                         cellStyle.Font.Bold = true;
@@ -496,7 +514,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.SpreadSheet {
             IStyle cellStyle;
             if (!_valueCellStyles.TryGetValue(valueOption, out cellStyle))
             {
-                cellStyle = Workbook.Styles.Add("valueStyle" + valueOption.GetHashCode());
+                cellStyle = Workbook.Styles.Add("valueStyle" + _valueCellStyles.Count);
                 cellStyle.BeginUpdate();
                 // DecimalPlaces 0 gives "0" and 2 gives "0.00". A negative count makes
                 // Enumerable.Repeat throw.
