@@ -64,8 +64,8 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs
 
         protected override string GetControlTextFromEditorCore(ContentControl uiElement)
         {
-            // Throws if the cell has no content.
-            return uiElement.Content.ToString();
+            // Returns empty text if the cell has no content.
+            return uiElement.Content == null ? string.Empty : uiElement.Content.ToString();
         }
     }
 }
