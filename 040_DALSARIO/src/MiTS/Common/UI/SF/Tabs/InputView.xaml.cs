@@ -58,6 +58,7 @@ public partial class InputView : UserControl, IDisposable
 	private const int WM_PARAM_FALSE = 0;
 	private bool _allowZoom;
 	private bool _freezeKeyDown;
+	private bool _raisingKeyDown;
 
 	[DllImport("user32.dll", EntryPoint = "mouse_event")]
 	private static extern void mouse_event(int dwFlags, int dx, int dy, int cButtons, int dwExtraInfo);
@@ -248,11 +249,18 @@ public partial class InputView : UserControl, IDisposable
 		base.OnPropertyChanged(e);
 		if (e.Property.Name == "DataContext")
 		{
+			if (e.OldValue is InputVM oldVM)
+			{
+				oldVM.DisposeRequested -= OnDispose;
+				oldVM.PrematureModelClearingEvent -= OnPrematureModeClearingEvent;
+				PropertyChangedEventManager.RemoveHandler(oldVM.Selection, OnSelectionChanged, string.Empty);
+				PropertyChangedEventManager.RemoveHandler(oldVM, OnVMChanged, string.Empty);
+			}
+
 			if (DataContext is InputVM inputVM)
 			{
 				// Weak handlers are used here; they and the two events are removed again in
-				// Dispose. A second DataContext change adds handlers again without removing the
-				// earlier ones.
+				// Dispose or when the DataContext changes.
 				PropertyChangedEventManager.AddHandler(inputVM.Selection, OnSelectionChanged, string.Empty);
 				PropertyChangedEventManager.AddHandler(inputVM, OnVMChanged, string.Empty);
 				inputVM.PrematureModelClearingEvent += OnPrematureModeClearingEvent;
@@ -431,6 +439,7 @@ public partial class InputView : UserControl, IDisposable
 	protected override void OnKeyDown(KeyEventArgs e)
 	{
 		base.OnKeyDown(e);
+		if (_raisingKeyDown) return;
 
 		if (!_freezeKeyDown)
 		{
@@ -462,8 +471,19 @@ public partial class InputView : UserControl, IDisposable
 		// Control held.
 		if (_freezeKeyDown || !ProcessKeyDown(key))
 		{
-			if (!e.Control) RaiseEvent(new KeyEventArgs(Keyboard.PrimaryDevice, PresentationSource.FromVisual(this), 0, key)
-			{ RoutedEvent = Keyboard.KeyDownEvent });
+			if (!e.Control)
+			{
+				_raisingKeyDown = true;
+				try
+				{
+					RaiseEvent(new KeyEventArgs(Keyboard.PrimaryDevice, PresentationSource.FromVisual(this), 0, key)
+					{ RoutedEvent = Keyboard.KeyDownEvent });
+				}
+				finally
+				{
+					_raisingKeyDown = false;
+				}
+			}
 		}
 	}
 
