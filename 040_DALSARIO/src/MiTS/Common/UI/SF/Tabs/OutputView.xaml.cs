@@ -110,6 +110,10 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs
 
             if (e.Property == DataContextProperty)
             {
+                var oldDock = e.OldValue as DockElement;
+                if (oldDock != null)
+                    oldDock.DisposeRequested -= OnDispose;
+
                 var dock = this.DataContext as DockElement;
                 if (dock != null)
                 {
@@ -147,12 +151,15 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs
                 dock.DisposeRequested -= OnDispose;
 
             if (_isOpen)
-                DisposeRenderers(Extensions.Extensions);
+                DisposeRenderers(Extensions?.Extensions);
 
-            Extensions.ExtensionAdded -= OnExtensionAdded;
-            Extensions.ExtensionRemoving -= OnExtensionRemoved;
-            Extensions.SourceChanging -= OnSourceChanging;
-            Extensions.SourceChanged -= OnSourceChanged;
+            if (Extensions != null)
+            {
+                Extensions.ExtensionAdded -= OnExtensionAdded;
+                Extensions.ExtensionRemoving -= OnExtensionRemoved;
+                Extensions.SourceChanging -= OnSourceChanging;
+                Extensions.SourceChanged -= OnSourceChanged;
+            }
 
         }
 
@@ -195,7 +202,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs
         {
             _isOpen = false;
             Document.Model.Entities.RemoveAll();
-            DisposeRenderers(Extensions.Extensions);
+            DisposeRenderers(Extensions?.Extensions);
         }
 
         public ILayoutUpdater LayoutUpdater
@@ -205,13 +212,13 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs
         }
 
         /// <summary>
-        /// Calls Register on the new value, so a null LayoutUpdater here would throw.
+        /// Calls Register on the new value, if one is set.
         /// </summary>
         private static void OnLayoutUpdaterChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var d_ = d as OutputView;
             if (d_ != null)
-                d_.LayoutUpdater.Register(d_, e);
+                d_.LayoutUpdater?.Register(d_, e);
         }
         public static readonly DependencyProperty SectionTitleProperty =
             DependencyProperty.Register("SectionTitle", typeof(SectionTitle), typeof(OutputView), new PropertyMetadata(SectionTitle.None, OnSectionTitleChanged));
