@@ -32,11 +32,11 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs.PropertyEditors
                 return converted;
             }
 
-            // No set handled it: an enum Type is returned as is, and anything else gets a default
-            // enum converter.
-            if (value is Type && ((Type)value).IsEnum) return value;
+            // No set handled it: an enum Type gets a default enum converter, and anything else is
+            // returned as is.
+            if (value is Type && ((Type)value).IsEnum) return new DefaultEnumConverter();
 
-            return new DefaultEnumConverter();
+            return value;
             }
         
 
