@@ -29,10 +29,11 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs.SpreadInput.CustomCellTypes {
         public override void OnInitializeContent(ModalNumberEditor uiElement, GridRenderStyleInfo style) {
             base.OnInitializeContent(uiElement, style);
 
-            uiElement.IsEditingEnabled = CurrentCell.IsEditing;
+            var isEditingCurrent = CurrentCell.IsEditing && IsCurrentCell(uiElement);
+            uiElement.IsEditingEnabled = isEditingCurrent;
 
             // When the cell opens in edit mode, the caret goes to the end of the existing text.
-            if (CurrentCell.IsEditing) {
+            if (isEditingCurrent) {
                 var textBox = uiElement.TextBox;
                 textBox.Focus();
                 textBox.CaretIndex = textBox.Text.Length;
@@ -79,7 +80,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs.SpreadInput.CustomCellTypes {
         }
 
         protected override string GetControlTextFromEditorCore(ModalNumberEditor uiElement) {
-            return uiElement.Content.ToString();
+            return uiElement.TextBox.Text;
         }
 
         protected override void OnGridPreviewTextInput(TextCompositionEventArgs e) {
