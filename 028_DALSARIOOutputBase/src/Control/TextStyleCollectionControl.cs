@@ -254,6 +254,7 @@ namespace DALSARIO.OutputBase.Control
             if (e.DataColumn.GridColumn.MappingName == "Color" && e.DataRow.RowType == RowType.DefaultRow)
             {
                 ColorDialog dialog = new ColorDialog();
+                dialog.Color = this._textStyles.ElementAt(index).Value.TextColor;
                 if (dialog.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
                 {
                     // Writes into the shared style object, so the grid shows the new colour on its
