@@ -28,7 +28,7 @@ namespace DALSARIO.EW3D.EWData.Parser {
 		public List<Element> Parse(MemoryStream ms) {
 			using (MemoryStream fsData = new MemoryStream(ms.ToArray())) {
 				// hasHeaders is false, so the first line is treated as data.
-				using (var csv = new CsvReader(new StreamReader(fsData), false)) {
+				using (var csv = new CsvReader(new StreamReader(fsData), false, this.Delimiter)) {
 					int fieldCount = csv.FieldCount;
 					string[] headers = csv.GetFieldHeaders();
 					List<string[]> rows = new List<string[]>();
