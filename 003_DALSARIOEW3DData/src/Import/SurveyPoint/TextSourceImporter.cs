@@ -202,7 +202,7 @@ namespace DALSARIO.EW3D.Data.Import.SurveyPoint
                 if (skipLine < 0)
                     yield break; 
                 SkipLine = skipLine;
-                using (var csv = new CsvReader(new StreamReader(filePath), false))
+                using (var csv = new CsvReader(new StreamReader(filePath), false, delimiter))
                 {
                     int fieldCount = csv.FieldCount;
 
