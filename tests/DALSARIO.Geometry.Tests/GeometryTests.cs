@@ -133,6 +133,16 @@ namespace DALSARIO.Geometry.Tests
         }
 
         [Fact]
+        public void TrimKeepsTheHolesOfAShape()
+        {
+            var shape = new PolyHoles(Shapes.Square(0, 0, 10), Shapes.Square(2, 2, 2).ReturnClockWise());
+
+            shape.Trim();
+
+            Assert.Equal(4, Assert.Single(shape.Interiors).Area, 9);
+        }
+
+        [Fact]
         public void SanitizeDropsRepeatedPointsAndSpikes()
         {
             // The repeated corner (10,0) goes, and so does the spike out to (10,15) and back.
