@@ -21,6 +21,20 @@ namespace DALSARIO.Geometry.Tests
         }
 
         [Fact]
+        public void IntersectionOfManySidedPolygonsIsFound()
+        {
+            // Two 100-sided circles of radius 1000, 500 apart: the overlap's trace runs over more
+            // than fifty points, and its area is the one the Gpc clipper finds.
+            PolygonD Circle(double cx) => new PolygonD(Enumerable.Range(0, 100)
+                .Select(i => new PointD(cx + 1000 * System.Math.Cos(i * System.Math.PI / 50), 1000 * System.Math.Sin(i * System.Math.PI / 50))).ToArray());
+
+            var overlap = Circle(0).Intersect(Circle(500));
+
+            Assert.NotNull(overlap);
+            Assert.Equal(1, overlap.Area / Assert.Single(Circle(0).IntersectGpc(Circle(500), 0.01)).Area, 4);
+        }
+
+        [Fact]
         public void SubtractingAnInnerSquareLeavesAHole()
         {
             // 100 - 16: the exterior keeps the 10 by 10 square, and the 4 by 4 square becomes a
