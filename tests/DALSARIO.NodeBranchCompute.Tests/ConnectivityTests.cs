@@ -69,5 +69,17 @@ namespace DALSARIO.NodeBranchCompute.Tests
 
             Assert.Equal(new[] { "A", "B", "C" }, cleaning.CleanVertexList.Select(n => n.Mark));
         }
+
+        [Fact]
+        public void CycleCleaningDropsASpurLongerThanTheLoop()
+        {
+            var nodes = new Dictionary<string, Manhole>();
+            // The path starts and ends on a six-step spur X6-...-X1 to the loop A-B-C.
+            var path = new[] { "X6", "X5", "X4", "X3", "X2", "X1", "A", "B", "C", "A", "X1", "X2", "X3", "X4", "X5" };
+            var cleaning = new CycleCleaning<Manhole>(path.Select(m => Node(m, nodes)).ToList());
+            cleaning.Clean();
+
+            Assert.Equal(new[] { "A", "B", "C" }, cleaning.CleanVertexList.Select(n => n.Mark));
+        }
     }
 }
