@@ -446,9 +446,9 @@ namespace DALSARIO.Framework.Controls
             if (layerDataTable.Rows.Count < 1)
                 return;
 
-            // Double-click on any column except the checkbox opens the colour picker for that
-            // layer.
-            if (e.DataColumn.GridColumn.MappingName != Hdr.Cb)
+            // Double-click on a layer row, in any column except the checkbox, opens the colour
+            // picker for that layer.
+            if (e.DataColumn.GridColumn.MappingName != Hdr.Cb && e.DataRow.RowType == Syncfusion.WinForms.DataGrid.Enums.RowType.DefaultRow)
             {
                 int index = Syncfusion.WinForms.DataGrid.DataGridIndexResolver.ResolveToRecordIndex(sfLayers.TableControl, e.DataRow.Index);
 
