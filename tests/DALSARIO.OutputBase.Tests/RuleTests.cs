@@ -100,5 +100,17 @@ namespace DALSARIO.OutputBase.Tests
             Assert.Equal(new PointD(1.5, 2), converter.ConvertFrom(null, null, "{1.5,2}"));
             Assert.Throws<NotSupportedException>(() => converter.ConvertFrom(null, null, "1.5"));
         }
+
+        [Fact]
+        public void PointTextKeepsItsDecimalsUnderACommaCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(new PointD(1.5, 2), new PointD2Converter().ConvertFrom(null, null, "{1.5,2}"));
+            }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+        }
     }
 }
