@@ -13,6 +13,7 @@ using DALSARIO.OutputBase.View;
 using DALSARIO.Parameters;
 using DALSARIO.VectorDrawUtilities.WinForm;
 using VectorDraw.Professional.Control;
+using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using Xunit;
@@ -108,6 +109,7 @@ namespace DALSARIO.OutputBase.Tests
                 new Dictionary<Ln, DetailLineLayer> { { Ln.Pipe, new DetailLineLayer { Name = "Pipe", PenSystemColor = Color.Blue } }, { Ln.Table, new DetailLineLayer { Name = "Table" } } },
                 new Dictionary<Txt, DetailTextLayer> { { Txt.Title, new DetailTextLayer { Name = "Title", TextHeight = 5 } }, { Txt.Label, new DetailTextLayer { Name = "Label" } } },
                 One(Sl.Cut, new DetailSolidLayer { Name = "Cut" })) { }
+            public void Arrange(params vdSelection[] selections) => ArrangeSelections(selections, 5, s => s, s => { });
         }
 
         [Fact]
@@ -129,6 +131,25 @@ namespace DALSARIO.OutputBase.Tests
             view.RefreshLayers();
             Assert.Equal(Color.Green.ToArgb(), vdraw.Layers.FindName("Line_Pipe").PenSystemColor.ToArgb());
             Assert.False(vdraw.Layers.FindName("Line_Pipe").On);
+        }
+
+        [Fact]
+        public void ArrangedTextKeepsAnAlignmentPointBelowTheOrigin()
+        {
+            var vdraw = new VDraw();
+            var view = new View(vdraw);
+            var first = new vdSelection();
+            first.AddItem(view.CreateLine(0, 0, 10, 0, Ln.Pipe).Me);
+            var text = view.CreateText(-3, -4, "Label", Txt.Label).Me;
+            text.AlignmentPoint = new VectorDraw.Geometry.gPoint(-3, -4, 0);
+            var second = new vdSelection();
+            second.AddItem(text);
+
+            view.Arrange(first, second);
+
+            // The text moves down with its group; its alignment point goes with it.
+            Assert.Equal(-3, text.AlignmentPoint.x);
+            Assert.Equal(text.InsertionPoint.y, text.AlignmentPoint.y, 9);
         }
 
         public class Node : IGravityNode
