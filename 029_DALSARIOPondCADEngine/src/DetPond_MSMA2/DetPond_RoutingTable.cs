@@ -440,24 +440,24 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
                     if (c == 0)
                         return;
 
-                    this.Time = readArray(reader);
-                    this.Inflow = readArray(reader);
-                    this.InflowCumulated = readArray(reader);
-                    this.N = readArray(reader);
-                    this.P = readArray(reader);
-                    this.Outflow = readArray(reader);
-                    this.WaterLevel = readArray(reader);
-                    this.Stage = readArray(reader);
-                    this.Depth = readArray(reader);
-                    this.Discharge = readArray(reader);
-                    this.Storage = readArray(reader);
-                    this.K = readArray(reader);
-                    this.S_range = readArray(reader);
-                    this.T_range = readArray(reader);
-                    this.U_range = readArray(reader);
-                    this.V_range = readArray(reader);
-                    this.W_range = readArray(reader);
-                    this.Y_range = readArray(reader);
+                    this.Time = readArrayOld(reader).ToList();
+                    this.Inflow = readArrayOld(reader).ToList();
+                    this.InflowCumulated = readArrayOld(reader).ToList();
+                    this.N = readArrayOld(reader).ToList();
+                    this.P = readArrayOld(reader).ToList();
+                    this.Outflow = readArrayOld(reader).ToList();
+                    this.WaterLevel = readArrayOld(reader).ToList();
+                    this.Stage = readArrayOld(reader).ToList();
+                    this.Depth = readArrayOld(reader).ToList();
+                    this.Discharge = readArrayOld(reader).ToList();
+                    this.Storage = readArrayOld(reader).ToList();
+                    this.K = readArrayOld(reader).ToList();
+                    this.S_range = readArrayOld(reader).ToList();
+                    this.T_range = readArrayOld(reader).ToList();
+                    this.U_range = readArrayOld(reader).ToList();
+                    this.V_range = readArrayOld(reader).ToList();
+                    this.W_range = readArrayOld(reader).ToList();
+                    this.Y_range = readArrayOld(reader).ToList();
 
                     this.buildArrays(0);
 
@@ -471,24 +471,24 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
                     if (c == 0)
                         return;
 
-                    this.Time = readArray(reader);
-                    this.Inflow = readArray(reader);
-                    this.InflowCumulated = readArray(reader);
-                    this.N = readArray(reader);
-                    this.P = readArray(reader);
-                    this.Outflow = readArray(reader);
-                    this.WaterLevel = readArray(reader);
-                    this.Stage = readArray(reader);
-                    this.Depth = readArray(reader);
-                    this.Discharge = readArray(reader);
-                    this.Storage = readArray(reader);
-                    this.K = readArray(reader);
-                    this.S_range = readArray(reader);
-                    this.T_range = readArray(reader);
-                    this.U_range = readArray(reader);
-                    this.V_range = readArray(reader);
-                    this.W_range = readArray(reader);
-                    this.Y_range = readArray(reader);
+                    this.Time = readArrayOld(reader).ToList();
+                    this.Inflow = readArrayOld(reader).ToList();
+                    this.InflowCumulated = readArrayOld(reader).ToList();
+                    this.N = readArrayOld(reader).ToList();
+                    this.P = readArrayOld(reader).ToList();
+                    this.Outflow = readArrayOld(reader).ToList();
+                    this.WaterLevel = readArrayOld(reader).ToList();
+                    this.Stage = readArrayOld(reader).ToList();
+                    this.Depth = readArrayOld(reader).ToList();
+                    this.Discharge = readArrayOld(reader).ToList();
+                    this.Storage = readArrayOld(reader).ToList();
+                    this.K = readArrayOld(reader).ToList();
+                    this.S_range = readArrayOld(reader).ToList();
+                    this.T_range = readArrayOld(reader).ToList();
+                    this.U_range = readArrayOld(reader).ToList();
+                    this.V_range = readArrayOld(reader).ToList();
+                    this.W_range = readArrayOld(reader).ToList();
+                    this.Y_range = readArrayOld(reader).ToList();
 
 
                     this.buildArrays(0);
