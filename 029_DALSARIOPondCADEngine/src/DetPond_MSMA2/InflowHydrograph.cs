@@ -120,7 +120,7 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
             if (!_idfOutputsImpervious.ContainsKey(duration)) return null;
             return _idfOutputsImpervious[duration];
         }
-        public TcInflowsMap? this[double duration] { get => TotalInflowMap?[duration]; }
+        public TcInflowsMap? this[double duration] { get => TotalInflowMap != null && TotalInflowMap.ContainsKey(duration) ? TotalInflowMap[duration] : (TcInflowsMap?)null; }
 
         public IList<InflowResult> this[double duration, bool pervious]
         {
