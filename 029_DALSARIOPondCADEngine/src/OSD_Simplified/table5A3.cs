@@ -48,7 +48,7 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
 			List.Add(new table5A3Item(0.6, 25, 193, 315, 151, 0.0799, false));
 			List.Add(new table5A3Item(0.6, 35, 210, 331, 151, 0.0861, false));
 			List.Add(new table5A3Item(0.6, 40, 218, 339, 151, 0.0903, false));
-			List.Add(new table5A3Item(0.6, 50, 236, 350, 151, 0.0133, false));
+			List.Add(new table5A3Item(0.6, 50, 236, 350, 151, 0.0962, false));
 			List.Add(new table5A3Item(0.6, 75, 288, 391, 151, 0.1201, false));
 			List.Add(new table5A3Item(0.6, 90, 324, 410, 151, 0.1320, false));
 			List.Add(new table5A3Item(0.8, 25, 258, 364, 175, 0.1041, false));
@@ -134,7 +134,7 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
 			List.Add(new table5A3Item(0.6, 25, 165, 315, 135, 0.0779, false));
 			List.Add(new table5A3Item(0.6, 35, 195, 323, 135, 0.0820, false));
 			List.Add(new table5A3Item(0.6, 40, 210, 327, 135, 0.0840, false));
-			List.Add(new table5A3Item(0.6, 50, 246, 350, 138, 0.0117, false));
+			List.Add(new table5A3Item(0.6, 50, 246, 350, 138, 0.0962, false));
 			List.Add(new table5A3Item(0.6, 75, 288, 391, 138, 0.1201, false));
 			List.Add(new table5A3Item(0.6, 90, 462, 401, 138, 0.1263, false));
 			List.Add(new table5A3Item(0.8, 25, 220, 364, 156, 0.1041, false));
@@ -216,7 +216,7 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
 			List.Add(new table5A3Item(0.6, 25, 189, 315, 141, 0.0779, false));
 			List.Add(new table5A3Item(0.6, 35, 205, 331, 141, 0.0861, false));
 			List.Add(new table5A3Item(0.6, 40, 213, 339, 141, 0.0903, false));
-			List.Add(new table5A3Item(0.6, 50, 234, 350, 144, 0.0117, false));
+			List.Add(new table5A3Item(0.6, 50, 234, 350, 144, 0.0962, false));
 			List.Add(new table5A3Item(0.6, 75, 288, 391, 144, 0.1201, false));
 			List.Add(new table5A3Item(0.6, 90, 339, 401, 144, 0.1263, false));
 			List.Add(new table5A3Item(0.8, 25, 252, 364, 163, 0.1041, false));
