@@ -37,6 +37,15 @@ namespace DALSARIO.PondCAD.Engine.Tests
         }
 
         [Fact]
+        public void IrregularPondDepthFillsItsSlicesFromTheInvertUp()
+        {
+            // Levels 11 and 10, 100 m2 at both: 50 m3 stands 0.5 m deep.
+            var pond = new IrregularPondVolume(new double[] { 1, 2, 11, 10, 100, 100 });
+            Assert.Equal(100, pond.GetVolume(), 6);
+            Assert.Equal(0.5, pond.GetDepthOfWater(50), 6);
+        }
+
+        [Fact]
         public void SimplifiedOsdTakesRegionAndDistrictTablesInterpolatedOnImperviousShare()
         {
             var table = new TerrainSlopeConditionList();
