@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using DALSARIO.PondCAD.Engine.DetPond_MSMA2.DischargeComputation;
 using DALSARIO.PondCAD.Engine.IDF;
 using DALSARIO.PondCAD.Engine.RWH;
@@ -59,6 +60,18 @@ namespace DALSARIO.PondCAD.Engine.Tests
             // Starting in January, five wet months store 100 and six dry months draw 60; a tank at
             // 1 or less counts as empty, so the capacity, raised from 10 in 0.25 steps, passes 61.
             Assert.Equal(61.25, tank.RequiredTankStorage, 9);
+        }
+
+        [Fact]
+        public void RainwaterTankSizingEndsWhenNoMonthFillsTheTank()
+        {
+            // A 1.2 m3 surplus and then a 1 m3 deficit leave 0.2 m3, which counts as empty; no
+            // month fills the 10 m3 tank, so a larger one would change nothing.
+            var tank = new RWHTankStorageCalculatorEnough { EstimatedMonthlyWaterDemand = 10 };
+            var run = Task.Run(() => tank.CalcRequiredTankStorage(new double[] { 11.2, 9, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10 }));
+
+            Assert.True(run.Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal(1.2, tank.RequiredTankStorage, 9);
         }
 
         [Fact]
