@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using DALSARIO.Parameters.PondCAD;
 using DALSARIO.PondCAD.Engine.DetPond_MSMA2;
@@ -39,6 +40,30 @@ namespace DALSARIO.PondCAD.Engine.Tests
             Assert.Equal(new[] { 0, 0, 0.016, 0.063, 0.108, 0.114, 0.11 }, table.Outflow.Take(7));
             Assert.Equal(0.5267, table.WaterLevel.Max(), 4);
             Assert.Equal(0, table.Outflow.Last());
+        }
+
+        [Fact]
+        public void RoutingTableOfVersionTwoReadsItsArraysWithoutCounts()
+        {
+            // Version 2 wrote MaxCount doubles per array and no count; here two rows of zeros,
+            // followed by the next field of the file.
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            writer.Write(2);
+            writer.Write(ARIValues.TenYears.ToString());
+            writer.Write(1.5);
+            writer.Write(2);
+            for (int i = 0; i < 18 * 2; i++)
+                writer.Write(0.0);
+            writer.Write("next");
+            stream.Position = 0;
+
+            var reader = new BinaryReader(stream);
+            var table = new DetPond.DetPond_RoutingTable();
+            table.Deserialize(reader);
+
+            Assert.Equal(1.5, table.InitialWaterLevel);
+            Assert.Equal("next", reader.ReadString());
         }
     }
 }
