@@ -247,7 +247,7 @@ namespace DALSARIO.PondCAD.Project
 		private static RWHTankStorageCalculator createTankStorageCalculator(string assQuaName)
 		{
 			Type type = Type.GetType(assQuaName);
-			if (type != null && !typeof(RWHTankStorageCalculator).IsAssignableFrom(type))
+			if (type == null || !typeof(RWHTankStorageCalculator).IsAssignableFrom(type))
 				return null;
 			return Activator.CreateInstance(type) as RWHTankStorageCalculator;
 		}
