@@ -1340,9 +1340,9 @@ namespace DALSARIO.PondCAD.Project
         {
             get
             {
-                // This property assumes a secondary routing table exists. Unlike the peak-flow
-                // getters, it has no null check.
                 var routing = RoutingTableSecondary;
+                if (routing == null)
+                    return double.NaN;
 
                 // This is an exact double match against the routed water levels. NaN is returned
                 // when no row equals the maximum.
