@@ -1569,9 +1569,10 @@ namespace DALSARIO.PondCAD.Project
             get
             {
                 var maxT = RoutingTableSecondary;
+                if (maxT == null)
+                    return double.NaN;
                 // The lookup compares water levels by exact equality. When the secondary peak
-                // level is not found in the secondary routing table, NaN is returned. A secondary
-                // routing table must exist.
+                // level is not found in the secondary routing table, NaN is returned.
                 int at = maxT.WaterLevel.IndexOf(MaxWaterLevel_Secondary);
 
                 if (at >= 0)
