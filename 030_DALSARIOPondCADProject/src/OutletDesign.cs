@@ -50,6 +50,7 @@ namespace DALSARIO.PondCAD.Project
             // in case the catchment navigates out without goes to calculation
             _parent.ProjectProgress = Parameters.ProjectStateEnum.Catchment;
             RiserPipeHead_mm = sedBasinParam.RiserPipeHead; 
+            UpdateCsp();
         }
 
         public int RiserPipeHead_mm { get; set; }
