@@ -442,7 +442,7 @@ namespace DALSARIO.PondCAD.Project
             // With no positive head the estimated count is 0.
             if (ho > 0)
             {
-                var estimatedNumOfOrifice = dP / (this.PriOutlet_OrificeDia / 1000d);
+                var estimatedNumOfOrifice = ho / (dP / 1000d);
                 estimatedNumOfOrifice = Math.Ceiling(estimatedNumOfOrifice);
                 EstimatedNumOfOrifice = (int)estimatedNumOfOrifice;
             }
