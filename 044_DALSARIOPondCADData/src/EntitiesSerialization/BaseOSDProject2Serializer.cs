@@ -61,7 +61,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             prj.Type = PondProject.GetTypeOfGroundLevel(prjType);
             prj.GraphShowPoint = reader.ReadBoolean();
             prj.GraphShowValue = reader.ReadBoolean();
-            prj.ProjectProgress = reader.ReadEnum<DALSARIO.Parameters.ProjectStateEnum>();
+            var progress = reader.ReadEnum<DALSARIO.Parameters.ProjectStateEnum>();
 
             prj.State = reader.ReadString();
             prj.Location = reader.ReadString();
@@ -72,6 +72,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             prj.LongitudeMin = reader.ReadDouble();
             prj.LongitudeSec = reader.ReadDouble();
             prj.CatchmentArea = reader.ReadDouble();
+            prj.ProjectProgress = progress;
 
             prj.PreDev.Deserialize(reader);
             prj.PostDev.Deserialize(reader);
@@ -87,11 +88,6 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
                 CorrectionUtils.CCFCorrection(prj.PreDev.IDFCoefficient, prj.PreDev.ARI, prj.LocationIndex);
                 CorrectionUtils.CCFCorrection(prj.PostDev.IDFCoefficient, prj.PostDev.ARI, prj.LocationIndex);
             }
-
-            // State and Location are applied again through SetLocation once everything is read, so
-            // anything derived from them (such as LocationIndex) is rebuilt from the file's
-            // values.
-            prj.SetLocation(prj.State, prj.Location);
 
             // Versions 1 and 2 end here because checkedList was only added in version 3. For those
             // files checkedList keeps whatever value the object already had.
