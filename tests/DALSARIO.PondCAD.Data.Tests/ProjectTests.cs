@@ -71,6 +71,15 @@ namespace DALSARIO.PondCAD.Data.Tests
         }
 
         [Fact]
+        public void DetentionPondMinorStorageIsAgainstTheMinorPreDevelopmentPeak()
+        {
+            // At one Tc the minor storage is the triangle 0.5 (15 + 15) (Qpost - Qpre), both 2-year peaks.
+            var pond = DetentionPond();
+            var minor = pond.PostDev.PrelimVolEstimation[0].List[15];
+            Assert.Equal(0.5 * 30 * (minor.EffectivePeakFlow - pond.PreDev.EffectiveMinorRationalPeakFlow) * 60, minor.PrelimEstPondVolume, 6);
+        }
+
+        [Fact]
         public void OsdDesignGivesPermittedDischargeAndStorageByHand()
         {
             // 0.8 ha below-ground OSD: grass before (C 0.3), paved after (C 0.9), 10-year storms.
