@@ -81,6 +81,18 @@ namespace DALSARIO.PondCAD.Data.Tests
         }
 
         [Fact]
+        public void SlopedOsdTankHoldsOnlyWhatLiesBelowItsFreeboard()
+        {
+            // Above ground, 4 m across at the top, 2 m at the floor, 2 m deep, 0.5 m freeboard:
+            // usable is the frustum from the floor to 3.5 m across, 1.5 m up.
+            var osd = new BaseOSDProject_MSMA2_SimplifiedMethod { Type = PondProject.AboveGround };
+            var tank = osd.PondDetailing;
+            tank.DetailingType = PondDetailingType.Circular;
+            (tank.Dtop, tank.Dbottom, tank.Depth) = (4, 2, 2);
+            Assert.Equal(Math.PI * 1.5 / 12 * (4 + 7 + 12.25), tank.CalculateEffectiveTankVolume(0.5).Value, 9);
+        }
+
+        [Fact]
         public void DetentionPondPeaksScaleByTheModificationFactorAndAnUnknownStormIsRefused()
         {
             var pond = new DetPondProject_MSMA2_Rational(new ParaIDF());
