@@ -75,8 +75,9 @@ namespace DALSARIO.RenviTra.Engine
         /// </summary>
         public void Serialize(BinaryWriter writer)
         {
-            // BinaryWriter.Write throws on a null string, so Mark must be set before saving.
-            writer.Write(this.Mark);
+            // A point without a mark, such as those of a new ConstructionLine, is written with an
+            // empty mark.
+            writer.Write(this.Mark ?? string.Empty);
 
             this.ToPointD().Serialize(writer);
         }
