@@ -65,6 +65,14 @@ namespace DALSARIO.RenviTra.Engine.Tests
         }
 
         [Fact]
+        public void AChainageSharedByBothSidesGivesOneSection()
+        {
+            var road = Roads.Prepared(Roads.Road(Roads.Standards(), 1, 60, 300, 0, 0, 0, 500, 500, 500));
+            var chainages = road.SuperElevations.GetSESections().Select(s => s.Chainage).ToList();
+            Assert.Equal(chainages.Distinct(), chainages);
+        }
+
+        [Fact]
         public void RunoutIsScaledFromTheRunoff()
         {
             Assert.Equal(0.071 * 28 / 0.046 - 28, CurveSuperelevations.GetRunoutLength(-0.025, 0.046, 28), 9);
