@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using DALSARIO.Parameters.Road;
 using Xunit;
 
@@ -82,5 +83,28 @@ namespace DALSARIO.RenviTra.Engine.Tests
             Assert.Equal(300, curve.TangentLengthIn, 6);
             Assert.Equal(300 * Math.PI / 2, curve.Length, 6);
         }
+
+        private static HorzCurve Reloaded(RoadString road, IRoadStandards stds)
+        {
+            var copy = new RoadString(stds);
+            using (var ms = new MemoryStream())
+            {
+                road.Serialize(new BinaryWriter(ms));
+                ms.Position = 0;
+                copy.Deserialize(new BinaryReader(ms));
+            }
+            return (HorzCurve)copy.HorzCurves[0];
+        }
+
+        [Fact]
+        public void SpiralWithoutDefinedLengthStillFollowsTheCurveAfterReload()
+        {
+            var stds = Roads.Standards();
+            var curve = Reloaded(Roads.Prepared(Roads.Road(stds, 1, 60, 300, 0, 0, 0, 500, 500, 500)), stds);
+            Assert.Equal(28, curve.SpiralIn.Length, 6);
+            curve.DesignRadius = 200;
+            Assert.Equal(Curve(60, 200, out _).SpiralIn.Length, curve.SpiralIn.Length, 6);
+        }
+
     }
 }
