@@ -106,5 +106,13 @@ namespace DALSARIO.RenviTra.Engine.Tests
             Assert.Equal(Curve(60, 200, out _).SpiralIn.Length, curve.SpiralIn.Length, 6);
         }
 
+        [Fact]
+        public void RateOfCentripetalAccelerationIsSavedAndLoaded()
+        {
+            var stds = Roads.Standards();
+            var road = Roads.Prepared(Roads.Road(stds, 1, 60, 300, 0, 0, 0, 500, 500, 500));
+            ((HorzCurve)road.HorzCurves[0]).RateOfIncreaseOfCentripetalAcceleration = 2;
+            Assert.Equal(2, Reloaded(road, stds).RateOfIncreaseOfCentripetalAcceleration);
+        }
     }
 }
