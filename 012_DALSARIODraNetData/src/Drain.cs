@@ -1809,8 +1809,8 @@ namespace DALSARIO.Dranet.Data
 
 					Node fromNodeOfThis = ProjectRef.Nodes.Record.Find(np => np.Mark == fromNode);
 
-					// BatchUpdate wraps the node and drain additions. The early return below
-					// leaves it set to true.
+					// BatchUpdate wraps the node and drain additions and is reset on both paths
+					// below.
 					ProjectRef.BatchUpdate = true;
 					Node newNode = ProjectRef.Nodes.Add(pt, fromNodeOfThis.GroundLevel, fromNodeOfThis.DepthBelowInvert);
 					Drain drainOfNode = drains[0];
@@ -1822,6 +1822,7 @@ namespace DALSARIO.Dranet.Data
 					if (newDrain == null)
 					{
 						ProjectRef.Nodes.Remove(newNode);
+						ProjectRef.BatchUpdate = false;
 						return false;
 					}
 
@@ -1852,9 +1853,15 @@ namespace DALSARIO.Dranet.Data
 
 				ProjectRef.BatchUpdate = true;
 				Node newNode = ProjectRef.Nodes.Add(pt, fromNodeOfThis.GroundLevel, fromNodeOfThis.DepthBelowInvert);
-				ProjectRef.Drains.Add(node.Mark, newNode.Mark, StartInvertLevel, IterateStartIL, EndInvertLevel, IterateEndIL, new List<PointD>(), DrainType, IterateDimension,
-					InverseGradient, IterateInverseGradient, OverlandTime, ARI, UserDefinedRI, RainfallIntensity, ReverseLabeling, double.NaN)
-					.drainDimensions = this.DrainDimensions;
+				Drain newDrain = ProjectRef.Drains.Add(node.Mark, newNode.Mark, StartInvertLevel, IterateStartIL, EndInvertLevel, IterateEndIL, new List<PointD>(), DrainType, IterateDimension,
+					InverseGradient, IterateInverseGradient, OverlandTime, ARI, UserDefinedRI, RainfallIntensity, ReverseLabeling, double.NaN);
+				if (newDrain == null)
+				{
+					ProjectRef.Nodes.Remove(newNode);
+					ProjectRef.BatchUpdate = false;
+					return false;
+				}
+				newDrain.drainDimensions = this.DrainDimensions;
 				ProjectRef.BatchUpdate = false;
 				return true;
 			}
