@@ -23,10 +23,11 @@ namespace DALSARIO.Road.Engine.ChainageFormatters
         {
             var formatStr = new DecimalFormatHelper().GetFormat(_decimals, false);
 
-            int intPart = (int)(Math.Abs(chainage) / 1000.0);
+            var abs = Math.Round(Math.Abs(chainage), (int)Math.Min(_decimals, 15u), MidpointRounding.AwayFromZero);
+            int intPart = (int)(abs / 1000.0);
             // The "000" prefix pads the remainder to three integer digits, so 1005 shows as
             // "1+005".
-            double fracPart = Math.Abs(chainage) % 1000;
+            double fracPart = abs % 1000;
             return (chainage<0 ? "-": "") + intPart + "+" + fracPart.ToString("000" + formatStr);
         }
     }
