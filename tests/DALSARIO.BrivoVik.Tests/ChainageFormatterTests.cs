@@ -41,5 +41,11 @@ namespace DALSARIO.BrivoVik.Tests
             Assert.Equal("CH -12", metres.Format(-12, 2, decimalsOptional: true));
             Assert.Throws<NotSupportedException>(() => Formatter((AlignmentLabelFormat)7, out _).Format(1, 0));
         }
+
+        [Fact]
+        public void AStationThatRoundsUpToAWholeKilometreIsLabelledWithTheNextOne()
+        {
+            Assert.Equal("2+000.0", Formatter(AlignmentLabelFormat.Station, out _).Format(1999.96, 1));
+        }
     }
 }
