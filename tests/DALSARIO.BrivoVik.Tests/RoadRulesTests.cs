@@ -56,6 +56,20 @@ namespace DALSARIO.BrivoVik.Tests
         }
 
         [Fact]
+        public void AVerticalPointThatCannotSplitItsLineLeavesTheCurvesAtTheLinesEnds()
+        {
+            var project = Roads.NewProject();
+            var road = Roads.Click(project, 0, 0, 400, 0);
+            project.AddVtPoint("V0", 0, 10);
+            project.AddVtPoint("V1", 100, 14);
+            project.AddVtPoint("V2", 200, 12);
+            project.AddVtPoint("V3", 300, 16);
+            // A point on the grade from V1 to V2 makes no angle there, so it is refused.
+            Assert.ThrowsAny<ProjectOperationException>(() => project.AddVtPoint("P", 150, 13));
+            Assert.Equal(new[] { 100.0, 200 }, road.VertCurves.Select(c => c.PVI2.Chainage));
+        }
+
+        [Fact]
         public void VerificationReportsCurvesThatDoNotFitMarksUsedTwiceAndJunctionsAtDifferentHeights()
         {
             // The default 30 km/h curve's spirals leave it no arc.
