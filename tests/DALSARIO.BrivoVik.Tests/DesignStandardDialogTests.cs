@@ -91,5 +91,22 @@ namespace DALSARIO.BrivoVik.Tests
             Assert.Equal("Urban [U1]: Type II", label);
             Assert.Equal("U1", line.DesignStandardID);
         }
+
+        [Fact]
+        public void OkOnTheFirstStandardsGridWithNoCellChosenAsksForACell()
+        {
+            var line = FirstLine(ParaRoad.StandardType.V1, out _);
+            System.Collections.Generic.List<string> shown = null;
+            Roads.Answer(() => new DesignStandardUIEditor().EditValue(new Roads.Context(line), null, null),
+                "Design Standards", dialog =>
+                {
+                    // The line is urban, so the rural grid has no cell chosen.
+                    Roads.Find<RadioButton>(dialog).Single(b => b.Text == "Rural").Checked = true;
+                    shown = Roads.Messages(() => Roads.Find<Button>(dialog).First(b => b.Text == "OK").PerformClick());
+                    Roads.Find<Button>(dialog).First(b => b.Text == "Cancel").PerformClick();
+                });
+            Assert.StartsWith("The selection must be one of the cells in white", Assert.Single(shown));
+            Assert.Equal(TypeOfLocation.Urban, line.LocationType);
+        }
     }
 }
