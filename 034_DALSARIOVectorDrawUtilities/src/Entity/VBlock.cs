@@ -1288,8 +1288,8 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         /// </summary>
         public VDimension AddDimAngular(PointD AngleVertex, PointD Point1, PointD Point2) => AddDimAngular(AngleVertex, Point1, Point2, Point1);
         /// <summary>
-        /// Angular dimension from three points. The vertex argument is not passed to the figure,
-        /// and only Point1 and Point2 are set. The line and text sit at LinePos.
+        /// Angular dimension from three points: the vertex is the third definition point, Point1
+        /// and Point2 the first two. The line and text sit at LinePos.
         /// </summary>
         public VDimension AddDimAngular(PointD AngleVertex, PointD Point1, PointD Point2, PointD LinePos)
         {
@@ -1300,6 +1300,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                 a.SetUnRegisterDocument(Me.Document);
                 a.setDocumentDefaults();
                 a.dimType = VectorDraw.Professional.Constants.VdConstDimType.dimAngular3P;
+                a.DefPoint3 = GeometryConvert.ToGPoint(AngleVertex);
                 a.DefPoint1 = GeometryConvert.ToGPoint(Point1);
                 a.DefPoint2 = GeometryConvert.ToGPoint(Point2);
                 a.LinePosition = GeometryConvert.ToGPoint(LinePos);
@@ -1321,6 +1322,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                 a.SetUnRegisterDocument(Me.Document);
                 a.setDocumentDefaults();
                 a.dimType = VectorDraw.Professional.Constants.VdConstDimType.dimAngular3P;
+                a.DefPoint3 = GeometryConvert.ToGPoint(AngleVertex);
                 a.DefPoint1 = GeometryConvert.ToGPoint(Point1);
                 a.DefPoint2 = GeometryConvert.ToGPoint(Point2);
                 a.LinePosition = GeometryConvert.ToGPoint(LinePos);
