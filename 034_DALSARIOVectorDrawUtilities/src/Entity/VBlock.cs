@@ -1112,8 +1112,8 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         }
 
         /// <summary>
-        /// The block is looked up by name among the document's blocks. The reference is added, and
-        /// then the block is updated.
+        /// The block is looked up by name among the document's blocks. The block is updated, and
+        /// then the reference is added, so a name that is not found adds nothing.
         /// </summary>
         public VInsert AddInsert(string blockName, Point3D location, double xScale, double yScale, double rotation)
         {
@@ -1127,8 +1127,8 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                 i.Xscale = xScale;
                 i.Yscale = yScale;
                 i.Rotation = rotation;
-                Me.Entities.AddItem(i);
                 i.Block.Update();
+                Me.Entities.AddItem(i);
                 return new VInsert(i);
             }
             catch (System.Exception) { return null; }
