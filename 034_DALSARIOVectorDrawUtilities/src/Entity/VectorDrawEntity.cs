@@ -204,13 +204,12 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         public VSectionClip this[string name] { get { return FindName(name); } }
 
         /// <summary>
-        /// Yields the raw vdSectionClip items, not VSectionClip wrappers, so callers must cast to
-        /// the engine type.
+        /// Yields VSectionClip wrappers, as the indexers do.
         /// </summary>
         public System.Collections.IEnumerator GetEnumerator()
         {
             foreach (vdSectionClip it in _sc)
-                yield return it;
+                yield return (it == null) ? null : new VSectionClip(it);
         }
     }
 }
