@@ -125,13 +125,13 @@ namespace DALSARIO.VectorDrawUtilities.Entity
 		}
 
 		/// <summary>
-		/// Unlike the indexer, enumeration yields raw vdSelection objects, not VSelection wrappers.
+		/// Like the indexer, enumeration yields VSelection wrappers.
 		/// </summary>
 		public IEnumerator GetEnumerator()
 		{
 			foreach (vdSelection item in _sels)
 			{
-				yield return item;
+				yield return new VSelection(item);
 			}
 		}
 
