@@ -183,14 +183,18 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         }
 
         /// <summary>
-        /// Unlike StartSelectAtWindow, this does not keep the earlier items. The out parameter
-        /// replaces m_vds whether or not the pick succeeds.
+        /// Unlike StartSelectAtWindow, this does not keep the earlier items. A successful pick
+        /// replaces m_vds with the engine's out selection; a failed one leaves it as it was.
         /// </summary>
         public bool StartSelectAtWindowClearPrevious(Point3D pt)
         {
             if (Me != null)
             {
-                return Me.Document.ActiveLayOut.ActionUtility.getUserStartWindowSelection(new gPoint(pt.X, pt.Y), out m_vds) == StatusCode.Succeeded;
+                vdSelection picked;
+                if (Me.Document.ActiveLayOut.ActionUtility.getUserStartWindowSelection(new gPoint(pt.X, pt.Y), out picked) != StatusCode.Succeeded)
+                    return false;
+                m_vds = picked;
+                return true;
             }
             return false;
         }
