@@ -252,5 +252,13 @@ namespace DALSARIO.VectorDrawUtilities.Tests
             group.Remove(new gPoint(5, 5));
             Assert.Equal(1, group.BoundingBox.Top);
         }
+
+        [Fact]
+        public void PointGroupMadeEmptyTakesPoints()
+        {
+            var group = new vdPointGroup();
+            group.Insert(new gPoint(1, 2));
+            Assert.Equal(2, group.BoundingBox.Top);
+        }
     }
 }
