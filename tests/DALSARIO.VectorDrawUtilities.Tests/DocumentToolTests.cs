@@ -65,6 +65,19 @@ namespace DALSARIO.VectorDrawUtilities.Tests
         }
 
         [Fact]
+        public void ACancelledWindowPickKeepsTheSelection()
+        {
+            var doc = new vdDocument();
+            var picked = new VectorDraw.Professional.vdCollections.vdSelection();
+            picked.SetUnRegisterDocument(doc);
+            picked.AddItem(DrawHelper.AddPoint(doc, null, 0, 0, null));
+            var selection = new VSelection(picked);
+            // The stand-in's window pick is cancelled.
+            Assert.False(selection.StartSelectAtWindow(new Point(1, 1)));
+            Assert.Equal(1, selection.Count);
+        }
+
+        [Fact]
         public void ExtendedPropertiesFindAndMatchFigures()
         {
             var doc = new vdDocument();
