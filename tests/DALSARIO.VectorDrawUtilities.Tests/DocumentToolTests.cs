@@ -112,6 +112,13 @@ namespace DALSARIO.VectorDrawUtilities.Tests
         }
 
         [Fact]
+        public void CancellingTheExportSaveDialogExportsNothing()
+        {
+            // The stand-in's save dialog is cancelled: no file name comes back.
+            Assert.Null(Record.Exception(() => ExportAutoCAD(new vdDocument(), "")));
+        }
+
+        [Fact]
         public void OutputFormatsMapToVersionsAndDwgIsTold()
         {
             Assert.Equal("DXF2010", VDOutputFileFormatEnum.DWG2010.GetVersionString());
