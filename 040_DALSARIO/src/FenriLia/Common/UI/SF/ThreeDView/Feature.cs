@@ -525,7 +525,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.ThreeDView
 
             private void SetEdgeStyle()
             {
-                foreach (var layer in ViewModel.Layers)
+                foreach (var layer in ViewModel.Layers.Where(l => l is not null))
                 {
                     SetEdgeStyle(layer.Name, layer.EdgeStyle);
                 }
