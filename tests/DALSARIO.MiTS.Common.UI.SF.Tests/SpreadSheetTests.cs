@@ -110,5 +110,25 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tests
             // Span after a text merges from that text's cell over three columns.
             Assert.Equal("A1:C1", book.Worksheet(1).MergedRanges.Single().RangeAddress.ToString());
         }
+
+        [Fact]
+        public void ItalicStruckOutTextIsNeitherBoldNorSubscript()
+        {
+            using var sheet = new SyncfusionSpreadSheet();
+            sheet.BeginDocument().BeginSheet("S").BeginRow();
+            var option = new TextOption();
+            option.Style = TextOption.TextStyle.Italic;
+            option.Style = TextOption.TextStyle.Strikethrough;
+            sheet.AddText("old", option);
+            sheet.EndDocument();
+
+            var path = Path.Combine(dir, "flags.xlsx");
+            sheet.Workbook.SaveAs(path);
+            using var book = Read(path);
+            var font = book.Worksheet(1).Cell(1, 1).Style.Font;
+            Assert.True(font.Italic && font.Strikethrough);
+            Assert.False(font.Bold);
+            Assert.Equal(XLFontVerticalTextAlignmentValues.Baseline, font.VerticalAlignment);
+        }
     }
 }
