@@ -130,5 +130,19 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tests
             Assert.False(font.Bold);
             Assert.Equal(XLFontVerticalTextAlignmentValues.Baseline, font.VerticalAlignment);
         }
+
+        [Fact]
+        public void DateInATableIsShownAsADate()
+        {
+            using var sheet = new SyncfusionSpreadSheet();
+            sheet.BeginDocument().BeginSheet("S");
+            sheet.BeginRow(1, 1).BeginTable().AddHeader("Date").BeginRow().AddValue(new DateTime(2024, 3, 5), ValueOption.Default);
+            sheet.EndDocument();
+
+            var path = Path.Combine(dir, "date.xlsx");
+            sheet.Workbook.SaveAs(path);
+            using var book = Read(path);
+            Assert.Contains("2024", book.Worksheet(1).Cell(2, 1).GetFormattedString());
+        }
     }
 }
