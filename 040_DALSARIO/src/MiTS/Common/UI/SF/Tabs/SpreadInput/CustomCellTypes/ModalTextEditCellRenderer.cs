@@ -32,6 +32,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs.SpreadInput.CustomCellTypes
         public override void OnInitializeContent(ModalTextEditor uiElement, GridRenderStyleInfo style)
         {
             base.OnInitializeContent(uiElement, style);
+            SetTemplate(uiElement, style);
             // Typing is allowed only while the grid cell is in edit mode; outside it the editor is
             // display only.
             uiElement.IsEditingEnabled = CurrentCell.IsEditing;
@@ -83,7 +84,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs.SpreadInput.CustomCellTypes
 
         protected override string GetControlTextFromEditorCore(ModalTextEditor uiElement)
         {
-            return uiElement.Content.ToString();
+            return uiElement.TextBox.Text;
         }
 
         protected override void OnGridPreviewTextInput(TextCompositionEventArgs e)
