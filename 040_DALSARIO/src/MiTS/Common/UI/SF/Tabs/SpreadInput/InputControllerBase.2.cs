@@ -82,11 +82,13 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs.SpreadInput
         {
             if (IsReadOnly(row, col)) return null;
 
-            // A null cell value has no runtime type to parse against. Writing an empty string
-            // first makes the lookup below resolve as string, and it goes through SetValue, so it
-            // changes the item itself.
-            this[row, col] ??= string.Empty;
-            var t = this[row, col]!.GetType();
+            // A null cell value has no runtime type to parse against, so the declared property
+            // type is used instead, with nullable types resolved to their underlying type.
+            var current = this[row, col];
+            var t = current?.GetType()
+                    ?? (GetPropertySource(row, col).GetType().GetProperty(GetPropertyName(col)) is { } p
+                        ? Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType
+                        : typeof(string));
             return Parse(t, val);
         }
 
