@@ -615,7 +615,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs
         {
             _startPasting = false;
             // All pasted cells are handed over as one batch, keyed by column and then by row.
-            Controller.BatchUpdater.PasteUpdate(_pastingCells);
+            Controller?.BatchUpdater?.PasteUpdate(_pastingCells);
         }
 
         private void ModelStartPasting(object sender, GridCutPasteEventArgs e)
@@ -632,9 +632,9 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs
                     | CopyPaste.Copy | CopyPaste.ValuePaste;
             }
 
-            // From here until ClipboardPasted, each commit is collected into _pastingCells instead
-            // of being written to the controller.
-            _startPasting = true;
+            // When the controller has a batch updater, each commit from here until ClipboardPasted
+            // is collected into _pastingCells instead of being written to the controller.
+            _startPasting = Controller?.BatchUpdater != null;
             _pastingCells.Clear();
         }
 
