@@ -78,9 +78,10 @@ public class CompositeWorkUnit : WorkUnit
         public int Compare(Entity? x, Entity? y)
         {
             if (ReferenceEquals(x, y)) return 0;
-            // Entities without an OrderIndex sort after indexed ones.
+            // Entities without an OrderIndex sort before indexed ones, so the overlays, which
+            // draw without a depth test, come last.
+            if (x is not IOrderIndex xIndex) return y is IOrderIndex ? -1 : 0;
             if (y is not IOrderIndex yIndex) return 1;
-            if (x is not IOrderIndex xIndex) return -1;
             return xIndex.OrderIndex.CompareTo(yIndex.OrderIndex);
         }
     }
