@@ -28,8 +28,8 @@ namespace DALSARIO.MiTS.Common.UI.SF.ThreeDView
         {
             data.RenderContext.PushDepthStencilState();
             data.RenderContext.SetState(depthStencilStateType.NoDepthTest_NoDepthWrite_Stencil_Off, false);
-            // The render pass also goes through Draw, inside the same depth-state push and pop.
-            base.Draw(data);
+            // The render pass goes through Render, inside the same depth-state push and pop.
+            base.Render(data);
             data.RenderContext.PopDepthStencilState();
         }
 
