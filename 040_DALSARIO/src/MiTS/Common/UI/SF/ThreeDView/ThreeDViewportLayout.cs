@@ -74,16 +74,27 @@ namespace DALSARIO.MiTS.Common.UI.SF.ThreeDView
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(e);
-            // DataContext is cast without a null check, so setting a DataContext that is not a
-            // ThreeDVMBase throws here. Dispose unhooks the same five handlers.
+            // Handlers move from the old ThreeDVMBase DataContext to the new one; other types are
+            // ignored. Dispose unhooks the same five handlers.
             if (e.Property.Name == nameof(DataContext))
             {
+                if (e.OldValue is ThreeDVMBase oldContext)
+                {
+                    oldContext.GotoFunc -= gotoAction;
+                    oldContext.BeforeExportingEvent -= BeforeExportingAction;
+                    oldContext.AfterExportingEvent -= AfterExportingAction;
+                    oldContext.WindowSelectionEvent -= OnWindowSelectionAction;
+                    oldContext.PolygonalWindowSelectionEvent -= OnPolygonalWindowSelectionAction;
+                }
                 ThreeDVMBase dataContext = DataContext as ThreeDVMBase;
-                dataContext.GotoFunc += gotoAction;
-                dataContext.BeforeExportingEvent += BeforeExportingAction;
-                dataContext.AfterExportingEvent += AfterExportingAction;
-                dataContext.WindowSelectionEvent += OnWindowSelectionAction;
-                dataContext.PolygonalWindowSelectionEvent += OnPolygonalWindowSelectionAction;
+                if (dataContext != null)
+                {
+                    dataContext.GotoFunc += gotoAction;
+                    dataContext.BeforeExportingEvent += BeforeExportingAction;
+                    dataContext.AfterExportingEvent += AfterExportingAction;
+                    dataContext.WindowSelectionEvent += OnWindowSelectionAction;
+                    dataContext.PolygonalWindowSelectionEvent += OnPolygonalWindowSelectionAction;
+                }
             }
         }
 
@@ -324,18 +335,23 @@ namespace DALSARIO.MiTS.Common.UI.SF.ThreeDView
             cameraIsMoving = false;
         }
         /// <summary>
-        /// Only the view-model handlers are unhooked here. The flag makes DrawOverlay skip drawing
+        /// The view-model handlers are unhooked and the blink timer is released here. The flag makes DrawOverlay skip drawing
         /// afterwards.
         /// </summary>
         public override void Dispose()
         {
             ThreeDVMBase dataContext = DataContext as ThreeDVMBase;
-            dataContext.GotoFunc -= gotoAction;
-            dataContext.BeforeExportingEvent -= BeforeExportingAction;
-            dataContext.AfterExportingEvent -= AfterExportingAction;
-            dataContext.WindowSelectionEvent -= OnWindowSelectionAction;
-            dataContext.PolygonalWindowSelectionEvent -= OnPolygonalWindowSelectionAction;
+            if (dataContext != null)
+            {
+                dataContext.GotoFunc -= gotoAction;
+                dataContext.BeforeExportingEvent -= BeforeExportingAction;
+                dataContext.AfterExportingEvent -= AfterExportingAction;
+                dataContext.WindowSelectionEvent -= OnWindowSelectionAction;
+                dataContext.PolygonalWindowSelectionEvent -= OnPolygonalWindowSelectionAction;
+            }
+            blinkTimer?.Dispose();
             _alreadyDispose = true;
+            base.Dispose();
         }
 
         #region Entities MouseHover
