@@ -54,8 +54,9 @@ namespace DALSARIO.MiTS.Common.UI.SF.WpfUtilities
 
             // For a nullable enum, the copy starts at index 1, so the array has one extra leading
             // slot. For example, three values give a four-element array.
-            Array tempArray = Array.CreateInstance(actualEnumType, enumValues.Length + 1);
-            enumValues.CopyTo(tempArray, 1);
+            Array tempArray = Array.CreateInstance(this._enumType, enumValues.Length + 1);
+            for (int i = 0; i < enumValues.Length; i++)
+                tempArray.SetValue(enumValues.GetValue(i), i + 1);
             return tempArray;
         }
     }
