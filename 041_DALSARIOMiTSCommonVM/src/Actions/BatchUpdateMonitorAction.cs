@@ -44,10 +44,10 @@ namespace DALSARIO.MiTS.Common.VM.Actions
         {
             _entitiesMonitor.BatchUpdate(() =>
             {
-                // Undo runs the actions in the same order as Execute, not reversed, so no grouped
-                // action may rely on another's result.
-                foreach (var a in _actions)
-                    a?.Undo();
+                // Undo runs the actions in the reverse order of Execute, so a grouped action may
+                // rely on the result of an earlier one.
+                for (int i = _actions.Count - 1; i >= 0; i--)
+                    _actions[i]?.Undo();
             });
         }
 
