@@ -21,6 +21,8 @@ public class AutoBackup : ObservableObject, IDisposable
     private readonly ILogger                  _logger;
     private          System.Threading.Timer   _timer;
     private          DateTime                 _lastBackup;
+    private readonly object                   _timerLock = new object();
+    private          bool                     _disposed;
     
     public BackupSettings Settings { get; private set; }
 
@@ -59,13 +61,17 @@ public class AutoBackup : ObservableObject, IDisposable
         try
         {
             // The timer is disposed before backing up so a slow backup never overlaps the next
-            // tick; finally always restarts it.
+            // tick; finally restarts it unless the object has been disposed.
             Stop();
             CreateBackup();
         }
         finally
         {
-            Start();
+            lock (_timerLock)
+            {
+                if (!_disposed)
+                    Start();
+            }
         }
     }
 
@@ -187,6 +193,10 @@ public class AutoBackup : ObservableObject, IDisposable
 
     public void Dispose()
     {
-        Stop();
+        lock (_timerLock)
+        {
+            _disposed = true;
+            Stop();
+        }
     }
 }
