@@ -76,15 +76,15 @@ namespace DALSARIO.MiTS.Common.VM.Dialogs.Import
                 return true;
 
             var areaInMis = areaFunc(array);
-            // areaFunc is expected to give square metres; for example, 2,500,000 m² becomes 2.5
-            // km² before it is compared with the limits.
+            // areaFunc is expected to give square metres, the unit the limits are stored in; for
+            // example, 2,500,000 m² is shown as 2.5 km² as well.
             var areaInSqKm = areaInMis / 1000000.0;
-            if (areaInSqKm < _importUnitSettings.MinAreaChecking || areaInSqKm > _importUnitSettings.MaxAreaChecking)
+            if (areaInMis < _importUnitSettings.MinAreaChecking || areaInMis > _importUnitSettings.MaxAreaChecking)
             {
                 var confirmationVm = ConfirmationDialogVM.CreateYesNoDialog();
                 confirmationVm.Title = title;
                 confirmationVm.Content = $"The area of import is usually between {_importUnitSettings.MinAreaChecking} m^2 and {_importUnitSettings.MaxAreaChecking /Math.Pow(1000,2)} km^2, " + 
-                                         $"but yours is {areaInSqKm} m^2, or ({areaInSqKm/Math.Pow(1000,2)})km^2. Are you sure this is correct, and not due to scaling mis-specification?";
+                                         $"but yours is {areaInMis} m^2, or ({areaInSqKm})km^2. Are you sure this is correct, and not due to scaling mis-specification?";
                 confirmationVm.YesContent = "Yes, it's correct";
                 confirmationVm.NoContent = "I'll like to go back to change the scale";
                 // A null dialog result, such as a closed window, is treated as no and stops the
