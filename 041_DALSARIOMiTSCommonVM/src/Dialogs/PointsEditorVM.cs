@@ -196,11 +196,17 @@ namespace DALSARIO.MiTS.Common.VM.Dialogs
 		});
 
 		/// <summary>
-		/// After RemoveAt the index is left unchanged; removing the last item leaves CurrentIndex
-		/// pointing one past the end.
+		/// After RemoveAt the selection moves to the point that followed the removed one, or to the
+		/// new last point when the last item was removed, and the coordinate editors are rebuilt.
 		/// </summary>
 		public ConditionalCommand Remove =>
-			_remove ?? (_remove = new ConditionalCommand(() => !(CurrentIndex == -1), () => Points.RemoveAt(CurrentIndex)));
+			_remove ?? (_remove = new ConditionalCommand(() => !(CurrentIndex == -1), () =>
+			{
+				var index = CurrentIndex;
+				Points.RemoveAt(index);
+				CurrentIndex = -1;
+				if (Points.Count > 0) CurrentIndex = Math.Min(index, Points.Count - 1);
+			}));
 
 		private void RequestClose(bool res)
 		{
