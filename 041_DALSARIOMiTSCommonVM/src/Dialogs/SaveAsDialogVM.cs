@@ -189,7 +189,7 @@ namespace DALSARIO.MiTS.Common.VM.Dialogs
 			{
 				if (columnName == nameof(Name))
 				{
-					if (string.IsNullOrEmpty(Name)) return "Please enter a project name.";
+					if (string.IsNullOrWhiteSpace(Name)) return "Please enter a project name.";
 					if (Name.IndexOfAny(Path.GetInvalidPathChars()) >= 0) return "There are illegal characters in your project name, change that";
 				}
 				else if (columnName == nameof(RootFolder))
