@@ -56,6 +56,8 @@ namespace DALSARIO.MiTS.Common.VM.Dialogs
             ITracingData data, IProgress progress, TracingLoadMonitor monitor)
         {
             Data = data;
+            _scale = data.Scale;
+            _rotationDegree = data.RotationDegree;
             _progress = progress;
             _fileDialog = fileDialog;
 
@@ -85,7 +87,10 @@ namespace DALSARIO.MiTS.Common.VM.Dialogs
             // File loads using the scale unit TempData already has. ScaleUnit is copied from data
             // only after that.
             File = data.File;
-            OriginPoint = data.Origin;
+            // The origin is stored in meters and shown in ScaleUnit; a unit of None (tracings stored
+            // before version 3) cannot be converted, so that origin is shown as stored.
+            OriginPoint = data.ScaleUnit == Unit.None ? data.Origin : new PointD(Measurement.Convert(data.Origin.X, Unit.Meter, data.ScaleUnit),
+                Measurement.Convert(data.Origin.Y, Unit.Meter, data.ScaleUnit));
             ScaleUnit = data.ScaleUnit;
 
             CADButtons = CreateCADButtons(dialogService, msgSrv);
