@@ -36,13 +36,15 @@ namespace DALSARIO.MiTS.Common.VM
       if (_state < statePercentages.Length)
         newProgress += percent * statePercentages[_state] / 100; // in state
       // A drop means the loader moved to a new stage with percent restarting; the finished stage's
-      // share is added and the stage advances, staying on the last. Example: stage 0 at 100 gives
-      // 10; then 20 gives 2, becomes 12, stage 1.
+      // share is added, the stage advances, staying on the last, and percent applies to its share.
+      // Example: stage 0 at 100 gives 10; then 20 gives 2, becomes 11, stage 1.
       if (newProgress < Progress)
       {
+        newProgress -= percent * statePercentages[_state] / 100;
         newProgress += statePercentages[_state];
         _state++;
         if (!(_state < statePercentages.Length)) _state--;
+        newProgress += percent * statePercentages[_state] / 100;
       }
       // Capped so progress never exceeds 100.
       Progress = Math.Min(100, newProgress);
