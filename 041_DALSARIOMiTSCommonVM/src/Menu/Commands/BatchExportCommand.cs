@@ -35,9 +35,12 @@ namespace DALSARIO.MiTS.Common.VM.Menu.Commands
         public override void Execute(object parameter)
         {
             var vm = _vmFactory.Invoke(_exportables.Exportables);
-            // The default output folder is BatchExport beside the project file; this requires the
-            // project to have a saved file path.
-            vm.Folder = Path.Combine(Path.GetDirectoryName(State.CurrentProject.Data.File), "BatchExport");
+            // The default output folder is BatchExport beside the project file; it is only set when the
+            // project has a saved file path.
+            var file = State.CurrentProject.Data.File;
+            var dir = string.IsNullOrEmpty(file) ? null : Path.GetDirectoryName(file);
+            if (dir != null)
+                vm.Folder = Path.Combine(dir, "BatchExport");
             _dialogService.ShowDialog(vm);
         }
     }
