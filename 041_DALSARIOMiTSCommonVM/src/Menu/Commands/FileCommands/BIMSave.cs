@@ -73,7 +73,7 @@ namespace DALSARIO.MiTS.Common.VM.Menu.Commands.FileCommands
             var saveOpt = new FileDialogOptions
             {
                 Filter = filter,
-                DefaultExt = all,
+                DefaultExt = extensions.Select(e => $"{e.Extension}").FirstOrDefault(),
                 InitialDirectory = State.CurrentProject.Data.ProjectFolder(),
             };
             string fileName = _params.FileDialogProvider.ShowSaveFileDialog(saveOpt);
