@@ -73,9 +73,9 @@ namespace DALSARIO.MiTS.Common.VM
 
         private void AsyncLoad()
         {
-            // GenerateItems is lazy, so the feeds are fetched when Sections is enumerated, which
-            // may be on the UI thread, and again on every enumeration.
-            Sections = GenerateItems();
+            // GenerateItems is lazy, so it is copied into a list here on the background thread,
+            // which fetches the feeds once before Sections is set.
+            Sections = new List<ContentSectionVM>(GenerateItems());
         }
 
         private static IEnumerable<ContentSectionVM> GenerateItems()
