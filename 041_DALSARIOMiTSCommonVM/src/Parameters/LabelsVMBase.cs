@@ -145,13 +145,19 @@ namespace DALSARIO.MiTS.Common.VM.Parameters
         }
 
         /// <summary>
-        /// Only Labels is refilled; AvailableLabels and _fixedCount are left as they were.
+        /// Labels is refilled with the defaults; AvailableLabels and _fixedCount are rebuilt to match.
         /// </summary>
         public void SetToDefaults()
         {
             Labels.Clear();
             foreach (T defaultLabel in (IEnumerable<T>)_defaults)
                 Labels.Add(defaultLabel);
+            AvailableLabels.Clear();
+            foreach (T availableLabel in EnumUtils.GetValues<T>().Except(Labels))
+                AvailableLabels.Add(availableLabel);
+            _fixedCount = Labels.TakeWhile((T l) => !CanMove(l)).Count();
+            RaisePropertyChanged("CanMoveDown");
+            RaisePropertyChanged("CanMoveUp");
         }
 
         public bool PrepareCommit() => true;
