@@ -20,9 +20,9 @@ namespace DALSARIO.MiTS.Common.VM.Renderers
     protected abstract EntityRendererVM<TC> CreateChild(TP entity, RenderCollection renderers);
     public EntityRendererVM<TC> CreateChild(TP entity)
     {
-      // Each child gets its own fresh RenderCollection rather than Params.Renderers, so child
-      // renderers register there and not in the parent's collection.
-      var child = CreateChild(entity, new RenderCollection());
+      // Each child registers into Params.Renderers, so child
+      // renderers share the parent's collection.
+      var child = CreateChild(entity, Params.Renderers);
       _children.Add(child);
       return child;
     }
