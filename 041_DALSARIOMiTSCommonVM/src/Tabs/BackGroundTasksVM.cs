@@ -14,7 +14,7 @@ namespace DALSARIO.MiTS.Common.VM.Tabs
     /// Delegates to the task manager of the current project, so changes to the project come through
     /// here.
     /// </summary>
-    [ Delegator(nameof(State), nameof(ProjectState.CurrentProject), "TaskManager")]
+    [ Delegator(nameof(ProjectState), nameof(ProjectState.CurrentProject), "TaskManager")]
     public BackgroundTasksManager Manager => ProjectState?.CurrentProject?.TaskManager;
 
     public BackgroundTasksVM(ProjectState state, LoggerHelpers axProp) : base("BackgroundTasks",
