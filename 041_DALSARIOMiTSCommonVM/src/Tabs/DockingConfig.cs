@@ -15,10 +15,11 @@ namespace DALSARIO.MiTS.Common.VM.Tabs
 		public enum FormTabStyle { WinForm, WPF }
 		public DockingConfig() { }
 		/// <summary>
-		/// Copies every setting except TabStyle, which keeps its default of WinForm.
+		/// Copies every setting.
 		/// </summary>
 		public DockingConfig(DockingConfig baseOn)
 		{
+			TabStyle = baseOn.TabStyle;
 			CanClose = baseOn.CanClose;
 			CanFloat = baseOn.CanFloat;
 			CanDock = baseOn.CanDock;
