@@ -88,7 +88,7 @@ namespace DALSARIO.MiTS.Common.VM.Tabs
         protected override void OnMyPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnMyPropertyChanged(sender, e);
-            if (e.PropertyName == nameof(IInputMode.IsAvailable))
+            if (e.PropertyName == nameof(IsInputAvailable))
             {
                 if (!IsInputAvailable)
                     InputMode = null;
