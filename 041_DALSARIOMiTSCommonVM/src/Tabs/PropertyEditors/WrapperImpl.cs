@@ -22,7 +22,7 @@ namespace DALSARIO.MiTS.Common.VM.Tabs.PropertyEditors
             var type = typeof(T);
             // Nullable<T> value types such as double? pass here.
             if (Nullable.GetUnderlyingType(type) != null) return; //This handles value types
-            if (type.IsClass) return; //This handles reference types
+            if (type.IsClass || type.IsInterface) return; //This handles reference types
             throw new InvalidOperationException("Type is not nullable or reference type.");
         }
 
