@@ -17,6 +17,7 @@ namespace DALSARIO.MiTS.Common.VM.Various.LayerProperties
       : base(layerName, source, ArrowPropertyName)
     {
       Source = source;
+      PropertyChangedEventManager.AddListener(source, this, nameof(LineProperties.IsArrowSizeAvailable));
     }
     
     /// <summary>
