@@ -45,7 +45,7 @@ namespace DALSARIO.MiTS.Common.VM.Various
     }
 
     /// <summary>
-    /// Any Remove clears the whole selection. A Reset keeps only items still available. An empty
+    /// A Remove drops only selected items no longer available. A Reset keeps only items still available. An empty
     /// result is stored as null, and the selection is written only if it actually changed.
     /// </summary>
     public bool ReceiveWeakEvent(System.Type managerType, object sender, System.EventArgs e)
@@ -58,8 +58,7 @@ namespace DALSARIO.MiTS.Common.VM.Various
 
       if (eChanged.Action == NotifyCollectionChangedAction.Remove)
       {
-        Selection.Items = null;
-        return true;
+        updatedSelection = Selection.Items.Where(i => Available.Contains(i)).ToList();
       }
 
 
