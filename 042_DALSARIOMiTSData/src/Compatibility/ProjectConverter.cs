@@ -52,9 +52,9 @@ namespace DALSARIO.MiTS.Data.Compatibility
             Project ret = new Project();
             string pfile = Path.ChangeExtension(file, ".param");
             DALSARIO.Parameters.Parameter parWrapper = new DALSARIO.Parameters.Parameter();
-            // A read-only or absent parameter file is skipped and the default parameters are
+            // An absent parameter file is skipped and the default parameters are
             // converted instead.
-            if (File.Exists(pfile) && ((File.GetAttributes(pfile) & FileAttributes.ReadOnly) != FileAttributes.ReadOnly))
+            if (File.Exists(pfile))
             {
                 FileStream fs = null;
                 BinaryReader br = null;
