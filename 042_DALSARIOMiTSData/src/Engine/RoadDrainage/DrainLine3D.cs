@@ -199,12 +199,12 @@ namespace DALSARIO.MiTS.Data.Engine.RoadDrainage
                 }
                 if (IsClosed)
                 {
-                    if (startFlat == -1) startFlat = 0;
+                    if (startFlat == -1) startFlat = Points.Count;
                     if (down.HasValue && firstDown != down.Value)
                     {
                         // On a closed line, a turn that spans the join of the end and the start is
                         // placed midway between the flat stretches on each side.
-                        yield return new KeyValuePair<int, bool>((startFlat + flatTo) / 2 % Points.Count, !down.Value);
+                        yield return new KeyValuePair<int, bool>((startFlat + flatTo + Points.Count) / 2 % Points.Count, !down.Value);
                     }
                 }
                 else
