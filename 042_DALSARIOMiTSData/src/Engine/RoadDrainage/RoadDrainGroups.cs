@@ -119,7 +119,7 @@ namespace DALSARIO.MiTS.Data.Engine.RoadDrainage
             ConstrainedGeometryProvider geom, bool left, DrainReserve lane)
         {
             EndPoint startPoint;
-            if (road.JunctionStart != null)
+            if (road.JunctionStart != null && junctionData[road.JunctionStart].ContainsKey(!left))
                 startPoint = junctionData[road.JunctionStart][!left];
             else
                 startPoint = new RoadEndPoint(0);
@@ -128,9 +128,9 @@ namespace DALSARIO.MiTS.Data.Engine.RoadDrainage
 
             var previousCh = previous.ChainageOnMinor;
 
-            // Only junctions on this side of the road are taken, in order of chainage along the
-            // major road.
-            var minorJunctions = _junctions.Where(j => j.MajorRoad == road && (j.Junction.AtLeftOfMajor ^ !left))
+            // Only junctions on this side of the road with geometry on both sides are taken, in
+            // order of chainage along the major road.
+            var minorJunctions = _junctions.Where(j => j.MajorRoad == road && (j.Junction.AtLeftOfMajor ^ !left) && junctionData[j].Count == 2)
                 .OrderBy(j => j.MajorChainageRange.From)
                 .ToArray();
 
