@@ -50,7 +50,7 @@ namespace DALSARIO.MiTS.Data.Engine.RoadDrainage
 
                 if (part.Geometry == null || (currentType != null && !currentType.GetType().Equals(drainType.GetType())))
                 {
-                    if (currentList.Any())
+                    if (currentList.Any() && !(currentList == first && IsLoop()))
                         yield return new DrainLine3D
                         {
                             Points = GetDistinctPoints(currentList).ToList(),
@@ -97,7 +97,8 @@ namespace DALSARIO.MiTS.Data.Engine.RoadDrainage
                 var jp = (JunctionPoint)(p.Reverse ? p.To : p.From);
                 currentList.AddRange(GetJunctionPoints(jp, currentList.Last().ToPointD()));
 
-                first.InsertRange(0, currentList.ToArray());
+                if (first != currentList)
+                    first.InsertRange(0, currentList.ToArray());
 
                 yield return new DrainLine3D
                 {
@@ -121,6 +122,13 @@ namespace DALSARIO.MiTS.Data.Engine.RoadDrainage
         #endregion
 
         #region Private Methods
+
+        private bool IsLoop()
+        {
+            var s = Parts.First().Reverse ? Parts.First().To : Parts.First().From;
+            var e = Parts.Last().Reverse ? Parts.Last().From : Parts.Last().To;
+            return s == e && Parts.First().Geometry != null && Parts.Last().Geometry != null;
+        }
 
         private IEnumerable<Point3D> GetDistinctPoints(IEnumerable<Point3D> input)
         {
@@ -161,10 +169,10 @@ namespace DALSARIO.MiTS.Data.Engine.RoadDrainage
 
             // Road ends are pulled back 0.5 along the line, so a drain stops short of the end of
             // the road.
-            if (part.From is RoadEndPoint)
+            if ((part.Reverse ? part.To : part.From) is RoadEndPoint)
                 points = TrimPoints(points, 0.5).ToList();
 
-            if (part.To is RoadEndPoint)
+            if ((part.Reverse ? part.From : part.To) is RoadEndPoint)
             {
                 points.Reverse();
                 points = TrimPoints(points, 0.5).ToList();
