@@ -177,10 +177,10 @@ namespace DALSARIO.MiTS.Data.Parameters
             // resolve road<->earthworks links
             Road.EarthWorks = Earthworks;
             // ProjectInfo and Backup may have been replaced by fresh objects above, so they are
-            // shared out again to the modules. PondCAD and the other shared settings keep the
-            // instances given to them by the constructor.
-            LoopWin.ProjectInfo = SewNet.ProjectInfo= Drainage.ProjectInfo = Earthworks.ProjectInfo = Road.ProjectInfo = this.ProjectInfo;
-            LoopWin.Backup = SewNet.Backup = Drainage.Backup = Earthworks.Backup = Road.Backup = this.Backup;
+            // shared out again to the modules. The other shared settings keep the instances given
+            // to them by the constructor.
+            PondCAD.ProjectInfo = LoopWin.ProjectInfo = SewNet.ProjectInfo= Drainage.ProjectInfo = Earthworks.ProjectInfo = Road.ProjectInfo = this.ProjectInfo;
+            PondCAD.Backup = LoopWin.Backup = SewNet.Backup = Drainage.Backup = Earthworks.Backup = Road.Backup = this.Backup;
 
             if (version < 5)
             {
@@ -225,6 +225,8 @@ namespace DALSARIO.MiTS.Data.Parameters
                 return;
             }
             reader.ReadObject(PondCAD);
+            // PondCAD reads its own Backup into a fresh object, so the shared one is given back.
+            PondCAD.Backup = this.Backup;
 
             if (version<12)
             {
