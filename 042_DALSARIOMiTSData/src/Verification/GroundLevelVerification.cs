@@ -87,7 +87,7 @@ namespace DALSARIO.MiTS.Data.Verification
             {
                 // A level taken from the provider can't disagree with itself, so only user-set
                 // levels are checked.
-                if (DrNode.UserDefinedGroundLevel == false)
+                if (DrNode.UserDefinedGroundLevel == false || DrNode.GroundLevelProvider == null)
                 {
                     return true;
                 }
