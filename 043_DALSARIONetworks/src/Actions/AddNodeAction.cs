@@ -91,14 +91,15 @@ namespace DALSARIO.Networks.Actions
 
                         actions.AddRange(OnEdgeSplit(intersectedDrain, firstPipe, secondPipe));
 
-                        // If no segment contains the node, this line is never reached, _action
-                        // stays null, and Execute, Undo and Redo do nothing.
+                        // If no segment contains the node, this line is never reached and the
+                        // node is added on its own below.
                         _action = new BatchUpdateMonitorAction<N>(_project.NodeMonitor, actions);
                         break;
                     }
                 }
             }
-            else
+
+            if (_action == null)
             {
                 _action = new AddEntityAction<N>(_project.NetworkNodes, Entity);
             }
