@@ -87,11 +87,12 @@ namespace DALSARIO.Networks.Algorithms
 
                     N nextNode = node;
                     // Only branches that start at this node are followed, and they are matched by
-                    // Mark rather than by reference.
-                    var toBeProcessBranch = connection[node].Where(ed => ed.StartNode.Mark == node.Mark);
+                    // node equality rather than by Mark.
+                    var toBeProcessBranch = connection[node].Where(ed => EqualityComparer<N>.Default.Equals(ed.StartNode, node));
 
                     foreach (SuperBranch<N, E> branch in toBeProcessBranch)
                     {
+                        nextNode = node;
                         foreach (E subEdge in branch.InternalBranches)
                         {
                             // Walks the branch edge by edge, numbering each node as it is reached

@@ -64,8 +64,7 @@ namespace DALSARIO.Networks.Algorithms
             {
                 foreach (var node in rankOrder[key])
                 {
-                    // Branches are matched on node reference here, where node renumbering compares
-                    // marks.
+                    // Branches are matched on node reference, as in node renumbering.
                     foreach (SuperBranch<N, E> branch in connection[node].Where(ed => ed.StartNode == node))
                     {
                         foreach (E subEdge in branch.InternalBranches)
