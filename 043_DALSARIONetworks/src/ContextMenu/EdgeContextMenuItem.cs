@@ -108,9 +108,11 @@ namespace DALSARIO.Networks.ContextMenu
                 // Walks the chain, each time taking the edge touching the current node and
                 // stepping to its other end, so edge direction does not matter.
                 while (toSort.Any()) {
-                    // First throws if no remaining edge touches the current node, which happens
-                    // when the selection is two disconnected parts.
-                    var edge = toSort.First(d => d.From == start || d.To == start);
+                    // No remaining edge touches the current node when the selection is two
+                    // disconnected parts, which cannot form one chain.
+                    var edge = toSort.FirstOrDefault(d => d.From == start || d.To == start);
+                    if (edge == null)
+                        return null;
                     toSort.Remove(edge);
                     sorted.Add(edge);
                     start = edge.From == start ? edge.To : edge.From;
