@@ -6,14 +6,16 @@ namespace DALSARIO.Networks.Data
     public static class EdgeHelper
     {
         /// <summary>
-        /// Points include both end nodes, so index 0 inserts before From, but only intermediate
-        /// points are stored, so the node positions stay as they are.
+        /// Points include both end nodes, so index 0 inserts before From. Only intermediate
+        /// points are stored, so node positions are reset from the list.
         /// </summary>
         public static void InsertPoint<N>(IEdge<N> edge, int index, PointD position) where N : INode
         {
             var points = edge.Points.ToList();
             points.Insert(index, position);
+            edge.From.Position = points.First();
             edge.IntermediatePoints = points.Skip(1).Take(points.Count - 2);
+            edge.To.Position = points.Last();
         }
 
         public static void RemovePoint<N>(IEdge<N> edge, int index) where N : INode
