@@ -40,13 +40,13 @@ namespace DALSARIO.Networks.InputModes
         {
             // Example: a limit of 3 on a segment of 7 cuts at 3 and 6, then returns 3 - 1 = 2 for
             // the next segment.
-            if (currLimit / currLine.Length > 1)
+            if (currLimit / currLine.Length >= 1)
             {
                 return currLimit - currLine.Length;
             }
 
-            // A cut exactly at the segment end is recorded too, since the ratio is then 1, not
-            // more than 1.
+            // A cut exactly at the segment end is left to the next segment, which records it at
+            // its start with a limit of 0; after the final segment no cut is recorded.
             accumulatetLength += currLimit;
             internalPts.Add(new InternalPt(i, accumulatetLength));
             return CutLineProcess(internalPts, new LineD(currLine.Interpolate_Abs(currLimit), currLine.EndPoint), i, Limit, accumulatetLength, Limit);
