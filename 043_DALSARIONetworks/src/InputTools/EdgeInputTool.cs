@@ -59,9 +59,9 @@ namespace DALSARIO.Networks.InputTools
                 {
                     curLine = line;
 
-                    // Strict less-than moves a value that falls exactly on a bend into the next
-                    // segment at offset 0, which gives the same point.
-                    if (value < line.Length)
+                    // Less-or-equal keeps a value that falls exactly on a bend at the end of the
+                    // current segment, which gives the same point as offset 0 on the next.
+                    if (value <= line.Length)
                     {
                         break;
                     }
@@ -69,8 +69,8 @@ namespace DALSARIO.Networks.InputTools
                     value -= line.Length;
                 }
 
-                // At the full length no break happens, so the last segment is used with its own
-                // length and the point is its end.
+                // At the full length the loop breaks on the last segment with its own length, so
+                // the point is its end.
                 ActualPosition = curLine.Interpolate_Abs(value);
             }
             else
