@@ -395,13 +395,14 @@ namespace DALSARIO.Networks.Renderers
                 // The move uses the mark's current insertion point as the base, so every figure
                 // shifts by the same delta as the mark rather than being rebuilt.
                 var oldPosition = entities.Mark.InsertionPoint;
+                var offset = NodeMarkPositionOffset(node);
                 var selection = new vdSelection();
                 selection.AddRange(new vdEntities(entities.Figures!.ToArray()));
                 // Moving all figures in one selection keeps bounds, mark and details aligned with
                 // each other.
                 Document.CommandAction.CmdMove(selection,
                     oldPosition, //ptBase in command line
-                    new gPoint(node.X, node.Y, node.GroundLevelMM)); //ptDest in command line
+                    new gPoint(node.X + offset.X, node.Y + offset.Y, node.GroundLevelMM)); //ptDest in command line
             }
             else if (e.PropertyName == "Rotation")
             {
