@@ -13,6 +13,12 @@ namespace DALSARIO.Networks.VM.Parameters
 
         protected KeyPlanSummaryOptionVM()
         { }
+
+        protected KeyPlanSummaryOptionVM(object sortedTableOption, object summaryTableVM)
+        {
+            SortedTableOption = sortedTableOption;
+            SummaryTableVM = summaryTableVM;
+        }
     }
 
     public abstract class KeyPlanSummaryOptionVM<U, T> : KeyPlanSummaryOptionVM, IParameterContent
@@ -20,16 +26,21 @@ namespace DALSARIO.Networks.VM.Parameters
         where T : TableEntriesVM, new()
     {
         /// <summary>
-        /// Hides the base property with `new`, so the value read depends on the static type of the
-        /// reference used.
+        /// Hides the base property with `new` to expose the typed value; the base property holds
+        /// the same instance.
         /// </summary>
         public new T SummaryTableVM { get; }
         public new SortedTableOptionVM<U> SortedTableOption { get; }
 
         protected KeyPlanSummaryOptionVM()
+            : this(new SortedTableOptionVM<U>(), new T())
+        { }
+
+        private KeyPlanSummaryOptionVM(SortedTableOptionVM<U> sortedTableOption, T summaryTableVM)
+            : base(sortedTableOption, summaryTableVM)
         {
-            SortedTableOption = new SortedTableOptionVM<U>();
-            SummaryTableVM = new T();
+            SortedTableOption = sortedTableOption;
+            SummaryTableVM = summaryTableVM;
         }
 
         public void SetToDefaults()
