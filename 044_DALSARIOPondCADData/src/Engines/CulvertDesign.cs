@@ -184,7 +184,7 @@ namespace DALSARIO.PondCAD.Data.Engines
         }
         private DesignResult PipeChecking(CulvertType pipe)
         {
-            int maxBarrelCount = Math.Min(1, (int)Math.Floor(Data.CulvertData.ChannelTotalWidth / pipe.Width));
+            int maxBarrelCount = Math.Max(1, (int)Math.Floor(Data.CulvertData.ChannelTotalWidth / pipe.Width));
             var designResult = new DesignResult(GoverningEnd.Unkown);
             // Stops at the first barrel count that passes; when none does, the last failing result
             // is returned.
