@@ -55,7 +55,7 @@ namespace DALSARIO.PondCAD.Data.Engines.IDF
         {
             var residue = TotalVolume()-storage;
             var b = Math.Max(0, StormDuration - TimeOfConcentration);
-            var c = TimeOfConcentration * residue / PeakQInMin - TimeOfConcentration * StormDuration;
+            var c = TimeOfConcentration * residue / PeakQInMin - TimeOfConcentration * Math.Max(StormDuration, TimeOfConcentration);
 
             return PeakQInMin / TimeOfConcentration * (TimeOfConcentration + 0.5 * (b - Math.Sqrt(b*b-4*c)));
         }
@@ -68,7 +68,7 @@ namespace DALSARIO.PondCAD.Data.Engines.IDF
                     return PeakQ / TimeOfConcentration * t;
                 else if (t > TimeOfConcentration && t <= StormDuration)
                     return PeakQ;
-                else if (t > StormDuration)
+                else if (t > StormDuration && t <= StormDuration + TimeOfConcentration)
                     return PeakQ * (1 + (StormDuration - t) / TimeOfConcentration);
                 else
                     return 0;
