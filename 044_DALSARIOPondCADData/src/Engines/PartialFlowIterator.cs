@@ -39,9 +39,15 @@ namespace DALSARIO.PondCAD.Data.Engines
         public double ComputeYRatio(double qRatio)
         {
             // The target is the absolute flow; the starting guess is yRatio = qRatio, which is
-            // exact for a box section, where Q is nearly linear in depth.
+            // exact for a box section, where Q is nearly linear in depth. It is held to 0.9, below
+            // the depth of greatest flow in a pipe (about 0.96), since from above that depth
+            // Newton runs up to the crown instead of the root.
+            // No flow and full flow are exact roots; the geometry is undefined at zero depth.
+            if (qRatio == 0 || qRatio == 1)
+                return qRatio;
             double q = qRatio * Q(1);
-            double c = 0, yRatio = qRatio;
+            double c = 0, yRatio = Math.Min(qRatio, 0.9);
+            int steps = 0;
             do
             {
                 c = yRatio;
@@ -50,10 +56,15 @@ namespace DALSARIO.PondCAD.Data.Engines
                 // Newton step; a zero derivative, or a step leaving 0..1, makes the geometry
                 // functions return NaN.
                 yRatio -= (q_value - q) / dq_value;
+                // Pull the step back toward the last depth, where that was valid, while the geometry
+                // is undefined.
+                while (!double.IsNaN(q_value) && !double.IsNaN(dq_value) && (double.IsNaN(Q(yRatio)) || double.IsNaN(D_Q(yRatio))))
+                    yRatio = double.IsNaN(yRatio) || double.IsInfinity(yRatio) ? c : (c + yRatio) / 2;
             }
-            while (Math.Abs(c - yRatio) > 0.001);
+            while (Math.Abs(c - yRatio) > 0.001 && ++steps < 100);
 
-            return yRatio;
+            // No depth carries a flow above the greatest part-full flow: the barrel runs full.
+            return steps < 100 ? yRatio : 1;
         }
         public double ComputeVf(double yRatio)
         {
