@@ -69,8 +69,9 @@ namespace DALSARIO.PondCAD.Data.Entities.Culvert
         public void ResetCoefficient()
         {
             // Skipped while the constructor is still setting properties, before Coefficient
-            // exists, or when the location is unknown.
-            if (LocationIndex == -1 ||
+            // exists, while a saved return period is being restored, or when the location is unknown.
+            if (restoringARI ||
+                LocationIndex == -1 ||
                 Coefficient == null)
             {
                 return;
@@ -104,6 +105,8 @@ namespace DALSARIO.PondCAD.Data.Entities.Culvert
 
         public Coeffs Coefficient { get; }
 
+        private bool restoringARI;
+
         public IDFMSMA1()
         {
             // Coefficient must exist before ARI and the location are set, or their change handlers
@@ -132,10 +135,19 @@ namespace DALSARIO.PondCAD.Data.Entities.Culvert
         {
             this.State = reader.ReadString();
             this.Location = reader.ReadString();
-            // The coefficient is read after Location; the later ARI read triggers a reset that
-            // overwrites the saved coefficients when it actually changes ARI.
+            // The coefficient is read after Location; the later ARI read does not reset the
+            // saved coefficients.
             reader.ReadObject(this.Coefficient);
-            this.ARI = reader.ReadEnum<ARIValues>();
+            this.restoringARI = true;
+            try
+            {
+                this.ARI = reader.ReadEnum<ARIValues>();
+            }
+            finally
+            {
+                this.restoringARI = false;
+            }
+            this.RaisePropertyChanged(nameof(IsEdited));
             this.StormDurationMinutes = reader.ReadDouble();
         }
     }
