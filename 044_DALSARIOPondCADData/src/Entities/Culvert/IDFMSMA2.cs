@@ -129,9 +129,15 @@ namespace DALSARIO.PondCAD.Data.Entities.Culvert
         {
             this.State = reader.ReadString();
             this.Location = reader.ReadString();
-            // Filled in place because Coefficient is read-only; a later ARI change resets it.
-            reader.ReadObject(this.Coefficient);
+            // Read into a temporary and copied in place after ARI is set, because Coefficient is read-only
+            // and an ARI change resets it. The temporary starts from the current values, which data
+            // without a CCF keeps, as reading in place did.
+            var coefficient = new Coeffs2();
+            coefficient.CopyFrom(this.Coefficient);
+            reader.ReadObject(coefficient);
             this.ARI = reader.ReadEnum<ARIValues>();
+            this.Coefficient.CopyFrom(coefficient);
+            this.RaisePropertyChanged(nameof(IsEdited));
             this.StormDurationMinutes = reader.ReadDouble();
         }
     }
