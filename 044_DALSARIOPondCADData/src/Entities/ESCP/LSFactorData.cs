@@ -25,12 +25,13 @@ namespace DALSARIO.PondCAD.Data.Entities.ESCP
         }
 
         /// <summary>
-        /// The cast throws for an object of another type, and a null argument throws when its
-        /// fields are read.
+        /// Returns false for a null argument or an object of another type.
         /// </summary>
         public override bool Equals(object obj)
         {
-            var other = (LSFactorData)obj;
+            var other = obj as LSFactorData;
+            if (other == null)
+                return false;
             return AreaName == other.AreaName && SlopeSteepness == other.SlopeSteepness &&
                    HorizontalSlopeLength == other.HorizontalSlopeLength;
         }
