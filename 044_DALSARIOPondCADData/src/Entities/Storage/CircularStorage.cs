@@ -73,8 +73,8 @@ namespace DALSARIO.PondCAD.Data.Entities.Storage
         public override double Volume(double currIL)
         {
             var depth = currIL - InvertLevel;
-            var bottomRadius = TopRadius - 2 * SideSlope * depth;
-            var top = XMath.AreaOfDiameter(2 * TopRadius);
+            var bottomRadius = BottomRadius;
+            var top = XMath.AreaOfDiameter(2 * radius(Depth - depth));
             var bottom = XMath.AreaOfDiameter(2 * bottomRadius);
             return VolumeCalHelper.PyramidFrustrum(top, bottom, depth);
         }
