@@ -107,12 +107,12 @@ namespace DALSARIO.PondCAD.Data.Entities.Storage
         /// </summary>
         public override double Volume(double currIL)
         {
-            // Height is taken from the invert, yet Length and Width measure depth from the top
-            // face, so the area worked out here is at that distance below the top.
+            // Height is taken from the invert, while Length and Width measure depth from the top
+            // face, so the area at the level is found Depth - height below the top.
             var height = currIL - InvertLevel;
-            var bottomLength = Length(height);
-            var bottomWidth = Width(height);
-            var topArea = TopLength * TopWidth;
+            var bottomLength = BottomLength;
+            var bottomWidth = BottomWidth;
+            var topArea = Length(Depth - height) * Width(Depth - height);
             var bottomArea = bottomLength * bottomWidth;
 
             // A negative area can only come from the product of two sizes with opposite signs;
