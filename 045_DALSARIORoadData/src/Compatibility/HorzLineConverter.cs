@@ -29,13 +29,15 @@ namespace DALSARIO.Road.Data.Compatibility
         {
             if (!_cache.ContainsKey(line))
             {
-                // Built with no owner; the caller is expected to place it.
-                ConstructionLine result = new ConstructionLine(null);
+                // Built with the line's standards, which cap the copied design speed (none gives a
+                // cap of 0); the caller is expected to place it.
+                ConstructionLine result = new ConstructionLine(line.RoadStandardValues.DesignParam?.GetStandards());
                 result.CrossfallRateLeft = line.Crossfall.Left;
                 result.CrossfallRateRight = line.Crossfall.Right;
                 result.FirstPoint = _pointConverter.Convert(line.FromPoint);
                 result.SecondPoint = _pointConverter.Convert(line.ToPoint);
                 new RoadStandardsConverter().Convert(line.RoadStandardValues, result);
+                result.UserDesignSpeed = line.DesignSpeed;
                 _cache.Add(line, result);
             }
 
