@@ -28,6 +28,7 @@ namespace DALSARIO.Road.Data.Compatibility
                 RenviTra.Engine.IPPoint result = new RenviTra.Engine.IPPoint();
                 result.E = point.X;
                 result.N = point.Y;
+                result.Mark = point.Mark;
                 _cache.Add(point, result);
             }
 
