@@ -42,10 +42,10 @@ namespace DALSARIO.Road.Data.Compatibility
 
             newOutput.Vertical.Parameters.GridVerticalSpacing =  (uint) old.RoadLongSectDetailLayers.DatumGridYInterval;
 
-            // Horizontal and vertical scales are assigned crosswise: the old VerticalScale feeds
-            // HorizontalScale, and the reverse.
-            newOutput.Vertical.Parameters.HorizontalScale = old.RoadLongSectDetailLayers.VerticalScale;
-            newOutput.Vertical.Parameters.VerticalScale = old.RoadLongSectDetailLayers.HorizontalScale;
+            // Horizontal and vertical scales are assigned directly: the old HorizontalScale feeds
+            // HorizontalScale, and likewise for VerticalScale.
+            newOutput.Vertical.Parameters.HorizontalScale = old.RoadLongSectDetailLayers.HorizontalScale;
+            newOutput.Vertical.Parameters.VerticalScale = old.RoadLongSectDetailLayers.VerticalScale;
 
             newOutput.CrossSection.Parameters.Interval = old.RoadCrossSectDetailLayers.ChainageInterval;
             newOutput.CrossSection.Parameters.LeftOffset = old.RoadCrossSectDetailLayers.XSLHSOffset;
