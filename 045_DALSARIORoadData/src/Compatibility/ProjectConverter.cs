@@ -192,7 +192,7 @@ namespace DALSARIO.Road.Data.Compatibility
                 {
 
                     Parameter parameter = new Parameter();
-                    inStrm = File.Open(newpath, FileMode.Open);
+                    inStrm = File.Open(newpath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                     reader = new BinaryReader(inStrm);
                     parameter.Deserialize(reader);
                     // Copies only after a full deserialize, so a partly read file never reaches
