@@ -364,7 +364,7 @@ namespace DALSARIO.Road.Data.Entities
                     if (index == 1)
                         _curves.Insert(!ClosingCurveAtFront ? 1 : 0, CreateCurve(_points[0], lines[1], lines[0]));
                     else
-                        _curves.Insert(1, CreateCurve(_points[0], lines[1], lines[0]));
+                        _curves.Insert(index == 0 && !ClosingCurveAtFront ? 0 : 1, CreateCurve(_points[0], lines[1], lines[0]));
                 }
 
                 // Add point
@@ -598,8 +598,8 @@ namespace DALSARIO.Road.Data.Entities
 
             _curves.Clear();
             var referenceCurves = reader.ReadList<C>();
-            // Depends on IsClosed before it is set from the loaded counts below.
-            var diff = IsClosed && ClosingCurveAtFront ? 0 : 1;
+            // Derives closedness from the loaded counts, since IsClosed is only set below.
+            var diff = _lines.Count == _points.Count && ClosingCurveAtFront ? 0 : 1;
             // Walks the points in curve order; any stored curve whose point cannot be matched is
             // rebuilt from its adjacent lines.
             foreach (var point in _points.Skip(diff).Concat(_points).Take(referenceCurves.Count))
@@ -629,7 +629,7 @@ namespace DALSARIO.Road.Data.Entities
 
             _curves.Clear();
             var referenceCurves = reader.ReadList<C>();
-            var diff = IsClosed && ClosingCurveAtFront ? 0 : 1;
+            var diff = _lines.Count == _points.Count && ClosingCurveAtFront ? 0 : 1;
             foreach (var point in _points.Skip(diff).Concat(_points).Take(referenceCurves.Count))
             {
                 var refCurve = referenceCurves.SingleOrDefault(c => c.CurvePoint == point);
