@@ -72,10 +72,20 @@ namespace DALSARIO.Road.Data.Entities.Horizontal
             // Enforcement is paused so that standards and speed can be loaded without checks
             // against each other.
             Halt();
-            reader.ReadObject(RoadStandardValues);
-            DesignSpeed = reader.ReadInt32();
-            Crossfall = reader.ReadObject<CrossfallDefinition>();
-            Resume();
+            try
+            {
+                reader.ReadObject(RoadStandardValues);
+                int designSpeed = reader.ReadInt32();
+                if (designSpeed > 0)
+                {
+                    DesignSpeed = designSpeed;
+                }
+                Crossfall = reader.ReadObject<CrossfallDefinition>();
+            }
+            finally
+            {
+                Resume();
+            }
         }
     }
 }
