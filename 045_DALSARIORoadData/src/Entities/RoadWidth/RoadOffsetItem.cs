@@ -141,9 +141,10 @@ namespace DALSARIO.Road.Data.Entities.RoadWidth
             {
                 // Accepts a chainage just beyond the end after rounding, to absorb floating error
                 // at the road's end.
-                if (Math.Round(Offsets.Last().To.Chainage) == Math.Round(chainage, 3))
+                if (Math.Round(Offsets.Last().To.Chainage, 3) == Math.Round(chainage, 3))
                 {
                     included = new System.Collections.Generic.List<OffsetRegion> { Offsets.Last() };
+                    chainage = Offsets.Last().To.Chainage;
                 }
                 else
                 {
