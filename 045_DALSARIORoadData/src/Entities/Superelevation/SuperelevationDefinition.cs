@@ -228,7 +228,7 @@ namespace DALSARIO.Road.Data.Entities.Superelevation
 
         public override int GetHashCode()
         {
-            return Type.GetHashCode() ^ CrossFallRateIn.GetHashCode() ^ Curve.GetHashCode() ^ SuperEValue.GetHashCode();
+            return Type.GetHashCode() ^ (CrossFallRateIn?.GetHashCode() ?? 0) ^ (Curve?.GetHashCode() ?? 0) ^ SuperEValue.GetHashCode();
         }
 
         #region IMESSerializable
