@@ -233,12 +233,10 @@ namespace DALSARIO.Road.Data.Parameters.Layers
                 Input = reader.ReadObject<Layer>();
                 // Version 2 files end after Input, so VertPoint and ViewportBox keep their
                 // defaults.
-                if (version <= 2)
-                    return;
-                reader.ReadObject<Layer>(VertPoint);
-                if (version <= 3)
-                    return;
-                reader.ReadObject<Layer>(ViewportBox);
+                if (version > 2)
+                    reader.ReadObject<Layer>(VertPoint);
+                if (version > 3)
+                    reader.ReadObject<Layer>(ViewportBox);
             }
 
             // Fills in settings that older or partial files left empty, using a new default
