@@ -318,8 +318,10 @@ namespace DALSARIO.Road.Data
                 }
 
                 // The box is scaled by 1000 from the alignment point units. With no points at all,
-                // the sentinels give MaxValue and MinValue edges, which BoundingBox checks through
-                // IsZero.
+                // an empty box is returned, which BoundingBox checks through IsZero.
+                if (minX > maxX || minY > maxY)
+                    return new RectangleD(0, 0, 0, 0);
+
                 return new RectangleD(minX * 1000, minY * 1000, (maxX - minX) * 1000, (maxY - minY) * 1000);
             }
         }
