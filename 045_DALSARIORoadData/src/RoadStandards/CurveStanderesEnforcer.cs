@@ -111,7 +111,8 @@ namespace DALSARIO.Road.Data.RoadStandards
             {
                 // Only spiral-type curves are raised to the minimum runoff length. Lengths already
                 // longer are kept.
-                if (spiral.HorizontalCurveType == HorizontalCurveType.Spiral &&
+                if (spiral != null &&
+                    spiral.HorizontalCurveType == HorizontalCurveType.Spiral &&
                     spiral.SpiralRunoffLength < val.MinLengthRunoffSpiralCurve
                     )
                 {
@@ -127,8 +128,10 @@ namespace DALSARIO.Road.Data.RoadStandards
         {
             void Update(HorizontalSpiral spiral, CurveStandardValues val)
             {
-                // The runout length is overwritten unconditionally on both spirals, unlike runoff,
+                // The runout length is overwritten unconditionally on each existing spiral, unlike runoff,
                 // which only enforces a minimum.
+                if (spiral is null)
+                    return;
                 spiral.UserDefineRunoutLength = val.SuggestedRunoutLength;
             }
 
