@@ -77,14 +77,14 @@ namespace DALSARIO.Road.Engine.CurveWidening
                     // dropped.
                     if (c == 1)
                     {
-                        var sc = (res[c - 1].Chainage - res[c + 1].Chainage) / (res[c].Chainage - res[c + 1].Chainage);
+                        var sc = (res[c - 1].Chainage - res[c].Chainage) / (res[c + 1].Chainage - res[c].Chainage);
                         res[c - 1] = new WideningData(res[c - 1].Chainage, res[c].Widening + sc*(res[c+1].Widening - res[c].Widening), res[c].IsLeftTurning, res[c].IsSpiral);
                         res.RemoveAt(c--);
                     }
-                    else if(c > 2 && c == res.Count - 1)
+                    else if(c >= 2 && c == res.Count - 1)
                     {
                         var sc = (res[c].Chainage - res[c - 2].Chainage) / (res[c - 1].Chainage - res[c - 2].Chainage);
-                        res[c] = new WideningData(res[c].Chainage, res[c - 1].Widening + sc*(res[c-2].Widening - res[c-1].Widening), res[c-1].IsLeftTurning, res[c-1].IsSpiral);
+                        res[c] = new WideningData(res[c].Chainage, res[c - 2].Widening + sc*(res[c-1].Widening - res[c-2].Widening), res[c-1].IsLeftTurning, res[c-1].IsSpiral);
                         res.RemoveAt(c-1);
                         --c;
                     }
