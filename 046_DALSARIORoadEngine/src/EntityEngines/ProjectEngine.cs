@@ -154,6 +154,18 @@ namespace DALSARIO.Road.Engine.EntityEngines
 
         private void OnRoadsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                // A reset carries no items, so the definitions are rebuilt from the current roads.
+                Project.EndAreaData.EndAreaDefinitions.Clear();
+                foreach (var rs in RoadStrings)
+                {
+                    rs.PropertyChanged -= OnRoadChanged;
+                    rs.PropertyChanged += OnRoadChanged;
+                    Project.EndAreaData.EndAreaDefinitions.Add(rs.EndAreaDefinition);
+                }
+            }
+
             if (e.OldItems != null)
             {
                 // Each removal shifts the later items down, so removing at OldStartingIndex
@@ -202,6 +214,12 @@ namespace DALSARIO.Road.Engine.EntityEngines
                     // one-to-one with RoadStrings; a Set-style replace would shift nothing, but a
                     // plain Add would break the parallel order.
                     var idx = RoadStrings.IndexOf(eng);
+                    if (idx < 0)
+                    {
+                        // The road left the project during a reset; drop its subscription.
+                        eng.PropertyChanged -= OnRoadChanged;
+                        return;
+                    }
                     Project.EndAreaData.EndAreaDefinitions.RemoveAt(idx);
                     Project.EndAreaData.EndAreaDefinitions.Insert(idx, ead);
                 }
