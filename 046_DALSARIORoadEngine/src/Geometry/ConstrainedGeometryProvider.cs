@@ -63,7 +63,7 @@ namespace DALSARIO.Road.Engine.Geometry
             {
                 // Adds the interpolated start point once, before the first vertex beyond From. For
                 // example, vertices at 0 and 10 with From = 4 give ratio 0.4.
-                if (!newGeometry.Any() && xCurrent.Chainage > range.From && xPrev != null)
+                if (!newGeometry.Any() && xCurrent.Chainage > range.From && xPrev != null && !ReferenceEquals(xPrev, xCurrent))
                 {
                     double xRatio =
                         (range.From - xPrev.Chainage) / (xCurrent.Chainage - xPrev.Chainage);
