@@ -130,7 +130,7 @@ namespace DALSARIO.Road.Engine.Geometry
         internal event EventHandler ClearCacheInvoked;
 
         private readonly IDictionary<string, RoadGeometry> _geometryCache = new Dictionary<string, RoadGeometry>();
-        private bool _clear;
+        private int _clearGeneration;
 
         /// <summary>
         /// Subscribers of ClearCacheInvoked are notified at once on the calling thread. The cache
@@ -147,7 +147,7 @@ namespace DALSARIO.Road.Engine.Geometry
                     {
                         _chainagesChache = null;
                         _geometryCache.Clear();
-                        _clear = true;
+                        _clearGeneration++;
                     }
 
                     GeometryChanged?.Invoke(this, EventArgs.Empty);
@@ -168,11 +168,12 @@ namespace DALSARIO.Road.Engine.Geometry
         private RoadGeometry GetCached(string cacheID, Func<RoadGeometry> creator)
         {
             RoadGeometry geometry;
+            int generation;
             lock (_geometryCache)
             {
-                // Resetting the flag here marks the start of a build. A clear that lands after
-                // this point is detected at the second lock.
-                _clear = false;
+                // Recording the generation here marks the start of a build. A clear that lands
+                // after this point is detected at the second lock.
+                generation = _clearGeneration;
                 if (_geometryCache.TryGetValue(cacheID, out geometry)) return geometry;
             }
             geometry = creator();
@@ -181,7 +182,7 @@ namespace DALSARIO.Road.Engine.Geometry
                 // If a ClearCache ran while the creator was working, the result may be built from
                 // stale alignment data. It is returned to this caller but not stored, so the next
                 // call rebuilds it.
-                if (_clear) return geometry;
+                if (generation != _clearGeneration) return geometry;
                 if (!_geometryCache.ContainsKey(cacheID)) _geometryCache.Add(cacheID, geometry);
                 return _geometryCache[cacheID];
             }
@@ -456,6 +457,7 @@ namespace DALSARIO.Road.Engine.Geometry
                         distance.Add(chs[i]);
                         offset.Add(width1.Before + getRealOffset(i));
                         prevPt = p2;
+                        p1 = p2;
                     }
                     p2 = ln.PerpendicularPoint(width2.Before * direction + wideningOffsets[i + j], 1);
                 });
@@ -469,10 +471,10 @@ namespace DALSARIO.Road.Engine.Geometry
             distance.Add(chs.Last());
             var lastWidth = widthGetter(wideningSide, lane, chs.Last());
             offset.Add(lastWidth.Before + getRealOffset(chs.Count - 1));
-            // On a closed alignment the end must match the start width. Otherwise the final After
-            // width counts. A mismatch adds a closing step back to the first segment's start.
+            // On a closed alignment the end must match the start width; a mismatch adds a closing
+            // step back to the first segment's start.
             var endWidth = _road.HorizontalAlignment.IsClosed ? widthGetter(wideningSide, lane, chs.First()).Before : lastWidth.After;
-            if (endWidth != lastWidth.Before)
+            if (_road.HorizontalAlignment.IsClosed && endWidth != lastWidth.Before)
             {
                 lineList.Add(new LineD(lineList.Last().EndPoint, lineList.First().StartPoint));
                 distance.Add(chs.Last());
@@ -686,7 +688,14 @@ namespace DALSARIO.Road.Engine.Geometry
 
         public SortedSet<double> GetGeometryChainages()
         {
-            if (_chainagesChache == null)
+            SortedSet<double> cached;
+            int generation;
+            lock (_geometryCache)
+            {
+                cached = _chainagesChache;
+                generation = _clearGeneration;
+            }
+            if (cached == null)
             {
                 try
                 {
@@ -711,18 +720,22 @@ namespace DALSARIO.Road.Engine.Geometry
                     chainages.Add(_road.Length);
 
                     // A single chainage cannot form a segment, so it is treated as empty geometry.
-                    if (chainages.Count == 1) _chainagesChache = new SortedSet<double>();
-                    else _chainagesChache = chainages;
+                    if (chainages.Count == 1) cached = new SortedSet<double>();
+                    else cached = chainages;
                 }
                 catch
                 {
                     // Any failure while gathering chainages yields an empty set, and that empty
                     // set is cached until the next clear.
-                    _chainagesChache = new SortedSet<double>();
+                    cached = new SortedSet<double>();
+                }
+                lock (_geometryCache)
+                {
+                    if (generation == _clearGeneration) _chainagesChache = cached;
                 }
             }
 
-            return _chainagesChache;
+            return cached;
         }
 
         internal class MinDistComparer : IComparer<double>
