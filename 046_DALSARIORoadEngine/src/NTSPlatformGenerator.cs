@@ -442,10 +442,10 @@ namespace DALSARIO.Road.Engine
             var innerListZ = new List<Point3D>();
             foreach (var point in coordinates)
             {
-                // The chainage is the fraction of the inner line's length times the whole road
-                // length, on the assumption that the inner line spans the full road.
+                // The chainage is the fraction of the inner line's length mapped onto this range,
+                // the same way as for the outer edge.
                 var ratio = CalculateRatio(coordinates, point);
-                var ch = ratio * road.Length;
+                var ch = ratio * (range.To - range.From) + range.From;
                 var z = road.GetInnerElevation(ch, lane);
                 innerListZ.Add(new Point3D(point.X, point.Y, z));
             }
