@@ -64,9 +64,8 @@ namespace DALSARIO.Road.Engine
                 // original platform at that XY.
                 foreach (var pt in snapped[i].PointList.Select(p => p / 1000.0))
                 {
-                    // Multiplying by 1000 again means the rebuilt platform stays in the scaled
-                    // units.
-                    pts.Add(new Point3D(pt * 1000.0, origPlt.GetZ(pt)));
+                    // The rebuilt platform is stored in model units.
+                    pts.Add(new Point3D(pt, origPlt.GetZ(pt)));
                 }
 
                 all[i] = new Platform(new Polygon3D(pts), SlopeProperties.None)
