@@ -674,9 +674,9 @@ namespace DALSARIO.Road.Engine
             var cutSideElement = elements.Where(e => e.Type == typeof(CutsideDrainReserve)).ToList();
             if (!fillSideElement.Any() && !cutSideElement.Any())
                 return elements;
-            // Both branches pass the left-side CutDrain item as the drain; only the offsets side
-            // and the left flag differ.
-            var checkCut = rightSide ? IsCut(jt.MajorRoad, jt.MajorRoad.Road.RoadOffsets.Right, jt.MajorRoad.Road.RoadOffsets.Left.CutDrain, false, majorFrom) : IsCut(jt.MajorRoad, jt.MajorRoad.Road.RoadOffsets.Left, jt.MajorRoad.Road.RoadOffsets.Left.CutDrain, true, majorFrom);
+            // Each branch passes the CutDrain item of its own side as the drain, with the
+            // matching offsets side and left flag.
+            var checkCut = rightSide ? IsCut(jt.MajorRoad, jt.MajorRoad.Road.RoadOffsets.Right, jt.MajorRoad.Road.RoadOffsets.Right.CutDrain, false, majorFrom) : IsCut(jt.MajorRoad, jt.MajorRoad.Road.RoadOffsets.Left, jt.MajorRoad.Road.RoadOffsets.Left.CutDrain, true, majorFrom);
 
             var list = new List<JunctionGeometryElement>();
             if(fillSideElement.Any() && cutSideElement.Any())
