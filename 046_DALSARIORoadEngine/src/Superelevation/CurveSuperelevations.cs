@@ -130,15 +130,16 @@ namespace DALSARIO.Road.Engine.Superelevation
                         {
                             var lineA = new LineD(cw[0].ToPointD(), cw[1].ToPointD());
 
-                            // When both ends are the same point the interpolation would divide by
-                            // zero, so the point itself is used.
-                            var newChainagePoint = lineA.StartPoint == lineA.EndPoint
+                            // When both ends have the same superelevation the interpolation would
+                            // divide by zero, so the ramp's XFall end is used: the start here, the
+                            // end on the exit ramp.
+                            var newChainagePoint = cw[1].SuperE == cw[0].SuperE
                                 ? lineA.StartPoint
                                 : lineA.Interpolate((rolloverValue - xFall - cw[0].SuperE) / (cw[1].SuperE - cw[0].SuperE));
 
                             var lineB = new LineD(cw[2].ToPointD(), cw[3].ToPointD());
-                            var newChainagePointB = lineB.StartPoint == lineB.EndPoint
-                                ? lineB.StartPoint
+                            var newChainagePointB = cw[3].SuperE == cw[2].SuperE
+                                ? lineB.EndPoint
                                 : lineB.Interpolate((rolloverValue - xFall - cw[2].SuperE) / (cw[3].SuperE - cw[2].SuperE));
 
 
