@@ -333,9 +333,10 @@ namespace DALSARIO.Road.Engine.Superelevation
             // The section is one-sided when only one side has transition points for this curve. In
             // that case the other slope is reported as NaN.
             var isLaneSingle = leftSide.Count == 0 || rightSide.Count == 0;
+            var isLeftEmpty = leftSide.Count == 0;
             bool isHigh = false;
             if (isLaneSingle)
-                isHigh = leftIndexer.Count() == 0 ? CheckHighLow(curve, highOnLeft: false) : CheckHighLow(curve, highOnLeft: true);
+                isHigh = isLeftEmpty ? CheckHighLow(curve, highOnLeft: false) : CheckHighLow(curve, highOnLeft: true);
             #endregion
 
             // This is a merge of the two chainage lists, which are sorted ascending, taking the
@@ -361,7 +362,7 @@ namespace DALSARIO.Road.Engine.Superelevation
                 }
                 else
                 {
-                    if (leftIndexer.Count() == 0)
+                    if (isLeftEmpty)
                     {
                         var type = ComputeSuperEType_OneSide(right, default2Right, FullSuperE(curve), types, isHigh);
                         var section = new SuperESection(item.chainage, type, double.NaN, right);
