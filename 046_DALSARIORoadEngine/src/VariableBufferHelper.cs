@@ -24,8 +24,9 @@ namespace DALSARIO.Road.Engine
             int indexOriginPoint = 0;
             bool startBuild = false;
             Coordinate segmentCoor;
-            // Runs until a second edge crosses cutLine, so it never ends if fewer than two edges
-            // cross it.
+            int index = 0;
+            // Runs until a second edge crosses cutLine, or returns an empty list after about two
+            // laps of the ring.
             while (true)
             {
                 // The last vertex pairs with the first to close the ring.
@@ -52,6 +53,10 @@ namespace DALSARIO.Road.Engine
                 {
                     indexOriginPoint = 0;
                 }
+
+                index++;
+                if (index > originPoints.Count * 2)
+                    return new List<Coordinate>();
             }
 
             // segmentCoor now holds the second crossing; near copies of it are removed before it
@@ -96,7 +101,7 @@ namespace DALSARIO.Road.Engine
                     if (segmentDistance2 > segmentDistance1)
                         return new List<Coordinate>() { segmentCoor1, segmentCoor2 };
                     else
-                        indexOriginPoint++;
+                        indexOriginPoint = (indexOriginPoint + 1) % originPoints.Count;
                 }
                 else
                 {
@@ -405,6 +410,7 @@ namespace DALSARIO.Road.Engine
             bool started = false;
 
             int indiIndex = -1;
+            int step = 0;
 
             while (true)
             {
@@ -451,6 +457,10 @@ namespace DALSARIO.Road.Engine
                 {
                     indexOringinalPoint = 0;
                 }
+
+                step++;
+                if (step > originalPoints.Count * 2)
+                    return new List<Coordinate>();
             }
 
             // Saved so the end point is restored if the duplicate removal drops it.
