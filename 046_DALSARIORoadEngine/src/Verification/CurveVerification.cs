@@ -68,9 +68,9 @@ namespace DALSARIO.Road.Engine.Verification
 			}
 		}
 
-		[Delegator("Curve", "TangentLengthIn")]
-		[Delegator("Curve", "LineIn", "Length")]
-		[Delegator("PrevCurve")]
+		[Delegator("Curve", "TangentLengthOut")]
+		[Delegator("Curve", "LineOut", "Length")]
+		[Delegator("NextCurve")]
 		private bool IsBeyondEnd
 		{
 			get
