@@ -61,7 +61,11 @@ namespace DALSARIO.Road.Engine.Verification
 		public double RoadMaxGrade
 		{
 			get { return Get<double>(); }
-			set { Set(value); }
+			set
+			{
+				Set(value);
+				RaisePropertyChanged("MaxGrade");
+			}
 		}
 
 
