@@ -139,8 +139,15 @@ namespace DALSARIO.SewNet.Data
                     }
                 }
             }
-            catch (SewerAnalysisException)
-            { }
+            catch (SewerAnalysisException ex)
+            {
+                if (engineResult == null)
+                {
+                    Feedback?.Invoke(this, new AnalysisFeedbackArgs(AnalysisFeedbackArgs.Type.Fail,
+                        "Analysis Failed!" + Environment.NewLine + ex.Message));
+                    return new Result();
+                }
+            }
 
             // Failures take precedence: warnings are reported only when no sewer is in an error
             // state.
