@@ -22,9 +22,7 @@ namespace DALSARIO.SewNet.Data.Compatibility
             target.ForceMain.MinPumpingCycle = source.ForceMain.MinPumpingCycle;
             target.ForceMain.MinRemainingHead = source.ForceMain.MinRemainingHead;
             target.ForceMain.MinVelocity = source.ForceMain.MinVelocity;
-            // MinEndIncrement and CheckReceivingPipe are read on load only and are not written
-            // back on save, so values set in the current format are not carried into the old
-            // format.
+            // MinEndIncrement and CheckReceivingPipe are read on load and written back on save.
             target.ForceMain.MinEndIncrement = source.ForceMain.MinEndIncrement;
             target.ForceMain.CheckReceivingPipe = source.ForceMain.CheckReceivingPipe;
             target.MaxDepth = source.MaxDepth;
@@ -60,6 +58,8 @@ namespace DALSARIO.SewNet.Data.Compatibility
             target.ForceMain.MinPumpingCycle = source.ForceMain.MinPumpingCycle;
             target.ForceMain.MinRemainingHead = source.ForceMain.MinRemainingHead;
             target.ForceMain.MinVelocity = source.ForceMain.MinVelocity;
+            target.ForceMain.MinEndIncrement = source.ForceMain.MinEndIncrement;
+            target.ForceMain.CheckReceivingPipe = source.ForceMain.CheckReceivingPipe;
             target.MaxDepth = source.MaxDepth;
             target.MaxInverseGradient = source.MaxInverseGradient;
             target.MaxSewerDepth = source.MaxSewerDepth;
