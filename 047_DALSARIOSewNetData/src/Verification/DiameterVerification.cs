@@ -51,15 +51,15 @@ namespace DALSARIO.SewNet.Data.Verification
             ClearOutputs();
             foreach (var sewer in Sewers)
             {
-                // Sewers whose dimension is iterated are skipped both as the incoming pipe here
-                // and as the outgoing pipe below.
+                // Sewers whose dimension is iterated are skipped both as the outgoing pipe here
+                // and as the incoming pipe below.
                 if (sewer.IterateDimension) continue;    //If iterated, then allow cross-sections
 
                 // Matches sewers whose end node is this sewer's start node; the check is quadratic
                 // in the number of sewers.
-                foreach (var outgoing in Sewers.Where(s=>s.To==sewer.From && !s.IterateDimension))
+                foreach (var incoming in Sewers.Where(s=>s.To==sewer.From && !s.IterateDimension))
                 {
-                    if (outgoing.Diameter.InnerDiameter < sewer.Diameter.InnerDiameter)
+                    if (sewer.Diameter.InnerDiameter < incoming.Diameter.InnerDiameter)
                     {
                         var output = new VerificationOutput("Fixed diameter is smaller than fixed diameter of incoming pipe.", VerificationOutput.Level.Info,
                             suggestion: "make sure that outgoing pipe has a bigger diameter than incoming pipe");
