@@ -22,12 +22,13 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs.SpreadInput.CustomCellTypes {
 
         public ModalNumberEditCellRenderer() {
             IsFocusable = true;
-            // Recycled editors are rebound through SetTemplate in CreateRendererElement.
+            // Recycled editors are rebound through SetTemplate in OnInitializeContent.
             AllowRecycle = true;
         }
 
         public override void OnInitializeContent(ModalNumberEditor uiElement, GridRenderStyleInfo style) {
             base.OnInitializeContent(uiElement, style);
+            SetTemplate(uiElement, style);
 
             var isEditingCurrent = CurrentCell.IsEditing && IsCurrentCell(uiElement);
             uiElement.IsEditingEnabled = isEditingCurrent;
