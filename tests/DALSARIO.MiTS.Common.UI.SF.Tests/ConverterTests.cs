@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using DALSARIO.MiTS.Common.Data.Parameters;
 using DALSARIO.MiTS.Common.Data.Plotter;
 using DALSARIO.MiTS.Common.Data.UserSettings;
@@ -6,6 +7,7 @@ using DALSARIO.MiTS.Common.UI.SF.Converters;
 using DALSARIO.MiTS.Common.UI.SF.Extensions;
 using DALSARIO.MiTS.Common.UI.SF.Plotters;
 using DALSARIO.MiTS.Common.UI.SF.ThreeDView;
+using DALSARIO.MiTS.Common.UI.SF.WpfUtilities;
 using DALSARIO.Parameters;
 using DALSARIO.Utilities.Measurements;
 using devDept.Geometry;
@@ -57,6 +59,14 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tests
             var printer = context.Margin_In_Hundred_Inches;
 
             Assert.Equal(new uint[] { 1000, 0, 39, 98 }, new[] { printer.Left, printer.Top, printer.Right, printer.Bottom });
+        }
+
+        [Fact]
+        public void NullableEnumSourceOffersAnEmptyChoiceBeforeTheValues()
+        {
+            var values = (Array)new EnumBindingSourceExtension(typeof(DayOfWeek?)).ProvideValue(null);
+
+            Assert.Equal(new object[] { null, DayOfWeek.Sunday, DayOfWeek.Monday }, values.Cast<object>().Take(3));
         }
     }
 }
