@@ -1,10 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using Autofac;
+using DALSARIO.Library.ActionsManager.Actions;
 using DALSARIO.Library.ActionsManager.Interfaces;
+using DALSARIO.Library.Mvvm;
+using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.MiTS.Common.Data;
+using DALSARIO.MiTS.Common.Data.ChangeMonitors;
 using DALSARIO.MiTS.Common.Data.UserSettings;
+using DALSARIO.MiTS.Common.VM.Actions;
 using DALSARIO.MiTS.Common.VM.Various;
 using DALSARIO.Utilities.Logs;
 using Xunit;
@@ -48,6 +54,31 @@ namespace DALSARIO.MiTS.Common.VM.Tests
             public void Execute() => _do();
             public void Undo() { }
             public void Redo() => _do();
+        }
+
+        private class Item : ObservableObject
+        {
+            public int Value { get => Get<int>(); set => Set(value); }
+        }
+
+        private class Monitor : EntitiesMonitor<Item>
+        {
+            public Monitor(IObservableList<Item> items) : base(items) { }
+            protected override bool RelevantProperty(object sender, PropertyChangedEventArgs e) => true;
+        }
+
+        [Fact]
+        public void GroupedActionsAreUndoneNewestFirst()
+        {
+            var item = new Item { Value = 1 };
+            var first = new SetPropertyAction(item, nameof(Item.Value), 2);
+            first.Execute();
+            var second = new SetPropertyAction(item, nameof(Item.Value), 3);
+            second.Execute();
+
+            new BatchUpdateMonitorAction<Item>(new Monitor(new ObservableCollectionEx<Item> { item }), first, second).Undo();
+
+            Assert.Equal(1, item.Value);
         }
 
         [Fact]
