@@ -8,6 +8,7 @@ using DALSARIO.Library.ActionsManager.Interfaces;
 using DALSARIO.Library.Mvvm;
 using DALSARIO.Library.Mvvm.DataStructures;
 using DALSARIO.MiTS.Common.Data;
+using DALSARIO.MiTS.Common.Data.Async;
 using DALSARIO.MiTS.Common.Data.ChangeMonitors;
 using DALSARIO.MiTS.Common.Data.UserSettings;
 using DALSARIO.MiTS.Common.VM.Actions;
@@ -100,6 +101,26 @@ namespace DALSARIO.MiTS.Common.VM.Tests
 
                 Assert.Equal(new[] { "in action: True", "action done", "refresh", "at once" }, log);
                 Assert.False(monitor.IsInAction);
+            }
+        }
+
+        /// <summary>The task list without the WPF dispatcher, which Mono lacks.</summary>
+        private class Tasks : BackgroundTasksManager
+        {
+            public override void BeginTask(IBackgroundTask task) { }
+            public override void EndTask(IBackgroundTask task) { }
+        }
+
+        [Fact]
+        public void TracingLoadProgressMovesOnOneStageWhenTheLoaderStartsTheNext()
+        {
+            using (var progress = new LoadTracingProgress(new Tasks()))
+            {
+                progress.Update("", 100);
+                // The second stage (5 % of the bar) at 20 % and then at 30 %.
+                progress.Update("", 20);
+                progress.Update("", 30);
+                Assert.Equal(11, progress.Progress);
             }
         }
     }
