@@ -23,6 +23,8 @@ namespace DALSARIO.MiTS.Common.VM.Tests
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "vm-settings-" + Guid.NewGuid().ToString("N"));
         private readonly string _previousFolder = ErrorLogger.OutputDirectory;
 
+        static SettingsAndActionsTests() => DALSARIO.Library.Mvvm.Bindings.Binding.WeakEventsAllowed = false;
+
         public SettingsAndActionsTests()
         {
             Directory.CreateDirectory(_folder);
@@ -122,6 +124,28 @@ namespace DALSARIO.MiTS.Common.VM.Tests
                 progress.Update("", 30);
                 Assert.Equal(11, progress.Progress);
             }
+        }
+
+        public enum Column { Name, Length, Slope }
+
+        private class Columns : Parameters.LabelsVMBase<Column>
+        {
+            public Columns() : base(new[] { Column.Name, Column.Length }) { }
+            protected override bool CanMove(Column entry) => entry != Column.Name;
+        }
+
+        [Fact]
+        public void LabelsSetBackToDefaultsOfferEveryOtherLabelOnce()
+        {
+            var page = new Columns();
+            page.Load(new[] { Column.Name });
+            page.SelectedAvailable = Column.Slope;
+            page.Add.Execute(null);
+
+            page.SetToDefaults();
+
+            Assert.Equal("Name Length", string.Join(" ", page.Labels));
+            Assert.Equal("Slope", string.Join(" ", page.AvailableLabels));
         }
     }
 }
