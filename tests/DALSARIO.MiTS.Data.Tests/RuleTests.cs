@@ -6,6 +6,9 @@ using DALSARIO.MiTS.Data.Engine.ClashAnalysis;
 using DALSARIO.MiTS.Data.Engine.ClashAnalysis.CollisionDetection;
 using DALSARIO.MiTS.Data.Engine.ClashAnalysis.Data;
 using DALSARIO.MiTS.Data.Engine.RoadDrainage;
+using DALSARIO.RenviTra.Engine;
+using DALSARIO.Road.Data.Entities.RoadWidth.Parameters;
+using DALSARIO.Road.Engine.EntityEngines.Junctions;
 using Xunit;
 
 namespace DALSARIO.MiTS.Data.Tests
@@ -99,6 +102,66 @@ namespace DALSARIO.MiTS.Data.Tests
             Assert.All(closed, d => Assert.Equal(new Point3D(10, 10, 5), d.Points.Last()));
             // Fewer than two points give nothing.
             Assert.Empty(new DrainLine3D { Points = square.Take(1).ToList() }.GetDrains(1, 50));
+        }
+
+        [Fact]
+        public void ClosedRoadEdgeTurningAcrossTheJoinIsSplitThere()
+        {
+            // A 20 m square, level at 10 m from (0, 10) round to (10, 0), down to 8 m at (20, 10)
+            // and back up: the high turn lies at (0, 10), across the join of its end and start.
+            var xyz = new[] { (0, 0, 10), (10, 0, 10), (20, 0, 9), (20, 10, 8), (20, 20, 9), (10, 20, 10), (0, 20, 10), (0, 10, 10) };
+            var line = new DrainLine3D { Points = xyz.Select(p => new Point3D(p.Item1, p.Item2, p.Item3)).ToList(), IsClosed = true };
+            var drains = line.GetDrains(1, 50).ToList();
+            Assert.Equal(2, drains.Count);
+            Assert.All(drains, d => Assert.Equal(new Point3D(20, 10, 8), d.Points.Last()));
+        }
+
+        private static JunctionPoint Corner(double x, double y) =>
+            new JunctionPoint(new JunctionGeometryElement { Inner = new IntersectionPoint { IntersectionPoint = new Point3D(x, y, 5) } }, false);
+
+        private static RoadDrainPart Part(EndPoint from, EndPoint to, IDrainDimension type, params double[] xy) =>
+            new RoadDrainPart(from, to, new RoadGeometry(Enumerable.Range(0, xy.Length / 2).Select(i => new GeometryItem(i, new Point3D(xy[2 * i], xy[2 * i + 1], 5))))) { DrainType = type };
+
+        [Fact]
+        public void ClosedDrainChainGivesEachRunOnce()
+        {
+            List<DrainLine3D> Loop(IDrainDimension second)
+            {
+                var (a, b) = (Corner(0, 0), Corner(10, 10));
+                return new RoadDrainParts(new List<RoadDrainPart> { Part(a, b, new BoxDrain(), 0, 0, 10, 0, 10, 10), Part(b, a, second, 10, 10, 0, 10, 0, 0) }).GetDrainLines().ToList();
+            }
+
+            // Unbroken: one closed line round the square, each corner once and the start again at
+            // the end.
+            var closed = Loop(new BoxDrain()).Single();
+            Assert.Equal((true, 5), (closed.IsClosed, closed.Points.Count));
+            // Broken where the drain type changes: the first run is joined onto the last, not
+            // given again on its own.
+            Assert.Equal(5, Loop(new VShapeDrain()).Single().Points.Count);
+        }
+
+        [Fact]
+        public void DrainWalkedFromARoadEndStopsShortOfThatEnd()
+        {
+            var part = Part(Corner(0, 0), new RoadEndPoint(20), new BoxDrain(), 0, 0, 20, 0);
+            part.Reverse = true;
+            var line = new RoadDrainParts(new List<RoadDrainPart> { part }).GetDrainLines().Single();
+            Assert.Equal(new[] { new Point3D(19.5, 0, 5), new Point3D(0, 0, 5) }, line.Points);
+        }
+
+        /// <summary>Runs deferred work at once, as when no action is going on.</summary>
+        private class NoAction : IActionMonitor
+        {
+            public bool IsInAction => false;
+            public void ExecuteAfterAction(System.Action action) => action();
+            public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged { add { } remove { } }
+        }
+
+        [Fact]
+        public void UserSetGroundLevelWithoutAProviderIsValid()
+        {
+            var node = new DrainNode { GroundLevel = 12, UserDefinedGroundLevel = true };
+            Assert.True(new Verification.GroundLevelVerification(node, null, new NoAction()).IsValidGroundLevel);
         }
             /// <summary>
         /// Ground that rises 1 m for every 10 m of x, only where levels are loaded.
