@@ -256,5 +256,25 @@ namespace DALSARIO.SewNet.Data.Tests
             Assert.Equal("", Messages(inputs));
             Assert.Equal("PE may not be negative.", Messages(negative));
         }
+
+        private class NoDisplays : DALSARIO.MiTS.Common.Data.Verification.IEntityDisplayFactory<Sewer>
+        {
+            public DALSARIO.MiTS.Common.Data.Verification.IEntityDisplay Create(Sewer sewer) => null;
+        }
+
+        [Fact]
+        public void A_fixed_pipe_narrower_than_the_fixed_pipe_flowing_into_it_is_reported()
+        {
+            var upstream = Pipe();
+            var downstream = new Sewer { From = upstream.To, To = new Node { Mark = "C", Position = new PointD(100000, 0), GroundLevel = 100 }, Mark = "S2" };
+            upstream.IterateDimension = downstream.IterateDimension = false;
+            upstream.Diameter = new DiameterSet { InnerDiameter = 300 };
+            downstream.Diameter = new DiameterSet { InnerDiameter = 225 };
+
+            var check = new DiameterVerification(new Networks.Helper.NetworkMonitor<Sewer, Node>(new DALSARIO.Library.Mvvm.DataStructures.ObservableCollectionEx<Sewer> { upstream, downstream }), new NoDisplays());
+
+            var output = (DALSARIO.MiTS.Common.Data.Verification.EntityVerificationOutput)check.Outputs.Single();
+            Assert.Equal(("Fixed diameter is smaller than fixed diameter of incoming pipe.", "S2"), (output.Message, output.Entity.Mark));
+        }
     }
 }
