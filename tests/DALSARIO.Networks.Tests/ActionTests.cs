@@ -82,5 +82,17 @@ namespace DALSARIO.Networks.Tests
             delete.Undo();
             Assert.Equal(3, net.NetworkEdges.Count);
         }
+
+        [Fact]
+        public void Removing_a_pipes_end_point_and_putting_it_back_restores_the_pipe()
+        {
+            var net = new Network();
+            var pipe = net.Edge("P1", net.Node("A", 0, 0), net.Node("B", 10000, 0), new PointD(5000, 0));
+
+            EdgeHelper.RemovePoint(pipe, 0);
+            EdgeHelper.InsertPoint(pipe, 0, new PointD(0, 0));
+
+            Assert.Equal(new[] { new PointD(0, 0), new PointD(5000, 0), new PointD(10000, 0) }, pipe.Points);
+        }
     }
 }
