@@ -33,5 +33,22 @@ namespace DALSARIO.Networks.Tests
             nodes.Undo();
             Assert.Equal(new[] { "a:m>o", "b:t>k", "c:k>m", "d:u>m", "e:x>y" }, net.Describe());
         }
+
+        [Fact]
+        public void Each_branch_leaving_a_junction_is_numbered_along_it_in_turn()
+        {
+            var net = new Network();
+            net.Edge("p", net.Node("t", 0, 0), net.Node("j", 1000, 0));
+            net.Edge("q", net["j"], net.Node("a", 2000, 0));
+            net.Edge("r", net["a"], net.Node("o", 3000, 0));
+            net.Edge("s", net["j"], net.Node("b", 1000, 1000));
+            net.Edge("u", net["b"], net.Node("v", 1000, 2000));
+            net.Edge("w", net["j"], net.Node("c", 1000, -1000));
+            net.Edge("x", net["c"], net.Node("y", 1000, -2000));
+
+            new NodeRenumberAction<Pipe, Manhole>(net).Execute();
+
+            Assert.Equal(new[] { "p:MH1>MH2", "q:MH2>MH3", "r:MH3>MH4", "s:MH2>MH5", "u:MH5>MH6", "w:MH2>MH7", "x:MH7>MH8" }, net.Describe());
+        }
     }
 }
