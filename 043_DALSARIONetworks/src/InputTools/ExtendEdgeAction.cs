@@ -70,7 +70,7 @@ namespace DALSARIO.Networks.InputTools
 
                         // A length beyond the total is not clamped: the leftover extrapolates past
                         // the end of the last segment.
-                        if (temp < line.Length)
+                        if (temp <= line.Length)
                         {
                             break;
                         }
