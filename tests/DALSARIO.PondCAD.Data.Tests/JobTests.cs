@@ -45,6 +45,23 @@ namespace DALSARIO.PondCAD.Data.Tests
         }
 
         [Fact]
+        public void CulvertDesignAddsBarrelsWhenOneFailsTheHeadwater()
+        {
+            var project = new CulvertDesignProject();
+            var para = new ParaCulvert();
+            var data = project.DesignData;
+            data.SelectedInletType = para.InletTypes.First(t => t.Name == "Headwall with Square Edge");
+            data.SelectedLostCoefficients = para.LostCoefficients.First(c => c.CulvertType == ApplicableCulvertType.Pipe);
+            para.CulvertList.PipeList.Clear();
+            para.CulvertList.PipeList.Add(new PipeCulvert(1200));
+
+            // One 1200 barrel is over Hwmax 1.75 m; the 2.5 m channel takes two, which pass.
+            var result = new CulvertDesign(data, para).Design();
+            Assert.Equal(2, result.ChannelNumber);
+            Assert.NotEqual(GoverningEnd.Unkown, result.GoverningEnd);
+        }
+
+        [Fact]
         public void PumpAndStorageTablesFollowTheCurveAndTheTank()
         {
             // Two points: linear between 20 m shut-off head and 100 l/s at no head.
