@@ -62,6 +62,17 @@ namespace DALSARIO.PondCAD.Data.Tests
         }
 
         [Fact]
+        public void PartFullPipeDepthIsFoundForNoFlowAndNearlyFullFlow()
+        {
+            var pipe = new PipePartialFlowIterator(new PipeCulvert(1200), 0.01);
+            Assert.Equal(0, pipe.ComputeYRatio(0));
+            // 98% of the full flow runs below the depth of greatest flow (about 0.96), not at the crown.
+            var y = pipe.ComputeYRatio(0.98);
+            Assert.Equal(0.98, pipe.QRatio(y), 3);
+            Assert.True(y < 0.96);
+        }
+
+        [Fact]
         public void PumpAndStorageTablesFollowTheCurveAndTheTank()
         {
             // Two points: linear between 20 m shut-off head and 100 l/s at no head.
