@@ -4,6 +4,7 @@ using System.Linq;
 using DALSARIO.DataSharing.InfraDesign.Pump;
 using DALSARIO.Geometry;
 using DALSARIO.PondCAD.Data.Engines;
+using DALSARIO.PondCAD.Data.Engines.IDF;
 using DALSARIO.PondCAD.Data.Engines.Pump;
 using DALSARIO.PondCAD.Data.Engines.Storage;
 using DALSARIO.PondCAD.Data.Entities.Culvert;
@@ -70,6 +71,16 @@ namespace DALSARIO.PondCAD.Data.Tests
             var y = pipe.ComputeYRatio(0.98);
             Assert.Equal(0.98, pipe.QRatio(y), 3);
             Assert.True(y < 0.96);
+        }
+
+        [Fact]
+        public void HydrographOutflowAndTailFollowTheTrapezoid()
+        {
+            // A 5 min storm on tc 10 min: a triangle up to 1 m3/s and down, 600 m3. Above half the
+            // peak lies a quarter of it, so 150 m3 of storage lets out 30 m3/min.
+            Assert.Equal(30, new InflowHydrograph(10, 5, 1).MaxPermissiableDischarge(150), 9);
+            // A 30 min storm: the flow is gone 10 min after it ends and stays gone.
+            Assert.Equal(0, new InflowHydrograph(10, 30, 1).GetQ(50));
         }
 
         [Fact]
