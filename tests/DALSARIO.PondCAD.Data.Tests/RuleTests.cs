@@ -81,6 +81,15 @@ namespace DALSARIO.PondCAD.Data.Tests
         }
 
         [Fact]
+        public void SlopedTanksHoldTheFrustumFromTheirFloorUpToTheLevel()
+        {
+            // Floor at 10, top at 12, slope 1: at 11 the tank is 18 x 8 m over a 16 x 6 m floor, and
+            // the round one 8 m in radius over a 6 m floor.
+            Assert.Equal((96 + 144 + Math.Sqrt(96 * 144)) / 3, new RectStorage(20, 10, 1, 10, 2).Volume(11), 9);
+            Assert.Equal(Math.PI * (36 + 64 + 48) / 3, new CircularStorage(10, 1, 10, 2).Volume(11), 9);
+        }
+
+        [Fact]
         public void SlopedOsdTankHoldsOnlyWhatLiesBelowItsFreeboard()
         {
             // Above ground, 4 m across at the top, 2 m at the floor, 2 m deep, 0.5 m freeboard:
