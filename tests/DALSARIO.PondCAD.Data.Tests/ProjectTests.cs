@@ -4,6 +4,7 @@ using System.Linq;
 using DALSARIO.Library.Serialization;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.PondCAD;
+using DALSARIO.PondCAD.Data.Entities.Culvert;
 using DALSARIO.PondCAD.Data.EntitiesSerialization;
 using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Project;
@@ -152,6 +153,17 @@ namespace DALSARIO.PondCAD.Data.Tests
             Assert.Equal(("Pump", ProjectStateEnum.Analyzed), (back[3].Name, back[3].ProjectProgress));
             var basinBack = Assert.IsType<SedBasinProject>(back[4]);
             Assert.Equal(("Basin", BasinType.Wet, "Test", 250d), (basinBack.Name, basinBack.Type, basinBack.Location, basinBack.Requirement.LBasinRequirement));
+        }
+
+        [Fact]
+        public void CulvertRainfallCoefficientsEditedForAnotherReturnPeriodAreLoadedBack()
+        {
+            var msma1 = new IDFMSMA1 { ARI = ARIValues.FiftyYears };
+            msma1.Coefficient.a = 6;
+            var msma2 = new IDFMSMA2 { ARI = ARIValues.FiftyYears };
+            msma2.Coefficient.K = 70;
+            Assert.Equal(6, Setup.RoundTrip(msma1).Coefficient.a);
+            Assert.Equal(70, Setup.RoundTrip(msma2).Coefficient.K);
         }
 
         [Fact]
