@@ -81,8 +81,7 @@ namespace DALSARIO.PondCAD.Engine.IDF_MSMA2
 
 			public override bool Equals(object obj)
             {
-				var other = (CoefficientItem)obj;
-				return Equals(other);
+				return obj is CoefficientItem other && Equals(other);
             }
 
 			public bool Equals(double λOther,double KOther,double θOther, double ƞOther,double ccfOther)
