@@ -81,6 +81,17 @@ namespace DALSARIO.Road.Data.Tests
         }
 
         [Fact]
+        public void AWidthIsFoundJustPastTheEndOfARoadWithAFractionalLength()
+        {
+            var offsets = new RoadOffsets();
+            offsets.Left.AddCarriageway(Fixtures.Item<Carriageway>("C", 3.5));
+            offsets.UpdateTotalLength(100.25);
+
+            // Floating error at the road's end lies within the rounding tolerance.
+            Assert.Equal(3.5, offsets.Left.Carriageways.Single().WidthAt(100.25 + 1e-9).Before);
+        }
+
+        [Fact]
         public void TransitionsAndItemKindsSurviveTheTripToEngineRowsAndBack()
         {
             var offsets = new RoadOffsets();
