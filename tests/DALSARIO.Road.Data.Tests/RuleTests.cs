@@ -202,6 +202,14 @@ namespace DALSARIO.Road.Data.Tests
         }
 
         [Fact]
+        public void ALoadedSuperelevationDefinitionWithoutCurveCanBeHashed()
+        {
+            var loaded = Fixtures.SaveAndLoad(new SuperelevationDefinition { Type = SuperelevationValueType.Value, SuperEValue = 0.05 });
+
+            Assert.Single(new HashSet<SuperelevationDefinition> { loaded, loaded });
+        }
+
+        [Fact]
         public void OldParametersGiveTheSelectedKerbAndDrain()
         {
             var old = new OldParameter();
