@@ -703,7 +703,7 @@ namespace DALSARIO.Road.Engine
             {
                 // When only a verge is present, it is the fill test that decides whether the verge
                 // is dropped.
-                checkCut = rightSide ? IsCut(jt.MajorRoad, jt.MajorRoad.Road.RoadOffsets.Right, jt.MajorRoad.Road.RoadOffsets.Left.FillVerge, false, majorFrom) : IsCut(jt.MajorRoad, jt.MajorRoad.Road.RoadOffsets.Left, jt.MajorRoad.Road.RoadOffsets.Left.FillVerge, true, majorFrom);
+                checkCut = rightSide ? IsCut(jt.MajorRoad, jt.MajorRoad.Road.RoadOffsets.Right, jt.MajorRoad.Road.RoadOffsets.Right.FillVerge, false, majorFrom) : IsCut(jt.MajorRoad, jt.MajorRoad.Road.RoadOffsets.Left, jt.MajorRoad.Road.RoadOffsets.Left.FillVerge, true, majorFrom);
                 if (!checkCut)
                     return elements;
                 foreach (var a in elements)
