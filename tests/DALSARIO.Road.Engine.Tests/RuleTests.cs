@@ -9,6 +9,7 @@ using DALSARIO.Road.Data.Entities;
 using DALSARIO.Road.Data.Parameters;
 using DALSARIO.Road.Engine.ChainageFormatters;
 using DALSARIO.Road.Engine.EntityEngines;
+using DALSARIO.Road.Engine.Geometry;
 using DALSARIO.Road.Engine.EntityEngines.Junctions;
 using DALSARIO.Road.Engine.Ranges;
 using DALSARIO.Road.Engine.Superelevation;
@@ -58,6 +59,17 @@ namespace DALSARIO.Road.Engine.Tests
             Assert.Equal(100.0, profile.LevelAt(200), 6);
             Assert.Throws<ArgumentOutOfRangeException>(() => profile.LevelAt(-1));
             Assert.Throws<ArgumentOutOfRangeException>(() => profile.LevelAt(200.5));
+        }
+
+        [Fact]
+        public void GeometryClippedFromBeforeItsStartBeginsAtItsFirstVertex()
+        {
+            var geometry = new RoadGeometry(new[] { new GeometryItem(0, new Point3D(0, 0, 10)), new GeometryItem(10, new Point3D(10, 0, 11)) });
+
+            var clipped = new ConstrainedGeometryProvider(null).GetConstrainedGeometry(new DoubleRange(-5, 4), geometry);
+
+            Assert.Equal(new[] { 0.0, 4.0 }, clipped.Select(g => g.Chainage));
+            Assert.Equal(10.4, clipped.Last().Point.Z, 6);
         }
 
         [Fact]
