@@ -1,10 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using DALSARIO.EW3D.Data.Entities;
 using DALSARIO.Geometry;
 using DALSARIO.Road.Data.Entities.RoadWidth.Parameters;
 using DALSARIO.Road.Data.Parameters;
 using DALSARIO.Road.Engine.ChainageFormatters;
+using DALSARIO.Road.Engine.CurveWidening;
 using DALSARIO.Road.Engine.EntityEngines;
 using DALSARIO.Road.Engine.EntityEngines.Horizontal;
 using DALSARIO.Road.Engine.EntityEngines.Junctions;
@@ -111,6 +113,21 @@ namespace DALSARIO.Road.Engine.Tests
             Assert.Equal(-0.025, lane[0], 9);
             Assert.Equal(0.0175, lane[40], 9);
             Assert.Equal(0.06, lane[80], 9);
+        }
+
+        [Fact]
+        public void WideningRampsOverlappingTheRoadEndsAreCutAtTheEnds()
+        {
+            var ensure = typeof(WideningEngine).GetMethod("EnsureIncreasingChainage", BindingFlags.NonPublic | BindingFlags.Static);
+            System.Func<WideningData[], IEnumerable<(double, double)>> cut = p => ((List<WideningData>)ensure.Invoke(null, new object[] { p.ToList() })).Select(d => (d.Chainage, d.Widening));
+
+            // A 1 m widening ramping in from CH -10 to 30 and out from 70 to 110 on a 100 m road.
+            Assert.Equal(new[] { (0.0, 0.25), (30, 1), (70, 1), (100, 0.25) }, cut(new[]
+            {
+                new WideningData(0, 0), new WideningData(-10, 0), new WideningData(30, 1), new WideningData(70, 1), new WideningData(110, 0), new WideningData(100, 0),
+            }));
+            // A single curve point past the road end.
+            Assert.Equal(new[] { (0.0, 0.0), (100, 0.8) }, cut(new[] { new WideningData(0, 0), new WideningData(125, 1), new WideningData(100, 0) }));
         }
 
         [Fact]
