@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
-// Tables that table5A3RegionItem reads and that the first commit does not hold. Their rows (Table
-// 5.A.3 for these regions and terrains) are not known here, so each list is empty: getData gives
-// NaN for them, and getDataDischargeMethod for Lowlying has no row to read.
+// Tables that table5A3RegionItem reads but whose rows (Table 5.A.3 for these regions and
+// terrains) are not known here, so each list is empty: getData gives NaN for them, and
+// getDataDischargeMethod for Lowlying has no row to read.
 namespace DALSARIO.PondCAD.Engine.OSD_Simplified
 {
     public class SteepSlopeRegion1
