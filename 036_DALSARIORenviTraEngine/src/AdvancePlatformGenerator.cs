@@ -105,8 +105,8 @@ namespace DALSARIO.RenviTra.Engine
 
         private void genLanePlatforms(RoadString rs)
         {
-            this._geoCache.AddRange((IEnumerable<RoadPlatform>)this.GenLanePlatform(RoadOffsetDirection.Left, rs));
-            this._geoCache.AddRange((IEnumerable<RoadPlatform>)this.GenLanePlatform(RoadOffsetDirection.Right, rs));
+            this._geoCache.AddRange(this.GenLanePlatform(RoadOffsetDirection.Left, rs));
+            this._geoCache.AddRange(this.GenLanePlatform(RoadOffsetDirection.Right, rs));
         }
 
         private IList<RoadPlatform> GenLanePlatform(RoadOffsetDirection direction, RoadString rs)
@@ -125,8 +125,8 @@ namespace DALSARIO.RenviTra.Engine
 
         private void genShoulderPlatforms(RoadString rs)
         {
-            this._geoCache.AddRange((IEnumerable<RoadPlatform>)this.GenShoulderPlatform(RoadOffsetDirection.Left, rs));
-            this._geoCache.AddRange((IEnumerable<RoadPlatform>)this.GenShoulderPlatform(RoadOffsetDirection.Right, rs));
+            this._geoCache.AddRange(this.GenShoulderPlatform(RoadOffsetDirection.Left, rs));
+            this._geoCache.AddRange(this.GenShoulderPlatform(RoadOffsetDirection.Right, rs));
         }
 
         private IList<RoadPlatform> GenShoulderPlatform(RoadOffsetDirection direction, RoadString rs)
@@ -149,8 +149,8 @@ namespace DALSARIO.RenviTra.Engine
 
         private void genVergePlatforms(RoadString rs)
         {
-            this._geoCache.AddRange((IEnumerable<RoadPlatform>)this.GenVergePlatform(RoadOffsetDirection.Left, rs));
-            this._geoCache.AddRange((IEnumerable<RoadPlatform>)this.GenVergePlatform(RoadOffsetDirection.Right, rs));
+            this._geoCache.AddRange(this.GenVergePlatform(RoadOffsetDirection.Left, rs));
+            this._geoCache.AddRange(this.GenVergePlatform(RoadOffsetDirection.Right, rs));
         }
 
         private IList<RoadPlatform> GenVergePlatform(RoadOffsetDirection direction, RoadString rs)
@@ -176,8 +176,8 @@ namespace DALSARIO.RenviTra.Engine
 
         private void genDrainReservePlatforms(RoadString rs)
         {
-            this._geoCache.AddRange((IEnumerable<RoadPlatform>)this.GenDrainReservePlatform(RoadOffsetDirection.Left, rs));
-            this._geoCache.AddRange((IEnumerable<RoadPlatform>)this.GenDrainReservePlatform(RoadOffsetDirection.Right, rs));
+            this._geoCache.AddRange(this.GenDrainReservePlatform(RoadOffsetDirection.Left, rs));
+            this._geoCache.AddRange(this.GenDrainReservePlatform(RoadOffsetDirection.Right, rs));
         }
 
         private IList<RoadPlatform> GenDrainReservePlatform(RoadOffsetDirection direction, RoadString rs)

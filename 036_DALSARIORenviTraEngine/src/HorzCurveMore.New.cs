@@ -285,7 +285,7 @@ namespace DALSARIO.RenviTra.Engine
                     value = maxSpeed;
                 }
 
-                value = ((int)Math.Round(((double)value) * 0.1, 0)) * 10;
+                value = ((int)Math.Round(value * 0.1, 0)) * 10;
 
                 _designSpeed = value;
                 RaisePropertyChanged("UserDesignSpeed");
@@ -1238,7 +1238,7 @@ namespace DALSARIO.RenviTra.Engine
         {
             this.LocationType = (TypeOfLocation)reader.ReadInt32();
             this.DesignStandardID = reader.ReadString();
-            this.Category = (RoadCategory)(int)reader.ReadInt32();
+            this.Category = (RoadCategory)reader.ReadInt32();
             this.TerrainType = new AreaTerrainType(reader);
 
             this._designSpeed = reader.ReadInt32();

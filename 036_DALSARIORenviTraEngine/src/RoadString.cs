@@ -917,11 +917,11 @@ namespace DALSARIO.RenviTra.Engine
         {
             foreach (var curve in HorzCurves)
             {
-                yield return (int)this.RoadProject.GradeProvider.GetMaxGrade(curve.Design, curve.UserDesignSpeed);
+                yield return this.RoadProject.GradeProvider.GetMaxGrade(curve.Design, curve.UserDesignSpeed);
             }
             foreach (var line in HorzLines)
             {
-                yield return (int)this.RoadProject.GradeProvider.GetMaxGrade(line.Design, line.UserDesignSpeed);
+                yield return this.RoadProject.GradeProvider.GetMaxGrade(line.Design, line.UserDesignSpeed);
             }
         }
 
@@ -2839,7 +2839,7 @@ namespace DALSARIO.RenviTra.Engine
                     writer.Write(pd.K);
                     writer.Write(pd.DesignSpeed);
                     writer.Write(pd.Radius);
-                    writer.Write((int)0);
+                    writer.Write(0);
                 }
 
             writer.Write(this.vertDataVerified);

@@ -325,9 +325,9 @@ namespace DALSARIO.RenviTra.Engine
             // The flag tells the reader whether the DesignType block follows.
             if (DesignType != null)
             {
-                writer.Write((bool)true);
+                writer.Write(true);
                 writer.Write((Int32)DesignType.Category);
-                writer.Write((string)DesignType.DesignStandardID);
+                writer.Write(DesignType.DesignStandardID);
                 writer.Write((Int32)DesignType.LocationType);
                 // Written as the terrain ID, but Deserialize5 uses this value as an index into
                 // GetTerrains(LocationType).
@@ -336,7 +336,7 @@ namespace DALSARIO.RenviTra.Engine
             }
             else
             {
-                writer.Write((bool)false);   
+                writer.Write(false);   
             }
         }
 
@@ -451,7 +451,7 @@ namespace DALSARIO.RenviTra.Engine
                 DesignType = new DesignType
                 {
                     Category = (RoadCategory)reader.ReadInt32(),
-                    DesignStandardID = (string)reader.ReadString(),
+                    DesignStandardID = reader.ReadString(),
                     LocationType = (TypeOfLocation)reader.ReadInt32()
                 };
 
