@@ -94,7 +94,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
                 UseLegacyVDrain,
                 segmentList,
                 terrainProfileCut2Ds.Select((TerrainProfileCut2D l1) => l1.StrippedOGL).ToList(), topsoil)
-                : (ISlopeShape)new NoSlope();
+                : new NoSlope();
 
 
             this.RProfile = new RoadProfile(roadString, chainage, slope, terrainProfileCut2Ds, minX, maxX);
