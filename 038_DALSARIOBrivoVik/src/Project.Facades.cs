@@ -66,7 +66,7 @@ namespace DALSARIO.BrivoVik
             {
                 if (projRef != null && projRef.IsAlive)
                 {
-                    return (Project)(projRef.Target as Project);
+                    return projRef.Target as Project;
                 }
                 return null;
             }
@@ -447,7 +447,7 @@ namespace DALSARIO.BrivoVik
             {
                 if (projRef != null && projRef.IsAlive)
                 {
-                    return (Project)(projRef.Target as Project);
+                    return projRef.Target as Project;
                 }
                 return null;
             }
@@ -592,7 +592,7 @@ namespace DALSARIO.BrivoVik
             {
                 if (projRef != null && projRef.IsAlive)
                 {
-                    return (Project)(projRef.Target as Project);
+                    return projRef.Target as Project;
                 }
                 return null;
             }
@@ -759,7 +759,7 @@ namespace DALSARIO.BrivoVik
             {
                 if (projRef != null && projRef.IsAlive)
                 {
-                    return (Project)(projRef.Target as Project);
+                    return projRef.Target as Project;
                 }
                 return null;
             }

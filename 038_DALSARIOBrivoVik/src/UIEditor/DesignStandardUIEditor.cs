@@ -21,7 +21,7 @@ namespace DALSARIO.BrivoVik.UIEditor
         {
             // Standards1 projects get the first dialog; every other standard type gets the V2
             // dialog, which shares the same interface.
-            IdlgDesignStandard dlg = (std.Parameter.RoadDesign.DesignStandards != Parameters.Road.ParaRoad.StandardType.V1) ? (IdlgDesignStandard)new dlgDesignStandardV2(std.RoadProject)
+            IdlgDesignStandard dlg = (std.Parameter.RoadDesign.DesignStandards != Parameters.Road.ParaRoad.StandardType.V1) ? new dlgDesignStandardV2(std.RoadProject)
                                                                                                                                      : new dlgDesignStandard(std.RoadProject);
             // The interface extends IDisposable, so the dialog is disposed whichever form was
             // built.

@@ -301,7 +301,7 @@ namespace DALSARIO.BrivoVik.Validation
             if (cv == null)
                 throw new NotSupportedException("domainObject is not an object derived from HorzCurveFacade");
 
-            return (cv.CvWeakRef as IHorzOutput).TangentLengthIn > cv.CvWeakRef.GetLineIn().Length;
+            return cv.CvWeakRef.TangentLengthIn > cv.CvWeakRef.GetLineIn().Length;
         }
 
         public override bool Validate(object domainObject, object newValue)
@@ -311,7 +311,7 @@ namespace DALSARIO.BrivoVik.Validation
                 throw new NotSupportedException("domainObject is not an object derived from HorzCurveFacade");
             // newValue is ignored; the check uses the curve's current tangent length against the
             // incoming line.
-            return (cv.CvWeakRef as IHorzOutput).TangentLengthIn > cv.CvWeakRef.GetLineIn().Length;
+            return cv.CvWeakRef.TangentLengthIn > cv.CvWeakRef.GetLineIn().Length;
         }
     }
 
@@ -329,7 +329,7 @@ namespace DALSARIO.BrivoVik.Validation
             if (cv == null)
                 throw new NotSupportedException("domainObject is not an object derived from HorzCurveFacade");
 
-            return (cv.CvWeakRef as IHorzOutput).TangentLengthOut > cv.CvWeakRef.GetLineOut().Length;
+            return cv.CvWeakRef.TangentLengthOut > cv.CvWeakRef.GetLineOut().Length;
         }
 
         public override bool Validate(object domainObject, object newValue)
@@ -339,7 +339,7 @@ namespace DALSARIO.BrivoVik.Validation
             if (cv == null)
                 throw new NotSupportedException("domainObject is not an object derived from HorzCurveFacade");
 
-            return (cv.CvWeakRef as IHorzOutput).TangentLengthOut > cv.CvWeakRef.GetLineOut().Length;
+            return cv.CvWeakRef.TangentLengthOut > cv.CvWeakRef.GetLineOut().Length;
         }
     }
 

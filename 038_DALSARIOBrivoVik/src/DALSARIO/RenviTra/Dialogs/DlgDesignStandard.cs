@@ -417,7 +417,7 @@ namespace DALSARIO.RenviTra.Dialogs
    //
    // button1_ok
    //
-   this.button1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+   this.button1.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
    this.button1.Location = new System.Drawing.Point(116, 303);
    this.button1.Name = "button1";
    this.button1.Size = new System.Drawing.Size(75, 23);
@@ -428,7 +428,7 @@ namespace DALSARIO.RenviTra.Dialogs
    //
    // button2_cancel
    //
-   this.button2.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+   this.button2.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
    this.button2.DialogResult = System.Windows.Forms.DialogResult.Cancel;
    this.button2.Location = new System.Drawing.Point(212, 303);
    this.button2.Name = "button2";
