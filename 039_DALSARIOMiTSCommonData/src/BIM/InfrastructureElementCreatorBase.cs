@@ -95,16 +95,16 @@ namespace DALSARIO.MiTS.Common.Data.BIM
 					// diffusion color
 					sRendering.DiffuseColour = Model.Instances.New<IfcColourRgb>(color =>
 					{
-						(color as IfcColourSpecification).Name = "DiffusionColor";
+						color.Name = "DiffusionColor";
 						color.Blue = colorTuple.Item3;
 						color.Green = colorTuple.Item2;
 						color.Red = colorTuple.Item1;
 					});
 
 					// 進行色
-					(sRendering as IfcSurfaceStyleShading).SurfaceColour = Model.Instances.New<IfcColourRgb>(color =>
+					sRendering.SurfaceColour = Model.Instances.New<IfcColourRgb>(color =>
 					{
-						(color as IfcColourSpecification).Name = "DiffusionColor";
+						color.Name = "DiffusionColor";
 						color.Blue = colorTuple.Item3;
 						color.Green = colorTuple.Item2;
 						color.Red = colorTuple.Item1;
@@ -113,7 +113,7 @@ namespace DALSARIO.MiTS.Common.Data.BIM
 					// diffuse transmission color
 					sRendering.DiffuseTransmissionColour = Model.Instances.New<IfcColourRgb>(color =>
 					{
-						(color as IfcColourSpecification).Name = "DiffuseTransmissionColour";
+						color.Name = "DiffuseTransmissionColour";
 						color.Blue = colorTuple.Item3;
 						color.Green = colorTuple.Item2;
 						color.Red = colorTuple.Item1;
