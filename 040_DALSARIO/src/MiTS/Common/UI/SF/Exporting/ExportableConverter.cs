@@ -70,7 +70,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Exporting
 
                 // Falls through to return the original value, so callers must cope with getting a
                 // non-exporter back.
-                if (converted != null && converted != (object)viewModel)
+                if (converted != null && converted != viewModel)
                 {
                     return new SpreadSheetBatchExporter((ISpreadSheetReportWriter)converted, viewModel);
                 }

@@ -140,7 +140,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Input
             {
                 this.CurrentSegment = CreateSegment(this.CurrentSegment.Pt1,
                     pt2: this.CurrentSegment.Pt3 == null ? MousePosition : this.CurrentSegment.Pt2,
-                    pt3: this.CurrentSegment.Pt3 == null ? (PointD?)null : MousePosition);
+                    pt3: this.CurrentSegment.Pt3 == null ? null : MousePosition);
             }
             else
             {

@@ -21,7 +21,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
 
             void Action() => doc?.Redraw(doItNow);
             if (control.InvokeRequired)
-                control.BeginInvoke((Action)Action);
+                control.BeginInvoke(Action);
             else
                 Action();
         }
@@ -41,7 +41,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
             var pt2 = new gPoint(p.Right, p.Top);
             void Action() => doc?.ZoomWindow(pt1, pt2);
             if (control.InvokeRequired)
-                control.BeginInvoke((Action)Action);
+                control.BeginInvoke(Action);
             else
                 Action();
         }

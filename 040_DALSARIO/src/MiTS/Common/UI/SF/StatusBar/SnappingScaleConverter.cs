@@ -14,7 +14,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.StatusBar
 
 			// Decimal division avoids binary rounding, and the result uses the current culture:
 			// 1500 gives "1.5m" and 250 gives "0.25m".
-			var roundedValue = ((decimal)power / (decimal)1000) + "m";
+			var roundedValue = ((decimal)power / 1000) + "m";
 			return roundedValue;
 		}
 

@@ -24,7 +24,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs
         {
           // Unnamed elements are reported by type name instead.
           string str = element.Name != null && element.Name.Length > 0 ? element.Name : element.GetType().ToString();
-          statusVM.Message = string.Format("FrameworkElement - {0}", (object)str);
+          statusVM.Message = string.Format("FrameworkElement - {0}", str);
         }
         else
         {
@@ -32,10 +32,10 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs
           if (element2 != null)
           {
             string str = element2.Name != null && element2.Name.Length > 0 ? element2.Name : element2.GetType().ToString();
-            statusVM.Message = string.Format("FrameworkContentElement - {0}", (object)str);
+            statusVM.Message = string.Format("FrameworkContentElement - {0}", str);
           }
           else
-            statusVM.Message = string.Format("Element of type {0} has focus", (object)focusedElement.GetType().ToString());
+            statusVM.Message = string.Format("Element of type {0} has focus", focusedElement.GetType().ToString());
         }
       }
     }

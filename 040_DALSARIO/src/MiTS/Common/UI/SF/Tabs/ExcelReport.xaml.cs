@@ -45,7 +45,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs
 
     public object SelectedItem
     {
-      get { return (object)GetValue( SelectedItemProperty ); }
+      get { return GetValue( SelectedItemProperty ); }
       set { SetValue( SelectedItemProperty, value ); }
     }
 
@@ -248,8 +248,8 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs
         // centres it, for example 20 visible rows around row 50 means rows 40 and 60.
         int num = (int)(this.grid.ActualHeight / this.grid.RowHeight);
         // Index 0 is the header row, so scrolling stops at row 1.
-        int rowIndex1 = (int)Math.Max( 1.0, (double)currentPosition - (double)num / 2.0 );
-        int rowIndex2 = (int)Math.Min( ( (IEnumerable)this.grid.ItemsSource ).Cast<object>().Count<object>(), (double)currentPosition + (double)num / 2.0 );
+        int rowIndex1 = (int)Math.Max( 1.0, currentPosition - num / 2.0 );
+        int rowIndex2 = (int)Math.Min( ( (IEnumerable)this.grid.ItemsSource ).Cast<object>().Count<object>(), currentPosition + num / 2.0 );
         this.grid.ScrollInView( new RowColumnIndex( rowIndex1, 0 ) );
         this.grid.ScrollInView( new RowColumnIndex( rowIndex2, 0 ) );
       }
@@ -283,7 +283,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs
 
     private void SetColumnVisibility ( IShowHideHeaderColumnReport vm )
     {
-      List<string> source = (List<string>)vm.HiddenColumns.ToList<string>();
+      List<string> source = vm.HiddenColumns.ToList<string>();
       foreach (GridColumn column in this.grid.Columns)
         column.IsHidden = source.Contains( column.MappingName );
     }

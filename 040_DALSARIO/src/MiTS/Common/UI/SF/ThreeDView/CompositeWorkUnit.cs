@@ -105,7 +105,7 @@ public class CompositeWorkUnit : WorkUnit
         }
 
         if (localHasTrigger)
-            _viewport.Dispatcher.BeginInvoke((Action)(() => { _viewport.DoWork(this); }));
+            _viewport.Dispatcher.BeginInvoke(() => { _viewport.DoWork(this); });
     }
 
     public override void DoWork(BackgroundWorker worker, DoWorkEventArgs doWorkEventArgs)

@@ -21,10 +21,10 @@ namespace DALSARIO.MiTS.Common.UI.SF.WpfUtilities
         private const double MillimetresPerMetre = 1000.0;
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
-            value == null ? null : (object)(System.Convert.ToDouble(value, CultureInfo.InvariantCulture) / MillimetresPerMetre);
+            value == null ? null : System.Convert.ToDouble(value, CultureInfo.InvariantCulture) / MillimetresPerMetre;
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) =>
-            value == null ? null : (object)(System.Convert.ToDouble(value, CultureInfo.InvariantCulture) * MillimetresPerMetre);
+            value == null ? null : System.Convert.ToDouble(value, CultureInfo.InvariantCulture) * MillimetresPerMetre;
     }
 
     /// <summary>Finds the application resource that a key names; a value that is not a key passes through.</summary>

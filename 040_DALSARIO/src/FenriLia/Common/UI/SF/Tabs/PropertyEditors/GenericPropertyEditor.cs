@@ -199,7 +199,7 @@ public class GenericPropertyEditor : ITypeEditor, IToggleEditor
             public static readonly DependencyProperty WrappedProperty =
                 DependencyProperty.RegisterAttached("Wrapped", typeof(GenericProperty),
                     typeof(Wrapper<T>),
-                    new FrameworkPropertyMetadata((GenericProperty) null,
+                    new FrameworkPropertyMetadata(null,
                         FrameworkPropertyMetadataOptions.None,
                         OnWrappedChanged));
 

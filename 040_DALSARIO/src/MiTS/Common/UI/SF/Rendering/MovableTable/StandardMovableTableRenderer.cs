@@ -251,7 +251,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering.MovableTable
             IEnumerable<vdFigure> header = CreateHeaderBorder(dimensions.TableWidth, dimensions.HeaderHeight, z);
             var builder = new MeshBuilder();
 
-            int rows = (int)Math.Ceiling((double)ViewModel.TableDefinition.Entries.Count() / (double)ViewModel.TableDefinition.Columns);
+            int rows = (int)Math.Ceiling(ViewModel.TableDefinition.Entries.Count() / (double)ViewModel.TableDefinition.Columns);
 
             for (int i = 0; i < dimensions.Columns; i++)
             {

@@ -22,7 +22,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs.PropertyEditors
             // Each option is wrapped in a new DD built from that option and the full option list,
             // so every item carries the same choices. A null value or null option list gives a
             // null item source.
-            return value?.Options?.Select(d => _dropDownConstructor(d, ((DropDownList<T>)value).Options));
+            return value?.Options?.Select(d => _dropDownConstructor(d, value.Options));
         }
     }
 }
