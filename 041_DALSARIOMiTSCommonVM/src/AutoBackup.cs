@@ -116,7 +116,7 @@ public class AutoBackup : ObservableObject, IDisposable
                     Directory.GetFiles(backupPath, "*(Auto).zip", SearchOption.TopDirectoryOnly);
                 // Only files ending in "(Auto).zip" count toward the limit, so manual backups in
                 // the same folder are never pruned.
-                if ((long) allFiles.Length > MaxFiles)
+                if (allFiles.Length > MaxFiles)
                 {
                     RemoveOldestBackups(backupPath, allFiles);
                 }

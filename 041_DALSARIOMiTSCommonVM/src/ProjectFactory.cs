@@ -34,7 +34,7 @@ namespace DALSARIO.MiTS.Common.VM
             
             ((IMasterParameter)project.Parameters).CopyFrom(_userSettings.DefaultParameters);
 
-            return (IProjectInstance)(Create(project));
+            return Create(project);
         }
 
         /// <summary>

@@ -39,9 +39,9 @@ namespace DALSARIO.MiTS.Common.VM.Dialogs
 			// must re-query it.
 			points.CollectionChanged += (o, e) =>
 			{
-				((ConditionalCommand)MoveUp).RaiseCanExecuteChanged();
-				((ConditionalCommand)MoveDown).RaiseCanExecuteChanged();
-				((ConditionalCommand)Remove).RaiseCanExecuteChanged();
+				MoveUp.RaiseCanExecuteChanged();
+				MoveDown.RaiseCanExecuteChanged();
+				Remove.RaiseCanExecuteChanged();
 			};
 			// -1 means no selection; setting 0 afterwards raises a change so Coordinates are built
 			// for the first point.
@@ -97,9 +97,9 @@ namespace DALSARIO.MiTS.Common.VM.Dialogs
 							c.PropertyChanged += OnCoordChanged;
 					}
 				}
-				((ConditionalCommand)MoveUp).RaiseCanExecuteChanged();
-				((ConditionalCommand)MoveDown).RaiseCanExecuteChanged();
-				((ConditionalCommand)Remove).RaiseCanExecuteChanged();
+				MoveUp.RaiseCanExecuteChanged();
+				MoveDown.RaiseCanExecuteChanged();
+				Remove.RaiseCanExecuteChanged();
 			}
 		}
 
@@ -162,7 +162,7 @@ namespace DALSARIO.MiTS.Common.VM.Dialogs
 		public ICommand Cancel => new SimpleCommand(() => RequestClose(false));
 
 		/// <summary>
-		/// Commands are created once and cached, so the casts elsewhere and RaiseCanExecuteChanged
+		/// Commands are created once and cached, so the RaiseCanExecuteChanged calls elsewhere
 		/// reach the instance bound in the view.
 		/// </summary>
 		public ConditionalCommand MoveUp => _moveUp ?? (_moveUp = new ConditionalCommand(() => CurrentIndex > 0, () => DoMove(CurrentIndex - 1)));
@@ -174,8 +174,8 @@ namespace DALSARIO.MiTS.Common.VM.Dialogs
 		{
 			Points.Move(CurrentIndex, toIndex);
 			CurrentIndex = toIndex;
-			((ConditionalCommand)MoveUp).RaiseCanExecuteChanged();
-			((ConditionalCommand)MoveDown).RaiseCanExecuteChanged();
+			MoveUp.RaiseCanExecuteChanged();
+			MoveDown.RaiseCanExecuteChanged();
 		}
 
 		public ICommand Add => new SimpleCommand(() =>

@@ -79,15 +79,15 @@ namespace DALSARIO.MiTS.Common.VM.Parameters
                 item.CommitChanges();
                 // Keeps the instance already in data when it equals the item's model, so that
                 // object is reused; throws if data holds more than one equal item.
-                M m = data.SingleOrDefault<M>((Func<M, bool>)(t => object.Equals((object)t, (object)item.Data)));
-                if ((object)m != null)
+                M m = data.SingleOrDefault<M>(t => object.Equals(t, item.Data));
+                if (m != null)
                     mList.Add(m);
                 else
                     mList.Add(item.Data);
             }
             // Rebuilt in grid order, so rows removed in the grid drop out of data.
             data.Clear();
-            data.AddRange((IEnumerable<M>)mList);
+            data.AddRange(mList);
         }
     }
 }

@@ -57,8 +57,8 @@ namespace DALSARIO.MiTS.Common.VM.Parameters
             // of the two lists.
             AvailableLabels = new ObservableCollection<T>(EnumUtils.GetValues<T>().Except(Labels));
 
-            SelectedLabel = Labels.Any() ? (T?)Labels.First() : new T?();
-            SelectedAvailable = AvailableLabels.Any() ? (T?)AvailableLabels.First() : new T?();
+            SelectedLabel = Labels.Any() ? Labels.First() : new T?();
+            SelectedAvailable = AvailableLabels.Any() ? AvailableLabels.First() : new T?();
             // Counts only the leading immovable labels; an immovable label further down is not
             // counted.
             _fixedCount = Labels.TakeWhile((T l) => !CanMove(l)).Count();
@@ -166,10 +166,10 @@ namespace DALSARIO.MiTS.Common.VM.Parameters
         {
             // Returns early when the order is unchanged, so the target list is only changed when
             // something differs.
-            if (p.SequenceEqual<T>((IEnumerable<T>)Labels))
+            if (p.SequenceEqual<T>(Labels))
                 return;
             p.Clear();
-            p.AddRange((IEnumerable<T>)Labels);
+            p.AddRange(Labels);
         }
 
         protected abstract bool CanMove(T entry);

@@ -95,11 +95,11 @@ namespace DALSARIO.MiTS.Common.VM.Parameters
             get
             {
                 if (this._data.LineProperties != null)
-                    yield return (object)this._data.LineProperties;
+                    yield return this._data.LineProperties;
                 if (this._data.TextProperties != null)
-                    yield return (object)this._txtLayerVM;
+                    yield return this._txtLayerVM;
                 if (this._data.HatchProperties != null)
-                    yield return (object)this._data.HatchProperties;
+                    yield return this._data.HatchProperties;
             }
         }
     }

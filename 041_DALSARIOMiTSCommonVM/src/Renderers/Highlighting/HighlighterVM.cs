@@ -51,7 +51,7 @@ namespace DALSARIO.MiTS.Common.VM.Renderers.Highlighting
             if (args.PropertyName == "Shape" && Shape != null)
             {
                 // Single throws unless exactly one document of type T is open.
-                _container.ViewModel.ActiveDocument = _container.ViewModel.Documents.OfType<T>().Single() as IDockElement;
+                _container.ViewModel.ActiveDocument = _container.ViewModel.Documents.OfType<T>().Single();
             };
         }
 

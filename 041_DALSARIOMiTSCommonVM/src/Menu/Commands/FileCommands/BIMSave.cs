@@ -63,7 +63,7 @@ namespace DALSARIO.MiTS.Common.VM.Menu.Commands.FileCommands
 
             if (dlgRes == null || dlgRes.Value == false)
                 return false;
-            var extensions = ((FileExtensions)_params.Extension).AllKnownExtensions;
+            var extensions = _params.Extension.AllKnownExtensions;
             // Builds a filter whose first entry lists every extension, e.g. "All supported
             // files|*.ifc;*.ifcxml|IFC|*.ifc|...".
             var all = "All supported files|" + string.Join(";", extensions.Select(e => $"*.{e.Extension}"));

@@ -168,8 +168,8 @@ namespace DALSARIO.MiTS.Common.VM.Menu.Commands.FileCommands
             {
                 // The removal is queued on the dispatcher rather than run inside the loading
                 // thread.
-                _params.Dispatcher.BeginInvoke((Action)(() =>
-                    _data.RemoveMissingProjectAction()));
+                _params.Dispatcher.BeginInvoke(() =>
+                    _data.RemoveMissingProjectAction());
             }
         }
 
