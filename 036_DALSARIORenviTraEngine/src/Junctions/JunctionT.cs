@@ -405,8 +405,7 @@ namespace DALSARIO.RenviTra.Engine.Junctions
 				}
 				catch (ArgumentOutOfRangeException)
 				{
-					var jg = new JunctionGeometries();
-					return jg;
+					return new JunctionGeometries();
 				}
 
 			}
@@ -699,8 +698,7 @@ namespace DALSARIO.RenviTra.Engine.Junctions
 			}
 			// Each side is padded by 1 so that boxes which only touch, or have zero width because
 			// a segment is axis aligned, still count as overlapping.
-			var result = new DALSARIO.Geometry.RectangleD(minx - 1, miny - 1, maxx - minx + 2, maxy - miny + 2);
-			return result;
+			return new DALSARIO.Geometry.RectangleD(minx - 1, miny - 1, maxx - minx + 2, maxy - miny + 2);
 		}
 		#endregion
 

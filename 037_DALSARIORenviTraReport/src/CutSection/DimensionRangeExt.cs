@@ -61,8 +61,7 @@ namespace DALSARIO.RenviTra.Report.CutSection
             // Adjacent segments share endpoints, so duplicates are removed before rebuilding the
             // range.
             var opts = resPts.Distinct().ToList();
-            DimensionRange res = opts.ToDimRange(dr.Type);
-            return res;
+            return opts.ToDimRange(dr.Type);
         }
     }
 public class InputBasedLabeler : ICutSectionDrawer<RoadDrawingContext>

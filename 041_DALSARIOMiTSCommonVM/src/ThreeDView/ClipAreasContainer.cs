@@ -53,8 +53,7 @@ namespace DALSARIO.MiTS.Common.VM.ThreeDView
         public IEnumerable<PolyHoles3D> DoClip(IList<PolyHoles3D> shapes)
         {
 	        var polygonProjections = shapes.Select(p => new PolygonProjection(p.Poly.Exterior, p.Plane));
-	        var res = polygonProjections.SelectMany(p => PolyHoles3D.ClipPoly(p, _clipAreas)).ToList();
-	        return res;
+	        return polygonProjections.SelectMany(p => PolyHoles3D.ClipPoly(p, _clipAreas)).ToList();
         }
     }
 }

@@ -299,8 +299,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.ThreeDView
 
                 Region reg = new Region(regionIcurves);
 
-                Mesh objApp = CreateMeshObject(reg, pt1, pt2);
-                return objApp;
+                return CreateMeshObject(reg, pt1, pt2);
                 });
             }
 
@@ -353,8 +352,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.ThreeDView
 
                         Region reg = new Region(regionIcurves);
 
-                        Mesh objApp = CreateMeshObject(reg, pt1, pt2);
-                        return objApp;
+                        return CreateMeshObject(reg, pt1, pt2);
 
                     }
 

@@ -70,8 +70,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Exporting
             // An empty filter is used when no VectorDraw control is active.
             if (doc.ActiveActionControl is VectorDrawBaseControl action)
             {
-                string filter = action.GetSaveDialogFilter();
-                return filter;
+                return action.GetSaveDialogFilter();
             }
             return string.Empty;
         }

@@ -153,8 +153,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.SpreadSheet {
 
         private IRange GetInsertionCell() {
 
-            IRange retval = currentWorksheet[CurrentRow, CurrentColumn];
-            return retval;
+            return currentWorksheet[CurrentRow, CurrentColumn];
         }
 
         public void FreezePane(int rowCount, int colCount) {
