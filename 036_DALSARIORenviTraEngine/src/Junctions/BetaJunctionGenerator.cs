@@ -280,7 +280,7 @@ namespace DALSARIO.RenviTra.Engine.Junctions
                 var pt = arc.PointOnCircle(ang);
                 var eleArc = C3DMath.InterpolateTri(pt.X, pt.Y, vTri) * factorZ;
                 // Elevation comes from the corner triangle, not from either road.
-                result.Add(new Point3D(pt * 1000, eleArc));
+                result.Add(new Point3D(pt * Scale, eleArc));
             }
             return result;
         }
