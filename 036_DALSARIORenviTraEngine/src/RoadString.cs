@@ -1932,7 +1932,7 @@ namespace DALSARIO.RenviTra.Engine
                 return Enumerable.Repeat(0.0, chainages.Count).ToList();
             }
             /// The scaling factor should be relative to the left-turning or right-turning.
-            /// Earlier #345 (full widening were applied in both directions)
+            /// rather than applying full widening in both directions.
             int effLaneMult;
             if (roadOffset is Median2)
             {
