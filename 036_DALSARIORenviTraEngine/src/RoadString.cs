@@ -1926,8 +1926,8 @@ namespace DALSARIO.RenviTra.Engine
             List<RoadOffsetBaseEx> leftOffsets = this.RoadOffsets2.GetLeftOffsets().Where(o => o is CarriageWay2).ToList();
             List<RoadOffsetBaseEx> rightOffsets = this.RoadOffsets2.GetRightOffsets().Where(o => o is CarriageWay2).ToList();
             // The total lane count is the denominator for the share of widening each band gets.
-            double offsetChainages = leftOffsets.Count + rightOffsets.Count;
-            if (offsetChainages == 0)
+            double laneCount = leftOffsets.Count + rightOffsets.Count;
+            if (laneCount == 0)
             {
                 return Enumerable.Repeat(0.0, chainages.Count).ToList();
             }
@@ -1991,16 +1991,16 @@ namespace DALSARIO.RenviTra.Engine
                         || this.SpiralWideningType == SpiralCurveWidening.InsideOnly)
                     {
                         /// Note: sign of leftOffsets.Count is reversed because left side has negative values
-                        mul = (effLaneMult + leftOffsets.Count) / offsetChainages;
+                        mul = (effLaneMult + leftOffsets.Count) / laneCount;
                         if (widening[0].IsLeftTurning)
                         {
-                            mul = (effLaneMult - rightOffsets.Count) / offsetChainages;
+                            mul = (effLaneMult - rightOffsets.Count) / laneCount;
                         }
                     }
                     else
                     {
                         /// spiral from horizontal curve to horizontal curve; full widening on either side
-                        mul = effLaneMult / offsetChainages;
+                        mul = effLaneMult / laneCount;
                     }
 
                     targetOffset = val * mul;
