@@ -122,25 +122,25 @@ namespace DALSARIO.DataSharing.Algorithm
         /// </summary>
         protected static ConstraintCheckEnum IsBranchOK(W constraint, T branch)
         {
-            ((IGravityBranch<U>)branch).FixBranchSizeBecauseOK = true;
+            branch.FixBranchSizeBecauseOK = true;
             // The real gradient is range-checked only when the gradient is not fixed; this failure
             // is returned before the others because it takes precedence.
-            if (!((IGravityBranch<U>)branch).FixGradient && ConstraintHelper.OutOfRange((1 / ((IBranch3D<U>)branch).GradientReal), 1 / constraint.MaxGradient(branch), 1 / constraint.MinGradient(branch), 0.5))
+            if (!branch.FixGradient && ConstraintHelper.OutOfRange((1 / branch.GradientReal), 1 / constraint.MaxGradient(branch), 1 / constraint.MinGradient(branch), 0.5))
             {
-                ((IGravityBranch<U>)branch).FixBranchSizeBecauseOK = false;
+                branch.FixBranchSizeBecauseOK = false;
                 //Since GradientOutOfRange overide the other, so will need to process it first
                 return ConstraintCheckEnum.GradientOutOfRange;
             }
-            if (ConstraintHelper.OutOfRange((1 / ((IGravityBranch<U>)branch).Gradient), (1 / constraint.MaxGradient(branch)), (1 / constraint.MinGradient(branch)), 0.5))
+            if (ConstraintHelper.OutOfRange((1 / branch.Gradient), (1 / constraint.MaxGradient(branch)), (1 / constraint.MinGradient(branch)), 0.5))
             {
-                ((IGravityBranch<U>)branch).FixBranchSizeBecauseOK = false;
+                branch.FixBranchSizeBecauseOK = false;
                 return ConstraintCheckEnum.GradientOutOfRange;
             }
             // A fixed gradient must match the real one within the same reciprocal tolerance,
             // otherwise it is reported as GradientNotFollowPresetResult.
-            if (((IGravityBranch<U>)branch).FixGradient && ConstraintHelper.NotEquals((1 / ((IGravityBranch<U>)branch).Gradient), (1 / ((IBranch3D<U>)branch).GradientReal), 0.5))
+            if (branch.FixGradient && ConstraintHelper.NotEquals((1 / branch.Gradient), (1 / branch.GradientReal), 0.5))
             {
-                ((IGravityBranch<U>)branch).FixBranchSizeBecauseOK = false;
+                branch.FixBranchSizeBecauseOK = false;
                 return ConstraintCheckEnum.GradientNotFollowPresetResult;
             }
             return ConstraintCheckEnum.OK;
@@ -155,7 +155,7 @@ namespace DALSARIO.DataSharing.Algorithm
         {
             foreach (T ib in superBranch.InternalBranches)
             {
-                ((IGravityBranch<U>)ib).FixBranchSizeBecauseOK = false;
+                ib.FixBranchSizeBecauseOK = false;
             }
         }
 
