@@ -87,15 +87,15 @@ namespace DALSARIO.Dranet.DranetEngine.DesignParameters
                 {
                     // GetType() must match the type exactly. A subclass of any listed type falls
                     // through to MinInverse.
-                    if ( sewer.GetType() == typeof(HalfRound)){ sewer.Gradient = 1.0 / (((Parameter)Param).DraNetDrainTypes.HalfRound.MinGradient); }
-                    else if (sewer.GetType() == typeof(BlockDrain)) { sewer.Gradient = 1.0 / (((Parameter)Param).DraNetDrainTypes.Block.MinGradient); }
-                    else if (sewer.GetType() == typeof(Box)) { sewer.Gradient = 1.0 / (((Parameter)Param).DraNetDrainTypes.Box.MinGradient); }
-                    else if (sewer.GetType() == typeof(UDrainStandard)) { sewer.Gradient = 1.0 / (((Parameter)Param).DraNetDrainTypes.UDrainStandard.MinGradient); }
-                    else if (sewer.GetType() == typeof(UDrainDWF)) { sewer.Gradient = 1.0 / (((Parameter)Param).DraNetDrainTypes.UDrainDWF.MinGradient); }
-                    else if (sewer.GetType() == typeof(BoxCulvert)) { sewer.Gradient = 1.0 / (((Parameter)Param).DraNetDrainTypes.BoxCulvert.MinGradient); }
-                    else if (sewer.GetType() == typeof(VShape)) { sewer.Gradient = 1.0 / (((Parameter)Param).DraNetDrainTypes.VShape.MinGradient); }
-                    else if (sewer.GetType() == typeof(Trapezoid)) { sewer.Gradient = 1.0 / (((Parameter)Param).DraNetDrainTypes.Trapezoid.MinGradient); }
-                    else if (sewer.GetType() == typeof(PipeCulvert)) { sewer.Gradient = 1.0 / (((Parameter)Param).DraNetDrainTypes.PipeCulvert.MinGradient); }
+                    if ( sewer.GetType() == typeof(HalfRound)){ sewer.Gradient = 1.0 / (Param.DraNetDrainTypes.HalfRound.MinGradient); }
+                    else if (sewer.GetType() == typeof(BlockDrain)) { sewer.Gradient = 1.0 / (Param.DraNetDrainTypes.Block.MinGradient); }
+                    else if (sewer.GetType() == typeof(Box)) { sewer.Gradient = 1.0 / (Param.DraNetDrainTypes.Box.MinGradient); }
+                    else if (sewer.GetType() == typeof(UDrainStandard)) { sewer.Gradient = 1.0 / (Param.DraNetDrainTypes.UDrainStandard.MinGradient); }
+                    else if (sewer.GetType() == typeof(UDrainDWF)) { sewer.Gradient = 1.0 / (Param.DraNetDrainTypes.UDrainDWF.MinGradient); }
+                    else if (sewer.GetType() == typeof(BoxCulvert)) { sewer.Gradient = 1.0 / (Param.DraNetDrainTypes.BoxCulvert.MinGradient); }
+                    else if (sewer.GetType() == typeof(VShape)) { sewer.Gradient = 1.0 / (Param.DraNetDrainTypes.VShape.MinGradient); }
+                    else if (sewer.GetType() == typeof(Trapezoid)) { sewer.Gradient = 1.0 / (Param.DraNetDrainTypes.Trapezoid.MinGradient); }
+                    else if (sewer.GetType() == typeof(PipeCulvert)) { sewer.Gradient = 1.0 / (Param.DraNetDrainTypes.PipeCulvert.MinGradient); }
                     else { sewer.Gradient = 1.0 / (MinInverse); }
 
                 }
