@@ -36,7 +36,7 @@ namespace DALSARIO.EW3D.Data.Entities
         public void Deserialize(IMESDeserializer reader, uint version)
         {
             // Loads into the existing collection, so bindings to BoreHoleInfos keep working.
-            reader.ReadListIntoCollection(BoreHoleInfos, (IDeserializationMethod)null);
+            reader.ReadListIntoCollection(BoreHoleInfos, null);
         }
     }
 }

@@ -508,9 +508,9 @@ namespace DALSARIO.EW3D.Data.Volume
         /// </summary>
         private Tuple<decimal, decimal> GetIndices(PointD pt, decimal size)
         {
-            var x = (decimal) (int) Math.Floor(Left.PerpDistToLine(pt) / (Interval * (double) size)) * size;
+            var x = (int) Math.Floor(Left.PerpDistToLine(pt) / (Interval * (double) size)) * size;
             // The sign is negated so that Y grows away from Bottom on the same side as Left runs.
-            var y = (decimal) (int) Math.Floor(-Bottom.PerpDistToLine(pt) / (Interval * (double) size)) * size;
+            var y = (int) Math.Floor(-Bottom.PerpDistToLine(pt) / (Interval * (double) size)) * size;
             return new Tuple<decimal, decimal>(x, y);
         }
 

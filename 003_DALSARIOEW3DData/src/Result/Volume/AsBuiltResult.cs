@@ -45,7 +45,7 @@ namespace DALSARIO.EW3D.Data.Result.Volume
         {
             // Version 3 writes the whole result as one object, so any change to this layout needs
             // a new version number and a matching case in Deserialize.
-            LegacySerialization.Write(writer, (IMESSerialize)AsBuiltCalResult);
+            LegacySerialization.Write(writer, AsBuiltCalResult);
         }
 
         void IMESSerializable.Deserialize(IMESDeserializer reader, uint version)
@@ -117,8 +117,8 @@ namespace DALSARIO.EW3D.Data.Result.Volume
                     writer.Write(Volumes.Count);
                     foreach (var pair in Volumes)
                     {
-                        LegacySerialization.Write(writer, (IMESSerialize)pair.Key);
-                        LegacySerialization.Write(writer, (IMESSerialize)pair.Value);
+                        LegacySerialization.Write(writer, pair.Key);
+                        LegacySerialization.Write(writer, pair.Value);
                     }
                 }
             }

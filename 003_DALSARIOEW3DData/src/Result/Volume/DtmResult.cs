@@ -40,8 +40,8 @@ namespace DALSARIO.EW3D.Data.Result.Volume
             writer.Write(Platforms.Count);
             foreach (var pair in Platforms)
             {
-                LegacySerialization.Write(writer, (IMESSerialize)pair.Key);
-                LegacySerialization.Write(writer, (IMESSerialize)pair.Value);
+                LegacySerialization.Write(writer, pair.Key);
+                LegacySerialization.Write(writer, pair.Value);
             }
             writer.Write(Slopes.Count);
             foreach (var pair in Slopes)
@@ -50,7 +50,7 @@ namespace DALSARIO.EW3D.Data.Result.Volume
                 // first so the right class can be created on read.
                 writer.Write(pair.Key.GetType().AssemblyQualifiedName);
                 LegacySerialization.Write(writer, (IMESSerialize)pair.Key);
-                LegacySerialization.Write(writer, (IMESSerialize)pair.Value);
+                LegacySerialization.Write(writer, pair.Value);
             }
         }
 
