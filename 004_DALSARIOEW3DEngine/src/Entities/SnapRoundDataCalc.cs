@@ -210,8 +210,8 @@ namespace DALSARIO.EW3D.Engine.Entities
 							results.SnapRounded = snapRounded;
 							results.PropertyChanged -= onSnapRoundedPropertyChangedHandler;
 						}
-					} while (reset || snapRounded.Platforms.Count != ((ObservableCollectionEx<Data.Entities.Platform>)project.Platforms).Count
-									|| snapRounded.Boundaries.Count != ((ObservableCollectionEx<Boundary>)project.Boundaries).Count);
+					} while (reset || snapRounded.Platforms.Count != project.Platforms.Count
+									|| snapRounded.Boundaries.Count != project.Boundaries.Count);
 
 					return snapRounded;
 				}

@@ -103,7 +103,7 @@ namespace DALSARIO.EW3D.Engine.Volume
 
             // Sub-platforms are measured over their whole outline, with nothing cut out of them.
             var platformRemainingPoly = subPlatforms
-                .ToDictionary(k => k, v => (IEnumerable<Polygon3D>)new[] { new Polygon3D(((IPlatform)v).PtList) });
+                .ToDictionary(k => k, v => (IEnumerable<Polygon3D>)new[] { new Polygon3D(v.PtList) });
             // Every sub-platform needs an offset entry here, or the dictionary lookup throws.
             var platforms = subPlatforms.Select((p, i) => new Tuple<ISubPlatform, IEnumerable<Polygon3D>, double>(p, platformRemainingPoly[p], platformWithOffset[p])).ToList();
             var pfCalc = new CutFill(option.Terrain)
