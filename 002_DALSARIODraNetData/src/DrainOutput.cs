@@ -51,17 +51,17 @@ namespace DALSARIO.DraNet.Data
 
         #region network attributes
 
-        public string Mark => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).Mark;
+        public string Mark => EngineOutput.Mark;
         /// <summary>
         /// Engine lengths and levels are in millimetres; the M-suffixed properties divide by 1000,
         /// so 12500 becomes 12.5 m.
         /// </summary>
-        public double LengthM => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).Length / 1000.0;
-        public double Length3DM => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).Length3D / 1000.0;
-        public double StartIL => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).StartNodeIL.InvertLevel;
-        public double EndIL => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).EndNodeIL.InvertLevel;
-        public double StartILM => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).StartNodeIL.InvertLevel / 1000.0;
-        public double EndILM => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).EndNodeIL.InvertLevel / 1000.0;
+        public double LengthM => EngineOutput.Length / 1000.0;
+        public double Length3DM => EngineOutput.Length3D / 1000.0;
+        public double StartIL => EngineOutput.StartNodeIL.InvertLevel;
+        public double EndIL => EngineOutput.EndNodeIL.InvertLevel;
+        public double StartILM => EngineOutput.StartNodeIL.InvertLevel / 1000.0;
+        public double EndILM => EngineOutput.EndNodeIL.InvertLevel / 1000.0;
         /// <summary>
         /// Text from the DescriptionAttribute on the engine drain's runtime type, or empty when
         /// that type has none.
@@ -75,31 +75,31 @@ namespace DALSARIO.DraNet.Data
         /// </summary>
         public string Dimensions => new DimensionStringVisitor().Process(_input.Dimension);
 
-        public double Catchment => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).CA;
-        public string CatchmentMark => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).CAMark;
-        public double CumulativeCatchment => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).CulmulativeCA;
-        public double RainfallIntensity => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).Intensity;
-        public double PeakFlow => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).PeakFlowM3s;
-        public double MaxWaterDepth => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).MaxWaterDepth();
+        public double Catchment => EngineOutput.CA;
+        public string CatchmentMark => EngineOutput.CAMark;
+        public double CumulativeCatchment => EngineOutput.CulmulativeCA;
+        public double RainfallIntensity => EngineOutput.Intensity;
+        public double PeakFlow => EngineOutput.PeakFlowM3s;
+        public double MaxWaterDepth => EngineOutput.MaxWaterDepth();
 
-        public double Gradient => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).GradientReal;
+        public double Gradient => EngineOutput.GradientReal;
 
         public double Velocity => VelocityReal;
 
         /// <summary>
         /// Velocity is evaluated at GradientReal, the gradient reported by the engine drain.
         /// </summary>
-        public double VelocityReal => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).Velocity(Gradient);
+        public double VelocityReal => EngineOutput.Velocity(Gradient);
 
-        public double Capacity => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).DrainCapacity;
+        public double Capacity => EngineOutput.DrainCapacity;
 
-        public double RawTc => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).RawTc;
-        public double Tc => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).Tc;
+        public double RawTc => EngineOutput.RawTc;
+        public double Tc => EngineOutput.Tc;
         public double DropBeginning { get; private set; }
 
-        public double StartDepth => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).StartNodeDepth;
+        public double StartDepth => EngineOutput.StartNodeDepth;
 
-        public double EndDepth => (EngineOutput as Dranet.DranetEngine.DrainInfo.Drain).EndNodeDepth;
+        public double EndDepth => EngineOutput.EndNodeDepth;
 
         public string CascadingDrainInfo
         {
@@ -155,14 +155,14 @@ namespace DALSARIO.DraNet.Data
             Dranet.DranetEngine.DrainInfo.Drain dummyObj = (Dranet.DranetEngine.DrainInfo.Drain) Activator.CreateInstance(typeof(Dranet.DranetEngine.DrainInfo.Drain).Assembly.GetType(innerType, false, true));
             EngineOutput = LegacySerialization.Read(reader, dummyObj);
             Status = reader.ReadEnum<ConstraintCheckEnum>();
-            FromNode = (NodeOutput) reader.ReadObject<NodeOutput>();
-            ToNode = (NodeOutput) reader.ReadObject<NodeOutput>();
+            FromNode = reader.ReadObject<NodeOutput>();
+            ToNode = reader.ReadObject<NodeOutput>();
             // Version 1 files end after the nodes, so the input drain stays null.
             if (version == 1)
             {
                 return;
             }
-            _input = (Drain) reader.ReadObject<Drain>();
+            _input = reader.ReadObject<Drain>();
             // Version 2 files stop before DropBeginning, which therefore keeps the value 0.
             if (version == 2)
             {

@@ -66,7 +66,7 @@ namespace DALSARIO.DraNet.Data
         {
             _output = LegacySerialization.Read<Sump>(reader);
             Status = reader.ReadEnum<ConstraintCheckEnum>();
-            Input = (INode)reader.ReadObject<INode>();
+            Input = reader.ReadObject<INode>();
         }
     }
 }

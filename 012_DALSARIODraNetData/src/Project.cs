@@ -709,7 +709,7 @@ namespace DALSARIO.Dranet.Data
 
             // Lowest is the default, so overlapping platforms give the lowest height unless
             // Highest is asked for.
-            IHeightGetter getter = preference == HeightPreference.Highest ? (IHeightGetter)new HighestGetter() : new LowestGetter();
+            IHeightGetter getter = preference == HeightPreference.Highest ? new HighestGetter() : new LowestGetter();
 
             for (int i = 0; i < dataArray.Count; i++)
             {
@@ -941,7 +941,7 @@ namespace DALSARIO.Dranet.Data
             foreach (var item in mapDrains)
             {
                 DranetSystemDesign scd = new DranetSystemDesign(DesignParameter(item), paramDict, Parameter.DraNetDesign.isPeakFlowCumulativeMethod, true);
-                ((SinglyConnectedSystemDesign<Sump, Dranet.DranetEngine.DrainInfo.Drain, Dranet.DranetEngine.DesignParameters.IDranetDesignParameter, DrainDesignConstraint>)scd).Design();
+                scd.Design();
                 OutputResult.Add(scd.Result);
                 systemCollection.Add(scd);
             }

@@ -56,7 +56,7 @@ namespace DALSARIO.DraNet.Data.DrainDimensions
         {
             // This writes the effective FreeBoard, which may come from the parent, so after
             // loading, that value is stored locally.
-            writer.Write((IMESSerializable)Parent);
+            writer.Write(Parent);
             writer.Write(FreeBoard);
             //From version 2
             writer.Write(MaterialThickness);

@@ -10,7 +10,7 @@ namespace DALSARIO.DraNet.Data.DrainDimensions
     /// </summary>
     public class UDrainDWF : UDrain, IMESSerializable
     {
-        public UDrainDWF() : base((DrainType)null) { }
+        public UDrainDWF() : base(null) { }
         public UDrainDWF(DrainType parent) : base(parent) { }
 
         public override DrainTypes.DrainTypes.ID DrainTypeID => DrainTypes.DrainTypes.ID.UDrainDWF;

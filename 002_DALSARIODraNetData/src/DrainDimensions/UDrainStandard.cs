@@ -10,7 +10,7 @@ namespace DALSARIO.DraNet.Data.DrainDimensions
     /// </summary>
     public class UDrainStandard : UDrain, IMESSerializable
     {
-        public UDrainStandard() : base((DrainType)null) { }
+        public UDrainStandard() : base(null) { }
         public UDrainStandard(DrainType parent) : base(parent) { }
 
         public override DrainTypes.DrainTypes.ID DrainTypeID => DrainTypes.DrainTypes.ID.UDrainStandard;

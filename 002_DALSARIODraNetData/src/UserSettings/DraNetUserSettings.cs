@@ -11,7 +11,7 @@ namespace DALSARIO.DraNet.Data.UserSettings
     {
         public DraNetUserSettings()
         {
-            DefaultParameters = (Parameters.Parameters) new Parameters.Parameters();
+            DefaultParameters = new Parameters.Parameters();
         }
 
         public override IMasterParameter DefaultParameters { get; }

@@ -209,7 +209,7 @@ namespace DALSARIO.DraNet.Data.Verification.Drain
                     // IsLessThanMinDepth so the message shows the number actually compared.
                     if (IsLessThanMinDepth.Item1)
                     {
-                        var node = IsLessThanMinDepth.Item2 ? (INode)Drain.StartNode : Drain.EndNode;
+                        var node = IsLessThanMinDepth.Item2 ? Drain.StartNode : Drain.EndNode;
                         var minDepth = IsLessThanMinDepth.Item2
                             ? Drain.StartNode.GroundLevelMM - _parameters.Design.Culvert.MinCover * 1000 -
                               Drain.Dimension.MaterialThickness - Drain.Dimension.Depth
