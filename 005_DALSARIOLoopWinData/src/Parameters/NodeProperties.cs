@@ -19,7 +19,7 @@ namespace DALSARIO.LoopWin.Data.Parameters
             GroundLevel = new DrawingProperty<INode, NodePropertyEnum>(
                 key: NodePropertyEnum.GroundLevel,
                 label: "GL",
-                getter: n => ((DALSARIO.Networks.Data.INode)n).GroundLevel.ToString("n3") + "m");
+                getter: n => n.GroundLevel.ToString("n3") + "m");
 
             WaterDemand = new DrawingProperty<INode, NodePropertyEnum>(
                 key: NodePropertyEnum.WD,
