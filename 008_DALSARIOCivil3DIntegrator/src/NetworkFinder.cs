@@ -32,7 +32,7 @@ namespace DALSARIO.Civil3DIntegrator
                                         System.StringComparison.CurrentCultureIgnoreCase)
                      select ppn).Any())
                 {
-                    return (PressurePipeNetwork)null;
+                    return null;
                 }
 
                 // The object must be created before it can be opened for write; the name check

@@ -316,7 +316,7 @@ namespace DALSARIO.Civil3DIntegrator
                 // FaceRecord vertex indices are 1-based while the merged element indices are
                 // 0-based, hence the +1. The cast to short limits a mesh to the short range of
                 // vertex indices. The fourth index of 0 makes each face a triangle.
-                AddFace(ts, polyMesh, new FaceRecord((short)(e3d[0] + 1), (short)(e3d[1] + 1), (short)(e3d[2] + 1), (short)0));
+                AddFace(ts, polyMesh, new FaceRecord((short)(e3d[0] + 1), (short)(e3d[1] + 1), (short)(e3d[2] + 1), 0));
             }
             return polyMesh;
         }

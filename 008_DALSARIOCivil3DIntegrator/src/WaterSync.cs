@@ -260,7 +260,7 @@ namespace DALSARIO.Civil3DIntegrator
         /// </summary>
         private INode CreateTargetFunc(C3DLWNodeTemp2 oid)
         {
-            var target = oid.Handle == default(Handle) ? (INode)CreateDummyNode() : CreateNode();
+            var target = oid.Handle == default(Handle) ? CreateDummyNode() : CreateNode();
 
             if (oid.Handle != default(Handle))
             {

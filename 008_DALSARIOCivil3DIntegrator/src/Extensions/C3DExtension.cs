@@ -27,7 +27,7 @@ namespace DALSARIO.Civil3DIntegrator.Extensions
                 return null;
             }
             return ts.GetObject<Autodesk.Civil.DatabaseServices.Surface>(network.ReferenceSurfaceId, 
-                OpenMode.ForRead) as Autodesk.Civil.DatabaseServices.Surface;
+                OpenMode.ForRead);
         }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace DALSARIO.Civil3DIntegrator.Extensions
         public static IEnumerable<PartFamily> GetPartFamilies(this Network network, Transaction ts, 
             Func<PartFamily, bool> filterCondition, DomainType domainType = DomainType.Storm)
         {
-            var partsList = ts.GetObject<PartsList>(network.PartsListId, OpenMode.ForRead) as PartsList;
+            var partsList = ts.GetObject<PartsList>(network.PartsListId, OpenMode.ForRead);
 
             return partsList.GetPartFamilies(ts, filterCondition, domainType);
         }

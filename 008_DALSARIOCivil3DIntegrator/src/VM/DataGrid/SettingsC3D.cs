@@ -206,7 +206,7 @@ namespace DALSARIO.Civil3DIntegrator.VM.DataGrid
             _mapping = ObservableCollectionMapping.Create(
                 ObservableCollectionWrapper.Wrap(_localNetworkGroupData),
                 ng => VMCreator((M)ng),
-                vm => (INetworkGroupInfo)vm.Data);
+                vm => vm.Data);
 
             ItemSource = _mapping.Collection;
             RaisePropertyChanged(nameof(ItemSource));
