@@ -10,7 +10,7 @@ using LegacyDrainType = DALSARIO.Parameters.DraNet.Drain.DrainType;
 namespace DALSARIO.DraNet.Data.Compatibility
 {
     /// <summary>
-    /// Opens an older drainage file (.dra, the project of part 012) as a project of this module:
+    /// Opens an older drainage file (.dra, a Legacy.Project) as a project of this module:
     /// nodes, drains and catchments. Drains name their end nodes, and catchments their drain, by
     /// mark.
     /// </summary>

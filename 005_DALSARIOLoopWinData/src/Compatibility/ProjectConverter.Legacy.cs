@@ -11,7 +11,7 @@ using Legacy = Engine::DALSARIO.LoopWin.Data;
 namespace DALSARIO.LoopWin.Data.Compatibility
 {
 	/// <summary>
-	/// Builds the older LoopWin project (part 023), which the engine computes on, from this
+	/// Builds the older LoopWin project (Legacy.Project), which the engine computes on, from this
 	/// project: its analysis settings and pipe types, its nodes and its pipes with their pumps and
 	/// valves. The older project is in graphical input, so pipe lengths come from the node
 	/// positions and bends, and Hazen-Williams constants from the pipe types.

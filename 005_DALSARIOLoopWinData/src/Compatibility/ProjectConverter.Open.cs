@@ -11,7 +11,7 @@ using Legacy = Engine::DALSARIO.LoopWin.Data;
 namespace DALSARIO.LoopWin.Data.Compatibility
 {
 	/// <summary>
-	/// Opens an older LoopWin file (.lpw, the project of part 023) as a project of this module:
+	/// Opens an older LoopWin file (.lpw, a Legacy.Project) as a project of this module:
 	/// nodes, pipes with their pumps and valves, and accessories. Pipes name their end nodes and
 	/// accessories their pipe by mark.
 	/// </summary>
