@@ -104,8 +104,7 @@ namespace DALSARIO.EW3D.Engine.Entities
 
 		protected override Dictionary<Platform, List<SubPlatform2>> Calculate(CalculationContext context)
 		{
-			var res = GetPlatformWithSubplatforms(Proj, Results);
-			return res;
+			return GetPlatformWithSubplatforms(Proj, Results);
 		}
 
 		private static Dictionary<Platform, List<SubPlatform2>> GetPlatformWithSubplatforms(IEW3DProject project,
@@ -122,8 +121,7 @@ namespace DALSARIO.EW3D.Engine.Entities
 
 		private static List<Platform> GetSnapRoundedPlatforms(IEW3DProject project, IEW3DResults results)
 		{
-			var res = EnsureSnapRound(project, results).Platforms;
-			return res;
+			return EnsureSnapRound(project, results).Platforms;
 		}
 
 		private static EffPlatformContainer GetSnapRoundedEffectivePlatforms(IEW3DProject project, IEW3DResults results)
@@ -148,8 +146,7 @@ namespace DALSARIO.EW3D.Engine.Entities
 
 		private static List<Geometry.PolygonD> GetSnapRoundedBoundaries(IEW3DProject project, IEW3DResults results)
 		{
-			var res = EnsureSnapRound(project, results).Boundaries;
-			return res;
+			return EnsureSnapRound(project, results).Boundaries;
 		}
 
 		/// <summary>

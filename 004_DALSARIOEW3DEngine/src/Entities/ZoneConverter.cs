@@ -18,8 +18,7 @@ namespace DALSARIO.EW3D.Engine.Entities
 			var marks = project.Boundaries.Select(p => p.Mark).ToList();
 			var depths = project.Boundaries.Select(p => p.TopSoilDepth).ToList();
 
-			var res = new Zone(points, platforms, boundaries, depths, marks);
-			return res;
+			return new Zone(points, platforms, boundaries, depths, marks);
 		}
 
 		private static Platform Convert(EW3D.Data.Entities.Platform platform)

@@ -60,8 +60,7 @@ namespace DALSARIO.EW3D.Engine.Volume.EndArea
                 // section lines. For example, 50 and 54 give 52.
                 var r1 = _intersection.Distance(_line1.MidPoint);
                 var r2 = _intersection.Distance(_line2.MidPoint);
-                var ret = (r1 + r2) / 2;
-                return ret;
+                return (r1 + r2) / 2;
             }
         }
 
@@ -239,8 +238,7 @@ namespace DALSARIO.EW3D.Engine.Volume.EndArea
             var dist = centroid.ToPointD().Distance(_intersection);
             // A positive value means the centroid lies outside the mean radius, which adds volume.
             // A negative value means it lies inside, which removes volume.
-            var ret = dist - Radius;
-            return ret;
+            return dist - Radius;
 
         }
 
