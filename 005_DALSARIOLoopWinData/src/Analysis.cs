@@ -33,8 +33,7 @@ namespace DALSARIO.LoopWin.Data
         {
             // Keyed by node mark, so duplicate marks make ToDictionary throw before the analysis
             // starts.
-            var newDic = _project.Nodes.ToDictionary(keyVa => keyVa.Mark, keyvVal => new FlowInfo(keyvVal.PeakFactor, keyvVal.FireFactor, keyvVal.HydrantFlow));
-            return newDic;
+            return _project.Nodes.ToDictionary(keyVa => keyVa.Mark, keyvVal => new FlowInfo(keyvVal.PeakFactor, keyvVal.FireFactor, keyvVal.HydrantFlow));
         }
 
         /// <summary>
