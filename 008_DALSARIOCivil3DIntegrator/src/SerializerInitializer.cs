@@ -41,8 +41,7 @@ namespace DALSARIO.Civil3DIntegrator
             var config = new XMLSerializationConfig();
             // No class instantiator is supplied, so the serializer relies on its own default
             // construction of types.
-            var serializer = new Serializer<XContainer, XContainer>(config, null, legacyMapping);
-            return serializer;
+            return new Serializer<XContainer, XContainer>(config, null, legacyMapping);
         }
 
     }

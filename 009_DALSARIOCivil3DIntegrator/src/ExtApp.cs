@@ -81,8 +81,7 @@ namespace DALSARIO.Civil3DIntegrator
             // Returning null lets the runtime continue its normal failure path for assemblies not
             // found here.
             if (!File.Exists(assemblyPath)) return null;
-            Assembly assembly = Assembly.LoadFrom(assemblyPath);
-            return assembly;
+            return Assembly.LoadFrom(assemblyPath);
         }
 
         public void Terminate()
@@ -349,8 +348,7 @@ namespace DALSARIO.Civil3DIntegrator
         static string ExecutingAssemblyVersion()
         {
             var assembly = Assembly.GetExecutingAssembly();
-            var fileVersion = FileVersionInfo.GetVersionInfo(assembly.Location).FileVersion;
-            return fileVersion;
+            return FileVersionInfo.GetVersionInfo(assembly.Location).FileVersion;
         }
 
         private void RunCommand(Action command)

@@ -67,8 +67,7 @@ namespace DALSARIO.Civil3DIntegrator.Data
         {
             unchecked
             {
-                var hash = Handle.GetHashCode();
-                return hash;
+                return Handle.GetHashCode();
             }
         }
         #endregion

@@ -84,15 +84,13 @@ namespace DALSARIO.Civil3DIntegrator.Extensions
         {
             // Each endpoint is the node position with the invert level at that end as elevation,
             // so the segment follows the pipe invert rather than the node level.
-            LineSegment3d lineSegment3D = new LineSegment3d(edge.StartILToCADUnits(civilDocument), edge.EndILToCADUnits(civilDocument));
-            return lineSegment3D;
+            return new LineSegment3d(edge.StartILToCADUnits(civilDocument), edge.EndILToCADUnits(civilDocument));
         }
 
         public static PolylineCurve3d ToPolyline3d<N>(this IEdge<N> edge, CivilDocument civilDocument) where N : INode
         {
             // Uses every Shape3D point in order, converted from millimetres to drawing units.
-            PolylineCurve3d polylineCurve3D = new PolylineCurve3d(new Point3dCollection(edge.Shape3D.Select(pt => pt.MMtoDbUnits(civilDocument)).ToArray()));
-            return polylineCurve3D;
+            return new PolylineCurve3d(new Point3dCollection(edge.Shape3D.Select(pt => pt.MMtoDbUnits(civilDocument)).ToArray()));
         }
 
         public static Point3d StartILToCADUnits<N>(this IEdge<N> edge, CivilDocument civilDocument) where N : INode

@@ -63,8 +63,7 @@ namespace DALSARIO.Civil3DIntegrator.VM
         private static string GetProductVersion()
         {
             var fileVersion = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
-            string version = fileVersion.FileVersion;
-            return version;
+            return fileVersion.FileVersion;
         }
 
         #region AboutCommands
