@@ -617,8 +617,7 @@ namespace DALSARIO.Dranet.Data
             get
             {
 				// Length is in mm, so 12345.6 mm becomes 12.346 m.
-				double len = Math.Round(Length / 1000,3);
-				return len;
+				return Math.Round(Length / 1000,3);
             }
         }
 
