@@ -21,7 +21,7 @@ namespace DALSARIO.Library.Mvvm.Bindings
 		{
 			EventManager.Instance.Register(this);
 			if (Binding.WeakEventsAllowed)
-				CollectionChangedEventManager.AddListener(source, (IWeakEventListener) this);
+				CollectionChangedEventManager.AddListener(source, this);
 			else
 				source.CollectionChanged += new NotifyCollectionChangedEventHandler(this.ReceiveEvent);
 		}
@@ -48,10 +48,10 @@ namespace DALSARIO.Library.Mvvm.Bindings
 						break;
 					// Removal matches old items by reference, not by Equals.
 					case NotifyCollectionChangedAction.Remove:
-						this.RemoveSubBindings((IEnumerable) changedEventArgs.OldItems);
+						this.RemoveSubBindings(changedEventArgs.OldItems);
 						break;
 					case NotifyCollectionChangedAction.Replace:
-						this.RemoveSubBindings((IEnumerable) changedEventArgs.OldItems);
+						this.RemoveSubBindings(changedEventArgs.OldItems);
 						foreach (object newItem in (IEnumerable) changedEventArgs.NewItems)
 							this.AddSubBindings(newItem);
 						break;
@@ -60,7 +60,7 @@ namespace DALSARIO.Library.Mvvm.Bindings
 			return true;
 		}
 
-		private void ReceiveEvent(object sender, NotifyCollectionChangedEventArgs e) => this.ReceiveWeakEvent((Type) null, sender, (EventArgs) e);
+		private void ReceiveEvent(object sender, NotifyCollectionChangedEventArgs e) => this.ReceiveWeakEvent(null, sender, e);
 
 		protected override void Dispose(bool disposing)
 		{
@@ -76,7 +76,7 @@ namespace DALSARIO.Library.Mvvm.Bindings
 		{
 			EventManager.Instance.Unregister(this);
 			if (Binding.WeakEventsAllowed)
-				CollectionChangedEventManager.RemoveListener(this.Source, (IWeakEventListener) this);
+				CollectionChangedEventManager.RemoveListener(this.Source, this);
 			else
 				this.Source.CollectionChanged -= new NotifyCollectionChangedEventHandler(this.ReceiveEvent);
 		}

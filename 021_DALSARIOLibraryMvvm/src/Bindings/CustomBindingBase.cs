@@ -19,11 +19,11 @@ namespace DALSARIO.Library.Mvvm.Bindings
 	{
 		private readonly DelegatorTree _propertyTree;
 		private readonly ISubBindingCreator _bindingCreator;
-		private readonly ISet<ICustomBinding> _subBindings = (ISet<ICustomBinding>) new HashSet<ICustomBinding>();
+		private readonly ISet<ICustomBinding> _subBindings = new HashSet<ICustomBinding>();
 
 		public T Source { get; }
 
-		object ICustomBinding.Source => (object) this.Source;
+		object ICustomBinding.Source => this.Source;
 
 		public IEventHandler RootHandler { get; }
 
@@ -52,17 +52,17 @@ namespace DALSARIO.Library.Mvvm.Bindings
 			this.SetSubBindings();
 		}
 
-		protected void ClearSubBindings() => this.RemoveSubBindings((Predicate<ICustomBinding>) (sb => true));
+		protected void ClearSubBindings() => this.RemoveSubBindings(sb => true);
 
 		protected void RemoveSubBindings(IEnumerable source)
 		{
 			// Uses a reference comparer so that items overriding Equals match only the exact
 			// removed instance.
-			HashSet<object> objectSet = new HashSet<object>(source.Cast<object>(), (IEqualityComparer<object>) new CustomBindingBase<T>.ReferenceComparer());
-			this.RemoveSubBindings((Predicate<ICustomBinding>) (sb => objectSet.Contains(sb.Source)));
+			HashSet<object> objectSet = new HashSet<object>(source.Cast<object>(), new CustomBindingBase<T>.ReferenceComparer());
+			this.RemoveSubBindings(sb => objectSet.Contains(sb.Source));
 		}
 
-		protected void RemoveSubBindings(object source) => this.RemoveSubBindings((Predicate<ICustomBinding>) (sb => sb.Source == source));
+		protected void RemoveSubBindings(object source) => this.RemoveSubBindings(sb => sb.Source == source);
 
 		private void RemoveSubBindings(Predicate<ICustomBinding> selector)
 		{
@@ -95,11 +95,11 @@ namespace DALSARIO.Library.Mvvm.Bindings
 			{
 				// FindOrAddChild keeps child names unique, so at most one "**items**" child
 				// exists.
-				DelegatorTree delegatorTree = this.SubProperties.SingleOrDefault<DelegatorTree>((Func<DelegatorTree, bool>)(p => p.PropertyName == "**items**"));
+				DelegatorTree delegatorTree = this.SubProperties.SingleOrDefault<DelegatorTree>(p => p.PropertyName == "**items**");
 				if (delegatorTree != null)
 				{
 					CollectionPropertyBinding propertyBinding = new CollectionPropertyBinding(value as INotifyCollectionChanged, delegatorTree, this.RootHandler);
-					this._subBindings.Add((ICustomBinding)propertyBinding);
+					this._subBindings.Add(propertyBinding);
 				}
 			}
 			// Null values and plain objects add no sub-bindings.
@@ -109,7 +109,7 @@ namespace DALSARIO.Library.Mvvm.Bindings
 			foreach (DelegatorTree child in enumerable)
 			{
 				CustomPropertyBinding propertyBinding = new CustomPropertyBinding(value as INotifyPropertyChanged, child, this.RootHandler);
-				this._subBindings.Add((ICustomBinding)propertyBinding);
+				this._subBindings.Add(propertyBinding);
 			}
 		}
 
@@ -118,7 +118,7 @@ namespace DALSARIO.Library.Mvvm.Bindings
 		public void Dispose()
 		{
 			this.Dispose(true);
-			GC.SuppressFinalize((object) this);
+			GC.SuppressFinalize(this);
 		}
 
 		protected virtual void Dispose(bool disposing)

@@ -41,7 +41,7 @@ namespace DALSARIO.Library.Mvvm.Bindings
 		{
 			if (e.PropertyName != this.Property)
 				return;
-			this.ReceiveWeakEvent((Type) null, sender, (EventArgs) e);
+			this.ReceiveWeakEvent(null, sender, e);
 		}
 
 		protected override void Dispose(bool disposing)
@@ -76,10 +76,10 @@ namespace DALSARIO.Library.Mvvm.Bindings
 					PropertyInfo property = Utilities.GetProperty(binding.Source.GetType(), binding.Property);
 					// A missing property yields no sub-objects. A null value yields one null,
 					// which AddSubBindings ignores.
-					if (property == (PropertyInfo)null)
-						return (IEnumerable<object>)Enumerable.Empty<object>();
-					object obj = property.GetValue((object) binding.Source, (object[]) null);
-					return (IEnumerable<object>)new object[1]
+					if (property == null)
+						return Enumerable.Empty<object>();
+					object obj = property.GetValue(binding.Source, null);
+					return new object[1]
 					{
 			obj
 					};
@@ -87,7 +87,7 @@ namespace DALSARIO.Library.Mvvm.Bindings
 				catch
 				{
 				}
-				return (IEnumerable<object>)Enumerable.Empty<object>();
+				return Enumerable.Empty<object>();
 			}
 		}
 	}

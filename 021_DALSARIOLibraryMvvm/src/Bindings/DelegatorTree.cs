@@ -30,7 +30,7 @@ namespace DALSARIO.Library.Mvvm.Bindings
 		{
 			if (this._children == null)
 				this._children = new List<DelegatorTree>();
-			DelegatorTree delegatorTree = this._children.SingleOrDefault<DelegatorTree>((System.Func<DelegatorTree, bool>) (c => c.PropertyName == property));
+			DelegatorTree delegatorTree = this._children.SingleOrDefault<DelegatorTree>(c => c.PropertyName == property);
 			if (delegatorTree == null)
 			{
 				delegatorTree = new DelegatorTree(property);

@@ -24,12 +24,12 @@ namespace DALSARIO.Library.Mvvm.Commands
 			// Without an Application the event fires on the calling thread. Off the UI thread it
 			// is re-posted asynchronously and re-checked there.
 			if (Application.Current == null || Application.Current.Dispatcher.CheckAccess())
-				canExecuteChanged((object) this, EventArgs.Empty);
+				canExecuteChanged(this, EventArgs.Empty);
 			else
-				Application.Current.Dispatcher.BeginInvoke((Delegate) new Action(this.RaiseCanExecuteChanged));
+				Application.Current.Dispatcher.BeginInvoke(new Action(this.RaiseCanExecuteChanged));
 		}
 
-		public virtual object ToolTip => (object) null;
+		public virtual object ToolTip => null;
 
 		public bool CanExecute(object parameter) => this.CanExecuteCommand(parameter as T);
 

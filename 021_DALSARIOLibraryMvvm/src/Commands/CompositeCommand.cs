@@ -11,7 +11,7 @@ namespace DALSARIO.Library.Mvvm.Commands
 		private readonly ICommand[] _commands;
 
 		public CompositeCommand(params ICommand[] commands)
-			: this((object) null, commands)
+			: this(null, commands)
 		{
 		}
 
@@ -26,7 +26,7 @@ namespace DALSARIO.Library.Mvvm.Commands
 		/// <summary>
 		/// Enabled if any inner command can execute.
 		/// </summary>
-		public bool CanExecute(object parameter) => ((IEnumerable<ICommand>) this._commands).Any<ICommand>((Func<ICommand, bool>) (commandToolTip => commandToolTip.CanExecute(parameter)));
+		public bool CanExecute(object parameter) => this._commands.Any<ICommand>(commandToolTip => commandToolTip.CanExecute(parameter));
 
 		public void Execute(object parameter)
 		{

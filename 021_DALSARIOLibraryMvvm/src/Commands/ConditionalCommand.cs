@@ -23,7 +23,7 @@ namespace DALSARIO.Library.Mvvm.Commands
 		/// Parameterless delegates; the command parameter is ignored.
 		/// </summary>
 		public ConditionalCommand(Func<bool> canExecuteDelegate, Action executeDelegate)
-			: base((Predicate<object>) (o => canExecuteDelegate()), (Action<object>) (o => executeDelegate()))
+			: base(o => canExecuteDelegate(), o => executeDelegate())
 		{
 		}
 	}

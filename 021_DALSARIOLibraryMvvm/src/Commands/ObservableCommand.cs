@@ -14,7 +14,7 @@ namespace DALSARIO.Library.Mvvm.Commands
 
 		public abstract void Execute(object parameter);
 
-		public virtual object ToolTip => (object) null;
+		public virtual object ToolTip => null;
 
 		protected void RaiseCanExecuteChanged()
 		{
@@ -25,9 +25,9 @@ namespace DALSARIO.Library.Mvvm.Commands
 			// Application.Current is read once so both checks use the same instance. Off the UI
 			// thread the raise is re-posted asynchronously.
 			if (current == null || current.Dispatcher.CheckAccess())
-				canExecuteChanged((object) this, EventArgs.Empty);
+				canExecuteChanged(this, EventArgs.Empty);
 			else
-				current.Dispatcher.BeginInvoke((Delegate) new Action(this.RaiseCanExecuteChanged));
+				current.Dispatcher.BeginInvoke(new Action(this.RaiseCanExecuteChanged));
 		}
 
 		public event EventHandler CanExecuteChanged;

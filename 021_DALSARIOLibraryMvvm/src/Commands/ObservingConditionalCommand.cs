@@ -23,7 +23,7 @@ namespace DALSARIO.Library.Mvvm.Commands
 			this._action = action;
 			// Resolved once here; a missing property fails construction with ArgumentException.
 			this._property = Utilities.GetProperty(this._source.GetType(), this._canExecuteProperty);
-			if (this._property == (PropertyInfo)null)
+			if (this._property == null)
 				throw new ArgumentException($"Property {canExecuteProperty} does not exist for type {source.GetType()}");
 			// This is a strong subscription, so the source keeps this command alive until Dispose
 			// unsubscribes it.
@@ -41,14 +41,14 @@ namespace DALSARIO.Library.Mvvm.Commands
 		/// Reads the property on every query. Its value must be a bool, or the unboxing cast
 		/// throws.
 		/// </summary>
-		public override bool CanExecuteCommand() => (bool)this._property.GetValue((object) this._source, (object[]) null);
+		public override bool CanExecuteCommand() => (bool)this._property.GetValue(this._source, null);
 
 		public override void ExecuteCommand() => this._action();
 
 		public void Dispose()
 		{
 			this.Dispose(true);
-			GC.SuppressFinalize((object) this);
+			GC.SuppressFinalize(this);
 		}
 
 		protected virtual void Dispose(bool disposing) => this._source.PropertyChanged -= new PropertyChangedEventHandler(this.OnPropertyChanged);

@@ -15,7 +15,7 @@ namespace DALSARIO.Library.Mvvm.Commands
 		private readonly INotifyError _errorNotification;
 
 		public SafeCommand(ICommand command)
-			: this(command, (INotifyError) null)
+			: this(command, null)
 		{
 		}
 

@@ -12,12 +12,12 @@ namespace DALSARIO.Library.Mvvm.Commands
 		/// The default form executes nothing.
 		/// </summary>
 		public SimpleCommand()
-			: this((Action<T>) (arg => { }))
+			: this(arg => { })
 		{
 		}
 
 		public SimpleCommand(Action<T> executeDelegate)
-			: base((Predicate<T>) null, executeDelegate)
+			: base(null, executeDelegate)
 		{
 		}
 	}
@@ -25,12 +25,12 @@ namespace DALSARIO.Library.Mvvm.Commands
 	public class SimpleCommand : SimpleCommand<object>
 	{
 		public SimpleCommand()
-			: this((Action) (() => { }))
+			: this(() => { })
 		{
 		}
 
 		public SimpleCommand(Action executeDelegate)
-			: base((Action<object>) (o => executeDelegate()))
+			: base(o => executeDelegate())
 		{
 		}
 	}

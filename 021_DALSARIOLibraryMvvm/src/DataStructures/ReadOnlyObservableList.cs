@@ -21,7 +21,7 @@ namespace DALSARIO.Library.Mvvm.DataStructures
 			this._source = source;
 			// Subscribed through the weak event manager so the source does not keep this wrapper
 			// alive if it is dropped without Dispose.
-			CollectionChangedEventManager.AddListener((INotifyCollectionChanged) source, (IWeakEventListener) this);
+			CollectionChangedEventManager.AddListener(source, this);
 		}
 
 		public int IndexOf(T item) => this._source.IndexOf(item);
@@ -52,7 +52,7 @@ namespace DALSARIO.Library.Mvvm.DataStructures
 
 		public IEnumerator<T> GetEnumerator() => this._source.GetEnumerator();
 
-		IEnumerator IEnumerable.GetEnumerator() => (IEnumerator) this._source.GetEnumerator();
+		IEnumerator IEnumerable.GetEnumerator() => this._source.GetEnumerator();
 
 		public event NotifyCollectionChangedEventHandler CollectionChanged;
 
@@ -64,7 +64,7 @@ namespace DALSARIO.Library.Mvvm.DataStructures
 		{
 			NotifyCollectionChangedEventHandler collectionChanged = this.CollectionChanged;
 			if (collectionChanged != null)
-				collectionChanged((object) this, (NotifyCollectionChangedEventArgs) e);
+				collectionChanged(this, (NotifyCollectionChangedEventArgs) e);
 			return true;
 		}
 
@@ -74,7 +74,7 @@ namespace DALSARIO.Library.Mvvm.DataStructures
 				return;
 			// The finalizer path skips removal and only marks the instance disposed.
 			if (disposing)
-				CollectionChangedEventManager.RemoveListener((INotifyCollectionChanged) this._source, (IWeakEventListener) this);
+				CollectionChangedEventManager.RemoveListener(this._source, this);
 			this._isDisposed = true;
 		}
 
@@ -83,7 +83,7 @@ namespace DALSARIO.Library.Mvvm.DataStructures
 		public void Dispose()
 		{
 			this.Dispose(true);
-			GC.SuppressFinalize((object) this);
+			GC.SuppressFinalize(this);
 		}
 	}
 }
