@@ -23,7 +23,7 @@ namespace DALSARIO.Utilities
                 // 1) % 26 = 1 gives "B", and the rest gives "A".
                 int modulo = (dividend - 1) % 26;
                 columnName = Convert.ToChar(65 + modulo).ToString() + columnName;
-                dividend = (int)((dividend - modulo) / 26);
+                dividend = (dividend - modulo) / 26;
             }
 
             return columnName;

@@ -129,7 +129,7 @@ namespace DALSARIO.Utilities.Interface
 
         public static double? ReadDoubleNullable(this BinaryReader reader)
         {
-            return reader.ReadBoolean() ? (double?)reader.ReadDouble() : null;
+            return reader.ReadBoolean() ? reader.ReadDouble() : null;
         }
 
         public static T Read<T>(this BinaryReader reader) where T : IMESSerialize

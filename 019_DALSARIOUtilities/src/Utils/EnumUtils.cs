@@ -270,7 +270,7 @@ namespace DALSARIO.Utilities.Utils
 
         public static T? GetValueEx<T>(string enumString) where T : struct, Enum
         {
-            return Enum.TryParse(enumString, out T value) ? value : (T?)null;
+            return Enum.TryParse(enumString, out T value) ? value : null;
         }
 
         /// <summary>
