@@ -192,13 +192,13 @@ namespace DALSARIO.Geometry
             double[,] m = new double[4, 4];
             matrix4x4SetIdentity(m);
 
-            m[0, 0] = (double)sx;
+            m[0, 0] = sx;
             m[0, 3] = (1.0 - sx) * center.X; //center为变化中心
 
-            m[1, 1] = (double)sy;
+            m[1, 1] = sy;
             m[1, 3] = (1.0 - sy) * center.Y;
 
-            m[2, 2] = (double)sz;
+            m[2, 2] = sz;
             m[2, 3] = (1.0 - sz) * center.Z;
             matrix4x4PreMultiply(m, theMatrix);
 
@@ -233,17 +233,17 @@ namespace DALSARIO.Geometry
             translate3(-p1.X, -p1.Y, -p1.Z);
             matrix4x4SetIdentity(m);
 
-            m[0, 0] = (double)(1.0 - 2.0 * y * y - 2.0 * z * z);
-            m[0, 1] = (double)(2.0 * x * y - 2.0 * cSin * z);
-            m[0, 2] = (double)(2.0 * x * z + 2.0 * cSin * y);
+            m[0, 0] = 1.0 - 2.0 * y * y - 2.0 * z * z;
+            m[0, 1] = 2.0 * x * y - 2.0 * cSin * z;
+            m[0, 2] = 2.0 * x * z + 2.0 * cSin * y;
 
-            m[1, 0] = (double)(2.0 * x * y + 2.0 * cSin * z);
-            m[1, 1] = (double)(1.0 - 2.0 * x * x - 2.0 * z * z);
-            m[1, 2] = (double)(2.0 * y * z - 2.0 * cSin * x);
+            m[1, 0] = 2.0 * x * y + 2.0 * cSin * z;
+            m[1, 1] = 1.0 - 2.0 * x * x - 2.0 * z * z;
+            m[1, 2] = 2.0 * y * z - 2.0 * cSin * x;
 
-            m[2, 0] = (double)(2.0 * x * z - 2.0 * cSin * y);
-            m[2, 1] = (double)(2.0 * y * z + 2.0 * cSin * x);
-            m[2, 2] = (double)(1.0 - 2.0 * x * x - 2.0 * y * y);
+            m[2, 0] = 2.0 * x * z - 2.0 * cSin * y;
+            m[2, 1] = 2.0 * y * z + 2.0 * cSin * x;
+            m[2, 2] = 1.0 - 2.0 * x * x - 2.0 * y * y;
 
             matrix4x4PreMultiply(m, theMatrix);
             translate3(p1.X, p1.Y, p1.Z);

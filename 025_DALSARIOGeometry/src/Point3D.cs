@@ -433,7 +433,7 @@ namespace DALSARIO.Geometry
         /// </summary>
         public int CompareTo(Point3D other)
         {
-            var oth = (Point3D)other;
+            var oth = other;
             var result = this.Z.CompareTo(oth.Z);
             if (result != 0) return result;
 

@@ -89,10 +89,10 @@ namespace DALSARIO.Geometry
             public int Compare(PointD obj1, PointD obj2)
             {
                 // Values of another runtime type compare equal.
-                if (((object)obj1).GetType() == typeof(PointD) && ((object)obj2).GetType() == typeof(PointD))
+                if (obj1.GetType() == typeof(PointD) && obj2.GetType() == typeof(PointD))
                 {
-                    PointD PointD2 = (PointD)obj1;
-                    PointD PointD3 = (PointD)obj2;
+                    PointD PointD2 = obj1;
+                    PointD PointD3 = obj2;
                     double num1 = pt.Distance(PointD2);
                     double num2 = pt.Distance(PointD3);
                     if (Math.Abs(num1 - num2) < this.epsilon)

@@ -525,7 +525,7 @@ namespace DALSARIO.Geometry
             degree = (secs % 3600) / 60;
             min = (int)(secs % 60);
 
-            return (sign + deg.ToString() + "°" + ((int)degree).ToString() + "'" + ((int)min).ToString() + "\"");
+            return (sign + deg.ToString() + "°" + ((int)degree).ToString() + "'" + min.ToString() + "\"");
         }
 
 

@@ -110,8 +110,8 @@ namespace DALSARIO.Geometry.Interpolation
 
     public int Compare(PointD x1, PointD x2)
     {
-      PointD point = (PointD)x1;
-      PointD other = (PointD)x2;
+      PointD point = x1;
+      PointD other = x2;
       return Math.Sign(point.X - other.X);
     }
   }
