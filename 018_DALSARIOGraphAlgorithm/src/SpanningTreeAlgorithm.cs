@@ -32,7 +32,7 @@ namespace DALSARIO.GraphAlgorithm
 
             // Sized by the largest Index, so indices need not be contiguous. For example, 0, 3 and
             // 7 give capacity 8. Max throws on an empty vertex list.
-            var maxCapacity = vertexList.Max((Func<Vertex, int>)(row => row.Index));
+            var maxCapacity = vertexList.Max(row => row.Index);
             sset = new SDisjointSet(maxCapacity + 1);
 
             foreach (var v in vertexList)
