@@ -340,7 +340,7 @@ namespace DALSARIO.Library.Serialization {
         }
 
         public static double? ReadDoubleNullable(this IMESDeserializer deserializer) {
-            return !deserializer.ReadBoolean() ? null : (double?) deserializer.ReadDouble();
+            return !deserializer.ReadBoolean() ? null : deserializer.ReadDouble();
         }
 
         /// <summary>

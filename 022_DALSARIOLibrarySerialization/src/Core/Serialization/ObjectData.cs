@@ -76,7 +76,7 @@ namespace DALSARIO.Library.Serialization.Core.Serialization
 
             if (!IsTypeObject && !IsVersionObject)
             {
-                Write((IMESSerializable)_params.TypeContainer.GetType(_object.GetType()));
+                Write(_params.TypeContainer.GetType(_object.GetType()));
             }
 
             if (!IsVersionObject)
