@@ -90,7 +90,7 @@ namespace DALSARIO.Parameters
         {
             // The value in the stream picks the reader, so a version 1 file still loads with
             // current defaults for the later fields.
-            switch ((int)br.ReadInt32())
+            switch (br.ReadInt32())
             {
                 case 1:
                     DeserializeVer1(br);

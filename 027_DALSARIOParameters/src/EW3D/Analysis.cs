@@ -489,8 +489,8 @@ namespace DALSARIO.Parameters.EW3D
         private void SerializeVer3(BinaryWriter writer)
         {
             SerializeVer2(writer);
-            writer.Write((int)0);
-            writer.Write((int)0);
+            writer.Write(0);
+            writer.Write(0);
         }
 
         private void SerializeVer4(BinaryWriter writer)
@@ -510,8 +510,8 @@ namespace DALSARIO.Parameters.EW3D
             writer.Write(this.platformGridSize);
             writer.Write((int)this.InterpolationTechnique);
             writer.Write(this.MaxGradientAllowed);
-            writer.Write((int)0);
-            writer.Write((int)0);
+            writer.Write(0);
+            writer.Write(0);
             writer.Write(this.EnableAutoSlope);
         }
 
@@ -555,13 +555,13 @@ namespace DALSARIO.Parameters.EW3D
         private void SerializeVer11(BinaryWriter writer)
         {
             SerializeVer10(writer);
-            writer.Write((int)this.MaxSurveyorPoints);
+            writer.Write(this.MaxSurveyorPoints);
         }
 
         private void SerializeVer12(BinaryWriter writer)
         {
             SerializeVer11(writer);
-            writer.Write((double)pixelSize);
+            writer.Write(pixelSize);
         }
 
         private void SerializeVer13(BinaryWriter writer)
@@ -604,7 +604,7 @@ namespace DALSARIO.Parameters.EW3D
         private void SerializeVer19(BinaryWriter writer)
         {
             SerializeVer18(writer);
-            writer.Write((bool)CentralizeJointInSlopes);
+            writer.Write(CentralizeJointInSlopes);
         }
 
         /// <summary>
@@ -819,7 +819,7 @@ namespace DALSARIO.Parameters.EW3D
         private void DeserializeVer11(BinaryReader reader)
         {
             DeserializeVer10(reader);
-            MaxSurveyorPoints = (int)reader.ReadInt32();
+            MaxSurveyorPoints = reader.ReadInt32();
         }
 
         private void DeserializeVer12(BinaryReader reader)
@@ -843,7 +843,7 @@ namespace DALSARIO.Parameters.EW3D
         private void DeserializeVer15(BinaryReader reader)
         {
             DeserializeVer14(reader);
-            MeshElementSize = (int)reader.ReadInt32();
+            MeshElementSize = reader.ReadInt32();
         }
 
         private void DeserializeVer16(BinaryReader reader)
@@ -855,7 +855,7 @@ namespace DALSARIO.Parameters.EW3D
         private void DeserializeVer17(BinaryReader reader)
         {
             DeserializeVer16(reader);
-            MaxContourInterval = (int)reader.ReadInt32();
+            MaxContourInterval = reader.ReadInt32();
         }
 
         /// <summary>

@@ -211,7 +211,7 @@ namespace DALSARIO.Parameters.EW3D
         public void Deserialize(BinaryReader reader)
         {
             var version = reader.ReadInt32();
-            switch ((int)version)
+            switch (version)
             {
                 case 1:
                     DeserializeVersion1(reader);

@@ -231,7 +231,7 @@ namespace DALSARIO.Parameters.PondCAD
         /// </summary>
         public void Serialize(BinaryWriter writer)
         {
-            writer.Write((int)1);
+            writer.Write(1);
 
             writer.Write("detailList");
             writer.Write(detailList.Count);

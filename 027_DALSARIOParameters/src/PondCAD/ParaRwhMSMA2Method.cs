@@ -33,7 +33,7 @@ namespace DALSARIO.Parameters.PondCAD
 
         public void Serialize(BinaryWriter writer)
         {
-            writer.Write((int)1);
+            writer.Write(1);
             writer.Write((int)DesignMethod);
         }
 

@@ -54,7 +54,7 @@ namespace DALSARIO.Parameters.PondCAD
         /// </summary>
         public void Serialize(BinaryWriter writer)
         {
-            writer.Write((int)2);
+            writer.Write(2);
             writer.Write(scale);
             writer.Write(horizontalScale);
             writer.Write(verticalScale);

@@ -287,7 +287,7 @@ namespace DALSARIO.Parameters.Road
         private void DeserializeVer5(BinaryReader reader)
         {
             DeserializeVer4(reader);
-            CurveApproximation = (ushort)reader.ReadUInt16();
+            CurveApproximation = reader.ReadUInt16();
         }
         private void DeserializeVer6(BinaryReader reader)
         {

@@ -120,12 +120,12 @@ namespace DALSARIO.Parameters.DraNet.Drain
 
         public void CopyTo(T target)
         {
-            Utilities.Interface.Copy.CopyObject((DrainDimension<T>) this, target);
+            Utilities.Interface.Copy.CopyObject(this, target);
         }
 
         public void CopyFrom(T source)
         {
-            Utilities.Interface.Copy.CopyObject((DrainDimension<T>)source, this);
+            Utilities.Interface.Copy.CopyObject(source, this);
         }
 
         public abstract void Serialize(BinaryWriter writer);
