@@ -50,11 +50,11 @@ namespace DALSARIO.EW3D.EWEngine
         /// </summary>
         public int CheckForOverlap()
         {
-            double sum = Polies1.Sum((Func<Polygon3D, double>) (pol => ((PolygonD) pol).Area));
-            double num = Polies2.Sum((Func<Polygon3D, double>) (pol => ((PolygonD) pol).Area));
-            double newSum = Polies1Res.Sum((Func<Polygon3D, double>) (pol => ((PolygonD) pol).Area));
-            double num1 = Polies2Res.Sum((Func<Polygon3D, double>) (pol => ((PolygonD) pol).Area));
-            double num2 = PoliesCombRes.Sum((Func<Polygon3D, double>) (pol => ((PolygonD) pol).Area));
+            double sum = Polies1.Sum(pol => ((PolygonD) pol).Area);
+            double num = Polies2.Sum(pol => ((PolygonD) pol).Area);
+            double newSum = Polies1Res.Sum(pol => ((PolygonD) pol).Area);
+            double num1 = Polies2Res.Sum(pol => ((PolygonD) pol).Area);
+            double num2 = PoliesCombRes.Sum(pol => ((PolygonD) pol).Area);
             List<Polygon3D> list1 = Polies1Res.Where((pol => !pol.IsAValidPlane())).ToList();
             List<Polygon3D> list2 = Polies2Res.Where((pol => !pol.IsAValidPlane())).ToList();
             List<Polygon3D> list3 = PoliesCombRes.Where((pol => !pol.IsAValidPlane())).ToList();
@@ -79,7 +79,7 @@ namespace DALSARIO.EW3D.EWEngine
             Plane3D triangle = elementCoordinate3D.GetTriangle(elementIndex);
             Polygon3D poly = GenerateNonOverlapPolys.RetrievePoly3D(faceInfo, triangle);
             // Slivers with area of 0.1 or less, or with fewer than three points, are dropped.
-            if (Math.Abs(poly.Area()) <= 0.1 || ((IEnumerable<Point3D>) poly).Count() <= 2)
+            if (Math.Abs(poly.Area()) <= 0.1 || poly.Count() <= 2)
                 return;
             polyResult.Add(poly);
         }

@@ -21,7 +21,7 @@ namespace DALSARIO.EW3D.EWEngine
             // By default the lowest layer index wins where layers overlap.
             ChooseMeshAlgorithm = indexes =>
             {
-                return indexes.Min((Func<Tuple<int, Polygon3D>, int>) (i => i.Item1));
+                return indexes.Min(i => i.Item1);
             };
         }
 
@@ -60,7 +60,7 @@ namespace DALSARIO.EW3D.EWEngine
             Plane3D triangle = elementCoordinate3D.GetTriangle(elementIndex);
             Polygon3D poly = GenerateNonOverlapPolys2.RetrievePoly3D(polygonD, triangle);
             // Pieces with area of 0.1 or less, or with fewer than three points, are dropped.
-            if (Math.Abs(poly.Area()) <= 0.1 || ((IEnumerable<Point3D>) poly).Count() <= 2)
+            if (Math.Abs(poly.Area()) <= 0.1 || poly.Count() <= 2)
                 return;
             polyResult.Add(poly);
         }
@@ -120,7 +120,7 @@ namespace DALSARIO.EW3D.EWEngine
                 constructMeshCdt3DProjected2Ds.Add(new ConstructMeshCDT3DProjected2D(InputPolyList[index1]));
             for (index1 = 0; index1 < InputPolyList.Count; ++index1)
                 constructMeshCdt3DProjected2Ds[index1].Compute();
-            List<FaceInfo2> faceInfo2List = CGAPIInteropWrapper.MeshOverlay((IEnumerable<ElementCoordinate2D>) constructMeshCdt3DProjected2Ds.Select<ConstructMeshCDT3DProjected2D, ElementCoordinate2D>((Func<ConstructMeshCDT3DProjected2D, ElementCoordinate2D>) (conste => (ElementCoordinate2D) conste.ElementCoord)).ToList<ElementCoordinate2D>());
+            List<FaceInfo2> faceInfo2List = CGAPIInteropWrapper.MeshOverlay(constructMeshCdt3DProjected2Ds.Select<ConstructMeshCDT3DProjected2D, ElementCoordinate2D>(conste => (ElementCoordinate2D) conste.ElementCoord).ToList<ElementCoordinate2D>());
             List<Polygon3D>[] array = new List<Polygon3D>[InputPolyList.Count];
             for (index1 = 0; index1 < array.Length; ++index1)
                 array[index1] = new List<Polygon3D>();
@@ -156,7 +156,7 @@ namespace DALSARIO.EW3D.EWEngine
             }
             // The result has one list per input layer, in input order. A layer that wins no pieces
             // gets an empty list.
-            return ((IEnumerable<List<Polygon3D>>) array).ToList<List<Polygon3D>>();
+            return array.ToList<List<Polygon3D>>();
         }
     }
 }

@@ -59,7 +59,7 @@ namespace DALSARIO.EW3D.EWEngine
         {
             // Each sub-pad keeps its whole outline as its effective face.
             return subPlatform2s
-                .Select(sub => new PlatformWithEffectivePolyFace(sub, new Polygon3D(((IPlatform)sub).PtList)))
+                .Select(sub => new PlatformWithEffectivePolyFace(sub, new Polygon3D(sub.PtList)))
                 .ToList();
 
         }

@@ -434,7 +434,7 @@ namespace DALSARIO.EW3D.EWEngine.Calc
         {
             var engineRun = new InterpolateEngineRun(Zone.ScatteredPoints)
             {
-                GridStep = MeshMethod.GetGridStep(((IPolyBound)platform).PolyBound(), 1.0),
+                GridStep = MeshMethod.GetGridStep(platform.PolyBound(), 1.0),
                 InterpolateTech = InterpolateTech
             };
             // The surface is built inside the platform outline with no holes; the grid step comes

@@ -38,7 +38,7 @@ namespace DALSARIO.EW3D.EWEngine.Controller
             _elementCoordinate3D = elementCoordinate3D;
             // Duplicate boundary points are removed, so each hole polygon has no repeated
             // vertices.
-            Holes = platforms.Select(pl => new PolygonD(((IPolyBound) pl).PolyBound().Distinct().ToList()))
+            Holes = platforms.Select(pl => new PolygonD(pl.PolyBound().Distinct().ToList()))
 		            .ToList();
 		}
 

@@ -85,7 +85,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms
             double rayInterval,
             int maxRayNumber, bool shouldOffset)
             : this(GetSurveyorBoundary(zone,
-                (int)calculationMethod == 0
+                calculationMethod == 0
                     ? new InterpolationParams(interpolationTechniques.Engine, string.Empty)
                     : interpolationTechniques),
                 zone.Platforms, zone.Boundaries, zone.ScatteredPoints,
@@ -101,7 +101,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms
             double rayInterval,
             int maxRayNumber, bool shouldOffset)
             : this(GetSurveyorBoundary(zone,
-                (int)calculationMethod == 0
+                calculationMethod == 0
                     ? new InterpolationParams(interpolationTechniques.Engine, string.Empty)
                     : interpolationTechniques),
                 zone.Platforms, zone.Boundaries, zone.ScatteredPoints,

@@ -531,7 +531,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms
                 (l1) => 
                 {
                     // The same terrain finder, or null, is shared by every line.
-                    if (TerrainZValueFinder == null) return (IZValueFinder)null;
+                    if (TerrainZValueFinder == null) return null;
 
                     return (IZValueFinder)TerrainZValueFinder;
                 });

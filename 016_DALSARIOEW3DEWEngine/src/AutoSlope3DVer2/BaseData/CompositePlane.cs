@@ -157,7 +157,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.BaseData
 			for (int i = 0; i <= numSection; ++i)
 			{
 				// For numSection 4, t runs 0, 0.25, 0.5, 0.75, 1.
-				var t = (double)i / (double)numSection;
+				var t = (double)i / numSection;
 				var centerPt = line.Interpolate(t);
 				ret.Add(centerPt);
 			}

@@ -61,7 +61,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
                 // parameter along the line so points[0] is the entry point and points[1] the exit
                 // point.
                 var points = (((PolygonD)StupidConvertor.Convert(triangle, _offset).ConvertToPoly()).Intersect(line, .1))
-                        .OrderBy(p => GetT((PointD)p, line)).ToList();
+                        .OrderBy(p => GetT(p, line)).ToList();
                 // Triangles touched at only one point, or giving more than two points, add no
                 // segment.
                 if (points.Count == 2)
@@ -77,9 +77,9 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeInV2
                         end = line.EndPoint;
                     
                     // Segments that collapse to zero or reverse after clipping are dropped.
-                    if (GetT((PointD)start, line) < GetT((PointD)end, line))
-                        lines.Add(new Line3D(new Point3D((PointD)start, _zValueFinder.FindZ((PointD)start)),
-                            new Point3D((PointD)end, _zValueFinder.FindZ((PointD)end))));
+                    if (GetT(start, line) < GetT(end, line))
+                        lines.Add(new Line3D(new Point3D(start, _zValueFinder.FindZ(start)),
+                            new Point3D(end, _zValueFinder.FindZ(end))));
                 }
             }
             // When no triangle yields a segment, the whole line is returned with its end heights,

@@ -86,7 +86,7 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2
 
             _topLine = top;
             _bottomLine = bottom;
-            _bounds = new PlanePartBounds((Line3D)top, (Line3D)bottom);
+            _bounds = new PlanePartBounds(top, bottom);
             IsCutSlope = isCutSlope;
             SlopeDir = dir;
             // Distinct drops repeated corners, so a collapsed top or bottom gives a triangle.
