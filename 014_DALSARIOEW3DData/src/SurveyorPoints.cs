@@ -142,7 +142,7 @@ namespace DALSARIO.EW3D.Data
             writer.Write((int)Unit);
             // Reserved int written as zero. Deserialize2 reads it and ignores it, so it must stay
             // to keep the layout.
-            writer.Write((int)0);
+            writer.Write(0);
 
             var converter = new System.Drawing.ColorConverter();
             // The colour is stored as text, for example a named colour as its name, and read back

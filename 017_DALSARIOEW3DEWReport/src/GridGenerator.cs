@@ -176,7 +176,7 @@ namespace DALSARIO.EW3D.EWReport
             {
                 for (int j = 0; j < ySectionsCount; j++)
                 {
-                    PointD offsetPoint = new PointD((double)(i * gridOption.Size), (double)(j * gridOption.Size));
+                    PointD offsetPoint = new PointD(i * gridOption.Size, j * gridOption.Size);
                     PointD rotatePoint = offsetPoint.Rotate(offset, XMath.Deg2Rad(gridOption.Angle));
                     points.Add(rotatePoint);
                 }
@@ -197,7 +197,7 @@ namespace DALSARIO.EW3D.EWReport
                 {
                     // Each node is measured Size*i from the start of a y line, so every y line
                     // contributes a node at each x-line position.
-                    points.Add(yLines[j].Interpolate_Abs((double)(gridOption.Size * i)));
+                    points.Add(yLines[j].Interpolate_Abs(gridOption.Size * i));
                     token.ThrowIfCancellationRequested();
                 }
             }
@@ -300,13 +300,13 @@ namespace DALSARIO.EW3D.EWReport
             // Extents are rounded up to whole cells; for example a 2350 width with Size 100 gives
             // 24 sections and a width of 2400.
             double xSections = System.Math.Ceiling(horizontalDistance / gridOption.Size);
-            horizontalDistance = xSections * (double)gridOption.Size;
+            horizontalDistance = xSections * gridOption.Size;
 
             double verticalDistance = System.Math.Abs(
                 topBoundLine.PendDistToLine(bottomBoundLine.StartPoint)
             );
             double ySections = System.Math.Ceiling(verticalDistance / gridOption.Size);
-            verticalDistance = ySections * (double)gridOption.Size;
+            verticalDistance = ySections * gridOption.Size;
 
 
             int i1 = 0;
@@ -319,7 +319,7 @@ namespace DALSARIO.EW3D.EWReport
             // cell.
             for (; i1 < xSections; i1++)
             {
-                xLines.Add(xLines[xLines.Count - 1].ParallelLine((double)gridOption.Size));
+                xLines.Add(xLines[xLines.Count - 1].ParallelLine(gridOption.Size));
                 token.ThrowIfCancellationRequested();
             }
 
@@ -332,7 +332,7 @@ namespace DALSARIO.EW3D.EWReport
             {
                 // Negative offset steps the y lines the opposite way from the x lines, down from
                 // the top-left corner.
-                yLines.Add(yLines[yLines.Count - 1].ParallelLine((double)-gridOption.Size));
+                yLines.Add(yLines[yLines.Count - 1].ParallelLine(-gridOption.Size));
                 token.ThrowIfCancellationRequested();
             }
 

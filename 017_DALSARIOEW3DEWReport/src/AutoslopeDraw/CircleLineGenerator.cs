@@ -191,7 +191,7 @@ namespace DALSARIO.EW3D.EWReport.AutoslopeDraw
             {
                 LineD topLineD = new LineD(baseEndPoint, topEndPoint);
                 List<KeyValuePair<double, PointD>> pointList5 = new Circle(nextCenterPt, kDistance).FindInterSectionPoint_FullLine(topLineD);
-                pointList5.Sort((IComparer<KeyValuePair<double, PointD>>)PtRefComparer.Create(topEndPoint));
+                pointList5.Sort(PtRefComparer.Create(topEndPoint));
                 return pointList5.Count == 0 ? 0d : Arc.GetRadian(nextCenterPt, pointList5[0].Value);
             }
             return Arc.GetRadian(nextCenterPt, ptList2[1].Value);

@@ -87,7 +87,7 @@ namespace DALSARIO.EW3D.EWReport.CutSection
                 List<Polygon3D> polys =
                     platform.Value.Where(pg => pg.PtList.Count != 0 && !pg.IsDenegerated()).ToList();
                 if (polys.Any())
-                    res.Add(new((IPlatform)platform.Key, polys));
+                    res.Add(new(platform.Key, polys));
             }
 
             foreach (ISubPlatform subPlatform in subPlatform2s)

@@ -234,7 +234,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
                     var swW = boundaries.ElementAt(step.Key).Key;
                     var sp = step.Value.Keys.Select(p =>
                       {
-                          var platform2D = new PolygonD(((IPlatform)p).PtList.ConvertTo2D().Distinct().ToList());
+                          var platform2D = new PolygonD(p.PtList.ConvertTo2D().Distinct().ToList());
                           if (platform2D.Direction == PolyDirection.Clockwise)
                           {
                               platform2D = platform2D.ReturnCounterClockWise();

@@ -282,7 +282,7 @@ namespace DALSARIO.EW3D.EWReport.Presenter
                         polyline.SetUnRegisterDocument(slopeSymbols.Document);
                         polyline.setDocumentDefaults();
                         polyline.Layer = vdLayer;
-                        polyline.VertexList.AddRange(DALSARIO.VectorDrawUtilities.Convertor.GeometryConvert.ToGPoint(((DALSARIO.EW3D.EWData.IPlatform)subplaftorm).PtList));
+                        polyline.VertexList.AddRange(DALSARIO.VectorDrawUtilities.Convertor.GeometryConvert.ToGPoint(subplaftorm.PtList));
                         polyline.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlFlagCLOSE;
 
                         slopeSymbols.Document.Model.Entities.AddItem(polyline);

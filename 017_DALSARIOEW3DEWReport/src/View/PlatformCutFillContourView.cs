@@ -139,7 +139,7 @@ namespace DALSARIO.EW3D.EWReport.View
                     // The colour fraction is i / ContourLevel, where i is the position in the
                     // current elevation list, so the list must still have ContourLevel + 1 entries
                     // for the gradient to reach MaxColor at the last stop.
-                    Color c = RGBHSL.GetColorInterpolate(MinColor, MaxColor, (double)i / ContourLevel);
+                    Color c = RGBHSL.GetColorInterpolate(MinColor, MaxColor, i / ContourLevel);
                     newColors.SetAt(val, c);
                 }
 
@@ -448,7 +448,7 @@ namespace DALSARIO.EW3D.EWReport.View
             // once.
             for (int i = 0; i <= ContourLevel; i++)
             {
-                Color c = RGBHSL.GetColorInterpolate(MinColor, MaxColor, (double)i / ContourLevel);
+                Color c = RGBHSL.GetColorInterpolate(MinColor, MaxColor, i / ContourLevel);
                 // Band i of ContourLevel spans minZ to maxZ linearly; with minZ 100, maxZ 150 and
                 // ContourLevel 10, i = 4 sets the stop at 120 with a colour 40% of the way from
                 // MinColor to MaxColor.
@@ -625,7 +625,7 @@ namespace DALSARIO.EW3D.EWReport.View
                 Point3D insertPoint = new Point3D(x, y + i * height, 0);
                 vdRect rect = new vdRect(VDraw.Doc, insertPoint.ToGPoint(), width, height, 0);
                 rect.HatchProperties = new vdHatchProperties();
-                Color c = RGBHSL.GetColorInterpolate(MinColor, MaxColor, (double)i / ContourLevel);
+                Color c = RGBHSL.GetColorInterpolate(MinColor, MaxColor, i / ContourLevel);
                 rect.HatchProperties.FillColor.SystemColor = c;
                 rect.Layer = GetLayer(CutFillContourLayers.Common);
                 rect.HatchProperties.FillMode = VdConstFill.VdFillModeSolid;

@@ -270,7 +270,7 @@ namespace DALSARIO.EW3D.EWReport.Volume
 
                     // Both polygons are put counter-clockwise before Overlap so their winding
                     // order cannot affect the test.
-                    var bound = ((IPolyBound)platform).PolyBound().ReturnCounterClockWise();
+                    var bound = platform.PolyBound().ReturnCounterClockWise();
                     var topSoil = 0.0;
 
                     string boundaryMarks = null;

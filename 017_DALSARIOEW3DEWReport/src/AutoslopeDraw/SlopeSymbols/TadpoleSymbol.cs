@@ -105,7 +105,7 @@ namespace DALSARIO.EW3D.EWReport.AutoslopeDraw.SlopeSymbols
                     // walked from the tail start around the ring.
                     if (((PolygonD)polyBound3D).IsPolygonCrossing(pl))
                     {
-                        var polyLine = this.GetPolyLine(polyBound3D, (List<PointD>)pl.PointList);
+                        var polyLine = this.GetPolyLine(polyBound3D, pl.PointList);
                         int startIndex = -1;
                         if (polyLine is null)
                         {

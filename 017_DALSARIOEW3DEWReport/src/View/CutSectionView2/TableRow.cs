@@ -65,7 +65,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2
                 z = this.values[x];
                 if (this.sharedValues != null && this.sharedValues.ContainsKey(x))
                 {
-                    z = this.sharedValues[x] > z ? (double?)this.sharedValues[x] : z;
+                    z = this.sharedValues[x] > z ? this.sharedValues[x] : z;
                 }
             }
 
@@ -80,7 +80,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2
                 z = this.values[x];
                 if (this.sharedValues != null && this.sharedValues.ContainsKey(x))
                 {
-                    z = this.sharedValues[x] < z ? (double?)this.sharedValues[x] : z;
+                    z = this.sharedValues[x] < z ? this.sharedValues[x] : z;
                 }
             }
 
