@@ -10,7 +10,7 @@ namespace DALSARIO.LoopWin.Data
 		public static NodeOutput.IResiduePressureCalculator GetFireFlowMethod(Analysis paraAnalysis)
 		{
 			return paraAnalysis.FireFlowSupplyLevel != Analysis.SupplyLevel.HSL
-				? (NodeOutput.IResiduePressureCalculator)new NodeOutput.GLResiduePressureCalculator()
+				? new NodeOutput.GLResiduePressureCalculator()
 				: new NodeOutput.HSLResiduePressureCalculator();
 		}
 

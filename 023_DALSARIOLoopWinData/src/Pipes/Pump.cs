@@ -81,7 +81,7 @@ namespace DALSARIO.LoopWin.Data.Pipes
         {
             // The leading version number lets Deserialize pick the matching reader; bump it and
             // add a DeserializeN case whenever the field layout changes.
-            writer.Write((int) 1); // Version
+            writer.Write(1); // Version
             writer.Write((int) Type);
             writer.Write(Power);
             Curve.Serialize(writer);
@@ -155,7 +155,7 @@ namespace DALSARIO.LoopWin.Data.Pipes
 
         public void Serialize(BinaryWriter writer)
         {
-            writer.Write((int) 2); // Version
+            writer.Write(2); // Version
             // ReSharper disable once PossibleInvalidOperationException
             writer.Write((int) Type);
             writer.Write((int) State);

@@ -14,7 +14,7 @@ namespace DALSARIO.LoopWin.Data.Pipes
         /// </summary>
         public void Serialize(BinaryWriter writer)
         {
-            writer.Write((int) 1); // Version
+            writer.Write(1); // Version
         }
 
         public void Deserialize(BinaryReader reader)
@@ -34,7 +34,7 @@ namespace DALSARIO.LoopWin.Data.Pipes
     {
         public void Serialize(BinaryWriter writer)
         {
-            writer.Write((int) 1); // Version
+            writer.Write(1); // Version
         }
 
         public void Deserialize(BinaryReader reader)

@@ -102,7 +102,7 @@ namespace DALSARIO.LoopWin.Data.Pipes
         {
             // Version 2 added Flow, LossCoefficient and the head loss curve after the version 1
             // fields.
-            writer.Write((int)2); // Version
+            writer.Write(2); // Version
             writer.Write((int)Type);
             writer.Write(Pressure);
             writer.Write(IsClosed);
