@@ -34,10 +34,10 @@ namespace DALSARIO.Geometry
 		public static Arc CreateArc2(PointD pt1, PointD pt2, PointD pt3)
 		{
 			//find bisect line
-			var angle1 = XMath.GetAngle(pt1, pt2) + 1.5707963267948;
+			var angle1 = XMath.GetAngle(pt1, pt2) + XMath.Radian_90;
 			// Adding about pi/2 turns the chord direction into its perpendicular, giving the
 			// bisector direction.
-			var angle2 = XMath.GetAngle(pt1, pt3) + 1.5707963267948;
+			var angle2 = XMath.GetAngle(pt1, pt3) + XMath.Radian_90;
 			var midPt1 = XMath.MidPoint(pt1, pt2);
 			var midPt2 = XMath.MidPoint(pt1, pt3);
 			// The 100-unit length only fixes a second point on each bisector; LineIntersect is
@@ -62,8 +62,8 @@ namespace DALSARIO.Geometry
         public static Arc CreateArc(PointD pt1, PointD pt2, PointD pt3)
         {
             //find bisect line
-            var angle1 = XMath.GetAngle(pt1, pt2) + 1.5707963267948;
-            var angle2 = XMath.GetAngle(pt1, pt3) + 1.5707963267948;
+            var angle1 = XMath.GetAngle(pt1, pt2) + XMath.Radian_90;
+            var angle2 = XMath.GetAngle(pt1, pt3) + XMath.Radian_90;
             var midPt1 = XMath.MidPoint(pt1, pt2);
             var midPt2 = XMath.MidPoint(pt1, pt3);
             var extendedPt1 = XMath.PolarToXYRad(midPt1, 100, angle1);
@@ -73,7 +73,7 @@ namespace DALSARIO.Geometry
             var angle = angle2 - angle1;
             if (angle < 0)
             {
-                angle = angle + 6.2831853071796;
+                angle = angle + XMath.Radian_360;
             }
             PointD vertex;
             double u, v;
@@ -84,7 +84,7 @@ namespace DALSARIO.Geometry
             var r = vertex.Distance(pt1);
             // For example, angle1 = 0.5 and angle2 = 4.0 gives 3.5 > pi, so the arc runs from pt3
             // to pt1.
-            if (angle > 3.1415926535898)
+            if (angle > XMath.Radian_180)
             {
                 radStart = XMath.GetAngle(vertex, pt3);
                 radEnd = XMath.GetAngle(vertex, pt1);
@@ -159,11 +159,11 @@ namespace DALSARIO.Geometry
 		public virtual PointD[] GetSegment(int segmentCount)
 		{
 			var pts = new PointD[segmentCount + 1];
-			var start = RadStart % 6.2831853071796;
-			var end = RadEnd % 6.2831853071796;
+			var start = RadStart % XMath.Radian_360;
+			var end = RadEnd % XMath.Radian_360;
 			if (start > end)
 			{
-				end += 6.2831853071796;
+				end += XMath.Radian_360;
 			}
 			var dTheta = (end - start) / segmentCount;
 			var ptt = start;

@@ -29,8 +29,8 @@ namespace DALSARIO.Geometry
 		public static Arc3D CreateArc(Point3D pt1, Point3D pt2, Point3D pt3)
 		{
 			//find bisect line
-			var angle1 = XMath.GetAngle(pt1, pt2) + 1.5707963267948;
-			var angle2 = XMath.GetAngle(pt1, pt3) + 1.5707963267948;
+			var angle1 = XMath.GetAngle(pt1, pt2) + XMath.Radian_90;
+			var angle2 = XMath.GetAngle(pt1, pt3) + XMath.Radian_90;
 			var midPt1 = XMath.MidPoint(pt1, pt2);
 			var midPt2 = XMath.MidPoint(pt1, pt3);
 			var extendedPt1 = XMath.PolarToXYRad(midPt1, 100, angle1);
@@ -38,7 +38,7 @@ namespace DALSARIO.Geometry
 			var angle = angle2 - angle1;
 			if (angle < 0)
 			{
-				angle = angle + 6.2831853071796;
+				angle = angle + XMath.Radian_360;
 			}
 			PointD vertex;
 			double u, v;
@@ -48,7 +48,7 @@ namespace DALSARIO.Geometry
 			var radEnd = 0.0;
 			var r = vertex.Distance((PointD)pt1);
 			
-            if (angle > 3.1415926535898)
+            if (angle > XMath.Radian_180)
             {
                 radStart = XMath.GetAngle(vertex, (PointD)pt3);
                 radEnd = XMath.GetAngle(vertex, (PointD)pt1);
@@ -121,11 +121,11 @@ namespace DALSARIO.Geometry
 		public virtual Point3D[] GetSegment(int segmentCount)
 		{
 			var pts = new Point3D[segmentCount + 1];
-			var start = RadStart % 6.2831853071796;
-			var end = RadEnd % 6.2831853071796;
+			var start = RadStart % XMath.Radian_360;
+			var end = RadEnd % XMath.Radian_360;
 			if (start > end)
 			{
-				end += 6.2831853071796;
+				end += XMath.Radian_360;
 			}
 			// Every sample point shares CenterPoint.Z, because PointOnCircle adds no Z offset.
 			var dTheta = (end - start) / segmentCount;

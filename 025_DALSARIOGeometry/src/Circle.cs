@@ -48,7 +48,7 @@ namespace DALSARIO.Geometry
         public override PointD[] GetSegment(int segmentCount)
         {
             var pts = new PointD[segmentCount + 1];
-            var dTheta = 6.2831853071796 / segmentCount;
+            var dTheta = XMath.Radian_360 / segmentCount;
             for (var i = 0; i <= segmentCount; i++)
             {
                 pts[i] = PointOnCircle(i * dTheta);
