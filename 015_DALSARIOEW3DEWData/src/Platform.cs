@@ -382,8 +382,7 @@ namespace DALSARIO.EW3D.EWData
             Polygon3D pl = new Polygon3D(
                 PtList.Where(pt => (pt.Z != double.MaxValue) && (pt.Z != double.MinValue) && !double.IsInfinity(pt.Z))
                     .ToList());
-            Plane3D plane = pl.Plane();
-            return plane;
+            return pl.Plane();
         }
 
         /// <summary>

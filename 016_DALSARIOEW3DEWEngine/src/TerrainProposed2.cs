@@ -291,8 +291,7 @@ namespace DALSARIO.EW3D.EWEngine
         private static List<Polygon3D> GetWallRegionsVer4(ElementCoordinate3D xorTerrain, MergePolyIntoMesh platformTopo, List<PlatformWithEffectivePolyFace> allPoliesIn3D)
         {
             var platformWallGenerationMethod = new TerrainPlatformWallGeneration(xorTerrain, platformTopo, allPoliesIn3D);
-            var res = platformWallGenerationMethod.Generate();
-            return res;
+            return platformWallGenerationMethod.Generate();
         }
 
         private static List<Polygon3D> GetWallRegionsVer3(ElementCoordinate3D xorTerrain, MergePolyIntoMesh platformTopo, List<KeyValuePair<IPlatform, Polygon3D>> allPoliesIn3D)

@@ -8,8 +8,7 @@ namespace DALSARIO.Utilities
         {
             // Only double quotes and spaces at both ends are stripped. Tabs and inner quotes
             // remain.
-            var temp =  Input.Trim('\"', ' ');
-            return temp;
+            return Input.Trim('\"', ' ');
         }
 
         public static string TrimFromZero(string input)

@@ -114,8 +114,7 @@ namespace DALSARIO.Geometry
 
         public Circle TranslateCircle(PointD point)
         {
-            var newc = new Circle(CenterPoint + point, Radius);
-            return newc;
+            return new Circle(CenterPoint + point, Radius);
         }
 
         /// <summary>

@@ -84,8 +84,7 @@ namespace DALSARIO.Geometry
         {
             double pos1 = 0.0;
             double pos2 = 0.0;
-            var intersect = Intersection(l1, l2, out pos1, out pos2);
-            return intersect;
+            return Intersection(l1, l2, out pos1, out pos2);
         }
         public static explicit operator LineD(Line3D pt)
         {
@@ -99,8 +98,7 @@ namespace DALSARIO.Geometry
         {
             double pos1 = 0.0;
             double pos2 = 0.0;
-            var intersect = Intersection(l1, l2, out pos1, out pos2, intersectionType);
-            return intersect;
+            return Intersection(l1, l2, out pos1, out pos2, intersectionType);
         }
 
         /// <summary>

@@ -82,8 +82,7 @@ namespace DALSARIO.Geometry
 
             internal static SortDistanceHelper SortDistance(PointD refpt)
             {
-                SortDistanceHelper sortDistance = new SortDistanceHelper(refpt);
-                return sortDistance;
+                return new SortDistanceHelper(refpt);
             }
 
             public int Compare(PointD obj1, PointD obj2)

@@ -25,8 +25,7 @@ namespace DALSARIO.EW3D.EWEngine.Controller
 		{
 			// Integer arithmetic, so the percentage is rounded down; 2500 points with a limit of
 			// 1000 give 1500 * 100 / 2500 = 60.
-			var ret = SurveyorPoints.Count <= MaxSurveyorPoints ? 0 : (SurveyorPoints.Count - MaxSurveyorPoints)*100/SurveyorPoints.Count;
-			return ret;
+			return SurveyorPoints.Count <= MaxSurveyorPoints ? 0 : (SurveyorPoints.Count - MaxSurveyorPoints)*100/SurveyorPoints.Count;
 		}
 		public double GridSize()
 		{

@@ -38,8 +38,7 @@ namespace DALSARIO.Parameters.Converter
         /// </returns>
         public override bool CanConvertTo(ITypeDescriptorContext context, Type destType)
         {
-            bool isConvert = destType == typeof(string);
-            return isConvert;
+            return destType == typeof(string);
         }
 
         /// <summary>

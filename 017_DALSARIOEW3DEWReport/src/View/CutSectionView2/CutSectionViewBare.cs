@@ -204,8 +204,7 @@ namespace DALSARIO.EW3D.EWReport.View.CutSectionView2
 
         private IEnumerable<double> GetTerrainHeight(double x)
         {
-            var result = SegmentList.Stab(x, DALSARIO.EW3D.EWReport.View.CutSectionView2.SegmentList.SegmentType.Terrain).ToArray();
-            return result;
+            return SegmentList.Stab(x, DALSARIO.EW3D.EWReport.View.CutSectionView2.SegmentList.SegmentType.Terrain).ToArray();
         }
 
         private IEnumerable<double> GetOglHeight(double x)
