@@ -144,15 +144,15 @@ public class CutFill
         Dictionary<T, List<MeshWithPlatForm>> tempResult = new();
         var planeMap = new Dictionary<int, Plane3D>();
         //one poly list to polyhedra
-        foreach (var abc in overlaps)
+        foreach (var overlap in overlaps)
         {
-            if (temp.MeshElementRefOriginalPolygon.ContainsKey(abc.index1))
+            if (temp.MeshElementRefOriginalPolygon.ContainsKey(overlap.index1))
             {
                 // The mesh element index goes back to its split polygon, then through the flat
                 // index map to its entry in platformData.
-                var pfIndex = flatIndexToInputPlatformIndex[temp.MeshElementRefOriginalPolygon[abc.index1]];
-                var overlapPoly = abc.face;
-                var terrainFace = TerrainMesh.GetTriangle(abc.index2);
+                var pfIndex = flatIndexToInputPlatformIndex[temp.MeshElementRefOriginalPolygon[overlap.index1]];
+                var overlapPoly = overlap.face;
+                var terrainFace = TerrainMesh.GetTriangle(overlap.index2);
                 // Ground is lowered by the topsoil depth before comparing, so stripped topsoil is
                 // not counted as cut. The lowered face is then refitted to a plane.
                 var tempPoly = new Polygon3D(overlapPoly.PointList.Select(p => new Point3D(p, terrainFace.GetZ(p) - platformData[pfIndex].TopSoilDepth)).ToList());
@@ -372,11 +372,11 @@ public class CutFill
             {
                 var line5 = new LineD(uniq[0].X, uniq[0].Y, uniq[1].X, uniq[1].Y);
                 var cp = new CGAPINet.CutPolygon(poly, line5);
-                var rrr = cp.GetAllPolygons();
+                var cutPieces = cp.GetAllPolygons();
 
-                for (var i = 0; i < rrr.Length; i++)
+                for (var i = 0; i < cutPieces.Length; i++)
                 {
-                    var items = rrr[i];
+                    var items = cutPieces[i];
                     if (items.Count == 0)
                     {
                         continue;
