@@ -433,14 +433,13 @@ namespace DALSARIO.Geometry
         /// </summary>
         public int CompareTo(Point3D other)
         {
-            var oth = other;
-            var result = this.Z.CompareTo(oth.Z);
+            var result = this.Z.CompareTo(other.Z);
             if (result != 0) return result;
 
-            result = this.Y.CompareTo(oth.Y);
+            result = this.Y.CompareTo(other.Y);
             if (result != 0) return result;
 
-            return this.X.CompareTo(oth.X);
+            return this.X.CompareTo(other.X);
         }
 
         #region Point3D Data

@@ -90,10 +90,8 @@ namespace DALSARIO.Geometry
                 // Values of another runtime type compare equal.
                 if (obj1.GetType() == typeof(PointD) && obj2.GetType() == typeof(PointD))
                 {
-                    PointD PointD2 = obj1;
-                    PointD PointD3 = obj2;
-                    double num1 = pt.Distance(PointD2);
-                    double num2 = pt.Distance(PointD3);
+                    double num1 = pt.Distance(obj1);
+                    double num2 = pt.Distance(obj2);
                     if (Math.Abs(num1 - num2) < this.epsilon)
                         return 0;
                     if (num1 > num2 + this.epsilon)

@@ -110,9 +110,7 @@ namespace DALSARIO.Geometry.Interpolation
 
     public int Compare(PointD x1, PointD x2)
     {
-      PointD point = x1;
-      PointD other = x2;
-      return Math.Sign(point.X - other.X);
+      return Math.Sign(x1.X - x2.X);
     }
   }
 }
