@@ -221,7 +221,7 @@ namespace DALSARIO.PondCAD.Engine.DetPond
         ///  return null if the chosen storm duration does not cab be found in storm duration collection
         ///  after hydrograph calculation
         /// </summary>
-        public TcInflowsMap? this[double duration] { get { return _totalInflowMap != null && _totalInflowMap.ContainsKey(duration) ? _totalInflowMap[duration] : (TcInflowsMap?)null; } } 
+        public TcInflowsMap? this[double duration] { get { return _totalInflowMap != null && _totalInflowMap.ContainsKey(duration) ? _totalInflowMap[duration] : null; } } 
 
         public MaxTcInflowMap CriticalInflowResult { get; set; } 
 
@@ -607,7 +607,7 @@ namespace DALSARIO.PondCAD.Engine.DetPond
                                 // Each band collects ceiling(isochroneCount / issiSpace)
                                 // consecutive isochrones. With 12 isochrones in 4 bands,
                                 // isochrones 0 to 2 fall in band 0, 3 to 5 in band 1, and so on.
-                                inflow.SubCatchmentArea[(int)Math.Floor(j / Math.Ceiling((double)isochroneCount / (double)issiSpace))] += isochrone[j];
+                                inflow.SubCatchmentArea[(int)Math.Floor(j / Math.Ceiling((double)isochroneCount / issiSpace))] += isochrone[j];
                             }
 
                         }
@@ -615,7 +615,7 @@ namespace DALSARIO.PondCAD.Engine.DetPond
                         {
                             if (tempInflowVolume[j] != 0)
                             {
-                                inflow.InflowVolumes[(int)Math.Floor(j / Math.Ceiling((double)isochroneCount / (double)issiSpace))] = inflow.EffectiveRainfallInMeter * UnitConverter.FromHaToM2(inflow.SubCatchmentArea[(int)Math.Floor(j / Math.Ceiling((double)isochroneCount / (double)issiSpace))]);
+                                inflow.InflowVolumes[(int)Math.Floor(j / Math.Ceiling((double)isochroneCount / issiSpace))] = inflow.EffectiveRainfallInMeter * UnitConverter.FromHaToM2(inflow.SubCatchmentArea[(int)Math.Floor(j / Math.Ceiling((double)isochroneCount / issiSpace))]);
                             }
                         }
 

@@ -138,7 +138,7 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
                             var n = inflows.TimeIntervals[0] / (int)timestep;
                             for (int m = 1; m <= n; m++)
                             {
-                                var inflow = (double)m / (double)n * inflows.InflowsTotal[j];
+                                var inflow = (double)m / n * inflows.InflowsTotal[j];
 
                                 Inflow.Add(inflow);
                             }
@@ -148,7 +148,7 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
                             var n = inflows.TimeIntervals[j] / (int)timestep;
                             for (int m = 1; m <= n; m++)
                             {
-                                var inflow = (double)m / (double)n * (inflows.InflowsTotal[j] - inflows.InflowsTotal[j - 1]) + inflows.InflowsTotal[j - 1];
+                                var inflow = (double)m / n * (inflows.InflowsTotal[j] - inflows.InflowsTotal[j - 1]) + inflows.InflowsTotal[j - 1];
 
                                 Inflow.Add(inflow);
                             }
@@ -217,7 +217,7 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
                         break;
                     }
                 }
-                Time.Add((double)r * timestep); //col 1
+                Time.Add(r * timestep); //col 1
 
                 double p_startValue;
                 if (r == 1)

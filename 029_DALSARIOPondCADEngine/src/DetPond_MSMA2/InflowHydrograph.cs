@@ -120,7 +120,7 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
             if (!_idfOutputsImpervious.ContainsKey(duration)) return null;
             return _idfOutputsImpervious[duration];
         }
-        public TcInflowsMap? this[double duration] { get => TotalInflowMap != null && TotalInflowMap.ContainsKey(duration) ? TotalInflowMap[duration] : (TcInflowsMap?)null; }
+        public TcInflowsMap? this[double duration] { get => TotalInflowMap != null && TotalInflowMap.ContainsKey(duration) ? TotalInflowMap[duration] : null; }
 
         public IList<InflowResult> this[double duration, bool pervious]
         {
@@ -435,7 +435,7 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
                                     // ceil(zones/groups). For example, 24 zones into 8 groups puts
                                     // zones 0-2 in group 0. The resulting index must stay below
                                     // outputSubcatchmentCount or this throws.
-                                    hydrograph.SubCatchmentArea[(int)Math.Floor(j / Math.Ceiling((double)isozoneLen / (double)outputSubcatchmentCount))] += isochrone[j];
+                                    hydrograph.SubCatchmentArea[(int)Math.Floor(j / Math.Ceiling((double)isozoneLen / outputSubcatchmentCount))] += isochrone[j];
                                 }
                             }
                         }
@@ -444,9 +444,9 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
                         {
                             if (inflowVolume[j] != 0)
                             {
-                                hydrograph.InflowVolumes[(int)Math.Floor(j / Math.Ceiling((double)isozoneLen / (double)outputSubcatchmentCount))]
+                                hydrograph.InflowVolumes[(int)Math.Floor(j / Math.Ceiling((double)isozoneLen / outputSubcatchmentCount))]
                                     = hydrograph.EffectiveRainfallInMeter * UnitConverter.FromHaToM2(hydrograph.SubCatchmentArea[
-                                        (int)Math.Floor(j / Math.Ceiling((double)isozoneLen / (double)outputSubcatchmentCount))]);
+                                        (int)Math.Floor(j / Math.Ceiling((double)isozoneLen / outputSubcatchmentCount))]);
                             }
                         }
 

@@ -33,7 +33,7 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2.DischargeComputation
             double hIL = pondInvLevel + H;
             for (int i = 0; i < iteration; ++i)
             {
-                var data = (T)singleOutflowGenerator(stage, hIL, OutletEquationSettings);
+                var data = singleOutflowGenerator(stage, hIL, OutletEquationSettings);
                 // TotalDischarge starts as this single structure's own Q. A zero or negative
                 // iteration count returns an empty list.
                 data.TotalDischarge = data.Q;
