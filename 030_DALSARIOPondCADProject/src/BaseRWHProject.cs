@@ -1028,7 +1028,7 @@ namespace DALSARIO.PondCAD.Project
             {
                 // Total provided storage is the volume of one tank times the number of identical
                 // tanks. Any type other than circular is treated as rectangular.
-                double singleTankStorage = (new AboveGroundCircularPondVolume(Dtop, Dbottom, DepthCircular) as IPondVolumeCalculator).GetVolume();
+                double singleTankStorage = (new AboveGroundCircularPondVolume(Dtop, Dbottom, DepthCircular)).GetVolume();
                 ProvidedTankStorage = singleTankStorage * nosCircular;
             }
             else // RECTANGLE

@@ -670,7 +670,7 @@ namespace DALSARIO.PondCAD.Project
             // result overwrites any loaded or typed-in ProvidedTankStorage.
             if (TypeOfTank == RWHDetailingType.Circular)
             {
-                var volume = ((IPondVolumeCalculator)new AboveGroundCircularPondVolume(Dtop, Dbottom, DepthCircular)).GetVolume();
+                var volume = (new AboveGroundCircularPondVolume(Dtop, Dbottom, DepthCircular)).GetVolume();
                 ProvidedTankStorage = volume * nosCircular;
             }
             else

@@ -86,8 +86,8 @@ namespace DALSARIO.PondCAD.Project
             cal.L = LBasinRequirement;
             cal.S = SBasinRequirement;
             cal.n = NBasinRequirement;
-            ((DALSARIO.PondCAD.Engine.IDF.ITimeFlowCalc)cal).Calculate();
-            StormDuration = ((DALSARIO.PondCAD.Engine.IDF.ITimeFlowCalc)cal).Value;
+            cal.Calculate();
+            StormDuration = cal.Value;
 
             // Overwrites any manual duration, so recalculating from L, S and n always discards an
             // edited tc and stores the flow time rounded up to the next multiple of 5.

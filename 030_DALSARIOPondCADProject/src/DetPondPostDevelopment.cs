@@ -65,17 +65,17 @@ namespace DALSARIO.PondCAD.Project
                 overlandProvider.S = OverlandSurfaceSlope;
                 overlandProvider.n = ManningRoughness;
 
-                ((ITimeFlowCalc)overlandProvider).Calculate();
-                OverlandSheetFlowTravelTime = ((ITimeFlowCalc)overlandProvider).Value;
+                overlandProvider.Calculate();
+                OverlandSheetFlowTravelTime = overlandProvider.Value;
 
                 //Assignment of values for GUI if inputs are modified L1 and MITS
                 pipeProvider.L = DrainageLength;
                 pipeProvider.V = DrainVelocity;
 
-                ((ITimeFlowCalc)pipeProvider).Calculate();
-                DrainTime = ((ITimeFlowCalc)pipeProvider).Value;
+                pipeProvider.Calculate();
+                DrainTime = pipeProvider.Value;
 
-                return ((ITimeFlowCalc)overlandProvider).Value + ((ITimeFlowCalc)pipeProvider).Value;
+                return overlandProvider.Value + pipeProvider.Value;
             }
         }
 
@@ -544,8 +544,8 @@ namespace DALSARIO.PondCAD.Project
                                                                                     Vi = estimatedVolume,
                                                                                     Qi = genMaxInflows[duration].Inflow,
                                                                                     Qo = _parent.PreDev.MajorPeakFlow,
-                                                                                    ti = (double)left.Last().Time,
-                                                                                    tp = (double)genMaxInflows[duration].Time
+                                                                                    ti = left.Last().Time,
+                                                                                    tp = genMaxInflows[duration].Time
                 });
 
             }

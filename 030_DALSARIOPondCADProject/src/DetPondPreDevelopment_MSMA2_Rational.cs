@@ -58,12 +58,12 @@ namespace DALSARIO.PondCAD.Project
                 PipeFTC FTC = new PipeFTC();
                 FTC.L = this.DrainageLength;
                 FTC.V = this.DrainVelocity;
-                ((ITimeFlowCalc)FTC).Calculate();
-                if (double.IsNaN(((ITimeFlowCalc)FTC).Value))
+                FTC.Calculate();
+                if (double.IsNaN(FTC.Value))
                 {
                     return 0.0;
                 }
-                return ((ITimeFlowCalc)FTC).Value;
+                return FTC.Value;
             }
         }
 
@@ -75,8 +75,8 @@ namespace DALSARIO.PondCAD.Project
                 t.L = this.FlowPathLength;
                 t.S = this.FlowPathSlope;
                 t.n = this.ManningRoughness;
-                ((ITimeFlowCalc)t).Calculate();
-                return ((ITimeFlowCalc)t).Value;
+                t.Calculate();
+                return t.Value;
             }
         }
 
@@ -215,8 +215,8 @@ namespace DALSARIO.PondCAD.Project
                     FTC.L = Engine.Converter.UnitConverter.FromMToKm(this.FlowPathLength);
                     FTC.S = this.FlowPathSlope;
 
-                    ((ITimeFlowCalc)FTC).Calculate();
-                    return ((ITimeFlowCalc)FTC).Value;
+                    FTC.Calculate();
+                    return FTC.Value;
                 }
                 else
                 {

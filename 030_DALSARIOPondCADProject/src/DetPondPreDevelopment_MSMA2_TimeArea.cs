@@ -154,8 +154,8 @@ namespace DALSARIO.PondCAD.Project
                     // km.
                     cal.L = UnitConverter.FromMToKm(FlowPathLength);
                     cal.S=FlowPathSlope;
-                    ((ITimeFlowCalc)cal).Calculate();
-                    return ((ITimeFlowCalc)cal).Value;
+                    cal.Calculate();
+                    return cal.Value;
 
                 }
                 else
@@ -164,15 +164,15 @@ namespace DALSARIO.PondCAD.Project
                     overIndep.L = FlowPathLength;
                     overIndep.S = FlowPathSlope;
                     overIndep.n = ManningRoughness;
-                    ((ITimeFlowCalc)overIndep).Calculate();
+                    overIndep.Calculate();
                     // Each read of this getter also stores the two component times in
                     // OverlandSheetFlowTravelTime and DrainTime.
-                    OverlandSheetFlowTravelTime = ((ITimeFlowCalc)overIndep).Value;
+                    OverlandSheetFlowTravelTime = overIndep.Value;
                     PipeFTC pipe = new PipeFTC();
                     pipe.L = this.DrainageLength;
                     pipe.V = this.DrainVelocity;
-                    ((ITimeFlowCalc)pipe).Calculate();
-                    DrainTime = ((ITimeFlowCalc)pipe).Value;
+                    pipe.Calculate();
+                    DrainTime = pipe.Value;
                     return OverlandSheetFlowTravelTime + DrainTime;
                 }
             }

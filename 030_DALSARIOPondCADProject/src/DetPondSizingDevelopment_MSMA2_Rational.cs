@@ -1364,10 +1364,10 @@ namespace DALSARIO.PondCAD.Project
             {
                 if (minorOrificeType == OrificeType.Circular)
                 {
-                    return CalcSizeofOrifice((double)PriOutlet_OrificeDiaMinor, PriOutlet_OrificeCountMinor);
+                    return CalcSizeofOrifice(PriOutlet_OrificeDiaMinor, PriOutlet_OrificeCountMinor);
                 }
-                return CalcSizeofOrifice((double)PriOutlet_OrificeWidthMinor,
-                    (double)PriOutlet_OrificeDepthMinor,
+                return CalcSizeofOrifice(PriOutlet_OrificeWidthMinor,
+                    PriOutlet_OrificeDepthMinor,
                     PriOutlet_OrificeCountMinor);
             }
         }
@@ -1378,10 +1378,10 @@ namespace DALSARIO.PondCAD.Project
             {
                 if (majorOrificeType == OrificeType.Circular)
                 {
-                    return CalcSizeofOrifice((double)PriOutlet_OrificeDiaMajor, PriOutlet_OrificeCountMajor);
+                    return CalcSizeofOrifice(PriOutlet_OrificeDiaMajor, PriOutlet_OrificeCountMajor);
                 }
-                return CalcSizeofOrifice((double)PriOutlet_OrificeWidthMajor,
-                    (double)PriOutlet_OrificeDepthMajor,
+                return CalcSizeofOrifice(PriOutlet_OrificeWidthMajor,
+                    PriOutlet_OrificeDepthMajor,
                     PriOutlet_OrificeCountMajor);
             }
         }

@@ -85,8 +85,8 @@ namespace DALSARIO.PondCAD.Project
 						S = this.OverlandSurfaceSlope,
 						n = this.ManningRoughness
 					};
-					((Engine.IDF.ITimeFlowCalc)ftc).Calculate();
-					return ((Engine.IDF.ITimeFlowCalc)ftc).Value;
+					ftc.Calculate();
+					return ftc.Value;
 				}
         }
 
@@ -103,8 +103,8 @@ namespace DALSARIO.PondCAD.Project
 						L = this.DrainageLength,
 						V = this.DrainVelocity
 					};
-					((Engine.IDF.ITimeFlowCalc)ftc).Calculate();
-					return ((Engine.IDF.ITimeFlowCalc)ftc).Value;
+					ftc.Calculate();
+					return ftc.Value;
 				}
         }
 

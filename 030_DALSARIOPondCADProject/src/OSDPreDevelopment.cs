@@ -77,8 +77,8 @@ namespace DALSARIO.PondCAD.Project
                     ftc.L = UnitConverter.FromMToKm(FlowPathLength);
                     ftc.S = S;
 
-                    ((ITimeFlowCalc)ftc).Calculate();
-                    return ((ITimeFlowCalc)ftc).Value;
+                    ftc.Calculate();
+                    return ftc.Value;
                 }
                 else
                 {
@@ -95,8 +95,8 @@ namespace DALSARIO.PondCAD.Project
                 ftc.S = S;
                 ftc.n = ManningRoughness;
 
-                ((ITimeFlowCalc)ftc).Calculate();
-                return ((ITimeFlowCalc)ftc).Value;
+                ftc.Calculate();
+                return ftc.Value;
             }
         }
 
@@ -107,16 +107,16 @@ namespace DALSARIO.PondCAD.Project
                 var ftc = new PipeFTC();
                 ftc.L = DrainageLength;
                 ftc.V = DrainVelocity;
-                ((ITimeFlowCalc)ftc).Calculate();
+                ftc.Calculate();
 
                 // When no drain time can be computed (for example, with no length or velocity
                 // entered), the drain time counts as 0 instead of making Tc NaN.
-                if (double.IsNaN(((ITimeFlowCalc)ftc).Value))
+                if (double.IsNaN(ftc.Value))
                 {
                     return 0;
                 }
 
-                return ((ITimeFlowCalc)ftc).Value;
+                return ftc.Value;
             }
         }
 
@@ -155,9 +155,9 @@ namespace DALSARIO.PondCAD.Project
                             L = UnitConverter.FromMToKm(FlowPathLength),
                             S = S
                         };
-                        ((ITimeFlowCalc)ftc).Calculate();
+                        ftc.Calculate();
 
-                        return ((ITimeFlowCalc)ftc).Value;
+                        return ftc.Value;
                     }
                     else
                     {

@@ -43,7 +43,7 @@ namespace DALSARIO.PondCAD.Project
                 // Diameters are stored in millimetres, so dividing by 1000 gives metres and the
                 // area comes out in m². For example, 100 mm gives 0.05² × π ≈ 0.00785 m² per pipe,
                 // multiplied by the number of pipes.
-                return (Math.Pow(((double)InletPipeDia / 1000.0 / 2.0), 2)) * Math.PI * InletPipeNo;
+                return (Math.Pow((InletPipeDia / 1000.0 / 2.0), 2)) * Math.PI * InletPipeNo;
             }
         }
 
@@ -101,7 +101,7 @@ namespace DALSARIO.PondCAD.Project
         {
             get
             {
-                return (Math.Pow(((double)OutletPipeDia / 1000.0 / 2), 2)) * Math.PI * OutletPipeNo;
+                return (Math.Pow((OutletPipeDia / 1000.0 / 2), 2)) * Math.PI * OutletPipeNo;
             }
         }
 
@@ -148,7 +148,7 @@ namespace DALSARIO.PondCAD.Project
         {
             get
             {
-                return (Math.Pow(((double)SecondaryOutletPipeDia / 1000.0 / 2), 2)) * Math.PI * SecondaryOutletPipeNo;
+                return (Math.Pow((SecondaryOutletPipeDia / 1000.0 / 2), 2)) * Math.PI * SecondaryOutletPipeNo;
             }
 
         }

@@ -136,7 +136,7 @@ namespace DALSARIO.PondCAD.Project
                         {
                             this.Depth
                         };
-                        values.Add((double)((IrregularPond)this.AreaProvider).Count);
+                        values.Add(((IrregularPond)this.AreaProvider).Count);
                         values.AddRange(((IrregularPond)this.AreaProvider).Depths);
                         values.AddRange(((IrregularPond)this.AreaProvider).Areas);
                         return new IrregularPondVolume(values.ToArray());

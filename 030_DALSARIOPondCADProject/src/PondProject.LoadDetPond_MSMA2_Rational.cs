@@ -245,7 +245,7 @@ namespace DALSARIO.PondCAD.Project
                         // ID is always present after loading: whichever providers were read, a
                         // missing ID entry gets a default DetDrainPond so later lookups by
                         // PondDetailingType.DetDrain cannot fail.
-                        detPrj_MSMA2_Rational.PondSizing.areaProviders.Add(PondDetailingType.DetDrain, new DetDrainPond() as IPondAreaProvider);
+                        detPrj_MSMA2_Rational.PondSizing.areaProviders.Add(PondDetailingType.DetDrain, new DetDrainPond());
                     }
                     // Selected is parsed before the providers are read but assigned only after the
                     // dictionary is rebuilt, so CurrentAreaProvider may name a type that no
@@ -262,14 +262,14 @@ namespace DALSARIO.PondCAD.Project
                     detPrj_MSMA2_Rational.PondSizing.areaProviders.Add(pondType.PondType, pondType);
                     if (pondType.PondType == PondDetailingType.Rectangular)
                         detPrj_MSMA2_Rational.PondSizing.areaProviders.Add(
-                                PondDetailingType.Irregular, new IrregularPond() as IPondAreaProvider);
+                                PondDetailingType.Irregular, new IrregularPond());
                     else if (pondType.PondType == PondDetailingType.Irregular)
                         detPrj_MSMA2_Rational.PondSizing.areaProviders.Add(
-                                PondDetailingType.Rectangular, new RectangularPond() as IPondAreaProvider);
+                                PondDetailingType.Rectangular, new RectangularPond());
 
                     if (!(detPrj_MSMA2_Rational.PondSizing.areaProviders.ContainsKey(PondDetailingType.DetDrain)))
                     {
-                        detPrj_MSMA2_Rational.PondSizing.areaProviders.Add(PondDetailingType.DetDrain, new DetDrainPond() as IPondAreaProvider);
+                        detPrj_MSMA2_Rational.PondSizing.areaProviders.Add(PondDetailingType.DetDrain, new DetDrainPond());
                     }
 
                     detPrj_MSMA2_Rational.PondSizing.CurrentAreaProvider = pondType.PondType;

@@ -465,7 +465,7 @@ namespace DALSARIO.PondCAD.Project
         public void CalcSizeofOrifice()
         {
             // Total orifice area in m². Example: one 100 mm orifice gives π × 0.1² / 4 ≈ 0.00785.
-            var sizeOfOrifice = Math.PI * (Math.Pow(((double)PriOutlet_OrificeDia / 1000), 2) / 4 * (double)PriOutlet_OrificeCount);
+            var sizeOfOrifice = Math.PI * (Math.Pow(((double)PriOutlet_OrificeDia / 1000), 2) / 4 * PriOutlet_OrificeCount);
 
             this.SizeOfOrifice = sizeOfOrifice;
         }

@@ -190,7 +190,7 @@ namespace DALSARIO.PondCAD.Project
                 idfCalc.StormDurationMinutes = td;
                 // Recomputes the intensity for the current duration on the same calculator. Each
                 // row therefore takes the SSR ARI curve at its own td.
-                idfCalc.RainfallIntensity((IDFOutput)null);
+                idfCalc.RainfallIntensity(null);
                 double idfOut = idfCalc.Output.AvgRainfallIntensity;
 
                 if (GetSSRCustomRainfallIntensity(i, out var custRI))
