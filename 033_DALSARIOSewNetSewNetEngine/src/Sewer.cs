@@ -483,7 +483,7 @@ namespace DALSARIO.SewNet.SewNetEngine
             DeserializeVer6(reader);
             this.PipeType = reader.ReadString();
             var isGravitySewer = reader.ReadBoolean();
-            this.SewerType = isGravitySewer ? (ISewerType)new GravitySewerType(this) : (ISewerType)new ForceMainSewerType(this);
+            this.SewerType = isGravitySewer ? new GravitySewerType(this) : new ForceMainSewerType(this);
             this.SewerType.Deserialize(reader);
         }
         private void DeserializeVer8(BinaryReader reader)
@@ -514,7 +514,7 @@ namespace DALSARIO.SewNet.SewNetEngine
             this.AnalysisState = SerializeHelper.DeserializeWithType<AnalysisState>(reader);
             this.PipeType = reader.ReadString();
             var isGravitySewer = reader.ReadBoolean();
-            this.SewerType = isGravitySewer ? (ISewerType)new GravitySewerType(this) : (ISewerType)new ForceMainSewerType(this);
+            this.SewerType = isGravitySewer ? new GravitySewerType(this) : new ForceMainSewerType(this);
             this.SewerType.Deserialize(reader);
             Thickness = reader.ReadDouble();
 

@@ -63,12 +63,12 @@ namespace DALSARIO.SewNet.SewNetEngine
 				// total plus the sewer's own PE. For example, two inflows with upstream totals 100
 				// and 50 and sewer PE 10 and 5 give 165.
 				manHole.CumulativePE = upstreamNodes.Sum(sewer =>
-					sewer.GetNextNode((ManHole)manHole).CumulativePE + sewer.PE);
+					sewer.GetNextNode(manHole).CumulativePE + sewer.PE);
 
 				// Only gravity sewers feed this sum, so a pumped inflow adds neither its own PE
 				// nor anything carried by the node behind it.
 				manHole.ModifiedPEOfGravitySewers = upstreamNodes.Where(c => c.IsGravitySewer).Sum(s =>
-					s.GetNextNode((ManHole)manHole).ModifiedPEOfGravitySewers + s.PE);
+					s.GetNextNode(manHole).ModifiedPEOfGravitySewers + s.PE);
 				// PumpFlow only takes the flow of the directly joined sewers, not the PumpFlow of
 				// the nodes behind them.
 				manHole.PumpFlow = upstreamNodes.Sum(sewer => sewer.PumpFlow);

@@ -17,11 +17,11 @@ namespace DALSARIO.SewNet.SewNetEngine.ForceMain
         public double InvertLevel1;
         public double? StorageWellArea
         {
-            get => _inputs.UseStorageWell ? _inputs.StorageWellArea : (double?) null;
+            get => _inputs.UseStorageWell ? _inputs.StorageWellArea : null;
         }
         public double? PressureReducingValveLimit
         {
-            get => _inputs.UseValve ? _inputs.PressureReducingValveLimit : (double?) null;
+            get => _inputs.UseValve ? _inputs.PressureReducingValveLimit : null;
         }
         public double PumpedFlow { get => _inputs.PumpedFlow; }
         public double PumpHead { get => _inputs.PumpHead; }
@@ -94,7 +94,7 @@ namespace DALSARIO.SewNet.SewNetEngine.ForceMain
         /// well, and it divides by zero when inflow is zero or pumped flow equals inflow.
         /// </summary>
         public double? PumpingCycleDuration() => StorageWellArea is null
-            ? (double?) null
+            ? null
             : (StorageWellOperatingVolumeDepth * (double)StorageWellArea / AverageIncomingFlow +
                StorageWellOperatingVolumeDepth * (double)StorageWellArea / (PumpedFlow - AverageIncomingFlow)) /
               60;
