@@ -663,7 +663,7 @@ namespace DALSARIO.SewNet.Data.Compatibility
             if (polygonList[index4].Contains(pt))
             {
               var polygon3D = new Polygon3D();
-              polygon3D.PtList.AddRange((IEnumerable<Point3D>) platforms[index4].Points);
+              polygon3D.PtList.AddRange(platforms[index4].Points);
               val1 = Math.Min(Math.Round(polygon3D.GetZ(pt), 3), val1);
             }
           }
