@@ -141,9 +141,9 @@ namespace DALSARIO.VectorDrawUtilities.Entity
             circleBlock = new vdBlock();
             circleBlock.Name = name;
             // The arcs only provide sample points for the wedges; they are not added to the block.
-            circleBlock.Entities.AddItem((vdFigure)cir);
-            circleBlock.Entities.AddItem((vdFigure)plineL);
-            circleBlock.Entities.AddItem((vdFigure)plineR);
+            circleBlock.Entities.AddItem(cir);
+            circleBlock.Entities.AddItem(plineL);
+            circleBlock.Entities.AddItem(plineR);
         }
     }
 }

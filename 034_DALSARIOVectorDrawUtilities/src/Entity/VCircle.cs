@@ -76,7 +76,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                 if (Me.HatchProperties == null)
                     return 0;
                 else
-                    return (int)Me.HatchProperties.Solid2dTransparency;
+                    return Me.HatchProperties.Solid2dTransparency;
             }
             set
             {

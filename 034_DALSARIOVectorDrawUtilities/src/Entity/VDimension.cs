@@ -409,11 +409,11 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         {
             get
             {
-                return ((VectorDraw.Professional.vdPrimaries.vdFigure)this.Me).ToolTip;
+                return this.Me.ToolTip;
             }
             set
             {
-                ((VectorDraw.Professional.vdPrimaries.vdFigure)this.Me).ToolTip = value;
+                this.Me.ToolTip = value;
             }
         }
         /// <summary>
@@ -471,8 +471,8 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                 // as it was.
                 if (value == HighlightConstant.Dot)
                 {
-                    ((VectorDraw.Professional.vdPrimaries.vdFigure)this.Me).HighLight = true;
-                    ((VectorDraw.Professional.vdPrimaries.vdFigure)this.Me).visibility = VectorDraw.Professional.vdPrimaries.vdFigure.VisibilityEnum.Visible;
+                    this.Me.HighLight = true;
+                    this.Me.visibility = VectorDraw.Professional.vdPrimaries.vdFigure.VisibilityEnum.Visible;
                 }
                 else if (value == HighlightConstant.ShowNormal)
                 {

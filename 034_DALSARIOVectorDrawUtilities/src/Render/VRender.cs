@@ -1124,7 +1124,7 @@ namespace DALSARIO.VectorDrawUtilities.Render
             // The colour's alpha channel is not carried over, so the active colour is always
             // opaque. Each component is cast to int and must be between 0 and 255, otherwise
             // Color.FromArgb throws.
-            activeColor = Color.FromArgb((int)color.Red, (int)color.Green, (int)color.Blue);
+            activeColor = Color.FromArgb(color.Red, color.Green, color.Blue);
             // The width is stored as given.
             activePenWidth = penwidth;
         }
