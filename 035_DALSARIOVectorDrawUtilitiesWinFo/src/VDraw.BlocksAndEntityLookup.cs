@@ -31,22 +31,22 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 vdInsert vdInsert1 = new vdInsert();
                 // The insert is added to the layout before its properties are set. The block is
                 // assigned last, so the single Update below sees every property already in place.
-                this.Doc.ActiveLayOut.Entities.AddItem((vdFigure)vdInsert1);
-                ((vdPrimary)vdInsert1).SetUnRegisterDocument(this.Doc);
-                ((vdPrimary)vdInsert1).setDocumentDefaults();
+                this.Doc.ActiveLayOut.Entities.AddItem(vdInsert1);
+                vdInsert1.SetUnRegisterDocument(this.Doc);
+                vdInsert1.setDocumentDefaults();
                 vdInsert1.InsertionPoint = GeometryConvert.ToGPoint(pt);
                 vdInsert1.Xscale = ScaleX;
                 vdInsert1.Yscale = ScaleY;
                 vdInsert1.Rotation = Rotation;
                 vdInsert1.Block = block.Me;
-                ((vdPrimary)vdInsert1).Update();
+                vdInsert1.Update();
                 return new VInsert(vdInsert1);
             }
             catch
             {
                 // Any failure, such as a null block, returns null instead of throwing. Callers
                 // must check the result.
-                return (VInsert)null;
+                return null;
             }
         }
 
@@ -69,9 +69,9 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 else
                 {
                     vdInsert vdInsert = new vdInsert();
-                    this.Doc.ActiveLayOut.Entities.AddItem((vdFigure)vdInsert);
-                    ((vdPrimary)vdInsert).SetUnRegisterDocument(this.Doc);
-                    ((vdPrimary)vdInsert).setDocumentDefaults();
+                    this.Doc.ActiveLayOut.Entities.AddItem(vdInsert);
+                    vdInsert.SetUnRegisterDocument(this.Doc);
+                    vdInsert.setDocumentDefaults();
                     vdInsert.InsertionPoint = GeometryConvert.ToGPoint(pt);
                     vdInsert.Xscale = ScaleX;
                     vdInsert.Yscale = ScaleY;
@@ -81,17 +81,17 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                     vdInsert.Block = this.Doc.Blocks.FindName(Name);
                     if (vdInsert.Block == null)
                     {
-                        this.Doc.ActiveLayOut.Entities.RemoveItem((vdFigure)vdInsert);
-                        return (VInsert)null;
+                        this.Doc.ActiveLayOut.Entities.RemoveItem(vdInsert);
+                        return null;
                     }
-                    ((vdPrimary)vdInsert.Block).Update();
-                    ((vdPrimary)vdInsert).Update();
+                    vdInsert.Block.Update();
+                    vdInsert.Update();
                     vinsert = new VInsert(vdInsert);
                 }
             }
             catch
             {
-                vinsert = (VInsert)null;
+                vinsert = null;
             }
             return vinsert;
         }
@@ -103,7 +103,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
           double height,
           int numSegments)
         {
-            VPolyface vpolyface = (VPolyface)null;
+            VPolyface vpolyface = null;
             if (this.utilAddCone(CenterPoint, baseRadius, topRadius, height, numSegments))
             {
                 // The cone command adds its polyface to the end of the active layout's entity
@@ -116,10 +116,10 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                     // While a block is being built, a copy of the cone goes into that block and
                     // the layout original is removed. The caller gets the copy, not the polyface
                     // created by the command.
-                    vpolyface = (VPolyface)((VPrimary)vpolyface).Copy();
-                    if (!this.currentBlock.AddGeometry((VGeometry)vpolyface))
-                        ((vdPrimary)vdPolyface).Deleted = true;
-                    this.Doc.ActiveLayOut.Entities.RemoveItem((vdFigure)vdPolyface);
+                    vpolyface = (VPolyface)vpolyface.Copy();
+                    if (!this.currentBlock.AddGeometry(vpolyface))
+                        vdPolyface.Deleted = true;
+                    this.Doc.ActiveLayOut.Entities.RemoveItem(vdPolyface);
                 }
             }
             return vpolyface;
@@ -157,8 +157,8 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             try
             {
                 vdInsert vdInsert = new vdInsert();
-                ((vdPrimary)vdInsert).SetUnRegisterDocument(this.Doc);
-                ((vdPrimary)vdInsert).setDocumentDefaults();
+                vdInsert.SetUnRegisterDocument(this.Doc);
+                vdInsert.setDocumentDefaults();
                 // Unlike AddInsert, this assigns the block first and adds the entity to the layout
                 // last, and it never calls Update. The insert lands in the active layout even
                 // while a block is current.
@@ -167,12 +167,12 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 vdInsert.Xscale = ScaleX;
                 vdInsert.Yscale = ScaleY;
                 vdInsert.Rotation = Rotation;
-                this.Doc.ActiveLayOut.Entities.AddItem((vdFigure)vdInsert);
+                this.Doc.ActiveLayOut.Entities.AddItem(vdInsert);
                 return new VInsert(vdInsert);
             }
             catch
             {
-                return (VInsert)null;
+                return null;
             }
         }
 
@@ -186,19 +186,19 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             try
             {
                 vdInsert vdInsert = new vdInsert();
-                ((vdPrimary)vdInsert).SetUnRegisterDocument(this.Doc);
-                ((vdPrimary)vdInsert).setDocumentDefaults();
+                vdInsert.SetUnRegisterDocument(this.Doc);
+                vdInsert.setDocumentDefaults();
                 vdInsert.Block = this.Doc.Blocks.FindName(Name);
                 vdInsert.InsertionPoint = GeometryConvert.ToGPoint(pt);
                 vdInsert.Xscale = ScaleX;
                 vdInsert.Yscale = ScaleY;
                 vdInsert.Rotation = Rotation;
-                this.Doc.ActiveLayOut.Entities.AddItem((vdFigure)vdInsert);
+                this.Doc.ActiveLayOut.Entities.AddItem(vdInsert);
                 return new VInsert(vdInsert);
             }
             catch
             {
-                return (VInsert)null;
+                return null;
             }
         }
 
@@ -212,19 +212,19 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             try
             {
                 vdInsert vdInsert = new vdInsert();
-                ((vdPrimary)vdInsert).SetUnRegisterDocument(this.Doc);
-                ((vdPrimary)vdInsert).setDocumentDefaults();
+                vdInsert.SetUnRegisterDocument(this.Doc);
+                vdInsert.setDocumentDefaults();
                 vdInsert.Block = this.Doc.Blocks.FindName(Name);
                 vdInsert.InsertionPoint = GeometryConvert.ToGPoint(pt);
                 vdInsert.Xscale = ScaleX;
                 vdInsert.Yscale = ScaleY;
                 vdInsert.Rotation = Rotation;
-                this.Doc.ActiveLayOut.Entities.AddItem((vdFigure)vdInsert);
+                this.Doc.ActiveLayOut.Entities.AddItem(vdInsert);
                 return new VInsert(vdInsert);
             }
             catch
             {
-                return (VInsert)null;
+                return null;
             }
         }
 
@@ -238,8 +238,8 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             {
                 // Outside a block, the figure is added to the active layout first and then bound
                 // to the document.
-                this.Doc.ActiveLayOut.Entities.AddItem((vdFigure)g.Me);
-                ((vdPrimary)g.Me).SetUnRegisterDocument(this.Doc);
+                this.Doc.ActiveLayOut.Entities.AddItem(g.Me);
+                g.Me.SetUnRegisterDocument(this.Doc);
             }
         }
 
@@ -289,7 +289,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             get
             {
                 // A new wrapper is created on every get. It is null when there is no document.
-                return this.Doc != null ? VLights.Create(this.Doc.Lights) : (VLights)null;
+                return this.Doc != null ? VLights.Create(this.Doc.Lights) : null;
             }
         }
 
@@ -356,18 +356,18 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 if (entities[index].Id == ID)
                     return VDrawConvert.FromVdFigure(entities[index]);
             }
-            return (VGeometry)null;
+            return null;
         }
 
         public VGeometry GetEntityFromHandle(VHandle handle)
         {
             // Both a null wrapper and a null inner handle return null before the document is
             // searched.
-            if (handle == null || handle.Handle == (vdHandle)null)
-                return (VGeometry)null;
+            if (handle == null || handle.Handle == null)
+                return null;
             vdPrimary value = this.Doc.FindFromHandle(handle.Handle, typeof(vdPrimary));
             // A found object that is not a figure is converted from null by the as cast.
-            return value != null ? VDrawConvert.FromVdFigure(value as vdFigure) : (VGeometry)null;
+            return value != null ? VDrawConvert.FromVdFigure(value as vdFigure) : null;
         }
 
         public VGeometry GetEntityFromPoint(PointD point)
@@ -381,7 +381,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             }
             catch
             {
-                return (VGeometry)null;
+                return null;
             }
         }
 
@@ -389,7 +389,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         {
             // Unlike GetEntityFromPoint, this overload has no catch, so exceptions reach the
             // caller. mat is always returned as null.
-            mat = (VMatrix)null;
+            mat = null;
             Point point1 = this.Doc.View2PixelMatrix.Transform2GDIPoint(new gPoint(point.X, point.Y, 0.0));
             return VDrawConvert.FromVdFigure(this.Doc.ActiveLayOut.GetEntityFromPoint(point1, this.PickSize, false));
         }
@@ -400,7 +400,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
           bool breakOnMessage,
           out VGeometry outer)
         {
-            outer = (VGeometry)null;
+            outer = null;
             try
             {
                 Matrix mat;
@@ -408,13 +408,13 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 vdFigure innerEntityFromPoint = this.Doc.ActiveLayOut.GetInnerEntityFromPoint(out mat, out outerFig, point, pickSize, breakOnMessage);
                 // outer stays null whenever no inner entity is hit.
                 if (innerEntityFromPoint == null)
-                    return (VGeometry)null;
+                    return null;
                 outer = VDrawConvert.FromVdFigure(outerFig);
                 return VDrawConvert.FromVdFigure(innerEntityFromPoint);
             }
             catch
             {
-                return (VGeometry)null;
+                return null;
             }
         }
 
@@ -424,9 +424,9 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
           out VGeometry Inner,
           out VMatrix mat2world)
         {
-            Inner = (VGeometry)null;
-            Outer = (VGeometry)null;
-            mat2world = (VMatrix)null;
+            Inner = null;
+            Outer = null;
+            mat2world = null;
             try
             {
                 Point point = this.Doc.View2PixelMatrix.Transform2GDIPoint(new gPoint(pt.X, pt.Y, 0.0));
@@ -463,9 +463,9 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         {
             vdBlock blockName = this.Doc.Blocks.FindName(Blockname);
             if (blockName == null)
-                return (VGeometry)null;
+                return null;
             int index = 0;
-            vdFigure entity = (vdFigure)null;
+            vdFigure entity = null;
             while (index < blockName.Entities.Count)
             {
                 entity = blockName.Entities[index++];
@@ -474,7 +474,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 if (new VBoundBox(entity.BoundingBox).Contains2D(point))
                     return VDrawConvert.FromVdFigure(entity);
             }
-            return (VGeometry)null;
+            return null;
         }
 
         [Browsable(false)]
@@ -515,70 +515,70 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         {
             vdBlock blockName = this.Doc.Blocks.FindName(Blockname);
             if (blockName == null)
-                return (VGeometry)null;
+                return null;
             int index = 0;
-            vdFigure entity = (vdFigure)null;
+            vdFigure entity = null;
             while (index < blockName.Entities.Count)
             {
                 entity = blockName.Entities[index++];
                 if (new VBoundBox(entity.BoundingBox).Contains2D(point))
                     return VDrawConvert.FromVdFigure(entity);
             }
-            return (VGeometry)null;
+            return null;
         }
 
         public VGeometry GetEntityInsideBlock(string Blockname, Point3D point, string type)
         {
             vdBlock blockName = this.Doc.Blocks.FindName(Blockname);
             if (blockName == null)
-                return (VGeometry)null;
+                return null;
             int index = 0;
-            vdFigure entity = (vdFigure)null;
+            vdFigure entity = null;
             while (index < blockName.Entities.Count)
             {
                 entity = blockName.Entities[index++];
                 // An entity must match the type name exactly and contain the point. The string
                 // comparison is case-sensitive.
-                if (((vdPrimary)entity)._TypeName == type && new VBoundBox(entity.BoundingBox).Contains2D(point))
+                if (entity._TypeName == type && new VBoundBox(entity.BoundingBox).Contains2D(point))
                     return VDrawConvert.FromVdFigure(entity);
             }
-            return (VGeometry)null;
+            return null;
         }
 
         public VGeometry GetEntityInsideBlock(string Blockname, PointD point, string type)
         {
             vdBlock blockName = this.Doc.Blocks.FindName(Blockname);
             if (blockName == null)
-                return (VGeometry)null;
+                return null;
             int index = 0;
-            vdFigure entity = (vdFigure)null;
+            vdFigure entity = null;
             while (index < blockName.Entities.Count)
             {
                 entity = blockName.Entities[index++];
-                if (((vdPrimary)entity)._TypeName == type && new VBoundBox(entity.BoundingBox).Contains2D(point))
+                if (entity._TypeName == type && new VBoundBox(entity.BoundingBox).Contains2D(point))
                     return VDrawConvert.FromVdFigure(entity);
             }
-            return (VGeometry)null;
+            return null;
         }
 
         public VGeometry GetEntityInsideBlock(string Blockname, PointD point, string[] type)
         {
             vdBlock blockName = this.Doc.Blocks.FindName(Blockname);
             if (blockName == null)
-                return (VGeometry)null;
+                return null;
             // The type names are copied into a StringCollection so each entity needs only one
             // Contains check. An empty array never matches anything.
             System.Collections.Specialized.StringCollection stringCollection = new System.Collections.Specialized.StringCollection();
             stringCollection.AddRange(type);
             int index = 0;
-            vdFigure entity = (vdFigure)null;
+            vdFigure entity = null;
             while (index < blockName.Entities.Count)
             {
                 entity = blockName.Entities[index++];
-                if (stringCollection.Contains(((vdPrimary)entity)._TypeName) && new VBoundBox(entity.BoundingBox).Contains2D(point))
+                if (stringCollection.Contains(entity._TypeName) && new VBoundBox(entity.BoundingBox).Contains2D(point))
                     return VDrawConvert.FromVdFigure(entity);
             }
-            return (VGeometry)null;
+            return null;
         }
 
         [Browsable(false)]
@@ -587,7 +587,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             get
             {
                 // Each access builds a new VBlocks wrapper over the document's block table.
-                return this.Doc != null ? new VBlocks(this.Doc.Blocks) : (VBlocks)null;
+                return this.Doc != null ? new VBlocks(this.Doc.Blocks) : null;
             }
         }
 
@@ -598,7 +598,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             {
                 // Returns null in the designer, or when block-as-base mode is off, so design time
                 // never touches the document's blocks.
-                return this.DesignMode || !this.UseBlockAsBase ? (VBlock)null : this.Blocks["_Default"];
+                return this.DesignMode || !this.UseBlockAsBase ? null : this.Blocks["_Default"];
             }
         }
 
@@ -608,7 +608,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             get
             {
                 if (this.currentBlock == null)
-                    return (VInsert)null;
+                    return null;
                 try
                 {
                     // Returns the first insert in the active layout whose block name matches the
@@ -623,7 +623,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 catch (Exception)
                 {
                 }
-                return (VInsert)null;
+                return null;
             }
         }
 
@@ -681,7 +681,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             // The Z scale is set to the given value as is. Update then rebuilds the instance from
             // the new scales.
             activeBlockInstance.ZScale = Z;
-            ((VPrimary)activeBlockInstance).Update();
+            activeBlockInstance.Update();
         }
 
         public void ScaleBlock(double ScaleFactor)
@@ -722,12 +722,12 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             // The current block is updated before it is switched, so its pending changes are
             // applied first.
             if (this.currentBlock != null)
-                ((VPrimary)this.currentBlock).Update();
+                this.currentBlock.Update();
             // A null or empty name clears the current block. A name with no matching block leaves
             // the current block unchanged.
             if (BlockName == null || BlockName.Length == 0)
             {
-                this.currentBlock = (VBlock)null;
+                this.currentBlock = null;
             }
             else
             {
@@ -741,12 +741,12 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         {
             if (this.currentBlock == null)
                 return;
-            ((VPrimary)this.currentBlock).Update();
+            this.currentBlock.Update();
             // In block-as-base mode, ending a block returns to "_Default" rather than to no block.
             if (this.UseBlockAsBase)
                 this.currentBlock = this.Blocks["_Default"];
             else
-                this.currentBlock = (VBlock)null;
+                this.currentBlock = null;
         }
 
         public double utilAngle(PointD startPt, PointD endPt)
@@ -799,11 +799,11 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         public PointD utilGetLine(PointD reference)
         {
             gPoint gPoint1 = new gPoint(reference.X, reference.Y, 0.0);
-            gPoint userPoint = (gPoint)null;
+            gPoint userPoint = null;
             this.Doc.ActionUtility.getUserRefPoint(gPoint1, out userPoint);
             // Returns PointD.Empty when getUserRefPoint gives back no point. Only X and Y are
             // kept.
-            return userPoint != (gPoint)null ? new PointD(userPoint.x, userPoint.y) : PointD.Empty;
+            return userPoint != null ? new PointD(userPoint.x, userPoint.y) : PointD.Empty;
         }
     }
 }

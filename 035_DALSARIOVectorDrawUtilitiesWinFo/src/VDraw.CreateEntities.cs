@@ -25,9 +25,9 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         /// </summary>
         public V3DFace Create3DFace() { V3DFace r = new V3DFace(new vd3DFace()); r.Me.SetUnRegisterDocument(Doc); r.Me.setDocumentDefaults(); return r; }
         public VArc CreateArc() { VArc r = new VArc(new vdArc()); r.Me.SetUnRegisterDocument(Doc); r.Me.setDocumentDefaults(); return r; }
-        public VArc CreateArc(Point3D centre, double radi, double sa, double ea) { VArc r = this.CreateArc(); ((VGeometry)r).Center = centre; r.Radius = radi; r.StartAngle = sa; r.EndAngle = ea; return r; }
-        public VArc CreateArc(PointD centre, double radi, double sa, double ea) { VArc r = this.CreateArc(); ((VGeometry)r).Center = new Point3D(centre.X, centre.Y, 0); r.Radius = radi; r.StartAngle = sa; r.EndAngle = ea; return r; }
-        public VArc CreateArc(double cx, double cy, double cz, double radi, double sa, double ea) { VArc r = this.CreateArc(); ((VGeometry)r).Center = new Point3D(cx, cy, cz); r.Radius = radi; r.StartAngle = sa; r.EndAngle = ea; return r; }
+        public VArc CreateArc(Point3D centre, double radi, double sa, double ea) { VArc r = this.CreateArc(); r.Center = centre; r.Radius = radi; r.StartAngle = sa; r.EndAngle = ea; return r; }
+        public VArc CreateArc(PointD centre, double radi, double sa, double ea) { VArc r = this.CreateArc(); r.Center = new Point3D(centre.X, centre.Y, 0); r.Radius = radi; r.StartAngle = sa; r.EndAngle = ea; return r; }
+        public VArc CreateArc(double cx, double cy, double cz, double radi, double sa, double ea) { VArc r = this.CreateArc(); r.Center = new Point3D(cx, cy, cz); r.Radius = radi; r.StartAngle = sa; r.EndAngle = ea; return r; }
         public VAttrib CreateAttrib() { VAttrib r = new VAttrib(new vdAttrib()); r.Me.SetUnRegisterDocument(Doc); r.Me.setDocumentDefaults(); return r; }
         public VBlock CreateBlock() { VBlock r = new VBlock(new vdBlock()); r.Me.SetUnRegisterDocument(Doc); r.Me.setDocumentDefaults(); return r; }
         public VBlock CreateBlock(string nama, Point3D orig) { VBlock r = CreateBlock(); r.Name = nama; r.Origin = orig; return r; }
@@ -37,7 +37,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         /// </summary>
         public VCircle CreateCircle() { VCircle r = new VCircle(new vdCircle()); r.Me.SetUnRegisterDocument(Doc); r.Me.setDocumentDefaults(); r.Me.HatchProperties = new vdHatchProperties(); return r; }
         public VCircle CreateCircle(Point3D centerpt, double radi) { VCircle r = this.CreateCircle(); r.CentrePoint = centerpt; r.Radius = radi; return r; }
-        public VCircle CreateCircle(PointD centerpt, double radi) { VCircle r = this.CreateCircle(); ((VGeometry)r).Center = new Point3D(centerpt.X, centerpt.Y, 0); r.Radius = radi; return r; }
+        public VCircle CreateCircle(PointD centerpt, double radi) { VCircle r = this.CreateCircle(); r.Center = new Point3D(centerpt.X, centerpt.Y, 0); r.Radius = radi; return r; }
         public VCircle CreateCircle(double cx, double cy, double cz, double radi) { VCircle r = this.CreateCircle(); r.CentrePoint = new Point3D(cx, cy, cz); r.Radius = radi; return r; }
         public VDimension CreateDimAligned(LineD l1)
         {
@@ -97,26 +97,26 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         }
         public VDimStyle CreateDimStyle() { VDimStyle r = new VDimStyle(new vdDimstyle()); r.Me.SetUnRegisterDocument(Doc); r.Me.setDocumentDefaults(); return r; }
         public VEllipse CreateEllipse() { VEllipse r = new VEllipse(new vdEllipse()); r.Me.SetUnRegisterDocument(Doc); r.Me.setDocumentDefaults(); r.Me.HatchProperties = new vdHatchProperties(); return r; }
-        public VEllipse CreateEllipse(PointD pt, double min, double maj, double angle) { VEllipse r = this.CreateEllipse(); ((VGeometry)r).Center = new Point3D(pt.X, pt.Y, 0); r.MinorAxis = min; r.MajorAxis = maj; r.MajorAngle = angle; return r; }
+        public VEllipse CreateEllipse(PointD pt, double min, double maj, double angle) { VEllipse r = this.CreateEllipse(); r.Center = new Point3D(pt.X, pt.Y, 0); r.MinorAxis = min; r.MajorAxis = maj; r.MajorAngle = angle; return r; }
         public VEllipse CreateEllipse(PointD pt, double min, double maj) { return this.CreateEllipse(pt, min, maj, 0); }
-        public VEllipse CreateEllipse(Point3D pt, double min, double maj, double angle) { VEllipse r = this.CreateEllipse(); ((VGeometry)r).Center = pt; r.MinorAxis = min; r.MajorAxis = maj; r.MajorAngle = angle; return r; }
+        public VEllipse CreateEllipse(Point3D pt, double min, double maj, double angle) { VEllipse r = this.CreateEllipse(); r.Center = pt; r.MinorAxis = min; r.MajorAxis = maj; r.MajorAngle = angle; return r; }
         public VEllipse CreateEllipse(Point3D pt, double min, double maj) { return this.CreateEllipse(pt, min, maj, 0); }
         public VEllipse CreateEllipse(double x, double y, double z, double min, double maj) { return this.CreateEllipse(x, y, z, min, maj, 0); }
-        public VEllipse CreateEllipse(double x, double y, double z, double min, double maj, double angle) { VEllipse r = this.CreateEllipse(); ((VGeometry)r).Center = new Point3D(x, y, z); r.MinorAxis = min; r.MajorAxis = maj; r.MajorAngle = angle; return r; }
+        public VEllipse CreateEllipse(double x, double y, double z, double min, double maj, double angle) { VEllipse r = this.CreateEllipse(); r.Center = new Point3D(x, y, z); r.MinorAxis = min; r.MajorAxis = maj; r.MajorAngle = angle; return r; }
         /// <summary>
         /// The image is cast to its rectangle base to set hatch properties, because the fill
         /// settings come from the rectangle part of the image.
         /// </summary>
         public VImage CreateImage() { VImage r = new VImage(new vdImage()); r.Me.SetUnRegisterDocument(Doc); r.Me.setDocumentDefaults(); ((vdRect)r.Me).HatchProperties = new vdHatchProperties(); return r; }
-        public VImage CreateImage(PointD location, double w, double h, string filename) { VImage r = this.CreateImage(); ((VGeometry)r).Center = new Point3D(location.X, location.Y, 0); ((VRectangle)r).Width = w; ((VRectangle)r).Height = h; r.ImageDefinition.FileName = filename; return r; }
-        public VImage CreateImage(Point3D location, double w, double h, string filename) { VImage r = this.CreateImage(); ((VGeometry)r).Center = location; ((VRectangle)r).Width = w; ((VRectangle)r).Height = h; r.ImageDefinition.FileName = filename; return r; }
+        public VImage CreateImage(PointD location, double w, double h, string filename) { VImage r = this.CreateImage(); r.Center = new Point3D(location.X, location.Y, 0); r.Width = w; r.Height = h; r.ImageDefinition.FileName = filename; return r; }
+        public VImage CreateImage(Point3D location, double w, double h, string filename) { VImage r = this.CreateImage(); r.Center = location; r.Width = w; r.Height = h; r.ImageDefinition.FileName = filename; return r; }
         public VInsert CreateInsert() { VInsert r = new VInsert(new vdInsert()); r.Me.SetUnRegisterDocument(Doc); r.Me.setDocumentDefaults(); return r; }
         /// <summary>
         /// The named block is updated after the name is assigned, so its geometry is current before
         /// the insert is used. The block is looked up by name, so the name must already exist in
         /// the document.
         /// </summary>
-        public VInsert CreateInsert(string blockname) { VInsert r = this.CreateInsert(); r.BlockName = blockname; ((VPrimary)r.Block).Update(); return r; }
+        public VInsert CreateInsert(string blockname) { VInsert r = this.CreateInsert(); r.BlockName = blockname; r.Block.Update(); return r; }
         /// <summary>
         /// Layers are neither bound to the document nor given document defaults here, unlike the
         /// drawable entities; they stay detached until the caller adds them.
@@ -138,14 +138,14 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         public VMatrix CreateMatrix() { return new VMatrix(new Matrix()); }
         public VPoint CreatePoint() { VPoint r = new VPoint(new vdPoint()); r.Me.SetUnRegisterDocument(Doc); r.Me.setDocumentDefaults(); return r; }
         public VPointCloud CreatePointCloud() { VPointCloud r = new VPointCloud(new vdPointCloud()); r.Me.SetUnRegisterDocument(Doc); r.Me.setDocumentDefaults(); return r; }
-        public VPoint CreatePoint(PointD point) { VPoint r = this.CreatePoint(); ((VGeometry)r).Center = new Point3D(point.X, point.Y, 0); return r; }
+        public VPoint CreatePoint(PointD point) { VPoint r = this.CreatePoint(); r.Center = new Point3D(point.X, point.Y, 0); return r; }
         /// <summary>
         /// The list is converted to the engine's point type in one call; an empty list yields a
         /// cloud with no points.
         /// </summary>
         public VPointCloud CreatePointCloud(List<Point3D> pts) { VPointCloud r = this.CreatePointCloud(); r.Me.points = pts.ToGPoints(); return r; }
-        public VPoint CreatePoint(Point3D point) { VPoint r = this.CreatePoint(); ((VGeometry)r).Center = point; return r; }
-        public VPoint CreatePoint(double x, double y, double z) { VPoint r = this.CreatePoint(); ((VGeometry)r).Center = new Point3D(x, y, z); return r; }
+        public VPoint CreatePoint(Point3D point) { VPoint r = this.CreatePoint(); r.Center = point; return r; }
+        public VPoint CreatePoint(double x, double y, double z) { VPoint r = this.CreatePoint(); r.Center = new Point3D(x, y, z); return r; }
         public VPoint CreatePoint(double x, double y) { return this.CreatePoint(x, y, 0); }
         public VPolyface CreatePolyface() { VPolyface r = new VPolyface(new vdPolyface()); r.Me.SetUnRegisterDocument(Doc); r.Me.setDocumentDefaults(); return r; }
         /// <summary>
@@ -212,11 +212,11 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             return CreatePolyline(polygon ? PolylineFlagType.Closed : PolylineFlagType.Open, spline);
         }
         public VRectangle CreateRect() { VRectangle r = new VRectangle(new vdRect()); r.Me.SetUnRegisterDocument(Doc); r.Me.setDocumentDefaults(); r.Me.HatchProperties = new vdHatchProperties(); return r; }
-        public VRectangle CreateRect(Point3D location, double w, double h, double rot) { VRectangle r = this.CreateRect(); ((VGeometry)r).Center = location; r.Width = w; r.Height = h; r.Rotation = rot; return r; }
+        public VRectangle CreateRect(Point3D location, double w, double h, double rot) { VRectangle r = this.CreateRect(); r.Center = location; r.Width = w; r.Height = h; r.Rotation = rot; return r; }
         /// <summary>
         /// Relies on the explicit conversion from a 2D point to a 3D point to place the rectangle.
         /// </summary>
-        public VRectangle CreateRect(PointD location, double w, double h, double rot) { VRectangle r = this.CreateRect(); ((VGeometry)r).Center = (Point3D)location; r.Width = w; r.Height = h; r.Rotation = rot; return r; }
+        public VRectangle CreateRect(PointD location, double w, double h, double rot) { VRectangle r = this.CreateRect(); r.Center = (Point3D)location; r.Width = w; r.Height = h; r.Rotation = rot; return r; }
         /// <summary>
         /// The text entity is set up before it is wrapped, which differs from the other factories
         /// but keeps the same bind-then-defaults order.
@@ -232,7 +232,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         public VText CreateText(string TextString, double x, double y, double height)
         {
             VText r = this.CreateText();
-            ((VGeometry)r).Center = new Point3D(x, y, 0);
+            r.Center = new Point3D(x, y, 0);
             r.Text = TextString;
             r.Height = height;
             return r;
@@ -244,7 +244,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         public VText CreateText(string TextString, PointD pt, double height)
         {
             VText r = this.CreateText();
-            ((VGeometry)r).Center = (Point3D)pt;
+            r.Center = (Point3D)pt;
             r.Text = TextString;
             r.Height = height;
             return r;
@@ -257,7 +257,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         public VText CreateText(string TextString, Point3D pt, double height)
         {
             VText r = this.CreateText();
-            ((VGeometry)r).Center = pt;
+            r.Center = pt;
             r.Text = TextString;
             r.Height = height;
             return r;
@@ -274,7 +274,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         public VMText CreateMText(string txtString, Point3D pt, double height)
         {
             VMText r = this.CreateMText();
-            ((VGeometry)r).Center = pt;
+            r.Center = pt;
             r.Text = txtString;
             r.Height = height;
             return r;

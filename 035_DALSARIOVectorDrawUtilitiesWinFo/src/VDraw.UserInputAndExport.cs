@@ -233,7 +233,7 @@ public partial class VDraw : UserControl, IVDraw
 		object userRect = Doc.ActionUtility.getUserRect(GeometryConvert.ToGPoint(pt));
 		if (userRect != null)
 		{
-			return GeometryConvert.FromValue((gPoint)(userRect as Vector));
+			return GeometryConvert.FromValue(userRect as Vector);
 		}
 		return Point3D.Empty;
 	}
@@ -243,7 +243,7 @@ public partial class VDraw : UserControl, IVDraw
 		object userRect = Doc.ActionUtility.getUserRect(GeometryConvert.ToGPoint(pt), penstyle);
 		if (userRect != null)
 		{
-			return GeometryConvert.FromValue((gPoint)(userRect as Vector));
+			return GeometryConvert.FromValue(userRect as Vector);
 		}
 		return Point3D.Empty;
 	}
