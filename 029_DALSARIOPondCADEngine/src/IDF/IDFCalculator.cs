@@ -228,8 +228,7 @@ namespace DALSARIO.PondCAD.Engine.IDF {
             double lx2 = Math.Pow(Math.Log(duration), 2) * c;
             double lx3 = Math.Pow(Math.Log(duration), 3) * d;
 
-            double result = a + lx + lx2 + lx3;
-            return result;
+            return a + lx + lx2 + lx3;
         }
 
         /// <summary>

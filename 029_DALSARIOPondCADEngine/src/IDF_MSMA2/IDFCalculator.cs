@@ -120,8 +120,7 @@ namespace DALSARIO.PondCAD.Engine.IDF_MSMA2
 				               where value == (from item in query select item).Min()
 				               select value;
 
-				var pos = query.ToList().IndexOf(minvalue.First());
-				return pos;
+				return query.ToList().IndexOf(minvalue.First());
 			}
             
 			/// <summary>

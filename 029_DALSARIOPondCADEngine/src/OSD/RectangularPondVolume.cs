@@ -117,8 +117,7 @@ namespace DALSARIO.PondCAD.Engine.OSD
         }
         public override double GetVolume()
         {
-            var v = _wid * _dep * _len;
-            return v;
+            return _wid * _dep * _len;
         }
 
         public override double GetDepthOfWater(double requiredSsr)
@@ -329,16 +328,14 @@ namespace DALSARIO.PondCAD.Engine.OSD
         }
         public double GetVolume()
         {
-            var v = _nos * (_height * _length * _width);
-            return v;
+            return _nos * (_height * _length * _width);
         }
 
         public double GetDepthOfWater(double requiredSsr)
         {
             // The water depth is the same in every pipe. A nos of 0 gives an infinite or NaN
             // result.
-            var v = requiredSsr / (_nos * _length * _width);
-            return v;
+            return requiredSsr / (_nos * _length * _width);
         }
         public double[] Inputs => new double[] { _width, _height, _length };
     }
@@ -357,8 +354,7 @@ namespace DALSARIO.PondCAD.Engine.OSD
         public double GetVolume()
         {
             //V = ΠR²L
-            var v = (_nos) * Math.PI * ((_diameter * _diameter) / 4.0) * _length;
-            return v;
+            return (_nos) * Math.PI * ((_diameter * _diameter) / 4.0) * _length;
         }
 
         /// <summary>
