@@ -314,9 +314,7 @@ namespace DALSARIO.PondCAD.Project
 
             // Tc is used as an exact double key; it must match a duration the graph holds, which
             // the rounding in RoundedTc is meant to ensure, or the indexer throws.
-            var item = dict[tc];
-
-            return item;
+            return dict[tc];
         }
         #endregion
         /// <summary>

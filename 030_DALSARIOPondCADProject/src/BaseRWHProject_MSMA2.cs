@@ -635,8 +635,7 @@ namespace DALSARIO.PondCAD.Project
                 // The largest value of the iterated array for that month is the figure returned
                 // here.
                 var itt = cal.GetIteratedArray(month);
-                var minValue = itt.Max();
-                return minValue;
+                return itt.Max();
             }
             return 0;
         }
