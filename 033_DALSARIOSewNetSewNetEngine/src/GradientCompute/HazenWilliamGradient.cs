@@ -99,8 +99,8 @@ namespace DALSARIO.SewNet.SewNetEngine.GradientCompute
         /// </summary>
         public double ComputeGradient(double velocity)
         {
-            double foo = 0.8490 * Coefficient * Math.Pow(Radius, 0.63);
-            return Math.Pow(velocity / foo, 1.8518518518518516);
+            double velocityAtUnitSlope = 0.8490 * Coefficient * Math.Pow(Radius, 0.63);
+            return Math.Pow(velocity / velocityAtUnitSlope, 1.8518518518518516);
         }
 
     }

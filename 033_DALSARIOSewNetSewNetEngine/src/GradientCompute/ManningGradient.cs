@@ -96,8 +96,8 @@ namespace DALSARIO.SewNet.SewNetEngine.GradientCompute
         /// </summary>
         public double ComputeGradient(double velocity)
         {
-            double foo = Math.Pow(R, 2.0 / 3);
-            return Math.Pow(ManningCoefficient * velocity / foo, 2.0);
+            double radiusToTwoThirds = Math.Pow(R, 2.0 / 3);
+            return Math.Pow(ManningCoefficient * velocity / radiusToTwoThirds, 2.0);
         }
 
     }
