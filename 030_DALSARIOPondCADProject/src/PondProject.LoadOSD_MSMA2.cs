@@ -343,10 +343,10 @@ namespace DALSARIO.PondCAD.Project
                     }
                     else
                     {
-                        var temp1 = Convert.ToDouble(latitudeDeg.Element("Numerator").Value);
-                        var temp2 = Convert.ToDouble(latitudeDeg.Element("Denominator").Value);
-                        this.osdPrj_MSMA2.PondDetailing.SideSlope.Numerator = temp1;
-                        this.osdPrj_MSMA2.PondDetailing.SideSlope.Denominator = temp2;
+                        var numerator = Convert.ToDouble(latitudeDeg.Element("Numerator").Value);
+                        var denominator = Convert.ToDouble(latitudeDeg.Element("Denominator").Value);
+                        this.osdPrj_MSMA2.PondDetailing.SideSlope.Numerator = numerator;
+                        this.osdPrj_MSMA2.PondDetailing.SideSlope.Denominator = denominator;
                     }
                 }
 
