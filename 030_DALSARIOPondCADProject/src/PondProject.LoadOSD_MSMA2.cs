@@ -52,30 +52,30 @@ namespace DALSARIO.PondCAD.Project
                 // SetLocation must run after both State and Location have been read, since it
                 // takes them together.
                 this.osdPrj_MSMA2.SetLocation(this.osdPrj_MSMA2.State, this.osdPrj_MSMA2.Location);
-                var latitudeDeg = xProject.Element("LatitudeDeg");
-                if (latitudeDeg!=null) this.osdPrj_MSMA2.LatitudeDeg = Convert.ToDouble(latitudeDeg.Value);
+                var element = xProject.Element("LatitudeDeg");
+                if (element!=null) this.osdPrj_MSMA2.LatitudeDeg = Convert.ToDouble(element.Value);
 
-                latitudeDeg = xProject.Element("LatitudeMin");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.LatitudeMin = Convert.ToDouble(latitudeDeg.Value);
+                element = xProject.Element("LatitudeMin");
+                if (element != null) this.osdPrj_MSMA2.LatitudeMin = Convert.ToDouble(element.Value);
 
-                latitudeDeg = xProject.Element("LatitudeSec");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.LatitudeSec = Convert.ToDouble(latitudeDeg.Value);
+                element = xProject.Element("LatitudeSec");
+                if (element != null) this.osdPrj_MSMA2.LatitudeSec = Convert.ToDouble(element.Value);
 
-                latitudeDeg = xProject.Element("LongitudeDeg");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.LongitudeDeg = Convert.ToDouble(latitudeDeg.Value);
+                element = xProject.Element("LongitudeDeg");
+                if (element != null) this.osdPrj_MSMA2.LongitudeDeg = Convert.ToDouble(element.Value);
 
-                latitudeDeg = xProject.Element("LongitudeMin");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.LongitudeMin = Convert.ToDouble(latitudeDeg.Value);
+                element = xProject.Element("LongitudeMin");
+                if (element != null) this.osdPrj_MSMA2.LongitudeMin = Convert.ToDouble(element.Value);
 
-                latitudeDeg = xProject.Element("LongitudeSec");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.LongitudeSec = Convert.ToDouble(latitudeDeg.Value);
+                element = xProject.Element("LongitudeSec");
+                if (element != null) this.osdPrj_MSMA2.LongitudeSec = Convert.ToDouble(element.Value);
 
 
-                latitudeDeg = xProject.Element("TotalCatchmentArea");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.CatchmentArea = Convert.ToDouble(latitudeDeg.Value);
+                element = xProject.Element("TotalCatchmentArea");
+                if (element != null) this.osdPrj_MSMA2.CatchmentArea = Convert.ToDouble(element.Value);
 
-                latitudeDeg = xProject.Element("ProceedToOrificeDesign");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.ProceedToOrificeDesign = Convert.ToBoolean(latitudeDeg.Value);
+                element = xProject.Element("ProceedToOrificeDesign");
+                if (element != null) this.osdPrj_MSMA2.ProceedToOrificeDesign = Convert.ToBoolean(element.Value);
 
                
 
@@ -86,51 +86,51 @@ namespace DALSARIO.PondCAD.Project
                 // A missing one throws NullReferenceException and aborts the load.
                 this.osdPrj_MSMA2.PreDev.FlowPathLength = Convert.ToDouble(preDev.Element("FlowPathLength").Value);
                 this.osdPrj_MSMA2.PreDev.FlowPathSlope = Convert.ToDouble(preDev.Element("FlowPathSlope").Value);
-                latitudeDeg = preDev.Element("tc");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PreDev.tc = Convert.ToDouble(latitudeDeg.Value);
+                element = preDev.Element("tc");
+                if (element != null) this.osdPrj_MSMA2.PreDev.tc = Convert.ToDouble(element.Value);
 
                 var ele = preDev.Element("ARI");
                 if (ele != null) this.osdPrj_MSMA2.PreDev.ARI = (ARIValues)Enum.Parse(typeof(ARIValues), ele.Value);
 
-                latitudeDeg = preDev.Element("Pervious");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PreDev.PerviousCatchmentArea = Convert.ToDouble(latitudeDeg.Value);
+                element = preDev.Element("Pervious");
+                if (element != null) this.osdPrj_MSMA2.PreDev.PerviousCatchmentArea = Convert.ToDouble(element.Value);
 
-                latitudeDeg = preDev.Element("PerviousValue");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PreDev.RunoffCoeff_Perv = Convert.ToDouble(latitudeDeg.Value);
+                element = preDev.Element("PerviousValue");
+                if (element != null) this.osdPrj_MSMA2.PreDev.RunoffCoeff_Perv = Convert.ToDouble(element.Value);
 
-                latitudeDeg = preDev.Element("RunoffPervStatusText");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PreDev.RunoffPervStatusText = Convert.ToString(latitudeDeg.Value);
+                element = preDev.Element("RunoffPervStatusText");
+                if (element != null) this.osdPrj_MSMA2.PreDev.RunoffPervStatusText = Convert.ToString(element.Value);
 
-                latitudeDeg = preDev.Element("PerviousColor");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PreDev.IsCustomRunoffCoeff_Pre = Convert.ToBoolean(latitudeDeg.Value);
+                element = preDev.Element("PerviousColor");
+                if (element != null) this.osdPrj_MSMA2.PreDev.IsCustomRunoffCoeff_Pre = Convert.ToBoolean(element.Value);
 
-                latitudeDeg = preDev.Element("Impervious");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PreDev.ImperviousCatchmentArea = Convert.ToDouble(latitudeDeg.Value);
+                element = preDev.Element("Impervious");
+                if (element != null) this.osdPrj_MSMA2.PreDev.ImperviousCatchmentArea = Convert.ToDouble(element.Value);
 
-                latitudeDeg = preDev.Element("ImperviousValue");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PreDev.RunoffCoeff_Impv = Convert.ToDouble(latitudeDeg.Value);
+                element = preDev.Element("ImperviousValue");
+                if (element != null) this.osdPrj_MSMA2.PreDev.RunoffCoeff_Impv = Convert.ToDouble(element.Value);
 
-                latitudeDeg = preDev.Element("RunoffImpervStatusText");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PreDev.RunoffImpervStatusText = Convert.ToString(latitudeDeg.Value);
+                element = preDev.Element("RunoffImpervStatusText");
+                if (element != null) this.osdPrj_MSMA2.PreDev.RunoffImpervStatusText = Convert.ToString(element.Value);
 
-                latitudeDeg = preDev.Element("ImperviousColor");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PreDev.IsCustomRunoffCoeff_Impv = Convert.ToBoolean(latitudeDeg.Value);
+                element = preDev.Element("ImperviousColor");
+                if (element != null) this.osdPrj_MSMA2.PreDev.IsCustomRunoffCoeff_Impv = Convert.ToBoolean(element.Value);
 
                 // Absent Coeff_a to Coeff_d or CCF entries fall back to 1. This happens before
                 // customRI is read, so a custom intensity does not replace the coefficients.
                 ExtractIDFCoefficient(preDev, this.osdPrj_MSMA2.PreDev.IDFCoefficient);
 
-                latitudeDeg = preDev.Element("customRI");
-                if(latitudeDeg!=null)
+                element = preDev.Element("customRI");
+                if(element!=null)
                 {
                     // When customRI is present, the user intensity is reset to null, and only
                     // hasvalue="true" restores a number. When the element is absent, the previous
                     // value is kept.
                     this.osdPrj_MSMA2.PreDev.userIntensity = null;
-                    var attFN = latitudeDeg.Attribute("hasvalue");
+                    var attFN = element.Attribute("hasvalue");
                     if (attFN != null && Convert.ToBoolean(attFN.Value))
                     {
-                        this.osdPrj_MSMA2.PreDev.userIntensity = Convert.ToDouble(latitudeDeg.Value);
+                        this.osdPrj_MSMA2.PreDev.userIntensity = Convert.ToDouble(element.Value);
                     }
                 }
                
@@ -150,51 +150,51 @@ namespace DALSARIO.PondCAD.Project
                 this.osdPrj_MSMA2.PostDev.DrainageLength = Convert.ToDouble(postDev.Element("DrainageLength").Value);
                 this.osdPrj_MSMA2.PostDev.DrainVelocity = Convert.ToDouble(postDev.Element("DrainVelocity").Value);
 
-                latitudeDeg = postDev.Element("tc");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PostDev.tc = Convert.ToDouble(latitudeDeg.Value);
+                element = postDev.Element("tc");
+                if (element != null) this.osdPrj_MSMA2.PostDev.tc = Convert.ToDouble(element.Value);
 
                 ele = postDev.Element("ARI");
                 if (ele != null) this.osdPrj_MSMA2.PostDev.ARI = (ARIValues)Enum.Parse(typeof(ARIValues), ele.Value);
 
-                latitudeDeg = postDev.Element("Pervious");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PostDev.PerviousCatchmentArea = Convert.ToDouble(latitudeDeg.Value);
+                element = postDev.Element("Pervious");
+                if (element != null) this.osdPrj_MSMA2.PostDev.PerviousCatchmentArea = Convert.ToDouble(element.Value);
 
-                latitudeDeg = postDev.Element("PerviousValue");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PostDev.RunoffCoeff_Perv = Convert.ToDouble(latitudeDeg.Value);
+                element = postDev.Element("PerviousValue");
+                if (element != null) this.osdPrj_MSMA2.PostDev.RunoffCoeff_Perv = Convert.ToDouble(element.Value);
 
-                latitudeDeg = postDev.Element("RunoffPervStatusText");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PostDev.RunoffPervStatusText = Convert.ToString(latitudeDeg.Value);
+                element = postDev.Element("RunoffPervStatusText");
+                if (element != null) this.osdPrj_MSMA2.PostDev.RunoffPervStatusText = Convert.ToString(element.Value);
 
-                latitudeDeg = postDev.Element("PerviousColor");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PostDev.IsCustomRunoffCoeff_Pre = Convert.ToBoolean(latitudeDeg.Value);
+                element = postDev.Element("PerviousColor");
+                if (element != null) this.osdPrj_MSMA2.PostDev.IsCustomRunoffCoeff_Pre = Convert.ToBoolean(element.Value);
 
-                latitudeDeg = postDev.Element("Impervious");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PostDev.ImperviousCatchmentArea = Convert.ToDouble(latitudeDeg.Value);
+                element = postDev.Element("Impervious");
+                if (element != null) this.osdPrj_MSMA2.PostDev.ImperviousCatchmentArea = Convert.ToDouble(element.Value);
 
-                latitudeDeg = postDev.Element("ImperviousValue");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PostDev.RunoffCoeff_Impv = Convert.ToDouble(latitudeDeg.Value);
+                element = postDev.Element("ImperviousValue");
+                if (element != null) this.osdPrj_MSMA2.PostDev.RunoffCoeff_Impv = Convert.ToDouble(element.Value);
 
-                latitudeDeg = postDev.Element("RunoffImpervStatusText");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PostDev.RunoffImpervStatusText = Convert.ToString(latitudeDeg.Value);
+                element = postDev.Element("RunoffImpervStatusText");
+                if (element != null) this.osdPrj_MSMA2.PostDev.RunoffImpervStatusText = Convert.ToString(element.Value);
 
-                latitudeDeg = postDev.Element("ImperviousColor");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PostDev.IsCustomRunoffCoeff_Impv = Convert.ToBoolean(latitudeDeg.Value);
+                element = postDev.Element("ImperviousColor");
+                if (element != null) this.osdPrj_MSMA2.PostDev.IsCustomRunoffCoeff_Impv = Convert.ToBoolean(element.Value);
 
                 ExtractIDFCoefficient(postDev,this.osdPrj_MSMA2.PostDev.IDFCoefficient);
 
-                latitudeDeg = postDev.Element("customRI");
-                if (latitudeDeg != null)
+                element = postDev.Element("customRI");
+                if (element != null)
                 {
                     this.osdPrj_MSMA2.PostDev.userIntensity = null;
-                    var attFN = latitudeDeg.Attribute("hasvalue");
+                    var attFN = element.Attribute("hasvalue");
                     if (attFN != null && Convert.ToBoolean(attFN.Value))
                     {
-                        this.osdPrj_MSMA2.PostDev.userIntensity = Convert.ToDouble(latitudeDeg.Value);
+                        this.osdPrj_MSMA2.PostDev.userIntensity = Convert.ToDouble(element.Value);
                     }
                 }
 
-                latitudeDeg = postDev.Element("InputEnabled");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PostDev.InputEnabled = Convert.ToBoolean(latitudeDeg.Value);
+                element = postDev.Element("InputEnabled");
+                if (element != null) this.osdPrj_MSMA2.PostDev.InputEnabled = Convert.ToBoolean(element.Value);
 
                 #endregion
 
@@ -212,43 +212,43 @@ namespace DALSARIO.PondCAD.Project
                 if (ele != null) this.osdPrj_MSMA2.PondSizing.SSR_ARI = (ARIValues)Enum.Parse(typeof(ARIValues), ele.Value);
 
 
-                latitudeDeg = pondSizing.Element("PriOutletOrificeSize");
+                element = pondSizing.Element("PriOutletOrificeSize");
                 // Convert.ToInt32 on a string throws FormatException for a decimal such as
                 // "150.5", so the orifice size and count must be stored as whole numbers.
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondSizing.PriOutlet_OrificeDia = Convert.ToInt32(latitudeDeg.Value);
+                if (element != null) this.osdPrj_MSMA2.PondSizing.PriOutlet_OrificeDia = Convert.ToInt32(element.Value);
 
-                latitudeDeg = pondSizing.Element("PriOutletNoOfOrifice");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondSizing.PriOutlet_OrificeCount = Convert.ToInt32(latitudeDeg.Value);
+                element = pondSizing.Element("PriOutletNoOfOrifice");
+                if (element != null) this.osdPrj_MSMA2.PondSizing.PriOutlet_OrificeCount = Convert.ToInt32(element.Value);
 
-                latitudeDeg = pondSizing.Element("PriOutletH");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondSizing.PriOutlet_H = Convert.ToDouble(latitudeDeg.Value);
+                element = pondSizing.Element("PriOutletH");
+                if (element != null) this.osdPrj_MSMA2.PondSizing.PriOutlet_H = Convert.ToDouble(element.Value);
 
-                latitudeDeg = pondSizing.Element("PriOutletCd");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondSizing.PriOutlet_Cd = Convert.ToDouble(latitudeDeg.Value);
+                element = pondSizing.Element("PriOutletCd");
+                if (element != null) this.osdPrj_MSMA2.PondSizing.PriOutlet_Cd = Convert.ToDouble(element.Value);
 
                 ele = pondSizing.Element("SecOutletARI");
                 if (ele != null) this.osdPrj_MSMA2.PondSizing.SecOutlet_ARI = (ARIValues)Enum.Parse(typeof(ARIValues), ele.Value);
 
-                latitudeDeg = pondSizing.Element("SecOutletCbcw");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondSizing.SecOutlet_Cbcw = Convert.ToDouble(latitudeDeg.Value);
+                element = pondSizing.Element("SecOutletCbcw");
+                if (element != null) this.osdPrj_MSMA2.PondSizing.SecOutlet_Cbcw = Convert.ToDouble(element.Value);
 
-                latitudeDeg = pondSizing.Element("SecOutletH");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondSizing.SecOutlet_H = Convert.ToDouble(latitudeDeg.Value);
+                element = pondSizing.Element("SecOutletH");
+                if (element != null) this.osdPrj_MSMA2.PondSizing.SecOutlet_H = Convert.ToDouble(element.Value);
 
-                latitudeDeg = pondSizing.Element("SecOutletBaseWeir");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondSizing.SecOutlet_BaseWeir = Convert.ToDouble(latitudeDeg.Value);
+                element = pondSizing.Element("SecOutletBaseWeir");
+                if (element != null) this.osdPrj_MSMA2.PondSizing.SecOutlet_BaseWeir = Convert.ToDouble(element.Value);
 
-                latitudeDeg = pondSizing.Element("SSRcustomRI");
-                if (latitudeDeg != null)
+                element = pondSizing.Element("SSRcustomRI");
+                if (element != null)
                 {
                     // When SSRcustomRI is present, it clears ssrRI first. A new table is built
                     // only when hasvalue is true.
                     this.osdPrj_MSMA2.PondSizing.ssrRI = null;
-                    var attFN = latitudeDeg.Attribute("hasvalue");
+                    var attFN = element.Attribute("hasvalue");
                     if (attFN != null && Convert.ToBoolean(attFN.Value))
                     {
                         this.osdPrj_MSMA2.PondSizing.ssrRI = new Dictionary<int, double>();
-                        foreach (var eleCustRI in latitudeDeg.Elements("customRI"))
+                        foreach (var eleCustRI in element.Elements("customRI"))
                         {
                             int index = Convert.ToInt32(eleCustRI.Attribute("index").Value);
                             double rivalue = Convert.ToDouble(eleCustRI.Value);
@@ -259,8 +259,8 @@ namespace DALSARIO.PondCAD.Project
                     }
                 }
 
-                latitudeDeg = pondSizing.Element("InputEnabled");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondSizing.InputEnabled = Convert.ToBoolean(latitudeDeg.Value);
+                element = pondSizing.Element("InputEnabled");
+                if (element != null) this.osdPrj_MSMA2.PondSizing.InputEnabled = Convert.ToBoolean(element.Value);
 
 
                 #endregion
@@ -318,18 +318,18 @@ namespace DALSARIO.PondCAD.Project
                     this.osdPrj_MSMA2.PondDetailing.DetailingType = ((PondDetailingType)Enum.Parse(typeof(PondDetailingType), ele2.Value));
                 }
 
-                latitudeDeg = pondDetailing.Element("Length");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.Length = Convert.ToDouble(latitudeDeg.Value);
+                element = pondDetailing.Element("Length");
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.Length = Convert.ToDouble(element.Value);
 
-                latitudeDeg = pondDetailing.Element("Width");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.Width = Convert.ToDouble(latitudeDeg.Value);
+                element = pondDetailing.Element("Width");
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.Width = Convert.ToDouble(element.Value);
 
-                latitudeDeg = pondDetailing.Element("Depth");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.Depth = Convert.ToDouble(latitudeDeg.Value);
+                element = pondDetailing.Element("Depth");
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.Depth = Convert.ToDouble(element.Value);
 
 
-                latitudeDeg = pondDetailing.Element("SideSlope");
-                if (latitudeDeg != null)
+                element = pondDetailing.Element("SideSlope");
+                if (element != null)
                 {
                     // Files older than 3.5 store the side slope as a single number, which is read
                     // as the ratio 1:n. For example, a stored "2" becomes Numerator 1 and
@@ -337,74 +337,74 @@ namespace DALSARIO.PondCAD.Project
                     // elements.
                     if (ver < 3.5)
                     {
-                        var temp = Convert.ToDouble(latitudeDeg.Value);
+                        var temp = Convert.ToDouble(element.Value);
                         this.osdPrj_MSMA2.PondDetailing.SideSlope.Numerator = 1;
                         this.osdPrj_MSMA2.PondDetailing.SideSlope.Denominator = temp;
                     }
                     else
                     {
-                        var numerator = Convert.ToDouble(latitudeDeg.Element("Numerator").Value);
-                        var denominator = Convert.ToDouble(latitudeDeg.Element("Denominator").Value);
+                        var numerator = Convert.ToDouble(element.Element("Numerator").Value);
+                        var denominator = Convert.ToDouble(element.Element("Denominator").Value);
                         this.osdPrj_MSMA2.PondDetailing.SideSlope.Numerator = numerator;
                         this.osdPrj_MSMA2.PondDetailing.SideSlope.Denominator = denominator;
                     }
                 }
 
-                latitudeDeg = pondDetailing.Element("Dtop");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.Dtop = Convert.ToDouble(latitudeDeg.Value);
+                element = pondDetailing.Element("Dtop");
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.Dtop = Convert.ToDouble(element.Value);
 
-                latitudeDeg = pondDetailing.Element("Dbottom");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.Dbottom = Convert.ToDouble(latitudeDeg.Value);
+                element = pondDetailing.Element("Dbottom");
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.Dbottom = Convert.ToDouble(element.Value);
 
-                latitudeDeg = pondDetailing.Element("Volume");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.Volume = Convert.ToDouble(latitudeDeg.Value);
+                element = pondDetailing.Element("Volume");
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.Volume = Convert.ToDouble(element.Value);
 
                 //CircularPipeDetailing
-                latitudeDeg = pondDetailing.Element("PipeLength");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.CircularPipeDetailingData.Length = Convert.ToDouble(latitudeDeg.Value);
+                element = pondDetailing.Element("PipeLength");
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.CircularPipeDetailingData.Length = Convert.ToDouble(element.Value);
 
-                latitudeDeg = pondDetailing.Element("CircularPipeNos");
+                element = pondDetailing.Element("CircularPipeNos");
                 // Convert.ToUInt32 throws OverflowException for a negative count.
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.CircularPipeDetailingData.Number = Convert.ToUInt32(latitudeDeg.Value);
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.CircularPipeDetailingData.Number = Convert.ToUInt32(element.Value);
 
-                latitudeDeg = pondDetailing.Element("PipeDiameter");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.CircularPipeDetailingData.Diameter = Convert.ToDouble(latitudeDeg.Value);
+                element = pondDetailing.Element("PipeDiameter");
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.CircularPipeDetailingData.Diameter = Convert.ToDouble(element.Value);
 
                 //RectangularPipeDetailing
-                latitudeDeg = pondDetailing.Element("RectPipeWidth");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.RectPipeDetailingData.Width = Convert.ToDouble(latitudeDeg.Value);
+                element = pondDetailing.Element("RectPipeWidth");
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.RectPipeDetailingData.Width = Convert.ToDouble(element.Value);
 
-                latitudeDeg = pondDetailing.Element("RectPipeHeight");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.RectPipeDetailingData.Height = Convert.ToDouble(latitudeDeg.Value);
+                element = pondDetailing.Element("RectPipeHeight");
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.RectPipeDetailingData.Height = Convert.ToDouble(element.Value);
 
-                latitudeDeg = pondDetailing.Element("RectPipeLength");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.RectPipeDetailingData.Length = Convert.ToDouble(latitudeDeg.Value);
+                element = pondDetailing.Element("RectPipeLength");
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.RectPipeDetailingData.Length = Convert.ToDouble(element.Value);
 
-                latitudeDeg = pondDetailing.Element("RectPipeNos");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.RectPipeDetailingData.Number = Convert.ToUInt32(latitudeDeg.Value);
+                element = pondDetailing.Element("RectPipeNos");
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.RectPipeDetailingData.Number = Convert.ToUInt32(element.Value);
 
                 //DrainDetailing
-                latitudeDeg = pondDetailing.Element("TDLStart");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.DrainDetailingData.TDLStart = Convert.ToDouble(latitudeDeg.Value);
+                element = pondDetailing.Element("TDLStart");
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.DrainDetailingData.TDLStart = Convert.ToDouble(element.Value);
 
-                latitudeDeg = pondDetailing.Element("TDLEnd");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.DrainDetailingData.TDLEnd = Convert.ToDouble(latitudeDeg.Value);
+                element = pondDetailing.Element("TDLEnd");
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.DrainDetailingData.TDLEnd = Convert.ToDouble(element.Value);
 
-                latitudeDeg = pondDetailing.Element("ILStart");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.DrainDetailingData.ILStart = Convert.ToDouble(latitudeDeg.Value);
+                element = pondDetailing.Element("ILStart");
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.DrainDetailingData.ILStart = Convert.ToDouble(element.Value);
 
-                latitudeDeg = pondDetailing.Element("Gradient");
+                element = pondDetailing.Element("Gradient");
                 // Gradient is parsed as an integer, so a stored fraction throws FormatException.
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.DrainDetailingData.Gradient = Convert.ToInt32(latitudeDeg.Value);
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.DrainDetailingData.Gradient = Convert.ToInt32(element.Value);
 
-                latitudeDeg = pondDetailing.Element("DrainLength");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.DrainDetailingData.DrainLength = Convert.ToDouble(latitudeDeg.Value);
+                element = pondDetailing.Element("DrainLength");
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.DrainDetailingData.DrainLength = Convert.ToDouble(element.Value);
 
-                latitudeDeg = pondDetailing.Element("DrainWidth");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.DrainDetailingData.DrainWidth = Convert.ToDouble(latitudeDeg.Value);
+                element = pondDetailing.Element("DrainWidth");
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.DrainDetailingData.DrainWidth = Convert.ToDouble(element.Value);
 
-                latitudeDeg = pondDetailing.Element("InputEnabled");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.PondDetailing.InputEnabled = Convert.ToBoolean(latitudeDeg.Value);
+                element = pondDetailing.Element("InputEnabled");
+                if (element != null) this.osdPrj_MSMA2.PondDetailing.InputEnabled = Convert.ToBoolean(element.Value);
 
 
                 #endregion
@@ -417,22 +417,22 @@ namespace DALSARIO.PondCAD.Project
                 // their current values.
                 if (pipeDesign != null)
                 {
-                    latitudeDeg = pipeDesign.Element("PipeSize");
-                    if (latitudeDeg != null) this.osdPrj_MSMA2.PipeDesign.PipeSize = Convert.ToInt32(latitudeDeg.Value);
+                    element = pipeDesign.Element("PipeSize");
+                    if (element != null) this.osdPrj_MSMA2.PipeDesign.PipeSize = Convert.ToInt32(element.Value);
 
-                    latitudeDeg = pipeDesign.Element("PipeGradient");
-                    if (latitudeDeg != null) this.osdPrj_MSMA2.PipeDesign.PipeGradient = Convert.ToInt32(latitudeDeg.Value);
+                    element = pipeDesign.Element("PipeGradient");
+                    if (element != null) this.osdPrj_MSMA2.PipeDesign.PipeGradient = Convert.ToInt32(element.Value);
 
-                    latitudeDeg = pipeDesign.Element("InputEnabled");
-                    if (latitudeDeg != null) this.osdPrj_MSMA2.PipeDesign.InputEnabled = Convert.ToBoolean(latitudeDeg.Value);
+                    element = pipeDesign.Element("InputEnabled");
+                    if (element != null) this.osdPrj_MSMA2.PipeDesign.InputEnabled = Convert.ToBoolean(element.Value);
                 }
 
                 #endregion
 
 
-                latitudeDeg = xProject.Element("ProjectProgress");
+                element = xProject.Element("ProjectProgress");
                 // Enum.Parse throws if ProjectProgress is not a ProjectStateEnum name.
-                if (latitudeDeg != null) this.osdPrj_MSMA2.ProjectProgress =(ProjectStateEnum) Enum.Parse(typeof(ProjectStateEnum),latitudeDeg.Value);
+                if (element != null) this.osdPrj_MSMA2.ProjectProgress =(ProjectStateEnum) Enum.Parse(typeof(ProjectStateEnum),element.Value);
                 // This must come after every InputEnabled flag has been read. At the PondSizing or
                 // PondDetailing stage it forces the post-development, sizing, detailing and pipe
                 // inputs back on, overriding the saved flags.
@@ -443,11 +443,11 @@ namespace DALSARIO.PondCAD.Project
                     this.osdPrj_MSMA2.PondSizing.InputEnabled = this.osdPrj_MSMA2.PostDev.InputEnabled = pondDetailing2.InputEnabled = pipeDesign2.InputEnabled = true;
                 }
 
-                latitudeDeg = xProject.Element("ShowPoint");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.GraphShowPoint = Convert.ToBoolean(latitudeDeg.Value);
+                element = xProject.Element("ShowPoint");
+                if (element != null) this.osdPrj_MSMA2.GraphShowPoint = Convert.ToBoolean(element.Value);
 
-                latitudeDeg = xProject.Element("ShowValue");
-                if (latitudeDeg != null) this.osdPrj_MSMA2.GraphShowValue = Convert.ToBoolean(latitudeDeg.Value);
+                element = xProject.Element("ShowValue");
+                if (element != null) this.osdPrj_MSMA2.GraphShowValue = Convert.ToBoolean(element.Value);
             }
             // This runs once, after the loop, using the final ARI and LocationIndex. It must
             // follow ExtractIDFCoefficient and SetLocation, because it works on the values they
@@ -465,21 +465,21 @@ namespace DALSARIO.PondCAD.Project
         private static void ExtractIDFCoefficient(XElement xElement, IDFCoefficient idfCoefficient)
         {
             double aVal, bVal, cVal, dVal, cc;
-            XElement latitudeDeg;
-            latitudeDeg = xElement.Element("Coeff_a");
-            aVal = latitudeDeg != null ? Convert.ToDouble(latitudeDeg.Value) : 1;
+            XElement element;
+            element = xElement.Element("Coeff_a");
+            aVal = element != null ? Convert.ToDouble(element.Value) : 1;
 
-            latitudeDeg = xElement.Element("Coeff_b");
-            bVal = latitudeDeg != null ? Convert.ToDouble(latitudeDeg.Value) : 1;
+            element = xElement.Element("Coeff_b");
+            bVal = element != null ? Convert.ToDouble(element.Value) : 1;
 
-            latitudeDeg = xElement.Element("Coeff_c");
-            cVal = latitudeDeg != null ? Convert.ToDouble(latitudeDeg.Value) : 1;
+            element = xElement.Element("Coeff_c");
+            cVal = element != null ? Convert.ToDouble(element.Value) : 1;
 
-            latitudeDeg = xElement.Element("Coeff_d");
-            dVal = latitudeDeg != null ? Convert.ToDouble(latitudeDeg.Value) : 1;
+            element = xElement.Element("Coeff_d");
+            dVal = element != null ? Convert.ToDouble(element.Value) : 1;
 
-            latitudeDeg = xElement.Element("CCF");
-            cc = latitudeDeg != null ? Convert.ToDouble(latitudeDeg.Value) : 1;
+            element = xElement.Element("CCF");
+            cc = element != null ? Convert.ToDouble(element.Value) : 1;
 
             idfCoefficient.Coefficients = new FCDetail.CoefficientItem(aVal, bVal, cVal, dVal, cc);
 
