@@ -15,16 +15,16 @@ namespace DALSARIO.MiTS.Data.Layers
         [Delegator(nameof(Source), nameof(Source.Color))]
         public System.Windows.Media.Color Color { get { return Source.Color; } set { Source.Color = value; } }
         [Delegator(nameof(Source), "HatchProperties")]
-        public HatchProperties HatchProperties { get { return ((ILayerXProp)Source).HatchProperties; } set { ((ILayerXProp)Source).HatchProperties = value; } }
+        public HatchProperties HatchProperties { get { return Source.HatchProperties; } set { Source.HatchProperties = value; } }
         [Delegator(nameof(Source), nameof(Source.IsVisible))]
         public bool IsVisible { get { return Source.IsVisible; } set { Source.IsVisible = value; } }
         [Delegator(nameof(Source), "LineProperties")]
-        public LineProperties LineProperties { get { return ((ILayerXProp)Source).LineProperties; } set { ((ILayerXProp)Source).LineProperties = value; } }
+        public LineProperties LineProperties { get { return Source.LineProperties; } set { Source.LineProperties = value; } }
         [Delegator(nameof(Source), "Name")]
-        public string Name { get { return _prefix + " - " + ((ILayerXProp)Source).Name; } set { } }
+        public string Name { get { return _prefix + " - " + Source.Name; } set { } }
         public ILayer Source { get; }
         [Delegator(nameof(Source), "TextProperties")]
-        public TextProperties TextProperties { get { return ((ILayerXProp)Source).TextProperties; } set { ((ILayerXProp)Source).TextProperties = value; } }
+        public TextProperties TextProperties { get { return Source.TextProperties; } set { Source.TextProperties = value; } }
 
         public ModuleLayer(ILayer source, string prefix)
         {

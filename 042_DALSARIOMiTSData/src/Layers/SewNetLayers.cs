@@ -31,7 +31,7 @@ namespace DALSARIO.MiTS.Data.Layers
         {
             // The cast picks the module interface's extension, so the layers gathered are the ones
             // that interface defines.
-            return IInputLayersExt.GetAllLayers((DALSARIO.SewNet.Data.Parameters.IInputLayers)this);
+            return IInputLayersExt.GetAllLayers(this);
         }
 
         public ILayer Node { get; }

@@ -316,13 +316,13 @@ public class SumpData : ISump
         _trueNodeSize = trueNodeSize;
     }
 
-    public PointD PositionOriginal => ((INode)Sump).Position;
-    public PointD Position => ((INode)Sump).Position - TranslatedCenter;
+    public PointD PositionOriginal => Sump.Position;
+    public PointD Position => Sump.Position - TranslatedCenter;
     public double OuterDiameter => _trueNodeSize.GetOuterSize(Sump);
     public double InnerDiameter => _trueNodeSize.GetInnerSize(Sump);
     public double BottomLevel => NetworkAnalysis<DraNet.Data.INode, DraNet.Data.Drain>.MinIL(_trueNodeSize.NodeConnection, Sump);
     public ClashingEntity EntityType => ClashingEntity.Sump;
-    public string Mark => ((INode)Sump).Mark;
+    public string Mark => Sump.Mark;
 
     public override string ToString() => $"Sump {Mark}";
 }
