@@ -126,7 +126,7 @@ namespace DALSARIO.Networks.Data.BIM
 
                 cElement.Name = pipe.Mark;
 
-                cElement.Representation = (IfcProductRepresentation)Model.Instances.New<IfcProductDefinitionShape>(rep =>
+                cElement.Representation = Model.Instances.New<IfcProductDefinitionShape>(rep =>
                 {
                     rep.Representations.Add(CreateDefShape(pipe));
                 });
