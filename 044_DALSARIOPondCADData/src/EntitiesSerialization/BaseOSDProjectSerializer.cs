@@ -257,7 +257,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             prj.DrainageLength = reader.ReadDouble();
             prj.DrainVelocity = reader.ReadDouble();
             prj.tc = reader.ReadDouble();
-            prj.ARI = (ARIValues)reader.ReadEnum<ARIValues>();
+            prj.ARI = reader.ReadEnum<ARIValues>();
             prj.PerviousCatchmentArea = reader.ReadDouble();
             prj.RunoffCoeff_Perv = reader.ReadDouble();
             prj.IsCustomRunoffCoeff_Pre = reader.ReadBoolean();
@@ -286,7 +286,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             // Version 1 stored an invert level here. It is read only to keep the reader aligned
             // with the following fields, then thrown away.
             var invert_level = reader.ReadDouble();
-            prj.ARI = (ARIValues)reader.ReadEnum<ARIValues>();
+            prj.ARI = reader.ReadEnum<ARIValues>();
             prj.PerviousCatchmentArea = reader.ReadDouble();
             prj.RunoffCoeff_Perv = reader.ReadDouble();
             prj.IsCustomRunoffCoeff_Pre = reader.ReadBoolean();
@@ -378,7 +378,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             prj.FlowPathLength = reader.ReadDouble();
             prj.FlowPathSlope = reader.ReadDouble();
             prj.tc = reader.ReadDouble();
-            prj.ARI = (ARIValues)reader.ReadEnum<ARIValues>();
+            prj.ARI = reader.ReadEnum<ARIValues>();
             prj.PerviousCatchmentArea = reader.ReadDouble();
             prj.RunoffCoeff_Perv = reader.ReadDouble();
             prj.IsCustomRunoffCoeff_Pre = reader.ReadBoolean();
@@ -402,7 +402,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             prj.tc = reader.ReadDouble();
             // Kept only to advance past the invert level that version 1 stored.
             var invert_level = reader.ReadDouble();
-            prj.ARI = (ARIValues)reader.ReadEnum<ARIValues>();
+            prj.ARI = reader.ReadEnum<ARIValues>();
             prj.PerviousCatchmentArea = reader.ReadDouble();
             prj.RunoffCoeff_Perv = reader.ReadDouble();
             prj.IsCustomRunoffCoeff_Pre = reader.ReadBoolean();

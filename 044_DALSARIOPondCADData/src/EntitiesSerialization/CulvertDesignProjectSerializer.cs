@@ -303,7 +303,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             // Always writes format 3, so the older branches are used only to read existing files.
             uint ver = 3;
             writer.Write(ver);
-            writer.Write((IMESSerializable)prj);
+            writer.Write(prj);
         }
     }
 }

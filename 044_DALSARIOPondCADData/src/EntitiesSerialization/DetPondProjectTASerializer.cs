@@ -27,7 +27,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             prj.GraphShowValue = reader.DeserializeBoolArray();
             // Each read must stay in the same order and type as it was written. One read out of
             // place shifts every field after it.
-            prj.ProjectProgress = (ProjectStateEnum)reader.ReadEnum<ProjectStateEnum>();
+            prj.ProjectProgress = reader.ReadEnum<ProjectStateEnum>();
             prj.State = reader.ReadString();
             prj.Location = reader.ReadString();
             // Location is applied only after both State and Location have been read, because it
@@ -41,8 +41,8 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             reader.ReadBoolean();
             prj.Fd = reader.ReadDouble();
             reader.ReadBoolean();
-            prj.ARIMinor = (ARIValues)reader.ReadEnum<ARIValues>();
-            prj.ARIMajor = (ARIValues)reader.ReadEnum<ARIValues>();
+            prj.ARIMinor = reader.ReadEnum<ARIValues>();
+            prj.ARIMajor = reader.ReadEnum<ARIValues>();
             // The nested providers are read in the order ARI_FCProvider, PreDev, PostDev,
             // PondSizing, and each one reads its own version header first.
             prj.ARI_FCProvider.Deserialize(reader);
@@ -70,18 +70,18 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             // This version controls the trailing fields. Version 1 data ends before
             // WaterStartingLevel, so that property keeps its current value.
             var ver = reader.ReadUInt32();
-            prj.CurrentAreaProvider = (PondDetailingType)reader.ReadEnum<PondDetailingType>();
+            prj.CurrentAreaProvider = reader.ReadEnum<PondDetailingType>();
             prj.areaProviders.Deserialize(reader);
             prj.PriOutlet_HMinor = reader.ReadDouble();
             prj.PriOutlet_CdMinor = reader.ReadDouble();
-            prj.minorOrificeType = (OrificeType)reader.ReadEnum<OrificeType>();
+            prj.minorOrificeType = reader.ReadEnum<OrificeType>();
             prj.PriOutlet_OrificeWidthMinor = reader.ReadInt32();
             prj.PriOutlet_OrificeDepthMinor = reader.ReadInt32();
             prj.PriOutlet_OrificeDiaMinor = reader.ReadInt32();
             prj.PriOutlet_OrificeCountMinor = reader.ReadInt32();
             prj.PriOutlet_HMajor = reader.ReadDouble();
             prj.PriOutlet_CdMajor = reader.ReadDouble();
-            prj.majorOrificeType = (OrificeType)reader.ReadEnum<OrificeType>();
+            prj.majorOrificeType = reader.ReadEnum<OrificeType>();
             prj.PriOutlet_OrificeWidthMajor = reader.ReadInt32();
             prj.PriOutlet_OrificeDepthMajor = reader.ReadInt32();
             prj.PriOutlet_OrificeDiaMajor = reader.ReadInt32();
@@ -91,10 +91,10 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             // The _isDeserializing flag is set only while SecOutlet_ARI is assigned. It is cleared
             // before the next read, so later assignments behave normally.
             prj._isDeserializing = true;
-            prj.SecOutlet_ARI = (ARIValues)reader.ReadEnum<ARIValues>();
+            prj.SecOutlet_ARI = reader.ReadEnum<ARIValues>();
             prj._isDeserializing = false;
             prj.DesignPrimaryOutletMajor = reader.ReadBoolean();
-            prj.ARIMinorBasinOutflow = (ARIValues)reader.ReadEnum<ARIValues>();
+            prj.ARIMinorBasinOutflow = reader.ReadEnum<ARIValues>();
             // These five values are read and dropped to keep the stream aligned for the version 2
             // field below.
             reader.ReadInt32();

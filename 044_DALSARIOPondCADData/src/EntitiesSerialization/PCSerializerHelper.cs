@@ -157,13 +157,13 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
         public static void Serialize(this CircularPipeDetailingData prj, IMESSerializer writer)
         {
             writer.Write(prj.Diameter);
-            writer.Write(((PipeDetailingData)prj).Length);
+            writer.Write(prj.Length);
         }
 
         public static void Deserialize(this CircularPipeDetailingData prj, IMESDeserializer reader)
         {
             prj.Diameter = reader.ReadDouble();
-            ((PipeDetailingData)prj).Length = reader.ReadDouble();
+            prj.Length = reader.ReadDouble();
         }
 
         public static void Serialize(this DrainDetailingData prj, IMESSerializer writer)

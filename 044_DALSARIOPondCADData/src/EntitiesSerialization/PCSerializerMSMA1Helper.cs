@@ -18,7 +18,7 @@ namespace DALSARIO.PondCAD.Data.EntitiesSerialization
             var count = reader.ReadInt32();
             for (var i = 0; i < count; ++i)
             {
-                var key = (ARIValues)reader.ReadEnum<ARIValues>();
+                var key = reader.ReadEnum<ARIValues>();
                 if (reader.ReadBoolean())
                 {
                     var value = reader.DeserializeDoubleArray();

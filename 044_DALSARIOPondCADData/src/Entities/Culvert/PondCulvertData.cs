@@ -128,7 +128,7 @@ namespace DALSARIO.PondCAD.Data.Entities.Culvert
         {
             if (args.PropertyName == nameof(DesignEdition))
             {
-                this.IDFInfo = (DesignEdition != MSMA._1st_Edition) ? (IIDFInfo)MSMA2 : MSMA1;
+                this.IDFInfo = (DesignEdition != MSMA._1st_Edition) ? MSMA2 : MSMA1;
             }
             base.OnMyPropertyChanged(sender, args);
         }

@@ -25,7 +25,7 @@ namespace DALSARIO.PondCAD.Data.Entities.Pump
             RaisePropertyChanged(nameof(StorageSizing));
             PumpData = new PumpDesignData();
 
-            ((ObservableObject)RainfallData).PropertyChanged += OnRainfallDataChanged;
+            RainfallData.PropertyChanged += OnRainfallDataChanged;
             // Each storage change resets both pump levels to the storage's top water level.
             StorageSizing.PropertyChanged += OnStorageSizingChanged;
 
@@ -57,7 +57,7 @@ namespace DALSARIO.PondCAD.Data.Entities.Pump
 
         public void Deserialize(IMESDeserializer reader, uint version)
         {
-            ((ObservableObject)RainfallData).PropertyChanged -= OnRainfallDataChanged;
+            RainfallData.PropertyChanged -= OnRainfallDataChanged;
             StorageSizing.PropertyChanged -= OnStorageSizingChanged;
             try
             {
@@ -69,7 +69,7 @@ namespace DALSARIO.PondCAD.Data.Entities.Pump
             }
             finally
             {
-                ((ObservableObject)RainfallData).PropertyChanged += OnRainfallDataChanged;
+                RainfallData.PropertyChanged += OnRainfallDataChanged;
                 StorageSizing.PropertyChanged += OnStorageSizingChanged;
             }
         }
