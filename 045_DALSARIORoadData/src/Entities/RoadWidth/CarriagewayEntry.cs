@@ -44,7 +44,7 @@ namespace DALSARIO.Road.Data.Entities.RoadWidth
             {
                 // Take the outer carriageway's item, then remove that entry, so the gap ends up at
                 // the outermost carriageway.
-                SetEntry((Carriageway)((IRoadOffsetEntry)Outer).Item);
+                SetEntry((Carriageway)Outer.Item);
                 ((CarriagewayEntry)Outer).Remove();
             }
             else

@@ -21,7 +21,7 @@ namespace DALSARIO.Road.Data.Entities.RoadWidth
                 {
                     if (!(inner is IMovableEntry entry)) return null;
                     if (entry.Item != null) return entry;
-                    inner = ((OuterEntry)entry).Inner;
+                    inner = entry.Inner;
                 }
                 return null;
             }
@@ -29,7 +29,7 @@ namespace DALSARIO.Road.Data.Entities.RoadWidth
 
         public override bool CanMoveIn { get { return PreviousActiveEntry != null; } }
 
-        public override void MoveIn() => MoveTo(PreviousActiveEntry.Inner, (OuterEntry)PreviousActiveEntry);
+        public override void MoveIn() => MoveTo(PreviousActiveEntry.Inner, PreviousActiveEntry);
 
         private IMovableEntry NextActiveEntry
         {
@@ -40,7 +40,7 @@ namespace DALSARIO.Road.Data.Entities.RoadWidth
                 {
                     if (!(outer is IMovableEntry entry)) return null;
                     if (entry.Item != null) return entry;
-                    outer = ((InnerEntry)entry).Outer;
+                    outer = entry.Outer;
                 }
                 return null;
             }
@@ -48,7 +48,7 @@ namespace DALSARIO.Road.Data.Entities.RoadWidth
 
         public override bool CanMoveOut { get { return NextActiveEntry != null; } }
 
-        public override void MoveOut() => MoveTo((InnerEntry)NextActiveEntry, NextActiveEntry.Outer);
+        public override void MoveOut() => MoveTo(NextActiveEntry, NextActiveEntry.Outer);
 
         /// <summary>
         /// Unlink first by joining the old neighbours, then relink between the targets; the setters

@@ -148,7 +148,7 @@ namespace DALSARIO.Road.Data.Entities.RoadWidth
         /// </summary>
         private void AddUnique<T>(T item, IRoadOffsetEntry<T> entry, string name) where T : RoadOffsetItem
         {
-            if (((IRoadOffsetEntry)entry).Item != null)
+            if (entry.Item != null)
                 throw new InvalidOperationException("Remove existing " + name + " first.");
             entry.SetEntry(item);
             RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, IndexOf(item)));
@@ -242,7 +242,7 @@ namespace DALSARIO.Road.Data.Entities.RoadWidth
         /// </summary>
         public int IndexOf(RoadOffsetItem item)
         {
-            return ((IEnumerable<RoadOffsetItem>)this).ToList().IndexOf(item);
+            return this.ToList().IndexOf(item);
         }
 
         public bool CanMoveIn(RoadOffsetItem item)

@@ -159,19 +159,19 @@ namespace DALSARIO.Road.Data.Parameters.Layers
         /// </summary>
         void IMESSerializable.Serialize(IMESSerializer writer)
         {
-            writer.Write((IMESSerializable)Chainage);
-            writer.Write((IMESSerializable)Curve);
-            writer.Write((IMESSerializable)Slope);
-            writer.Write((IMESSerializable)Junction);
-            writer.Write((IMESSerializable)RoadWidth);
-            writer.Write((IMESSerializable)SuperEAnnotation);
-            writer.Write((IMESSerializable)CentreLine);
-            writer.Write((IMESSerializable)Label);
-            writer.Write((IMESSerializable)Width);
-            writer.Write((IMESSerializable)Elevation);
-            writer.Write((IMESSerializable)LayoutSettings);
-            writer.Write((IMESSerializable)ViewportBox);
-            writer.Write((IMESSerializable)ScaleText);
+            writer.Write(Chainage);
+            writer.Write(Curve);
+            writer.Write(Slope);
+            writer.Write(Junction);
+            writer.Write(RoadWidth);
+            writer.Write(SuperEAnnotation);
+            writer.Write(CentreLine);
+            writer.Write(Label);
+            writer.Write(Width);
+            writer.Write(Elevation);
+            writer.Write(LayoutSettings);
+            writer.Write(ViewportBox);
+            writer.Write(ScaleText);
         }
 
         void IMESSerializable.Deserialize(IMESDeserializer reader, uint version)
@@ -184,17 +184,17 @@ namespace DALSARIO.Road.Data.Parameters.Layers
                 // ends after Width, so Elevation and everything after it keep their defaults.
                 if (version == 1)
                 {
-                    ((Legacy.Layer)reader.ReadObject<Legacy.TextLayer>()).Update(Chainage);
+                    reader.ReadObject<Legacy.TextLayer>().Update(Chainage);
                     reader.ReadObject<Legacy.Layer>().Update(Curve);
                     reader.ReadObject<Legacy.Layer>().Update(Slope);
-                    ((Legacy.Layer)reader.ReadObject<Legacy.TextLayer>()).Update(Junction);
+                    reader.ReadObject<Legacy.TextLayer>().Update(Junction);
                     // RoadWidth reads its own version, so it is upgraded by its own rules whatever
                     // this version is.
                     reader.ReadObject(RoadWidth);
                     reader.ReadObject<Legacy.Layer>().Update(SuperEAnnotation);
                     reader.ReadObject<Legacy.Layer>().Update(CentreLine);
-                    ((Legacy.Layer)reader.ReadObject<Legacy.TextLayer>()).Update(Label);
-                    ((Legacy.Layer)reader.ReadObject<Legacy.TextLayer>()).Update(Width);
+                    reader.ReadObject<Legacy.TextLayer>().Update(Label);
+                    reader.ReadObject<Legacy.TextLayer>().Update(Width);
                     return;
                 }
                 else

@@ -70,13 +70,13 @@ namespace DALSARIO.Road.Data.Parameters.Layers
         /// </summary>
         void IMESSerializable.Serialize(IMESSerializer writer)
         {
-            writer.Write((IMESSerializable)Carriageway);
-            writer.Write((IMESSerializable)Median);
-            writer.Write((IMESSerializable)Shoulder);
-            writer.Write((IMESSerializable)Misc);
-            writer.Write((IMESSerializable)DrainReserve);
-            writer.Write((IMESSerializable)Kerb);
-            writer.Write((IMESSerializable)FillVerge);
+            writer.Write(Carriageway);
+            writer.Write(Median);
+            writer.Write(Shoulder);
+            writer.Write(Misc);
+            writer.Write(DrainReserve);
+            writer.Write(Kerb);
+            writer.Write(FillVerge);
         }
 
         void IMESSerializable.Deserialize(IMESDeserializer reader, uint version)

@@ -105,15 +105,15 @@ namespace DALSARIO.Road.Data.Parameters.Layers
         /// </summary>
         void IMESSerializable.Serialize(IMESSerializer writer)
         {
-            writer.Write((IMESSerializable)Chainage);
-            writer.Write((IMESSerializable)Curve);
-            writer.Write((IMESSerializable)GroundLevel);
-            writer.Write((IMESSerializable)GroundLevelText);
-            writer.Write((IMESSerializable)Line);
-            writer.Write((IMESSerializable)Point);
-            writer.Write((IMESSerializable)Scale);
-            writer.Write((IMESSerializable)Junction);
-            writer.Write((IMESSerializable)Grid);
+            writer.Write(Chainage);
+            writer.Write(Curve);
+            writer.Write(GroundLevel);
+            writer.Write(GroundLevelText);
+            writer.Write(Line);
+            writer.Write(Point);
+            writer.Write(Scale);
+            writer.Write(Junction);
+            writer.Write(Grid);
         }
 
         void IMESSerializable.Deserialize(IMESDeserializer reader, uint version)
@@ -123,14 +123,14 @@ namespace DALSARIO.Road.Data.Parameters.Layers
             // with, or the stream goes out of step.
             if (version == 1)
             {
-                ((Legacy.Layer)reader.ReadObject<Legacy.TextLayer>()).Update(Chainage);
+                reader.ReadObject<Legacy.TextLayer>().Update(Chainage);
                 reader.ReadObject<Legacy.Layer>().Update(Curve);
                 reader.ReadObject<Legacy.Layer>().Update(GroundLevel);
-                ((Legacy.Layer)reader.ReadObject<Legacy.TextLayer>()).Update(GroundLevelText);
+                reader.ReadObject<Legacy.TextLayer>().Update(GroundLevelText);
                 reader.ReadObject<Legacy.Layer>().Update(Line);
-                ((Legacy.Layer)reader.ReadObject<Legacy.TextLayer>()).Update(Point);
-                ((Legacy.Layer)reader.ReadObject<Legacy.TextLayer>()).Update(Scale);
-                ((Legacy.Layer)reader.ReadObject<Legacy.TextLayer>()).Update(Junction);
+                reader.ReadObject<Legacy.TextLayer>().Update(Point);
+                reader.ReadObject<Legacy.TextLayer>().Update(Scale);
+                reader.ReadObject<Legacy.TextLayer>().Update(Junction);
                 reader.ReadObject<Legacy.Layer>().Update(Grid);
             }
             else
