@@ -42,7 +42,7 @@ namespace DALSARIO.Road.Engine.ChainageFormatters
                 var offset = Road.ChainageOffset;
                 // Any label format other than Chainage gets station text.
                 IChainageFormatter formatter = GeneralParams.AlignmentLabelFormat == AlignmentLabelFormat.Chainage
-                    ? (IChainageFormatter) new ChainageFormatter(DecimalPlacesParams.DecimalPlaces, false)
+                    ? new ChainageFormatter(DecimalPlacesParams.DecimalPlaces, false)
                     : new StationFormatter(DecimalPlacesParams.DecimalPlaces);
 
                 // The offset is always added before formatting, whichever label format is chosen.

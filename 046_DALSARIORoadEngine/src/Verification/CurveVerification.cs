@@ -48,7 +48,7 @@ namespace DALSARIO.Road.Engine.Verification
 		{
 			get
 			{
-				return (Curve == null || Curve.LineOut == null) ? null : (ICurveEngine)Curve.LineOut.CurveOut;
+				return (Curve == null || Curve.LineOut == null) ? null : Curve.LineOut.CurveOut;
 			}
 		}
 

@@ -37,7 +37,7 @@ namespace DALSARIO.Road.Engine.Verification
 			if (_road.HorizontalAlignment.Lines.Any()) 
 				cond1 =_road.HorizontalAlignment.Lines.Min(l => _provider.GetMaxGrade(l.RoadStandardValues.Design,l.DesignSpeed));
 			if (_road.HorizontalAlignment.Curves.Any()) 
-				cond2 = _road.HorizontalAlignment.Curves.Min(l => _provider.GetMaxGrade(((RoadStandardValues)l.CurveStandardValues).Design,l.DesignSpeed));
+				cond2 = _road.HorizontalAlignment.Curves.Min(l => _provider.GetMaxGrade(l.CurveStandardValues.Design,l.DesignSpeed));
 			var min = Math.Min(cond1, cond2);
 			// If there are no lines or curves the limit stays infinite and is stored as NaN.
 			if (double.IsInfinity(min))

@@ -134,7 +134,7 @@ namespace DALSARIO.Road.Engine.Verification
     double limit2()
     {
       // Anything other than Rural, including any further location type, uses the urban maximum.
-      var limit = ((RoadStandardValues) this.Curve.Data.CurveStandardValues).LocationType == TypeOfLocation.Rural
+      var limit = this.Curve.Data.CurveStandardValues.LocationType == TypeOfLocation.Rural
         ? SupereParams.MaxSupereRural
         : SupereParams.MaxSupereUrban;
       return limit;
@@ -142,7 +142,7 @@ namespace DALSARIO.Road.Engine.Verification
 
     string LocationType()
     {
-      return ((RoadStandardValues) this.Curve.Data.CurveStandardValues).LocationType.ToString();
+      return this.Curve.Data.CurveStandardValues.LocationType.ToString();
     }
 
     class ArcAngleVerification : CurveSpecificVerification

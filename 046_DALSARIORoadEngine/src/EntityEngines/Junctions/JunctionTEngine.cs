@@ -233,7 +233,7 @@ namespace DALSARIO.Road.Engine.EntityEngines.Junctions
         public double GetChainageOnMinor(bool leftSide)
         {
             Func<JunctionGeometries, double> selector =
-                Junction.AtStartOfMinor ? (Func<JunctionGeometries, double>)((l) => l.Max(g => g.MaxChainageOnMinor)) : ((l) => l.Min(g => g.MinChainageOnMinor));
+                Junction.AtStartOfMinor ? ((l) => l.Max(g => g.MaxChainageOnMinor)) : ((l) => l.Min(g => g.MinChainageOnMinor));
             var geometries = leftSide ? GetLeftGeometries() : GetRightGeometries();
             // With no geometry on that side the chainage falls back to the junction end of the
             // minor road, 0 or its full length.
