@@ -37,8 +37,8 @@ public class Project : ObservableObject, IProject, IMESSerializable, INetworkCon
         TracingData = new TracingData(this);
         // Nodes and Sewers are created by their initialisers before the constructor body runs, so
         // the monitors attach to the final collections.
-        NodeMonitor = new NodeMonitor<Node>((IObservableList<Node>)Nodes);
-        NetworkMonitor = new NetworkMonitor<Sewer, Node>((IObservableList<Sewer>)Sewers);
+        NodeMonitor = new NodeMonitor<Node>(Nodes);
+        NetworkMonitor = new NetworkMonitor<Sewer, Node>(Sewers);
         Sewers.CollectionChanged += OnCollectionChanged;
     }
 

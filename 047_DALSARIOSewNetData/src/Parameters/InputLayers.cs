@@ -18,11 +18,11 @@ namespace DALSARIO.SewNet.Data.Parameters
         {
             // Casts assume the object also implements NodeInputLayers; any other implementation
             // throws InvalidCastException here.
-            yield return ((NodeInputLayers)layers).Node;
+            yield return layers.Node;
             yield return layers.NodeMark;
             yield return layers.NodeDetails;
             yield return layers.Sewer;
-            yield return ((DALSARIO.MiTS.Common.Data.Parameters.IInputLayers)layers).Selection;
+            yield return layers.Selection;
         }
     }
 
