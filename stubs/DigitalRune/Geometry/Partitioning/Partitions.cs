@@ -147,7 +147,7 @@ namespace DigitalRune.Geometry.Partitioning
             }
             var size = node.Box.Maximum - node.Box.Minimum;
             Func<Aabb, float> centre = size.X >= size.Y && size.X >= size.Z ? b => b.Minimum.X + b.Maximum.X
-                : size.Y >= size.Z ? (Func<Aabb, float>)(b => b.Minimum.Y + b.Maximum.Y) : b => b.Minimum.Z + b.Maximum.Z;
+                : size.Y >= size.Z ? (b => b.Minimum.Y + b.Maximum.Y) : b => b.Minimum.Z + b.Maximum.Z;
             var sorted = leaves.OrderBy(l => centre(l.Box)).ToList();
             int half = sorted.Count / 2;
             node.Left = Build(sorted.GetRange(0, half));
