@@ -42,7 +42,7 @@ namespace devDept.Eyeshot.Triangulation
             {
                 sites.AddRange(Divide(ring.Coordinates));
             }
-            var boundary = factory.CreateMultiLineString(rings.Select(r => (LineString)factory.CreateLineString(r.Coordinates)).ToArray());
+            var boundary = factory.CreateMultiLineString(rings.Select(r => factory.CreateLineString(r.Coordinates)).ToArray());
             var env = region.EnvelopeInternal;
             double step = _elementSize > 0 ? Math.Max(_elementSize, Math.Sqrt(env.Area / 1e6)) : double.PositiveInfinity;
             for (double x = env.MinX + step / 2; x < env.MaxX; x += step)
