@@ -142,7 +142,7 @@ namespace DALSARIO.RenviTra.Report.Tests
             // Kerb at the segment's end, -5 m + 4 m, at the higher of the platform and ground levels.
             road.LeftDrain = true;
             var drain = new PlatformKerbDrainDrawer().Draw(view.Context).ToList();
-            var kerb = (vdPolyhatch)drain.OfType<VPolyhatch>().Single().Me;
+            var kerb = drain.OfType<VPolyhatch>().Single().Me;
             Assert.Equal((-1850.0, 100125.0), (kerb.BoundingBox.Left, kerb.BoundingBox.Top));
             var endLine = drain.OfType<VLine>().Single();
             Assert.Equal((-2300.0, 100024.0, 100125.0), (endLine.StartPoint.X, Math.Round(endLine.StartPoint.Y, 6), endLine.EndPoint.Y));
