@@ -70,6 +70,6 @@ namespace DALSARIO.Road.Engine.Tests
         public static Platform Rectangle(double x0, double y0, double x1, double y1) =>
             new Platform(new Polygon3D(new List<Point3D> { new Point3D(x0, y0, 0), new Point3D(x1, y0, 0), new Point3D(x1, y1, 0), new Point3D(x0, y1, 0) }));
 
-        public static double Area(IEnumerable<Platform> platforms) => platforms.Sum(p => System.Math.Abs(((PolygonD)p.Shape).Area));
+        public static double Area(IEnumerable<Platform> platforms) => platforms.Sum(p => System.Math.Abs(p.Shape.Area));
     }
 }
