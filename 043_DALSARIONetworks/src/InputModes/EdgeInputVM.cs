@@ -332,8 +332,7 @@ namespace DALSARIO.Networks.InputModes
                 return null;
             }
             var edge = _factory.Create(from, to, intermediates, markGenerator.Generate());
-            var action = new AddEntityAction<T>(_project.NetworkEdges, edge);
-            return action;
+            return new AddEntityAction<T>(_project.NetworkEdges, edge);
         }
         /// <summary>
         /// Map a node onto edge

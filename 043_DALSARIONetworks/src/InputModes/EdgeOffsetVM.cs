@@ -220,8 +220,7 @@ namespace DALSARIO.Networks.InputModes
         public RectangleD GetProfile(N node)
         {
             var setting = new TextBasedNodeSize(_layers.NodeLayers(node).Mark.TextProperties);
-            var profileRect = setting.GetRectOuterProfile(node);
-            return profileRect;
+            return setting.GetRectOuterProfile(node);
         }
 
 
