@@ -64,8 +64,7 @@ namespace DALSARIO.PondCAD.Data.Entities.IDF
             {
                 // Time = 107·n·L^(1/3)/S^0.2. With the defaults, 107·0.013·7.37/1.149 ≈ 8.9. A
                 // zero S gives infinity.
-                var ret = 107 * n * Math.Pow(Length, 1.0 / 3) / Math.Pow(S, 0.2);
-                return ret;
+                return 107 * n * Math.Pow(Length, 1.0 / 3) / Math.Pow(S, 0.2);
             }
         }
 
