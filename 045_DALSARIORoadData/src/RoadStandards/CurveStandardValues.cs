@@ -56,8 +56,7 @@ namespace DALSARIO.Road.Data.RoadStandards
                     return DesignParam.GetStandards().MinRadiusCalc;
                 }
 
-                ICurveRoadRadius null_calc = new VoidRadiusCalc();
-                return null_calc;
+                return new VoidRadiusCalc();
             }
         }
 
