@@ -119,8 +119,7 @@ namespace DALSARIO.Road.Engine
                 allPlatforms.Replace(kvp.Key, list);
             }
             
-            var bs = snapResult.SnappedBoundaries ?? _boundaries.Select(b => b.Shape).ToList();
-            return bs;
+            return snapResult.SnappedBoundaries ?? _boundaries.Select(b => b.Shape).ToList();
         }
     }
 }

@@ -262,8 +262,7 @@ namespace DALSARIO.Road.Engine
             // order as the dictionary enumeration.
             var pairKeyValue = allPlatforms.Zip(RemoveRedundantPoints(resultPlatforms));
 
-            var output = pairKeyValue.ToDictionary(p => p.Item1.Key, p => (IList<Platform>)p.Item2);
-            return output;
+            return pairKeyValue.ToDictionary(p => p.Item1.Key, p => (IList<Platform>)p.Item2);
         }
 
         /// <summary>
@@ -811,8 +810,7 @@ namespace DALSARIO.Road.Engine
 
             var xyz = poly.PtList;
             xyz.InsertRange(1, addPts);
-            var resPoly = new Polygon3D(xyz);
-            return resPoly;
+            return new Polygon3D(xyz);
         }
 
         /// <summary>
@@ -1403,8 +1401,7 @@ namespace DALSARIO.Road.Engine
             // Several points may be inserted into one segment in any order, so the result is
             // sorted by chainage.
             res.Sort((pt1, pt2) => pt1.Chainage.CompareTo(pt2.Chainage));
-            var outGeom = new RoadGeometry(res);
-            return outGeom;
+            return new RoadGeometry(res);
         }
 
         private void StoreInnerRange(RoadOffsetItem lane, List<GeometryItem> rangeInner, DoubleRange range)
@@ -1436,8 +1433,7 @@ namespace DALSARIO.Road.Engine
 
             var chIsCut = chIntervals.Select(ch => IsCut(road, offsetSide, drain, isLeft, ch));
 
-            var allRange = GetAllRange(chIntervals, chIsCut.ToList());
-            return allRange;
+            return GetAllRange(chIntervals, chIsCut.ToList());
         }
 
         static List<DoubleRange> GetAllFillRanges(RoadStringEngine road, RoadOffsetsSide offsetSide, RoadOffsetItem drain, bool isLeft, DoubleRanges ranges, double drainInterval)
@@ -1446,8 +1442,7 @@ namespace DALSARIO.Road.Engine
 
             var chIsCut = chIntervals.Select(ch => IsFill(road, offsetSide, drain, isLeft, ch));
 
-            var allRange = GetAllRange(chIntervals, chIsCut.ToList());
-            return allRange;
+            return GetAllRange(chIntervals, chIsCut.ToList());
 
         }
 

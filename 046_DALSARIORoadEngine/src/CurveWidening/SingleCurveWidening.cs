@@ -127,8 +127,7 @@ namespace DALSARIO.Road.Engine.CurveWidening
                 // tangent crossfall, so the two can differ and TransitionLengthOffCurve can come
                 // out negative.
                 var l = ComputeTransitionLength(MaxSuperE);
-                var res = l * RunoffLengthFactor;
-                return res;
+                return l * RunoffLengthFactor;
             }
         }
 
@@ -141,8 +140,7 @@ namespace DALSARIO.Road.Engine.CurveWidening
 
         private double ComputeTransitionLength(double supereDiff)
         {
-            var res = HorzCurveEngine.ComputeTransitionLength(supereDiff, Curve.AdjustmentFactor, Curve.MaxRelativeGradient, Road.Road.GeneralizedWidth);
-            return res;
+            return HorzCurveEngine.ComputeTransitionLength(supereDiff, Curve.AdjustmentFactor, Curve.MaxRelativeGradient, Road.Road.GeneralizedWidth);
         }
         
         /// <summary>

@@ -125,8 +125,7 @@ namespace DALSARIO.Road.Engine.CurveWidening
 
         public SortedSet<double> GetWideningChainages()
         {
-            var set = new SortedSet<double>(CurveWideningData.Select(d => d.Chainage));
-            return set;
+            return new SortedSet<double>(CurveWideningData.Select(d => d.Chainage));
         }
 
         public IList<double> GetWideningOffsets(IList<double> chainages)

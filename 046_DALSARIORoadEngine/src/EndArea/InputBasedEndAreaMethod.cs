@@ -61,8 +61,7 @@ namespace DALSARIO.Road.Engine.EndArea
             Polygon3D LiftToCoord(PolygonD polygonD)
             {
                 var polypts = polygonD.Select(pt => new Point3D(center + pt.X * line.Line.UnitVector(), pt.Y));
-                var poly = new Polygon3D(polypts.ToList());
-                return poly;
+                return new Polygon3D(polypts.ToList());
             }
 
             var cut = new List<CutFillCrossSection>();

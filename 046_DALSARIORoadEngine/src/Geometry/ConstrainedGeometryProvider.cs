@@ -100,17 +100,15 @@ namespace DALSARIO.Road.Engine.Geometry
         public Point3D InnerPointAt(double ch,  RoadOffsetItem lane)
         {
             // A zero-length range gives a geometry whose first item is the point at chainage ch.
-            var xResult =
+            return
     GetConstrainedGeometry(new DoubleRange(ch, ch),
         _geometries.InsideOf(lane, 0)).FirstOrDefault().Point;
-            return xResult;
         }
 
 
         public Point3D OuterPointAt(double ch,  RoadOffsetItem lane)
         {
-            var xResult = GetConstrainedGeometry(new DoubleRange(ch, ch), _geometries.OutsideOf(lane, 0)).FirstOrDefault().Point;
-            return xResult;
+            return GetConstrainedGeometry(new DoubleRange(ch, ch), _geometries.OutsideOf(lane, 0)).FirstOrDefault().Point;
         }
 
     }

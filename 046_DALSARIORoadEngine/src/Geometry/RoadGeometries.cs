@@ -247,8 +247,7 @@ namespace DALSARIO.Road.Engine.Geometry
             {
 
             }
-            var roadGeometry = new RoadGeometry(list);
-            return roadGeometry;
+            return new RoadGeometry(list);
         }
 
         public Point3D GetPointOnMarkedStringLine(double chainage, double additionalOffset = 0)
@@ -308,8 +307,7 @@ namespace DALSARIO.Road.Engine.Geometry
 
             var pt = _road.HorizontalAlignment.PointAt(chainage, offset);
             double z = elevationGetter(_road, chainage, lane);
-            var pt3D = new Point3D(pt, z);
-            return pt3D;
+            return new Point3D(pt, z);
         }
 
         private void EnsureRoadOffsetsLength(RoadOffsets offsets, double expected)

@@ -162,8 +162,7 @@ namespace DALSARIO.Road.Engine.Verification
             {
                 get
                 {
-                    var msg = "Vertical alignment has duplicate points: " + Line.FromPoint.Mark + " and " + Line.ToPoint.Mark;
-                    return msg;
+                    return "Vertical alignment has duplicate points: " + Line.FromPoint.Mark + " and " + Line.ToPoint.Mark;
                 }
             }
 

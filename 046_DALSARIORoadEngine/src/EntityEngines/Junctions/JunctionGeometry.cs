@@ -105,8 +105,7 @@ namespace DALSARIO.Road.Engine.EntityEngines.Junctions
 			var initialRadius = radius.MainRadius;
 			try
 			{
-				var result = this.GetGeometries(radius, leftEnd);
-				return result;
+				return this.GetGeometries(radius, leftEnd);
 			}
 			catch (ArgumentOutOfRangeException)
 			{ //Number too big, do a binary search to find smaller.
