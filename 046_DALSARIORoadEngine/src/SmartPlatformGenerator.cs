@@ -117,9 +117,9 @@ namespace DALSARIO.Road.Engine
 
             // The result is copied into a new RoadPlatforms, so the returned object holds only the
             // resolved lists.
-            var foo = VerifyNonOverlapping(roadPlatforms.Data);
+            var nonOverlapping = VerifyNonOverlapping(roadPlatforms.Data);
             var output = new RoadPlatforms();
-            foreach (var kvp in foo)
+            foreach (var kvp in nonOverlapping)
             {
                 output.Add(kvp.Key, kvp.Value);
             }
