@@ -20,7 +20,7 @@ using DALSARIO.Road.Engine.EntityEngines.Horizontal;
 using DALSARIO.Road.Engine.EntityEngines.Vertical;
 using DALSARIO.Road.Data.Entities;
 using DALSARIO.Road.Data.Entities.Vertical;
-using Road46 = DALSARIO.Road.Engine.Superelevation;
+using RoadSuperelevation = DALSARIO.Road.Engine.Superelevation;
 
 static class Program
 {
@@ -78,7 +78,7 @@ static class Program
         foreach (var ch in Chainages)
             Console.WriteLine($"046 level at {station.Format(ch)}: {lookup[ch].PointAt(ch).Y:0.000} m (038: {road.GetElevation(ch):0.000} m)");
         var right = road.SuperElevations.GetData(RoadOffsetDirection.Right, SuperEEntries.CarriageWay);
-        var lane = new Road46.SuperElevLaneIndexer(right.Select(i => new Road46.SuperElevationItem(i.Chainage, i.SuperE)).ToList());
+        var lane = new RoadSuperelevation.SuperElevLaneIndexer(right.Select(i => new RoadSuperelevation.SuperElevationItem(i.Chainage, i.SuperE)).ToList());
         foreach (var ch in new[] { 190.0, 220.0, 300.0, 530.0, 600.0 })
             Console.WriteLine($"046 right-lane crossfall at {station.Format(ch)}: {lane[ch]:0.00%} (038: {road.SuperElevations.getLane(RoadOffsetDirection.Right)[ch]:0.00%})");
         foreach (var c in road.HorzCurves)
