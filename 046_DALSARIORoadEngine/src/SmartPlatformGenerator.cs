@@ -1440,9 +1440,9 @@ namespace DALSARIO.Road.Engine
         {
             var chIntervals = GenerateCHInterval(ranges, drainInterval);
 
-            var chIsCut = chIntervals.Select(ch => IsFill(road, offsetSide, drain, isLeft, ch));
+            var chIsFill = chIntervals.Select(ch => IsFill(road, offsetSide, drain, isLeft, ch));
 
-            return GetAllRange(chIntervals, chIsCut.ToList());
+            return GetAllRange(chIntervals, chIsFill.ToList());
 
         }
 
@@ -1493,8 +1493,8 @@ namespace DALSARIO.Road.Engine
         {
             var roadMetaInfo = $"{road.Road.Mark}-{(isLeft ? "L" : "R")}";
             var platforms = new List<Platform>();
-            var allCutRange = GetAllFillRanges(road, offsetSide, drain, isLeft, ranges, DrainInterval);
-            var validRanges = FilterJunctionFromCutSideRange(allCutRange, ranges);
+            var allFillRanges = GetAllFillRanges(road, offsetSide, drain, isLeft, ranges, DrainInterval);
+            var validRanges = FilterJunctionFromCutSideRange(allFillRanges, ranges);
 
 
             var hasCutSideDrain = offsetSide.OfType<CutsideDrainReserve>().Count() != 0;
@@ -1522,8 +1522,7 @@ namespace DALSARIO.Road.Engine
             if (FillGap)
             {
                 var allCutRanges = GetAllCutRanges(road, offsetSide, drain, isLeft, ranges, DrainInterval);
-                // The allCutRange variable here holds the fill ranges from GetAllFillRanges.
-                var allGapRange = GetAllGapRanges(allCutRanges, allFillRange: allCutRange, ranges.First().From, ranges.Last().To);
+                var allGapRange = GetAllGapRanges(allCutRanges, allFillRange: allFillRanges, ranges.First().From, ranges.Last().To);
                 var validRangesForFillSide = FilterJunctionFromCutSideRange(allGapRange, ranges);
 
 
