@@ -239,20 +239,20 @@ namespace DALSARIO.Road.Engine
 
         List<Coordinate> CreateOuterAllLine(Coordinate[] inner, List<List<Coordinate>> allOuterLineIndi, bool reverse, double[] widths)
         {
-            var allOuter = inner.ToList();
+            var allInner = inner.ToList();
             var outer = new List<Coordinate>();
 
             var notWriting = widths.First() == 0;
             if (reverse)
             {
-                allOuter.Reverse();
+                allInner.Reverse();
                 notWriting = widths.Last() == 0;
             }
 
             List<Coordinate> nextList = null;
-            for (int i = 0; i < allOuter.Count; i++)
+            for (int i = 0; i < allInner.Count; i++)
             {
-                var cInner = allOuter[i];
+                var cInner = allInner[i];
                 if (notWriting) outer.Add(cInner);
                 foreach (var cOuters in allOuterLineIndi)
                 {
