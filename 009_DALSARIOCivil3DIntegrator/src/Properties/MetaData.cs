@@ -3,7 +3,7 @@ namespace DALSARIO.Civil3DIntegrator.Properties
     public static class MetaData
     {
         /// <summary>
-        /// Text shown as the product name.
+        /// Product name, including its year label.
         /// </summary>
         public const string ProductName = "MCIntegrator 2023";
     }
