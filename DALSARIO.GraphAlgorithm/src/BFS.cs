@@ -306,7 +306,7 @@ namespace DALSARIO.GraphAlgorithm
             return false;
 
         }
-        private struct aux
+        private struct TrackEntry
         {
             public int curr;
             public int prev;
@@ -325,7 +325,7 @@ namespace DALSARIO.GraphAlgorithm
             bool find = false;
 
             // One slot per vertex plus the start, since each vertex is recorded at most once.
-            aux[] track = new aux[dict.Count + 1];
+            TrackEntry[] track = new TrackEntry[dict.Count + 1];
             int[] res = new int[dict.Count + 1];
 
             track[0].curr = start;

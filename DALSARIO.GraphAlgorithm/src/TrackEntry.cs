@@ -3,7 +3,7 @@ namespace DALSARIO.GraphAlgorithm
     /// <summary>
     /// A pair of current and previous indices.
     /// </summary>
-    internal struct aux
+    internal struct TrackEntry
     {
         public int curr;
         public int prev;
