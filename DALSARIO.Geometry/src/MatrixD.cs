@@ -256,7 +256,7 @@ namespace DALSARIO.Geometry
             {
                 // Adjugate method: each cofactor of the transpose is scaled by 1/det. The
                 // IsInvertible check above keeps det away from zero.
-                double temp = 1.0 / this.Determinant();
+                double inverseDeterminant = 1.0 / this.Determinant();
                 double[,] a = MatrixD.Transpose(this).Melem;
                 double[,] inverse = new double[3, 3];
                 inverse[0, 0] = a[1, 1] * a[2, 2] - a[2, 1] * a[1, 2];
@@ -281,7 +281,7 @@ namespace DALSARIO.Geometry
                 {
                     for (int j = 0; j < inverse.GetLength(1); j++)
                     {
-                        inverse[i, j] *= temp;
+                        inverse[i, j] *= inverseDeterminant;
                     }
                 }
                 return new MatrixD(inverse);
@@ -387,8 +387,8 @@ namespace DALSARIO.Geometry
             double sin = Math.Sin(XMath.Deg2Rad(angle));
             // The translation row makes the rotation leave point fixed. Example: with angle 90
             // and point (1, 0), dx = 1*(1-0) - 1*0 = 1 and dy = 0 + 1*1 = 1.
-            var temp = new MatrixD(cos, -sin, sin, cos, point.X * (1.0 - cos) - sin * point.Y, point.Y * (1.0 - cos) + sin * point.X);
-            this.Multiply(temp, order);
+            var rotation = new MatrixD(cos, -sin, sin, cos, point.X * (1.0 - cos) - sin * point.Y, point.Y * (1.0 - cos) + sin * point.X);
+            this.Multiply(rotation, order);
         }
         /// <summary>
         /// Applies the specified scale vector to the prepended order  of this <see cref="MatrixD"/> 
