@@ -137,8 +137,8 @@ namespace DALSARIO.Geometry
          private double AngleBetweenNormals(Point3D planeNormal)
         {
             var norm1 = Normal().Normalize();
-            var temp = Math.Abs(Point3D.Dot(norm1, planeNormal));
-            return Math.Acos(temp);
+            var cosAngle = Math.Abs(Point3D.Dot(norm1, planeNormal));
+            return Math.Acos(cosAngle);
         }
 
         public List<Point3D> PointList => new List<Point3D>() { Pt1, Pt2 , Pt3 };
