@@ -77,24 +77,24 @@ namespace DALSARIO.Geometry
         {
             var u = unitVector.Normalize();
             //Since A = -A does not work for vector(0,0,-1),so manually make them different
-            var abc = MirrorVector(new[] { u.X, u.Y, u.Z });
+            var shiftedVector = MirrorVector(new[] { u.X, u.Y, u.Z });
 
 
             //T2 = I-2*Utranspose*U / |U|
-            var rowVector = new[,] { { abc[0] }, { abc[1] }, { abc[2] } };
-            var colVector = new[,] { { abc[0], abc[1], abc[2] } };
-            var abcNorm = abc[0] * abc[0] + abc[1] * abc[1] + abc[2] * abc[2];
+            var rowVector = new[,] { { shiftedVector[0] }, { shiftedVector[1] }, { shiftedVector[2] } };
+            var colVector = new[,] { { shiftedVector[0], shiftedVector[1], shiftedVector[2] } };
+            var shiftedLengthSquared = shiftedVector[0] * shiftedVector[0] + shiftedVector[1] * shiftedVector[1] + shiftedVector[2] * shiftedVector[2];
             var matrix = new double[3, 3];
 
-            matrix[0, 0] = rowVector[0, 0] * colVector[0, 0] / abcNorm;
-            matrix[0, 1] = rowVector[0, 0] * colVector[0, 1] / abcNorm;
-            matrix[0, 2] = rowVector[0, 0] * colVector[0, 2] / abcNorm;
-            matrix[1, 0] = rowVector[1, 0] * colVector[0, 0] / abcNorm;
-            matrix[1, 1] = rowVector[1, 0] * colVector[0, 1] / abcNorm;
-            matrix[1, 2] = rowVector[1, 0] * colVector[0, 2] / abcNorm;
-            matrix[2, 0] = rowVector[2, 0] * colVector[0, 0] / abcNorm;
-            matrix[2, 1] = rowVector[2, 0] * colVector[0, 1] / abcNorm;
-            matrix[2, 2] = rowVector[2, 0] * colVector[0, 2] / abcNorm;
+            matrix[0, 0] = rowVector[0, 0] * colVector[0, 0] / shiftedLengthSquared;
+            matrix[0, 1] = rowVector[0, 0] * colVector[0, 1] / shiftedLengthSquared;
+            matrix[0, 2] = rowVector[0, 0] * colVector[0, 2] / shiftedLengthSquared;
+            matrix[1, 0] = rowVector[1, 0] * colVector[0, 0] / shiftedLengthSquared;
+            matrix[1, 1] = rowVector[1, 0] * colVector[0, 1] / shiftedLengthSquared;
+            matrix[1, 2] = rowVector[1, 0] * colVector[0, 2] / shiftedLengthSquared;
+            matrix[2, 0] = rowVector[2, 0] * colVector[0, 0] / shiftedLengthSquared;
+            matrix[2, 1] = rowVector[2, 0] * colVector[0, 1] / shiftedLengthSquared;
+            matrix[2, 2] = rowVector[2, 0] * colVector[0, 2] / shiftedLengthSquared;
 
             var matrix2 = new double[3, 3];
             for (var i = 0; i < matrix2.GetLength(0); i++)
