@@ -1042,9 +1042,9 @@ namespace DALSARIO.Geometry
                 // pos and pos2 are fractions along each line; multiplying by length turns the
                 // tolerance into a distance. Example: pos = 1.00001 on a 100-long edge is 0.001
                 // past its end, inside a 1e-3 tolerance.
-                var b1 = eobj.IsBetweenInclusive(pos * l2.Length, 0.0, l2.Length);
-                var b2 = eobj.IsBetweenInclusive(pos2 * l1.Length, 0.0, l1.Length);
-                if (b1 && b2)
+                var onEdge = eobj.IsBetweenInclusive(pos * l2.Length, 0.0, l2.Length);
+                var onLine = eobj.IsBetweenInclusive(pos2 * l1.Length, 0.0, l1.Length);
+                if (onEdge && onLine)
                 {
                     if (result.Contains(interpt))
                         continue;
@@ -1260,9 +1260,9 @@ namespace DALSARIO.Geometry
             if (!RectangleD.IsBoundOverlap(RectBound(), Poly.RectBound())) return false;
             if (Contains(Poly, tol)) return true;
             if (Poly.Contains(this, tol)) return true;
-            var temp = Intersect(Poly, tol);
+            var intersection = Intersect(Poly, tol);
             // An intersection with zero area (touching only) does not count as overlap.
-            if (temp != null && temp.Area > 0.0) return true;
+            if (intersection != null && intersection.Area > 0.0) return true;
             return false;
         }
 
@@ -1488,17 +1488,17 @@ namespace DALSARIO.Geometry
             for (int i = 0; i < thatpoly.PCount; prev = i++)
             {
                 var a = thatpoly[prev]; var b = thatpoly[i]; var line = new LineD(a, b);
-                bool b1 = false;
+                bool edgeHasEntry = false;
                 foreach (var item in EntryPoints)
                 {
 
                     if (line.IsPtWithinLine(item))
                     {
-                        b1 = true;
+                        edgeHasEntry = true;
                         break;
                     }
                 }
-                if (b1)
+                if (edgeHasEntry)
                 {
                     for (int j = 0; j < ExitPoints.Count; j++)
                     {
@@ -1760,14 +1760,14 @@ namespace DALSARIO.Geometry
                 else
                     point2 = result[prev + 1];
 
-                bool b1 = polygon.Contains(point2);
-                if (b1 && !IsUnion)
+                bool isEntry = polygon.Contains(point2);
+                if (isEntry && !IsUnion)
                 {
                     // For intersection, a next point that lies along the same edge of polygon is
                     // only sliding on the boundary, so it is not an entry.
-                    if (LocatedOnSameEdge(polygon, point, point2)) b1 = false;
+                    if (LocatedOnSameEdge(polygon, point, point2)) isEntry = false;
                 }
-                if (b1)
+                if (isEntry)
                 {
                     if (!EntryPoints.Contains(point)) EntryPoints.Add(point);
                 }
