@@ -58,11 +58,11 @@ namespace DALSARIO.Geometry
             double factor = System.Math.Pow(10, decimals);
             // Pre-rounding to two decimals absorbs binary error before the half test. Round(2.675,
             // 2) sees 267.49999999999997 as 267.5 and returns 2.68.
-            double temp = System.Math.Round(System.Math.Abs(val) * factor, 2);
-            double floor = Math.Floor(temp);
+            double scaled = System.Math.Round(System.Math.Abs(val) * factor, 2);
+            double floor = Math.Floor(scaled);
             // Halves always go up on the magnitude, so with the sign restored below they round
             // away from zero: Round(-1.5, 0) is -2.
-            if (temp - floor >= 0.5)
+            if (scaled - floor >= 0.5)
             {
                 floor = floor + 1;
             }
@@ -1054,10 +1054,10 @@ namespace DALSARIO.Geometry
             tempMat[2, 0] = v2.Y + v2.Z * v2.X; tempMat[2, 1] = -v2.X + v2.Z * v2.Y; tempMat[2, 2] = v2.Z * v2.Z;
             MatrixD invMat = new MatrixD(tempMat);
             invMat.Invert();
-            double temp1 = invMat.Melem[0, 0] * product.X + invMat.Melem[0, 1] * product.Y + invMat.Melem[0, 2] * product.Z;
-            double temp2 = invMat.Melem[1, 0] * product.X + invMat.Melem[1, 1] * product.Y + invMat.Melem[1, 2] * product.Z;
-            double temp3 = invMat.Melem[2, 0] * product.X + invMat.Melem[2, 1] * product.Y + invMat.Melem[2, 2] * product.Z;
-            return new Point3D(temp1, temp2, temp3);
+            double x = invMat.Melem[0, 0] * product.X + invMat.Melem[0, 1] * product.Y + invMat.Melem[0, 2] * product.Z;
+            double y = invMat.Melem[1, 0] * product.X + invMat.Melem[1, 1] * product.Y + invMat.Melem[1, 2] * product.Z;
+            double z = invMat.Melem[2, 0] * product.X + invMat.Melem[2, 1] * product.Y + invMat.Melem[2, 2] * product.Z;
+            return new Point3D(x, y, z);
         }
 
         #endregion
