@@ -238,12 +238,12 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
             {
                 this.StorageRelations = this.StorageRelations ?? new List<StorageRelation>();
                 this.StorageRelations.Clear();
-                int c1 = reader.ReadInt32();
-                for (int i = 0; i < c1; i++)
+                int storageCount = reader.ReadInt32();
+                for (int i = 0; i < storageCount; i++)
                 {
-                    StorageRelation o1 = new StorageRelation();
-                    o1.Deserialize(reader);
-                    this.StorageRelations.Add(o1);
+                    StorageRelation storageRelation = new StorageRelation();
+                    storageRelation.Deserialize(reader);
+                    this.StorageRelations.Add(storageRelation);
                 }
             }
 
@@ -252,22 +252,22 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
             {
                 this.DischargeRelations = this.DischargeRelations ?? new List<IDischargeRelation>();
                 this.DischargeRelations.Clear();
-                int c2 = reader.ReadInt32();
-                for (int i = 0; i < c2; i++)
+                int dischargeCount = reader.ReadInt32();
+                for (int i = 0; i < dischargeCount; i++)
                 {
                     if (dischargeRelationType == DischargeRelationType.Orifice)
                     {
-                        DischargeRelation_Orifice o2 = new DischargeRelation_Orifice();
-                        o2.Deserialize(reader);
-                        this.DischargeRelations.Add(o2);
+                        DischargeRelation_Orifice orifice = new DischargeRelation_Orifice();
+                        orifice.Deserialize(reader);
+                        this.DischargeRelations.Add(orifice);
                     }
                     else
                     {
                         // The zero arguments only create an empty instance, which Deserialize then
                         // fills.
-                        DischargeRelation_BCWeir o3 = new DischargeRelation_BCWeir(0, 0, 0, 0);
-                        o3.Deserialize(reader);
-                        this.DischargeRelations.Add(o3);
+                        DischargeRelation_BCWeir weir = new DischargeRelation_BCWeir(0, 0, 0, 0);
+                        weir.Deserialize(reader);
+                        this.DischargeRelations.Add(weir);
                     }
                 }
             }
@@ -277,12 +277,12 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
             {
                 this.Outflows = this.Outflows ?? new List<StorageOutflow>();
                 this.Outflows.Clear();
-                int c3 = reader.ReadInt32();
-                for (int i = 0; i < c3; i++)
+                int outflowCount = reader.ReadInt32();
+                for (int i = 0; i < outflowCount; i++)
                 {
-                    StorageOutflow o4 = new StorageOutflow();
-                    o4.Deserialize(reader);
-                    this.Outflows.Add(o4);
+                    StorageOutflow outflow = new StorageOutflow();
+                    outflow.Deserialize(reader);
+                    this.Outflows.Add(outflow);
                 }
             }
         }
@@ -309,14 +309,14 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
             if (reader.ReadBoolean())
             {
 
-                int c1 = reader.ReadInt32();
+                int storageCount = reader.ReadInt32();
                 this.StorageRelations = new List<StorageRelation>();
 
-                for (int i = 0; i < c1; i++)
+                for (int i = 0; i < storageCount; i++)
                 {
-                    StorageRelation o1 = new StorageRelation();
-                    o1.Deserialize(reader);
-                    this.StorageRelations.Add(o1);
+                    StorageRelation storageRelation = new StorageRelation();
+                    storageRelation.Deserialize(reader);
+                    this.StorageRelations.Add(storageRelation);
                 }
             }
 
@@ -324,22 +324,22 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
             if (reader.ReadBoolean())
             {
 
-                int c2 = reader.ReadInt32();
+                int dischargeCount = reader.ReadInt32();
                 this.DischargeRelations = new List<IDischargeRelation>();
 
-                for (int i = 0; i < c2; i++)
+                for (int i = 0; i < dischargeCount; i++)
                 {
                     if (dischargeRelationType == DischargeRelationType.Orifice)
                     {
-                        DischargeRelation_Orifice o2 = new DischargeRelation_Orifice();
-                        o2.Deserialize(reader);
-                        this.DischargeRelations.Add(o2);
+                        DischargeRelation_Orifice orifice = new DischargeRelation_Orifice();
+                        orifice.Deserialize(reader);
+                        this.DischargeRelations.Add(orifice);
                     }
                     else
                     {
-                        DischargeRelation_BCWeir o3 = new DischargeRelation_BCWeir(0, 0, 0, 0);
-                        o3.Deserialize(reader);
-                        this.DischargeRelations.Add(o3);
+                        DischargeRelation_BCWeir weir = new DischargeRelation_BCWeir(0, 0, 0, 0);
+                        weir.Deserialize(reader);
+                        this.DischargeRelations.Add(weir);
                     }
                 }
             }
@@ -348,14 +348,14 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
             if (reader.ReadBoolean())
             {
 
-                int c3 = reader.ReadInt32();
+                int outflowCount = reader.ReadInt32();
                 this.Outflows = new List<StorageOutflow>();
 
-                for (int i = 0; i < c3; i++)
+                for (int i = 0; i < outflowCount; i++)
                 {
-                    StorageOutflow o4 = new StorageOutflow();
-                    o4.Deserialize(reader);
-                    this.Outflows.Add(o4);
+                    StorageOutflow outflow = new StorageOutflow();
+                    outflow.Deserialize(reader);
+                    this.Outflows.Add(outflow);
                 }
             }
         }
@@ -381,14 +381,14 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
             if (reader.ReadBoolean())
             {
 
-                int c1 = reader.ReadInt32();
+                int storageCount = reader.ReadInt32();
                 this.StorageRelations = new List<StorageRelation>();
 
-                for (int i = 0; i < c1; i++)
+                for (int i = 0; i < storageCount; i++)
                 {
-                    StorageRelation o1 = new StorageRelation();
-                    o1.Deserialize(reader);
-                    this.StorageRelations.Add(o1);
+                    StorageRelation storageRelation = new StorageRelation();
+                    storageRelation.Deserialize(reader);
+                    this.StorageRelations.Add(storageRelation);
                 }
             }
 
@@ -396,22 +396,22 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
             if (reader.ReadBoolean())
             {
 
-                int c2 = reader.ReadInt32();
+                int dischargeCount = reader.ReadInt32();
                 this.DischargeRelations = new List<IDischargeRelation>();
 
-                for (int i = 0; i < c2; i++)
+                for (int i = 0; i < dischargeCount; i++)
                 {
                     if (dischargeRelationType == DischargeRelationType.Orifice)
                     {
-                        DischargeRelation_Orifice o2 = new DischargeRelation_Orifice();
-                        o2.Deserialize(reader);
-                        this.DischargeRelations.Add(o2);
+                        DischargeRelation_Orifice orifice = new DischargeRelation_Orifice();
+                        orifice.Deserialize(reader);
+                        this.DischargeRelations.Add(orifice);
                     }
                     else
                     {
-                        DischargeRelation_BCWeir o3 = new DischargeRelation_BCWeir(0, 0, 0, 0);
-                        o3.Deserialize(reader);
-                        this.DischargeRelations.Add(o3);
+                        DischargeRelation_BCWeir weir = new DischargeRelation_BCWeir(0, 0, 0, 0);
+                        weir.Deserialize(reader);
+                        this.DischargeRelations.Add(weir);
                     }
                 }
             }
@@ -420,14 +420,14 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
             if (reader.ReadBoolean())
             {
 
-                int c3 = reader.ReadInt32();
+                int outflowCount = reader.ReadInt32();
                 this.Outflows = new List<StorageOutflow>();
 
-                for (int i = 0; i < c3; i++)
+                for (int i = 0; i < outflowCount; i++)
                 {
-                    StorageOutflow o4 = new StorageOutflow();
-                    o4.Deserialize(reader);
-                    this.Outflows.Add(o4);
+                    StorageOutflow outflow = new StorageOutflow();
+                    outflow.Deserialize(reader);
+                    this.Outflows.Add(outflow);
                 }
             }
 
