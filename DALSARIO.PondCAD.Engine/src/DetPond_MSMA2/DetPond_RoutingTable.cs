@@ -230,10 +230,10 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
                     // its own bounds check.
                     if (iA >= 0 && iA < K.Count) //col 4
                     {
-                        double temp1 = (K[iC] - K[iA]) * (InitialWaterLevel - Stage[iA]) / (Stage[iC] - Stage[iA]);
+                        double deltaK = (K[iC] - K[iA]) * (InitialWaterLevel - Stage[iA]) / (Stage[iC] - Stage[iA]);
 
-                        N.Add(K[iA] + temp1);
-                        P.Add(K[iA] + temp1); //init water level
+                        N.Add(K[iA] + deltaK);
+                        P.Add(K[iA] + deltaK); //init water level
                     }
                     else
                     {
