@@ -727,11 +727,11 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
 
                 idfOut.Add(frequencyDuration, new IDFOutput(rainfallCalc.Output, _paraIDF.IncludeArealReductor));
 
-                var ff = RainfallFractionTable.GetValue(frequencyDuration, region);
+                var fractionRainfall = RainfallFractionTable.GetValue(frequencyDuration, region);
 
                 // Durations with no fraction table produce one lumped step using the full depth
                 // and the provider's default proportional loss.
-                if (ff == null)
+                if (fractionRainfall == null)
                 {
                     var t = new EffectiveRainfallResult();
                     t.Rainfall = rainfallCalc.Output.EffectiveRainfallDepth;
@@ -745,10 +745,10 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
                 // absorb at most its own rainfall. For example, a loss of 10 with rainfall of 4
                 // then 8 gives losses of 4 then 6, and none after that.
                 var loss = provider.InitialSoilLoss;
-                for (int j = 0; j < ff.TimeIntervalCount; ++j)
+                for (int j = 0; j < fractionRainfall.TimeIntervalCount; ++j)
                 {
                     var ef = new EffectiveRainfallResult();
-                    ef.Rainfall = rainfallCalc.Output.EffectiveRainfallDepth * ff.Fractions[j];
+                    ef.Rainfall = rainfallCalc.Output.EffectiveRainfallDepth * fractionRainfall.Fractions[j];
                     ef.InitialLoss =  Math.Min(ef.Rainfall, loss);
                     ef.ProportionalLoss = provider.CalcProportionalLoss(ef.Rainfall, ef.InitialLoss);
                     loss -= ef.InitialLoss;
