@@ -51,9 +51,7 @@ namespace DALSARIO.PondCAD.Engine.OSD
         {
             var a1 = _wid - 2 * _side * (_dep - inv);
             var b1 = _len - 2 * _side * (_dep - inv);
-            var a2 = a1 * b1;
-
-            return a2;
+            return a1 * b1;
         }
 
         public override double GetDepthOfWater(double requiredSsr)
