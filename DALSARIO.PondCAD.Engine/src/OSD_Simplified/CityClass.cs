@@ -236,7 +236,7 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
                 else
                     indexBigPercentageBig = indexBigPercentageSmall;
                 // At 90 percent or at the 5 area limit, the second area bracket copies the first.
-                // The final area interpolation then receives temp1 == temp2 and returns it
+                // The final area interpolation then receives valueBigPercentage == valueSmallPercentage and returns it
                 // unchanged.
                 if (ImperviousAreaPercentage == 90 || ImperviousArea == 5)
                 {
@@ -258,80 +258,80 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
                 if (terrainIndex != -1 && indexBigPercentageBig != -1 && indexBigPercentageSmall != -1
                     && indexSmallPercentageBig != -1 && indexSmallPercentageSmall != -1)
                 {
-                    // First pass: interpolate by percentage in each of the two rows, giving temp1
-                    // and temp2.
-                    double temp1 = interpolateValue(Region1[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    // First pass: interpolate by percentage in each of the two rows, giving valueBigPercentage
+                    // and valueSmallPercentage.
+                    double valueBigPercentage = interpolateValue(Region1[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region1[terrainIndex].List[indexBigPercentageSmall].Volume,
                                                      Region1[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region1[terrainIndex].List[indexBigPercentageBig].Volume,
                                                      ImperviousAreaPercentage);
 
-                    double temp2 = interpolateValue(Region1[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    double valueSmallPercentage = interpolateValue(Region1[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region1[terrainIndex].List[indexSmallPercentageSmall].Volume,
                                                      Region1[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region1[terrainIndex].List[indexSmallPercentageBig].Volume,
                                                      ImperviousAreaPercentage);
                     // Second pass: interpolate by area between the two row results. For example,
-                    // temp1 = 100 at area 1 and temp2 = 200 at area 2 give 150 at area 1.5.
+                    // valueBigPercentage = 100 at area 1 and valueSmallPercentage = 200 at area 2 give 150 at area 1.5.
                     volume = interpolateValue(Region1[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region1[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
 
                     // The same two-pass interpolation is repeated for inlet diameter, reusing the
                     // same four row indices.
-                    temp1 = interpolateValue(Region1[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    valueBigPercentage = interpolateValue(Region1[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region1[terrainIndex].List[indexBigPercentageSmall].InletDiameter,
                                                      Region1[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region1[terrainIndex].List[indexBigPercentageBig].InletDiameter,
                                                      ImperviousAreaPercentage);
 
-                    temp2 = interpolateValue(Region1[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    valueSmallPercentage = interpolateValue(Region1[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region1[terrainIndex].List[indexSmallPercentageSmall].InletDiameter,
                                                      Region1[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region1[terrainIndex].List[indexSmallPercentageBig].InletDiameter,
                                                      ImperviousAreaPercentage);
                     InletDia = interpolateValue(Region1[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region1[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
 
                     // The same two-pass interpolation is repeated for outlet diameter.
-                    temp1 = interpolateValue(Region1[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    valueBigPercentage = interpolateValue(Region1[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region1[terrainIndex].List[indexBigPercentageSmall].OutletDiameter,
                                                      Region1[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region1[terrainIndex].List[indexBigPercentageBig].OutletDiameter,
                                                      ImperviousAreaPercentage);
 
-                    temp2 = interpolateValue(Region1[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    valueSmallPercentage = interpolateValue(Region1[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region1[terrainIndex].List[indexSmallPercentageSmall].OutletDiameter,
                                                      Region1[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region1[terrainIndex].List[indexSmallPercentageBig].OutletDiameter,
                                                      ImperviousAreaPercentage);
                     outletDia = interpolateValue(Region1[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region1[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
 
                     // The same two-pass interpolation is repeated for weir area.
-                    temp1 = interpolateValue(Region1[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    valueBigPercentage = interpolateValue(Region1[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region1[terrainIndex].List[indexBigPercentageSmall].WeirArea,
                                                      Region1[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region1[terrainIndex].List[indexBigPercentageBig].WeirArea,
                                                      ImperviousAreaPercentage);
 
-                    temp2 = interpolateValue(Region1[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    valueSmallPercentage = interpolateValue(Region1[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region1[terrainIndex].List[indexSmallPercentageSmall].WeirArea,
                                                      Region1[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region1[terrainIndex].List[indexSmallPercentageBig].WeirArea,
                                                      ImperviousAreaPercentage);
                     weirArea = interpolateValue(Region1[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region1[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
                 }
                 else
@@ -367,72 +367,72 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
                 if (terrainIndex != -1 && indexBigPercentageBig != -1 && indexBigPercentageSmall != -1
                           && indexSmallPercentageBig != -1 && indexSmallPercentageSmall != -1)
                 {
-                    double temp1 = interpolateValue(Region2[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    double valueBigPercentage = interpolateValue(Region2[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region2[terrainIndex].List[indexBigPercentageSmall].Volume,
                                                      Region2[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region2[terrainIndex].List[indexBigPercentageBig].Volume,
                                                      ImperviousAreaPercentage);
 
-                    double temp2 = interpolateValue(Region2[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    double valueSmallPercentage = interpolateValue(Region2[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region2[terrainIndex].List[indexSmallPercentageSmall].Volume,
                                                      Region2[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region2[terrainIndex].List[indexSmallPercentageBig].Volume,
                                                      ImperviousAreaPercentage);
                     volume = interpolateValue(Region2[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region2[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
 
-                    temp1 = interpolateValue(Region2[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    valueBigPercentage = interpolateValue(Region2[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region2[terrainIndex].List[indexBigPercentageSmall].InletDiameter,
                                                      Region2[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region2[terrainIndex].List[indexBigPercentageBig].InletDiameter,
                                                      ImperviousAreaPercentage);
 
-                    temp2 = interpolateValue(Region2[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    valueSmallPercentage = interpolateValue(Region2[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region2[terrainIndex].List[indexSmallPercentageSmall].InletDiameter,
                                                      Region2[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region2[terrainIndex].List[indexSmallPercentageBig].InletDiameter,
                                                      ImperviousAreaPercentage);
                     InletDia = interpolateValue(Region2[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region2[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
 
-                    temp1 = interpolateValue(Region2[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    valueBigPercentage = interpolateValue(Region2[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region2[terrainIndex].List[indexBigPercentageSmall].OutletDiameter,
                                                      Region2[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region2[terrainIndex].List[indexBigPercentageBig].OutletDiameter,
                                                      ImperviousAreaPercentage);
 
-                    temp2 = interpolateValue(Region2[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    valueSmallPercentage = interpolateValue(Region2[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region2[terrainIndex].List[indexSmallPercentageSmall].OutletDiameter,
                                                      Region2[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region2[terrainIndex].List[indexSmallPercentageBig].OutletDiameter,
                                                      ImperviousAreaPercentage);
                     outletDia = interpolateValue(Region2[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region2[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
 
-                    temp1 = interpolateValue(Region2[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    valueBigPercentage = interpolateValue(Region2[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region2[terrainIndex].List[indexBigPercentageSmall].WeirArea,
                                                      Region2[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region2[terrainIndex].List[indexBigPercentageBig].WeirArea,
                                                      ImperviousAreaPercentage);
 
-                    temp2 = interpolateValue(Region2[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    valueSmallPercentage = interpolateValue(Region2[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region2[terrainIndex].List[indexSmallPercentageSmall].WeirArea,
                                                      Region2[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region2[terrainIndex].List[indexSmallPercentageBig].WeirArea,
                                                      ImperviousAreaPercentage);
                     weirArea = interpolateValue(Region2[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region2[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
                 }
                 else
@@ -464,72 +464,72 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
                 if (terrainIndex != -1 && indexBigPercentageBig != -1 && indexBigPercentageSmall != -1
                            && indexSmallPercentageBig != -1 && indexSmallPercentageSmall != -1)
                 {
-                    double temp1 = interpolateValue(Region3[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    double valueBigPercentage = interpolateValue(Region3[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region3[terrainIndex].List[indexBigPercentageSmall].Volume,
                                                      Region3[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region3[terrainIndex].List[indexBigPercentageBig].Volume,
                                                      ImperviousAreaPercentage);
 
-                    double temp2 = interpolateValue(Region3[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    double valueSmallPercentage = interpolateValue(Region3[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region3[terrainIndex].List[indexSmallPercentageSmall].Volume,
                                                      Region3[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region3[terrainIndex].List[indexSmallPercentageBig].Volume,
                                                      ImperviousAreaPercentage);
                     volume = interpolateValue(Region3[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region3[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
 
-                    temp1 = interpolateValue(Region3[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    valueBigPercentage = interpolateValue(Region3[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region3[terrainIndex].List[indexBigPercentageSmall].InletDiameter,
                                                      Region3[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region3[terrainIndex].List[indexBigPercentageBig].InletDiameter,
                                                      ImperviousAreaPercentage);
 
-                    temp2 = interpolateValue(Region3[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    valueSmallPercentage = interpolateValue(Region3[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region3[terrainIndex].List[indexSmallPercentageSmall].InletDiameter,
                                                      Region3[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region3[terrainIndex].List[indexSmallPercentageBig].InletDiameter,
                                                      ImperviousAreaPercentage);
                     InletDia = interpolateValue(Region3[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region3[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
 
-                    temp1 = interpolateValue(Region3[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    valueBigPercentage = interpolateValue(Region3[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region3[terrainIndex].List[indexBigPercentageSmall].OutletDiameter,
                                                      Region3[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region3[terrainIndex].List[indexBigPercentageBig].OutletDiameter,
                                                      ImperviousAreaPercentage);
 
-                    temp2 = interpolateValue(Region3[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    valueSmallPercentage = interpolateValue(Region3[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region3[terrainIndex].List[indexSmallPercentageSmall].OutletDiameter,
                                                      Region3[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region3[terrainIndex].List[indexSmallPercentageBig].OutletDiameter,
                                                      ImperviousAreaPercentage);
                     outletDia = interpolateValue(Region3[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region3[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
 
-                    temp1 = interpolateValue(Region3[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    valueBigPercentage = interpolateValue(Region3[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region3[terrainIndex].List[indexBigPercentageSmall].WeirArea,
                                                      Region3[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region3[terrainIndex].List[indexBigPercentageBig].WeirArea,
                                                      ImperviousAreaPercentage);
 
-                    temp2 = interpolateValue(Region3[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    valueSmallPercentage = interpolateValue(Region3[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region3[terrainIndex].List[indexSmallPercentageSmall].WeirArea,
                                                      Region3[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region3[terrainIndex].List[indexSmallPercentageBig].WeirArea,
                                                      ImperviousAreaPercentage);
                     weirArea = interpolateValue(Region3[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region3[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
                 }
                 else
@@ -561,72 +561,72 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
                 if (terrainIndex != -1 && indexBigPercentageBig != -1 && indexBigPercentageSmall != -1
                            && indexSmallPercentageBig != -1 && indexSmallPercentageSmall != -1)
                 {
-                    double temp1 = interpolateValue(Region4[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    double valueBigPercentage = interpolateValue(Region4[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region4[terrainIndex].List[indexBigPercentageSmall].Volume,
                                                      Region4[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region4[terrainIndex].List[indexBigPercentageBig].Volume,
                                                      ImperviousAreaPercentage);
 
-                    double temp2 = interpolateValue(Region4[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    double valueSmallPercentage = interpolateValue(Region4[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region4[terrainIndex].List[indexSmallPercentageSmall].Volume,
                                                      Region4[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region4[terrainIndex].List[indexSmallPercentageBig].Volume,
                                                      ImperviousAreaPercentage);
                     volume = interpolateValue(Region4[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region4[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
 
-                    temp1 = interpolateValue(Region4[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    valueBigPercentage = interpolateValue(Region4[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region4[terrainIndex].List[indexBigPercentageSmall].InletDiameter,
                                                      Region4[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region4[terrainIndex].List[indexBigPercentageBig].InletDiameter,
                                                      ImperviousAreaPercentage);
 
-                    temp2 = interpolateValue(Region4[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    valueSmallPercentage = interpolateValue(Region4[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region4[terrainIndex].List[indexSmallPercentageSmall].InletDiameter,
                                                      Region4[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region4[terrainIndex].List[indexSmallPercentageBig].InletDiameter,
                                                      ImperviousAreaPercentage);
                     InletDia = interpolateValue(Region4[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region4[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
 
-                    temp1 = interpolateValue(Region4[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    valueBigPercentage = interpolateValue(Region4[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region4[terrainIndex].List[indexBigPercentageSmall].OutletDiameter,
                                                      Region4[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region4[terrainIndex].List[indexBigPercentageBig].OutletDiameter,
                                                      ImperviousAreaPercentage);
 
-                    temp2 = interpolateValue(Region4[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    valueSmallPercentage = interpolateValue(Region4[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region4[terrainIndex].List[indexSmallPercentageSmall].OutletDiameter,
                                                      Region4[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region4[terrainIndex].List[indexSmallPercentageBig].OutletDiameter,
                                                      ImperviousAreaPercentage);
                     outletDia = interpolateValue(Region4[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region4[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
 
-                    temp1 = interpolateValue(Region4[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    valueBigPercentage = interpolateValue(Region4[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region4[terrainIndex].List[indexBigPercentageSmall].WeirArea,
                                                      Region4[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region4[terrainIndex].List[indexBigPercentageBig].WeirArea,
                                                      ImperviousAreaPercentage);
 
-                    temp2 = interpolateValue(Region4[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    valueSmallPercentage = interpolateValue(Region4[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region4[terrainIndex].List[indexSmallPercentageSmall].WeirArea,
                                                      Region4[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region4[terrainIndex].List[indexSmallPercentageBig].WeirArea,
                                                      ImperviousAreaPercentage);
                     weirArea = interpolateValue(Region4[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region4[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
                 }
                 else
@@ -658,72 +658,72 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
                 if (terrainIndex != -1 && indexBigPercentageBig != -1 && indexBigPercentageSmall != -1
                            && indexSmallPercentageBig != -1 && indexSmallPercentageSmall != -1)
                 {
-                    double temp1 = interpolateValue(Region5[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    double valueBigPercentage = interpolateValue(Region5[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region5[terrainIndex].List[indexBigPercentageSmall].Volume,
                                                      Region5[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region5[terrainIndex].List[indexBigPercentageBig].Volume,
                                                      ImperviousAreaPercentage);
 
-                    double temp2 = interpolateValue(Region5[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    double valueSmallPercentage = interpolateValue(Region5[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region5[terrainIndex].List[indexSmallPercentageSmall].Volume,
                                                      Region5[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region5[terrainIndex].List[indexSmallPercentageBig].Volume,
                                                      ImperviousAreaPercentage);
                     volume = interpolateValue(Region5[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region5[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
 
-                    temp1 = interpolateValue(Region5[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    valueBigPercentage = interpolateValue(Region5[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region5[terrainIndex].List[indexBigPercentageSmall].InletDiameter,
                                                      Region5[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region5[terrainIndex].List[indexBigPercentageBig].InletDiameter,
                                                      ImperviousAreaPercentage);
 
-                    temp2 = interpolateValue(Region5[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    valueSmallPercentage = interpolateValue(Region5[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region5[terrainIndex].List[indexSmallPercentageSmall].InletDiameter,
                                                      Region5[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region5[terrainIndex].List[indexSmallPercentageBig].InletDiameter,
                                                      ImperviousAreaPercentage);
                     InletDia = interpolateValue(Region5[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region5[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
 
-                    temp1 = interpolateValue(Region5[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    valueBigPercentage = interpolateValue(Region5[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region5[terrainIndex].List[indexBigPercentageSmall].OutletDiameter,
                                                      Region5[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region5[terrainIndex].List[indexBigPercentageBig].OutletDiameter,
                                                      ImperviousAreaPercentage);
 
-                    temp2 = interpolateValue(Region5[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    valueSmallPercentage = interpolateValue(Region5[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region5[terrainIndex].List[indexSmallPercentageSmall].OutletDiameter,
                                                      Region5[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region5[terrainIndex].List[indexSmallPercentageBig].OutletDiameter,
                                                      ImperviousAreaPercentage);
                     outletDia = interpolateValue(Region5[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region5[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
 
-                    temp1 = interpolateValue(Region5[terrainIndex].List[indexBigPercentageSmall].Percentage,
+                    valueBigPercentage = interpolateValue(Region5[terrainIndex].List[indexBigPercentageSmall].Percentage,
                                                      Region5[terrainIndex].List[indexBigPercentageSmall].WeirArea,
                                                      Region5[terrainIndex].List[indexBigPercentageBig].Percentage,
                                                      Region5[terrainIndex].List[indexBigPercentageBig].WeirArea,
                                                      ImperviousAreaPercentage);
 
-                    temp2 = interpolateValue(Region5[terrainIndex].List[indexSmallPercentageSmall].Percentage,
+                    valueSmallPercentage = interpolateValue(Region5[terrainIndex].List[indexSmallPercentageSmall].Percentage,
                                                      Region5[terrainIndex].List[indexSmallPercentageSmall].WeirArea,
                                                      Region5[terrainIndex].List[indexSmallPercentageBig].Percentage,
                                                      Region5[terrainIndex].List[indexSmallPercentageBig].WeirArea,
                                                      ImperviousAreaPercentage);
                     weirArea = interpolateValue(Region5[terrainIndex].List[indexBigPercentageSmall].Area,
-                                                     temp1,
+                                                     valueBigPercentage,
                                                      Region5[terrainIndex].List[indexSmallPercentageSmall].Area,
-                                                     temp2,
+                                                     valueSmallPercentage,
                                                      ImperviousArea);
                 }
                 else
