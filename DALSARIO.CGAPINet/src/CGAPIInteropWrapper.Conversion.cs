@@ -61,16 +61,16 @@ namespace DALSARIO.CGAPINet
             // from reading it.
             result.faces = Marshal.AllocCoTaskMem(result.num_faces * Marshal.SizeOf(typeof(FaceCg)));
 
-            var temp = result.faces;
+            var elementPtr = result.faces;
 
             for (int i = 0; i < ptJaggedList.Count; i++)
             {
                 var tempData = PolygonConvertor(ptJaggedList[i]);
                 // fDeleteOld is false because the destination is fresh, uninitialised memory.
-                Marshal.StructureToPtr(tempData, temp, false);
+                Marshal.StructureToPtr(tempData, elementPtr, false);
 
                 //Pushes to the next element in the array
-                temp += Marshal.SizeOf(tempData);
+                elementPtr += Marshal.SizeOf(tempData);
             }
 
             return result;
@@ -83,15 +83,15 @@ namespace DALSARIO.CGAPINet
             result.num_faces = ptJaggedList.Count;
             result.faces = Marshal.AllocCoTaskMem(result.num_faces * Marshal.SizeOf(typeof(FaceCg3D)));
 
-            var temp = result.faces;
+            var elementPtr = result.faces;
 
             for (int i = 0; i < ptJaggedList.Count; i++)
             {
                 var tempData = PolygonConvertor(ptJaggedList[i]);
-                Marshal.StructureToPtr(tempData, temp, false);
+                Marshal.StructureToPtr(tempData, elementPtr, false);
 
                 //Pushes to the next element in the array
-                temp += Marshal.SizeOf(tempData);
+                elementPtr += Marshal.SizeOf(tempData);
             }
 
             return result;
@@ -104,15 +104,15 @@ namespace DALSARIO.CGAPINet
             result.num_points = ptList.Count;
             result.points = Marshal.AllocCoTaskMem(result.num_points * Marshal.SizeOf(typeof(PointCg)));
 
-            var temp_5 = result.points;
+            var elementPtr = result.points;
 
             for (int i = 0; i < ptList.Count; i++)
             {
                 var temp_1 = new PointCg(ptList[i].X, ptList[i].Y);
-                Marshal.StructureToPtr(temp_1, temp_5, false);
+                Marshal.StructureToPtr(temp_1, elementPtr, false);
 
                 //Pushes to the next element in the array
-                temp_5 += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
             }
 
             return result;
@@ -130,15 +130,15 @@ namespace DALSARIO.CGAPINet
             result.num_points = polygon3D.Count();
             result.points = Marshal.AllocCoTaskMem(result.num_points * Marshal.SizeOf(typeof(PointCg3D)));
 
-            var temp_5 = result.points;
+            var elementPtr = result.points;
 
             for (int i = 0; i < polygon3D.Count(); i++)
             {
                 var temp_1 = new PointCg3D(polygon3D[i].X, polygon3D[i].Y, polygon3D[i].Z);
-                Marshal.StructureToPtr(temp_1, temp_5, false);
+                Marshal.StructureToPtr(temp_1, elementPtr, false);
 
                 //Pushes to the next element in the array
-                temp_5 += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
             }
 
             return result;
@@ -151,17 +151,17 @@ namespace DALSARIO.CGAPINet
             result.num_element = surveyorPoints.Count;
             result.elements = Marshal.AllocCoTaskMem(result.num_element * Marshal.SizeOf(typeof(ElementCg)));
 
-            var temp_5 = result.elements;
+            var elementPtr = result.elements;
 
             for (int i = 0; i < surveyorPoints.Count; i++)
             {
                 // Only the first three nodes of each element are sent; elements must have at least
                 // three nodes.
                 var temp_1 = new ElementCg(surveyorPoints[i].NodeList[0], surveyorPoints[i].NodeList[1], surveyorPoints[i].NodeList[2]);
-                Marshal.StructureToPtr(temp_1, temp_5, false);
+                Marshal.StructureToPtr(temp_1, elementPtr, false);
 
                 //Pushes to the next element in the array
-                temp_5 += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
             }
 
             return result;
@@ -173,14 +173,14 @@ namespace DALSARIO.CGAPINet
         /// </summary>
         static IEnumerable<Element> ElementConvertor(ElementCgList list)
         {
-            var temp = list.elements;
+            var elementPtr = list.elements;
 
             for (int i = 0; i < list.num_element; i++)
             {
-                var temp_1 = (ElementCg)Marshal.PtrToStructure(temp, typeof(ElementCg));
+                var temp_1 = (ElementCg)Marshal.PtrToStructure(elementPtr, typeof(ElementCg));
                 yield return new Element(new int[] { temp_1.v1, temp_1.v2, temp_1.v3 });
 
-                temp = temp + Marshal.SizeOf(typeof(ElementCg));
+                elementPtr = elementPtr + Marshal.SizeOf(typeof(ElementCg));
             }
         }
 
@@ -193,14 +193,14 @@ namespace DALSARIO.CGAPINet
             // with the same layout as the native one.
             result.edges = Marshal.AllocCoTaskMem(result.num_edges * Marshal.SizeOf(typeof(EdgeIndex)));
 
-            var temp = result.edges;
+            var elementPtr = result.edges;
 
             for (int i = 0; i < result.num_edges; i++)
             {
-                Marshal.StructureToPtr(edgeIndexList[i], temp, false);
+                Marshal.StructureToPtr(edgeIndexList[i], elementPtr, false);
 
                 //Pushes to the next element in the array
-                temp = temp + Marshal.SizeOf(edgeIndexList[i]);
+                elementPtr = elementPtr + Marshal.SizeOf(edgeIndexList[i]);
             }
 
             return result;
@@ -215,7 +215,7 @@ namespace DALSARIO.CGAPINet
             // exactly two PointCg.
             result.edges = Marshal.AllocCoTaskMem(edges.Count * 2 * Marshal.SizeOf(typeof(PointCg)));
 
-            var temp = result.edges;
+            var elementPtr = result.edges;
 
             for (int i = 0; i < edges.Count; i++)
             {
@@ -225,10 +225,10 @@ namespace DALSARIO.CGAPINet
                 edgeC.second_point.x = edges[i].EndPoint.X;
                 edgeC.second_point.y = edges[i].EndPoint.Y;
 
-                Marshal.StructureToPtr(edgeC, temp, false);
+                Marshal.StructureToPtr(edgeC, elementPtr, false);
 
                 //Pushes to the next element in the array
-                temp = temp + Marshal.SizeOf(edgeC);
+                elementPtr = elementPtr + Marshal.SizeOf(edgeC);
             }
 
             return result;
@@ -240,7 +240,7 @@ namespace DALSARIO.CGAPINet
             output.num_rows = doubles.GetLength(0);
             output.rows = Marshal.AllocCoTaskMem(output.num_rows * Marshal.SizeOf(typeof(DoubleCgList)));
 
-            var temp = output.rows;
+            var elementPtr = output.rows;
 
             for (int i = 0; i < output.num_rows; i++)
             {
@@ -255,10 +255,10 @@ namespace DALSARIO.CGAPINet
 
                 var doubleList = DoubleCgConvertor(nums);
 
-                Marshal.StructureToPtr(doubleList, temp, false);
+                Marshal.StructureToPtr(doubleList, elementPtr, false);
 
                 //Pushes to the next element in the array
-                temp += Marshal.SizeOf(doubleList);
+                elementPtr += Marshal.SizeOf(doubleList);
             }
 
             return output;
@@ -270,15 +270,15 @@ namespace DALSARIO.CGAPINet
             output.num_double = doubles.Length;
             output.doubles = Marshal.AllocCoTaskMem(output.num_double * Marshal.SizeOf(typeof(double)));
 
-            var temp = output.doubles;
+            var elementPtr = output.doubles;
 
             foreach (var num in doubles)
             {
                 // Writing a boxed double with StructureToPtr stores its 8 raw bytes.
-                Marshal.StructureToPtr(num, temp, false);
+                Marshal.StructureToPtr(num, elementPtr, false);
 
                 //Pushes to the next element in the array
-                temp += Marshal.SizeOf(typeof(double));
+                elementPtr += Marshal.SizeOf(typeof(double));
             }
 
             return output;
@@ -288,11 +288,11 @@ namespace DALSARIO.CGAPINet
         {
             var result = new List<PolyHoles>();
 
-            var temp = polyHoleCgList.polyCgs;
+            var elementPtr = polyHoleCgList.polyCgs;
 
             for (int i = 0; i < polyHoleCgList.num_poly; i++)
             {
-                var temp_1 = (PolyHoleCg)Marshal.PtrToStructure(temp, typeof(PolyHoleCg));
+                var temp_1 = (PolyHoleCg)Marshal.PtrToStructure(elementPtr, typeof(PolyHoleCg));
 
                 var polyHoles = PolyHoleCgConvertor(temp_1);
 
@@ -303,7 +303,7 @@ namespace DALSARIO.CGAPINet
                 }
 
                 //Pushes to the next element in the array
-                temp += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
             }
 
             return result;
@@ -316,12 +316,12 @@ namespace DALSARIO.CGAPINet
         /// <returns></returns>
         internal static List<double> DoubleCgConvertor(DoubleCgList doubleCgList)
         {
-            var temp = doubleCgList.doubles;
+            var elementPtr = doubleCgList.doubles;
 
             double[] result = new double[doubleCgList.num_double];
 
             // Copies exactly num_double values; zero gives an empty list.
-            Marshal.Copy(temp, result, 0, doubleCgList.num_double);
+            Marshal.Copy(elementPtr, result, 0, doubleCgList.num_double);
 
             return result.ToList();
         }
@@ -339,18 +339,18 @@ namespace DALSARIO.CGAPINet
         {
             var result = new List<PolygonD>();
 
-            var temp = polylineCgList.polylines;
+            var elementPtr = polylineCgList.polylines;
 
             for (int i = 0; i < polylineCgList.num_lines; i++)
             {
-                var temp_1 = (PolylineCg)Marshal.PtrToStructure(temp, typeof(PolylineCg));
+                var temp_1 = (PolylineCg)Marshal.PtrToStructure(elementPtr, typeof(PolylineCg));
 
                 var points = PolygonCgConvertor(temp_1);
 
                 result.Add(new PolygonD(points.ToList()));
 
                 //Pushes to the next element in the array
-                temp += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
             }
 
             return result;
@@ -360,18 +360,18 @@ namespace DALSARIO.CGAPINet
         {
             var result = new List<Polygon3D>();
 
-            var temp = polylineCgList.polylines;
+            var elementPtr = polylineCgList.polylines;
 
             for (int i = 0; i < polylineCgList.num_lines; i++)
             {
-                var temp_1 = (PolylineCg3D)Marshal.PtrToStructure(temp, typeof(PolylineCg3D));
+                var temp_1 = (PolylineCg3D)Marshal.PtrToStructure(elementPtr, typeof(PolylineCg3D));
 
                 var points = PolygonCgConvertor(temp_1);
 
                 result.Add(new Polygon3D(points.ToList()));
 
                 //Pushes to the next element in the array
-                temp += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
             }
 
             return result;
@@ -386,18 +386,18 @@ namespace DALSARIO.CGAPINet
         {
             var result = new List<List<Polygon3D>>();
 
-            var temp = faceCg3DJaggedList.faceJaggedList;
+            var elementPtr = faceCg3DJaggedList.faceJaggedList;
 
             for (int i = 0; i < faceCg3DJaggedList.num_faceList; i++)
             {
-                var temp_1 = (FaceCg3DList)Marshal.PtrToStructure(temp, typeof(FaceCg3DList));
+                var temp_1 = (FaceCg3DList)Marshal.PtrToStructure(elementPtr, typeof(FaceCg3DList));
 
                 var polys = FaceCgConvertor(temp_1);
 
                 result.Add(polys);
 
                 //Pushes to the next element in the array
-                temp += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
             }
 
             return result;
@@ -407,17 +407,17 @@ namespace DALSARIO.CGAPINet
         {
             var result = new List<Polygon3D>();
 
-            var temp = faceCg3DList.faces;
+            var elementPtr = faceCg3DList.faces;
 
             for (int i = 0; i < faceCg3DList.num_faces; i++)
             {
-                var temp_1 = (FaceCg3D)Marshal.PtrToStructure(temp, typeof(FaceCg3D));
+                var temp_1 = (FaceCg3D)Marshal.PtrToStructure(elementPtr, typeof(FaceCg3D));
                 var points = new Point3D[temp_1.num_points];
-                var tempPts = temp_1.points;
+                var pointPtr = temp_1.points;
 
                 for (int j = 0; j < points.Length; j++)
                 {
-                    var pt = (PointCg3D)Marshal.PtrToStructure(tempPts, typeof(PointCg3D));
+                    var pt = (PointCg3D)Marshal.PtrToStructure(pointPtr, typeof(PointCg3D));
                     // Point3D is a struct, so writing to array elements in place updates the
                     // stored value.
                     points[j].X = pt.x;
@@ -425,13 +425,13 @@ namespace DALSARIO.CGAPINet
                     points[j].Z = pt.z;
 
                     //Pushes to the next element in the array
-                    tempPts = tempPts + Marshal.SizeOf(typeof(PointCg3D));
+                    pointPtr = pointPtr + Marshal.SizeOf(typeof(PointCg3D));
 
                 }
 
                 // Advances by the size of a FaceCg3D struct, not its points; the point buffer is
                 // walked separately.
-                temp += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
 
                 result.Add(new Polygon3D(points));
             }
@@ -449,11 +449,11 @@ namespace DALSARIO.CGAPINet
         {
             var result = new List<List<int>>();
 
-            var temp = indices;
+            var elementPtr = indices;
 
             for (int i = 0; i < size; i++)
             {
-                var temp_1 = (FaceIndexCg)Marshal.PtrToStructure(temp, typeof(FaceIndexCg));
+                var temp_1 = (FaceIndexCg)Marshal.PtrToStructure(elementPtr, typeof(FaceIndexCg));
 
                 var pairs = new List<int>();
 
@@ -462,7 +462,7 @@ namespace DALSARIO.CGAPINet
 
                 result.Add(pairs);
 
-                temp += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
             }
 
             return result;
@@ -585,15 +585,15 @@ namespace DALSARIO.CGAPINet
             result.num_meshes = size;
             result.meshes = Marshal.AllocCoTaskMem(result.num_meshes * Marshal.SizeOf(typeof(MeshCg)));
 
-            var temp = result.meshes;
+            var elementPtr = result.meshes;
 
             foreach (var item in meshList)
             {
                 MeshCg cg = MeshCgConvertor(item);
-                Marshal.StructureToPtr(cg, temp, false);
+                Marshal.StructureToPtr(cg, elementPtr, false);
 
                 //Pushes to the next element in the array
-                temp += Marshal.SizeOf(cg);
+                elementPtr += Marshal.SizeOf(cg);
             }
             
             return result;
@@ -603,17 +603,17 @@ namespace DALSARIO.CGAPINet
         {
             var result = new List<List<PointD>>();
 
-            var temp = polylineCgList.polylines;
+            var elementPtr = polylineCgList.polylines;
 
             for (int i = 0; i < polylineCgList.num_lines; i++)
             {
-                var temp_1 = (PolylineCg)Marshal.PtrToStructure(temp, typeof(PolylineCg));
+                var temp_1 = (PolylineCg)Marshal.PtrToStructure(elementPtr, typeof(PolylineCg));
 
                 //Get points
                 var points = PolygonCgConvertor(temp_1);
 
                 //Pushes to the next element in the array
-                temp += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
 
                 result.Add(new List<PointD>(points));
             }
@@ -624,17 +624,17 @@ namespace DALSARIO.CGAPINet
         static IEnumerable<Point3D> Point3DCgConvertor(PointCg3DList pointCg3DList)
         {
             var points = new Point3D[pointCg3DList.num_points];
-            var temp = pointCg3DList.points;
+            var elementPtr = pointCg3DList.points;
 
             for (int i = 0; i < points.Length; i++)
             {
-                var temp_1 = (PointCg3D)Marshal.PtrToStructure(temp, typeof(PointCg3D));
+                var temp_1 = (PointCg3D)Marshal.PtrToStructure(elementPtr, typeof(PointCg3D));
                 points[i].X = temp_1.x;
                 points[i].Y = temp_1.y;
                 points[i].Z = temp_1.z;
 
                 //Pushes to the next element in the array
-                temp += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
             }
 
             return points;
@@ -648,14 +648,14 @@ namespace DALSARIO.CGAPINet
         internal static IEnumerable<PointD> PolygonCgConvertor(PolylineCg polyline)
         {
             var result = new List<PointD>();
-            var temp = polyline.points;
+            var elementPtr = polyline.points;
 
             // prev only matters once i > 0; the first point is always added.
             PointD prev = PointD.Empty;
 
             for (int i = 0; i < polyline.num_points; i++)
             {
-                var temp_1 = (PointCg)Marshal.PtrToStructure(temp, typeof(PointCg));
+                var temp_1 = (PointCg)Marshal.PtrToStructure(elementPtr, typeof(PointCg));
                 var pt = new PointD(temp_1.x, temp_1.y);
 
                 // Drops a point equal to the one kept just before it. For example, A, A, B becomes
@@ -666,7 +666,7 @@ namespace DALSARIO.CGAPINet
                     prev = pt;
                 }
 
-                temp += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
             }
 
             // Drops a closing repeat: A, B, C, A becomes B, C, A. A single-point result becomes
@@ -682,17 +682,17 @@ namespace DALSARIO.CGAPINet
         internal static IEnumerable<Point3D> PolygonCgConvertor(PolylineCg3D polyline)
         {
             var points = new Point3D[polyline.num_points];
-            var temp = polyline.points;
+            var elementPtr = polyline.points;
 
             for (int i = 0; i < points.Length; i++)
             {
-                var temp_1 = (PointCg3D)Marshal.PtrToStructure(temp, typeof(PointCg3D));
+                var temp_1 = (PointCg3D)Marshal.PtrToStructure(elementPtr, typeof(PointCg3D));
                 points[i].X = temp_1.x;
                 points[i].Y = temp_1.y;
                 points[i].Z = temp_1.z;
 
                 //Pushes to the next element in the array
-                temp += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
             }
 
             return points;
@@ -707,17 +707,17 @@ namespace DALSARIO.CGAPINet
         {
             var result = new List<PolygonD>();
 
-            var temp = cycleList.faces;
+            var elementPtr = cycleList.faces;
 
             for (int i = 0; i < cycleList.num_faces; i++)
             {
-                var temp_1 = (FaceCg)Marshal.PtrToStructure(temp, typeof(FaceCg));
+                var temp_1 = (FaceCg)Marshal.PtrToStructure(elementPtr, typeof(FaceCg));
                 var points = new List<PointD>();
-                var temp_2 = temp_1.points;
+                var pointPtr = temp_1.points;
 
                 for (int j = 0; j < temp_1.num_points; j++)
                 {
-                    var temp_3 = (PointCg)Marshal.PtrToStructure(temp_2, typeof(PointCg));
+                    var temp_3 = (PointCg)Marshal.PtrToStructure(pointPtr, typeof(PointCg));
 
                     var pt = new PointD(temp_3.x, temp_3.y);
 
@@ -728,10 +728,10 @@ namespace DALSARIO.CGAPINet
                     }
 
                     //Pushes to the next element in the array
-                    temp_2 = temp_2 + Marshal.SizeOf(temp_3);
+                    pointPtr = pointPtr + Marshal.SizeOf(temp_3);
                 }
 
-                temp += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
 
                 result.Add(new PolygonD(points));
             }
@@ -748,16 +748,16 @@ namespace DALSARIO.CGAPINet
         {
             var result = new List<AlphaShapeClassificationType>();
 
-            var temp = alphaShapeClassificationTypeCgList.classType;
+            var elementPtr = alphaShapeClassificationTypeCgList.classType;
 
             for (int i = 0; i < alphaShapeClassificationTypeCgList.num_faces; i++)
             {
                 // Reads one 4-byte int per face and casts it unchecked to the enum.
-                var temp_1 = (int)Marshal.PtrToStructure(temp, typeof(int));
+                var temp_1 = (int)Marshal.PtrToStructure(elementPtr, typeof(int));
                 result.Add((AlphaShapeClassificationType)temp_1);
 
                 //Pushes to the next element in the array
-                temp += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
             }
 
             return result;
@@ -770,15 +770,15 @@ namespace DALSARIO.CGAPINet
             result.num_lines = polygons.Count;
             result.polylines = Marshal.AllocCoTaskMem(result.num_lines * Marshal.SizeOf(typeof(PolylineCg)));
 
-            var temp = result.polylines;
+            var elementPtr = result.polylines;
 
             for (int i = 0; i < polygons.Count; i++)
             {
                 var tempData = PolygonConvertor(polygons[i]);
-                Marshal.StructureToPtr(tempData, temp, false);
+                Marshal.StructureToPtr(tempData, elementPtr, false);
 
                 //Pushes to the next element in the array
-                temp += Marshal.SizeOf(tempData);
+                elementPtr += Marshal.SizeOf(tempData);
             }
 
             return result;
@@ -792,15 +792,15 @@ namespace DALSARIO.CGAPINet
             result.num_lines = polygons.Count;
             result.polylines = Marshal.AllocCoTaskMem(result.num_lines * Marshal.SizeOf(typeof(PolylineCg3D)));
 
-            var temp = result.polylines;
+            var elementPtr = result.polylines;
 
             for (int i = 0; i < polygons.Count; i++)
             {
                 var tempData = PolygonConvertor(polygons[i]);
-                Marshal.StructureToPtr(tempData, temp, false);
+                Marshal.StructureToPtr(tempData, elementPtr, false);
 
                 //Pushes to the next element in the array
-                temp += Marshal.SizeOf(tempData);
+                elementPtr += Marshal.SizeOf(tempData);
             }
 
             return result;
@@ -813,15 +813,15 @@ namespace DALSARIO.CGAPINet
             result.num_points = polygonD.PCount;
             result.points = Marshal.AllocCoTaskMem(result.num_points * Marshal.SizeOf(typeof(PointCg)));
 
-            var temp_5 = result.points;
+            var elementPtr = result.points;
 
             for (int i = 0; i < polygonD.PCount; i++)
             {
                 var temp_1 = new PointCg(polygonD[i].X, polygonD[i].Y);
-                Marshal.StructureToPtr(temp_1, temp_5, false);
+                Marshal.StructureToPtr(temp_1, elementPtr, false);
 
                 //Pushes to the next element in the array
-                temp_5 += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
             }
 
             return result;
@@ -834,17 +834,17 @@ namespace DALSARIO.CGAPINet
             result.num_faces = polygons.Count;
             result.faces = Marshal.AllocCoTaskMem(result.num_faces * Marshal.SizeOf(typeof(FaceCg)));
 
-            var temp = result.faces;
+            var elementPtr = result.faces;
 
             for (int i = 0; i < polygons.Count; i++)
             {
                 // Produces FaceCg rather than PolylineCg; the two share a layout but are passed to
                 // different native entry points.
                 var tempData = PolygonConvertor(polygons[i].PointList);
-                Marshal.StructureToPtr(tempData, temp, false);
+                Marshal.StructureToPtr(tempData, elementPtr, false);
 
                 //Pushes to the next element in the array
-                temp += Marshal.SizeOf(tempData);
+                elementPtr += Marshal.SizeOf(tempData);
             }
 
             return result;
@@ -857,15 +857,15 @@ namespace DALSARIO.CGAPINet
             result.num_poly = polyHoleses.Count;
             result.polyCgs = Marshal.AllocCoTaskMem(result.num_poly * Marshal.SizeOf(typeof(PolyHoleCg)));
 
-            var temp = result.polyCgs;
+            var elementPtr = result.polyCgs;
 
             for (int i = 0; i < polyHoleses.Count; i++)
             {
                 var tempData = PolygonConvertor(polyHoleses[i]);
-                Marshal.StructureToPtr(tempData, temp, false);
+                Marshal.StructureToPtr(tempData, elementPtr, false);
 
                 //Pushes to the next element in the array
-                temp += Marshal.SizeOf(tempData);
+                elementPtr += Marshal.SizeOf(tempData);
             }
 
             return result;
@@ -887,15 +887,15 @@ namespace DALSARIO.CGAPINet
             result.num_points = surveyorPoints.Count;
             result.points = Marshal.AllocCoTaskMem(result.num_points * Marshal.SizeOf(typeof(PointCg3D)));
 
-            var temp_5 = result.points;
+            var elementPtr = result.points;
 
             for (int i = 0; i < surveyorPoints.Count; i++)
             {
                 var temp_1 = new PointCg3D(surveyorPoints[i].X, surveyorPoints[i].Y, surveyorPoints[i].Z);
-                Marshal.StructureToPtr(temp_1, temp_5, false);
+                Marshal.StructureToPtr(temp_1, elementPtr, false);
 
                 //Pushes to the next element in the array
-                temp_5 += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
             }
 
             return result;
@@ -908,16 +908,16 @@ namespace DALSARIO.CGAPINet
             result.num_points = surveyorPoints.Count;
             result.points = Marshal.AllocCoTaskMem(result.num_points * Marshal.SizeOf(typeof(PointCg3D)));
 
-            var temp_5 = result.points;
+            var elementPtr = result.points;
 
             for (int i = 0; i < surveyorPoints.Count; i++)
             {
                 // Used for 2D meshes, with z set to 0.
                 var temp_1 = new PointCg3D(surveyorPoints[i].X, surveyorPoints[i].Y, 0);
-                Marshal.StructureToPtr(temp_1, temp_5, false);
+                Marshal.StructureToPtr(temp_1, elementPtr, false);
 
                 //Pushes to the next element in the array
-                temp_5 += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
             }
 
             return result;
@@ -930,15 +930,15 @@ namespace DALSARIO.CGAPINet
             result.num_points = surveyorPoints.Count;
             result.points = Marshal.AllocCoTaskMem(result.num_points * Marshal.SizeOf(typeof(PointCg)));
 
-            var temp_5 = result.points;
+            var elementPtr = result.points;
 
             for (int i = 0; i < surveyorPoints.Count; i++)
             {
                 var temp_1 = new PointCg(surveyorPoints[i].X, surveyorPoints[i].Y);
-                Marshal.StructureToPtr(temp_1, temp_5, false);
+                Marshal.StructureToPtr(temp_1, elementPtr, false);
 
                 //Pushes to the next element in the array
-                temp_5 += Marshal.SizeOf(temp_1);
+                elementPtr += Marshal.SizeOf(temp_1);
             }
 
             return result;

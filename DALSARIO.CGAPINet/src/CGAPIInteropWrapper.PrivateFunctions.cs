@@ -39,17 +39,17 @@ namespace DALSARIO.CGAPINet
 
         private static void Free(DoubleCgMatrix matrix)
         {
-            var temp = matrix.rows;
+            var elementPtr = matrix.rows;
 
             // Each row is read back from the outer array to reach its doubles buffer before the
             // array itself is freed.
             for (int i = 0; i < matrix.num_rows; i++)
             {
-                var doubleCgList = (DoubleCgList)Marshal.PtrToStructure(temp, typeof(DoubleCgList));
+                var doubleCgList = (DoubleCgList)Marshal.PtrToStructure(elementPtr, typeof(DoubleCgList));
 
                 Marshal.FreeCoTaskMem(doubleCgList.doubles);
 
-                temp += Marshal.SizeOf(doubleCgList);
+                elementPtr += Marshal.SizeOf(doubleCgList);
             }
 
             Marshal.FreeCoTaskMem(matrix.rows);
@@ -71,13 +71,13 @@ namespace DALSARIO.CGAPINet
         /// </summary>
         internal static void Free(FaceCgList faceCgList)
         {
-            var temp_1 = faceCgList.faces;
+            var elementPtr = faceCgList.faces;
 
             for (int i = 0; i < faceCgList.num_faces; i++)
             {
-                var temp_2 = (FaceCg)Marshal.PtrToStructure(temp_1, typeof(FaceCg));
+                var temp_2 = (FaceCg)Marshal.PtrToStructure(elementPtr, typeof(FaceCg));
                 Free(temp_2);
-                temp_1 = temp_1 + Marshal.SizeOf(temp_2);
+                elementPtr = elementPtr + Marshal.SizeOf(temp_2);
             }
 
             Marshal.FreeCoTaskMem(faceCgList.faces);
@@ -90,13 +90,13 @@ namespace DALSARIO.CGAPINet
 
         private static void Free(FaceCg3DList faceCgList)
         {
-            var temp_1 = faceCgList.faces;
+            var elementPtr = faceCgList.faces;
 
             for (int i = 0; i < faceCgList.num_faces; i++)
             {
-                var temp_2 = (FaceCg3D)Marshal.PtrToStructure(temp_1, typeof(FaceCg3D));
+                var temp_2 = (FaceCg3D)Marshal.PtrToStructure(elementPtr, typeof(FaceCg3D));
                 Free(temp_2);
-                temp_1 = temp_1 + Marshal.SizeOf(temp_2);
+                elementPtr = elementPtr + Marshal.SizeOf(temp_2);
             }
 
             Marshal.FreeCoTaskMem(faceCgList.faces);
@@ -145,18 +145,18 @@ namespace DALSARIO.CGAPINet
 
         private static void Free(PolyHoleCgList polyHoleCgList)
         {
-            var temp = polyHoleCgList.polyCgs;
+            var elementPtr = polyHoleCgList.polyCgs;
 
             // Inner boundary and hole buffers are freed first, since the structs holding their
             // pointers live in the outer buffer freed last.
             for (int i = 0; i < polyHoleCgList.num_poly; i++)
             {
-                var temp_1 = (PolyHoleCg)Marshal.PtrToStructure(temp, typeof(PolyHoleCg));
+                var temp_1 = (PolyHoleCg)Marshal.PtrToStructure(elementPtr, typeof(PolyHoleCg));
 
                 Free(temp_1);
 
 
-                temp = temp + Marshal.SizeOf(temp_1);
+                elementPtr = elementPtr + Marshal.SizeOf(temp_1);
             }
 
             Marshal.FreeCoTaskMem(polyHoleCgList.polyCgs);
@@ -176,13 +176,13 @@ namespace DALSARIO.CGAPINet
 
         private static void Free(PolylineCgList polylineCgList)
         {
-            var temp_1 = polylineCgList.polylines;
+            var elementPtr = polylineCgList.polylines;
 
             for (int i = 0; i < polylineCgList.num_lines; i++)
             {
-                var temp_2 = (PolylineCg)Marshal.PtrToStructure(temp_1, typeof(PolylineCg));
+                var temp_2 = (PolylineCg)Marshal.PtrToStructure(elementPtr, typeof(PolylineCg));
                 Free(temp_2);
-                temp_1 = temp_1 + Marshal.SizeOf(temp_2);
+                elementPtr = elementPtr + Marshal.SizeOf(temp_2);
             }
 
             Marshal.FreeCoTaskMem(polylineCgList.polylines);
@@ -190,13 +190,13 @@ namespace DALSARIO.CGAPINet
 
         private static void Free(PolylineCgList3D polylineCgList)
         {
-            var temp_1 = polylineCgList.polylines;
+            var elementPtr = polylineCgList.polylines;
 
             for (int i = 0; i < polylineCgList.num_lines; i++)
             {
-                var temp_2 = (PolylineCg3D)Marshal.PtrToStructure(temp_1, typeof(PolylineCg3D));
+                var temp_2 = (PolylineCg3D)Marshal.PtrToStructure(elementPtr, typeof(PolylineCg3D));
                 Free(temp_2);
-                temp_1 = temp_1 + Marshal.SizeOf(temp_2);
+                elementPtr = elementPtr + Marshal.SizeOf(temp_2);
             }
 
             Marshal.FreeCoTaskMem(polylineCgList.polylines);
@@ -216,15 +216,15 @@ namespace DALSARIO.CGAPINet
         {
             var num_mesh = meshCgList.num_meshes;
 
-            var temp_1 = meshCgList.meshes;
+            var elementPtr = meshCgList.meshes;
 
             // Each MeshCg is read back from the array to reach its element and point buffers
             // before the array is freed.
             for (int i = 0; i < num_mesh; i++)
             {
-                var temp_2 = (MeshCg)Marshal.PtrToStructure(temp_1, typeof(MeshCg));
+                var temp_2 = (MeshCg)Marshal.PtrToStructure(elementPtr, typeof(MeshCg));
                 Free(temp_2);
-                temp_1 = temp_1 + Marshal.SizeOf(temp_2);
+                elementPtr = elementPtr + Marshal.SizeOf(temp_2);
             }
 
             Marshal.FreeCoTaskMem(meshCgList.meshes);
