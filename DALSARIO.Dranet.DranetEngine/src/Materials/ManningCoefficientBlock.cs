@@ -53,17 +53,17 @@ namespace DALSARIO.Dranet.DranetEngine.Materials
 		/// </summary>
 		public double Value(DrainInfo.Drain dr)
 		{
-			var kkk = (BlockDrain)dr;
+			var blockDrain = (BlockDrain)dr;
 			// The flow depth leaves out freeboard and is used for both vertical sides.
-			double h = kkk.H1 - kkk.FreeBoard;
+			double h = blockDrain.H1 - blockDrain.FreeBoard;
 
 			double heightRight = h;
-			double widthBottom = kkk.W1 - kkk.W2;
+			double widthBottom = blockDrain.W1 - blockDrain.W2;
 
 			// The length of the bottom curve is derived from radius R and slope Z. Z must be
 			// nonzero, otherwise both this line and the next divide by zero.
-			double bottomCurveLength = 2 * kkk.R / kkk.Z * (1-kkk.Z*Math.Atan(1/kkk.Z));  
-			double heightLeft = kkk.W2 * Math.Sqrt(1 + kkk.Z * kkk.Z) / kkk.Z - bottomCurveLength;
+			double bottomCurveLength = 2 * blockDrain.R / blockDrain.Z * (1-blockDrain.Z*Math.Atan(1/blockDrain.Z));  
+			double heightLeft = blockDrain.W2 * Math.Sqrt(1 + blockDrain.Z * blockDrain.Z) / blockDrain.Z - bottomCurveLength;
 
 			// The curve coefficient is weighted by heightLeft and the left coefficient by h. The
 			// result depends on the order in which these are paired.
@@ -71,7 +71,7 @@ namespace DALSARIO.Dranet.DranetEngine.Materials
 				(widthBottom) * Math.Pow(n_Based, 3.0 / 2.0) +
 				(heightLeft) * Math.Pow(n_BottomCurve, 3.0 / 2.0) +
 				(heightRight) * Math.Pow(n_right, 3.0 / 2.0)) /
-				(kkk.WettedPerimeterM * 1000.0);
+				(blockDrain.WettedPerimeterM * 1000.0);
 
 
 			return Math.Pow((alpha), 2.0 / 3.0);

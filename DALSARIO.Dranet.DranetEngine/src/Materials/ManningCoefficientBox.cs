@@ -44,15 +44,15 @@ namespace DALSARIO.Dranet.DranetEngine.Materials
 
 		public double Value(DrainInfo.Drain dr)
 		{
-			var kkk = ((Box)dr);
-			var h = (kkk.EffectiveHeight - kkk.FreeBoard);
+			var box = ((Box)dr);
+			var h = (box.EffectiveHeight - box.FreeBoard);
 			// The base term uses Width, but the perimeter below uses W.
 			var all = (h) * Math.Pow(n_LeftHeight, 3.0 / 2.0) +
-				kkk.Width * Math.Pow(n_Basement, 3.0 / 2.0) +
+				box.Width * Math.Pow(n_Basement, 3.0 / 2.0) +
 				(h) * Math.Pow(n_RightHeight, 3.0 / 2.0);
 			// The perimeter is computed in metres from mm values. Multiplying by 1000 on the next
 			// line puts it back in mm, so alpha is a mm/mm ratio.
-			var busy = (2.0 * h + (kkk.W)) / 1000.0;
+			var busy = (2.0 * h + (box.W)) / 1000.0;
 			double alpha = all / (busy * 1000.0);
 			return Math.Pow((alpha),2.0/3.0);
 		}

@@ -47,14 +47,14 @@ namespace DALSARIO.Dranet.DranetEngine.Materials
 		#region IManningCoefficient member
 		public double Value(DrainInfo.Drain dr)
 		{
-			var kkk = ((BoxCulvert)dr);
+			var boxCulvert = ((BoxCulvert)dr);
 			 
 			// Only the two walls and the base are wetted, each wall to D minus freeboard. The
 			// perimeter is that of a single opening, in m converted to mm.
-			double alpha = ((kkk.D - kkk.FreeBoard) * Math.Pow(n_LeftHeight, 3.0 / 2.0) +
-				kkk.Width * Math.Pow(n_Basement, 3.0 / 2.0) +
-				(kkk.D - kkk.FreeBoard) * Math.Pow(n_RightHeight, 3.0 / 2.0)) /
-				(kkk.WettedPerimeterSingleOpeningM * 1000.0);
+			double alpha = ((boxCulvert.D - boxCulvert.FreeBoard) * Math.Pow(n_LeftHeight, 3.0 / 2.0) +
+				boxCulvert.Width * Math.Pow(n_Basement, 3.0 / 2.0) +
+				(boxCulvert.D - boxCulvert.FreeBoard) * Math.Pow(n_RightHeight, 3.0 / 2.0)) /
+				(boxCulvert.WettedPerimeterSingleOpeningM * 1000.0);
 			return Math.Pow((alpha), 2.0 / 3.0);
 		}
 		#endregion

@@ -49,12 +49,12 @@ namespace DALSARIO.Dranet.DranetEngine.Materials
 		#region IManningCoefficient member
 		public double Value(DrainInfo.Drain dr)
 		{
-			var kkk = (DrainInfo.HalfRound)dr;
-			double heightRight = kkk.H1 - kkk.FreeBoard;
-			double widthBottom = kkk.W1 - kkk.W2;
+			var halfRound = (DrainInfo.HalfRound)dr;
+			double heightRight = halfRound.H1 - halfRound.FreeBoard;
+			double widthBottom = halfRound.W1 - halfRound.W2;
 			// The semicircle arc is π·r with r = W2/2. For W2 = 300 this gives about 471.
-			double bottomCurveLength = Math.PI * kkk.W2 / 2.0;
-			double heightLeft = (kkk.H1 - kkk.FreeBoard);
+			double bottomCurveLength = Math.PI * halfRound.W2 / 2.0;
+			double heightLeft = (halfRound.H1 - halfRound.FreeBoard);
 
 			// Segment lengths in mm are weighted by n^1.5 and divided by the wetted perimeter
 			// converted from m to mm. The sum is then raised to the 2/3 power.
@@ -62,7 +62,7 @@ namespace DALSARIO.Dranet.DranetEngine.Materials
 				(widthBottom) * Math.Pow(n_Based, 3.0 / 2.0) +
 				(bottomCurveLength) * Math.Pow(n_BottomCurve, 3.0 / 2.0) +
 				(heightRight) * Math.Pow(n_right, 3.0 / 2.0)) /
-				(kkk.WettedPerimeterM * 1000.0);
+				(halfRound.WettedPerimeterM * 1000.0);
 
 			return Math.Pow((alpha), 2.0 / 3.0);
 		}

@@ -55,20 +55,20 @@ namespace DALSARIO.Dranet.DranetEngine.Materials
 		/// </summary>
 		public double Value(DrainInfo.Drain dr)
 		{
-			var kkk = (DrainInfo.Trapezoid)dr;
+			var trapezoid = (DrainInfo.Trapezoid)dr;
 			// Wall height is counted only when IncludeWallHeightInArea is set. Otherwise the
 			// helper gets 0 for it.
-			var helper = new DrainInfo.WallFreeboardHelper(kkk.IncludeWallHeightInArea?kkk.WallHeight:0, kkk.FreeBoard, kkk.H);
+			var helper = new DrainInfo.WallFreeboardHelper(trapezoid.IncludeWallHeightInArea?trapezoid.WallHeight:0, trapezoid.FreeBoard, trapezoid.H);
 
-			double hLeft = helper.RemainingWallHeight + SRSS((kkk.W1 - kkk.W2) / 2.0 * helper.WidthRatio, helper.RemainingDrainHeight);
+			double hLeft = helper.RemainingWallHeight + SRSS((trapezoid.W1 - trapezoid.W2) / 2.0 * helper.WidthRatio, helper.RemainingDrainHeight);
 			// The two sides of the trapezoid are symmetric, so the right side reuses the left
 			// length.
 			double hRight = hLeft;
 
 			double alpha = ((hLeft) * Math.Pow(n_left, 3.0 / 2.0) +
-				(kkk.W2) * Math.Pow(n_Based, 3.0 / 2.0) +
+				(trapezoid.W2) * Math.Pow(n_Based, 3.0 / 2.0) +
 				(hRight) * Math.Pow(n_right, 3.0 / 2.0)) /
-				(kkk.WettedPerimeterM * 1000.0);
+				(trapezoid.WettedPerimeterM * 1000.0);
 
 			return Math.Pow((alpha), 2.0 / 3.0);
 		}

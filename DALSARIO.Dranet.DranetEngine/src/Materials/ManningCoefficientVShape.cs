@@ -43,20 +43,20 @@ namespace DALSARIO.Dranet.DranetEngine.Materials
 
 		public double Value(DrainInfo.Drain dr)
 		{
-			var kkk = (DrainInfo.VShape)dr;
-			var helper = new DrainInfo.WallFreeboardHelper(kkk.IncludeWallHeightInArea?kkk.WallHeight:0, kkk.FreeBoard, kkk.H);
+			var vShape = (DrainInfo.VShape)dr;
+			var helper = new DrainInfo.WallFreeboardHelper(vShape.IncludeWallHeightInArea?vShape.WallHeight:0, vShape.FreeBoard, vShape.H);
 			double hWallFull = helper.RemainingWallHeight;
 			double hDrainFull = helper.RemainingDrainHeight;
 
 			// Each side has its own horizontal run, W1 for the left and W2 for the right, so the V
 			// can be asymmetric. Both share the same depth.
-			double hLeft = helper.RemainingWallHeight + SRSS(kkk.W1 * helper.WidthRatio, helper.RemainingDrainHeight);
-			double hRight = helper.RemainingWallHeight + SRSS(kkk.W2 * helper.WidthRatio, helper.RemainingDrainHeight);
+			double hLeft = helper.RemainingWallHeight + SRSS(vShape.W1 * helper.WidthRatio, helper.RemainingDrainHeight);
+			double hRight = helper.RemainingWallHeight + SRSS(vShape.W2 * helper.WidthRatio, helper.RemainingDrainHeight);
 
 			// If the shape has no base term, the alpha sum holds only the two sides.
 			double alpha = ((hLeft) * Math.Pow(n_left, 3.0 / 2.0) +
 				(hRight) * Math.Pow(n_right, 3.0 / 2.0)) /
-				(kkk.WettedPerimeterM * 1000.0);
+				(vShape.WettedPerimeterM * 1000.0);
 
 			return Math.Pow((alpha),2.0/3.0);
 		}
