@@ -65,13 +65,13 @@ namespace DALSARIO.Dranet.DranetEngine.DrainInfo
         {
             get
             {
-                var temp = base.PropValues;
-                temp.Add("H2", H2);
-                temp.Add("H1", H1);
-                temp.Add("R", R);
-                temp.Add("W2", W2);
-                temp.Add("W1", W1);
-                return temp;
+                var props = base.PropValues;
+                props.Add("H2", H2);
+                props.Add("H1", H1);
+                props.Add("R", R);
+                props.Add("W2", W2);
+                props.Add("W1", W1);
+                return props;
             }
         }
 

@@ -76,10 +76,10 @@ namespace DALSARIO.Dranet.DranetEngine.DrainInfo
         {
             get
             {
-                var temp = base.PropValues;
-                temp.Add("H", H);
-                temp.Add("W", W);
-                return temp;
+                var props = base.PropValues;
+                props.Add("H", H);
+                props.Add("W", W);
+                return props;
             }
         }
 
