@@ -177,9 +177,9 @@ namespace DALSARIO.BrivoVik
                 // unchanged.
                 value = value.TrimStart();
                 int ind = value.IndexOf('%');
-                string temp = value.Substring(0, ind > 0 ? ind : value.Length);
+                string numberText = value.Substring(0, ind > 0 ? ind : value.Length);
                 double res;
-                if (double.TryParse(temp, out res))
+                if (double.TryParse(numberText, out res))
                 {
                     CrossfallRate = res / 100;
                 }
