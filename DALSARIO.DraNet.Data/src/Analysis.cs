@@ -294,12 +294,12 @@ public class Analysis : IAnalysis
                         status = drainCheckList[drain];
                     }
                     UpdateIterateValues(drain);
-                    var test = NodeILEnd<Sump, EngineDrain>.GotDrop(testIL, drain.StartNodeIL);
-                    if (test.Item2 < 0)
+                    var drop = NodeILEnd<Sump, EngineDrain>.GotDrop(testIL, drain.StartNodeIL);
+                    if (drop.Item2 < 0)
                         status = ConstraintCheckEnum.IncomingILsLower;
 
                     outputBranch.Add(new DrainOutput(_project.Drains.Single(d => d.Mark == drain.Mark), drain, startNode,
-                        endNode, test.Item2, status));
+                        endNode, drop.Item2, status));
                     // Carries this drain's end level forward to compute the drop at the next
                     // drain's start.
                     testIL = drain.EndNodeIL;
