@@ -233,9 +233,9 @@ namespace DALSARIO.DraNet.Data.Compatibility
             }
             else if (drain.Dimension is UDrainDWF)
             {
-                var dd = converter.Convert<DALSARIO.Parameters.DraNet.Drain.UDrainDWF>(DrainTypes.DrainTypes.ID.UDrainDWF, drain.PartFamilyName, drainTypes);
+                var dwfUDrain = converter.Convert<DALSARIO.Parameters.DraNet.Drain.UDrainDWF>(DrainTypes.DrainTypes.ID.UDrainDWF, drain.PartFamilyName, drainTypes);
                 var dim = (UDrainDWF)drain.Dimension;
-                res = new DrainInfo.UDrainDWF(fromInfo, toInfo, dd, rainfall, drain.PartFamilyName)
+                res = new DrainInfo.UDrainDWF(fromInfo, toInfo, dwfUDrain, rainfall, drain.PartFamilyName)
                 {
                     W = dim.Width,
                     H = dim.Height,
@@ -246,9 +246,9 @@ namespace DALSARIO.DraNet.Data.Compatibility
                 };
             } else if (drain.Dimension is UDrainStandard)
             {
-                var dd = converter.Convert<DALSARIO.Parameters.DraNet.Drain.UDrainStandard>(DrainTypes.DrainTypes.ID.UDrainStandard, drain.PartFamilyName, drainTypes);
+                var standardUDrain = converter.Convert<DALSARIO.Parameters.DraNet.Drain.UDrainStandard>(DrainTypes.DrainTypes.ID.UDrainStandard, drain.PartFamilyName, drainTypes);
                 var dim = (UDrainStandard)drain.Dimension;
-                res = new DrainInfo.UDrainStandard(fromInfo, toInfo, dd, rainfall, drain.PartFamilyName)
+                res = new DrainInfo.UDrainStandard(fromInfo, toInfo, standardUDrain, rainfall, drain.PartFamilyName)
                 {
                     W = dim.Width,
                     H = dim.Height,
