@@ -158,8 +158,8 @@ namespace DALSARIO.EW3D.Data
                 if (UniformLevel)
                 {
                     var pt = Points3D[0];
-                    var zz = Round(pt.Z, 3);
-                    return zz.ToString();
+                    var roundedZ = Round(pt.Z, 3);
+                    return roundedZ.ToString();
                 }
                 else
                 {
