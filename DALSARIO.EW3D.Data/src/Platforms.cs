@@ -146,7 +146,7 @@ namespace DALSARIO.EW3D.Data
         return false;
       }
       bool autoHeight = false;
-      double k2 = 0;
+      double overlapLength = 0;
       for (int i = 0; i < p.Points3D.Count; i++)
       {
         // The last edge wraps to the first vertex, so edge i runs from vertex i to vertex i+1 and
@@ -161,7 +161,7 @@ namespace DALSARIO.EW3D.Data
             LineD l2 = new LineD(p2.Points2D[j], p2.Points2D[index]);
             // An edge overlapping any edge of an existing pad marks both edges Auto. This runs
             // during import as well, unlike the level match below.
-            if (l.IsLineOverlap(l2, 1, out k2))
+            if (l.IsLineOverlap(l2, 1, out overlapLength))
             {
               p.AutoSlopes[i] = AutoSlope.Yes;
               p2.AutoSlopes[j] = AutoSlope.Yes;
