@@ -70,8 +70,8 @@ namespace DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.BaseData
 		/// </summary>
 		public static DALSARIO.Geometry.Point3D StartPosition(IGeometricObject geometricObject)
 		{
-			var temp = (RayShapeEnhance)geometricObject.Shape;
-			return StupidConvertor.Convert(geometricObject.Pose.Position) + temp.StartPtD;
+			var rayShape = (RayShapeEnhance)geometricObject.Shape;
+			return StupidConvertor.Convert(geometricObject.Pose.Position) + rayShape.StartPtD;
 		}
 
 		/// <summary>
