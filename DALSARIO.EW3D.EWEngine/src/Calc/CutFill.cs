@@ -136,9 +136,9 @@ public class CutFill
 
         }
 
-        var temp = new MeshManipulator.MergePolyIntoMesh(polygonUnderInspection);
-        temp.Compute();
-        var overlaps = CGAPIInteropWrapper.MeshOverlay(temp.MeshNetwork, (ElementCoordinate2D)TerrainMesh)
+        var meshMerger = new MeshManipulator.MergePolyIntoMesh(polygonUnderInspection);
+        meshMerger.Compute();
+        var overlaps = CGAPIInteropWrapper.MeshOverlay(meshMerger.MeshNetwork, (ElementCoordinate2D)TerrainMesh)
                             .Where(p => p.index1 != -1 && p.index2 != -1)
                             .ToList();
         Dictionary<T, List<MeshWithPlatForm>> tempResult = new();
@@ -146,11 +146,11 @@ public class CutFill
         //one poly list to polyhedra
         foreach (var overlap in overlaps)
         {
-            if (temp.MeshElementRefOriginalPolygon.ContainsKey(overlap.index1))
+            if (meshMerger.MeshElementRefOriginalPolygon.ContainsKey(overlap.index1))
             {
                 // The mesh element index goes back to its split polygon, then through the flat
                 // index map to its entry in platformData.
-                var pfIndex = flatIndexToInputPlatformIndex[temp.MeshElementRefOriginalPolygon[overlap.index1]];
+                var pfIndex = flatIndexToInputPlatformIndex[meshMerger.MeshElementRefOriginalPolygon[overlap.index1]];
                 var overlapPoly = overlap.face;
                 var terrainFace = TerrainMesh.GetTriangle(overlap.index2);
                 // Ground is lowered by the topsoil depth before comparing, so stripped topsoil is
