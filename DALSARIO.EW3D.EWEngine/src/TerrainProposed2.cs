@@ -136,9 +136,9 @@ namespace DALSARIO.EW3D.EWEngine
             /// </summary>
             private double Distance(IPlatform platform)
             {
-                var x1 = Math.Pow(Distance(platform, FirstPt), 2);
-                var x2 = Math.Pow(Distance(platform, SecondPt), 2);
-                return Math.Sqrt(x1 + x2);
+                var distance2First = Math.Pow(Distance(platform, FirstPt), 2);
+                var distance2Second = Math.Pow(Distance(platform, SecondPt), 2);
+                return Math.Sqrt(distance2First + distance2Second);
             }
         }
 

@@ -210,13 +210,13 @@ namespace DALSARIO.EW3D.EWEngine.WallFront
             {
                 // Rounding to 10 decimals makes near-equal distances compare as equal and return
                 // 0.
-                var x1 = Math.Round(Distance(x.Key), 10);
-                var y1 = Math.Round(Distance(y.Key), 10);
-                if (x1 == y1)
+                var xDist = Math.Round(Distance(x.Key), 10);
+                var yDist = Math.Round(Distance(y.Key), 10);
+                if (xDist == yDist)
                 {
                     return 0;
                 }
-                return x1 > y1 ? 1 : -1;
+                return xDist > yDist ? 1 : -1;
             }
         }
     }
