@@ -54,9 +54,9 @@ namespace DALSARIO.EW3D.EWReport.AutoslopeDraw
             // Any subplatform that is not SubPlatform is cast to SubPlatform2 without a check.
             if (SubPlatform is SubPlatform)
             {
-                var cc = new CircleLineGenerator2();
+                var circleLineGenerator = new CircleLineGenerator2();
 
-                arcs = cc.Generate(PlatFormCondition.原始地型, SubPlatform as SubPlatform);
+                arcs = circleLineGenerator.Generate(PlatFormCondition.原始地型, SubPlatform as SubPlatform);
             }
             else
             {
