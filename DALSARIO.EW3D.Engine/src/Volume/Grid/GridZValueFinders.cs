@@ -41,8 +41,8 @@ namespace DALSARIO.EW3D.Engine.Volume.Grid
         public void Initialize(CalculationContext context)
         {
             context.Description = "Initializing base surface...";
-            var mm = _meshPool;
-            var baseTerrain = mm.GetMesh(Project.Surfaces.BaseSurface).GetValue(context);
+            var meshPool = _meshPool;
+            var baseTerrain = meshPool.GetMesh(Project.Surfaces.BaseSurface).GetValue(context);
 
             context.Description = "Initializing comparison surface...";
             // The name "Platform" selects the design platforms instead of a terrain mesh.
@@ -52,7 +52,7 @@ namespace DALSARIO.EW3D.Engine.Volume.Grid
             }
             else
             {
-                var mesh = mm.GetMesh(Project.Surfaces.ComparisonSurface);
+                var mesh = meshPool.GetMesh(Project.Surfaces.ComparisonSurface);
                 ComparisonFinder = new ElementCoordZValueFinder(mesh.GetValue(context).Mesh);
             }
 
