@@ -81,7 +81,7 @@ namespace DALSARIO.GraphAlgorithm
             this.EdgeCyclesDict = EdgeCycleDict(this.CycleBases);
 
             // This value is computed but never read. Removing it changes no state.
-            var test = this.EdgeCyclesDict
+            var edgesInMoreThanTwoCycles = this.EdgeCyclesDict
                 .Where(edCycle => edCycle.Value.Count > 2)
                 .ToList();
         }
