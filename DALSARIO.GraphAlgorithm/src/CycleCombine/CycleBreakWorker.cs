@@ -94,9 +94,9 @@ namespace DALSARIO.GraphAlgorithm.CycleCombine
         /// </summary>
         private static List<ContinuousEdge> Xor(List<ContinuousEdge> continuousEdges1, List<ContinuousEdge> continuousEdges2)
         {
-            var temp = new List<ContinuousEdge>(continuousEdges1);
-            temp.AddRange(continuousEdges2);
-            return temp.Distinct().ToList().Where(edge => CommonToBothList(continuousEdges1, continuousEdges2, edge)).ToList();
+            var allEdges = new List<ContinuousEdge>(continuousEdges1);
+            allEdges.AddRange(continuousEdges2);
+            return allEdges.Distinct().ToList().Where(edge => CommonToBothList(continuousEdges1, continuousEdges2, edge)).ToList();
         }
 
         /// <summary>
@@ -182,13 +182,13 @@ namespace DALSARIO.GraphAlgorithm.CycleCombine
             {
                 for (int j = i + 1; j < CycleWithSharedEdgeList.Count; j++)
                 {
-                    var temp = Xor(CycleWithSharedEdgeList[i].Value, CycleWithSharedEdgeList[j].Value);
-                    if (temp.Count < minXor)
+                    var xorEdges = Xor(CycleWithSharedEdgeList[i].Value, CycleWithSharedEdgeList[j].Value);
+                    if (xorEdges.Count < minXor)
                     {
                         FillValueList(i, CycleWithSharedEdgeList, j, valueList);
-                        minXor = temp.Count;
+                        minXor = xorEdges.Count;
                     }
-                    else if (temp.Count == minXor)
+                    else if (xorEdges.Count == minXor)
                     {
                         var size = IntersectCount(valueList[0].Value, valueList[1].Value);
                         if (IntersectCount(CycleWithSharedEdgeList[i].Value, CycleWithSharedEdgeList[j].Value) > size)
