@@ -42,9 +42,9 @@ namespace DALSARIO.GraphAlgorithm.CycleCombine
                 CycleWorker cw = new CycleWorker(cycles);
                 cw.Init();
                 // Trim returns whether another pass is wanted, paired with the resulting cycles.
-                var xx = cw.Trim(currTime);
-                ShouldContinue = xx.Key;
-                cycles = xx.Value;
+                var trimResult = cw.Trim(currTime);
+                ShouldContinue = trimResult.Key;
+                cycles = trimResult.Value;
                 currTime++;
             } while (ShouldContinue && currTime < MaxLoop);
 
