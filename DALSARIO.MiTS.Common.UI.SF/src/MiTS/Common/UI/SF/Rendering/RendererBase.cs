@@ -204,10 +204,10 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
             var first = FirstTurningIndex();
             if (first == -1)
                 return;
-            var temp = new List<vdFigure>();
+            var leadingFigures = new List<vdFigure>();
             for (var j = 0; j < first; j++)
             {
-                temp.Add(Document.Model.Entities[j]);
+                leadingFigures.Add(Document.Model.Entities[j]);
             }
 
             // The first figure is removed each time, so after `first` passes exactly the copied
@@ -217,7 +217,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Rendering
                 Document.Model.Entities.RemoveAt(0);
             }
 
-            foreach (var vdFigure in temp)
+            foreach (var vdFigure in leadingFigures)
             {
                 Document.Model.Entities.Add(vdFigure);
             }
