@@ -64,19 +64,19 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs.SpreadInput.CustomCellTypes
         {
             // A read-only cell is one whose value object reports CanEdit false, hence the inverted
             // binding.
-            var b0 = new Binding("CanEdit") { Source = style.CellValue, Converter = new InverseBooleanConverter() };
-            BindingOperations.SetBinding(uiElement, ModalTextEditor.IsReadonlyProperty, b0);
+            var readOnlyBinding = new Binding("CanEdit") { Source = style.CellValue, Converter = new InverseBooleanConverter() };
+            BindingOperations.SetBinding(uiElement, ModalTextEditor.IsReadonlyProperty, readOnlyBinding);
 
-            var b1 = new Binding(ValueProperty)
+            var valueBinding = new Binding(ValueProperty)
             {
                 Source = style.CellValue,
                 Converter = Converter,
                 Mode = style.CellValue.GetType().GetProperty(ValueProperty).CanWrite ? BindingMode.TwoWay : BindingMode.OneWay
             };
-            BindingOperations.SetBinding(uiElement, ModalTextEditor.ValueProperty, b1);
+            BindingOperations.SetBinding(uiElement, ModalTextEditor.ValueProperty, valueBinding);
 
-            var b2 = new Binding("Edit") { Source = style.CellValue };
-            BindingOperations.SetBinding(uiElement, ModalTextEditor.EditProperty, b2);
+            var editBinding = new Binding("Edit") { Source = style.CellValue };
+            BindingOperations.SetBinding(uiElement, ModalTextEditor.EditProperty, editBinding);
 
             uiElement.HorizontalAlignment = HorizontalAlignment.Stretch;
             uiElement.VerticalAlignment = VerticalAlignment.Stretch;
