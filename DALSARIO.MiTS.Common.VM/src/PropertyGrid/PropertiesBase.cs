@@ -108,13 +108,13 @@ namespace DALSARIO.MiTS.Common.VM.PropertyGrid
 		protected IEnumerable<TT> GetMultipleIntersectingList<DD, TT>(IEnumerable<DD> dropDowns)
 			where DD : DropDownList<TT>
 		{
-			var ee = dropDowns as DD[] ?? dropDowns.ToArray();
-			if(!ee.Any()) return Enumerable.Empty<TT>();
+			var dropDownArray = dropDowns as DD[] ?? dropDowns.ToArray();
+			if(!dropDownArray.Any()) return Enumerable.Empty<TT>();
 
 			// Seeding with a copy of the first list keeps the first dropdown's own options
 			// unchanged.
-			var intersected = ee.Select(sp => sp.Options).Skip(1).Aggregate(
-				new HashSet<TT>(ee.First().Options),
+			var intersected = dropDownArray.Select(sp => sp.Options).Skip(1).Aggregate(
+				new HashSet<TT>(dropDownArray.First().Options),
 				(h, e) => { h.IntersectWith(e); return h; }
 			);
 
