@@ -63,22 +63,22 @@ namespace DALSARIO.Networks.InputTools
                 }
                 else
                 {
-                    var temp = value;
+                    var remaining = value;
                     foreach (var line in lines)
                     {
                         curLine = line;
 
                         // A length beyond the total is not clamped: the leftover extrapolates past
                         // the end of the last segment.
-                        if (temp <= line.Length)
+                        if (remaining <= line.Length)
                         {
                             break;
                         }
 
-                        temp -= line.Length;
+                        remaining -= line.Length;
                     }
 
-                    value = temp;
+                    value = remaining;
                 }
 
                 ActualPosition = curLine.Interpolate_Abs(value);
