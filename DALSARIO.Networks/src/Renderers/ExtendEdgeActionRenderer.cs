@@ -33,19 +33,19 @@ namespace DALSARIO.Networks.Renderers
         // takes their place.
         if (value != null && Action.Node == null)
         {         
-          var c1 = Create<vdCircle>();
-          c1.Center = Action.Drain.From.Position.ToGPoint();
-          c1.Radius = (Document.ActionLayout.PixelSize * 12);
-          c1.PenColor = new vdColor(Color.Red);
-          Figures.Add(c1);
-          _circles.Add(c1);
+          var fromCircle = Create<vdCircle>();
+          fromCircle.Center = Action.Drain.From.Position.ToGPoint();
+          fromCircle.Radius = (Document.ActionLayout.PixelSize * 12);
+          fromCircle.PenColor = new vdColor(Color.Red);
+          Figures.Add(fromCircle);
+          _circles.Add(fromCircle);
 
-          var c2 = Create<vdCircle>();
-          c2.Center = Action.Drain.To.Position.ToGPoint();
-          c2.Radius = (Document.ActionLayout.PixelSize * 12);
-          c2.PenColor = new vdColor(Color.Red);
-          Figures.Add(c2);
-          _circles.Add(c2);
+          var toCircle = Create<vdCircle>();
+          toCircle.Center = Action.Drain.To.Position.ToGPoint();
+          toCircle.Radius = (Document.ActionLayout.PixelSize * 12);
+          toCircle.PenColor = new vdColor(Color.Red);
+          Figures.Add(toCircle);
+          _circles.Add(toCircle);
         }
       }
     }
