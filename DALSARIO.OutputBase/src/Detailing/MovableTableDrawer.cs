@@ -109,14 +109,14 @@ namespace DALSARIO.OutputBase.Detailing
                     // Multi-line values are split into separate text entities; blank lines are
                     // dropped, so "a\r\n\r\nb" gives two lines, not three.
                     var splited = properties[i].Value.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-                    double temp = offset - 0.15 * txtheight;
+                    double firstBaseline = offset - 0.15 * txtheight;
                     for(int j = 0; j < splited.Length; j++) {
                         // Each value line is placed 1.4 text heights below the previous one,
                         // starting at the same baseline as the key.
                         var valuetxt = addText(document, properties[i].ValueStyle, splited[j], new Point3D(x + mkstyle + txtheight  * 0.25, offset - (0.15 + 1.4 * j) * txtheight, pos.Z), txtlayer, txtBlk);
                         // Keeps only the depth of the last line, measured from the first baseline,
                         // so the row grows to fit every line.
-                        valtxtbottom= temp - valuetxt.BoundingBox.Bottom;
+                        valtxtbottom= firstBaseline - valuetxt.BoundingBox.Bottom;
                     }
 
                     // With no value lines valtxtbottom stays 0 and the row height comes from the
