@@ -202,20 +202,20 @@ namespace DALSARIO.Parameters.SewNet
 
         public override bool Equals(object obj)
         {
-            var temp = obj as ManholeDimensionParts;
+            var other = obj as ManholeDimensionParts;
 
-            if (temp == null)
+            if (other == null)
             {
                 return false;
             }
             var fReturn = false;
-            fReturn = NominalDiameter == temp.NominalDiameter;
+            fReturn = NominalDiameter == other.NominalDiameter;
 
             // The comparison walks this instance's keys and reads the other instance through its
             // indexer, which throws if the other instance lacks one of those keys.
             foreach (var value in Parts)
             {
-                fReturn &= Parts[value.Key] == temp[value.Key];
+                fReturn &= Parts[value.Key] == other[value.Key];
             }
 
             return fReturn;
@@ -231,12 +231,12 @@ namespace DALSARIO.Parameters.SewNet
 
             writer.Write(NominalDiameter);
             writer.Write(Parts.Count);
-            foreach (var temp in Parts)
+            foreach (var part in Parts)
             {
                 // The key is written as a char, which BinaryWriter encodes with its text encoding.
                 // ReadChar must use the same encoding to read it back.
-                writer.Write(temp.Key);
-                writer.Write(temp.Value);
+                writer.Write(part.Key);
+                writer.Write(part.Value);
             }
         }
 
