@@ -377,9 +377,9 @@ namespace DALSARIO.PondCAD.Project
 					// "4" becomes Numerator 1, Denominator 4. From 3.5 on, both parts are stored
 					// as child elements.
 					if (dbVersion < 3.5) {
-						var temp = Convert.ToDouble(eItem.Value);
+						var den = Convert.ToDouble(eItem.Value);
 						osdPrj.PondDetailing.SideSlope.Numerator = 1;
-						osdPrj.PondDetailing.SideSlope.Denominator = temp;
+						osdPrj.PondDetailing.SideSlope.Denominator = den;
 					}
 					else {
 						var num = Convert.ToDouble(eItem.Element("Numerator").Value);

@@ -337,9 +337,9 @@ namespace DALSARIO.PondCAD.Project
                     // elements.
                     if (ver < 3.5)
                     {
-                        var temp = Convert.ToDouble(element.Value);
+                        var denominator = Convert.ToDouble(element.Value);
                         this.osdPrj_MSMA2.PondDetailing.SideSlope.Numerator = 1;
-                        this.osdPrj_MSMA2.PondDetailing.SideSlope.Denominator = temp;
+                        this.osdPrj_MSMA2.PondDetailing.SideSlope.Denominator = denominator;
                     }
                     else
                     {
