@@ -75,7 +75,7 @@ namespace DALSARIO.RenviTra.Report.CutSection.Slope
 
                 // Only the hit nearest to the start of the leg counts. Ground segments that start
                 // within 200 of the leg start are ignored.
-                var temp = (from t in terrainLines
+                var nearestHit = (from t in terrainLines
                             where t.Intersect(ln, out iPt, 1)
                             where ln.StartPoint.Distance(t.StartPoint) >= 200// avoid the case where the slope generated in opposite direction is encountered with terrain which causes terminates. This refers to a cutChainage which is in a corner of the terrain.
                             select iPt)
@@ -83,9 +83,9 @@ namespace DALSARIO.RenviTra.Report.CutSection.Slope
 
                 var ept = endPt;
                 bool intersected = false;
-                if (temp.HasValue)
+                if (nearestHit.HasValue)
                 {
-                    ept = temp.Value;
+                    ept = nearestHit.Value;
                     intersected = true;
                 }
                 // If the leg ends left of the first ground segment, it is cut off at that
