@@ -109,26 +109,26 @@ namespace DALSARIO.SewNet.Data.Compatibility
             var oriNode = proj.Nodes.Record.Find(n => n.Mark == referenceSewer.FromNode);
             var tarNode = proj.Nodes.Record.Find(n => n.Mark == referenceSewer.ToNode);
             var ln = referenceSewer.Line.ParallelLine(pos);
-            var tn = proj.Nodes.Add(ln.StartPoint, oriNode.GroundLevel);
-            if (tn == null)
+            var newNode1 = proj.Nodes.Add(ln.StartPoint, oriNode.GroundLevel);
+            if (newNode1 == null)
             {
                 proj.BatchUpdate = false;
                 return null;
             }
 
-            var tt = proj.Nodes.Add(ln.EndPoint, tarNode.GroundLevel);
-            if (tt == null)
+            var newNode2 = proj.Nodes.Add(ln.EndPoint, tarNode.GroundLevel);
+            if (newNode2 == null)
             {
                 // The start node was already created, so it is removed again when the end node
                 // cannot be added.
-                proj.Nodes.Remove(tn);
+                proj.Nodes.Remove(newNode1);
                 proj.BatchUpdate = false;
                 return null;
             }
 
             // All design values are taken from the reference sewer, including its fixed or
             // iterated flags.
-            var ns = proj.Sewers.Add(tn.Mark, tt.Mark, referenceSewer.StartInvertLevel, referenceSewer.IterateStartIL,
+            var ns = proj.Sewers.Add(newNode1.Mark, newNode2.Mark, referenceSewer.StartInvertLevel, referenceSewer.IterateStartIL,
                 referenceSewer.EndInvertLevel, referenceSewer.IterateEndIL, referenceSewer.PE, referenceSewer.PEInputs,
                 referenceSewer.PipeType, referenceSewer.Diameter,
                 referenceSewer.IterateDiameter, referenceSewer.InverseGradient,
@@ -137,8 +137,8 @@ namespace DALSARIO.SewNet.Data.Compatibility
             {
                 // The add failed, for example because the copy crosses another sewer, so both new
                 // nodes are removed.
-                proj.Nodes.Remove(tt);
-                proj.Nodes.Remove(tn);
+                proj.Nodes.Remove(newNode2);
+                proj.Nodes.Remove(newNode1);
                 proj.BatchUpdate = false;
                 return null;
             }
