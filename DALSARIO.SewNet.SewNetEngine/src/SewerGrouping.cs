@@ -23,10 +23,10 @@ namespace DALSARIO.SewNet.SewNetEngine
         /// </summary>
         public List<List<Sewer>> GenerateGroup()
         {
-            var temp = SewerList.GroupBy(sw => sw, new SewerEqualityComparer()).Select(oG => oG.ToList()).ToList();
+            var groups = SewerList.GroupBy(sw => sw, new SewerEqualityComparer()).Select(oG => oG.ToList()).ToList();
 
-            temp.Sort(new SewerOrderComparer());
-            return temp;
+            groups.Sort(new SewerOrderComparer());
+            return groups;
         }
 
 
