@@ -112,8 +112,8 @@ namespace DALSARIO.Utilities
             {
                 if (reader.ReadBoolean() == true)
                 {
-                    string temp = reader.ReadString();
-                    result.Add(temp);
+                    string value = reader.ReadString();
+                    result.Add(value);
                 }
                 else
                 {
@@ -133,8 +133,8 @@ namespace DALSARIO.Utilities
 
             for (int i = 0; i < count; i++)
             {
-                double temp = reader.ReadDouble();
-                result.Add(temp);
+                double value = reader.ReadDouble();
+                result.Add(value);
             }
 
             return result;
@@ -148,8 +148,8 @@ namespace DALSARIO.Utilities
 
             for (int i = 0; i < count; i++)
             {
-                int temp = reader.ReadInt32();
-                result.Add(temp);
+                int value = reader.ReadInt32();
+                result.Add(value);
             }
 
             return result;
@@ -168,12 +168,12 @@ namespace DALSARIO.Utilities
 
             for (int i = 0; i < count; i++)
             {
-                T temp = SerializeHelper.CreateObject<T>(reader.ReadString());
-                temp.Deserialize(reader);
+                T key = SerializeHelper.CreateObject<T>(reader.ReadString());
+                key.Deserialize(reader);
                 List<U> list = DeserializeListWithTypes<U>(reader);
                 // Dictionary.Add throws if a key repeats under the key type's Equals and
                 // GetHashCode.
-                result.Add(temp, list);
+                result.Add(key, list);
             }
 
             return result;
@@ -187,11 +187,11 @@ namespace DALSARIO.Utilities
 
             for (int i = 0; i < count; i++)
             {
-                T temp = SerializeHelper.CreateObject<T>(reader.ReadString());
-                temp.Deserialize(reader);
+                T key = SerializeHelper.CreateObject<T>(reader.ReadString());
+                key.Deserialize(reader);
                 U u = SerializeHelper.CreateObject<U>(reader.ReadString());
                 u.Deserialize(reader);
-                result.Add(temp, u);
+                result.Add(key, u);
             }
 
             return result;
