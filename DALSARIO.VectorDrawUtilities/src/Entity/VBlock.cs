@@ -1087,18 +1087,18 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         {
             vdCurves cv = new vdCurves();
             cv.Operation = VectorDraw.Geometry.GpcWrapper.ClippingOperation.Union;
-            var a = new VPolyline(new vdPolyline());
-            a.AppendVertices(poly.Exterior.PointList);
-            cv.AddItem(a.Me);
+            var exteriorRing = new VPolyline(new vdPolyline());
+            exteriorRing.AppendVertices(poly.Exterior.PointList);
+            cv.AddItem(exteriorRing.Me);
             var p = AddPolyhatch();
             p.PolyCurves.AddItem(cv);
             foreach (var ip in poly.Interiors)
             {
                 cv = new vdCurves();
                 cv.Operation = VectorDraw.Geometry.GpcWrapper.ClippingOperation.Intersection;
-                var a2 = new VPolyline(new vdPolyline());
-                a2.AppendVertices(ip.PointList);
-                cv.AddItem(a2.Me);
+                var interiorRing = new VPolyline(new vdPolyline());
+                interiorRing.AppendVertices(ip.PointList);
+                cv.AddItem(interiorRing.Me);
                 p.PolyCurves.AddItem(cv);
             }
             return p;
