@@ -110,8 +110,7 @@ namespace DALSARIO.Dranet.DranetEngine.DrainInfo
                 var rHelper = new WallFreeboardHelper(IncludeWallHeightInArea ? WallHeight : 0, FreeBoard, H);
                 var a1 = rHelper.RemainingDrainHeight * (W2 + rHelper.WidthRatio * (W1 - W2) / 2);
                 var a2 = rHelper.RemainingWallHeight * Width;
-                var area = (a1 + a2) / 1E6;
-                return area;
+                return (a1 + a2) / 1E6;
             }
         }
 
