@@ -128,8 +128,7 @@ namespace DALSARIO.Dranet.DranetEngine.DrainInfo
             if (height <= e)
             {
                 var q1 = 2 * System.Math.Acos((R - height) / R);
-                var q = (q1 - System.Math.Sin(q1)) * Math.Pow(R, 2) / 2.0;
-                return q;
+                return (q1 - System.Math.Sin(q1)) * Math.Pow(R, 2) / 2.0;
             }
             else
             {
@@ -139,16 +138,14 @@ namespace DALSARIO.Dranet.DranetEngine.DrainInfo
                 // Above the arc, the wet area grows as a rectangle of width W.
                 var sq = (height - e) * W;
 
-                var total_area = base_area + sq;
-                return total_area;
+                return base_area + sq;
             }
         }
         double WettedPerimeterMM(double height)
         {
             if (height <= e)
             {
-                var q1 = 2 * System.Math.Acos((R - height) / R) * R;
-                return q1;
+                return 2 * System.Math.Acos((R - height) / R) * R;
             }
             else
             {
