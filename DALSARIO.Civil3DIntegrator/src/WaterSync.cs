@@ -328,11 +328,10 @@ namespace DALSARIO.Civil3DIntegrator
 
         private T CreateNode<T>() where T : INode, new()
         {
-            var temp2 = new T()
+            return new T()
             {
                 HydrantFlow = _proj.Parameters.Analysis.FireFlowWaterDemand
             };
-            return temp2;
         }
 
         protected override INode CreateNode()
