@@ -43,6 +43,17 @@ namespace DALSARIO.PondCAD.Engine.Tests
         }
 
         [Fact]
+        public void BasinVolumeEstimateFollowsInputsCopiedInAfterItWasRead()
+        {
+            var item = new DetPond.DetentionBasinVolumeItem { Vi = 1000, Qi = 2, Qo = 1, ti = 60, tp = 60 };
+            Assert.Equal(1.291 * Math.Pow(0.5, 0.753) * 1000, item.Vs, 6);
+
+            // Vs = 1.291 (1 - 1/4)^0.753 Vi for the copied inputs.
+            item.CopyFrom(new DetPond.DetentionBasinVolumeItem { Vi = 2000, Qi = 4, Qo = 1, ti = 60, tp = 60 });
+            Assert.Equal(1.291 * Math.Pow(0.75, 0.753) * 2000, item.Vs, 6);
+        }
+
+        [Fact]
         public void RoutingTableOfVersionTwoReadsItsArraysWithoutCounts()
         {
             // Version 2 wrote MaxCount doubles per array and no count; here two rows of zeros,

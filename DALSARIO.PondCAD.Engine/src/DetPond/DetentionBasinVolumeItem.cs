@@ -13,16 +13,14 @@ namespace DALSARIO.PondCAD.Engine.DetPond
         public double tp { get; set; }
 
         /// <summary>
-        /// NaN marks "not yet computed". The value is cached on first read and is not reset when
-        /// the inputs change afterwards.
+        /// Last computed value. It is recomputed on every read, so it follows the current inputs.
         /// </summary>
         private double _vs = Double.NaN;
         public double Vs 
         { 
             get
             {
-                if (Double.IsNaN(_vs))
-                    _vs = 1.291 * Math.Pow(1 - Qo / Qi, 0.753) * Math.Pow(ti / tp, -0.411) * Vi;
+                _vs = 1.291 * Math.Pow(1 - Qo / Qi, 0.753) * Math.Pow(ti / tp, -0.411) * Vi;
                 return _vs;
             }
         }
@@ -39,8 +37,7 @@ namespace DALSARIO.PondCAD.Engine.DetPond
         }
 
         /// <summary>
-        /// Only version 1 is read. Any other version leaves the fields unchanged, and a restored
-        /// object still has its cached Vs in its NaN state.
+        /// Only version 1 is read. Any other version leaves the fields unchanged.
         /// </summary>
         public void Deserialize(BinaryReader reader)
         {
