@@ -54,6 +54,17 @@ namespace DALSARIO.PondCAD.Engine.Tests
         }
 
         [Fact]
+        public void SubcatchmentAreasTakeOnlyTheSideThatIsGiven()
+        {
+            // West Malaysia's 15 min duration has three steps: 10 ha gives 3.333 ha of impervious each.
+            var areas = new SubcatchmentAreaProvider(new StdDurationWMalaysia(), true);
+            areas.SetValues(null, new[] { 2.0, 3.0, 5.0 });
+
+            Assert.Equal(new[] { 0.0, 0.0, 0.0 }, areas.GetPervious());
+            Assert.Equal(new[] { 2.0, 3.0, 5.0 }, areas.GetImpervious());
+        }
+
+        [Fact]
         public void RoutingTableOfVersionTwoReadsItsArraysWithoutCounts()
         {
             // Version 2 wrote MaxCount doubles per array and no count; here two rows of zeros,

@@ -201,16 +201,18 @@ namespace DALSARIO.PondCAD.Engine.DetPond_MSMA2
         }
 
         /// <summary>
-        /// Lengths are checked only when an array is non-null, so a null array gets past the check
-        /// and Array.Copy then throws. This does not set the custom flag.
+        /// Lengths are checked only when an array is non-null; a null array leaves its side as it
+        /// is. This does not set the custom flag.
         /// </summary>
         public void SetValues(double[] perviousValues, double[] imperviousValues)
         {
             if ((perviousValues != null && perviousValues.Length != Count) ||
                 (imperviousValues != null && imperviousValues.Length != Count))
                 return;
-            Array.Copy(perviousValues, 0, pervious, 0, Count);
-            Array.Copy(imperviousValues, 0, impervious, 0, Count);
+            if (perviousValues != null)
+                Array.Copy(perviousValues, 0, pervious, 0, Count);
+            if (imperviousValues != null)
+                Array.Copy(imperviousValues, 0, impervious, 0, Count);
         }
 
         /// <summary>
