@@ -82,6 +82,27 @@ namespace DALSARIO.PondCAD.Engine.Tests
         }
 
         [Fact]
+        public void Msma2OutputKeepsItsClimateChangeFactorThroughSaveAndLoad()
+        {
+            Tables.LoadMsma2();
+            var calc = new Msma2.IDFCalculator(false, CCFEnum.Include) { StormDurationMinutes = 60, ARI = ARIValues.TenYears };
+            calc.SetLocation("Selangor", "Station");
+            Assert.True(calc.Analyze());
+
+            var stream = new MemoryStream();
+            calc.Output.Serialize(new BinaryWriter(stream));
+            stream.Position = 0;
+            var loaded = new Msma2.IDFOutput(false);
+            loaded.Deserialize(new BinaryReader(stream));
+
+            // The loaded output, run again as the calculator's input, gives the same 82.5011.
+            var again = new Msma2.IDFCalculator(false, CCFEnum.Include) { StormDurationMinutes = 60, ARI = ARIValues.TenYears, Input = loaded };
+            Assert.True(again.Analyze());
+            Assert.Equal(1.2, loaded.CCF);
+            Assert.Equal(82.5011, again.EffectiveRainfallIntensity, 3);
+        }
+
+        [Fact]
         public void CalculatorsWithoutALocationRefuseToRun()
         {
             var msma1 = new Msma1.IDFCalculator(false) { StormDurationMinutes = 60 };

@@ -99,13 +99,12 @@ namespace DALSARIO.PondCAD.Engine.IDF_MSMA2
         }
 
         /// <summary>
-        /// Write order must match DeserializeVer4 field for field. Adding a field needs a new
-        /// version number and a matching reader case. CCF is not written, so a loaded object keeps
-        /// its default of 1.0.
+        /// Write order must match DeserializeVer5 field for field. Adding a field needs a new
+        /// version number and a matching reader case.
         /// </summary>
         public void Serialize(BinaryWriter writer)
         {
-            const int VERSION = 04;
+            const int VERSION = 05;
             writer.Write(VERSION);
             writer.Write(this.ArealReductionFactor);
             writer.Write(this.λ);
@@ -115,6 +114,17 @@ namespace DALSARIO.PondCAD.Engine.IDF_MSMA2
             writer.Write(this.AvgRainfallIntensity);
             writer.Write(this.AvgRainfallDepth);
             writer.Write(this.IncludeArealReductionFactor);
+            writer.Write(this.CCF);
+        }
+
+        /// <summary>
+        /// Version 5 is the version 4 layout followed by CCF. Older versions have no CCF, so it
+        /// keeps the value it had before loading.
+        /// </summary>
+        private void DeserializeVer5(BinaryReader reader)
+        {
+            this.DeserializeVer4(reader);
+            this.CCF = reader.ReadDouble();
         }
 
         /// <summary>
@@ -193,6 +203,10 @@ namespace DALSARIO.PondCAD.Engine.IDF_MSMA2
                 case 04:
                     {
                         this.DeserializeVer4(reader);
+                    } break;
+                case 05:
+                    {
+                        this.DeserializeVer5(reader);
                     } break;
             }
         }
