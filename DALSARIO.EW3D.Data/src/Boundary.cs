@@ -249,17 +249,17 @@ namespace DALSARIO.EW3D.Data
         /// <param name="writer">the binaryWriter help to serialize</param>
         public void Serialize(BinaryWriter writer)
         {
-            // Version 3 writes mark, corners, then topsoil depth. DesiredCutFill is not written
-            // and after loading keeps its constructor value.
-            int serVersion = 3;
+            // Version 4 writes mark, corners, topsoil depth, then the desired cut/fill.
+            int serVersion = 4;
             writer.Write(serVersion);
             writer.Write(this.mark);
             writer.Write(this.Points.Count);
             for (int i = 0; i < this.Points.Count; i++)
                 this.Points[i].Serialize(writer);
-            // The topsoil depth is appended last so that the version 3 reader can read the same
-            // leading fields as version 2.
+            // The topsoil depth and then the desired cut/fill are appended so that the version 3
+            // and 4 readers can read the same leading fields as version 2.
             writer.Write(topSoilDepth);
+            writer.Write(desiredCutFill);
         }
 
         /// <summary>
@@ -275,6 +275,12 @@ namespace DALSARIO.EW3D.Data
                 Deserialize2(reader);
             else if (serVersion == 3)
                 Deserialize3(reader);
+            else if (serVersion == 4)
+            {
+                // Version 4 is version 3 followed by the desired cut/fill.
+                Deserialize3(reader);
+                this.desiredCutFill = reader.ReadDouble();
+            }
         }
 
 

@@ -65,6 +65,22 @@ namespace DALSARIO.EW3D.Data.Tests
         }
 
         [Fact]
+        public void ZonesOfAnOlderProjectKeepTheirDesiredCutFillWhenSavedAndLoaded()
+        {
+            // The older project writes and reads its zones through Boundaries.
+            var zones = new Boundaries(null);
+            zones.Add(new List<PointD> { new PointD(0, 0), new PointD(20, 0), new PointD(20, 20) }, 1.5, 0.2);
+            var stream = new MemoryStream();
+            zones.Serialize(new BinaryWriter(stream));
+            stream.Position = 0;
+
+            var loaded = new Boundaries(null);
+            loaded.Deserialize(new BinaryReader(stream));
+
+            Assert.Equal(("Zone 1", 1.5, 0.2), (loaded[0].Mark, loaded[0].DesiredCutFill, loaded[0].TopsoilDepth));
+        }
+
+        [Fact]
         public void VolumeReportOfAPadShowsItsCutAndFill()
         {
             // The pad at z 5 m meets the ground along x = 50 m: cut = 60 * integral 50..80 of
