@@ -132,6 +132,17 @@ namespace DALSARIO.EW3D.Data.Tests
         }
 
         [Fact]
+        public void EditingTheSlopeOfAnEdgeBuiltWithoutOneLeavesOtherEdgesAlone()
+        {
+            var first = new Entities.PlatformEdge(0, i => new PointD(i, 0));
+            var second = new Entities.PlatformEdge(1, i => new PointD(i, 0));
+
+            first.Slope.CutRatio = 1.5;
+
+            Assert.Equal(0, second.Slope.CutRatio);
+        }
+
+        [Fact]
         public void AFallingWallsPanelStartsWhereItsHeightEntersTheWallTypesRange()
         {
             // The wall falls from 32 m to 25 m; the highest default type ends at 30.001 m, so its

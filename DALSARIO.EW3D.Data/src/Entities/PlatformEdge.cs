@@ -23,7 +23,7 @@ namespace DALSARIO.EW3D.Data.Entities
 		}
 
 		public PlatformEdge(int edgeIndex, Func<int, PointD> pointProvider) : 
-			this(edgeIndex, pointProvider, SlopeProperties.None)
+			this(edgeIndex, pointProvider, SlopeProperties.None.CreateClone())
 		{ }
 
 		public PlatformEdge(int edgeIndex, Func<int, PointD> pointProvider, SlopeProperties slopeProperty) : 
