@@ -10,8 +10,10 @@ using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms.SlopeOutV2;
 using DALSARIO.EW3D.EWEngine.Calc;
 using DALSARIO.EW3D.EWEngine.Contours;
 using DALSARIO.EW3D.EWEngine.Convertor;
+using DALSARIO.EW3D.EWEngine.Interpolation;
 using DALSARIO.EW3D.EWEngine.PolyHedronCompute;
 using DALSARIO.Geometry;
+using DALSARIO.Parameters;
 using Xunit;
 
 namespace DALSARIO.EW3D.EWEngine.Tests
@@ -32,6 +34,21 @@ namespace DALSARIO.EW3D.EWEngine.Tests
             zoneCutFill.Generate();
             Assert.Equal(AnalysisStatus.NotRun, zoneCutFill.Status);
             Assert.Empty(zoneCutFill.CutFillRes.PlatformResult);
+        }
+
+        private static AutoBalancing Balancing(Zone zone) =>
+            new AutoBalancing(zone, ZoneCutFill.CalculationMethod.TIN, false, new InterpolationParams(EngineEnum.Native, Interpolation.InterpolationTechnique.Linear));
+
+        [Fact]
+        public void BalancingRunsWithoutPredeterminedQuantities()
+        {
+            var pad = Site.Pad(20, 20, 80, 80, 5);
+            var boundary = new PolygonD(new PointD(10, 10), new PointD(90, 10), new PointD(90, 90), new PointD(10, 90));
+            var zone = new Zone(Site.SlopingTerrain().Coordinates, new List<Platform> { pad }, new List<PolygonD> { boundary }, new List<string> { "B1" });
+            var balanced = Balancing(zone).ConstructCutFillObject();
+            // Without a dongle the first pass measures nothing, so there is nothing to balance.
+            Assert.Same(zone, balanced.Zone);
+            Assert.All(pad.PtList, p => Assert.Equal(5, p.Z, 6));
         }
 
         [Fact]

@@ -118,9 +118,9 @@ namespace DALSARIO.EW3D.EWEngine.Calc
 					continue;
 				}
 
-				// preDeterminedQuantity is indexed by boundary group, so it needs one entry per
-				// boundary index that holds platforms.
-				ChangePlatformHeight(firstCutFillObject.CutFillRes, pairs.Value, preDeterminedQuantity[pairs.Key]);
+				// preDeterminedQuantity is indexed by boundary group; a group without an entry is
+				// balanced to zero, fill equal to cut.
+				ChangePlatformHeight(firstCutFillObject.CutFillRes, pairs.Value, preDeterminedQuantity.ElementAtOrDefault(pairs.Key));
 			}
 			var secondCutFillObject = new ZoneCutFill(Zone);
 			secondCutFillObject.EnableAutoSlope = EnableAutoSlope;
