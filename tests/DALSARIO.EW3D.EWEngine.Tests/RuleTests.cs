@@ -52,6 +52,22 @@ namespace DALSARIO.EW3D.EWEngine.Tests
         }
 
         [Fact]
+        public void ABoundaryHoldingOnlyAFixedPadIsLeftOutOfTheBalance()
+        {
+            var free = Site.Pad(20, 20, 40, 80, 5);
+            var fixedPad = Site.Pad(60, 20, 80, 80, 5);
+            fixedPad.FixHeight = true;
+            var boundaries = new List<PolygonD>
+            {
+                new PolygonD(new PointD(10, 10), new PointD(50, 10), new PointD(50, 90), new PointD(10, 90)),
+                new PolygonD(new PointD(55, 10), new PointD(90, 10), new PointD(90, 90), new PointD(55, 90)),
+            };
+            var zone = new Zone(Site.SlopingTerrain().Coordinates, new List<Platform> { free, fixedPad }, boundaries, new List<string> { "B1", "B2" });
+            Balancing(zone).ConstructCutFillObject(0, 0);
+            Assert.All(fixedPad.PtList, p => Assert.Equal(5, p.Z, 6));
+        }
+
+        [Fact]
         public void CutFillNeedsExactlyOneStrategyAndKeepsEmptyPlatforms()
         {
             var pad = Site.Pad(20, 20, 80, 80, 5);

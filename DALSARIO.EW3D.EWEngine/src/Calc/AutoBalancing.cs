@@ -47,8 +47,8 @@ namespace DALSARIO.EW3D.EWEngine.Calc
 		/// <summary>
 		/// Lifts every non-fixed platform in the group by one height so that fill minus cut meets
 		/// the target. For example, fill 1200, cut 800 and target 100 give a rest of 300, and over
-		/// 150 of free area each platform rises by 2. A free area of zero throws
-		/// DivideByZeroException in decimal.
+		/// 150 of free area each platform rises by 2. A group without free area, all of its
+		/// platforms fixed or none at all, has nothing to lift and is left as it is.
 		/// </summary>
 		private static void ChangePlatformHeight(CutFillResult cutFillResult, List<Platform> platformsInBoundary,
 			double preDeterminedQuantity)
@@ -66,6 +66,10 @@ namespace DALSARIO.EW3D.EWEngine.Calc
 
 			//Record the height of the platforms.
 			var platformArea = platformWithNoElevation.Sum(pl => (decimal)pl.PlatformArea);
+			if (platformArea == 0)
+			{
+				return;
+			}
 
 			decimal determinedHeight = restQuantity / platformArea;
 			foreach (Platform platform in platformWithNoElevation)
