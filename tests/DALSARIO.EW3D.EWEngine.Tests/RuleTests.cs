@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using DALSARIO.CGAPINet;
 using DALSARIO.EW3D.EWData;
 using DALSARIO.EW3D.EWEngine.AutoSlope3DVer2.Algorithms;
@@ -65,6 +66,19 @@ namespace DALSARIO.EW3D.EWEngine.Tests
             var zone = new Zone(Site.SlopingTerrain().Coordinates, new List<Platform> { free, fixedPad }, boundaries, new List<string> { "B1", "B2" });
             Balancing(zone).ConstructCutFillObject(0, 0);
             Assert.All(fixedPad.PtList, p => Assert.Equal(5, p.Z, 6));
+        }
+
+        [Fact]
+        public void BalancingRaisesAPadThatIsAllCut()
+        {
+            // Pad at z 2 on ground z = 0.1 x, x 20..80: all cut, 10800. At z 5 cut and fill are
+            // 2700 each, so the pad rises by 3. The first pass needs a dongle to measure, so the
+            // measured volumes are handed to the height step directly.
+            var pad = Site.Pad(20, 20, 80, 80, 2);
+            var measured = new CutFillResult { PlatformResult = new CutFill(Site.SlopingTerrain()).Difference(Input(pad, new Polygon3D(pad.PtList))) };
+            typeof(AutoBalancing).GetMethod("ChangePlatformHeight", BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, new object[] { measured, new List<Platform> { pad }, 0.0 });
+            Assert.All(pad.PtList, p => Assert.Equal(5, p.Z, 6));
         }
 
         [Fact]

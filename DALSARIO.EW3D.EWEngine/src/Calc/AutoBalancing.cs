@@ -45,10 +45,11 @@ namespace DALSARIO.EW3D.EWEngine.Calc
 		public DALSARIO.CGAPINet.ElementCoordinate3D TerrainMesh { set; get; }
 
 		/// <summary>
-		/// Lifts every non-fixed platform in the group by one height so that fill minus cut meets
-		/// the target. For example, fill 1200, cut 800 and target 100 give a rest of 300, and over
-		/// 150 of free area each platform rises by 2. A group without free area, all of its
-		/// platforms fixed or none at all, has nothing to lift and is left as it is.
+		/// Moves every non-fixed platform in the group by one height so that fill minus cut meets
+		/// the target: down for too much fill, up for too much cut. For example, fill 1200, cut 800
+		/// and target 100 give a rest of 300, and over 150 of free area each platform sinks by 2.
+		/// A group without free area, all of its platforms fixed or none at all, has nothing to
+		/// move and is left as it is.
 		/// </summary>
 		private static void ChangePlatformHeight(CutFillResult cutFillResult, List<Platform> platformsInBoundary,
 			double preDeterminedQuantity)
@@ -71,7 +72,7 @@ namespace DALSARIO.EW3D.EWEngine.Calc
 				return;
 			}
 
-			decimal determinedHeight = restQuantity / platformArea;
+			decimal determinedHeight = -restQuantity / platformArea;
 			foreach (Platform platform in platformWithNoElevation)
 			{
 				var newPtList =
