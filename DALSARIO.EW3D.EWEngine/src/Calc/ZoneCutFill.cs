@@ -239,14 +239,14 @@ namespace DALSARIO.EW3D.EWEngine.Calc
 
             else
             {
-                // This overwrites the property, so once it is false it stays false on later runs.
-                // It stays true only if some platform has a Crest cut/fill ratio.
-                EnableAutoSlope = EnableAutoSlope &&
+                // Slopes run for this pass only if enabled and some platform has a Crest cut/fill
+                // ratio; the user's setting is kept for later runs.
+                var autoSlope = EnableAutoSlope &&
                                   Zone.Platforms.Any(
                                               p => p.CutFillRatios.Any(cf => cf.AutoSlope == EWData.AutoSlope.Yes));
                 try
                 {
-                    if (EnableAutoSlope)
+                    if (autoSlope)
                     {
                         AutoSlope3DVer2.Algorithms.AutoslopeComputation slopeCalc;
 
