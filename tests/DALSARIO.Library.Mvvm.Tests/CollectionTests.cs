@@ -94,5 +94,24 @@ namespace DALSARIO.Library.Mvvm.Tests
             Assert.Equal(new[] { 1, 2, 3 }, composite);
             Assert.Throws<NotSupportedException>(() => composite.Add(4));
         }
+
+        [Fact]
+        public void CompositeCollectionShiftsEventsFromZeroAfterItsFirstSourceIsRemoved()
+        {
+            var first = new ObservableCollectionEx<int>(new[] { 1, 2 });
+            var second = new ObservableCollectionEx<int>(new[] { 10 });
+            var third = new ObservableCollectionEx<int>(new[] { 20 });
+            var composite = new CompositeObservableCollection<int>();
+            composite.Add((IObservableList<int>)first);
+            composite.Add((IObservableList<int>)second);
+            composite.Add((IObservableList<int>)third);
+            third.Add(21);
+            composite.Remove(first);
+
+            var events = Record(composite);
+            third.Add(22);
+            Assert.Equal(new[] { 10, 20, 21, 22 }, composite);
+            Assert.Equal(3, events.Single().NewStartingIndex);
+        }
     }
 }

@@ -149,12 +149,12 @@ namespace DALSARIO.Library.Mvvm.DataStructures
                     bool first = true;
                     Entry prev = default(Entry);
 
-                    // Walks the entries before the item in insertion order. The first entry keeps
-                    // its stored Index. Each later entry at or past _invalidFrom gets the previous
-                    // Index plus the previous Count.
+                    // Walks the entries before the item in insertion order. The first entry starts
+                    // at 0, as prev is still default. Each later entry at or past _invalidFrom gets
+                    // the previous Index plus the previous Count.
                     foreach (var e in GetEnumerator().TakeWhile(e => e.Key != item).ToArray())
                     {
-                        if (first == false && e.Value.ID >= _invalidFrom)
+                        if (first || e.Value.ID >= _invalidFrom)
                         {
                             prev = new Entry(e.Value.ID, prev.Index + prev.Count, e.Value.Count);
                             _data[e.Key] = prev;
