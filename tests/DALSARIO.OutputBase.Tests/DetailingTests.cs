@@ -79,6 +79,23 @@ namespace DALSARIO.OutputBase.Tests
         }
 
         [Fact]
+        public void ItemTableTextsHangInsideTheirRows()
+        {
+            var doc = new vdDocument();
+            var drawer = new Drawer(doc);
+            var manager = new MovableTableManager<string>(new VectorDrawBaseControl { ActiveDocument = doc }, (m, t, x, y, z, p) => { }, "P");
+            drawer.drawNodeTable(manager, Table(), 5, 20, 0, "P");
+
+            // No text crosses a horizontal line of the table, and every text lies inside the border.
+            var rowLines = doc.Blocks.FindName("P_LineBlk_N1").Entities.OfType<vdLine>().Where(l => l.StartPoint.y == l.EndPoint.y).Select(l => l.StartPoint.y).ToList();
+            foreach (var box in doc.Blocks.FindName("P_TextBlk_N1").Entities.OfType<vdText>().Select(t => t.BoundingBox))
+            {
+                Assert.DoesNotContain(rowLines, y => y > box.Bottom && y < box.Top);
+                Assert.InRange(box.Top, rowLines.Min(), rowLines.Max());
+            }
+        }
+
+        [Fact]
         public void DraggingATableRedrawsItAtTheNewOffset()
         {
             var doc = new vdDocument();

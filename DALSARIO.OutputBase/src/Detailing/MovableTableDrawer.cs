@@ -112,10 +112,10 @@ namespace DALSARIO.OutputBase.Detailing
                     double firstBaseline = offset - 0.15 * txtheight;
                     for(int j = 0; j < splited.Length; j++) {
                         // Each value line is placed 1.4 text heights below the previous one,
-                        // starting at the same baseline as the key.
+                        // starting at the same top as the key.
                         var valuetxt = addText(document, properties[i].ValueStyle, splited[j], new Point3D(x + mkstyle + txtheight  * 0.25, offset - (0.15 + 1.4 * j) * txtheight, pos.Z), txtlayer, txtBlk);
-                        // Keeps only the depth of the last line, measured from the first baseline,
-                        // so the row grows to fit every line.
+                        // Keeps only the depth of the last line, measured from the first line's
+                        // top, so the row grows to fit every line.
                         valtxtbottom= firstBaseline - valuetxt.BoundingBox.Bottom;
                     }
 
@@ -258,10 +258,10 @@ namespace DALSARIO.OutputBase.Detailing
                 txt.Layer = doc.Layers.FindName(layer.Name);
             }
             txt.InsertionPoint = new gPoint(pt.X, pt.Y);
-            // Left and baseline justification make the insertion point the start of the text
-            // baseline, which the layout offsets above rely on.
+            // Left and top justification make the insertion point the top-left corner of the text,
+            // so it hangs below it, which the layout offsets above rely on.
             txt.HorJustify = VdConstHorJust.VdTextHorLeft;
-            txt.VerJustify = VdConstVerJust.VdTextVerBaseLine;
+            txt.VerJustify = VdConstVerJust.VdTextVerTop;
             txt.Height = style.TextHeight;
 
             if(blk != null) {
@@ -283,7 +283,7 @@ namespace DALSARIO.OutputBase.Detailing
             }
             txt.InsertionPoint = new gPoint(pt.X, pt.Y, pt.Z);
             txt.HorJustify = VdConstHorJust.VdTextHorLeft;
-            txt.VerJustify = VdConstVerJust.VdTextVerBaseLine;
+            txt.VerJustify = VdConstVerJust.VdTextVerTop;
             txt.Height = style.TextHeight;
 
             if(blk != null) {
