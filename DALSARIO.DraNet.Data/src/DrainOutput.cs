@@ -30,6 +30,14 @@ namespace DALSARIO.DraNet.Data
             return _input;
         }
 
+        /// <summary>
+        /// Version 1 files hold no input drain; the project links it after loading.
+        /// </summary>
+        internal void LinkInput(Drain input)
+        {
+            _input = input;
+        }
+
         private DrainOutput()
         {
         }
@@ -157,7 +165,8 @@ namespace DALSARIO.DraNet.Data
             Status = reader.ReadEnum<ConstraintCheckEnum>();
             FromNode = reader.ReadObject<NodeOutput>();
             ToNode = reader.ReadObject<NodeOutput>();
-            // Version 1 files end after the nodes, so the input drain stays null.
+            // Version 1 files end after the nodes, so the input drain stays null until the
+            // project links it (Project.DataCorrection).
             if (version == 1)
             {
                 return;

@@ -393,6 +393,13 @@ namespace DALSARIO.DraNet.Data
                 Result = null;
             }
 
+            // Drain outputs saved in their own version 1 hold no input drain; each takes the drain
+            // of its mark, as the analysis links them.
+            foreach (var output in (Result ?? new List<List<DrainOutput>>()).SelectMany(r => r).Where(o => o.GetInput() == null))
+            {
+                output.LinkInput(Drains.FirstOrDefault(d => d.Mark == output.Mark));
+            }
+
             // Files up to version 5 can reference networks that no longer exist. Such drains are
             // moved to the first network, which also gets a default name if it has none.
             if (version <= 5)
