@@ -109,5 +109,30 @@ namespace DALSARIO.Dranet.DranetEngine.Tests
             Assert.Equal((600.0, 2u, 950.0, "Concrete", false), (readPipe.InnerDiameter, readPipe.NOpening, readPipe.MinH, readPipe.PartFamilyName, readPipe.EndNodeIL.Iterate));
             Assert.Equal(0.012, readPipe.Properties.ManningCoefficient(readPipe));
         }
+
+        [Fact]
+        public void PipeCulvertSavedInVersion3IsReadBack()
+        {
+            var pipe = new PipeCulvert(End(Sump("A", 0, 100000), 98000), End(Sump("B", 50000, 99500), 97800),
+                new Params.Drain.PipeCulvertDrain(), Rain(0), "", 2, 300, 50) { InnerDiameter = 600 };
+            var current = new MemoryStream();
+            pipe.Serialize(new BinaryWriter(current));
+            // Version 3 is version 4 with H after the diameter: the last 20 bytes are the cover,
+            // the wall thickness and the barrel count.
+            var bytes = current.ToArray();
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            writer.Write(3);
+            writer.Write(bytes, 4, bytes.Length - 24);
+            writer.Write(pipe.H);
+            writer.Write(bytes, bytes.Length - 20, 20);
+            stream.Position = 0;
+            var read = new PipeCulvert();
+
+            read.Deserialize(new BinaryReader(stream));
+
+            // Cover 300 + wall 50 + diameter 600.
+            Assert.Equal((600.0, 2u, 950.0), (read.InnerDiameter, read.NOpening, read.MinH));
+        }
     }
 }

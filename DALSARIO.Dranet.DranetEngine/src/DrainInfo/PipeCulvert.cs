@@ -249,11 +249,7 @@ namespace DALSARIO.Dranet.DranetEngine.DrainInfo
             // Older layouts have no barrel count, so a single barrel is assumed.
             NOpening = 1;
             InnerDiameter = reader.ReadDouble();
-            // The first skipped value is the stored H; see the next line.
-            reader.ReadDouble();
-            // This second skip also consumes a value that belongs to later fields, so Deserialize2
-            // and Deserialize3 read their fields one value further on than Serialize2 and
-            // Serialize3 wrote them.
+            // Skips the stored H, which is derived from the start-node depth.
             reader.ReadDouble();
         }
 
