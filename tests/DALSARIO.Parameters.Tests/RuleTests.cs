@@ -30,6 +30,12 @@ namespace DALSARIO.Parameters.Tests
         }
 
         [Fact]
+        public void SuDrainTypeHasTheShortCodeOfItsDrains()
+        {
+            Assert.Equal("SUDrain", DraNet.Drain.DrainTypeStringConverter.ToShortString(DraNet.Drain.DrainType.SUDrain));
+        }
+
+        [Fact]
         public void PlatformGridSizePresetSetsTheSizeAndUserDefinedKeepsIt()
         {
             var analysis = new EW3D.Analysis { PlatformGridSizeType = PlatformGridSizeEnum.High };

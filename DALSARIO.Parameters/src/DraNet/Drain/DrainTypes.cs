@@ -241,6 +241,8 @@ namespace DALSARIO.Parameters.DraNet.Drain
                     return "UStandard";
                 case DrainType.UDrainDWF:
                     return "UDWF";
+                case DrainType.SUDrain:
+                    return "SUDrain";
                 default:
                     throw new Exception("Drain type not found!");
             }
