@@ -1,6 +1,9 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using DALSARIO.DataSharing;
+using DALSARIO.DataSharing.EW3D;
 using DALSARIO.Geometry;
 using DALSARIO.PondCAD.Engine;
 using Xunit;
@@ -84,6 +87,30 @@ namespace DALSARIO.DraNet.Data.Tests
             Assert.Single(project.Drains.Record);
             Assert.True(project.Redo());
             Assert.Single(project.Catchments.Record);
+        }
+
+        [Fact]
+        public void CatchmentTimeOfConcentrationGrowsWithTheCubeRootOfItsFlowLength()
+        {
+            // The earthworks platform beside the project rises 1 in 100 northwards (y in mm).
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(Path.Combine(folder, "Earthworks"));
+            var plane = new List<Point3D> { new Point3D(-10000, -10000, 9.9), new Point3D(60000, -10000, 9.9), new Point3D(60000, 60000, 10.6), new Point3D(-10000, 60000, 10.6) };
+            Assert.True(new SharedDataFactory().SaveEW3DPlatforms(Color.Red, 1, new List<EW3DPlatform> { new EW3DPlatform("P1", "10", plane, false, false) },
+                false, new List<EW3DPlatform>(), Path.Combine(folder, "Earthworks", "net.pfs")));
+            var project = new LegacyProject { FilePath = Path.Combine(folder, "Drainage", "net.dra") };
+            project.InitiateUndoRedo();
+            project.Nodes.Add(new PointD(0, 0), 10, false, 0);
+            project.Nodes.Add(new PointD(40000, 0), 9, false, 0);
+            var marks = project.Nodes.Record.Select(n => n.Mark).ToList();
+            var drain = project.Drains.Add(marks[0], marks[1], 9, true, 8, true, new List<PointD>(), DrainType.Box,
+                true, 200, true, 5, ARIValues.TenYears, false, 0, false, 0);
+
+            // Overland flow from the drain's midpoint to the centroid, 27 m up the slope:
+            // S = 0.27 / 27 x 100 = 1, so t = 107 n 27^(1/3) / 1 = 321 n.
+            var catchment = project.Catchments.Add(drain.Mark, new List<PointD> { new PointD(0, 0), new PointD(40000, 0), new PointD(40000, 54000), new PointD(0, 54000) });
+
+            Assert.Equal(321 * drain.Manning, catchment.TC, 9);
         }
 
         [Fact]

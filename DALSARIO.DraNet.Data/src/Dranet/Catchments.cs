@@ -176,10 +176,9 @@ namespace DALSARIO.Dranet.Data
                 Drain linked = ProjectRef.Drains.Record.Find(d => { return d.Mark == Drain; });
                 if (linked == null)
                     return 0;
-                // The distance term is raised to the power 0.0, so it always equals 1, and tc
-                // depends only on the linked drain's Manning value and on S. Without a linked
-                // drain, 0 is returned.
-                double tc = 107.0 * linked.Manning * Math.Pow(DistanceToDrain / 1000.0, 0.0);
+                // Overland flow time 107 n L^(1/3) with L in metres, n the linked drain's Manning
+                // value. Without a linked drain, 0 is returned.
+                double tc = 107.0 * linked.Manning * Math.Pow(DistanceToDrain / 1000.0, 1.0 / 3);
                 // A zero or negative slope returns 0 instead of dividing by it.
                 return S > 0 ? tc / S : 0;
             }
