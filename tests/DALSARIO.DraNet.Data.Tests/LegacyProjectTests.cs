@@ -90,12 +90,12 @@ namespace DALSARIO.DraNet.Data.Tests
         }
 
         [Fact]
-        public void CatchmentTimeOfConcentrationGrowsWithTheCubeRootOfItsFlowLength()
+        public void CatchmentTimeOfConcentrationFollowsItsFlowLengthAndSlope()
         {
-            // The earthworks platform beside the project rises 1 in 100 northwards (y in mm).
+            // The earthworks platform beside the project rises 32 in 100 northwards (y in mm).
             var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(Path.Combine(folder, "Earthworks"));
-            var plane = new List<Point3D> { new Point3D(-10000, -10000, 9.9), new Point3D(60000, -10000, 9.9), new Point3D(60000, 60000, 10.6), new Point3D(-10000, 60000, 10.6) };
+            var plane = new List<Point3D> { new Point3D(-10000, -10000, 6.8), new Point3D(60000, -10000, 6.8), new Point3D(60000, 60000, 29.2), new Point3D(-10000, 60000, 29.2) };
             Assert.True(new SharedDataFactory().SaveEW3DPlatforms(Color.Red, 1, new List<EW3DPlatform> { new EW3DPlatform("P1", "10", plane, false, false) },
                 false, new List<EW3DPlatform>(), Path.Combine(folder, "Earthworks", "net.pfs")));
             var project = new LegacyProject { FilePath = Path.Combine(folder, "Drainage", "net.dra") };
@@ -107,10 +107,10 @@ namespace DALSARIO.DraNet.Data.Tests
                 true, 200, true, 5, ARIValues.TenYears, false, 0, false, 0);
 
             // Overland flow from the drain's midpoint to the centroid, 27 m up the slope:
-            // S = 0.27 / 27 x 100 = 1, so t = 107 n 27^(1/3) / 1 = 321 n.
+            // S = 8.64 / 27 x 100 = 32, so t = 107 n 27^(1/3) / 32^(1/5) = 160.5 n.
             var catchment = project.Catchments.Add(drain.Mark, new List<PointD> { new PointD(0, 0), new PointD(40000, 0), new PointD(40000, 54000), new PointD(0, 54000) });
 
-            Assert.Equal(321 * drain.Manning, catchment.TC, 9);
+            Assert.Equal(160.5 * drain.Manning, catchment.TC, 9);
         }
 
         [Fact]

@@ -176,11 +176,11 @@ namespace DALSARIO.Dranet.Data
                 Drain linked = ProjectRef.Drains.Record.Find(d => { return d.Mark == Drain; });
                 if (linked == null)
                     return 0;
-                // Overland flow time 107 n L^(1/3) with L in metres, n the linked drain's Manning
-                // value. Without a linked drain, 0 is returned.
+                // Overland flow time 107 n L^(1/3) / S^(1/5) with L in metres, n the linked drain's
+                // Manning value and S in percent. Without a linked drain, 0 is returned.
                 double tc = 107.0 * linked.Manning * Math.Pow(DistanceToDrain / 1000.0, 1.0 / 3);
                 // A zero or negative slope returns 0 instead of dividing by it.
-                return S > 0 ? tc / S : 0;
+                return S > 0 ? tc / Math.Pow(S, 0.2) : 0;
             }
         }
 
