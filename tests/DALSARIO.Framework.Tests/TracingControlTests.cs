@@ -52,5 +52,20 @@ namespace DALSARIO.Framework.Tests
             Assert.Equal(Path.GetDirectoryName(Path.Combine(dir, "plan.dxf")), parent.Document.SupportPath);
             Assert.Equal(new[] { "regen", "zoom", "regen", "zoom" }, parent.Calls);
         }
+
+        [Fact]
+        public void LoadingATracingOverOneLeftInTheDrawingReplacesItsLayers()
+        {
+            var parent = new Parent();
+            parent.TracingInfo = new TracingInfo(new TracingInfoTests.FakeProject { ProjectPath = Path.GetTempPath() }) { Filename = "plan.dxf" };
+            parent.Document.Layers.Add("Road");
+            new TracingControl { ContentControl = parent }.LoadTracing();
+
+            // A new control, as after reopening the project: the drawing holds the tracing, but
+            // TracingLoaded is false.
+            new TracingControl { ContentControl = parent }.LoadTracing();
+
+            Assert.Equal(new[] { "0", "Road", "Trace_0_Replace" }, parent.Document.Layers.Cast<vdLayer>().Select(l => l.Name).OrderBy(n => n));
+        }
     }
 }

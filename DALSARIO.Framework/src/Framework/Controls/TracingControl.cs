@@ -143,6 +143,10 @@ namespace DALSARIO.Framework.Controls
         /// </summary>
         private void InsertTraceBlock()
         {
+            // Cleared before the prefix is added, as the prefix would hide the old tracing's
+            // layers from the removal by LayerPrefix.
+            ClearTracingData();
+
             string prefix = "AllThisAreInputLayers_";
             for (int i = 0; i < document.Layers.Count; i++)
             {
@@ -153,7 +157,6 @@ namespace DALSARIO.Framework.Controls
             // Taken before the block is imported, so the list holds only the drawing's own
             // (temporarily prefixed) layers.
             List<string> skipLayers = ContentControl.SkipLayers(prefix);
-            ClearTracingData();
 
             // insert new trace block
             vdBlock tracingBlock = CreateTracingBlock(document, ContentControl.TracingInfo.FilePath);
