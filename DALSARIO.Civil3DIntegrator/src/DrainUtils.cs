@@ -128,9 +128,12 @@ namespace DALSARIO.Civil3DIntegrator
                 case DrainTypes.ID.VShape:
                     return IsDimensionSame((VShape)dimensionBase, boxDimFunc(), limits);
                 case DrainTypes.ID.HalfRound:
-                    return true;
+                    // Only the width: SyncPartInformation builds a half-round from the part's
+                    // width alone.
+                    return Math.Round(((HalfRound)dimensionBase).W1, (int)limits.NSignificantDigit) == Math.Round(boxDimFunc().Item1, (int)limits.NSignificantDigit);
                 case DrainTypes.ID.Block:
-                    return true;
+                    var (blockWidth, blockHeight) = boxDimFunc();
+                    return Math.Round(((Block)dimensionBase).W1, (int)limits.NSignificantDigit) == Math.Round(blockWidth, (int)limits.NSignificantDigit) && Math.Round(((Block)dimensionBase).H2, (int)limits.NSignificantDigit) == Math.Round(blockHeight, (int)limits.NSignificantDigit);
                 case DrainTypes.ID.Trapezoid:
                     return IsDimensionSame((Trapezoid)dimensionBase, boxDimFunc(), limits);
                 default:
