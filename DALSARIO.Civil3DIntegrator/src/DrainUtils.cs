@@ -59,7 +59,7 @@ namespace DALSARIO.Civil3DIntegrator
             }
             else if (info.DrainShape == DrainTypes.ID.Block)
             {
-                GenerateDimensionList(c3DPartList, drainType, (ps) => { var (w, h) = ps.GetBoxDimensionMM(); return new Block(drainType) { W1 = w, W2 = w / drainTypesTemplate.HalfRoundIteration.W1Ratio, H2 = h, MaterialThickness = 70 }; }, limits);
+                GenerateDimensionList(c3DPartList, drainType, (ps) => { var (w, h) = ps.GetBoxDimensionMM(); return new Block(drainType) { W1 = w, W2 = w / drainTypesTemplate.BlockIteration.W1Ratio, H2 = h, MaterialThickness = 70 }; }, limits);
             }
             else if (info.DrainShape == DrainTypes.ID.Trapezoid)
             {
