@@ -175,9 +175,9 @@ namespace DALSARIO.Civil3DIntegrator
         {
             base.UpdateEdgeAction(ts, networkGroupInfo, pipeObjectId, target);
             var pipeC3D = ts.GetObject<Pipe>(pipeObjectId, OpenMode.ForRead);
-            // A null drain type from the lookup makes the next line throw, so every synced pipe
-            // needs a matching mapping.
-            target.DrainType = FindDALSARIOPipeType(ts, networkGroupInfo, pipeC3D);
+            // With no family or no mapping for it the drain keeps its type; a new drain takes the
+            // project's default drain type.
+            target.DrainType = FindDALSARIOPipeType(ts, networkGroupInfo, pipeC3D) ?? target.DrainType ?? _proj.Parameters.DrainTypes[_proj.Parameters.DrainTypes.DefaultDrainType].First();
             target.Dimension = SetSelectedDimension(pipeC3D, target.DrainType.Dimensions, Limits);
             SetH1Dimension(target);
         }

@@ -212,9 +212,9 @@ namespace DALSARIO.Civil3DIntegrator
 
             var cadDWGEntity = ts.GetObject<Pipe>(pipeObjectId, OpenMode.ForRead);
 
-            // Can be null when the family has no mapping or no reference, and the diameter lookup
-            // below would then fail.
-            target.PipeType = FindDALSARIOPipeType(ts, networkGroupInfo, cadDWGEntity);
+            // With no family or no mapping for it the sewer keeps its type; a new sewer takes the
+            // project's first type, as a new water pipe does.
+            target.PipeType = FindDALSARIOPipeType(ts, networkGroupInfo, cadDWGEntity) ?? target.PipeType ?? _proj.Parameters.PipeTypes.Types.First();
             target.SewerType = SewerTypes.Gravity;
 
             var diameterMM = cadDWGEntity.GetDiameterMM();
