@@ -85,6 +85,17 @@ namespace DALSARIO.PondCAD.Engine.Tests
         }
 
         [Fact]
+        public void Table5A3AtNinetyPercentInterpolatesBetweenAreas()
+        {
+            double volume, inlet, outlet, weir;
+
+            // Region 1 low-lying rows (1 ha, 90 %) and (2 ha, 90 %), halfway between.
+            new table5A3RegionItem().getData(CitiesInMalaysia.KualaLumpur, Terrain.Lowlying, 90, 1.5, out volume, out inlet, out outlet, out weir);
+            Assert.Equal((540 + 1360) / 2.0, volume, 6);
+            Assert.Equal((195 + 276) / 2.0, outlet, 6);
+        }
+
+        [Fact]
         public void NearestDistrictToAPositionIsFoundWithItsDistance()
         {
             var site = new NearestGaugeLocation(3, 8, 24, 101, 41, 24);

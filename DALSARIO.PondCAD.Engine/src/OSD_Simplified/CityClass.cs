@@ -235,13 +235,20 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
                     indexBigPercentageBig = indexBigPercentageSmall + 1;
                 else
                     indexBigPercentageBig = indexBigPercentageSmall;
-                // At 90 percent or at the 5 area limit, the second area bracket copies the first.
-                // The final area interpolation then receives valueBigPercentage == valueSmallPercentage and returns it
-                // unchanged.
-                if (ImperviousAreaPercentage == 90 || ImperviousArea == 5)
+                // At the 5 area limit, the second area bracket copies the first. The final area
+                // interpolation then receives valueBigPercentage == valueSmallPercentage and returns it
+                // unchanged. At 90 percent below that limit, the second bracket is the 90 percent row
+                // of the next larger area, used twice like the first.
+                if (ImperviousArea == 5)
                 {
                     indexSmallPercentageBig = indexBigPercentageBig;
                     indexSmallPercentageSmall = indexBigPercentageSmall;
+                }
+                else if (ImperviousAreaPercentage == 90)
+                {
+                    indexSmallPercentageBig = Region1[terrainIndex].List.FindIndex(x => x.Percentage == ImperviousAreaPercentage
+                             && x.Area > ImperviousArea);
+                    indexSmallPercentageSmall = indexSmallPercentageBig;
                 }
                 else
                 {
@@ -353,10 +360,16 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
                     indexBigPercentageBig = indexBigPercentageSmall + 1;
                 else
                     indexBigPercentageBig = indexBigPercentageSmall;
-                if (ImperviousAreaPercentage == 90 || ImperviousArea == 5)
+                if (ImperviousArea == 5)
                 {
                     indexSmallPercentageBig = indexBigPercentageBig;
                     indexSmallPercentageSmall = indexBigPercentageSmall;
+                }
+                else if (ImperviousAreaPercentage == 90)
+                {
+                    indexSmallPercentageBig = Region2[terrainIndex].List.FindIndex(x => x.Percentage == ImperviousAreaPercentage
+                             && x.Area > ImperviousArea);
+                    indexSmallPercentageSmall = indexSmallPercentageBig;
                 }
                 else
                 {
@@ -450,10 +463,16 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
                     indexBigPercentageBig = indexBigPercentageSmall + 1;
                 else
                     indexBigPercentageBig = indexBigPercentageSmall;
-                if (ImperviousAreaPercentage == 90 || ImperviousArea == 5)
+                if (ImperviousArea == 5)
                 {
                     indexSmallPercentageBig = indexBigPercentageBig;
                     indexSmallPercentageSmall = indexBigPercentageSmall;
+                }
+                else if (ImperviousAreaPercentage == 90)
+                {
+                    indexSmallPercentageBig = Region3[terrainIndex].List.FindIndex(x => x.Percentage == ImperviousAreaPercentage
+                             && x.Area > ImperviousArea);
+                    indexSmallPercentageSmall = indexSmallPercentageBig;
                 }
                 else
                 {
@@ -547,10 +566,16 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
                     indexBigPercentageBig = indexBigPercentageSmall + 1;
                 else
                     indexBigPercentageBig = indexBigPercentageSmall;
-                if (ImperviousAreaPercentage == 90 || ImperviousArea == 5)
+                if (ImperviousArea == 5)
                 {
                     indexSmallPercentageBig = indexBigPercentageBig;
                     indexSmallPercentageSmall = indexBigPercentageSmall;
+                }
+                else if (ImperviousAreaPercentage == 90)
+                {
+                    indexSmallPercentageBig = Region4[terrainIndex].List.FindIndex(x => x.Percentage == ImperviousAreaPercentage
+                             && x.Area > ImperviousArea);
+                    indexSmallPercentageSmall = indexSmallPercentageBig;
                 }
                 else
                 {
@@ -644,10 +669,16 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
                     indexBigPercentageBig = indexBigPercentageSmall + 1;
                 else
                     indexBigPercentageBig = indexBigPercentageSmall;
-                if (ImperviousAreaPercentage == 90 || ImperviousArea == 5)
+                if (ImperviousArea == 5)
                 {
                     indexSmallPercentageBig = indexBigPercentageBig;
                     indexSmallPercentageSmall = indexBigPercentageSmall;
+                }
+                else if (ImperviousAreaPercentage == 90)
+                {
+                    indexSmallPercentageBig = Region5[terrainIndex].List.FindIndex(x => x.Percentage == ImperviousAreaPercentage
+                             && x.Area > ImperviousArea);
+                    indexSmallPercentageSmall = indexSmallPercentageBig;
                 }
                 else
                 {
