@@ -30,7 +30,8 @@ namespace DALSARIO.PondCAD.Engine
             });
         }
 
-        public static Dictionary<Enum, T> DeserializeDict<T>(BinaryReader reader)
+        public static Dictionary<Enum, T> DeserializeDict<TKey, T>(BinaryReader reader)
+        where TKey : Enum
         where T : IMESSerialize
         {
             var list = IMESSerializeHelper.ReadList<(Enum, T)>(reader, () =>
@@ -38,9 +39,9 @@ namespace DALSARIO.PondCAD.Engine
                 int type = reader.ReadInt32();
                 T val = Activator.CreateInstance<T>();
                 val.Deserialize(reader);
-                // The key is rebuilt from the plain integer only, so the concrete enum type is not
-                // recovered.
-                return (Enum.ToObject(typeof(Enum), type) as Enum, val);
+                // Only the integer is stored, so the key is rebuilt as the enum type TKey that the
+                // caller names.
+                return (Enum.ToObject(typeof(TKey), type) as Enum, val);
             });
             // ToDictionary throws on duplicate keys, so a stream holding the same key twice fails
             // here.

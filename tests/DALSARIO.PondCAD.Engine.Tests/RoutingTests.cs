@@ -87,5 +87,17 @@ namespace DALSARIO.PondCAD.Engine.Tests
             Assert.Equal(1.5, table.InitialWaterLevel);
             Assert.Equal("next", reader.ReadString());
         }
+
+        [Fact]
+        public void EnumKeyedDictionaryReadsBackWithItsKeys()
+        {
+            var stream = new MemoryStream();
+            var data = new Dictionary<Enum, DetPond.StorageRelation> { [ARIValues.TenYears] = new DetPond.StorageRelation { Stage = 1.5 } };
+            PondSerializerHelper.Serialize(data, new BinaryWriter(stream));
+            stream.Position = 0;
+
+            var read = PondSerializerHelper.DeserializeDict<ARIValues, DetPond.StorageRelation>(new BinaryReader(stream));
+            Assert.Equal(1.5, read[ARIValues.TenYears].Stage);
+        }
     }
 }
