@@ -96,6 +96,16 @@ namespace DALSARIO.PondCAD.Engine.Tests
         }
 
         [Fact]
+        public void DischargeMethodOnATerrainWithoutRowsGivesNaN()
+        {
+            double inlet, outlet, weir;
+
+            // The low-lying discharge table has no rows.
+            new table5A3RegionItem().getDataDischargeMethod(Terrain.Lowlying, 0.05, 0.02, out inlet, out outlet, out weir);
+            Assert.True(double.IsNaN(inlet) && double.IsNaN(outlet) && double.IsNaN(weir));
+        }
+
+        [Fact]
         public void NearestDistrictToAPositionIsFoundWithItsDistance()
         {
             var site = new NearestGaugeLocation(3, 8, 24, 101, 41, 24);

@@ -783,7 +783,8 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
         /// Sizes the inlet and weir from the Inlet flow, and the outlet from the permitted
         /// discharge PSD, using the terrain's discharge table. Inputs below the first row take the
         /// first row's values, and inputs at or above the last row take the last row's values.
-        /// There is no extrapolation and no NaN once a terrain is found.
+        /// There is no extrapolation and no NaN once a terrain with rows is found; a terrain whose
+        /// table has no rows leaves all three outputs NaN.
         /// </summary>
         public void getDataDischargeMethod(Terrain terrainType, double Inlet, double PSD, 
             out double inletDia, out double outletDia, out double weirArea)
@@ -793,6 +794,8 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
             weirArea = double.NaN;
             outletDia = double.NaN;
             int terrainIndex = regionDischarge.FindIndex(x => x.TerrainType == terrainType);
+            if (regionDischarge[terrainIndex].List.Count == 0)
+                return;
             // The last row at or below the inflow. This assumes the rows are in ascending order of
             // Discharge.
             int indexOutletSmall = regionDischarge[terrainIndex].List.FindLastIndex(x =>  x.Discharge <= Inlet);
