@@ -110,6 +110,16 @@ namespace DALSARIO.VectorDrawUtilities.Tests
         }
 
         [Fact]
+        public void ReadingATextStyleThroughTheTableKeepsItsHeight()
+        {
+            var doc = new vdDocument();
+            doc.TextStyles.Standard.Height = 2.5;
+            var styles = VTextStyles.Create(doc.TextStyles);
+            Assert.NotNull(styles.FindName(styles.STANDARD.Name));
+            Assert.Equal(2.5, doc.TextStyles.Standard.Height);
+        }
+
+        [Fact]
         public void ConvertersPickTheWrapperAndDropAClosingPoint()
         {
             Assert.IsType<VCircle>(Convertor.VDrawConvert.FromVdFigure(new vdCircle()));

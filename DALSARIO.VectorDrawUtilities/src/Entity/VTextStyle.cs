@@ -5,7 +5,7 @@ using VectorDraw.Render;
 namespace DALSARIO.VectorDrawUtilities.Entity
 {
 	/// <summary>
-	/// Wraps a vdTextstyle. Building a wrapper changes the underlying style.
+	/// Wraps a vdTextstyle.
 	/// </summary>
 	public sealed class VTextStyle : VPrimary
 	{
@@ -197,9 +197,6 @@ namespace DALSARIO.VectorDrawUtilities.Entity
 		public VTextStyle(vdTextstyle obj)
 			: base(obj)
 		{
-			// Every construction, including each index or enumeration in VTextStyles, resets the
-			// style's Height to 0 on the shared engine object.
-			Me.Height = 0.0;
 		}
 	}
 

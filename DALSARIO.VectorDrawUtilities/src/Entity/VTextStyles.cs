@@ -7,9 +7,7 @@ using VectorDraw.Professional.vdPrimaries;
 namespace DALSARIO.VectorDrawUtilities.Entity
 {
 	/// <summary>
-	/// Wraps the document's text style table. Each access returns a new wrapper, and since the
-	/// VTextStyle constructor sets Height to 0, simply reading STANDARD, the indexers, FindName,
-	/// Add or the enumerator resets that style's height.
+	/// Wraps the document's text style table. Each access returns a new wrapper.
 	/// </summary>
 	public sealed class VTextStyles : IEnumerable, IDisposable
 	{
