@@ -71,6 +71,17 @@ namespace DALSARIO.VectorDrawUtilities.Tests
         }
 
         [Fact]
+        public void AnUnknownBlockNameLeavesTheInsertsBlock()
+        {
+            var doc = new vdDocument();
+            var block = new VBlock(doc.Blocks.Add("plot"));
+            block.AddPolygon(new List<PointD> { new PointD(0, 0), new PointD(4, 0), new PointD(4, 3) });
+            var insert = new VBlock(doc.Blocks.Add("sheet")).AddInsert(block, new PointD(0, 0), 1, 1, 0);
+            insert.BlockName = "missing";
+            Assert.Equal(("plot", 1), (insert.BlockName, insert.Count));
+        }
+
+        [Fact]
         public void GeometryWrapperTurnsScalesAndMovesAboutBasePoints()
         {
             var line = new VLine(new vdLine(new gPoint(1, 0), new gPoint(2, 0)));

@@ -25,11 +25,11 @@ namespace DALSARIO.VectorDrawUtilities.Entity
 
             set
             {
-                // Without a document the assignment is silently ignored. An unknown name sets
-                // Block to whatever FindName returns for a miss.
+                // Without a document the assignment is silently ignored. An unknown name leaves
+                // Block unchanged.
                 if (Me.Document != null)
                 {
-                    Me.Block = Me.Document.Blocks.FindName(value);
+                    Me.Block = Me.Document.Blocks.FindName(value) ?? Me.Block;
                 }
             }
             
