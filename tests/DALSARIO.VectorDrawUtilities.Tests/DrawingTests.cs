@@ -98,6 +98,16 @@ namespace DALSARIO.VectorDrawUtilities.Tests
         }
 
         [Fact]
+        public void MatrixTransformsA2dPointIntoTheRefArgument()
+        {
+            var mat = new VMatrix(new Matrix());
+            mat.TranslateMatrix(10, 20, 0);
+            var result = PointD.Empty;
+            mat.TransformPt2d(new PointD(1, 2), ref result);
+            Assert.Equal((11.0, 22.0), (result.X, result.Y));
+        }
+
+        [Fact]
         public void WrappersMapFillAndJustificationBothWays()
         {
             var text = new VText(new vdText());

@@ -248,10 +248,10 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         //  Transform xy pair.
         public void TransformPt2d(DALSARIO.Geometry.PointD pt, ref DALSARIO.Geometry.PointD v)
         {
-            // The result is written into pv, a local that is dropped on return; the ref parameter
-            // v is never assigned.
+            // The engine writes the result into pv, which is then passed back through v.
             VectorDraw.Geometry.gPoint pv = new VectorDraw.Geometry.gPoint();
             m_mat.TransformPt2d(VectorDrawUtilities.Convertor.GeometryConvert.ToGPoint(pt), pv);
+            v = VectorDrawUtilities.Convertor.GeometryConvert.ToPointD(pv);
         }
 
         //  Transform v, only rotation, no translation.
