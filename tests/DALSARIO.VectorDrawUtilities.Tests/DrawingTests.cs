@@ -179,6 +179,17 @@ namespace DALSARIO.VectorDrawUtilities.Tests
         }
 
         [Fact]
+        public void HatchCircleWedgesAreQuarterSectors()
+        {
+            var symbol = new HatchCircleWithX(new vdDocument()) { Radius = 10 };
+            Assert.True(symbol.Init(Color.Black, Color.White, new vdHatchProperties(), "cross"));
+            var field = typeof(HatchCircleWithX).GetField("circleBlock", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            var wedges = ((VectorDraw.Professional.vdPrimaries.vdBlock)field.GetValue(symbol)).Entities.OfType<vdPolyline>().ToList();
+            Assert.Equal(2, wedges.Count);
+            Assert.All(wedges, w => Assert.InRange(w.Area(), 0.97 * System.Math.PI * 25, System.Math.PI * 25));
+        }
+
+        [Fact]
         public void WarningSignIsPlacedAtThePointAndRefusesAUsedName()
         {
             var doc = new vdDocument();

@@ -112,10 +112,10 @@ namespace DALSARIO.VectorDrawUtilities.Entity
             plineL.PenColor = penColor;
             plineL.PenWidth = Radius * 0.08;
             plineL.VertexList.Add(new gPoint(0, 0));
-            plineL.VertexList.Add(new gPoint(-Radius * Math.Cos(0.7854), Radius * Math.Sin(0.7854)));
+            plineL.VertexList.Add(new gPoint(Radius * Math.Cos(0.7854), Radius * Math.Sin(0.7854)));
             plineL.VertexList.AddRange(arc1.GetSamplePoints());     // 这里需要把vdArc.getSamplePoints()返回的IEnumerable<gPoint>
                                                                     // 变成VertexList（也是IEnumerable<gPoint>）
-            plineL.VertexList.Add(new gPoint(Radius * Math.Cos(0.7854), Radius * Math.Sin(0.7854)));
+            plineL.VertexList.Add(new gPoint(-Radius * Math.Cos(0.7854), Radius * Math.Sin(0.7854)));
             plineL.VertexList.Add(new gPoint(0, 0));
             // Both wedges are given the same hatch object, so the second FillColor assignment
             // writes the same shared instance.
@@ -129,9 +129,9 @@ namespace DALSARIO.VectorDrawUtilities.Entity
             plineR.PenColor = penColor;
             plineR.PenWidth = Radius * 0.08;
             plineR.VertexList.Add(new gPoint(0, 0));
-            plineR.VertexList.Add(new gPoint(Radius * Math.Cos(0.7854), -Radius * Math.Sin(0.7854)));
-            plineR.VertexList.AddRange(arc2.GetSamplePoints(count:26));      // 设置 count 控制圆弧精度，改变阴影与圆弧的契合度
             plineR.VertexList.Add(new gPoint(-Radius * Math.Cos(0.7854), -Radius * Math.Sin(0.7854)));
+            plineR.VertexList.AddRange(arc2.GetSamplePoints(count:26));      // 设置 count 控制圆弧精度，改变阴影与圆弧的契合度
+            plineR.VertexList.Add(new gPoint(Radius * Math.Cos(0.7854), -Radius * Math.Sin(0.7854)));
             plineR.VertexList.Add(new gPoint(0, 0));
             plineR.HatchProperties = hatch;
             // 设置颜色（既是 线的颜色，也是 填充颜色）
