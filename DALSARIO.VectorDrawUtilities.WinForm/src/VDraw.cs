@@ -183,73 +183,77 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
         {
             get
             {
-                // Reports the default only when the control cursor is the default and no custom
-                // pointer is set. A custom pointer that matches none of the cursors below also
-                // falls through to the default.
-                if (VdrawControl.Cursor == System.Windows.Forms.Cursors.Default &&
-                    VdrawControl.BaseControl.GetCustomMousePointer() == null)
+                // Reads the custom pointer that the setter sets. Default when none is set; a custom
+                // pointer that matches none of the cursors below also falls through to the default.
+                var cursor = VdrawControl.BaseControl.GetCustomMousePointer();
+                if (cursor == null)
                 {
                     return MouseCursorEnum.DEFAULT;
                 }
-                if (VdrawControl.Cursor == System.Windows.Forms.Cursors.Arrow)
+                if (cursor == System.Windows.Forms.Cursors.Arrow)
                 {
                     return MouseCursorEnum.ARROW;
                 }
-                if (VdrawControl.Cursor == System.Windows.Forms.Cursors.Cross)
+                if (cursor == System.Windows.Forms.Cursors.Cross)
                 {
                     return MouseCursorEnum.CROSS;
                 }
-                if (VdrawControl.Cursor == System.Windows.Forms.Cursors.IBeam)
+                if (cursor == System.Windows.Forms.Cursors.IBeam)
                 {
                     return MouseCursorEnum.IBEAM;
                 }
-                if (VdrawControl.Cursor == System.Windows.Forms.Cursors.SizeAll)
+                if (cursor == System.Windows.Forms.Cursors.SizeAll)
                 {
                     return MouseCursorEnum.SIZEALL;
                 }
-                if (VdrawControl.Cursor == System.Windows.Forms.Cursors.SizeNESW)
+                if (cursor == System.Windows.Forms.Cursors.SizeNESW)
                 {
                     return MouseCursorEnum.SIZENESW;
                 }
 
-                if (VdrawControl.Cursor == System.Windows.Forms.Cursors.SizeNS)
+                if (cursor == System.Windows.Forms.Cursors.SizeNS)
                 {
                     return MouseCursorEnum.SIZENS;
                 }
 
-                if (VdrawControl.Cursor == System.Windows.Forms.Cursors.SizeNWSE)
+                if (cursor == System.Windows.Forms.Cursors.SizeNWSE)
                 {
                     return MouseCursorEnum.SIZENWSE;
                 }
 
-                if (VdrawControl.Cursor == System.Windows.Forms.Cursors.SizeWE)
+                if (cursor == System.Windows.Forms.Cursors.SizeWE)
                 {
                     return MouseCursorEnum.SIZEWE;
                 }
 
-                if (VdrawControl.Cursor == System.Windows.Forms.Cursors.UpArrow)
+                if (cursor == System.Windows.Forms.Cursors.UpArrow)
                 {
                     return MouseCursorEnum.UPARROW;
                 }
 
-                if (VdrawControl.Cursor == System.Windows.Forms.Cursors.WaitCursor)
+                if (cursor == System.Windows.Forms.Cursors.WaitCursor)
                 {
                     return MouseCursorEnum.WAIT;
                 }
 
-                if (VdrawControl.Cursor == System.Windows.Forms.Cursors.No)
+                if (cursor == System.Windows.Forms.Cursors.No)
                 {
                     return MouseCursorEnum.NO;
                 }
 
-                if (VdrawControl.Cursor == System.Windows.Forms.Cursors.AppStarting)
+                if (cursor == System.Windows.Forms.Cursors.AppStarting)
                 {
                     return MouseCursorEnum.APPSTARTING;
                 }
 
-                if (VdrawControl.Cursor == System.Windows.Forms.Cursors.SizeAll)
+                if (cursor == System.Windows.Forms.Cursors.SizeAll)
                 {
                     return MouseCursorEnum.SIZE;
+                }
+
+                if (cursor == System.Windows.Forms.Cursors.Hand)
+                {
+                    return MouseCursorEnum.HAND;
                 }
 
                 return MouseCursorEnum.DEFAULT;
@@ -325,8 +329,7 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                     cur = System.Windows.Forms.Cursors.Cross;
                 }
 
-                // The pointer is set on the base control, not on VdrawControl.Cursor, which the
-                // getter compares.
+                // The pointer is set on the base control, where the getter reads it.
                 VdrawControl.BaseControl.SetCustomMousePointer(cur);
 
                 // Refreshes only when a custom cursor or a cursor file was in effect before.

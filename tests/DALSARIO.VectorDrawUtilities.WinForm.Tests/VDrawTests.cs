@@ -265,6 +265,15 @@ namespace DALSARIO.VectorDrawUtilities.WinForm.Tests
         }
 
         [Fact]
+        public void MouseCursorReadsBackTheCursorItSet()
+        {
+            vdraw.MouseCursor = MouseCursorEnum.CROSS;
+            Assert.Equal(MouseCursorEnum.CROSS, vdraw.MouseCursor);
+            vdraw.MouseCursor = MouseCursorEnum.HAND;
+            Assert.Equal(MouseCursorEnum.HAND, vdraw.MouseCursor);
+        }
+
+        [Fact]
         public void AnArrowBlockIsRebuiltFromTheRatio()
         {
             var arrow = vdraw.CreateArrow("arrow", 0.5);
