@@ -710,8 +710,9 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
             }
             set
             {
+                // An unknown name leaves the active dimension style unchanged.
                 if (Doc != null)
-                    Doc.ActiveDimStyle = Doc.DimStyles.FindName(value);
+                    Doc.ActiveDimStyle = Doc.DimStyles.FindName(value) ?? Doc.ActiveDimStyle;
             }
         }
 
@@ -735,9 +736,9 @@ namespace DALSARIO.VectorDrawUtilities.WinForm
                 {
                     // Spaces are turned into underscores before the lookup, so "My Style" is
                     // looked up as "My_Style". Names stored with spaces are therefore not found by
-                    // this setter.
+                    // this setter; a name not found leaves the active style unchanged.
                     var styleName = value.Replace(" ", "_");
-                    Doc.ActiveTextStyle = Doc.TextStyles.FindName(styleName);
+                    Doc.ActiveTextStyle = Doc.TextStyles.FindName(styleName) ?? Doc.ActiveTextStyle;
                 }
             }
         }

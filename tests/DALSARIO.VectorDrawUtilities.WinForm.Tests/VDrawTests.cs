@@ -158,6 +158,15 @@ namespace DALSARIO.VectorDrawUtilities.WinForm.Tests
         }
 
         [Fact]
+        public void AnUnknownTextStyleNameLeavesTheActiveStyle()
+        {
+            vdraw.Doc.TextStyles.Add("My_Style");
+            vdraw.ActiveTextStyle = "My_Style";
+            vdraw.ActiveTextStyle = "missing";
+            Assert.Equal("My_Style", vdraw.ActiveTextStyle);
+        }
+
+        [Fact]
         public void ColourIndexesCountFromOneAndZeroIsTheBackground()
         {
             Assert.True(vdraw.RGBToColorIndex(10, 20, 30, 0));
