@@ -254,7 +254,7 @@ public partial class VDraw : UserControl, IVDraw
 		var retVal = Doc.ActionUtility.getUserRectViewCS(GeometryConvert.ToGPoint(pt), out Box box);
 		if (box != null)
 		{
-			rect = new RectangleD(box.Left, box.Top, box.Width, box.Height);
+			rect = new RectangleD(box.Left, box.Bottom, box.Width, box.Height);
 		}
 		return (UtilStatusCode)retVal;
 	}
