@@ -90,5 +90,21 @@ namespace DALSARIO.RenviTra.Report.Tests
             Assert.Equal(new[] { "R1;0.00;150.00", "R1;150.00;200.00" },
                 sheets.Select(s => string.Join(";", ((string)s.XProperties.FindName(Markers.VertMark).PropValue).Split(';').Take(3))));
         }
+
+        [Fact]
+        public void ASheetEndingPastTheRoadIsDrawn()
+        {
+            var road = new TestRoad();
+            var (doc, renderer) = Setup(road);
+            // The sheet ends 50 m past the road's 200 m.
+            renderer.VerticalSegments[road].VerticalSegments[0] = new VerticalDetailingSegmentInfo(0, 250, DALSARIO.Geometry.PointD.Empty);
+
+            var regen = System.Threading.Tasks.Task.Run(() => renderer.Regen(VertCurveLabelInfo.GetDefaults.ToList()));
+
+            Assert.True(regen.Wait(System.TimeSpan.FromSeconds(30)));
+            var texts = Assert.Single(Sheets(doc)).Block.Entities.OfType<vdText>().Select(t => t.TextString).ToList();
+            Assert.Contains("CH 180.000 ", texts);
+            Assert.Contains("CH 250.000 ", texts);
+        }
     }
 }

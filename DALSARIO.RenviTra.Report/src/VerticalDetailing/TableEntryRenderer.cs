@@ -37,9 +37,9 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
             }
 
             chainages.Add(startCh);
-            // Steps by XInterval but never past the road length; if endCH is beyond Road.Length, i
-            // stops at the length and the loop never ends.
-            for (var i = startCh; i < endCH; i = Math.Min(i + Settings.XInterval, Road.Length))
+            // Steps by XInterval but never past the road length; if endCH is beyond Road.Length,
+            // the steps end below the length and endCH is added after them.
+            for (var i = startCh; i < endCH && i < Road.Length; i = Math.Min(i + Settings.XInterval, Road.Length))
             {
                 chainages.Add(i);
             }
@@ -62,7 +62,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
             // origin rather than with startCH.
             var start = -offset;
             chainages.Add(start);
-            for (var i = start; i < endCH; i = Math.Min(i + Settings.XInterval, Road.Length))
+            for (var i = start; i < endCH && i < Road.Length; i = Math.Min(i + Settings.XInterval, Road.Length))
             {
                 chainages.Add(i);
             }
