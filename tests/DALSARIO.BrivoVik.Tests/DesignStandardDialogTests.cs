@@ -108,5 +108,11 @@ namespace DALSARIO.BrivoVik.Tests
             Assert.StartsWith("The selection must be one of the cells in white", Assert.Single(shown));
             Assert.Equal(TypeOfLocation.Urban, line.LocationType);
         }
+
+        [Fact]
+        public void AnInstanceWithNoStandardGetsTheDefaultLabel()
+        {
+            Assert.Equal("Rural []: ", new DesignStandardUIEditor().EditValue(new Roads.Context("not a road"), null, null));
+        }
     }
 }

@@ -84,9 +84,9 @@ namespace DALSARIO.BrivoVik.UIEditor
                 }
             }
             // Returns a display string of the current choice, not the object, formatted for the
-            // active standard type.
+            // active standard type (without the category when there is no project).
             var dType = new DesignType { Category = cat, DesignStandardID = dsID, LocationType = loc, TerrainType = type };
-            return dType.ToString(std.Parameter.RoadDesign.DesignStandards == Parameters.Road.ParaRoad.StandardType.V1);
+            return dType.ToString(std?.Parameter.RoadDesign.DesignStandards == Parameters.Road.ParaRoad.StandardType.V1);
         }
 
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
