@@ -21,7 +21,7 @@ namespace DALSARIO.MiTS.Common.Data.Compatibility
         }
 
         /// <summary>
-        /// FontSize is not written back, so the old style keeps its previous size.
+        /// The old style keeps whole sizes, so a fractional FontSize is cut to a whole number.
         /// </summary>
         public void ReverseConvert(ReportTextStyle oldStyle, TextStyle newStyle)
         {
@@ -29,6 +29,7 @@ namespace DALSARIO.MiTS.Common.Data.Compatibility
             oldStyle.IsBold = newStyle.Bold;
             oldStyle.TextColor = Utilities.ColorConversion.ToSystemColor(newStyle.Color);
             oldStyle.Font = newStyle.FontName;
+            oldStyle.Size = (int)newStyle.FontSize;
             oldStyle.Justify = newStyle.HorizontalAlignment;
             oldStyle.IsItalic = newStyle.Italic;
             oldStyle.IsUnderline = newStyle.Underline;
