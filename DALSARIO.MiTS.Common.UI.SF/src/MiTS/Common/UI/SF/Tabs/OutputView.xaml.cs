@@ -173,15 +173,14 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tabs
             Render(Extensions?.Extensions);
             ContentProperties.SetNavigationProvider(this, new vdNavigationProvider(Document));
             var plot = this.DataContext as SimpleOutputDrawingVM;
-            // plot.SetExportUnitFromExportFormat is read without a null check, so this needs a
-            // SimpleOutputDrawingVM DataContext even though RenderMode falls back when plot is
-            // null.
+            // RenderMode and the export unit flag fall back to their defaults when the DataContext
+            // is not a SimpleOutputDrawingVM.
             ContentProperties.SetExporter(this, new VDrawExporter(
                 () => Document,
                 true,
                 plot != null ? plot.RenderMode : RenderMode.AsVectorGraphics,
                 () => Dispatcher.Get(() => LayoutUpdater),
-                plot.SetExportUnitFromExportFormat
+                plot?.SetExportUnitFromExportFormat ?? true
                 )
             {
                 LoggerProps = (this.DataContext as ILoggerElement)?.LoggerProps
