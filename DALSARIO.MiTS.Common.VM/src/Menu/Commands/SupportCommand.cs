@@ -91,8 +91,8 @@ namespace DALSARIO.MiTS.Common.VM.Menu.Commands
                         _fileProvider.File = Path.Combine(tempFolder.Path, "diagnostics.glp");
                         _logManager.Package(_packagingMethods[LogPackagingMethod.File]);
                         mail.Attachments.Add(_fileProvider.File, OlAttachmentType.olByValue);
-                        // The message is displayed only when a project is open and its backup
-                        // succeeds; otherwise no mail window appears.
+                        // The project backup is attached only when a project is open and its
+                        // backup succeeds; the message is displayed either way.
                         if (_state.IsProjectOpen)
                         {
                             context.Description = "Creating project backup...";
@@ -106,14 +106,14 @@ namespace DALSARIO.MiTS.Common.VM.Menu.Commands
                             if (bRes)
                             {
                                 mail.Attachments.Add(newProjPath, OlAttachmentType.olByValue);
-                                context.Description = "Opening e-mail...";
-                                mail.Display(false);
                             }
                             else
                             {
                                 _msgBoxSvc.Show(result, "");
                             }
                         }
+                        context.Description = "Opening e-mail...";
+                        mail.Display(false);
 
                     }
                 }
