@@ -271,8 +271,8 @@ namespace DALSARIO.BrivoVik {
                 MaxSurveyorPoint = Parameter.EW3DAnalysis.MaxSurveyorPoints,
             };
 
-            // In MeshSize mode the platform grid size is used with ConstantMeshMethod; in any
-            // other mode MeshSize is passed to SizeMeshMethod.
+            // In ConstantStepPerPlatform mode the platform grid size is used with ConstantMeshMethod;
+            // in any other mode MeshSize is passed to SizeMeshMethod.
             if (Parameter.EW3DAnalysis.MeshMethod == MeshingMethod.ConstantStepPerPlatform) {
                 ZoneCutFill.MeshMethod = new ConstantMeshMethod(Parameter.EW3DAnalysis.PlatformGridSize);
             } else {
