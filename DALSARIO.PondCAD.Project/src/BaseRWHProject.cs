@@ -990,9 +990,9 @@ namespace DALSARIO.PondCAD.Project
         /// </summary>
         public void CalcRequiredTankStorage()
         {
-            // Harvest is computed only if it has never run. A stale harvest, where
-            // HarvestedRainfallCalculated is false after an input change, is reused as it stands.
-            if (harvestedRainfallDataSum == null) CalculateHarvestedRainfall();
+            // Harvest is computed if it has never run, or if an input change has cleared
+            // HarvestedRainfallCalculated since it last ran.
+            if (harvestedRainfallDataSum == null || !HarvestedRainfallCalculated) CalculateHarvestedRainfall();
 
             // The demand used to size the tank depends on whether rain covers the need. When
             // yearly demand exceeds the yearly harvest, the tank is sized against the harvest

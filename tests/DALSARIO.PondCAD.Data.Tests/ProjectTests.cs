@@ -129,6 +129,25 @@ namespace DALSARIO.PondCAD.Data.Tests
         }
 
         [Fact]
+        public void RainwaterTankIsSizedAgainFromTheHarvestOfAChangedRoof()
+        {
+            // 120 l a day of use; the dry months' 20 mm from a larger roof covers more of it.
+            BaseRWHProject Tank(double roof)
+            {
+                var rwh = new BaseRWHProject { AvgMonthlyRainfallData = new double[] { 300, 200, 100, 20, 20, 20, 20, 20, 20, 100, 200, 300 }, RoofFootprint = roof };
+                rwh.AddIndoorAppliance("Toilet", "l/flush", 6, 20);
+                rwh.CalcRequiredTankStorage();
+                return rwh;
+            }
+            var changed = Tank(100);
+            changed.RoofFootprint = 200;
+            changed.CalcRequiredTankStorage();
+            var fresh = Tank(200);
+            Assert.Equal((fresh.TotalYearlyHarvestedRainfall, fresh.RequiredTankStorage), (changed.TotalYearlyHarvestedRainfall, changed.RequiredTankStorage));
+            Assert.NotEqual(Tank(100).RequiredTankStorage, changed.RequiredTankStorage);
+        }
+
+        [Fact]
         public void PondModulesAreSavedAndLoadedBack()
         {
             var pond = DetentionPond();
