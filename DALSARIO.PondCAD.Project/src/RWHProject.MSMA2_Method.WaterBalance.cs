@@ -716,7 +716,7 @@ namespace DALSARIO.PondCAD.Project
 		/// </summary>
 		public void CalcRequiredTankStorage()
 		{
-			if (this.harvestedRainfallDataSum == null)
+			if (this.harvestedRainfallDataSum == null || !this.HarvestedRainfallCalculated)
 				this.CalculateHarvestedRainfall();
 
 			if (this.AvgYearlyWaterDemand > this.TotalYearlyHarvestedRainfall)

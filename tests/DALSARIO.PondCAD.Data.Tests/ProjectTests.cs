@@ -148,6 +148,23 @@ namespace DALSARIO.PondCAD.Data.Tests
         }
 
         [Fact]
+        public void WaterBalanceTankIsSizedAgainFromTheHarvestOfAChangedRoof()
+        {
+            BaseRWHProject_MSMA2_WaterBalance Tank(double roof)
+            {
+                var rwh = new BaseRWHProject_MSMA2_WaterBalance { AvgMonthlyRainfallData = new double[] { 300, 200, 100, 20, 20, 20, 20, 20, 20, 100, 200, 300 }, RoofFootprint = roof };
+                rwh.AddIndoorAppliance("Toilet", "l/flush", 6, 20);
+                rwh.CalcRequiredTankStorage();
+                return rwh;
+            }
+            var changed = Tank(100);
+            changed.RoofFootprint = 200;
+            changed.CalcRequiredTankStorage();
+            var fresh = Tank(200);
+            Assert.Equal((fresh.TotalYearlyHarvestedRainfall, fresh.RequiredTankStorage), (changed.TotalYearlyHarvestedRainfall, changed.RequiredTankStorage));
+        }
+
+        [Fact]
         public void PondModulesAreSavedAndLoadedBack()
         {
             var pond = DetentionPond();
