@@ -354,10 +354,12 @@ namespace DALSARIO.PondCAD.Project
                         }
                         else if (areaProvider.PondType == PondDetailingType.DetDrain)
                         {
-                            // When the single type is DetDrainPond, this Add uses a key that is
-                            // already in the dictionary and throws ArgumentException.
+                            // The drain basin is already in the dictionary, so both other shapes
+                            // are added with defaults.
                             detPrj_MSMA2_TimeArea.PondSizing.areaProviders.Add(
-                                PondDetailingType.DetDrain, new DetDrainPond());
+                                PondDetailingType.Rectangular, new RectangularPond());
+                            detPrj_MSMA2_TimeArea.PondSizing.areaProviders.Add(
+                                PondDetailingType.Irregular, new IrregularPond());
                         }
                         if (!this.detPrj_MSMA2_TimeArea.PondSizing.areaProviders.ContainsKey(PondDetailingType.DetDrain))
                         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 using DALSARIO.Library.Serialization;
 using DALSARIO.Parameters;
 using DALSARIO.Parameters.PondCAD;
@@ -216,6 +217,30 @@ namespace DALSARIO.PondCAD.Data.Tests
             back.Load(file);
             Assert.Equal(("Site", ModuleProjectDescription.MSMA2.OSD, 1.5), (back.Name, back.CurrentSelectedItem, back.OSDProject_MSMA2.CatchmentArea));
             Assert.Equal(("Test", 12d), (back.DetPondProject.Location, back.DetPondProject.CatchmentArea));
+        }
+
+        /// <summary>Saves a project, then keeps only the drain basin of a pond's shapes, as older files hold one PondType.</summary>
+        private static PondProject LoadWithOnlyADrainBasin(string items, string pond)
+        {
+            var file = System.IO.Path.GetTempFileName();
+            new PondProject(new ParaIDF(), new ParaSedBasin(), new ParaOSD()) { Name = "Site" }.Save(file);
+            var xml = XDocument.Load(file);
+            var providers = xml.Root.Element(items).Element(pond).Element("PondSizing").Element("AreaProviders");
+            providers.ReplaceWith(providers.Elements("PondType").Single(p => (string)p.Attribute("Type") == "DetDrain"));
+            // Saved apart from the result files, which hold the shape in use too.
+            file = System.IO.Path.GetTempFileName();
+            xml.Save(file);
+            var back = new PondProject(new ParaIDF(), new ParaSedBasin(), new ParaOSD());
+            back.Load(file);
+            return back;
+        }
+
+        [Fact]
+        public void OlderTimeAreaPondFileWithOnlyADrainBasinIsLoaded()
+        {
+            var sizing = LoadWithOnlyADrainBasin("DetPondItems_MSMA2_TimeArea", "DetPond_MSMA2_TimeArea").DetPondProject_MSMA2_TimeArea.PondSizing;
+            Assert.Equal(PondDetailingType.DetDrain, sizing.CurrentAreaProvider);
+            Assert.Equal(new[] { PondDetailingType.Rectangular, PondDetailingType.Irregular, PondDetailingType.DetDrain }, sizing.areaProviders.Keys.OrderBy(k => k).ToArray());
         }
     }
 }
