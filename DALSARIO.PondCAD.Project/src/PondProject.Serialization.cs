@@ -270,8 +270,8 @@ namespace DALSARIO.PondCAD.Project {
                     detPrj.PondSizing.CurrentAreaProvider = selected;
                 } else {
                     // With no AreaProviders element, a single PondType element is read. The other
-                    // of the rectangular and irregular models is added as a fresh default, so both
-                    // can still be chosen.
+                    // of the rectangular and irregular models (both, for a drain basin) is added as
+                    // a fresh default, so both can still be chosen.
                     elemHolder = elemPondSizing.Element("PondType");
                     if (elemHolder != null) {
                         var pondTmp = readPondType(elemHolder);
@@ -282,7 +282,8 @@ namespace DALSARIO.PondCAD.Project {
                         } else if (pondTmp.PondType == PondDetailingType.Irregular) {
                             detPrj.PondSizing.areaProviders.Add(PondDetailingType.Rectangular, new RectangularPond());
                         } else if (pondTmp.PondType == PondDetailingType.DetDrain) {
-                            detPrj.PondSizing.areaProviders.Add(PondDetailingType.DetDrain, new DetDrainPond());
+                            detPrj.PondSizing.areaProviders.Add(PondDetailingType.Rectangular, new RectangularPond());
+                            detPrj.PondSizing.areaProviders.Add(PondDetailingType.Irregular, new IrregularPond());
                         }
 
                         // Detention Basin(Drain) must also be available in existing files.

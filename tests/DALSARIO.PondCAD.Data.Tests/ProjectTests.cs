@@ -236,6 +236,14 @@ namespace DALSARIO.PondCAD.Data.Tests
         }
 
         [Fact]
+        public void OlderPondFileWithOnlyADrainBasinIsLoaded()
+        {
+            var sizing = ((DetPondProject)LoadWithOnlyADrainBasin("DetPondItems", "DetPond").DetPondProject).PondSizing;
+            Assert.Equal(PondDetailingType.DetDrain, sizing.CurrentAreaProvider);
+            Assert.Equal(new[] { PondDetailingType.Rectangular, PondDetailingType.Irregular, PondDetailingType.DetDrain }, sizing.areaProviders.Keys.OrderBy(k => k).ToArray());
+        }
+
+        [Fact]
         public void OlderTimeAreaPondFileWithOnlyADrainBasinIsLoaded()
         {
             var sizing = LoadWithOnlyADrainBasin("DetPondItems_MSMA2_TimeArea", "DetPond_MSMA2_TimeArea").DetPondProject_MSMA2_TimeArea.PondSizing;
