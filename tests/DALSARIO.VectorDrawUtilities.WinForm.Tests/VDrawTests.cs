@@ -154,14 +154,6 @@ namespace DALSARIO.VectorDrawUtilities.WinForm.Tests
 
             vdraw.Doc.TextStyles.Add("My_Style");
             vdraw.ActiveTextStyle = "My Style";
-            Assert.Equal("My_Style", vdraw.ActiveTextStyle);
-        }
-
-        [Fact]
-        public void AnUnknownTextStyleNameLeavesTheActiveStyle()
-        {
-            vdraw.Doc.TextStyles.Add("My_Style");
-            vdraw.ActiveTextStyle = "My_Style";
             vdraw.ActiveTextStyle = "missing";
             Assert.Equal("My_Style", vdraw.ActiveTextStyle);
         }
