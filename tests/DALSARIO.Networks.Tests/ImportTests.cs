@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using DALSARIO.Geometry;
 using DALSARIO.Networks.Actions;
@@ -83,6 +84,14 @@ namespace DALSARIO.Networks.Tests
 
             var none = new ImportOptions(new string[0], new Limits { MaxLength = 1000 });
             Assert.Empty(new NetworkImporterFactory<Pipe, Manhole>(new Network(), () => new Manhole()).Create(none).Import(Drawing()));
+        }
+
+        [Fact]
+        public void A_sloped_pipe_is_cut_at_the_maximum_length_in_plan()
+        {
+            var pipes = new NetworkImporterFactory<Pipe, Manhole>(new Network(), () => new Manhole()).Create(Options(maxLength: 12)).Import(Drawing()).ToList();
+            // 12 m along in plan is 2 m down the leg that falls from 10 to 9.
+            Assert.Equal((10000d, 2000d, 9.8), (pipes[0].To.X, Math.Round(pipes[0].To.Y, 6), Math.Round(pipes[0].EndInvertLevel, 6)));
         }
 
         [Fact]

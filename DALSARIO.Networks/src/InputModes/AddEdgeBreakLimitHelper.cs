@@ -70,7 +70,9 @@ namespace DALSARIO.Networks.InputModes
                 {
                     foreach (var d in internalPtDic[i])
                     {
-                        var internalPoint = connPipeLine.Interpolate_Abs(d);
+                        // d is a plan distance, so it is taken as a share of the plan length; a
+                        // leg that is vertical in plan is only ever cut at its start.
+                        var internalPoint = connPipeLine.Interpolate(d == 0 ? 0 : d / connPipeLine.ConvertTo2D().Length);
                         point_series.EndPoint = internalPoint;
                         point_series = new PointSeries();
                         result.Add(point_series);
@@ -99,8 +101,8 @@ namespace DALSARIO.Networks.InputModes
             var i = 0;
             foreach (var segment in allPoints.Pairwise())
             {
-                // Distances are measured in plan from 2D points, while pieces are cut on the 3D
-                // line, so the cut positions follow plan length.
+                // Distances are measured in plan from 2D points; each cut is placed on the 3D line
+                // at the same share of its plan length.
                 var line = new LineD(segment.Item1.ToPointD(), segment.Item2.ToPointD());
                 remnantLimit = CutLineProcess(internalPts, line, i, remnantLimit, 0, Limit);
                 i++;
