@@ -1,13 +1,51 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using DALSARIO.Geometry;
+using DALSARIO.Library.ActionsManager.Interfaces;
+using DALSARIO.MiTS.Common.Data;
+using DALSARIO.MiTS.Common.VM.Renderers;
 using DALSARIO.Networks.Actions;
 using DALSARIO.Networks.Data;
+using DALSARIO.Networks.InputModes;
+using DALSARIO.Networks.InputTools;
 using Xunit;
 
 namespace DALSARIO.Networks.Tests
 {
     public class ActionTests
     {
+        /// <summary>Node input whose constructor, which needs WPF's weak collection events, is not run; it holds only its text box.</summary>
+        private class NodeInput : NodeInputVM<Manhole, Pipe>
+        {
+            private NodeInput() : base(null, null, null, null, null, null, null, null, null) { }
+            protected override IAction CreateDeleteNodesAction(IEnumerable<Manhole> nodes) => throw new NotSupportedException();
+            protected override AddNodeAction<Pipe, Manhole> CreateAddNodeAction(Manhole node, double tolerance, PrefixedNumericMarkGenerator marks) => throw new NotSupportedException();
+
+            public static NodeInput WithTextBox()
+            {
+                var input = (NodeInput)FormatterServices.GetUninitializedObject(typeof(NodeInput));
+                typeof(NodeInputVM<Manhole, Pipe>).GetField("<TextBox>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(input, new OffsetTextBoxVM(null));
+                return input;
+            }
+        }
+
+        [Fact]
+        public void A_typed_length_beyond_the_pipe_puts_its_end_node_that_far_along_the_pipe()
+        {
+            var pipe = new Pipe(new Manhole("A", 0, 0), new Manhole("B", 10000, 3000), new PointD(4000, 3000));
+            var input = NodeInput.WithTextBox();
+            var extend = new ExtendEdgeAction<Pipe, Manhole>(input, pipe, null) { Node = pipe.To };
+
+            // The pipe runs 5000 to its bend and 6000 more to B, so 13000 lies 2000 past B.
+            input.TextBox.Value = 13000;
+            extend.MousePosition = new PointD(1, 1);
+
+            Assert.Equal(new PointD(12000, 3000), extend.ActualPosition);
+        }
+
         [Fact]
         public void Deleting_a_node_joins_its_pipes_and_reversing_turns_uphill_pipes_and_both_are_undone()
         {

@@ -67,6 +67,7 @@ namespace DALSARIO.Networks.InputTools
                     foreach (var line in lines)
                     {
                         curLine = line;
+                        value = remaining;
 
                         // A length beyond the total is not clamped: the leftover extrapolates past
                         // the end of the last segment.
@@ -77,8 +78,6 @@ namespace DALSARIO.Networks.InputTools
 
                         remaining -= line.Length;
                     }
-
-                    value = remaining;
                 }
 
                 ActualPosition = curLine.Interpolate_Abs(value);
