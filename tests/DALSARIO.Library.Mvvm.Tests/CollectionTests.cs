@@ -96,6 +96,22 @@ namespace DALSARIO.Library.Mvvm.Tests
         }
 
         [Fact]
+        public void CompositeCollectionShiftsAReplaceInALaterSource()
+        {
+            var first = new ObservableCollectionEx<int>(new[] { 1, 2 });
+            var second = new ObservableCollectionEx<int>(new[] { 10, 11 });
+            var composite = new CompositeObservableCollection<int>();
+            composite.Add((IObservableList<int>)first);
+            composite.Add((IObservableList<int>)second);
+
+            var events = Record(composite);
+            second[1] = 12;
+            Assert.Equal(new[] { 1, 2, 10, 12 }, composite);
+            Assert.Equal(NotifyCollectionChangedAction.Replace, events.Single().Action);
+            Assert.Equal(3, events.Single().NewStartingIndex);
+        }
+
+        [Fact]
         public void CompositeCollectionShiftsEventsFromZeroAfterItsFirstSourceIsRemoved()
         {
             var first = new ObservableCollectionEx<int>(new[] { 1, 2 });

@@ -88,9 +88,8 @@ namespace DALSARIO.Library.Mvvm.DataStructures
                     break;
 
                 case NotifyCollectionChangedAction.Replace:
-                    // Forwarded unchanged, so its index stays relative to the source list, not the
-                    // combined view. Counts are unchanged by a replace.
-                    RaiseCollectionChanged(e);
+                    // The index is shifted like the others. Counts are unchanged by a replace.
+                    RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(e.Action, e.NewItems, e.OldItems, accStartIndex + e.NewStartingIndex));
                     break;
 
                 case NotifyCollectionChangedAction.Move:
