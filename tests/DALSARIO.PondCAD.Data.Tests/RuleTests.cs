@@ -6,6 +6,7 @@ using DALSARIO.PondCAD.Data.Entities.Culvert;
 using DALSARIO.PondCAD.Data.Entities.Pump;
 using DALSARIO.PondCAD.Data.Entities.Storage;
 using DALSARIO.PondCAD.Data.Parameters.Culvert;
+using DALSARIO.PondCAD.Data.Parameters.ESCP;
 using DALSARIO.PondCAD.Engine;
 using DALSARIO.PondCAD.Project;
 using Xunit;
@@ -137,6 +138,14 @@ namespace DALSARIO.PondCAD.Data.Tests
 
             osd.Type = null;
             Assert.Throws<NullReferenceException>(() => osd.PondSizing.CalculatePSD());
+        }
+
+        [Fact]
+        public void LengthSlopeFactorAtThreePercentFollowsTheSoilLossCurve()
+        {
+            // (L / 22.13)^0.3 (65.41 sin^2 + 4.56 sin + 0.065), the curve of the 1 and 2% rows.
+            double sin = Math.Sin(Math.Atan(0.03));
+            Assert.Equal(Math.Pow(50 / 22.13, 0.3) * (65.41 * sin * sin + 4.56 * sin + 0.065), new LSFactors().Interpolate(50, 3), 2);
         }
     }
 }

@@ -186,6 +186,19 @@ namespace DALSARIO.PondCAD.Data.Parameters.ESCP
             Value[3, 10] = 0.379;
             Value[3, 11] = 0.4;
 
+            Value[4, 0] = 0.127;
+            Value[4, 1] = 0.167;
+            Value[4, 2] = 0.206;
+            Value[4, 3] = 0.233;
+            Value[4, 4] = 0.271;
+            Value[4, 5] = 0.334;
+            Value[4, 6] = 0.377;
+            Value[4, 7] = 0.411;
+            Value[4, 8] = 0.464;
+            Value[4, 9] = 0.506;
+            Value[4, 10] = 0.541;
+            Value[4, 11] = 0.572;
+
             Value[5, 0] = 0.135;
             Value[5, 1] = 0.195;
             Value[5, 2] = 0.257;
