@@ -429,10 +429,9 @@ namespace DALSARIO.Road.Engine.EntityEngines.Junctions
 			}
 			catch
 			{
-				// Any failure to find an intersection sets the shared radius element to 0 and
-				// returns null, not ArgumentOutOfRangeException. Because of this, the radius
-				// search never retries this case.
-				radius.MainRadius = 0;
+				// Any failure to find an intersection returns null, not
+				// ArgumentOutOfRangeException, and leaves the shared radius element as it is.
+				// Because of this, the radius search never retries this case.
 				return null;
 			}
 
