@@ -48,6 +48,7 @@ namespace DALSARIO.Road.Engine.EntityEngines
 
         private readonly CrossSectionParams _crossSectionParams;
         private RoadEndAreas _endAreas;
+        private readonly object _endAreasLock = new object();
         private readonly HorzGeometryMonitor _horzMonitor;
         private readonly DesignProvider _designSpeedProvider;
         private bool _isInitializing = false;
@@ -167,8 +168,11 @@ namespace DALSARIO.Road.Engine.EntityEngines
             // rebuilds them lazily from the current cross sections.
             System.Threading.Tasks.Task.Run(() =>
             {
-                _endAreas?.Dispose();
-                _endAreas = null;
+                lock (_endAreasLock)
+                {
+                    _endAreas?.Dispose();
+                    _endAreas = null;
+                }
                 RaisePropertyChanged(nameof(EndAreaDefinition));
             });
         }
@@ -486,9 +490,12 @@ namespace DALSARIO.Road.Engine.EntityEngines
             {
                 // Built on first access after each invalidation; the interval is multiplied by
                 // 1000 when passed to RoadEndAreas.
-                if (_endAreas == null)
-                    _endAreas = new RoadEndAreas(this, GetAllCrossSections(new OffsetFormatter(new ChainageFormatter(0, false), Road.ChainageOffset), _crossSectionParams), _crossSectionParams.Interval * 1000);
-                return _endAreas.Definition;
+                lock (_endAreasLock)
+                {
+                    if (_endAreas == null)
+                        _endAreas = new RoadEndAreas(this, GetAllCrossSections(new OffsetFormatter(new ChainageFormatter(0, false), Road.ChainageOffset), _crossSectionParams), _crossSectionParams.Interval * 1000);
+                    return _endAreas.Definition;
+                }
             }
         }
         #endregion
