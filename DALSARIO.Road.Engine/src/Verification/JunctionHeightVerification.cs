@@ -21,12 +21,14 @@ namespace DALSARIO.Road.Engine.Verification
     public class JunctionHeightVerification : VerificationBase
     {
         private readonly Calculation _calc;
+        private readonly JunctionTEngine _junction;
 
         public JunctionHeightVerification(JunctionTEngine j, IEntityDisplayFactory<RoadString> roadDisplayFac, IEntityDisplayFactory<VerticalPoint> displayFac, BackgroundTasksManager tasksManager)
         {
             _calc = new Calculation(j, roadDisplayFac, displayFac, tasksManager);
             _calc.PropertyChanged += OnCalculationChanged;
 
+            _junction = j;
             j.GeometryChanged += OnGeometryChanged;
             j.MajorRoad.Geometries.VerticalGeometryChanged += OnGeometryChanged;
             j.MinorRoad.Geometries.VerticalGeometryChanged += OnGeometryChanged;
@@ -55,6 +57,14 @@ namespace DALSARIO.Road.Engine.Verification
         private void OnGeometryChanged(object sender, EventArgs e)
         {
             _calc.UpdateValueAsync();
+        }
+
+        public override void Dispose()
+        {
+            _junction.GeometryChanged -= OnGeometryChanged;
+            _junction.MajorRoad.Geometries.VerticalGeometryChanged -= OnGeometryChanged;
+            _junction.MinorRoad.Geometries.VerticalGeometryChanged -= OnGeometryChanged;
+            base.Dispose();
         }
 
         private class Calculation : AsyncCalculation<JunctionHeightOutput>
