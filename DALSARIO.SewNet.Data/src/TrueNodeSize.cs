@@ -27,13 +27,11 @@ namespace DALSARIO.SewNet.Data
             GetDiameterSize(connectedEdges, d => d.Diameter.InnerDiameter);
 
         /// <summary>
-        /// Adds two wall thicknesses to the largest outer diameter; for example OD 0.5 and a
-        /// largest thickness of 0.03 give 0.56. The thickness maximum may come from a different
-        /// pipe than the diameter maximum.
+        /// The largest outer diameter, which already holds both walls; for example ID 0.44 and a
+        /// thickness of 0.03 give 0.5.
         /// </summary>
         protected override double GetOuterSize(List<Sewer> connectedEdges) =>
-            GetDiameterSize(connectedEdges, d => d.Diameter.OuterDiameter)
-            + (connectedEdges.Count == 0 ? 0 : 2 * connectedEdges.Max(d => d.Diameter.Thickness));
+            GetDiameterSize(connectedEdges, d => d.Diameter.OuterDiameter);
 
         private double GetDiameterSize(List<Sewer> connectingEdges, Func<Sewer, double> diameterFunc)
         {

@@ -170,9 +170,9 @@ namespace DALSARIO.SewNet.Data.Tests
             var size = new TrueNodeSize(new[] { big, small });
 
             Assert.Equal(300, size.GetInnerSize(a));
-            // Largest outer diameter 400, plus twice the thickest wall, 60.
-            Assert.Equal(520, size.GetOuterSize(a));
-            Assert.Equal(150 + 2 * 60 + 2 * 60, size.GetOuterSize(c));
+            // The largest outer diameter, 300 + 2 x 50, already holds the walls.
+            Assert.Equal(400, size.GetOuterSize(a));
+            Assert.Equal(150 + 2 * 60, size.GetOuterSize(c));
         }
     }
 
