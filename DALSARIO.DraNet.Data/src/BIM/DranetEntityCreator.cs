@@ -116,7 +116,7 @@ namespace DALSARIO.DraNet.Data.BIM
                     var diameter = pipe.Dimension.TotalWidth;
                     // The default case passes zero as the wall thickness for the circular hollow
                     // profile.
-                    return CreateCircularHollowProfile(Model, diameter, 0d);
+                    return CreateCircularHollowProfile(Model, diameter / 2, 0d);
                 }
             }
         }
@@ -313,13 +313,12 @@ namespace DALSARIO.DraNet.Data.BIM
         }
 
         /// <summary>
-        /// The Circle is given diameter as its second argument and the outline is lifted by
-        /// diameter / 2; whether that places the lowest point at y = 0 depends on how Circle reads
-        /// that argument.
+        /// The Circle takes a radius, and the outline is lifted by that radius so its lowest point
+        /// sits at y = 0.
         /// </summary>
         private static PolyHoles CreateCirclePolygon(double diameter)
         {
-            var path = new Circle(PointD.Empty, diameter);
+            var path = new Circle(PointD.Empty, diameter / 2);
             var holes = new PolyHoles(path.ToPolygon(), new PolygonD[] { });
             holes.Translate(0, diameter / 2);
             return holes;
