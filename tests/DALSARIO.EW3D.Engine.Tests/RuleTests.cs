@@ -185,6 +185,25 @@ namespace DALSARIO.EW3D.Engine.Tests
         }
 
         [Fact]
+        public void EndAreaLeavesOutAPadBeyondTheSurveyedGround()
+        {
+            // The sections run to x 150 m, the ground only to 100 m. Pad A (x 10..40 m at 2 m) has
+            // 20 m2 of cut and 5 m2 of fill per section, 800 and 200 m3 over 40 m; pad B
+            // (x 110..140 m) has no ground under it and adds nothing.
+            var pads = new[] { Site.Pad(10000, 20000, 40000, 80000, 2000), Site.Pad(110000, 20000, 140000, 80000, 8000) };
+            var snapped = Site.Snap(pads);
+            var method = new EndAreaTerrainPlatform(Site.SlopingTerrain(), Site.WithoutSlopes(snapped.Platforms),
+                PlatformConverter.Convert(pads), new List<BoundaryPoly3DInfo>(), OglArea.Boundary);
+            var definition = new SimpleEndAreaDefinition { ReferenceLine = new LineD(0, 30000, 150000, 30000), Interval = 40000, Extent = -40000 };
+            var calculation = new EndAreaCalculation(new CutLineAreaCompute(method), definition, new BoundaryCollection(), new Material());
+
+            calculation.Execute(new CalculationContext());
+
+            var total = calculation.Result.Outputs.Single().Volumes.Single(v => v.BoundaryMark == null);
+            Assert.Equal((800, 200), (Math.Round(total.Cut / 1e9), Math.Round(total.Fill / 1e9)));
+        }
+
+        [Fact]
         public void CurveCorrectionWeighsEachSectionsMaterialByItsOffsetFromTheMeanRadius()
         {
             // Sections along x and along y meet at the origin; their midpoints lie 20 from it. Each

@@ -118,9 +118,12 @@ namespace DALSARIO.EW3D.Engine.Volume.EndArea
         private static void AddToList(List<CutFillCrossSection> cut, List<CutFillCrossSection> fill, string boundaryMarks, List<Point3D> unfilteredTop, 
             List<Point3D> unfilteredBottom, Point3D? intersectionPt = null)
         {
-            // Points with NaN height are dropped from both chains before the polygon is built.
+            // Points with NaN height are dropped from both chains before the polygon is built; a
+            // chain left with no point, such as ground beyond the survey, gives no polygon.
             List<Point3D> filteredTop = unfilteredTop.Where(t => !double.IsNaN(t.Z)).ToList();
             List<Point3D> filteredBottom = unfilteredBottom.Where(t => !double.IsNaN(t.Z)).ToList();
+            if (filteredTop.Count == 0 || filteredBottom.Count == 0)
+                return;
 
             // The side is chosen from the last kept points: platform below stripped ground is cut,
             // otherwise fill, so a tie counts as fill.
