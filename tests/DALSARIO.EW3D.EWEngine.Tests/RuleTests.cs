@@ -15,6 +15,7 @@ using DALSARIO.EW3D.EWEngine.Interpolation;
 using DALSARIO.EW3D.EWEngine.PolyHedronCompute;
 using DALSARIO.Geometry;
 using DALSARIO.Parameters;
+using DALSARIO.Utilities;
 using Xunit;
 
 namespace DALSARIO.EW3D.EWEngine.Tests
@@ -120,6 +121,27 @@ namespace DALSARIO.EW3D.EWEngine.Tests
 #pragma warning restore CS0618
             loaded.Deserialize(new BinaryReader(file));
             Assert.Equal(50000, Math.Abs(loaded.Volume.Total.PolyHedrons.Sum(p => p.Volume())), 3);
+        }
+
+        [Fact]
+        public void AnAsBuiltResultOfFormatVersionTwoIsReadOnce()
+        {
+            // Version 2: the total, the per-boundary results and the grid, with nothing after them.
+            var saved = new AsBuilt(Site.SlopingTerrain(), Site.SlopingTerrain(0), new List<AsBuiltConstructionComputation.BoundaryTopSoil>());
+            saved.ComputeVolume();
+            var file = new MemoryStream();
+            var writer = new BinaryWriter(file);
+            writer.Write(2);
+            saved.Volume.Total.Serialize(writer);
+            SerializeHelper.SerializeWithTypes(saved.Volume.Boundary, writer);
+            saved.Grid.SerializeWithTypes(writer);
+            file.Position = 0;
+#pragma warning disable CS0618 // the result file reader makes the instance with this constructor
+            var loaded = new AsBuilt();
+#pragma warning restore CS0618
+            loaded.Deserialize(new BinaryReader(file));
+            Assert.Equal(50000, Math.Abs(loaded.Volume.Total.PolyHedrons.Sum(p => p.Volume())), 3);
+            Assert.Equal(file.Length, file.Position);
         }
 
         [Fact]

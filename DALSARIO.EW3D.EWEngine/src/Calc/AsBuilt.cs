@@ -189,9 +189,9 @@ namespace DALSARIO.EW3D.EWEngine.Calc
 				var bounded = SerializeHelper.DeserializeWithTypes<PolygonD, AsBuiltResultNative>(reader);
 				Volume = new AsBuiltConstructionComputation.Result(fillCut, bounded);
 				Grid = reader.DeserializeListWithTypes<AreaOglpl>();
-				// Version 2 also falls through to the current-layout read below, so a second
-				// Volume and Grid block follows in the stream.
 				PostDeserialize();
+				// Version 2 ends here as well, so the current-layout read below is never reached for it.
+				return;
 			}
 
 			Volume.Deserialize(reader);
