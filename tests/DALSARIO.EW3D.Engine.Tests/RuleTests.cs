@@ -204,6 +204,27 @@ namespace DALSARIO.EW3D.Engine.Tests
         }
 
         [Fact]
+        public void AutoBalanceLeavesAChosenZoneWhosePadsAreAllFixed()
+        {
+            var pad = Site.Pad(20000, 10000, 40000, 30000, 1000);
+            pad.FixHeight = true;
+            var platforms = Site.Snap(pad).Platforms;
+            var chosen = Site.Zone("A", 0, 50000, 0);
+            var option = new DtmComparisonOption
+            {
+                Terrain = Site.SlopingTerrain(),
+                PlatformsWithSubPlatforms = Site.WithoutSlopes(platforms),
+                Boundaries = new List<Tuple<Boundary, PolygonD>> { Tuple.Create(chosen, chosen.Shape) },
+            };
+            var balance = new DtmAutoBalance(new AutoBalanceOptions(new[] { chosen }) { AnalysisOptions = option });
+
+            balance.Compute();
+
+            Assert.Empty(balance.PlatformOffsets);
+            Assert.All(platforms[0].PtList, p => Assert.Equal(1000, p.Z));
+        }
+
+        [Fact]
         public void CurveCorrectionWeighsEachSectionsMaterialByItsOffsetFromTheMeanRadius()
         {
             // Sections along x and along y meet at the origin; their midpoints lie 20 from it. Each

@@ -73,7 +73,7 @@ namespace DALSARIO.EW3D.Engine.Volume
         /// Moves every non-fixed platform in the group by the same height, equal to the volume
         /// excess divided by their combined area: down for excess fill, up for excess cut. Example:
         /// a fill excess of 500 over 250 of area lowers them by 2. Returns the excess measured
-        /// before the move.
+        /// before the move, or 0 when no platform of the group is free to move.
         /// </summary>
         private decimal ChangePlatformHeight(Dictionary<Platform, CondensedMeshWithPlatForm> result, List<Platform> platforms, double desiredCutFill)
         {
@@ -83,8 +83,10 @@ namespace DALSARIO.EW3D.Engine.Volume
             // Positive when fill exceeds cut plus the target.
             var totalVolDiff = fill - cut - (decimal)desiredCutFill;
             var footPrint = flPl.Sum(pl => (decimal)pl.PlatformArea);
-            // A group whose platforms are all FixHeight has a zero footprint, and decimal division
-            // by zero throws.
+            // A group whose platforms are all FixHeight has a zero footprint and nothing to move:
+            // it reports no excess, so it leaves the balance.
+            if (footPrint == 0)
+                return 0;
             decimal determinedHeight = -totalVolDiff / footPrint;
             foreach (var pl in flPl)
             {
