@@ -218,10 +218,10 @@ namespace DALSARIO.Civil3DIntegrator
             target.SewerType = SewerTypes.Gravity;
 
             var diameterMM = cadDWGEntity.GetDiameterMM();
-            // Exact match on the drawing diameter cut to two decimals, otherwise the type's first
-            // size; SingleOrDefault throws if two sizes share that value.
+            // Match on the type's and the drawing's diameters, both cut to two decimals, otherwise
+            // the type's first size; SingleOrDefault throws if two sizes share that value.
             target.Diameter =
-                target.PipeType.Diameters.SingleOrDefault(d => d.InnerDiameter == diameterMM.Truncate(2)) ??
+                target.PipeType.Diameters.SingleOrDefault(d => d.InnerDiameter.Truncate(2) == diameterMM.Truncate(2)) ??
                     target.PipeType.Diameters.First();
         }
 
