@@ -638,12 +638,12 @@ namespace DALSARIO.Civil3DIntegrator
 
             if (connectionCount == 3)
             {
-                return fittingCatalogs.FirstOrDefault(fit => fit.PartType == PartType.Cross) ?? fittingCatalogs.First();
+                return fittingCatalogs.FirstOrDefault(fit => fit.PartType == PartType.Wye) ?? fittingCatalogs.First();
             }
 
             if (connectionCount == 4)
             {
-                return fittingCatalogs.FirstOrDefault(fit => fit.PartType == PartType.Wye) ?? fittingCatalogs.First();
+                return fittingCatalogs.FirstOrDefault(fit => fit.PartType == PartType.Cross) ?? fittingCatalogs.First();
             }
 
             return fittingCatalogs.First();
