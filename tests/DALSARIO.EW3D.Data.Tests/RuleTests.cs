@@ -4,6 +4,8 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using DALSARIO.EW3D.Data.Import.SurveyPoint;
+using DALSARIO.EW3D.Data.Import.SurveyPoint.CombinedText;
+using DALSARIO.EW3D.Data.Import.SurveyPoint.EntityProcessors;
 using DALSARIO.EW3D.EWReport.RetainingWall;
 using DALSARIO.EW3D.EWReport.View;
 using DALSARIO.Geometry;
@@ -62,6 +64,21 @@ namespace DALSARIO.EW3D.Data.Tests
             var options = new SurveyPointImportOptions(new[] { "SP" }) { SpType = SurveyorPointType.PointOnly, MinZ = double.MinValue, MaxZ = double.MaxValue, ZLevelInterval = 0.1 };
 
             Assert.Equal(new[] { 0.3 }, new VdDrawingSourceSurveyPointImporter().Import(doc, options).Select(p => p.Z));
+        }
+
+        [Fact]
+        public void TwoDotlessLabelsFarApartOnOneSlantedRowAreNotJoinedIntoOneLevel()
+        {
+            // Labels on a row at 30 degrees: "123" and "456" join only when within 1 m of each other.
+            var angle = Math.PI / 6;
+            IEnumerable<double> Levels(double apart) => new CombineTextImporter(new[]
+            {
+                new CombineTextUnit(new PointD(0, 0), angle, "123"),
+                new CombineTextUnit(new PointD(apart * Math.Cos(angle), apart * Math.Sin(angle)), angle, "456"),
+            }, 1, new TextProcessor(new TextPreProcessor(new string[0]))).Import().Select(p => p.Z).OrderBy(z => z);
+
+            Assert.Equal(new[] { 123.0, 456.0 }, Levels(50));
+            Assert.Equal(new[] { 123.456 }, Levels(0.5));
         }
 
         [Fact]

@@ -59,8 +59,8 @@ namespace DALSARIO.EW3D.Data.Import.SurveyPoint.CombinedText
             // cannot be paired.
             if (Next != null)
             {
-                // same Row;
-                if (Current.Point.Y == Next.Point.Y)
+                // same Row, along the labels' common angle;
+                if (CombineTextUnit.CanClash(Current, Next))
                 {
                     var clash = TextsClash(Current, Next, distance);
 
