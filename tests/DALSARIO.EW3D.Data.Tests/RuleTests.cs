@@ -174,6 +174,31 @@ namespace DALSARIO.EW3D.Data.Tests
         }
 
         [Fact]
+        public void TheWaterOfASlopedPondCoversTheLineWhereItsSlopesMeetTheGround()
+        {
+            // An L-shaped pond 2 m deep in ground at 4 m, its slopes rising 3 m over 3 m: they meet
+            // the ground 2 m out, and the water takes the hull of that line.
+            List<Point3D> Outline(double z, params int[] xy) => Enumerable.Range(0, xy.Length / 2).Select(i => new Point3D(xy[2 * i] * 1000, xy[2 * i + 1] * 1000, z)).ToList();
+            var inner = Outline(2000, 20, 20, 80, 20, 80, 50, 50, 50, 50, 80, 20, 80);
+            var outer = Outline(5000, 17, 17, 83, 17, 83, 53, 53, 53, 53, 83, 17, 83);
+            var pond = new EWData.Platform(inner, inner.Select(p => new EWData.CutFillRatio(1, 1, 1, EWData.AutoSlope.Yes, EWData.Direction.Out)).ToList(),
+                inner.Select(p => new EWData.AutoSlopeLimitingInfo(3000, 3000, 3000, 1000)).ToList(), inner.Select(p => new EWData.StartEndWallHeight()).ToList()) { PlatformType = EWData.PlatformType.Pond };
+            var slopes = inner.Select((p, i) => new EWData.SubPlatform2 { PtList = new List<Point3D> { p, inner[(i + 1) % 6], outer[(i + 1) % 6], outer[i] } }).ToList();
+            var render = new PondPlatformRender<EWData.Platform, EWData.SubPlatform2>(Site.Surface(x => 4000), new Dictionary<EWData.Platform, List<EWData.SubPlatform2>> { { pond, slopes } }, new DALSARIO.Parameters.DetailSolid3DLayer());
+
+            render.Run(new devDept.Eyeshot.ViewportLayout());
+
+            var water = (devDept.Eyeshot.Entities.Mesh)render.RenderedPlatforms.Single();
+            double Area(devDept.Geometry.IndexTriangle t)
+            {
+                var (a, b, c) = (water.Vertices[t.V1], water.Vertices[t.V2], water.Vertices[t.V3]);
+                return Math.Abs((b.X - a.X) * (c.Y - a.Y) - (c.X - a.X) * (b.Y - a.Y)) / 2e6;
+            }
+            // A 64 m square less the 30 m corner cut off beyond the L's inner corner.
+            Assert.Equal(64 * 64 - 30 * 30 / 2, water.Triangles.Sum(Area), 3);
+        }
+
+        [Fact]
         public void RetainingWallsCanBeShownOrRemovedBeforeTheyAreDrawn()
         {
             var walls = new RetainingStructureFeatureDrawing(new VectorDraw.Professional.vdObjects.vdDocument());

@@ -270,6 +270,7 @@ namespace DALSARIO.EW3D.EWReport.View
         private Mesh RenderWater(Platform platform, PolygonD exteriorPolygon, double lowestReferencePoint)
         {
             devDept.Geometry.Point3D[] point3Ds;
+            var water = platform.PolyBound3D();
             if (platform.CutFillRatios.All(p => p.SlopeDirection == 0 || p.AutoSlope == AutoSlope.No))
             {
                 // Water sits 100 below the reference level, for example a level of 250 gives Z
@@ -278,15 +279,15 @@ namespace DALSARIO.EW3D.EWReport.View
             }
             else
             {
-                // For sloped ponds the vertices come from the union outline, while the triangles
-                // still index the platform's own polygon, so both must keep the same point count
-                // and order.
-                point3Ds = CGAPIInteropWrapper.PolygonUnion(new[] { exteriorPolygon, platform.PolyBound() }).First().Exterior.PointList.Select(p => new devDept.Geometry.Point3D(p.X, p.Y, lowestReferencePoint - 100)).ToArray();
+                // For sloped ponds the water covers the union outline, so the vertices and the
+                // triangles both come from that outline.
+                water = new Polygon3D(CGAPIInteropWrapper.PolygonUnion(new[] { exteriorPolygon, platform.PolyBound() }).First().Exterior.PointList.Select(p => new Point3D(p, lowestReferencePoint - 100)).ToList());
+                point3Ds = water.PtList.Select(p => new devDept.Geometry.Point3D(p.X, p.Y, p.Z)).ToArray();
             }
        
             var mesh = new Mesh((Mesh.natureType)5){ EdgeStyle = (Mesh.edgeStyleType)0 };
             mesh.Vertices = point3Ds;
-            mesh.Triangles = Triangulation(platform.PolyBound3D());
+            mesh.Triangles = Triangulation(water);
             mesh.ColorMethod = colorMethodType.byLayer;
             // Alpha 128 of 255 makes the water about half transparent.
             mesh.Color = Color.FromArgb(128, Color.DeepSkyBlue);
