@@ -6,6 +6,7 @@ using System.Linq;
 using DALSARIO.EW3D.Data.Import.SurveyPoint;
 using DALSARIO.EW3D.Data.Import.SurveyPoint.CombinedText;
 using DALSARIO.EW3D.Data.Import.SurveyPoint.EntityProcessors;
+using DALSARIO.EW3D.EWReport.AutoslopeDraw;
 using DALSARIO.EW3D.EWReport.RetainingWall;
 using DALSARIO.EW3D.EWReport.View;
 using DALSARIO.Geometry;
@@ -171,6 +172,23 @@ namespace DALSARIO.EW3D.Data.Tests
 
             Assert.Equal("Reinforced Earth Wall", panel.Item2.Name);
             Assert.Equal(30001, panel.Item1.PtList.Max(p => p.Z), 3);
+        }
+
+        [Fact]
+        public void SlopeArcsBulgeTowardsATopLineFarFromTheBase()
+        {
+            // The top of the slope runs 20 m from its 100 m base; the 10 m arcs bulge towards it.
+            var slope = new EWData.SubPlatform
+            {
+                Radius = 10,
+                Line1 = new List<Point3D> { new Point3D(1000, 1000, 0), new Point3D(1100, 1000, 0) },
+                Line2 = new List<Point3D> { new Point3D(1000, 1020, 10), new Point3D(1100, 1020, 10) },
+            };
+
+            var arcs = new CircleLineGenerator2().Generate(EWData.PlatFormCondition.CutType, slope);
+
+            Assert.Equal(6, arcs.Count);
+            Assert.All(arcs, arc => Assert.Equal(1010, arc.MidPoint.Y, 6));
         }
 
         [Fact]

@@ -89,7 +89,7 @@ namespace DALSARIO.EW3D.EWReport.AutoslopeDraw
                 foreach (var topLine in topLines)
                 {
                     PointD interSectionPt;
-                    if (extendedBaseLine.Intersection(IntersectionType.OnFirstLine, topLine, out interSectionPt))
+                    if (extendedBaseLine.Intersection(IntersectionType.OnSecondLine, topLine, out interSectionPt))
                     {
                         return interSectionPt;
                     }
