@@ -150,6 +150,14 @@ namespace DALSARIO.EW3D.Data.Tests
         }
 
         [Fact]
+        public void EmptyPlatformAndBoundaryListsHaveAnEmptyBox()
+        {
+            Assert.True(new Entities.PlatformCollection().BoundingBox.IsEmpty);
+            Assert.True(new Entities.EffectivePlatformCollection().BoundingBox.IsEmpty);
+            Assert.True(new Entities.BoundaryCollection().BoundingBox.IsEmpty);
+        }
+
+        [Fact]
         public void EditingTheSlopeOfAnEdgeBuiltWithoutOneLeavesOtherEdgesAlone()
         {
             var first = new Entities.PlatformEdge(0, i => new PointD(i, 0));

@@ -52,8 +52,7 @@ namespace DALSARIO.EW3D.Data.Entities
         }
 
         /// <summary>
-        /// With no points the minimums stay at double.MaxValue and the maximums at double.MinValue,
-        /// giving a meaningless rectangle.
+        /// With no points the box is empty.
         /// </summary>
         public RectangleD BoundingBox
         {
@@ -73,6 +72,8 @@ namespace DALSARIO.EW3D.Data.Entities
                         maxY = Math.Max(maxY, pt.Y);
                     }
                 }
+                if (minX > maxX)
+                    return new RectangleD();
                 // Example: points (1,2) and (4,6) give a rectangle at (1,2), 3 wide and 4 high.
                 return new RectangleD(minX, minY, maxX - minX, maxY - minY);
             }

@@ -77,8 +77,7 @@ namespace DALSARIO.EW3D.Data.Entities
 		{
 			get
 			{
-				// With no platforms or no points the extremes stay at MaxValue and MinValue,
-				// giving a rectangle with a negative width and height.
+				// With no platforms or no points the box is empty.
 				double xmin = double.MaxValue;
 				double ymin = double.MaxValue;
 				double xmax = double.MinValue;
@@ -95,6 +94,8 @@ namespace DALSARIO.EW3D.Data.Entities
 					}
 				}
 
+				if (xmin > xmax)
+					return new RectangleD();
 				return new RectangleD(xmin, ymin, xmax - xmin, ymax - ymin);
 			}
 		}

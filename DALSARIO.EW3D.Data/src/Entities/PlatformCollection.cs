@@ -86,6 +86,9 @@ namespace DALSARIO.EW3D.Data.Entities
 						ymax = Math.Max(ymax, pt.Y);
 					}
 				}
+				// With no points at all the box is empty.
+				if (xmin > xmax)
+					return new RectangleD();
 				return new RectangleD(xmin, ymin, xmax - xmin, ymax - ymin);
 			}
 		}
