@@ -96,6 +96,16 @@ namespace DALSARIO.PondCAD.Engine.Tests
         }
 
         [Fact]
+        public void Table5A3AboveNinetyPercentOnTheLargestSiteGivesNaN()
+        {
+            double volume, inlet, outlet, weir;
+
+            // 95 % lies above the last row, and a 6 ha site is held at the 5 ha rows.
+            new table5A3RegionItem().getData(CitiesInMalaysia.KualaLumpur, Terrain.Lowlying, 95, 6, out volume, out inlet, out outlet, out weir);
+            Assert.True(double.IsNaN(volume) && double.IsNaN(inlet) && double.IsNaN(outlet) && double.IsNaN(weir));
+        }
+
+        [Fact]
         public void DischargeMethodOnATerrainWithoutRowsGivesNaN()
         {
             double inlet, outlet, weir;

@@ -231,9 +231,10 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
                 indexBigPercentageSmall = GetIndex2Small(Region1[terrainIndex].List, ImperviousAreaPercentage, ImperviousArea);
                 // At 90 percent there is no row above to pair with, so the lower row is used
                 // twice. Interpolating between a row and itself gives back that row's value.
-                if (ImperviousAreaPercentage != 90)
+                // Above 90 percent no row brackets the input, so the index stays -1.
+                if (ImperviousAreaPercentage < 90)
                     indexBigPercentageBig = indexBigPercentageSmall + 1;
-                else
+                else if (ImperviousAreaPercentage == 90)
                     indexBigPercentageBig = indexBigPercentageSmall;
                 // At the 5 area limit, the second area bracket copies the first. The final area
                 // interpolation then receives valueBigPercentage == valueSmallPercentage and returns it
@@ -356,9 +357,9 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
                 // lookup rules must be made in all five branches.
                 terrainIndex = Region2.FindIndex(x => x.TerrainType == terrainType);
                 indexBigPercentageSmall = GetIndex2Small(Region2[terrainIndex].List, ImperviousAreaPercentage, ImperviousArea);
-                if (ImperviousAreaPercentage != 90)
+                if (ImperviousAreaPercentage < 90)
                     indexBigPercentageBig = indexBigPercentageSmall + 1;
-                else
+                else if (ImperviousAreaPercentage == 90)
                     indexBigPercentageBig = indexBigPercentageSmall;
                 if (ImperviousArea == 5)
                 {
@@ -459,9 +460,9 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
                 // This branch repeats the Region1 steps on the Region3 tables.
                 terrainIndex = Region3.FindIndex(x => x.TerrainType == terrainType);
                 indexBigPercentageSmall = GetIndex2Small(Region3[terrainIndex].List, ImperviousAreaPercentage, ImperviousArea);
-                if (ImperviousAreaPercentage != 90)
+                if (ImperviousAreaPercentage < 90)
                     indexBigPercentageBig = indexBigPercentageSmall + 1;
-                else
+                else if (ImperviousAreaPercentage == 90)
                     indexBigPercentageBig = indexBigPercentageSmall;
                 if (ImperviousArea == 5)
                 {
@@ -562,9 +563,9 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
                 // This branch repeats the Region1 steps on the Region4 tables.
                 terrainIndex = Region4.FindIndex(x => x.TerrainType == terrainType);
                 indexBigPercentageSmall = GetIndex2Small(Region4[terrainIndex].List, ImperviousAreaPercentage, ImperviousArea);
-                if (ImperviousAreaPercentage != 90)
+                if (ImperviousAreaPercentage < 90)
                     indexBigPercentageBig = indexBigPercentageSmall + 1;
-                else
+                else if (ImperviousAreaPercentage == 90)
                     indexBigPercentageBig = indexBigPercentageSmall;
                 if (ImperviousArea == 5)
                 {
@@ -665,9 +666,9 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
                 // Any region label not matched above lands here and uses the Region5 tables.
                 terrainIndex = Region5.FindIndex(x => x.TerrainType == terrainType);
                 indexBigPercentageSmall = GetIndex2Small(Region5[terrainIndex].List, ImperviousAreaPercentage, ImperviousArea);
-                if (ImperviousAreaPercentage != 90)
+                if (ImperviousAreaPercentage < 90)
                     indexBigPercentageBig = indexBigPercentageSmall + 1;
-                else
+                else if (ImperviousAreaPercentage == 90)
                     indexBigPercentageBig = indexBigPercentageSmall;
                 if (ImperviousArea == 5)
                 {
