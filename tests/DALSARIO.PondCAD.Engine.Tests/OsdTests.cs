@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using DALSARIO.PondCAD.Engine.OSD;
 using DALSARIO.PondCAD.Engine.OSD_Simplified;
 using Xunit;
@@ -62,6 +63,16 @@ namespace DALSARIO.PondCAD.Engine.Tests
             Assert.Equal(305.2, table.getSSR2(kl, Terrain.Lowlying, 10), 6);
             Assert.True(double.IsNaN(table.getPSD2(CitiesInMalaysia.SelangorSepang, Terrain.Mild, 45)));
             Assert.Equal(77.7, table.getPSD(CitiesInMalaysia.SelangorSepang, Terrain.Mild, 45), 6);
+        }
+
+        [Fact]
+        public void AlorStarMildStorageRisesWithTheImperviousShareAsInItsRegion()
+        {
+            var table = new TerrainSlopeConditionList();
+            var alorStar = CitiesInMalaysia.KedahAlorStar;
+
+            // The town's own table gives Region 3's mild figures, one for each row.
+            Assert.Equal(new[] { 295.5, 328.3, 360.3, 454.0, 521.6 }, new[] { 25, 40, 50, 75, 90 }.Select(p => table.getSSR2(alorStar, Terrain.Mild, p)));
         }
 
         [Fact]

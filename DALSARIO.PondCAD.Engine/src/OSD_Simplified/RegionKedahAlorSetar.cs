@@ -24,11 +24,11 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
             List.Add(new TerrainSlopeCondition(Terrain.Lowlying, 50, 55.7, 389.7, 160));
             List.Add(new TerrainSlopeCondition(Terrain.Lowlying, 75, 56.3, 493.3, 190));
             List.Add(new TerrainSlopeCondition(Terrain.Lowlying, 90, 56.5, 564.4, 210));
-            List.Add(new TerrainSlopeCondition(Terrain.Mild, 25, 68, 311.3, 150));
-            List.Add(new TerrainSlopeCondition(Terrain.Mild, 40, 68.8, 295.5, 180));
-            List.Add(new TerrainSlopeCondition(Terrain.Mild, 50, 69.2, 328.3, 190));
-            List.Add(new TerrainSlopeCondition(Terrain.Mild, 75, 69.9, 360.3, 220));
-            List.Add(new TerrainSlopeCondition(Terrain.Mild, 90, 70.2, 454, 240));
+            List.Add(new TerrainSlopeCondition(Terrain.Mild, 25, 68, 295.5, 150));
+            List.Add(new TerrainSlopeCondition(Terrain.Mild, 40, 68.8, 328.3, 180));
+            List.Add(new TerrainSlopeCondition(Terrain.Mild, 50, 69.2, 360.3, 190));
+            List.Add(new TerrainSlopeCondition(Terrain.Mild, 75, 69.9, 454, 220));
+            List.Add(new TerrainSlopeCondition(Terrain.Mild, 90, 70.2, 521.6, 240));
             List.Add(new TerrainSlopeCondition(Terrain.Steep, 25, 77.3, 284.8, 170));
             List.Add(new TerrainSlopeCondition(Terrain.Steep, 40, 78.2, 316.2, 190));
             List.Add(new TerrainSlopeCondition(Terrain.Steep, 50, 78.6, 341.8, 210));
