@@ -76,6 +76,15 @@ namespace DALSARIO.PondCAD.Engine.Tests
         }
 
         [Fact]
+        public void AlorStarSteepDischargeRisesWithTheImperviousShareAsInItsRegion()
+        {
+            var table = new TerrainSlopeConditionList();
+            var alorStar = CitiesInMalaysia.KedahAlorStar;
+
+            Assert.Equal(new[] { 77.3, 78.2, 78.6, 79.5, 79.8 }, new[] { 25, 40, 50, 75, 90 }.Select(p => table.getPSD2(alorStar, Terrain.Steep, p)));
+        }
+
+        [Fact]
         public void Table5A3InterpolatesBetweenAreasAndPercentagesAndClampsTheDischargeTable()
         {
             var table = new table5A3RegionItem();

@@ -32,8 +32,8 @@ namespace DALSARIO.PondCAD.Engine.OSD_Simplified
             List.Add(new TerrainSlopeCondition(Terrain.Steep, 25, 77.3, 284.8, 170));
             List.Add(new TerrainSlopeCondition(Terrain.Steep, 40, 78.2, 316.2, 190));
             List.Add(new TerrainSlopeCondition(Terrain.Steep, 50, 78.6, 341.8, 210));
-            List.Add(new TerrainSlopeCondition(Terrain.Steep, 75, 78.6, 430.3, 240));
-            List.Add(new TerrainSlopeCondition(Terrain.Steep, 90, 79.5, 492.6, 260));
+            List.Add(new TerrainSlopeCondition(Terrain.Steep, 75, 79.5, 430.3, 240));
+            List.Add(new TerrainSlopeCondition(Terrain.Steep, 90, 79.8, 492.6, 260));
         }
     }
 }
