@@ -432,6 +432,8 @@ namespace DALSARIO.PondCAD.Project
                 // Values are copied into the existing array, so the reference returned by the
                 // getter stays the same for anyone holding it.
                 value.CopyTo(avgMonthlyRainfallData, 0);
+                HarvestedRainfallCalculated = false;
+                RequiredTankStorageCalculated = false;
 
                 ProjectProgress = ProjectStateEnum.ParameterSet;
             }

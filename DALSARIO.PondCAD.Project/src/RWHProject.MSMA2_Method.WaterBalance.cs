@@ -352,6 +352,8 @@ namespace DALSARIO.PondCAD.Project
 				if (value.Any(x => x < 0))
 					return;
 				value.CopyTo(this.avgMonthlyRainfallData, 0);
+				this.HarvestedRainfallCalculated = false;
+				this.RequiredTankStorageCalculated = false;
 				ProjectProgress = Parameters.ProjectStateEnum.ParameterSet;
 			}
 		}

@@ -149,6 +149,25 @@ namespace DALSARIO.PondCAD.Data.Tests
         }
 
         [Fact]
+        public void RainwaterTanksAreSizedAgainFromChangedMonthlyRainfall()
+        {
+            // Twice the rain on the same 100 m2 roof harvests twice as much.
+            var dry = new double[] { 300, 200, 100, 20, 20, 20, 20, 20, 20, 100, 200, 300 };
+            var wet = dry.Select(x => 2 * x).ToArray();
+            var rwh = new BaseRWHProject { AvgMonthlyRainfallData = dry, RoofFootprint = 100 };
+            var balance = new BaseRWHProject_MSMA2_WaterBalance { AvgMonthlyRainfallData = dry, RoofFootprint = 100 };
+            rwh.CalcRequiredTankStorage();
+            balance.CalcRequiredTankStorage();
+            double harvest = rwh.TotalYearlyHarvestedRainfall, balanceHarvest = balance.TotalYearlyHarvestedRainfall;
+
+            rwh.AvgMonthlyRainfallData = wet;
+            balance.AvgMonthlyRainfallData = wet;
+            rwh.CalcRequiredTankStorage();
+            balance.CalcRequiredTankStorage();
+            Assert.Equal((2 * harvest, 2 * balanceHarvest), (rwh.TotalYearlyHarvestedRainfall, balance.TotalYearlyHarvestedRainfall));
+        }
+
+        [Fact]
         public void WaterBalanceTankIsSizedAgainFromTheHarvestOfAChangedRoof()
         {
             BaseRWHProject_MSMA2_WaterBalance Tank(double roof)
