@@ -376,6 +376,8 @@ namespace DALSARIO.BrivoVik {
                             LeftLength = leftOffset,
                             RightLength = rightOffset,
                         });
+                        // User sections are appended after the end section, so it keeps this index.
+                        int endIndex = xSects.Count - 1;
 
                         foreach (CrossSectionUser userXSect in rs.GetCustomCrossSection()) {
                             int found = xSects.FindIndex(y => y.Chainage == userXSect.Chainage);
@@ -385,7 +387,7 @@ namespace DALSARIO.BrivoVik {
                             if (userXSect.Chainage == 0) {
                                 found = 0;
                             } else if (Math.Round(userXSect.Chainage, 3) >= end) {
-                                found = xSects.Count - 1;
+                                found = endIndex;
                             }
 
                             // modifying existing or add new one

@@ -366,6 +366,8 @@ namespace DALSARIO.Road.Engine.EntityEngines
                     list.Add(new CrossSections.CrossSection(x, leftOffset, rightOffset, Geometries, formatter, false));
             }
             list.Add(new CrossSections.CrossSection(last, leftOffset, rightOffset, Geometries, formatter.Format(Length), false));
+            // User sections are appended after the end section, so it keeps this index.
+            int endIndex = list.Count - 1;
 
             foreach (Data.Entities.CrossSections.CrossSection userXSect in Road.CrossSections)
             {
@@ -375,12 +377,12 @@ namespace DALSARIO.Road.Engine.EntityEngines
                 int index = list.FindIndex(y => y.Chainage == userXSect.Chainage);                 //-1 if not found
 
                 // A user section at 0 always replaces the first generated section, and one at or
-                // beyond the rounded end replaces the last, so the road ends always keep exactly
-                // one section each.
+                // beyond the rounded end replaces the end section, so the road ends always keep
+                // exactly one section each.
                 if (userXSect.Chainage == 0.0)
                     index = 0;
            else if (Math.Round(userXSect.Chainage, 3) >= last)            
-                    index = list.Count - 1;
+                    index = endIndex;
                 
                 if (index > -1)
                 {
