@@ -41,9 +41,10 @@ namespace DALSARIO.Road.Engine.Verification
             _displayFac = displayFac;
             Offsets = offsets;
             Kernel = kernel;
-            RaisePropertyChanged(nameof(Offsets));
             RoadString = roadStringEngine.Road;
             RaisePropertyChanged(nameof(RoadString));
+            // Raised once the road string is set, as the checks are skipped without it.
+            RaisePropertyChanged(nameof(Offsets));
             RoadStringEngine = roadStringEngine;
             // NegativeEndCH carries no Delegator attribute, so a road change is forwarded here by
             // hand to re-check the end chainage.
