@@ -83,6 +83,15 @@ namespace DALSARIO.EW3D.Data.Tests
         }
 
         [Fact]
+        public void DotlessLabelsThatClashInAChainAreDiscardedAsAmbiguous()
+        {
+            // "123" "456" "123" "456" 0.5 m apart on one row: no pair can be told from the others.
+            var units = new[] { "123", "456", "123", "456" }.Select((label, i) => new CombineTextUnit(new PointD(i * 0.5, 0), 0, label)).ToArray();
+
+            Assert.Empty(new CombineTextImporter(units, 1, new TextProcessor(new TextPreProcessor(new string[0]))).Import());
+        }
+
+        [Fact]
         public void AreaElementIsNotAddedAgainInsideAnExistingOne()
         {
             var grid = new Volume.GridSystem(0, 10, 0, 0, new[] { new Entities.SurveyPoint(0, 0, 0), new Entities.SurveyPoint(100, 100, 0) });

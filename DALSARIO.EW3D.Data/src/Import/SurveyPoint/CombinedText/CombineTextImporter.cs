@@ -34,7 +34,8 @@ namespace DALSARIO.EW3D.Data.Import.SurveyPoint.CombinedText
             foreach (var group in groups)
             {
                 Point3D pt;
-                if (!taken[iCur] && group.ShouldHandle(_distance))
+                var handled = !taken[iCur] && group.ShouldHandle(_distance);
+                if (handled)
                 {
                     if (!CanCombine(group))
                     {
@@ -55,8 +56,9 @@ namespace DALSARIO.EW3D.Data.Import.SurveyPoint.CombinedText
                     }
                 }
                 // Units not consumed here are retried alone after the pass, so each one still
-                // yields a point when its label parses.
-                if (!taken[iCur])
+                // yields a point when its label parses; a unit rejected above that clashes with a
+                // neighbour is ambiguous and is discarded.
+                if (!taken[iCur] && (handled || !CombineTextUnit.Clash(group.Previous, group.Current, _distance) && !CombineTextUnit.Clash(group.Current, group.Next, _distance)))
                 {
                     residue.Add(group.Current);
                 }
