@@ -108,6 +108,16 @@ namespace DALSARIO.VectorDrawUtilities.Tests
         }
 
         [Fact]
+        public void MatrixTransformsA3dPointIntoTheRefArgument()
+        {
+            var mat = new VMatrix(new Matrix());
+            mat.TranslateMatrix(10, 20, 30);
+            var result = new Point3D();
+            mat.TransformPt(new Point3D(1, 2, 3), ref result);
+            Assert.Equal((11.0, 22.0, 33.0), (result.X, result.Y, result.Z));
+        }
+
+        [Fact]
         public void WrappersMapFillAndJustificationBothWays()
         {
             var text = new VText(new vdText());

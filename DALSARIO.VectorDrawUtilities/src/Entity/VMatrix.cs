@@ -230,19 +230,21 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         }
 
         //  Transform point.
-        public void TransformPt(DALSARIO.Geometry.Point3D pt, DALSARIO.Geometry.Point3D v)
+        public void TransformPt(DALSARIO.Geometry.Point3D pt, ref DALSARIO.Geometry.Point3D v)
         {
-            // pt and v are converted to new engine points before the call, so whatever the engine
-            // writes into its copy of v is not passed back to the caller's v.
-            m_mat.TransformPt(VectorDrawUtilities.Convertor.GeometryConvert.ToGPoint(pt), VectorDrawUtilities.Convertor.GeometryConvert.ToGPoint(v));
-
+            // The engine writes the result into pv, which is then passed back through v.
+            VectorDraw.Geometry.gPoint pv = new VectorDraw.Geometry.gPoint();
+            m_mat.TransformPt(VectorDrawUtilities.Convertor.GeometryConvert.ToGPoint(pt), pv);
+            v = VectorDrawUtilities.Convertor.GeometryConvert.FromValue(pv);
         }
 
         //  Transform 2D point.
-        public void TransformPt(DALSARIO.Geometry.Point3D pt, double thickness, DALSARIO.Geometry.Point3D v)
+        public void TransformPt(DALSARIO.Geometry.Point3D pt, double thickness, ref DALSARIO.Geometry.Point3D v)
         {
             // Same as the overload above, with a thickness value passed on to the engine.
-            m_mat.TransformPt(VectorDrawUtilities.Convertor.GeometryConvert.ToGPoint(pt), thickness, VectorDrawUtilities.Convertor.GeometryConvert.ToGPoint(v));
+            VectorDraw.Geometry.gPoint pv = new VectorDraw.Geometry.gPoint();
+            m_mat.TransformPt(VectorDrawUtilities.Convertor.GeometryConvert.ToGPoint(pt), thickness, pv);
+            v = VectorDrawUtilities.Convertor.GeometryConvert.FromValue(pv);
         }
 
         //  Transform xy pair.
@@ -255,11 +257,13 @@ namespace DALSARIO.VectorDrawUtilities.Entity
         }
 
         //  Transform v, only rotation, no translation.
-        public void TransformVector(DALSARIO.Geometry.Point3D v)
+        public void TransformVector(ref DALSARIO.Geometry.Point3D v)
         {
-            // The converted vector is a separate object from v, so v is left unchanged after the
-            // call.
-            m_mat.TransformVector(VectorDrawUtilities.Convertor.GeometryConvert.ToVector(v));
+            // The engine transforms the converted vector in place, which is then passed back
+            // through v.
+            VectorDraw.Geometry.Vector pv = VectorDrawUtilities.Convertor.GeometryConvert.ToVector(v);
+            m_mat.TransformVector(pv);
+            v = VectorDrawUtilities.Convertor.GeometryConvert.FromValue(pv);
         }
 
         // Translate the matrix coordinates.
