@@ -184,8 +184,9 @@ namespace DALSARIO.VectorDrawUtilities.Tests
             // The header is 40000 wide (4 characters of height 10000), so the column is as wide.
             var right = figures.OfType<vdLine>().Max(l => l.BoundingBox.Right);
             Assert.Equal(100 + 40000, right);
-            // The first row sits one row height (1) below the header band, which is one row high too.
-            Assert.Equal(50 - 2, cell.InsertionPoint.y, 9);
+            // The rows share the header band's height (the header's 10000), so the first row's
+            // baseline is two row heights below the top.
+            Assert.Equal(50 - 20000, cell.InsertionPoint.y, 9);
         }
 
         [Fact]

@@ -105,7 +105,9 @@ namespace DALSARIO.VectorDrawUtilities.Entity
                     // Width is the widest padded cell or header, e.g. cell 40, header 55, padding
                     // 5+5 gives 65.
                     col.Width = Math.Max(box.Width + CellPadding.Left + CellPadding.Right, Math.Max(col.Width, headers[y].BoundingBox.Width + CellPadding.Left + CellPadding.Right));
-                    rowHeight = Math.Max(rowHeight, box.Height + CellPadding.Top + CellPadding.Bottom);
+                    // The header band shares the row height, so a row is at least as high as the
+                    // header text.
+                    rowHeight = Math.Max(rowHeight, Math.Max(box.Height, headerHeight) + CellPadding.Top + CellPadding.Bottom);
                 }
             }
             // Negated so rows step downward in Y; later sums rely on this sign.
@@ -157,8 +159,7 @@ namespace DALSARIO.VectorDrawUtilities.Entity
             }
 
             var dataWidth = columns.Sum(t => t.Width);
-            // One extra row for the header band, which uses the data row height, not the header
-            // height.
+            // One extra row for the header band, which uses the shared row height.
             var dataHeight = Math.Abs(rowHeight) * (rows.Count + 1);
 
             var line1 = new vdLine(new gPoint(0, 0), new gPoint(dataWidth, 0));
