@@ -38,6 +38,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Exporting
         private bool _exportAs2D;
         private static string DefaultFileName = "Drawing";
         private List<vdImageDef> _embeddedImages = new List<vdImageDef>();
+        private Dictionary<vdPolyline, Vertexes> _flattenedPolylines = new Dictionary<vdPolyline, Vertexes>();
 
         public VDrawExporter(Func<vdDocument> documentGetter, bool isVisual, RenderMode renderMode,
         Func<ILayoutUpdater> layoutUpdater = null,
@@ -266,6 +267,10 @@ namespace DALSARIO.MiTS.Common.UI.SF.Exporting
             else
                 VDHelper.SilentExportToDWG(doc, file, format);
             ConvertToEmbedImage();
+            // Polylines flattened for a 2D export get their own vertices back.
+            foreach (var flattened in _flattenedPolylines)
+                flattened.Key.VertexList = flattened.Value;
+            _flattenedPolylines.Clear();
             doc.PointStyleSize = originalPtStyleSize;
             // Applies the inverse factor to undo the earlier scaling. For example, exporting in
             // centimeters scales by 0.1 here and by 10 back, which restores the original
@@ -290,6 +295,7 @@ namespace DALSARIO.MiTS.Common.UI.SF.Exporting
                     // Every vertex of the polyline is moved to the mean Z of its points, so a
                     // vertex at z=0 and one at z=10 both end at z=5.
                     var averageZ = pts.Select(p => p.z).Average();
+                    _flattenedPolylines[polyline] = (Vertexes)polyline.VertexList.Clone();
                     polyline.VertexList.RemoveAll();
                     pts.ForEach(pt => pt.z = averageZ);
                     polyline.VertexList = new Vertexes(new gPoints(pts.ToArray()));
