@@ -3,6 +3,7 @@ using System.Linq;
 using DALSARIO.MiTS.Common.Data.Parameters;
 using DALSARIO.MiTS.Common.Data.Rendering;
 using DALSARIO.MiTS.Common.UI.SF.Exporting;
+using DALSARIO.VectorDrawUtilities;
 using VectorDraw.Geometry;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
@@ -25,6 +26,18 @@ namespace DALSARIO.MiTS.Common.UI.SF.Tests
             exporter.Export(Path.Combine(Path.GetTempPath(), "flat.dwg"));
 
             Assert.Equal(new[] { 0.0, 10.0 }, polyline.VertexList.Select(v => v.z).ToArray());
+        }
+
+        [Fact]
+        public void ExportWithoutADialogWritesTheDefaultVersionedDrawingFormat()
+        {
+            var doc = new vdDocument();
+            var exporter = new VDrawExporter(() => doc, false, RenderMode.CurrentView);
+            exporter.Initialize(new ExportFormats());
+
+            exporter.Export(Path.Combine(Path.GetTempPath(), "default.dwg"));
+
+            Assert.Equal(VDHelper.VDOutputFileFormatEnum.DWG2013.GetVersionString(), doc.Version);
         }
     }
 }

@@ -88,8 +88,12 @@ namespace DALSARIO.MiTS.Common.UI.SF.Exporting
         private static VDOutputFileFormatEnum GetFormat(DrawingFormats format)
         {
             var formats = GetAllDrawingFormats();
-            // Throws for a DrawingFormats value that has no entry in the table.
-            return formats[format];
+            // A versioned format such as the default DWG2013 has no entry in the table and maps to
+            // the member of the same name; one with neither keeps DWG2013, as an unmatched dialog
+            // filter does.
+            if (formats.TryGetValue(format, out var mapped))
+                return mapped;
+            return Enum.TryParse(format.ToString(), true, out mapped) ? mapped : VDOutputFileFormatEnum.DWG2013;
         }
 
         private static Dictionary<DrawingFormats, VDOutputFileFormatEnum> GetAllDrawingFormats()
