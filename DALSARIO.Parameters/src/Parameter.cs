@@ -2053,13 +2053,12 @@ namespace DALSARIO.Parameters
                 });
 
                 // move old design diameters to pipe type list
-                SewNetPipeTypes.PipesList.ForEach(t => { t.Diameters = new List<DiameterSet>(oldDiameters); });
+                SewNetPipeTypes.PipesList.ForEach(t => { t.Diameters = oldDiameters.Select(d => d.CreateClone()).ToList(); });
 
                 // update the data with default values
                 var find = false;
-                // Each pipe type gets its own new List built from the legacy entries. The list is
-                // new, but the DiameterSet objects in it are the same instances as in
-                // oldDiameters.
+                // Each pipe type gets its own copies of the legacy entries, so the defaults of one
+                // material do not overwrite those of another.
                 foreach (var pt in SewNetPipeTypes.PipesList)
                 {
                     // The flag becomes true if any pipe type has an unknown material name, or if

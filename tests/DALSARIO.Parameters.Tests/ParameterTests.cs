@@ -84,5 +84,18 @@ namespace DALSARIO.Parameters.Tests
             Assert.Equal(new[] { 1200.0, 1200, 1200, 1200, 1200, 1200, 1350 }, diameters.Select(d => d.MinManholeDiameter));
             Assert.False(parameter.MapLegacySewNetDiameters());
         }
+
+        [Fact]
+        public void LegacySewerDiametersTakeThePressureAndThicknessOfEachPipeTypesOwnMaterial()
+        {
+            var parameter = new Parameter();
+
+            parameter.MapLegacySewNetDiameters();
+
+            var clay = parameter.SewNetPipeTypes.PipesList.Single(t => t.Type == "Vitrified Clay (VC)").Diameters[0];
+            var hdpe = parameter.SewNetPipeTypes.PipesList.Single(t => t.Type == "HDPE").Diameters[0];
+            Assert.Equal(new[] { 150, 3.333, 25 }, new[] { clay.InnerPipeDiameter, clay.NormalDesignPressure, clay.Thickness });
+            Assert.Equal(new[] { 150, 2.56, 11.5 }, new[] { hdpe.InnerPipeDiameter, hdpe.NormalDesignPressure, hdpe.Thickness });
+        }
     }
 }
