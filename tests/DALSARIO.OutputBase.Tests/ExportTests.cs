@@ -69,8 +69,8 @@ namespace DALSARIO.OutputBase.Tests
                 exporter.Export(dir, "Report.v1");
             }
 
-            // The extension replaces what follows the last dot of the name.
-            using (var book = Open("Report.xlsx"))
+            // The extension is added to the name, so its own dot stays.
+            using (var book = Open("Report.v1.xlsx"))
             {
                 Assert.Equal(new[] { "Summary", "Detail" }, book.Worksheets.Select(s => s.Name));
                 Assert.Equal("Volume", book.Worksheet("Detail").Cell(2, 1).GetString());

@@ -44,7 +44,7 @@ namespace DALSARIO.OutputBase.Tests
                     exporter.Export(dir, "Plan.v2");
                 }
 
-                using (var image = Image.FromFile(Path.Combine(dir, "Plan.Jpeg")))
+                using (var image = Image.FromFile(Path.Combine(dir, "Plan.v2.Jpeg")))
                 {
                     Assert.Equal(ImageFormat.Jpeg.Guid, image.RawFormat.Guid);
                     Assert.Equal(new Size(40, 30), image.Size);

@@ -82,9 +82,9 @@ namespace DALSARIO.OutputBase.Export
 
         public void Export(string dir,string fileName)
         {
-            var name=System.IO.Path.Combine(dir, fileName);
-            // ChangeExtension replaces any extension already in fileName, so the batch file always
-            // uses DefaultExt, e.g. ".Jpeg".
+            // DefaultExt is added before ChangeExtension, so a dot inside fileName stays in the
+            // name: "Proj 1.2 0" is written as "Proj 1.2 0.Jpeg".
+            var name=System.IO.Path.Combine(dir, fileName + DefaultExt);
             name = System.IO.Path.ChangeExtension(name, DefaultExt);
             string fileExt = System.IO.Path.GetExtension(name);
             fileExt = fileExt.Remove(0, 1);

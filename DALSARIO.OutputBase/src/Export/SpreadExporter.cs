@@ -228,7 +228,7 @@ namespace DALSARIO.OutputBase.Export
 
         public void Export(string dir, string fileName)
         {
-            string name = System.IO.Path.Combine(dir, fileName);
+            string name = System.IO.Path.Combine(dir, fileName + DefaultExt);
             name = System.IO.Path.ChangeExtension(name, DefaultExt);
             // Unlike the dialog path, both branches can run here; if both are set, the multi-grid
             // file overwrites the same name.

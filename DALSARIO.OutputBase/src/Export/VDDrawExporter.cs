@@ -37,7 +37,7 @@ namespace DALSARIO.OutputBase.Export
         }
         public void Export(string dir,string fileName)
         {
-            var name=System.IO.Path.Combine(dir, fileName);
+            var name=System.IO.Path.Combine(dir, fileName + DefaultExt);
             name = System.IO.Path.ChangeExtension(name, DefaultExt);
             VDHelper.SilentExportToDWG(VdDoc, name, Format);
         }

@@ -39,7 +39,7 @@ namespace DALSARIO.OutputBase.Export
 
         public void Export(string dir,string fileName)
         {
-            var name = System.IO.Path.Combine(dir, fileName);
+            var name = System.IO.Path.Combine(dir, fileName + DefaultExt);
             name = System.IO.Path.ChangeExtension(name, DefaultExt);
             // The batch export runs without prompting and writes to a path whose extension was set
             // from Format.
