@@ -122,6 +122,21 @@ namespace DALSARIO.MiTS.Common.Data.Tests
         }
 
         [Fact]
+        public void Network_monitors_stop_watching_items_cleared_from_the_list()
+        {
+            var plot = new Plot("A", (0, 0), (1, 0), (0, 1));
+            var plots = new ObservableCollectionEx<Plot> { plot };
+            var monitor = new PolygonNetworkMonitor<Plot>(plots);
+            var changes = 0;
+            monitor.NetworkChanged += (s, e) => changes++;
+
+            plots.Clear();
+            plot.Shape = Plot.Outline((0, 0), (2, 0), (0, 2));
+
+            Assert.Equal(1, changes);
+        }
+
+        [Fact]
         public void Parameter_files_are_found_beside_the_project_or_two_folders_up()
         {
             using var dir = new TempDir();

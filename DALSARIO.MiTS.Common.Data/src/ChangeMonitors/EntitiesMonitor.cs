@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using DALSARIO.Library.Mvvm.DataStructures;
 using System.Collections.Specialized;
 using System.ComponentModel;
@@ -14,6 +15,9 @@ namespace DALSARIO.MiTS.Common.Data.ChangeMonitors
         where T : INotifyPropertyChanged
     {
         public IObservableList<T> AllEntities { get; }
+        // The items that have the handler attached, so a reset, which lists no old items, can
+        // still detach it.
+        private readonly List<T> _watched = new List<T>();
         protected EntitiesMonitor(IObservableList<T> entities)
         {
             AllEntities = entities;
@@ -24,6 +28,7 @@ namespace DALSARIO.MiTS.Common.Data.ChangeMonitors
             foreach (var entity in AllEntities)
             {
                 entity.PropertyChanged += OnEntityChanged;
+                _watched.Add(entity);
             }
         }
 
@@ -44,6 +49,7 @@ namespace DALSARIO.MiTS.Common.Data.ChangeMonitors
                 foreach (T obj in e.OldItems.Cast<T>())
                 {
                     obj.PropertyChanged -= OnEntityChanged;
+                    _watched.Remove(obj);
                 }
             }
 
@@ -52,6 +58,20 @@ namespace DALSARIO.MiTS.Common.Data.ChangeMonitors
                 foreach (T obj in e.NewItems.Cast<T>())
                 {
                     obj.PropertyChanged += OnEntityChanged;
+                    _watched.Add(obj);
+                }
+            }
+
+            // A reset, such as a Clear, lists no items: every watched item is detached and the
+            // items now in the list are attached again.
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                _watched.ForEach(obj => obj.PropertyChanged -= OnEntityChanged);
+                _watched.Clear();
+                foreach (var entity in AllEntities)
+                {
+                    entity.PropertyChanged += OnEntityChanged;
+                    _watched.Add(entity);
                 }
             }
 
