@@ -51,6 +51,18 @@ namespace DALSARIO.RenviTra.Engine.Tests
         }
 
         [Fact]
+        public void BothEightPercentTablesGiveTheSameTransitionLengths()
+        {
+            var v1 = new Standards.V1.EightPercentSuperelevation().Data;
+            foreach (var speed in new Standards.V2.EightPercentSuperelevation().Data)
+                foreach (var row in speed.Value)
+                {
+                    Assert.Equal(v1[speed.Key][row.Key].L2Lanes, row.Value.L2Lanes);
+                    Assert.Equal(v1[speed.Key][row.Key].L4Lanes, row.Value.L4Lanes);
+                }
+        }
+
+        [Fact]
         public void RunoutLengthIsInterpolatedAndClampedBySpeed()
         {
             var table = new RunoutTable();

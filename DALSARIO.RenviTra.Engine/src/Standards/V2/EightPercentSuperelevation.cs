@@ -115,7 +115,7 @@ namespace DALSARIO.RenviTra.Engine.Standards.V2
                 {50,   new SuperevelationTableItem{DesignRadius=50,   eType = Superelevation.SuperelevationValueType.Value, e=0.046f, L2Lanes=21, L4Lanes=31}},
                 {40,   new SuperevelationTableItem{DesignRadius=40,   eType = Superelevation.SuperelevationValueType.Value, e=0.052f, L2Lanes=23, L4Lanes=35}},
                 {30,   new SuperevelationTableItem{DesignRadius=30,   eType = Superelevation.SuperelevationValueType.Value, e=0.059f, L2Lanes=27, L4Lanes=40}},
-                {20,   new SuperevelationTableItem{DesignRadius=20,   eType = Superelevation.SuperelevationValueType.Value, e=0.071f, L2Lanes=32, L4Lanes=41}},
+                {20,   new SuperevelationTableItem{DesignRadius=20,   eType = Superelevation.SuperelevationValueType.Value, e=0.071f, L2Lanes=32, L4Lanes=48}},
             });
 
             //30
@@ -211,7 +211,7 @@ namespace DALSARIO.RenviTra.Engine.Standards.V2
                 {500,  new SuperevelationTableItem{DesignRadius=500,  eType = Superelevation.SuperelevationValueType.Value, e=0.030f, L2Lanes=17, L4Lanes=25}},
                 {400,  new SuperevelationTableItem{DesignRadius=400,  eType = Superelevation.SuperelevationValueType.Value, e=0.036f, L2Lanes=20, L4Lanes=30}},
                 {300,  new SuperevelationTableItem{DesignRadius=300,  eType = Superelevation.SuperelevationValueType.Value, e=0.045f, L2Lanes=25, L4Lanes=37}},
-                {250,  new SuperevelationTableItem{DesignRadius=250,  eType = Superelevation.SuperelevationValueType.Value, e=0.051f, L2Lanes=26, L4Lanes=42}},
+                {250,  new SuperevelationTableItem{DesignRadius=250,  eType = Superelevation.SuperelevationValueType.Value, e=0.051f, L2Lanes=28, L4Lanes=42}},
                 {200,  new SuperevelationTableItem{DesignRadius=200,  eType = Superelevation.SuperelevationValueType.Value, e=0.058f, L2Lanes=32, L4Lanes=48}},
                 {175,  new SuperevelationTableItem{DesignRadius=175,  eType = Superelevation.SuperelevationValueType.Value, e=0.062f, L2Lanes=34, L4Lanes=52}},
                 {150,  new SuperevelationTableItem{DesignRadius=150,  eType = Superelevation.SuperelevationValueType.Value, e=0.067f, L2Lanes=37, L4Lanes=56}},
@@ -270,8 +270,8 @@ namespace DALSARIO.RenviTra.Engine.Standards.V2
                 {700,  new SuperevelationTableItem{DesignRadius=700,  eType = Superelevation.SuperelevationValueType.Value, e=0.038f, L2Lanes=25, L4Lanes=37}},
                 {600,  new SuperevelationTableItem{DesignRadius=600,  eType = Superelevation.SuperelevationValueType.Value, e=0.043f, L2Lanes=28, L4Lanes=42}},
                 {500,  new SuperevelationTableItem{DesignRadius=500,  eType = Superelevation.SuperelevationValueType.Value, e=0.049f, L2Lanes=32, L4Lanes=48}},
-                {400,  new SuperevelationTableItem{DesignRadius=400,  eType = Superelevation.SuperelevationValueType.Value, e=0.057f, L2Lanes=41, L4Lanes=56}},
-                {300,  new SuperevelationTableItem{DesignRadius=300,  eType = Superelevation.SuperelevationValueType.Value, e=0.067f, L2Lanes=37, L4Lanes=66}},
+                {400,  new SuperevelationTableItem{DesignRadius=400,  eType = Superelevation.SuperelevationValueType.Value, e=0.057f, L2Lanes=37, L4Lanes=56}},
+                {300,  new SuperevelationTableItem{DesignRadius=300,  eType = Superelevation.SuperelevationValueType.Value, e=0.067f, L2Lanes=44, L4Lanes=66}},
                 {250,  new SuperevelationTableItem{DesignRadius=250,  eType = Superelevation.SuperelevationValueType.Value, e=0.074f, L2Lanes=48, L4Lanes=73}},
                 {200,  new SuperevelationTableItem{DesignRadius=200,  eType = Superelevation.SuperelevationValueType.Value, e=0.079f, L2Lanes=52, L4Lanes=78}},
                 {175,  new SuperevelationTableItem{DesignRadius=175,  eType = Superelevation.SuperelevationValueType.Value, e=0.080f, L2Lanes=52, L4Lanes=79}},
@@ -336,7 +336,7 @@ namespace DALSARIO.RenviTra.Engine.Standards.V2
                 {900,  new SuperevelationTableItem{DesignRadius=900,  eType = Superelevation.SuperelevationValueType.Value, e=0.052f, L2Lanes=43, L4Lanes=64}},
                 {800,  new SuperevelationTableItem{DesignRadius=800,  eType = Superelevation.SuperelevationValueType.Value, e=0.057f, L2Lanes=47, L4Lanes=70}},
                 {700,  new SuperevelationTableItem{DesignRadius=700,  eType = Superelevation.SuperelevationValueType.Value, e=0.063f, L2Lanes=52, L4Lanes=77}},
-                {600,  new SuperevelationTableItem{DesignRadius=600,  eType = Superelevation.SuperelevationValueType.Value, e=0.069f, L2Lanes=55, L4Lanes=85}},
+                {600,  new SuperevelationTableItem{DesignRadius=600,  eType = Superelevation.SuperelevationValueType.Value, e=0.069f, L2Lanes=57, L4Lanes=85}},
                 {500,  new SuperevelationTableItem{DesignRadius=500,  eType = Superelevation.SuperelevationValueType.Value, e=0.076f, L2Lanes=62, L4Lanes=93}},
                 {400,  new SuperevelationTableItem{DesignRadius=400,  eType = Superelevation.SuperelevationValueType.Value, e=0.080f, L2Lanes=65, L4Lanes=98}},
             });
@@ -388,7 +388,7 @@ namespace DALSARIO.RenviTra.Engine.Standards.V2
                 {1400, new SuperevelationTableItem{DesignRadius=1400, eType = Superelevation.SuperelevationValueType.Value, e=0.054f, L2Lanes=55, L4Lanes=83}},
                 {1300, new SuperevelationTableItem{DesignRadius=1300, eType = Superelevation.SuperelevationValueType.Value, e=0.058f, L2Lanes=60, L4Lanes=89}},
                 {1200, new SuperevelationTableItem{DesignRadius=1200, eType = Superelevation.SuperelevationValueType.Value, e=0.063f, L2Lanes=65, L4Lanes=97}},
-                {1000, new SuperevelationTableItem{DesignRadius=1000, eType = Superelevation.SuperelevationValueType.Value, e=0.074f, L2Lanes=70, L4Lanes=114}},
+                {1000, new SuperevelationTableItem{DesignRadius=1000, eType = Superelevation.SuperelevationValueType.Value, e=0.074f, L2Lanes=76, L4Lanes=114}},
                 {900,  new SuperevelationTableItem{DesignRadius=900,  eType = Superelevation.SuperelevationValueType.Value, e=0.079f, L2Lanes=81, L4Lanes=122}},
             });
 
