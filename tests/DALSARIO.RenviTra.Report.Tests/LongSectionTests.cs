@@ -92,6 +92,23 @@ namespace DALSARIO.RenviTra.Report.Tests
         }
 
         [Fact]
+        public void GroundLevelHeaderSitsAboveTheLabelsOfALoweredGrid()
+        {
+            var road = new TestRoad();
+            var (doc, renderer) = Setup(road);
+            // Regen adds the layers and text styles that the drawer looks up.
+            renderer.Regen(VertCurveLabelInfo.GetDefaults.ToList());
+            var drawer = new GroundLevelIndicatorDrawer(-500, true);
+            drawer.Init(doc, renderer.LayerProvider, renderer.Settings, road);
+
+            var texts = drawer.Draw().Cast<vdText>().ToList();
+
+            // Datum 94, top 104 + 10, scale 10: labels at -500 to -350, the header at (114 - 94 + 1) * 10 - 500.
+            Assert.Equal("Ground Level", texts[0].TextString);
+            Assert.Equal(-290, texts[0].InsertionPoint.y, 6);
+        }
+
+        [Fact]
         public void ASheetEndingPastTheRoadIsDrawn()
         {
             var road = new TestRoad();

@@ -40,7 +40,7 @@ namespace DALSARIO.RenviTra.Report.VerticalDetailing
                 using (var blk = new vdBlock())
                 {
                     // The header sits one elevation unit above the top of the grid.
-                    yield return DrawHelper.AddText(Doc, blk, 0, (TopElevation - Datum + 1) * Settings.VerticalScale,
+                    yield return DrawHelper.AddText(Doc, blk, 0, (TopElevation - Datum + 1) * Settings.VerticalScale + _y,
                     "Ground Level", gridTxtLyr, gridTxtSty, height, VdConstHorJust.VdTextHorRight, VdConstVerJust.VdTextVerCen);
                 }
             }
