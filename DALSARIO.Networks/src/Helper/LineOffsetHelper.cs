@@ -123,11 +123,12 @@ namespace DALSARIO.Networks.Helper
                         var line1Org = (LineD)flat[index1].GetOrigLine();
                         var line2Org = (LineD)flat[index2].GetOrigLine();
                         // The t values come from crossing the original segments, so positions
-                        // along the original polyline stay right for the new corner.
-                        line1Org.Intersection(IntersectionType.OnBoth, line2Org, out point, out t1, out t2);
+                        // along the original polyline stay right for the new corner; the corner
+                        // itself and its height stay those of the crossing found above.
+                        line1Org.Intersection(IntersectionType.OnBoth, line2Org, out _, out var ot1, out var ot2);
 
-                        var ots1 = flat[index1].OriginalLine.Item1.TEnd + t1 * (flat[index1].OriginalLine.Item2.TStart - flat[index1].OriginalLine.Item1.TEnd);
-                        var ots2 = flat[index2].OriginalLine.Item1.TEnd + t2 * (flat[index2].OriginalLine.Item2.TStart - flat[index2].OriginalLine.Item1.TEnd);
+                        var ots1 = flat[index1].OriginalLine.Item1.TEnd + ot1 * (flat[index1].OriginalLine.Item2.TStart - flat[index1].OriginalLine.Item1.TEnd);
+                        var ots2 = flat[index2].OriginalLine.Item1.TEnd + ot2 * (flat[index2].OriginalLine.Item2.TStart - flat[index2].OriginalLine.Item1.TEnd);
 
                         var z = line1.StartPoint.Z + (line1.EndPoint.Z - line1.StartPoint.Z) * t1;
 
