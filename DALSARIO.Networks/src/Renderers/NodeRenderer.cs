@@ -153,7 +153,7 @@ namespace DALSARIO.Networks.Renderers
             // A NaN ground level would poison the insertion point, so the mark is placed at
             // elevation 0 instead.
             mark.InsertionPoint = new gPoint( item.X + offset.X, item.Y + offset.Y, double.IsNaN(item.GroundLevelMM) ? 0 : item.GroundLevelMM);
-            mark.Rotation = item.Rotation;
+            mark.Rotation = XMath.Deg2Rad(item.Rotation);
             // Justification comes from the node only when its setting is Custom; otherwise the
             // text layer's own justification applies.
             mark.HorJustify = (VectorDraw.Professional.Constants.VdConstHorJust)(item.NodeMarkDisplay.HorzJustifySetting == TextPositionSetting.Custom ? item.NodeMarkDisplay.HorzJustify : txtLayer.TextProperties.HorizontalJustification);
@@ -409,8 +409,8 @@ namespace DALSARIO.Networks.Renderers
                 // Queue this update to ensure that any parameter changes have taken place before updating.
                 BeginInvokeIfRequired(() => UpdateHelper.QueueUpdate(node));
 
-                // Here the rotation is converted from degrees, while UpdateText assigns
-                // item.Rotation directly.
+                // The node's rotation is in degrees; the text's is in radians, as UpdateText
+                // sets it.
                 entities.Mark.Rotation = XMath.Deg2Rad(node.Rotation);
                 entities.Mark.Update();
             }
